@@ -1,0 +1,490 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Windows.Forms;
+using FenleLin.ECUCom;
+using FenleLin.Dialogs;
+
+public sealed class ChannelListControl : UserControl {
+    [DllImport("user32.dll", CharSet = CharSet.Auto)]
+    static extern int SendMessage(IntPtr hWnd, int msg, int wParam,[MarshalAs(UnmanagedType.LPWStr)] string lParam);
+
+    private Color textColor;
+
+    public List<int> collapsedGroups = new List<int>();
+    public bool isLive;
+
+    private Font regularFont;
+    private TextBox searchBox;
+    private ECURealtimeDataHandler realtimeData = null;
+    private FilePlotLogHandler plotLog = null;
+    private int sampleIndex = 0;
+
+    List<KeyValuePair<Rectangle, int>> valueHitAreas = new List<KeyValuePair<Rectangle, int>>();
+    List<Rectangle> groupHeaderRects = new List<Rectangle>();
+    List<int> groupHeaderIds = new List<int>();
+
+    List<ListRow> rows = new List<ListRow>();
+
+    List<int> columnValueWidths = new List<int>();
+
+    private sealed class ChannelKey
+    {
+        public ChannelKey(string p1, int p2, int p3)
+        {
+            this.Label = p1;
+            this.Group = p2;
+            this.Slot = p3;
+        }
+
+        public string Label;
+        public int Group;
+        public int Slot;
+
+    }
+    private sealed class ListRow
+    {
+        public ListRow(string p1, string p2, bool p3, int p4, bool p5)
+        {
+            this.Text = p1;
+            this.Value = p2;
+            this.IsGroup = p3;
+            this.Index = p4;
+            this.IsMatch = p5;
+        }
+
+        public string Text;
+        public string Value;
+        public bool IsGroup;
+        public bool IsMatch;
+
+        public int Index;
+        public int ValueWidth;
+        public int X;
+        public int Y;
+    }
+    public ChannelListControl() {
+        InitializeComponent();
+        this.SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
+        AutoScrollMinSize = new Size(0, 0);
+
+        SetTextColor(Color.FromArgb(195, 149, 46));
+
+        this.searchBox = new TextBox();
+        this.searchBox.BorderStyle = BorderStyle.FixedSingle;
+        this.searchBox.BackColor = Color.DarkGray;
+        this.searchBox.ForeColor = Color.Black;
+        this.Controls.Add(this.searchBox);
+        this.searchBox.TextChanged += new EventHandler(OnSearchTextChanged);
+
+        this.regularFont = new Font(this.Font, FontStyle.Regular);
+    }
+
+
+    public Color GetTextColor() => this.textColor;
+
+    public void SetTextColor(Color p1) => this.textColor = p1;
+    private void OnSearchTextChanged(object sender, EventArgs e) {
+        this.RequestRedraw();
+    }
+
+
+    protected override void OnLoad(EventArgs e) {
+        base.OnLoad(e);
+
+        // 0x1501 sets the edit control's cue banner, the grey hint shown while the box is empty;
+        // it needs the handle, so it runs on load.
+        SendMessage(searchBox.Handle, 0x1501, 0, StringLookup.GetString(-765988010));
+    }
+
+    public void SetRealtimeData(ECURealtimeDataHandler p1) => this.realtimeData = p1;
+
+    public ECURealtimeDataHandler GetRealtimeData() => this.realtimeData;
+
+    public void BindRealtimeEvents()
+    {
+        this.realtimeData.UpdateEvent  += new EventHandler(OnRealtimeUpdate);
+        this.realtimeData.DisconnectedEvent  += new EventHandler(OnDisconnected);
+        this.realtimeData.ConnectedEvent += new EventHandler(OnConnected);
+        this.realtimeData.ItemAvailabilityUpdateEvent  += new EventHandler(OnRealtimeUpdate);
+    }
+    private void OnRealtimeUpdate(object p1, EventArgs p2) {
+        this.RequestRedraw();
+    }
+    private void OnDisconnected(object p1, EventArgs p2) {
+        this.isLive = false;
+        this.RequestRedraw();
+    }
+    private void OnConnected(object p1, EventArgs p2) {
+        this.isLive = true;
+        this.RequestRedraw();
+    }
+
+    public FilePlotLogHandler GetPlotLog() => this.plotLog;
+
+    /// <summary>
+    /// Setting a log marks the panel live, so if the log is cleared later, live values show until a
+    /// disconnect.
+    /// </summary>
+    public void SetPlotLog(FilePlotLogHandler p1) {
+        this.plotLog = p1;
+        if (this.plotLog != null)
+            this.isLive = true;
+
+    }
+    public void SetSampleIndex(int p1) {
+        this.sampleIndex = p1;
+        this.RequestRedraw();
+    }
+
+    public void RequestRedraw() {
+        this.Invalidate();
+    }
+
+    void BuildLiveRows() {
+        this.rows = new List<ListRow>();
+        foreach (int num in this.realtimeData.GetGroupList(ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName)) {
+            if (!this.realtimeData.GetGroupIsDevData(num)) {
+                List<int> list = this.realtimeData.GetGroupMatchItemsIndexList(num, false, ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName);
+                if (list.Count != 0) {
+                    this.rows.Add(new ListRow(this.realtimeData.GetGroupName(num), string.Empty, true, num, false));
+                    foreach (int num2 in list) {
+                        if (this.isLive) {
+                            this.rows.Add(new ListRow(this.realtimeData[num2].GetFullLabel(), this.realtimeData[num2].ToString(), false, num2, false));
+                        }
+                        else {
+                            this.rows.Add(new ListRow(this.realtimeData[num2].GetFullLabel(), StringLookup.GetString(-765987975), false, num2, false));
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    void BuildLogRows() {
+        this.rows = new List<ListRow>();
+        foreach (int p1 in this.realtimeData.GetGroupList(ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName)) {
+            if (!this.realtimeData.GetGroupIsDevData(p1)) {
+                var list = this.realtimeData.GetGroupMatchItemsIndexList(p1, true, ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName);
+                int num = 0;
+                foreach (int p2 in list) {  
+                    if (plotLog.IsChValid(p2))
+                        num++;
+                }
+                if (list.Count != 0 & num != 0) {
+                    this.rows.Add(new ListRow(this.realtimeData.GetGroupName(p1), string.Empty, true, p1, false));
+                    foreach (int p2 in list) {                            
+                        // Channels are skipped if the sample index is past the log's data length,
+                        // and a group can then show a header with no rows.
+                        if (plotLog.IsChValid(p2) == true && this.plotLog.DataLength > sampleIndex)
+                            this.rows.Add(new ListRow(this.plotLog.GetChName(p2), this.plotLog.GetDataValueString(p2, sampleIndex), false, p2, false));
+                    }
+                }
+            }
+        }
+    }
+    
+
+    protected override void OnMouseMove(MouseEventArgs e) {
+        base.OnMouseMove(e);
+        HoverTooltip.ShowIfEnabled(this, e.Location, this.BuildTooltip(this.HitTestChannel(e.Location)), new Color?());
+    }
+    /// <summary>
+    /// Coordinates are shifted by AutoScrollPosition, which is negative while scrolled, to match
+    /// the translated paint space; channel areas are checked before group headers, and -1 means
+    /// nothing was hit.
+    /// </summary>
+    private int HitTestChannel(Point p1) {          
+        Point autoScrollPosition = this.AutoScrollPosition;
+        Point location = new Point(p1.X - autoScrollPosition.X, p1.Y - autoScrollPosition.Y);
+        foreach (KeyValuePair<Rectangle, int> keyValuePair in this.valueHitAreas) {
+            Rectangle key = keyValuePair.Key;
+            if (key.Contains(location)) {
+                return keyValuePair.Value;
+            }
+        }
+        Rectangle rectangle;
+        for (int i = 0; i < this.groupHeaderRects.Count; i++) {
+            rectangle = this.groupHeaderRects[i];
+            if (rectangle.Contains(location)) {
+                return this.groupHeaderIds[i];
+            }
+        }
+        return -1;
+    }
+    private MenuEntry BuildTooltip(int p1) {
+        // A group id from a header hit is also used as a channel index here, so a header may show
+        // the tooltip of the channel with the same number.
+        EcuParameter itemInfo = this.realtimeData?[p1];
+        if (itemInfo == null)
+            return null;
+        string text;
+        ParameterStore.GetInstance().TryGetTextByKey(p1, ParameterStore.ParameterCategory.RTValue, out text);
+        string[] array = itemInfo.GetValueLabels();
+        // The range and value labels are appended only for channels with more than one value
+        // label.
+        if (array.Length > 1) {
+            if (!string.IsNullOrEmpty(text)) {
+                text += StringLookup.GetString(-765987981);
+            }
+            text += string.Format(StringLookup.GetString(-765988084), itemInfo.GetMinDisplayValue(), itemInfo.GetMaxDisplayValue());
+            text = text + StringLookup.GetString(-766035404) + string.Join(StringLookup.GetString(-766035404), array);
+        }
+        if (string.IsNullOrEmpty(text))
+            return null;
+        MenuEntry uo = new MenuEntry();
+        uo.SetPrimaryText(itemInfo.GetFullLabel());
+        uo.SetSecondaryText(text);
+        return uo;
+    }
+    protected override void OnPaint(PaintEventArgs p1) {
+        base.OnPaint(p1);
+        if (this.realtimeData == null)
+            return;
+
+        p1.Graphics.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
+        p1.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+
+
+        StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
+
+        Font boldFont = new Font(this.Font, FontStyle.Bold);
+        Brush brush = new SolidBrush(this.GetTextColor());
+
+        if (plotLog != null)
+            BuildLogRows();
+        else
+            BuildLiveRows();
+
+
+        var toAdd = new List<ListRow>();
+        // Search terms are split on '|' and compared lowercased, so "rpm|temp" matches either
+        // term; empty pieces are dropped, and a text of only bars gives no terms and therefore
+        // only the heading row.
+        if (searchBox.Text != string.Empty) {
+            var ifd = new ListRow(StringLookup.GetString(-765988062), string.Empty, true, 0, true);
+            toAdd.Add(ifd);
+            string[] texts = searchBox.Text.ToLowerInvariant().Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+            // Scanning backwards puts the matches in reverse row order under the search heading,
+            // and the copies are flagged IsMatch so they draw in beige and are never hidden by a
+            // collapsed group.
+            for (int i = rows.Count - 1; i >= 0; i--) {
+                if (rows[i].IsGroup == false) {
+                    var s = rows[i].Text.ToLowerInvariant();
+                    if (texts.Any(e => s.Contains(e))) {
+                        var match = new ListRow(rows[i].Text, rows[i].Value, rows[i].IsGroup, rows[i].Index, true);
+                        toAdd.Add(match);
+                    }
+                }
+            }
+        }
+        // Matches go before all groups so the search result list is always the first column.
+        rows.InsertRange(0, toAdd);
+
+        var newGnd = new List<ListRow>();
+        bool lastGroupToFix = false;
+        for (int i = 0; i < rows.Count; i++) {
+            // A collapsed group or the search heading hides nothing after it; an expanded group
+            // sets lastGroupToFix so the channel rows that follow are dropped until the next group
+            // row.
+            if ((rows[i].IsGroup == true && collapsedGroups.Contains(rows[i].Index)) || (rows[i].IsGroup == true && rows[i].IsMatch)) {                    
+                if (!rows[i].IsMatch)
+                    rows[i].Text = StringLookup.GetString(-765988041) + rows[i].Text;
+                lastGroupToFix = false;
+
+            } else if (rows[i].IsGroup == true) {
+                rows[i].Text = StringLookup.GetString(-765987904) + rows[i].Text;
+                lastGroupToFix = true;
+            }
+
+            // Group rows always survive; channel rows survive only under a non-hiding group or
+            // before any group, which keeps the prefixed search matches.
+            if (rows[i].IsGroup == true || !lastGroupToFix) {
+                newGnd.Add(rows[i]);
+            }
+        }
+
+        rows = newGnd;
+
+       
+        double ccr = 0;
+        SettingsForm2 cats = this.ParentForm as SettingsForm2;
+        if (cats != null)
+            ccr = cats.Uptime.Elapsed.TotalSeconds;
+
+        // Only the first column starts below the search box; later columns restart at y = 0 when
+        // the column closes.
+        int y = this.searchBox.Bottom + 4;
+        int x = 0;
+        int num = 0;
+        int num2 = 0;
+        int num4 = 0;
+        bool flag = false;
+
+        List<ListRow> list = new List<ListRow>();
+        this.groupHeaderRects.Clear();
+        this.valueHitAreas.Clear();
+        this.groupHeaderIds.Clear();
+        for (int i = 0; i < this.rows.Count; i++) {
+            ListRow pv = this.rows[i];
+            if (pv.IsGroup == true) {
+                string text = pv.Text;
+                SizeF sizeF = p1.Graphics.MeasureString(text, boldFont, new Point(0, 0), sf);
+                if ((int)sizeF.Width > num) {
+                    num = (int)sizeF.Width;
+                }
+                p1.Graphics.DrawString(text, boldFont, brush, (float)x, (float)y, sf);
+                Rectangle item = new Rectangle(x, y, (int)sizeF.Width, (int)sizeF.Height);
+                this.groupHeaderRects.Add(item);
+                this.groupHeaderIds.Add(pv.Index);
+                y += (int)sizeF.Height;
+
+                // A column closes once the next row of the same height would no longer fit in the
+                // client height, so every column ends with a row that still fits.
+                if (y >= base.ClientRectangle.Height - (int)sizeF.Height)
+                    flag = true;
+
+
+            } else {
+                string text2 = pv.Text;
+                Brush solidBrush = Brushes.White;
+                if (pv.IsMatch) {
+                    solidBrush = Brushes.Beige;
+                }
+                int num8 = x + 15;
+                SizeF sizeF2 = p1.Graphics.MeasureString(text2, base.Font, new Point(0, 0), sf);
+                p1.Graphics.DrawString(text2, base.Font, solidBrush, (float)num8, (float)y, sf);
+                if ((int)sizeF2.Width > num2) {
+                    num2 = (int)sizeF2.Width;
+                }
+                pv.X = x;
+                pv.Y = y;
+                list.Add(pv);
+                y += (int)sizeF2.Height;
+
+                if (y >= base.ClientRectangle.Height - (int)sizeF2.Height)
+                    flag = true;
+            }
+
+            // Values are drawn only when a column closes, because their x position depends on the
+            // widest label in that column (num2).
+            if (flag || this.rows.Count - 1 == i) {
+                int y2 = 0;
+                foreach (ListRow pv2 in list) {
+                    Brush brush2 = Brushes.White;
+                    Font font = this.Font;
+                    if (pv2.IsMatch) {
+                        brush2 = Brushes.Beige;
+                    }
+
+                    // The threshold is compared with the parent form's uptime in seconds, so a
+                    // value stays green for about 2 s after it changes; without a SettingsForm2
+                    // parent, uptime stays 0, and log mode never highlights.
+                    var cc = realtimeData[pv2.Index].GetChangeThreshold();
+
+                    if (cc + 2 > ccr && plotLog == null) {
+                        brush2 = new SolidBrush(Color.FromArgb(46, 195, 75));
+                    }
+
+                    // Values start 25 px after the widest label, counted from the column's left
+                    // edge; with x = 0 and a widest label of 120, values go at 145.
+                    int num10 = pv2.X + num2 + 25;
+                    SizeF sizeF3 = p1.Graphics.MeasureString(pv2.Value, font, new Point(0, 0), sf);
+                    p1.Graphics.DrawString(pv2.Value, font, brush2, (float)num10, (float)pv2.Y, sf);
+                    Rectangle item2 = new Rectangle(num10, pv2.Y, (int)Math.Ceiling(sizeF3.Width), (int)Math.Ceiling(sizeF3.Height));
+                    // The hit area spans from the label start through the value, so hovering over
+                    // either text finds the channel.
+                    Rectangle item3 = Rectangle.Union(new Rectangle(pv2.X, pv2.Y, num10 - pv2.X, item2.Height), item2);
+                    this.valueHitAreas.Add(new KeyValuePair<Rectangle, int>(item3, pv2.Index));
+                    if ((int)sizeF3.Width > pv2.ValueWidth) {
+                        pv2.ValueWidth = (int)sizeF3.Width;
+                    }
+                    if (pv2.ValueWidth > y2) {
+                        y2 = pv2.ValueWidth;
+                    }
+                }
+                list.Clear();
+                // Column value widths only grow across repaints, which stops columns from
+                // jittering as values change length; they are reset only when a group is toggled.
+                if (this.columnValueWidths.Count > num4) {
+                    if (y2 > this.columnValueWidths[num4]) {
+                        this.columnValueWidths[num4] = y2;
+                    }
+                }
+                else {
+                    this.columnValueWidths.Add(y2);
+                }
+                // The column width is the label width, the value width and the gap, or the widest
+                // group header if that is larger; for example, 120 + 40 + 25 = 185, and the next
+                // column starts 15 px further at x = 200.
+                int num11 = num2 + this.columnValueWidths[num4] + 25;
+                if (num > num11) {
+                    num11 = num;
+                }
+                num4++;
+                y = 0;
+                x += num11 + 15;
+                num2 = 0;
+                num = 0;
+                flag = false;
+                if (this.rows.Count - 1 == i) {
+                    // Only the width drives auto scrolling, so the panel scrolls horizontally
+                    // through the columns and never vertically.
+                    this.AutoScrollMinSize = new Size(x, 0);
+                }
+            }
+        }
+
+        sf.Dispose();
+        boldFont.Dispose();
+        brush.Dispose();
+    }
+    private void ResetColumnWidths() {
+        this.columnValueWidths.Clear();
+    }
+    /// <summary>
+    /// Returning the current position stops the panel from scrolling to the search box when it
+    /// takes focus.
+    /// </summary>
+    protected override Point ScrollToControl(Control p1) {
+        return AutoScrollPosition;
+    }
+    protected override void OnMouseClick(MouseEventArgs p1) {
+        base.OnMouseClick(p1);
+        Point location = p1.Location;
+        Point autoScrollPosition = this.AutoScrollPosition;
+        Point location2 = new Point(location.X - autoScrollPosition.X, location.Y - autoScrollPosition.Y);
+        for (int i = 0; i < this.groupHeaderRects.Count; i++) {
+            Rectangle rectangle = this.groupHeaderRects[i];
+            if (rectangle.Contains(location2)) {
+                int p2 = this.groupHeaderIds[i];
+                if (collapsedGroups.Contains(p2)) {
+                    this.collapsedGroups.Remove(p2);
+                }
+                else {
+                    this.collapsedGroups.Add(p2);
+                }
+                // Collapsing changes which rows go in each column, so the stored widths from the
+                // old layout would no longer apply.
+                this.ResetColumnWidths();
+                this.Invalidate();
+                return;
+            }
+        }
+    }
+    protected override void Dispose(bool p1) {
+        if (p1 && this.components != null)
+            this.components.Dispose();
+
+        base.Dispose(p1);
+    }
+    private IContainer components = null;
+    private void InitializeComponent() {
+        this.AutoScaleMode = AutoScaleMode.Font;
+        this.Name = StringLookup.GetString(-765987879);
+    }
+}

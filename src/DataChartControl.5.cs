@@ -1,0 +1,691 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using FenleLin.Controls.LogPlotControl;
+using FenleLin.Dialogs;
+
+public sealed partial class DataChartControl : System.Windows.Forms.UserControl
+{
+    /// <summary>
+    /// Builds a new context menu on every right-click over a plot area. Nothing is shown when no
+    /// log is loaded or when the click falls outside all plot areas.
+    /// </summary>
+    protected override void OnMouseClick(MouseEventArgs e)
+    {
+        base.OnMouseClick(e);
+        if (Log == null)
+        {
+            return;
+        }
+        if (e.Button == MouseButtons.Right)
+        {
+            int rightClickOnArea = FindPlotAreaAt(e.Location);
+            if (rightClickOnArea != -1)
+            {
+                // The clicked area becomes the target area. The page, channel and area handlers
+                // below read deletedPlotArea to know which area to act on.
+                deletedPlotArea = rightClickOnArea;
+                ContextMenuStrip contextMenu = new ContextMenuStrip();
+                ToolStripMenuItem pageSetupMenuItem = new ToolStripMenuItem(StringLookup.GetString(-765987207));
+                pageSetupMenuItem.Image = ImageResources.GetBitmap64();
+                pageSetupMenuItem.Click += new EventHandler(ApplyPageSetup);
+                contextMenu.Items.Add(pageSetupMenuItem);
+
+                ToolStripMenuItem channelOrderMenuItem = new ToolStripMenuItem(StringLookup.GetString(-765987326));
+                channelOrderMenuItem.Image = ImageResources.GetBitmap23();
+                channelOrderMenuItem.Click += new EventHandler(EditChannelOrder);
+                contextMenu.Items.Add(channelOrderMenuItem);
+
+                ToolStripMenuItem loggablesMenu = new ToolStripMenuItem(StringLookup.GetString(-765987287));
+                ToolStripMenuItem newPageMenu = new ToolStripMenuItem(StringLookup.GetString(-765987265));
+                newPageMenu.Click += new EventHandler(AddNewPage);
+                loggablesMenu.DropDownItems.Add(newPageMenu);
+                // Adds one submenu per saved channel group. Each item stores the group label in
+                // Tag, and the handlers use it to find the entry at the same position in
+                // AreaDataIndexes.
+                foreach (string item in Labels)
+                {
+                    ToolStripMenuItem categroyMenu = new ToolStripMenuItem(item);
+                    ToolStripMenuItem replaceCategoryMenu = new ToolStripMenuItem(StringLookup.GetString(-765987131));
+                    replaceCategoryMenu.Click += new EventHandler(RemoveChannelsFromPlot);
+                    replaceCategoryMenu.Tag = item;
+                    categroyMenu.DropDownItems.Add(replaceCategoryMenu);
+                    ToolStripMenuItem addCategoryMenu = new ToolStripMenuItem(StringLookup.GetString(-765987104));
+                    addCategoryMenu.Click += new EventHandler(AddChannelsFromPage);
+                    addCategoryMenu.Tag = item;
+                    categroyMenu.DropDownItems.Add(addCategoryMenu);
+                    ToolStripMenuItem addAreaCategoryMenu = new ToolStripMenuItem(StringLookup.GetString(-765987189));
+                    addAreaCategoryMenu.Click += new EventHandler(AddPlotArea);
+                    addAreaCategoryMenu.Tag = item;
+                    categroyMenu.DropDownItems.Add(addAreaCategoryMenu);
+                    ToolStripMenuItem removeCategoryMenu = new ToolStripMenuItem(StringLookup.GetString(-765987183));
+                    removeCategoryMenu.Click += new EventHandler(RemovePage);
+                    removeCategoryMenu.Tag = item;
+                    categroyMenu.DropDownItems.Add(removeCategoryMenu);
+                    loggablesMenu.DropDownItems.Add(categroyMenu);
+                }
+                // File logs show the channel-group menu at the top level. Realtime logs nest it
+                // inside the pages menu below and give it a different caption.
+                if (Log.GetType() != typeof(RealtimeDataPlotLogHandler))
+                {
+                    loggablesMenu.Image = ImageResources.GetBitmap43();
+                    contextMenu.Items.Add(loggablesMenu);
+                }
+                if (Log.GetType() == typeof(RealtimeDataPlotLogHandler))
+                {
+                    ToolStripMenuItem pagesMenu = new ToolStripMenuItem(StringLookup.GetString(-765987139));
+                    pagesMenu.Image = ImageResources.GetBitmap43();
+                    pagesMenu.Click += new EventHandler(OnDropDownClick);
+                    loggablesMenu.Text = StringLookup.GetString(-765986995);
+                    pagesMenu.DropDownItems.Add(loggablesMenu);
+                    ToolStripMenuItem addPageMenu = new ToolStripMenuItem(StringLookup.GetString(-765986976));
+                    addPageMenu.Image = ImageResources.GetBitmap74();
+                    addPageMenu.Click += delegate
+                    {
+                        TextInputDialog val2 = new TextInputDialog();
+                        val2.Text = StringLookup.GetString(-765987257);
+                        val2.SetText(StringLookup.GetString(-765987224));
+                        if (DialogShadowHelper.ShowShadowedDialog(val2, null, 15, 0.5, 2, null, true) == DialogResult.OK)
+                        {
+                            // The new page id is one more than the largest existing id, or 0 when
+                            // there are no pages. For example, ids 0, 1 and 4 give 5, so gaps are
+                            // never reused and ids stay unique.
+                            GraphSetups.Add(new LogPageGraphSetup(val2.GetText(), (GraphSetups.Count > 0) ? (GraphSetups.Select((LogPageGraphSetup ct) => ct.Id).Max() + 1) : 0));
+                            // This runs on the page just appended, before it is added to the page
+                            // manager, saved and selected.
+                            pageManager.OnPageRemoved(GraphSetups[GraphSetups.Count - 1]);
+                            LogPageGraphSetup s1 = GraphSetups[GraphSetups.Count - 1];
+                            pageManager.AddPage(s1);
+                            pageManager.SaveAll();
+                            SelectPage(s1);
+                        }
+                    };
+                    pagesMenu.DropDownItems.Add(addPageMenu);
+                    // Each page gets its own GraphSetupHandlers instance, so its edit, rename,
+                    // delete and duplicate handlers act on that page's setup and not on the loop
+                    // variable.
+                    for (int j = 0; j < GraphSetups.Count; j++)
+                    {
+                        GraphSetupHandlers val3 = new GraphSetupHandlers();
+                        val3.Owner = this;
+                        val3.Setup = GraphSetups[j];
+                        // e2 marks the page currently shown. Its edit item changes caption and is
+                        // disabled, and so is its delete item, so the active page cannot be
+                        // removed from this menu.
+                        bool e2 = val3.Setup.Id == GetPageSetup().Id;
+                        bool isStandard = val3.Setup.IsStandard;
+                        ToolStripMenuItem conMenu = new ToolStripMenuItem(val3.Setup.PageName + StringLookup.GetString(-766034436) + (e2 ? StringLookup.GetString(-765987072) : string.Empty));
+                        ToolStripMenuItem sswMenu = new ToolStripMenuItem(StringLookup.GetString(-765987041));
+                        sswMenu.Text = (e2 ? StringLookup.GetString(-765987034) : StringLookup.GetString(-765987041));
+                        sswMenu.Click += new EventHandler(val3.OnEditSetup);
+                        sswMenu.Tag = val3.Setup.PageName;
+                        sswMenu.Enabled = !e2;
+                        sswMenu.Image = ImageResources.GetBitmap2();
+                        conMenu.DropDownItems.Add(sswMenu);
+                        ToolStripMenuItem renMenu = new ToolStripMenuItem(StringLookup.GetString(-765986880));
+                        renMenu.Image = ImageResources.GetBitmap61();
+                        renMenu.Click += new EventHandler(val3.OnOpenSetup);
+                        // Standard pages cannot be renamed from here. Editing them is still
+                        // allowed when they are not the active page.
+                        renMenu.Enabled = !isStandard;
+                        conMenu.DropDownItems.Add(renMenu);
+                        ToolStripMenuItem delMenu = new ToolStripMenuItem(StringLookup.GetString(-765986858));
+                        delMenu.Image = ImageResources.GetBitmap20();
+                        delMenu.Click += new EventHandler(val3.OnRemoveSetup);
+                        delMenu.Enabled = !e2;
+                        conMenu.DropDownItems.Add(delMenu);
+                        ToolStripMenuItem expMenu = new ToolStripMenuItem(StringLookup.GetString(-765986832));
+                        expMenu.Image = ImageResources.GetBitmap78();
+                        expMenu.Click += new EventHandler(val3.OnDuplicateSetup);
+                        conMenu.DropDownItems.Add(expMenu);
+                        pagesMenu.DropDownItems.Add(conMenu);
+                    }
+                    contextMenu.Items.Add(pagesMenu);
+                }
+                ToolStripMenuItem plotMenu = new ToolStripMenuItem(StringLookup.GetString(-765986918));
+                plotMenu.Image = ImageResources.GetBitmap19();
+                ToolStripMenuItem rangeStartMenu = new ToolStripMenuItem(StringLookup.GetString(-765986902));
+                rangeStartMenu.Image = ImageResources.GetBitmap32();
+                rangeStartMenu.Click += new EventHandler(SetReferenceToCurrentPage);
+                plotMenu.DropDownItems.Add(rangeStartMenu);
+                // The range-end item is only offered once a range start exists, meaning RangeStart
+                // is zero or more.
+                if (RangeStart >= 0)
+                {
+                    ToolStripMenuItem menu = new ToolStripMenuItem(StringLookup.GetString(-765986896));
+                    menu.Image = ImageResources.GetBitmap47();
+                    menu.Click += delegate
+                    {
+                        RangeEnd = currentPageIndex;
+                        LoadData();
+                    };
+                    plotMenu.DropDownItems.Add(menu);
+                }
+                // These items need a complete range. RangeEnd must be positive, so a range that
+                // ends at page 0 does not count.
+                if (RangeStart >= 0 && RangeEnd > 0)
+                {
+                    ToolStripMenuItem menu = new ToolStripMenuItem(StringLookup.GetString(-765986748));
+                    menu.Click += new EventHandler(ResetPlotState);
+                    plotMenu.DropDownItems.Add(menu);
+                    ToolStripMenuItem menu2 = new ToolStripMenuItem(StringLookup.GetString(-765986720));
+                    menu2.Click += new EventHandler(ApplyCalibrationTable);
+                    plotMenu.DropDownItems.Add(menu2);
+                    ToolStripMenuItem menu3 = new ToolStripMenuItem(StringLookup.GetString(-765986786));
+                    menu3.Click += new EventHandler(CollectChannelValues);
+                    plotMenu.DropDownItems.Add(menu3);
+                    ToolStripMenuItem graphChangedMenu = new ToolStripMenuItem(StringLookup.GetString(-765986784));
+                    graphChangedMenu.Image = ImageResources.GetBitmap73();
+                    graphChangedMenu.Click += new EventHandler(OnGraphChangedAsync);
+                    plotMenu.DropDownItems.Add(graphChangedMenu);
+                    if (Log.GetType() == typeof(RealtimeDataPlotLogHandler))
+                    {
+                        ToolStripMenuItem logViewerMenu = new ToolStripMenuItem(StringLookup.GetString(-765986600));
+                        logViewerMenu.Image = ImageResources.GetBitmap59();
+                        logViewerMenu.Click += new EventHandler(OpenInLogViewer);
+                        plotMenu.DropDownItems.Add(logViewerMenu);
+                    }
+                }
+                contextMenu.Items.Add(plotMenu);
+                ToolStripMenuItem verticalScalingMenu = new ToolStripMenuItem(StringLookup.GetString(-765986565));
+                verticalScalingMenu.Image = ImageResources.GetBitmap94();
+                bool matched = false;
+                double[] array = ScaleFactors;
+                // Each zoom item later parses its own caption back into a number after removing
+                // the suffix. The format string and the suffix therefore have to round-trip
+                // through double.TryParse in the current culture, or the click does nothing.
+                foreach (double element in array)
+                {
+                    ToolStripMenuItem zoomMenu = new ToolStripMenuItem(element.ToString(StringLookup.GetString(-765986688)) + StringLookup.GetString(-765986662));
+                    zoomMenu.Click += delegate (object o2, EventArgs q)
+                    {
+                        // The sender check and TryParse together mean a caption that does not
+                        // parse is ignored, and no zoom or reload happens.
+                        if (o2.GetType() == typeof(ToolStripMenuItem) && double.TryParse(((ToolStripMenuItem)o2).Text.Replace(StringLookup.GetString(-765986662), string.Empty), out var argValue))
+                        {
+                            ZoomPlot(argValue);
+                            LoadData();
+                        }
+                    };
+                    verticalScalingMenu.DropDownItems.Add(zoomMenu);
+                }
+                if (!matched)
+                {
+                    ToolStripMenuItem item2 = new ToolStripMenuItem(StringLookup.GetString(-765986667) + GetVisibleTimeSpan().ToString() + StringLookup.GetString(-765986651));
+                    item2.Checked = !matched;
+                    item2.Enabled = false;
+                    verticalScalingMenu.DropDownItems.Add(item2);
+                }
+                contextMenu.Items.Add(verticalScalingMenu);
+                ToolStripMenuItem tickMarks = new ToolStripMenuItem(StringLookup.GetString(-765988340));
+                tickMarks.Image = ImageResources.GetBitmap6();
+                ToolStripMenuItem outsideGraphMenu = new ToolStripMenuItem(StringLookup.GetString(-765986639));
+                ToolStripMenuItem onTimeAxisMenu = new ToolStripMenuItem(StringLookup.GetString(-765986472));
+                // The two ways of checking, before and after the handler is attached, leave
+                // exactly one of the two items checked, depending on GetAllowZoom.
+                if (!GetAllowZoom())
+                {
+                    outsideGraphMenu.Checked = true;
+                    onTimeAxisMenu.Checked = false;
+                }
+                outsideGraphMenu.Click += delegate
+                {
+                    SetCompareEnabled(false);
+                };
+                tickMarks.DropDownItems.Add(outsideGraphMenu);
+                if (GetAllowZoom())
+                {
+                    outsideGraphMenu.Checked = false;
+                    onTimeAxisMenu.Checked = true;
+                }
+                onTimeAxisMenu.Click += new EventHandler(OnShowAllClick);
+                tickMarks.DropDownItems.Add(onTimeAxisMenu);
+                contextMenu.Items.Add(tickMarks);
+                ToolStripMenuItem plotLegendMenu = new ToolStripMenuItem(StringLookup.GetString(-765986449));
+                ToolStripMenuItem visibleOnLegendMenu = new ToolStripMenuItem(StringLookup.GetString(-765986444));
+                ToolStripMenuItem showAllOnLeightsMenu = new ToolStripMenuItem(StringLookup.GetString(-765986536));
+                // As with the tick-mark items, exactly one legend item ends up checked, depending
+                // on GetAllowPan.
+                if (!GetAllowPan())
+                {
+                    visibleOnLegendMenu.Checked = true;
+                    showAllOnLeightsMenu.Checked = false;
+                }
+                visibleOnLegendMenu.Click += new EventHandler(OnHideAllClick);
+                plotLegendMenu.DropDownItems.Add(visibleOnLegendMenu);
+                if (GetAllowPan())
+                {
+                    visibleOnLegendMenu.Checked = false;
+                    showAllOnLeightsMenu.Checked = true;
+                }
+                showAllOnLeightsMenu.Click += delegate
+                {
+                    SetAllowPan(true);
+                    LayoutPlotAreas();
+                    LoadData();
+                };
+                plotLegendMenu.DropDownItems.Add(showAllOnLeightsMenu);
+                contextMenu.Items.Add(plotLegendMenu);
+                ToolStripMenuItem primaryYAxisMenu = new ToolStripMenuItem(StringLookup.GetString(-765986513));
+                primaryYAxisMenu.Image = ImageResources.GetBitmap26();
+                ToolStripMenuItem visibleMenu = new ToolStripMenuItem(StringLookup.GetString(-765986512));
+                ToolStripMenuItem badcMenu = new ToolStripMenuItem(StringLookup.GetString(-765986364));
+                // Exactly one of the y-axis items ends up checked, depending on GetShowLabels.
+                if (!GetShowLabels())
+                {
+                    visibleMenu.Checked = true;
+                    badcMenu.Checked = false;
+                }
+                visibleMenu.Click += new EventHandler(OnClearSelectionClick);
+                primaryYAxisMenu.DropDownItems.Add(visibleMenu);
+                if (GetShowLabels())
+                {
+                    visibleMenu.Checked = false;
+                    badcMenu.Checked = true;
+                }
+                badcMenu.Click += delegate
+                {
+                    SetShowLabels(true);
+                };
+                primaryYAxisMenu.DropDownItems.Add(badcMenu);
+                contextMenu.Items.Add(primaryYAxisMenu);
+                if (Log.GetType() == typeof(RealtimeDataPlotLogHandler))
+                {
+                    RealtimeDataPlotLogHandler val4 = Log as RealtimeDataPlotLogHandler;
+                    ToolStripMenuItem memoryBufferSizeMenu = new ToolStripMenuItem(StringLookup.GetString(-765986326));
+                    memoryBufferSizeMenu.Image = ImageResources.GetBitmap87();
+                    // These are the fixed buffer lengths in minutes. The current length is checked
+                    // only if it equals one of them, so any other value leaves no item checked.
+                    int[] array2 = new int[4] { 10, 20, 30, 60 };
+                    foreach (int needele in array2)
+                    {
+                        ToolStripMenuItem memoryBufferTimeMenu = new ToolStripMenuItem(needele.ToString() + StringLookup.GetString(-765986316));
+                        if (val4.MemoryLogDurationMinuites == needele)
+                        {
+                            memoryBufferTimeMenu.Checked = true;
+                        }
+                        // The boxed int in Tag is read back in SetMemoryLogDuration with an
+                        // unboxing cast, so this value must stay an int.
+                        memoryBufferTimeMenu.Tag = needele;
+                        memoryBufferTimeMenu.Click += new EventHandler(SetMemoryLogDuration);
+                        memoryBufferSizeMenu.DropDownItems.Add(memoryBufferTimeMenu);
+                    }
+                    contextMenu.Items.Add(memoryBufferSizeMenu);
+                }
+                if (Log.GetType() == typeof(RealtimeDataPlotLogHandler))
+                {
+                    ToolStripMenuItem mbcMenu = new ToolStripMenuItem(StringLookup.GetString(-765986417));
+                    mbcMenu.Image = ImageResources.GetBitmap20();
+                    mbcMenu.Click += new EventHandler(ClearRealtimeData);
+                    contextMenu.Items.Add(mbcMenu);
+                }
+                if (Log.GetType() == typeof(FilePlotLogHandler))
+                {
+                    FileMenuState val6 = new FileMenuState();
+                    val6.Owner = this;
+                    val6.LogHandler = (FilePlotLogHandler)Log;
+                    // -1 is the "no reference channel" entry and keeps its default caption. The
+                    // other values are channel indices, and any channel that is invalid for this
+                    // log is left out of the menu.
+                    int[] array3 = new int[7] { -1, 124, 69, 215, 216, 217, 260 };
+                    ToolStripMenuItem coMenu = new ToolStripMenuItem(StringLookup.GetString(-765986401));
+                    coMenu.Image = ImageResources.GetBitmap88();
+                    ToolStripMenuItem referenceTimeMenu = new ToolStripMenuItem(StringLookup.GetString(-765986396));
+                    coMenu.DropDownItems.Add(referenceTimeMenu);
+                    for (int k = 0; k < array3.Length; k++)
+                    {
+                        // Each entry gets its own ChannelMenuState holding its RefTime, so each
+                        // click applies the reference channel of that entry.
+                        ChannelMenuState val7 = new ChannelMenuState();
+                        val7.LogHandler = val6;
+                        string text3 = StringLookup.GetString(-765986383);
+                        val7.RefTime = array3[k];
+                        if (val7.RefTime != -1)
+                        {
+                            if (!Log.IsChValid(val7.RefTime))
+                            {
+                                continue;
+                            }
+                            text3 = Log.GetChName(val7.RefTime);
+                        }
+                        ToolStripMenuItem tc = new ToolStripMenuItem(text3);
+                        tc.Click += new EventHandler(val7.OnCompareRequested);
+                        // The entry matching the file log's current reference channel is checked.
+                        // If none match, no entry is checked.
+                        if (val7.RefTime == val7.LogHandler.LogHandler.RefTimeDataItem)
+                        {
+                            tc.Checked = true;
+                        }
+                        referenceTimeMenu.DropDownItems.Add(tc);
+                    }
+                    ToolStripMenuItem ctm = new ToolStripMenuItem(StringLookup.GetString(-765986209));
+                    ctm.Click += new EventHandler(val6.OnPlotWindowShown);
+                    coMenu.DropDownItems.Add(ctm);
+                    ToolStripMenuItem cat = new ToolStripMenuItem(StringLookup.GetString(-765986192));
+                    cat.Click += new EventHandler(val6.OnPlotWindowHidden);
+                    coMenu.DropDownItems.Add(cat);
+                    contextMenu.Items.Add(coMenu);
+                }
+                ToolStripMenuItem timeAxisMenu = new ToolStripMenuItem(StringLookup.GetString(-765986262));
+                timeAxisMenu.Image = ImageResources.GetBitmap23();
+                timeAxisMenu.Click += delegate
+                {
+                    FollowLatest = !FollowLatest;
+                    LayoutPlotAreas();
+                    LoadData();
+                };
+                ToolStripMenuItem autoMenu = new ToolStripMenuItem(StringLookup.GetString(-765986255));
+                ToolStripMenuItem manuelMenu = new ToolStripMenuItem(StringLookup.GetString(-765986108));
+                // The auto and manual checks depend on both GetShowLabels and FollowLatest. When
+                // labels are shown, the checks follow FollowLatest directly; when they are hidden,
+                // the checks are reversed.
+                if (!GetShowLabels())
+                {
+                    autoMenu.Checked = !FollowLatest;
+                    manuelMenu.Checked = FollowLatest;
+                }
+                autoMenu.Click += delegate
+                {
+                    FollowLatest = true;
+                    LayoutPlotAreas();
+                    LoadData();
+                    SaveOptions();
+                };
+                timeAxisMenu.DropDownItems.Add(autoMenu);
+                if (GetShowLabels())
+                {
+                    autoMenu.Checked = FollowLatest;
+                    manuelMenu.Checked = !FollowLatest;
+                }
+                manuelMenu.Click += new EventHandler(OnDiscardClick);
+                timeAxisMenu.DropDownItems.Add(manuelMenu);
+                contextMenu.Items.Add(timeAxisMenu);
+                ToolStripMenuItem settingsMenu = new ToolStripMenuItem(StringLookup.GetString(-765986095));
+                settingsMenu.Image = ImageResources.GetBitmap1();
+                settingsMenu.Click += new EventHandler(AddPlotArea2);
+                contextMenu.Items.Add(settingsMenu);
+                ToolStripMenuItem clearMenu = new ToolStripMenuItem(StringLookup.GetString(-765986075));
+                clearMenu.Image = ImageResources.GetBitmap21();
+                clearMenu.Click += new EventHandler(RemovePlotArea);
+                contextMenu.Items.Add(clearMenu);
+                ToolStripMenuItem reloadMenu = new ToolStripMenuItem(StringLookup.GetString(-765986164));
+                reloadMenu.Image = ImageResources.GetBitmap73();
+                reloadMenu.Click += new EventHandler(OnReloadClick);
+                contextMenu.Items.Add(reloadMenu);
+                if (Log.GetType() == typeof(FilePlotLogHandler))
+                {
+                    ToolStripMenuItem openFileMenu = new ToolStripMenuItem(StringLookup.GetString(-765986141));
+                    openFileMenu.Image = ImageResources.GetBitmap12();
+                    openFileMenu.Click += new EventHandler(OpenLogFileAsync);
+                    contextMenu.Items.Add(openFileMenu);
+                }
+                if (CompareLog != null)
+                {
+                    ToolStripMenuItem clearFileMenu = new ToolStripMenuItem(StringLookup.GetString(-765985960));
+                    clearFileMenu.Image = ImageResources.GetBitmap55();
+                    clearFileMenu.Click += new EventHandler(ClearLoadedFile);
+                    contextMenu.Items.Add(clearFileMenu);
+                }
+                if (Log.GetType() == typeof(FilePlotLogHandler))
+                {
+                    TopMostMenuState val9 = new TopMostMenuState();
+                    // This needs the control to be hosted in a form. Parent and the form it
+                    // returns are dereferenced here and in the handler.
+                    val9.Host = Parent.FindForm();
+                    ToolStripMenuItem onTopMenu = new ToolStripMenuItem(StringLookup.GetString(-765985951));
+                    onTopMenu.Image = ImageResources.GetBitmap71();
+                    onTopMenu.Click += new EventHandler(val9.OnToggleTopMost);
+                    onTopMenu.Checked = val9.Host.TopMost;
+                    contextMenu.Items.Add(onTopMenu);
+                }
+                // e.X and e.Y are control-relative, so the menu opens at the click point.
+                contextMenu.Show(this, new Point(e.X, e.Y));
+            }
+        }
+    }
+
+    private void SetCompareEnabled(bool e)
+    {
+        SetAllowZoom(e);
+        LoadData();
+    }
+
+    private void OnDropDownClick(object e, EventArgs p)
+    {
+    }
+
+    /// <summary>
+    /// The order is: reset the reference frame, reload the plot, then rebuild the compare data from
+    /// the new reference.
+    /// </summary>
+    private void ClearReferenceTime(FilePlotLogHandler e)
+    {
+        e.RefTimeFrameNr = 0;
+        LoadData();
+        e.AddCompareDataToLog();
+    }
+
+    private void SetReferenceTime(FilePlotLogHandler e)
+    {
+        // Uses the current cursor index as the reference frame, then follows the same
+        // reload-then-compare order as ClearReferenceTime.
+        e.RefTimeFrameNr = GetCurrentIndex();
+        LoadData();
+        e.AddCompareDataToLog();
+    }
+
+    private void SetReferenceToCurrentPage(object e, EventArgs p)
+    {
+        RangeStart = currentPageIndex;
+        LoadData();
+    }
+
+    private void SetMemoryLogDuration(object e, EventArgs p)
+    {
+        if (e.GetType() == typeof(ToolStripMenuItem))
+        {
+            RealtimeDataPlotLogHandler rt = Log as RealtimeDataPlotLogHandler;
+            ToolStripMenuItem obj = (ToolStripMenuItem)e;
+            // Tag is unboxed straight to int. Any other Tag type would throw here.
+            int ts2 = (int)obj.Tag;
+            rt.MemoryLogDurationMinuites = ts2;
+        }
+    }
+
+    private void ClearRealtimeData(object e, EventArgs p)
+    {
+        if (e.GetType() == typeof(ToolStripMenuItem))
+        {
+            ((RealtimeDataPlotLogHandler)Log).ClearAllData();
+            LoadData();
+        }
+    }
+
+    private void AddNewPage(object e, EventArgs p)
+    {
+        TextInputDialog dialog = new TextInputDialog();
+        dialog.Text = StringLookup.GetString(-765987257);
+        if (DialogShadowHelper.ShowShadowedDialog(dialog, null, 15, 0.5, 2, null, true) == DialogResult.OK)
+        {
+            // Takes a snapshot of the data indexes plotted in the clicked area and stores it as a
+            // new group. Labels and AreaDataIndexes are appended together, so their positions stay
+            // aligned.
+            List<int> indexes = new List<int>();
+            foreach (GraphSeries series in PlotSeries)
+            {
+                if (series.Settings.PlotArea == deletedPlotArea)
+                {
+                    indexes.Add(series.Settings.DataIndex);
+                }
+            }
+            AreaDataIndexes.Add(indexes);
+            Labels.Add(dialog.GetText());
+        }
+    }
+
+    private void AddChannelsFromPage(object e, EventArgs p)
+    {
+        // Uses the group stored for the clicked item's label. An unknown label gives an empty
+        // list, so only the reload happens.
+        foreach (int tagData in GetPageDataIndexes(e))
+        {
+            PlotSeries.Add(new GraphSeries(tagData, deletedPlotArea, Log, ColorPalette));
+        }
+        LoadData();
+    }
+
+    private void RemoveChannelsFromPlot(object e, EventArgs p)
+    {
+        // The loop runs backwards so that removing an element does not skip the one after it.
+        for (int i = PlotSeries.Count - 1; i >= 0; i--)
+        {
+            if (PlotSeries[i].Settings.PlotArea == deletedPlotArea)
+            {
+                PlotSeries.Remove(PlotSeries[i]);
+            }
+        }
+        // Replacing means clearing the target area first and then adding the group's channels to
+        // it.
+        AddChannelsFromPage(e, p);
+    }
+
+    private void AddPlotArea(object e, EventArgs p)
+    {
+        // The new area is appended at the end and becomes the target, so the group's channels go
+        // into it.
+        int num = GetPlotAreaCount();
+        SetPlotAreaCount(num + 1);
+        LayoutPlotAreas();
+        deletedPlotArea = GetPlotAreaCount() - 1;
+        AddChannelsFromPage(e, p);
+    }
+
+    /// <summary>
+    /// Returns the stored list itself, not a copy. If the same label appears more than once, the
+    /// first match wins. A sender that is not a menu item, or an unmatched label, gives a new empty
+    /// list.
+    /// </summary>
+    private List<int> GetPageDataIndexes(object e)
+    {
+        if (e.GetType() == typeof(ToolStripMenuItem))
+        {
+            string text3 = ((ToolStripMenuItem)e).Tag as string;
+            for (int i = 0; i < Labels.Count; i++)
+            {
+                if (Labels[i] == text3)
+                {
+                    return AreaDataIndexes[i];
+                }
+            }
+        }
+        return new List<int>();
+    }
+
+    /// <summary>
+    /// Removes only the first match, and removes it from both lists together so that Labels and
+    /// AreaDataIndexes stay index-aligned.
+    /// </summary>
+    private void RemovePage(object e, EventArgs p)
+    {
+        if (e.GetType() == typeof(ToolStripMenuItem))
+        {
+            string item = ((ToolStripMenuItem)e).Tag as string;
+            for (int i = 0; i < Labels.Count; i++)
+            {
+                if (Labels[i] == item)
+                {
+                    Labels.RemoveAt(i);
+                    AreaDataIndexes.RemoveAt(i);
+                    break;
+                }
+            }
+        }
+    }
+
+    private void EditChannelOrder(object e, EventArgs p)
+    {
+        GraphSettingsForm val2 = new GraphSettingsForm();
+        // The dialog edits copies of the series, so cancelling leaves PlotSeries unchanged.
+        List<GraphSeries> list = new List<GraphSeries>();
+        foreach (GraphSeries item in PlotSeries)
+        {
+            list.Add(new GraphSeries(item));
+        }
+        List<GraphSeries> list2 = list;
+        // Sort positions are assigned only when no series has one yet. They are numbered 0, 1, 2
+        // and so on within each plot area, in the current order; for example, areas 0,0,1 get
+        // positions 0,1,0.
+        if (list2.All((GraphSeries vc) => vc.Settings.SortIndex == -1))
+        {
+            IGrouping<int, GraphSeries>[] source = list.GroupBy((GraphSeries vc) => vc.Settings.PlotArea).ToArray();
+            foreach (IGrouping<int, GraphSeries> item2 in source)
+            {
+                int num = 0;
+                foreach (GraphSeries item3 in item2)
+                {
+                    item3.Settings.SortIndex = num;
+                    num++;
+                }
+            }
+        }
+        val2.Plots = list;
+        val2.DataContext = Log;
+        val2.PendingIndex = HighlightChannel;
+        val2.PlotAreaCount = GetPlotAreaCount();
+        val2.PlotColors = ColorPalette;
+        if (DialogShadowHelper.ShowShadowedDialog(val2, null, 15, 0.5, 2, null, true) == DialogResult.OK)
+        {
+            // OrderBy is a stable sort, so series with equal positions, such as the first series
+            // in each area, keep their relative order.
+            PlotSeries = list.OrderBy((GraphSeries v) => v.Settings.SortIndex).ToList();
+            foreach (GraphSeries item4 in PlotSeries)
+            {
+                SettingsForm2.savedGraphSetup.PutSetup(item4.Settings);
+            }
+            // Only realtime logs persist the pages here. File logs are marked as resized instead.
+            if (Log is RealtimeDataPlotLogHandler)
+            {
+                pageManager.SaveAll();
+            }
+            LayoutPlotAreas();
+            RequestRepaint();
+            if (Log is FilePlotLogHandler)
+            {
+                IsResized = true;
+            }
+        }
+    }
+
+    private void ApplyPageSetup(object e, EventArgs p)
+    {
+        if (ChannelSelectForm.ShowChannelDialog(PlotSeries, deletedPlotArea, Log, ColorPalette) == DialogResult.OK)
+        {
+            if (Log is RealtimeDataPlotLogHandler)
+            {
+                // For realtime logs, the active page's channel list is rebuilt from the current
+                // series, so the page keeps what was just chosen.
+                GetPageSetup().RawChannels.Clear();
+                foreach (GraphSeries obj in PlotSeries)
+                {
+                    GetPageSetup().RawChannels.Add(new LogPlotSeriesDTO(obj.Settings.DataIndex, obj.Settings.PlotArea));
+                }
+            }
+            LoadData();
+            LayoutPlotAreas();
+        }
+    }
+
+    /// <summary>
+    /// Sets the range back to 0 and 0. Because RangeEnd is no longer positive, the range-dependent
+    /// menu items are hidden until a new range end is set.
+    /// </summary>
+    private void ResetPlotState(object e, EventArgs p)
+    {
+        cursorVisible = false;
+        RangeStart = 0;
+        RangeEnd = 0;
+        RequestRepaint();
+    }
+}

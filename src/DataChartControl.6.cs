@@ -1,0 +1,505 @@
+using FenleLin.Controls;
+using FenleLin.Dialogs;
+using FenleLin.ECUCom;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+
+#nullable disable
+public sealed partial class DataChartControl : UserControl
+{
+  private void ApplyCalibrationTable(object e, EventArgs p)
+  {
+    string channelname;
+    int key;
+    bool flag = false;
+    List<double> inputData = new List<double>();
+    List<double> inputData2 = new List<double>();
+    double num = 0.0;
+    // A setting value of 1 selects channel 253 and its table; any other value selects channel 255.
+    if (EcuSettings[StringLookup.GetString(-765986037)].ValueIntNoScaleNativeUnit == 1)
+      flag = true;
+    if (flag)
+    {
+      if (!Log.IsChValid(253))
+      {
+        MessageBoxHelper.ShowMessage(StringLookup.GetString(-765986008), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty);
+        return;
+      }
+    }
+    else if (!Log.IsChValid(255))
+    {
+      MessageBoxHelper.ShowMessage(StringLookup.GetString(-765985809), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty);
+      return;
+    }
+    // Samples are taken from RangeStart up to but not including RangeEnd; an empty range leaves
+    // both lists empty before interpolation.
+    for (int index = RangeStart; index < RangeEnd; ++index)
+    {
+      // Without channel 260 the x values are synthesized as 0.00, 0.01, 0.02 and so on, one step
+      // per sample, so three samples give 0.00, 0.01 and 0.02.
+      if (Log.IsChValid(260))
+        inputData.Add(Log.GetDataValue(260, index));
+      else
+      {
+        inputData.Add(num);
+        num += 0.01;
+      }
+      // inputData2 is filled in step with inputData, so both lists always have one entry per
+      // sample index.
+      if (flag)
+        inputData2.Add(Log.GetDataValue(253, index));
+      else
+        inputData2.Add(Log.GetDataValue(255, index));
+    }
+    channelname = StringLookup.GetString(-765985862);
+    if (flag)
+      channelname = StringLookup.GetString(-765985703);
+    // The table is filled only when its axis is bound to channel 260, the same channel used for
+    // the x values above.
+    if (EcuSettings[channelname].DynamicTable.ecw().tep() != 260)
+    {
+      MessageBoxHelper.ShowMessage(StringLookup.GetString(-765985668), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty);
+    }
+    else
+    {
+      // Each axis breakpoint is looked up in the logged x/y pairs, and the result is written to
+      // column 0 of the first table in edt().
+      for (key = 0; key < EcuSettings[channelname].DynamicTable.ecw().ten(); ++key)
+      {
+        double num1 = GraphicsHelpers.InterpolateTable(EcuSettings[channelname].DynamicTable.ecw()[key], inputData.ToArray(), inputData2.ToArray());
+        EcuSettings[channelname].DynamicTable.edt()[0][key, 0] = num1;
+      }
+      // Raised once, after every cell has been written, not after each cell.
+      EcuSettings[channelname].SendLoadedEvent();
+    }
+  }
+
+  private void CollectChannelValues(object e, EventArgs p)
+  {
+    // Cleared first so that channels from an earlier call are not kept; the ContainsKey check
+    // below also skips a channel listed twice.
+    DataApi.SampleSeries.Clear();
+    foreach (int allChannel in Log.GetAllChannels())
+    {
+      List<double> doubleList = new List<double>();
+      for (int type = RangeStart; type < RangeEnd; ++type)
+        doubleList.Add(Log.GetDataValue(allChannel, type));
+      if (!DataApi.SampleSeries.ContainsKey(allChannel))
+        DataApi.SampleSeries.Add(allChannel, doubleList);
+    }
+    DataApi.RestoreState();
+  }
+
+  private void AddPlotArea2(object e, EventArgs p)
+  {
+    // The count is raised before the layout is rebuilt and the data reloaded, so both see the new
+    // area.
+    int plots = GetPlotAreaCount();
+    SetPlotAreaCount(plots + 1);
+    LayoutPlotAreas();
+    LoadData();
+  }
+
+  private void RemovePlotArea(object e, EventArgs p)
+  {
+    // The last remaining plot area is never removed.
+    if (GetPlotAreaCount() == 1)
+      return;
+    // Walks backwards so that removing an entry does not shift the indices still to be visited.
+    for (int index = PlotSeries.Count - 1; index >= 0; --index)
+    {
+      // Series in the removed area are dropped; series in higher areas move down one so the area
+      // numbers stay contiguous after the count shrinks.
+      if (PlotSeries[index].Settings.PlotArea == deletedPlotArea)
+        PlotSeries.Remove(PlotSeries[index]);
+      else if (PlotSeries[index].Settings.PlotArea > deletedPlotArea)
+      {
+        // The area number is changed on the settings object the series holds, so the series keeps
+        // its place in PlotSeries.
+        LogPlotControl.SavedGraphSettings settings = PlotSeries[index].Settings;
+        int plotArea = settings.PlotArea;
+        settings.PlotArea = plotArea - 1;
+      }
+    }
+    int plots1 = GetPlotAreaCount();
+    SetPlotAreaCount(plots1 - 1);
+    LayoutPlotAreas();
+    LoadData();
+  }
+
+  private void ExportRealtimeLog(object e, EventArgs p)
+  {
+    DataLogger2 logger = new DataLogger2();
+    List<int> dataIndices = Log.GetAllChannels();
+    ECURealtimeDataHandler rtDataHandler = Log.RtDataHandler;
+    ECUSettingsHandler settings = this.EcuSettings;
+    double loggingRate = Log.LoggingRate;
+    DateTimeOffset utcNow = DateTimeOffset.UtcNow;
+    // Writing stops if the dialog returns false; otherwise every row of Log is written before the
+    // logger is closed.
+    if (!logger.StartLoggingWithDialog(rtDataHandler, settings, dataIndices, loggingRate, (ulong) utcNow.ToUnixTimeSeconds(), false))
+      return;
+    logger.WriteAllRows(Log);
+    logger.Close();
+  }
+
+  private Task RefreshAsync(object e, EventArgs p)
+  {
+    AwaitDataStateMachine stateMachine = new AwaitDataStateMachine();
+    // Starts the state machine at the initial state -1; the returned Task finishes when the state
+    // machine does.
+    stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+    stateMachine.Owner = this;
+    stateMachine.State = -1;
+    stateMachine.Builder.Start<AwaitDataStateMachine>(ref stateMachine);
+    return stateMachine.Builder.Task;
+  }
+
+  private Task LoadRangeAsync(int e, int p)
+  {
+    StartLogOrPlotStateMachine stateMachine = new StartLogOrPlotStateMachine();
+    stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+    stateMachine.Owner = this;
+    stateMachine.StartIndex = e;
+    stateMachine.EndIndex = p;
+    stateMachine.State = -1;
+    stateMachine.Builder.Start<StartLogOrPlotStateMachine>(ref stateMachine);
+    return stateMachine.Builder.Task;
+  }
+
+  private Task ReloadAsync(object e, EventArgs p)
+  {
+    StartLoggingStateMachine stateMachine = new StartLoggingStateMachine();
+    stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+    stateMachine.Owner = this;
+    stateMachine.State = -1;
+    stateMachine.Builder.Start<StartLoggingStateMachine>(ref stateMachine);
+    return stateMachine.Builder.Task;
+  }
+
+  private Task SaveAsync(object e, EventArgs p)
+  {
+    RefreshAsyncStateMachine stateMachine = new RefreshAsyncStateMachine();
+    stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+    stateMachine.Owner = this;
+    stateMachine.State = -1;
+    stateMachine.Builder.Start<RefreshAsyncStateMachine>(ref stateMachine);
+    return stateMachine.Builder.Task;
+  }
+
+  private void OpenInLogViewer(object e, EventArgs p)
+  {
+    // The file goes in the temp folder, with a timestamp in its name so repeated exports get
+    // different names.
+    string filePath = Path.GetTempPath() + StringLookup.GetString(-765985580) + DataLogger2.FormatTimestamp(-1) + StringLookup.GetString(-765985556);
+    DataLogger2 logger = new DataLogger2();
+    string file = filePath;
+    List<int> index = Log.RtDataHandler.GetAllItemsIndexList();
+    ECURealtimeDataHandler rtDataHandler = Log.RtDataHandler;
+    ECUSettingsHandler settings = this.EcuSettings;
+    double loggingRate = Log.LoggingRate;
+    DateTimeOffset utcNow = DateTimeOffset.UtcNow;
+    if (!logger.StartTextLogging(file, index, rtDataHandler, settings, loggingRate, (ulong) utcNow.ToUnixTimeSeconds()))
+      return;
+    // Only the visible range is written, unlike ExportRealtimeLog, which writes every row.
+    logger.WriteRows(Log, RangeStart, RangeEnd);
+    logger.Close();
+    // The exact type is compared, so a form derived from SettingsForm2 does not open the file.
+    if (this.ParentForm.GetType() != typeof (SettingsForm2))
+      return;
+    (this.ParentForm as SettingsForm2).LoadFileAsync(filePath, false);
+  }
+
+  private async void OpenLogFileAsync(object e, EventArgs p)
+  {
+    string filePath;
+    bool state;
+    if (!DataLogger2.ShowOpenDialog(out filePath, out state))
+      return;
+    // The comparison log borrows the realtime handler and value groups from the current log, so
+    // its channels match the channels of the log on screen.
+    FilePlotLogHandler fileLog = this.Log as FilePlotLogHandler;
+    if (filePath == string.Empty)
+      return;
+    this.CompareLog = new FilePlotLogHandler(fileLog.RtDataHandler, filePath);
+    this.CompareLog.AddValueGroup(fileLog.RtDataHandler.EGTGroupList);
+    this.CompareLog.AddValueGroup(fileLog.RtDataHandler.SpeedGroupList);
+    this.CompareLog.AddValueGroup(fileLog.RtDataHandler.LambdaGroupList);
+    this.CompareLog.AddValueGroup(fileLog.RtDataHandler.BoostGroupList);
+    this.CompareLog.AddValueGroup(fileLog.RtDataHandler.KnockGroupList);
+    this.CompareLog.AddValueGroup(fileLog.RtDataHandler.TPS1GroupList);
+    this.CompareLog.AddValueGroup(fileLog.RtDataHandler.TPS2GroupList);
+    // Channels 219 to 221 are fixed to the range -1 to 1 in the comparison log.
+    this.CompareLog.SetChMaxValue(219, 1.0);
+    this.CompareLog.SetChMaxValue(220, 1.0);
+    this.CompareLog.SetChMaxValue(221, 1.0);
+    this.CompareLog.SetChMinValue(219, -1.0);
+    this.CompareLog.SetChMinValue(220, -1.0);
+    this.CompareLog.SetChMinValue(221, -1.0);
+    if (!await this.CompareLog.LoadFileAsync(state, CancellationToken.None))
+    {
+      MessageBoxHelper.ShowMessage(StringLookup.GetString(-765987824) + Environment.NewLine + StringLookup.GetString(-765987778), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty);
+      return;
+    }
+    // CompareOffset is the time of the comparison log's reference frame minus the time of the
+    // current log's reference frame. For example, 12.5 s minus 10.0 s gives 2.5 s.
+    this.CompareOffset = this.CompareLog.GetAccumulatedTime(this.CompareLog.RefTimeFrameNr) - fileLog.GetAccumulatedTime(fileLog.RefTimeFrameNr);
+    this.LayoutPlotAreas();
+    this.LoadData();
+    // Description is set only after a successful load, so a failed load leaves the previous text.
+    this.Description = filePath;
+  }
+
+  private void ClearLoadedFile(object e, EventArgs p)
+  {
+    // Dropping the comparison log and then reloading removes its traces from every plot area.
+    this.CompareLog = (FilePlotLogHandler) null;
+    this.Description = string.Empty;
+    this.LayoutPlotAreas();
+    this.LoadData();
+  }
+
+  private void ZoomPlot(double e)
+  {
+    // The current index is read before the scale changes, and scrolling back to it afterwards
+    // keeps the view on the same sample.
+    int num = this.GetCurrentIndex();
+    // e is the number of seconds to show across the plot width. For example, 800 px over 4 s gives
+    // 200 px per second.
+    this.SetPixelsPerSecond((double) this.plotBounds.Width / e);
+    this.ScrollToIndex(num);
+  }
+
+  private int FindPlotAreaAt(Point e)
+  {
+    // Returns -1 when the point is in no plot area; where areas overlap, the first one in the list
+    // wins.
+    int num1 = -1;
+    int num2 = 0;
+    foreach (Rectangle rectangle in this.plotAreaBounds)
+    {
+      if (rectangle.Contains(e))
+      {
+        num1 = num2;
+        break;
+      }
+      ++num2;
+    }
+    return num1;
+  }
+
+  protected override void Dispose(bool e)
+  {
+    if (e && this.components != null)
+      this.components.Dispose();
+    base.Dispose(e);
+  }
+
+  private void InitializeComponent()
+  {
+    this.SuspendLayout();
+    this.AutoScaleDimensions = new SizeF(96f, 96f);
+    this.AutoScaleMode = AutoScaleMode.Dpi;
+    this.Name = StringLookup.GetString(-765985549);
+    this.ResumeLayout(false);
+  }
+
+  /// <summary>
+  /// A series counts as selected only when it shows the highlighted channel and is also visible.
+  /// </summary>
+  private bool IsSelectedGraph(GraphSeries e) => e.Settings.DataIndex == this.HighlightChannel && e.IsVisible();
+
+  private void OnGraphChangedAsync(object e, EventArgs p)
+  {
+    HandleEventStateMachine stateMachine = new HandleEventStateMachine();
+    // Uses the void builder, so the caller gets no task to await.
+    stateMachine.Builder = AsyncVoidMethodBuilder.Create();
+    stateMachine.Owner = this;
+    stateMachine.Sender = e;
+    stateMachine.Args = p;
+    stateMachine.State = -1;
+    stateMachine.Builder.Start<HandleEventStateMachine>(ref stateMachine);
+  }
+
+  private void OnShowAllClick(object e, EventArgs p) => this.SetCompareEnabled(true);
+
+  private void OnHideAllClick(object e, EventArgs p)
+  {
+    this.SetAllowPan(false);
+    this.LayoutPlotAreas();
+    this.LoadData();
+  }
+
+  private void OnClearSelectionClick(object e, EventArgs p) => this.SetShowLabels(false);
+
+  private void OnDiscardClick(object e, EventArgs p)
+  {
+    this.FollowLatest = false;
+    this.LayoutPlotAreas();
+    this.LoadData();
+    // Options are saved only after the view has been rebuilt with FollowLatest turned off.
+    this.SaveOptions();
+  }
+
+  private void OnReloadClick(object e, EventArgs p)
+  {
+    EventStateMachine stateMachine = new EventStateMachine();
+    stateMachine.Builder = AsyncVoidMethodBuilder.Create();
+    stateMachine.Owner = this;
+    stateMachine.Sender = e;
+    stateMachine.Args = p;
+    stateMachine.State = -1;
+    stateMachine.Builder.Start<EventStateMachine>(ref stateMachine);
+  }
+
+  private sealed class IndexCounter
+  {
+    public int TargetPlotArea;
+
+    internal bool MatchesTargetPlotArea(GraphSeries e) => e.Settings.PlotArea == this.TargetPlotArea;
+  }
+
+  private sealed class SetupIdMatcher
+  {
+    public int TargetSetupId;
+
+    internal bool MatchesSetupId(LogPageGraphSetup e) => e.Id == this.TargetSetupId;
+  }
+
+  private sealed class SetupIdFinder
+  {
+    public int TargetSetupIdAlt;
+
+    internal bool MatchesTargetSetupId(LogPageGraphSetup e) => e.Id == this.TargetSetupIdAlt;
+  }
+
+  private sealed class LogLayerIterator
+  {
+    public int FilterPlotArea;
+    public Func<GraphSeries, bool> PlotAreaPredicate;
+
+    internal bool MatchesPlotAreaPredicate(GraphSeries e) => e.Settings.PlotArea == this.FilterPlotArea;
+  }
+
+  [Serializable]
+  private sealed class DelegateCache
+  {
+    public static readonly DataChartControl.DelegateCache Instance = new DataChartControl.DelegateCache();
+    public static Func<Rectangle, int> RectTopSelector;
+    public static Func<LogPageGraphSetup, bool> SetupPredicate;
+    public static Func<LogPageGraphSetup, int> SetupIdSelector;
+    public static Func<LogPageGraphSetup, int> SetupOrderSelector;
+    public static Func<GraphSeries, bool> GraphPredicate;
+    public static Func<GraphSeries, int> GraphPlotAreaSelector;
+    public static Func<GraphSeries, int> GraphSortSelector;
+
+    internal int GetRectTop(Rectangle e) => e.Y;
+
+    internal int GetSetupId(LogPageGraphSetup e) => e.Id;
+
+    internal int GetPlotArea(GraphSeries e) => e.Settings.PlotArea;
+
+    internal int GetSortIndex(GraphSeries e) => e.Settings.SortIndex;
+  }
+
+  private sealed class ShareAllocator
+  {
+    public double[] Values;
+
+    internal double GetValueAt(int e) => this.Values[e];
+  }
+
+  private sealed class DataIndexFilter
+  {
+    public ChannelMetadata Channel;
+
+    /// <summary>
+    /// A series matches only when both its plot area and its data index agree with the channel.
+    /// </summary>
+    internal bool MatchesChannelIndex(GraphSeries e) => e.Settings.PlotArea == this.Channel.etw && e.Settings.DataIndex == this.Channel.etu;
+  }
+
+  private sealed class LogRunContext
+  {
+    public AppForm Dialog;
+    public CancellationToken Cancellation;
+    public DataChartControl.LogRequestState Context;
+
+    internal void ApplyTitle(object e, string p) => this.Dialog.AppendLog(p);
+
+    internal void ApplyLogIndex(object e, int p) => this.Dialog.SetProgressValue(p);
+
+    internal void CloseDialog(object e, EventArgs p) => this.Dialog.Close();
+
+    /// <summary>
+    /// async void: an exception from WriteSamplesAsync cannot be awaited by the event's caller.
+    /// </summary>
+    internal async void OnCloseAsync(object e, EventArgs p)
+    {
+      await this.Context.Logger.WriteSamplesAsync(this.Context.Owner.Log, this.Context.StartIndex, this.Context.EndIndex, this.Cancellation);
+    }
+  }
+
+  private sealed class GraphRangeFilter
+  {
+    public DataChartControl.GraphSeriesList.GraphSeries RangeInfo;
+    public DataChartControl.GraphSeriesFilter TargetInfo;
+
+    internal bool MatchesRange(GraphSeries e) => e.Settings.DataIndex == this.RangeInfo.PageId && e.Settings.PlotArea == this.TargetInfo.SetupContext.Index;
+  }
+
+  private sealed class ClickState
+  {
+    public Point Point;
+
+    internal bool ContainsPoint(GraphSeries e) => e.GetPlotBounds().Contains(this.Point);
+  }
+
+  private sealed class ChannelEventHandlers
+  {
+    public DataLogger2 Log;
+    public DataChartControl Owner;
+    public AppForm Dialog;
+    public CancellationToken Cancellation;
+
+    internal void ApplyLogTitle(object e, string p) => this.Dialog.AppendLog(p);
+
+    internal void ApplyChannelIndex(object e, int p) => this.Dialog.SetProgressValue(p);
+
+    internal void CloseLogDialog(object e, EventArgs p) => this.Dialog.EnableStartButton();
+
+    /// <summary>
+    /// async void: an exception from WriteAllRowsAsync cannot be awaited by the event's caller.
+    /// </summary>
+    internal async void OnApplyAsync(object e, EventArgs p)
+    {
+      await this.Log.WriteAllRowsAsync(this.Owner.Log, this.Cancellation);
+    }
+  }
+
+  private sealed class LayerIterator
+  {
+    public int TargetPlotArea;
+    public Func<GraphSeries, bool> Predicate;
+
+    internal bool MatchesPlotAreaIndex(GraphSeries e) => e.Settings.PlotArea == this.TargetPlotArea;
+  }
+
+  [StructLayout(LayoutKind.Auto)]
+  private partial struct StartLoggingStateMachine : IAsyncStateMachine
+  {
+    public int State;
+    public AsyncTaskMethodBuilder Builder;
+    public DataChartControl Owner;
+    private TaskAwaiter awaiter;
+  }
+}

@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using FenleLin.ECUCom.ECUConnection;
+
+/// <summary>
+/// USB serial link to the controller; only the first port whose name matches the lookup prefix is
+/// used.
+/// </summary>
+public sealed class EcuConnectionService : ConnectionBase
+{
+    private SerialDriver device;
+    private SerialDriver.DriverStatus status;
+    private string portName;
+
+    public EcuConnectionService()
+    {
+        this.device = new SerialDriver();
+    }
+
+    public ConnectionKind ConnectionMode()
+    {
+        return ConnectionKind.Usb;
+    }
+
+    /// <summary>
+    /// Gets the available connections to the ECU.
+    /// </summary>
+    /// <returns></returns>
+    public static async Task<List<ItemDescriptor>> ListDevicesAsync(IProgress<ItemDescriptor> progress, CancellationToken cancellationToken)
+    {
+        // Returns an empty list, never null, when the driver fails, reports no ports or no name
+        // matches.
+        List<ItemDescriptor> devices = new List<ItemDescriptor>();
+        SerialDriver driver = new SerialDriver();
+        uint numPorts = 0;
+        if (driver.NumOpenPorts(ref numPorts) == SerialDriver.DriverStatus.OK)
+        {
+            if (numPorts > 0)
+            {
+                var portList = new SerialDriver.PortInfo[numPorts];
+                if (driver.OpenPortList(portList) == SerialDriver.DriverStatus.OK)
+                {
+                    for (uint i = 0; i < numPorts; i++)
+                    {
+                        // Entries can be null after OpenPortList, so each entry and its name are
+                        // checked before the prefix test.
+                        if (portList[i] != null)
+                        {
+                            if (portList[i].PortName != null)
+                            {
+                                if (portList[i].PortName.ToString().StartsWith(StringLookup.GetString(-766085398)))
+                                {
+                                    devices.Add(new ListItem(portList[i].PortName.ToString()));
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        return devices;
+    }
+
+    public string GetPortName()
+    {
+        return this.portName;
+    }
+
+    public void SetPortName(string value)
+    {
+        portName = value;
+    }
+
+    /// <summary>
+    /// Fixed order: close any open port, count ports, fetch the list, pick the first matching name,
+    /// open it, then apply baud, frame, timeouts and buffering. Each failing step returns at once
+    /// without closing a port it already opened.
+    /// </summary>
+    public EcuResult Connect(ItemDescriptor deviceInfo)
+    {
+        uint numPorts = 0;
+        status = SerialDriver.DriverStatus.OK;
+        // Closes a previous session first; its ERROR_PORTNOTOPEN result when nothing is open is
+        // ignored on purpose.
+        Disconnect();
+        status = device.NumOpenPorts(ref numPorts);
+        if (status != SerialDriver.DriverStatus.OK)
+        {
+            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+        }
+
+        if (numPorts == 0)
+        {
+            return EcuResult.ERROR_CONNECT_NOTARGET;
+        }
+
+        SerialDriver.PortInfo[] portList = new SerialDriver.PortInfo[numPorts];
+        status = device.OpenPortList(portList);
+        if (status != SerialDriver.DriverStatus.OK)
+        {
+            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+        }
+
+        int fenleLinPortIndex = -1;
+        if (portList != null)
+        {
+            for (int i = 0; i < numPorts; i++)
+            {
+                // Unlike ListDevicesAsync, PortName is not null-checked here, so a named entry is
+                // required before the prefix test.
+                if (portList[i] != null && portList[i].PortName.ToString().StartsWith(StringLookup.GetString(-766085398)))
+                {
+                    fenleLinPortIndex = i;
+
+                    break;
+                }
+            }
+        }
+
+        if (fenleLinPortIndex == -1)
+        {
+            return EcuResult.ERROR_CONNECT_NOTARGET;
+        }
+
+        status = device.OpenSetPort(portList[fenleLinPortIndex].PortName);
+        if (status != SerialDriver.DriverStatus.OK)
+        {
+            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+        }
+
+        // Speed, 8-bit frame and 300 ms read/write timeouts must match the controller side; a read
+        // that gets nothing ends after the timeout.
+        status = device.SetBaudRate(921600);
+        if (status != SerialDriver.DriverStatus.OK)
+        {
+            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+        }
+
+        status = device.SetFrame(8, 0, 0);
+        if (status != SerialDriver.DriverStatus.OK)
+        {
+            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+        }
+
+        status = device.SetTimeouts(300, 300);
+        if (status != SerialDriver.DriverStatus.OK)
+        {
+            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+        }
+
+        status = device.UseBuffering(4);
+        if (status != SerialDriver.DriverStatus.OK)
+        {
+            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+        }
+
+        try
+        {
+            SetPortName(portList[fenleLinPortIndex].PortName);
+
+        }
+        catch (Exception)
+        {
+            // If storing the name throws, a lookup string is stored in its place so Connect still
+            // reports OK.
+            SetPortName(StringLookup.GetString(-765989106));
+        }
+
+        return EcuResult.OK;
+    }
+
+    public EcuResult Disconnect()
+    {
+        if (!IsPortOpen())
+        {
+            return EcuResult.ERROR_PORTNOTOPEN;
+        }
+
+        device.Close();
+        return EcuResult.OK;
+    }
+
+    public bool IsPortOpen()
+    {
+        bool result = device.IsOpen();
+        return result;
+    }
+
+    public EcuResult SetTimeouts(uint timeout)
+    {
+        this.status = device.SetTimeouts(timeout, timeout);
+        if (status != SerialDriver.DriverStatus.OK)
+        {
+            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+        }
+
+        return EcuResult.OK;
+    }
+
+    private EcuResult Receive(byte[] inBuffer, uint bytesToRead, ref uint bytesRead)
+    {
+        if (device == null || !this.IsPortOpen())
+        {
+            return EcuResult.ERROR_PORTNOTOPEN;
+        }
+
+        // The buffer must hold at least bytesToRead bytes; bytesRead can still come back smaller
+        // than requested while the status stays OK.
+        if (inBuffer == null || inBuffer.Length < (long)((ulong)bytesToRead))
+        {
+            return EcuResult.ERROR_INVALIDCOMMAND;
+        }
+
+        status = this.device.Read(inBuffer, bytesToRead, ref bytesRead);
+        if (status != SerialDriver.DriverStatus.OK)
+        {
+            return EcuResult.ERROR_READ_ERROR;
+        }
+
+        return EcuResult.OK;
+    }
+
+    private EcuResult Transmit(byte[] outBuffer, uint bytesToWrite, ref uint bytesWritten)
+    {
+        if (device == null || !this.IsPortOpen())
+        {
+            return EcuResult.ERROR_PORTNOTOPEN;
+        }
+
+        if (outBuffer == null || outBuffer.Length < (long)((ulong)bytesToWrite))
+        {
+            return EcuResult.ERROR_WRITE_COMMANDERROR;
+        }
+
+        status = device.Write(outBuffer, (int)bytesToWrite, ref bytesWritten);
+        if (status != SerialDriver.DriverStatus.OK)
+        {
+            return EcuResult.ERROR_WRITE_DATAERROR;
+        }
+
+        // A short write is reported as a timeout, because the driver returns OK when the write
+        // timeout cuts the transfer.
+        if (bytesToWrite != bytesWritten)
+        {
+            return EcuResult.ERROR_TIMEOUT;
+        }
+
+        return EcuResult.OK;
+    }
+
+    /// <summary>
+    /// Sends the command and then reads the reply; on a write failure nothing is read, and
+    /// receivedBytes must be checked by the caller for a short reply.
+    /// </summary>
+    public EcuResult WriteAndRead(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes)
+    {
+        uint bytesWritten = 0;
+        EcuResult ecuComStatus = this.Transmit(transmit, transmitBytes, ref bytesWritten);
+        if (ecuComStatus != EcuResult.OK)
+        {
+            return ecuComStatus;
+        }
+
+        EcuResult ecuComStatus2 = this.Receive(receive, receiveBytes, ref receivedBytes);
+        if (ecuComStatus2 != EcuResult.OK)
+        {
+            return ecuComStatus2;
+        }
+
+        return EcuResult.OK;
+    }
+}

@@ -1,0 +1,523 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace FenleLin.ECUCom;
+
+/// <summary>
+/// Tracks dynamic memory with one bool per byte, where true means used. Positions are indices into
+/// this map, and this class never adds DynamicMemoryStartAddr to them.
+/// </summary>
+public class DynamicECUMemoryHandler
+{
+	public ECUSettingsHandler SettingsHandler;
+
+	private bool[] dynamicMemoryMap;
+
+	public int TotalDynamicMemorySize => GetTotalDynamicMemorySize(SettingsHandler.isGEN2);
+
+	public int DynamicMemoryStartAddr => GetDynamicMemoryStartAddr(SettingsHandler.isGEN2);
+
+	public DynamicECUMemoryHandler(ECUSettingsHandler settingsHandler)
+	{
+		SettingsHandler = settingsHandler;
+	}
+
+	public static int GetTotalDynamicMemorySize(bool isGEN2)
+	{
+		if (isGEN2)
+		{
+			return 250000;
+		}
+
+		return 30000;
+	}
+
+	public static int GetDynamicMemoryStartAddr(bool isGEN2)
+	{
+		if (isGEN2)
+		{
+			return 65536;
+		}
+
+		return 17373;
+	}
+
+	/// <summary>
+	/// The z layers cost 4 bytes each on GEN2 and 2 otherwise, plus 5 fixed bytes. For x=16, y=16,
+	/// z=2: GEN2 gives 32+32+4+8+5=81, other gives 77.
+	/// </summary>
+	public int GetAxisDefMemSize(int xSize, int ySize, int zSize)
+	{
+		if (SettingsHandler.isGEN2)
+		{
+			return xSize * 2 + ySize * 2 + zSize * 2 + zSize * 4 + 5;
+		}
+
+		return xSize * 2 + ySize * 2 + zSize * 2 + zSize * 2 + 5;
+	}
+
+	/// <summary>
+	/// Uses the same generation and type filters as BuildMemoryMap, so the display matches the
+	/// usage count. User scripts are listed only on GEN2.
+	/// </summary>
+	public List<MemoryMapEntry> GetMemoryMapForDisplay()
+	{
+		HighResTimer timer = new HighResTimer();
+		timer.Start();
+		List<MemoryMapEntry> result = new List<MemoryMapEntry>();
+		foreach (ECUSetting setting in SettingsHandler.SettingsList)
+		{
+			if (setting.Generation >= 2 && !SettingsHandler.isGEN2)
+			{
+				continue;
+			}
+			if (setting.VariableType == ECUSetting.SettingType.TunableAxis)
+			{
+				if (!setting.DynamicTable.IsNotLoaded())
+				{
+					MemoryMapEntry item = new MemoryMapEntry();
+					item.Start = setting.DynamicTable.GetZAxisAddr();
+					item.Size = setting.DynamicTable.GetDefMemSize();
+					item.Name = setting.Name + StringLookup.GetString(-766085823);
+					result.Add(item);
+					for (int i = 0; i < setting.DynamicTable.GetZAxis().Count; i++)
+					{
+						MemoryMapEntry axisItem = new MemoryMapEntry();
+						axisItem.Start = setting.DynamicTable.GetZAxis()[i].GetDepth();
+						axisItem.Size = setting.DynamicTable.GetZAxis()[i].GetSize();
+						axisItem.Name = setting.Name + StringLookup.GetString(-766085795) + i;
+						result.Add(axisItem);
+					}
+				}
+			}
+			else if (setting.VariableType == ECUSetting.SettingType.UserScript)
+			{
+				if (!SettingsHandler.isGEN2)
+				{
+					continue;
+				}
+				if (setting.UserScript.DataLength() != 0)
+				{
+					MemoryMapEntry @object = new MemoryMapEntry();
+					@object.Start = setting.UserScript.DataAddress();
+					@object.Size = setting.UserScript.DataLength();
+					@object.Name = setting.Name + StringLookup.GetString(-766085782);
+					result.Add(@object);
+				}
+				if (setting.UserScript.ScriptLength() != 0)
+				{
+					MemoryMapEntry object2 = new MemoryMapEntry();
+					object2.Start = setting.UserScript.ScriptAddress();
+					object2.Size = setting.UserScript.ScriptLength();
+					object2.Name = setting.Name + StringLookup.GetString(-766085775);
+					result.Add(object2);
+				}
+			}
+			else if (setting.VariableType == ECUSetting.SettingType.miniscript)
+			{
+				if (setting.MiniScript.GetPrimaryLength() != 0)
+				{
+					MemoryMapEntry @object = new MemoryMapEntry();
+					@object.Start = setting.MiniScript.GetPrimaryOffset();
+					@object.Size = setting.MiniScript.GetPrimaryLength();
+					@object.Name = setting.Name + StringLookup.GetString(-766085782);
+					result.Add(@object);
+				}
+				if (setting.MiniScript.GetSecondaryLength() != 0)
+				{
+					MemoryMapEntry object2 = new MemoryMapEntry();
+					object2.Start = setting.MiniScript.GetSecondaryOffset();
+					object2.Size = setting.MiniScript.GetSecondaryLength();
+					object2.Name = setting.Name + StringLookup.GetString(-766085775);
+					result.Add(object2);
+				}
+			}
+		}
+		timer.Sample();
+		return result;
+	}
+
+	public void CreateEmptyMemoryArea()
+	{
+		// The map is reallocated only when the size changes, which happens when isGEN2 flips.
+		// Otherwise it is cleared in place.
+		if (dynamicMemoryMap == null || dynamicMemoryMap.Length != TotalDynamicMemorySize)
+		{
+			dynamicMemoryMap = new bool[TotalDynamicMemorySize];
+		}
+		else
+		{
+			System.Array.Clear(dynamicMemoryMap, 0, dynamicMemoryMap.Length);
+		}
+	}
+
+	private int FillMemArea(int addr, int length)
+	{
+		// Clamps the range to [0, TotalDynamicMemorySize). A range that is empty or fully outside
+		// marks nothing and returns 0.
+		int num = System.Math.Min(addr + length, TotalDynamicMemorySize);
+		int num2 = System.Math.Max(addr, 0);
+		if (num2 >= num)
+		{
+			return 0;
+		}
+
+		// Returns the number of cells in the range, whether or not they were already set.
+		dynamicMemoryMap.AsSpan(num2, num - num2).Fill(true);
+		return num - num2;
+	}
+
+	/// <summary>
+	/// Rebuilds the map from every loaded item and returns used bytes divided by total. For
+	/// example, 7500 of 30000 gives 0.25. The named setting is left out so its own space counts as
+	/// free while it is being resized.
+	/// </summary>
+	public double BuildMemoryMap(string settingToReplace = null)
+	{
+		CreateEmptyMemoryArea();
+		double num = 0.0;
+		foreach (ECUSetting setting in SettingsHandler.SettingsList)
+		{
+			if (settingToReplace != null && setting.Name.Equals(settingToReplace))
+			{
+				continue;
+			}
+
+			if (setting.Generation < 2 || SettingsHandler.isGEN2)
+			{
+				if (setting.VariableType == ECUSetting.SettingType.TunableAxis)
+				{
+					if (!setting.DynamicTable.IsNotLoaded())
+					{
+						num += FillMemArea(setting.DynamicTable.GetZAxisAddr(), setting.DynamicTable.GetDefMemSize());
+						for (int i = 0; i < setting.DynamicTable.GetZAxis().Count; i++)
+						{
+							num += FillMemArea(setting.DynamicTable.GetZAxis()[i].GetDepth(), setting.DynamicTable.GetZAxis()[i].GetSize());
+						}
+					}
+				}
+				else if (setting.VariableType == ECUSetting.SettingType.UserScript)
+				{
+					if (SettingsHandler.isGEN2)
+					{
+						num += FillMemArea(setting.UserScript.DataAddress(), setting.UserScript.DataLength());
+						num += FillMemArea(setting.UserScript.ScriptAddress(), setting.UserScript.ScriptLength());
+					}
+				}
+				else if (setting.VariableType == ECUSetting.SettingType.miniscript)
+				{
+					num += FillMemArea(setting.MiniScript.GetPrimaryOffset(), setting.MiniScript.GetPrimaryLength());
+					num += FillMemArea(setting.MiniScript.GetSecondaryOffset(), setting.MiniScript.GetSecondaryLength());
+				}
+			}
+		}
+
+		return num / (double)TotalDynamicMemorySize;
+	}
+
+	/// <summary>
+	/// First fit: returns the lowest start of a free run of the given length, or -1. The map must
+	/// be built first. A length of 0 or less returns the first free cell.
+	/// </summary>
+	public int TryFindFreeSpot(int lenghtNeeded)
+	{
+		int num = 0;
+		int result = 0;
+		for (int i = 0; i < TotalDynamicMemorySize; i++)
+		{
+			if (!dynamicMemoryMap[i])
+			{
+				if (num == 0)
+				{
+					result = i;
+				}
+
+				num++;
+				if (num >= lenghtNeeded)
+				{
+					return result;
+				}
+			}
+			else
+			{
+				num = 0;
+			}
+		}
+
+		return -1;
+	}
+
+	public void MarkMemoryAsUsedInTempBuffer(int startAddr, int lenght)
+	{
+		FillMemArea(startAddr, lenght);
+	}
+
+	/// <summary>
+	/// The header block is placed first, then each z layer. Each placement is marked before the
+	/// next search so they can't land on the same spot. The map stays in this trial state
+	/// afterwards.
+	/// </summary>
+	public bool CheckIfNewSizeFits(int newX, int newY, int newZ, string nameOfSettingToReplace)
+	{
+		BuildMemoryMap(nameOfSettingToReplace);
+		int lenght = CalibrationTable.ComputeSize(newX, newY);
+		int axisDefMemSize = GetAxisDefMemSize(newX, newY, newZ);
+		int num = TryFindFreeSpot(axisDefMemSize);
+		if (num == -1)
+		{
+			return false;
+		}
+
+		MarkMemoryAsUsedInTempBuffer(num, axisDefMemSize);
+		for (int i = 0; i < newZ; i++)
+		{
+			int num2 = TryFindFreeSpot(lenght);
+			if (num2 == -1)
+			{
+				return false;
+			}
+
+			MarkMemoryAsUsedInTempBuffer(num2, lenght);
+		}
+
+		return true;
+	}
+
+	public bool CheckIfMemAreaIsFree(int addr, int length)
+	{
+		// An end past the map is not free. A length of 0 counts as free.
+		if (addr + length > TotalDynamicMemorySize)
+		{
+			return false;
+		}
+
+		for (int i = addr; i < addr + length; i++)
+		{
+			if (dynamicMemoryMap[i])
+			{
+				return false;
+			}
+		}
+
+		return true;
+	}
+
+	/// <summary>
+	/// Items are handled in SettingsList order. Earlier items keep their place and later
+	/// overlapping ones are moved. With forceCompleteOrganisation, every item is repacked first-fit
+	/// from address 0. A false return leaves the moves already made in place.
+	/// </summary>
+	public bool CheckAndCorrectMemPlacment(bool forceCompleteOrganisation)
+	{
+		CreateEmptyMemoryArea();
+		foreach (ECUSetting eCUSetting in SettingsHandler.SettingsList)
+		{
+			if (eCUSetting.VariableType == ECUSetting.SettingType.TunableAxis)
+			{
+				if (eCUSetting.DynamicTable.IsNotLoaded() || (eCUSetting.Generation >= 2 && !SettingsHandler.isGEN2))
+				{
+					continue;
+				}
+
+				int defMemSize = eCUSetting.DynamicTable.GetDefMemSize();
+				int num2 = eCUSetting.DynamicTable.GetZAxisAddr();
+				if (!CheckIfMemAreaIsFree(num2, defMemSize) || forceCompleteOrganisation)
+				{
+					num2 = TryFindFreeSpot(defMemSize);
+					if (num2 == -1)
+					{
+						return false;
+					}
+
+					// Updates the setting itself, not just the map.
+					eCUSetting.DynamicTable.SetZAxisAddr(num2);
+				}
+
+				MarkMemoryAsUsedInTempBuffer(num2, defMemSize);
+				for (int pos = 0; pos < eCUSetting.DynamicTable.GetZAxis().Count; pos++)
+				{
+					int num = eCUSetting.DynamicTable.GetZAxis()[pos].GetDepth();
+					int size = eCUSetting.DynamicTable.GetZAxis()[pos].GetSize();
+					if (!CheckIfMemAreaIsFree(num, size) || forceCompleteOrganisation)
+					{
+						num = TryFindFreeSpot(size);
+						if (num == -1)
+						{
+							return false;
+						}
+
+						eCUSetting.DynamicTable.GetZAxis()[pos].SetDepth(num);
+					}
+
+					MarkMemoryAsUsedInTempBuffer(num, size);
+				}
+			}
+			else if (eCUSetting.VariableType == ECUSetting.SettingType.UserScript)
+			{
+				if (SettingsHandler.isGEN2)
+				{
+					if (!CheckIfMemAreaIsFree(eCUSetting.UserScript.DataAddress(), eCUSetting.UserScript.DataLength()) || forceCompleteOrganisation)
+					{
+						int num3 = TryFindFreeSpot(eCUSetting.UserScript.DataLength());
+						if (num3 == -1)
+						{
+							return false;
+						}
+
+						eCUSetting.UserScript.SetDataAddress(num3);
+					}
+
+					MarkMemoryAsUsedInTempBuffer(eCUSetting.UserScript.DataAddress(), eCUSetting.UserScript.DataLength());
+					if (!CheckIfMemAreaIsFree(eCUSetting.UserScript.ScriptAddress(), eCUSetting.UserScript.ScriptLength()) || forceCompleteOrganisation)
+					{
+						int num4 = TryFindFreeSpot(eCUSetting.UserScript.ScriptLength());
+						if (num4 == -1)
+						{
+							return false;
+						}
+
+						eCUSetting.UserScript.SetScriptAddress(num4);
+					}
+
+					MarkMemoryAsUsedInTempBuffer(eCUSetting.UserScript.ScriptAddress(), eCUSetting.UserScript.ScriptLength());
+				}
+			}
+			else if (eCUSetting.VariableType == ECUSetting.SettingType.miniscript)
+			{
+				if (!CheckIfMemAreaIsFree(eCUSetting.MiniScript.GetPrimaryOffset(), eCUSetting.MiniScript.GetPrimaryLength()) || forceCompleteOrganisation)
+				{
+					int num5 = TryFindFreeSpot(eCUSetting.MiniScript.GetPrimaryLength());
+					if (num5 == -1)
+					{
+						return false;
+					}
+
+					eCUSetting.MiniScript.SetPrimaryOffset(num5);
+				}
+
+				MarkMemoryAsUsedInTempBuffer(eCUSetting.MiniScript.GetPrimaryOffset(), eCUSetting.MiniScript.GetPrimaryLength());
+				if (!CheckIfMemAreaIsFree(eCUSetting.MiniScript.GetSecondaryOffset(), eCUSetting.MiniScript.GetSecondaryLength()) || forceCompleteOrganisation)
+				{
+					int num6 = TryFindFreeSpot(eCUSetting.MiniScript.GetSecondaryLength());
+					if (num6 == -1)
+					{
+						return false;
+					}
+
+					eCUSetting.MiniScript.SetSecondaryOffset(num6);
+				}
+
+				MarkMemoryAsUsedInTempBuffer(eCUSetting.MiniScript.GetSecondaryOffset(), eCUSetting.MiniScript.GetSecondaryLength());
+			}
+		}
+
+		return true;
+	}
+
+	/// <summary>
+	/// Frees the table's old space, then places its header and z layers anew. Every layer gets the
+	/// size of layer 0.
+	/// </summary>
+	public bool RefitTableAfterResize(TableSetting table)
+	{
+		BuildMemoryMap(table.GetSetting().Name);
+		int i;
+		int pos;
+		int pos2;
+		int defMemSize = table.GetDefMemSize();
+		pos2 = TryFindFreeSpot(defMemSize);
+		if (pos2 == -1)
+		{
+			return false;
+		}
+
+		MarkMemoryAsUsedInTempBuffer(pos2, defMemSize);
+		table.SetZAxisAddr(pos2);
+		int fullMemSize = table.GetZAxis()[0].GetSize();
+		// The layer count comes from GetZAxisSize, not from the current GetZAxis().Count.
+		for (i = 0; i < table.GetZAxisSize().GetSizeElements(); i++)
+		{
+			pos = TryFindFreeSpot(fullMemSize);
+			if (pos == -1)
+			{
+				return false;
+			}
+
+			MarkMemoryAsUsedInTempBuffer(pos, fullMemSize);
+			table.GetZAxis()[i].SetDepth(pos);
+		}
+
+		return true;
+	}
+
+	/// <summary>
+	/// A section of zero length keeps its old address and takes no space.
+	/// </summary>
+	public bool RefitUserScript(ScriptMemory script)
+	{
+		BuildMemoryMap(script.Settings().Name);
+		int txtSize = script.DataLength();
+		if (txtSize > 0)
+		{
+			int pos = TryFindFreeSpot(txtSize);
+			if (pos == -1)
+			{
+				return false;
+			}
+
+			MarkMemoryAsUsedInTempBuffer(pos, txtSize);
+			script.SetDataAddress(pos);
+		}
+
+		txtSize = script.ScriptLength();
+		if (txtSize > 0)
+		{
+			int pos2 = TryFindFreeSpot(txtSize);
+			if (pos2 == -1)
+			{
+				return false;
+			}
+
+			MarkMemoryAsUsedInTempBuffer(pos2, txtSize);
+			script.SetScriptAddress(pos2);
+		}
+
+		return true;
+	}
+
+	/// <summary>
+	/// Same rules as RefitUserScript, applied to the primary and secondary blocks.
+	/// </summary>
+	public bool RefitMiniScript(DynamicMemoryBlock script)
+	{
+		BuildMemoryMap(script.GetEcuSetting().Name);
+		int txtSize = script.GetPrimaryLength();
+		if (txtSize > 0)
+		{
+			int pos = TryFindFreeSpot(txtSize);
+			if (pos == -1)
+			{
+				return false;
+			}
+
+			MarkMemoryAsUsedInTempBuffer(pos, txtSize);
+			script.SetPrimaryOffset(pos);
+		}
+
+		txtSize = script.GetSecondaryLength();
+		if (txtSize > 0)
+		{
+			int pos2 = TryFindFreeSpot(txtSize);
+			if (pos2 == -1)
+			{
+				return false;
+			}
+
+			MarkMemoryAsUsedInTempBuffer(pos2, txtSize);
+			script.SetSecondaryOffset(pos2);
+		}
+
+		return true;
+	}
+}

@@ -1,0 +1,720 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.Resources;
+using System.Threading;
+using System.Windows.Forms;
+using FenleLin.Dialogs;
+using FenleLin.ECUCom;
+
+public sealed class DataPanel : Panel
+{
+	public DataPanel(string name, SettingsForm2 project, string label, int row, int column)
+	{
+		this.Name = name;
+		this.Tag = Guid.NewGuid().ToString();
+		this.SetKey(name);
+		this.AutoScroll = true;
+		this.BackColor = Color.Transparent;
+		this.Dock = DockStyle.Fill;
+		this.Visible = false;
+		this.SetLabel(label);
+		this.Project = project;
+		this.Row = row;
+		this.Column = column;
+		DataPanel.Registry.Add(this);
+		this.GotFocus += new EventHandler(this.HandleGotFocus);
+		this.LostFocus += new EventHandler(this.HandleLostFocus);
+	}
+
+	public DataPanel()
+	{
+		this.AutoScroll = true;
+		this.BackColor = Color.Transparent;
+	}
+
+	public void AddClosed(EventHandler handler)
+	{
+		EventHandler eventHandler = this.closedHandler;
+		EventHandler eventHandler2;
+		do
+		{
+			eventHandler2 = eventHandler;
+			EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
+			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.closedHandler, value, eventHandler2);
+		}
+		while (eventHandler != eventHandler2);
+	}
+
+	public void RemoveClosed(EventHandler handler)
+	{
+		EventHandler eventHandler = this.closedHandler;
+		EventHandler eventHandler2;
+		do
+		{
+			eventHandler2 = eventHandler;
+			EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
+			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.closedHandler, value, eventHandler2);
+		}
+		while (eventHandler != eventHandler2);
+	}
+
+	public bool IsFormOpen()
+	{
+		return this.formOpen;
+	}
+
+	private void SetFormOpen(bool open)
+	{
+		this.formOpen = open;
+	}
+
+	protected override Point ScrollToControl(Control activeControl)
+	{
+		if (activeControl is SourceGrid.Grid)
+		{
+			return this.DisplayRectangle.Location;
+		}
+		return base.ScrollToControl(activeControl);
+	}
+
+	public void CloseForm()
+	{
+		this.popupForm.Close();
+	}
+
+	public void ShowForm(int height, int width)
+	{
+		this.popupForm = new Form();
+		this.popupForm.Text = this.Name;
+		this.popupForm.Icon = (Icon)new ComponentResourceManager(typeof(HelpBrowserForm)).GetObject("$this.Icon");
+		this.popupForm.FormClosing += delegate(object sender, FormClosingEventArgs args)
+		{
+			this.popupForm.Controls.Remove(this);
+			this.SetFormOpen(false);
+			if (this.closedHandler != null)
+			{
+				this.closedHandler(null, EventArgs.Empty);
+			}
+		};
+		this.popupForm.BackColor = ThemeApplier.DarkBackColor;
+		SettingsLayout layout = this.plotController;
+		if (layout != null) {
+			layout.LayoutEnabled = true;
+		}
+		SettingsLayout layout2 = this.plotController;
+		if (layout2 != null) {
+			layout2.Relayout();
+		}
+		this.popupForm.Height = height;
+		this.popupForm.Width = width;
+		this.popupForm.Controls.Add(this);
+		this.SetFormOpen(true);
+		this.popupForm.Show();
+	}
+
+	public void UpdateTreeText()
+	{
+		if (this.GetTreeNode() == null)
+		{
+			return;
+		}
+		this.Project.BeginTreeUpdate();
+		string text = this.GetKey();
+		DataPanel item = this.Project.FindItemByName(this.Tag as string);
+		if (item != null && this.Project.IsItemFlagged(item))
+		{
+			text = " \u263a " + text;
+		}
+		foreach (KeyValuePair<Keys, string> keyValuePair in this.Project.hotkeyBindings)
+		{
+			if (keyValuePair.Value.Equals(this.Name))
+			{
+				text = text + " [" + keyValuePair.Key.ToString() + "]";
+				break;
+			}
+		}
+		this.GetTreeNode().Text = text;
+	}
+
+	public void Rename(string key)
+	{
+		this.SetKey(key);
+		this.UpdateTreeText();
+	}
+
+	private void HandleLostFocus(object sender, EventArgs args)
+	{
+		Console.WriteLine(StringLookup.GetString(-766279868));
+	}
+
+	private void HandleGotFocus(object sender, EventArgs args)
+	{
+		Console.WriteLine(StringLookup.GetString(-766279851));
+	}
+
+	public Control GetOwnerControl()
+	{
+		return this.ownerControl;
+	}
+
+	public void SetOwnerControl(Control control)
+	{
+		this.ownerControl = control;
+	}
+
+	public string GetLabel()
+	{
+		return this.label;
+	}
+
+	public void SetLabel(string value)
+	{
+		this.label = value;
+	}
+
+	public TreeNode GetTreeNode()
+	{
+		return this.treeNode;
+	}
+
+	public void SetTreeNode(TreeNode node)
+	{
+		this.treeNode = node;
+	}
+
+	public string GetKey()
+	{
+		return this.key;
+	}
+
+	public void SetKey(string value)
+	{
+		this.key = value;
+	}
+
+	public int GetIndex()
+	{
+		return this.index;
+	}
+
+	public void SetIndex(int value)
+	{
+		this.index = value;
+	}
+
+	public string GetTitle()
+	{
+		return this.title;
+	}
+
+	public void SetTitle(string value)
+	{
+		this.title = value;
+	}
+
+	public bool IsEcuMatch()
+	{
+		if (this.GetIsLocked())
+		{
+			return this.Project.SettingsHandler.ECUType == this.selectedEcuType && (this.selectedGen1 || this.selectedGen2);
+		}
+		if (this.GetHasDataLog())
+		{
+			if (this.Project.SettingsHandler.isGEN2)
+			{
+				return this.selectedGen2;
+			}
+			return this.selectedGen1;
+		}
+		return this.selectedGen1 | this.selectedGen2;
+	}
+
+	public void ApplySelection(bool selected)
+	{
+		if (this.Project != null && this.Project.SettingsHandler.isGEN2)
+		{
+			this.selectedGen1 = false;
+			this.selectedGen2 = selected;
+		}
+		else
+		{
+			this.selectedGen1 = selected;
+			this.selectedGen2 = false;
+		}
+		if (this.Project != null && selected)
+		{
+			this.selectedEcuType = this.Project.SettingsHandler.ECUType;
+		}
+	}
+
+	public bool GetHasDataLog()
+	{
+		return this.hasDataLog;
+	}
+
+	internal void SetHasDataLog(bool value)
+	{
+		this.hasDataLog = value;
+	}
+
+	public bool GetIsLocked()
+	{
+		return this.isLocked;
+	}
+
+	internal void SetIsLocked(bool value)
+	{
+		this.isLocked = value;
+	}
+
+	public void AddSelectionRequested(EventHandler handler)
+	{
+		EventHandler eventHandler = this.selectionRequested;
+		EventHandler eventHandler2;
+		do
+		{
+			eventHandler2 = eventHandler;
+			EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
+			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.selectionRequested, value, eventHandler2);
+		}
+		while (eventHandler != eventHandler2);
+	}
+
+	public void RemoveSelectionRequested(EventHandler handler)
+	{
+		EventHandler eventHandler = this.selectionRequested;
+		EventHandler eventHandler2;
+		do
+		{
+			eventHandler2 = eventHandler;
+			EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
+			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.selectionRequested, value, eventHandler2);
+		}
+		while (eventHandler != eventHandler2);
+	}
+
+	public void AddDataChanged(EventHandler handler)
+	{
+		EventHandler eventHandler = this.dataChanged;
+		EventHandler eventHandler2;
+		do
+		{
+			eventHandler2 = eventHandler;
+			EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
+			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.dataChanged, value, eventHandler2);
+		}
+		while (eventHandler != eventHandler2);
+	}
+
+	public void RemoveDataChanged(EventHandler handler)
+	{
+		EventHandler eventHandler = this.dataChanged;
+		EventHandler eventHandler2;
+		do
+		{
+			eventHandler2 = eventHandler;
+			EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
+			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.dataChanged, value, eventHandler2);
+		}
+		while (eventHandler != eventHandler2);
+	}
+
+	public void RequestSelection()
+	{
+		if (!this.IsEcuMatch())
+		{
+			EventHandler eventHandler = this.selectionRequested;
+			if (eventHandler != null)
+			{
+				eventHandler(this, EventArgs.Empty);
+			}
+			this.ApplySelection(true);
+		}
+	}
+
+	public void RaiseDataChanged()
+	{
+		if (this.dataChanged != null)
+		{
+			EventHandler eventHandler = this.dataChanged;
+			if (eventHandler != null)
+			{
+				eventHandler(this, EventArgs.Empty);
+			}
+		}
+	}
+
+	public void StartController()
+	{
+		SettingsLayout layout = this.plotController;
+		if (layout != null)
+		{
+			layout.RefreshSettingControls();
+		}
+	}
+
+	public void StopController()
+	{
+		if (this.plotController != null)
+		{
+			this.plotController.UpdateVersionColors();
+		}
+	}
+
+	public SettingsForm2 Project;
+
+	public int Row = -1;
+
+	public int Column = -1;
+
+	private Form popupForm;
+
+	private EventHandler closedHandler;
+
+	private bool formOpen;
+
+	private string label = "Greenhouse";
+
+	public List<ECUSetting> settings = new List<ECUSetting>();
+
+	private TreeNode treeNode;
+
+	private string key;
+
+	private int index;
+
+	private string title;
+
+	private bool selectedGen1;
+
+	private bool selectedGen2;
+
+	private FenleLin.ECUCom.ECUSettingsHandler.ECUTypes selectedEcuType;
+
+	private bool hasDataLog;
+
+	private bool isLocked;
+
+	private EventHandler selectionRequested;
+
+	private EventHandler dataChanged;
+
+	private Control ownerControl;
+
+	public static List<DataPanel> Registry = new List<DataPanel>();
+
+	public SettingsLayout plotController;
+
+	public bool IsActive;
+}
+
+[GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "18.0.0.0")]
+[DebuggerNonUserCode]
+internal sealed class Resources2
+{
+	internal static ResourceManager GetResourceManager()
+	{
+		if (Resources2.resourceManager == null)
+		{
+			Resources2.resourceManager = new ResourceManager("ECUConnect.dataStorage.ButtonHolder", typeof(Resources2).Assembly);
+		}
+		return Resources2.resourceManager;
+	}
+
+	internal static CultureInfo GetResourceCulture()
+	{
+		return Resources2.resourceCulture;
+	}
+
+	internal static void SetResourceCulture(CultureInfo culture)
+	{
+		Resources2.resourceCulture = culture;
+	}
+
+	internal static Bitmap GetBitmapStart()
+	{
+		return (Bitmap)Resources2.GetResourceManager().GetObject("btnAddData", Resources2.resourceCulture);
+	}
+
+	internal static Bitmap GetBitmapStop()
+	{
+		return (Bitmap)Resources2.GetResourceManager().GetObject("btnAddUpdate", Resources2.resourceCulture);
+	}
+
+	internal static Bitmap GetBitmapZoomIn()
+	{
+		return (Bitmap)Resources2.GetResourceManager().GetObject("btnCopy", Resources2.resourceCulture);
+	}
+
+	internal static Bitmap GetBitmapZoomOut()
+	{
+		return (Bitmap)Resources2.GetResourceManager().GetObject("btnDisableAll", Resources2.resourceCulture);
+	}
+
+	internal static Bitmap GetBitmapSave()
+	{
+		return (Bitmap)Resources2.GetResourceManager().GetObject("btnDowngradeHelp", Resources2.resourceCulture);
+	}
+
+	internal static Bitmap GetBitmapOpen()
+	{
+		return (Bitmap)Resources2.GetResourceManager().GetObject("btnDowngradeInformation", Resources2.resourceCulture);
+	}
+
+	internal static Bitmap GetBitmapRefresh()
+	{
+		return (Bitmap)Resources2.GetResourceManager().GetObject("btnEnableAll", Resources2.resourceCulture);
+	}
+
+	internal static Bitmap GetBitmapClear()
+	{
+		return (Bitmap)Resources2.GetResourceManager().GetObject("btnFlashLoggerECU", Resources2.resourceCulture);
+	}
+
+	internal static Point GetOffsetPoint()
+	{
+		return (Point)Resources2.GetResourceManager().GetObject("savePositionMenu.Header.LabelOffset", Resources2.resourceCulture);
+	}
+
+	internal static string GetStringTitle()
+	{
+		return Resources2.GetResourceManager().GetString("searchEdit.Text1", Resources2.resourceCulture);
+	}
+
+	internal static string GetStringHeader()
+	{
+		return Resources2.GetResourceManager().GetString("searchEdit.Text2", Resources2.resourceCulture);
+	}
+
+	internal static string GetStringFooter()
+	{
+		return Resources2.GetResourceManager().GetString("searchPanel.Watermark", Resources2.resourceCulture);
+	}
+
+	internal static string GetStringError()
+	{
+		return Resources2.GetResourceManager().GetString("storageComboBoxGen1.Type1", Resources2.resourceCulture);
+	}
+
+	internal static string GetStringWarning()
+	{
+		return Resources2.GetResourceManager().GetString("storageComboBoxGen1.Type2", Resources2.resourceCulture);
+	}
+
+	internal static string GetStringInfo()
+	{
+		return Resources2.GetResourceManager().GetString("storageComboBox1.Type1", Resources2.resourceCulture);
+	}
+
+	internal static string GetStringPrompt()
+	{
+		return Resources2.GetResourceManager().GetString("storageComboBox1.Type2", Resources2.resourceCulture);
+	}
+
+	internal static string GetStringMessage()
+	{
+		return Resources2.GetResourceManager().GetString("$this.Text", Resources2.resourceCulture);
+	}
+
+	internal static Bitmap GetBitmapLogo()
+	{
+		return (Bitmap)Resources2.GetResourceManager().GetObject("resetReport", Resources2.resourceCulture);
+	}
+
+	internal static Bitmap GetBitmapIcon()
+	{
+		return (Bitmap)Resources2.GetResourceManager().GetObject("redirectReport", resourceCulture);
+	}
+
+	internal static Point GetAnchorPoint()
+	{
+		return (Point)GetResourceManager().GetObject("buttonHolderLocation", resourceCulture);
+	}
+
+	private static ResourceManager resourceManager;
+
+	private static CultureInfo resourceCulture;
+}
+
+internal struct LayoutRect
+{
+	public IntPoint GetOrigin()
+	{
+		return new IntPoint(this.Left, this.Top);
+	}
+
+	public void SetOrigin(IntPoint origin)
+	{
+		this.Right -= this.Left - origin.X;
+		this.Bottom -= this.Top - origin.Y;
+		this.Left = origin.X;
+		this.Top = origin.Y;
+	}
+
+	internal uint GetWidth()
+	{
+		return (uint)Math.Abs(this.Right - this.Left);
+	}
+
+	internal void SetWidth(uint width)
+	{
+		this.Right = this.Left + (int)width;
+	}
+
+	internal uint GetHeight()
+	{
+		return (uint)Math.Abs(this.Bottom - this.Top);
+	}
+
+	internal void SetHeight(uint height)
+	{
+		this.Bottom = this.Top + (int)height;
+	}
+
+	public override string ToString()
+	{
+		return string.Concat(new string[]
+		{
+			this.Left.ToString(),
+			", ",
+			this.Top.ToString(),
+			", ",
+			this.Right.ToString(),
+			", ",
+			this.Bottom.ToString()
+		});
+	}
+
+	public int Left;
+
+	public int Top;
+
+	public int Right;
+
+	public int Bottom;
+}
+
+public sealed class PlotForm : Form
+{
+	public PlotForm(FilePlotLogHandler logHandler, ECURealtimeDataHandler realtimeHandler, XmlSettings xmlSettings)
+	{
+		this.InitializeComponent();
+		this.plotControl.DataHandler = realtimeHandler;
+		this.plotControl.Data = logHandler;
+		this.settings = xmlSettings;
+	}
+
+	protected override void OnDeactivate(EventArgs e)
+	{
+		this.SaveSettings();
+		base.OnDeactivate(e);
+	}
+
+	protected override void OnClosing(CancelEventArgs e)
+	{
+		this.SaveSettings();
+		base.OnClosing(e);
+	}
+
+	protected override void OnLoad(EventArgs e)
+	{
+		base.OnLoad(e);
+		this.plotControl.rangeMode = (GradientColorBarChart.OutOfRangeMode)this.settings.GetInt("Graph.View.Mode", (int)this.plotControl.rangeMode);
+		this.plotControl.scheme = (GradientColorBarChart.ColorScheme)this.settings.GetInt("Graph.State", (int)this.plotControl.scheme);
+		this.plotControl.lowerThreshold = GraphicsHelpers.ClampDouble(this.settings.GetDouble("Graph.XMin", this.plotControl.lowerThreshold), 0.0, 1.0);
+		this.plotControl.upperThreshold = GraphicsHelpers.ClampDouble(this.settings.GetDouble("Graph.XMax", this.plotControl.upperThreshold), 0.0, 1.0);
+		this.plotControl.middleThreshold = GraphicsHelpers.ClampDouble(this.settings.GetDouble("Graph.XPos", this.plotControl.middleThreshold), 0.0, 1.0);
+		if (this.plotControl.middleThreshold > this.plotControl.upperThreshold || this.plotControl.lowerThreshold > this.plotControl.middleThreshold || this.plotControl.lowerThreshold > this.plotControl.upperThreshold)
+		{
+			this.plotControl.lowerThreshold = 0.0;
+			this.plotControl.upperThreshold = 1.0;
+			this.plotControl.middleThreshold = 0.5;
+		}
+	}
+
+	private void SaveSettings()
+	{
+		this.settings.SetInt("Graph.View.Mode", (int)this.plotControl.rangeMode);
+		this.settings.SetInt("Graph.State", (int)this.plotControl.scheme);
+		this.settings.SetDouble("Graph.XMin", this.plotControl.lowerThreshold);
+		this.settings.SetDouble("Graph.XMax", this.plotControl.upperThreshold);
+		this.settings.SetDouble("Graph.XPos", this.plotControl.middleThreshold);
+	}
+
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing && this.components != null)
+		{
+			this.components.Dispose();
+		}
+		base.Dispose(disposing);
+	}
+
+	private void InitializeComponent()
+	{
+		this.plotControl = new GradientColorBarChart();
+		base.SuspendLayout();
+		this.plotControl.Dock = DockStyle.Fill;
+		this.plotControl.Location = new Point(0, 0);
+		this.plotControl.Name = "plotPanel";
+		this.plotControl.Size = new Size(800, 450);
+		this.plotControl.TabIndex = 0;
+		base.AutoScaleDimensions = new SizeF(6f, 13f);
+		base.AutoScaleMode = AutoScaleMode.Font;
+		base.ClientSize = new Size(800, 450);
+		base.Controls.Add(this.plotControl);
+		this.Name = "InteractivePlotForm";
+		this.Text = "InteractivePlotForm";
+		base.ResumeLayout(false);
+	}
+
+	public XmlSettings settings;
+
+	private IContainer components;
+
+	public GradientColorBarChart plotControl;
+}
+
+public sealed class ProgressCounter
+{
+	public double GetPercent()
+	{
+		return (double)this.Value / (double)this.Maximum * 100.0;
+	}
+
+	public void SetFormat(string value)
+	{
+		this.format = value;
+	}
+
+	public string GetFormatted()
+	{
+		string result = string.Empty;
+		try
+		{
+			if (string.IsNullOrEmpty(this.format))
+			{
+				return ((double)this.Value / (double)this.Maximum).ToString("0.0%", CultureInfo.InvariantCulture) ?? string.Empty;
+			}
+			result = this.format;
+		}
+		catch (Exception)
+		{
+			result = string.Empty;
+		}
+		return result;
+	}
+
+	public long Value;
+
+	public long Maximum;
+
+	public double Scale;
+
+	private string format;
+}

@@ -1,0 +1,77 @@
+using System;
+
+/// <summary>
+/// Static fields hold the one current unit selection for the whole process.
+/// </summary>
+public sealed class UnitSettings
+{
+    /// <summary>
+    /// Each unit field starts at its enum's first member, so the default is metric.
+    /// </summary>
+    public static UnitsTemperature TemperatureUnit = 0;
+    public static UnitsPressure PressureUnit = 0;
+    public static UnitsSpeed SpeedUnit = 0;
+    public static UnitsVolume VolumeUnit = 0;
+    public static UnitsDistance DistanceUnit = 0;
+    public static UnitsConsumption ConsumptionUnit = 0;
+
+    /// <summary>
+    /// Applies eleven fixed placeholder-to-label substitutions in sequence; each Replace returns a
+    /// new string, so the result must be reassigned. A null text throws on the first Replace. Order
+    /// matters if one placeholder is contained in another, since an earlier replacement would
+    /// consume part of a later one.
+    /// </summary>
+    internal static string ReplaceUnitPlaceholders(string text)
+    {
+        text = text.Replace(StringLookup.doh(-133689104), UnitProviders.owj.GetUnit());
+        text = text.Replace(StringLookup.doh(-133689144), UnitProviders.owl.GetUnit());
+        text = text.Replace(StringLookup.doh(-133688539), UnitProviders.own.GetUnit());
+        text = text.Replace(StringLookup.doh(-133688518), UnitProviders.owo.GetUnit());
+        text = text.Replace(StringLookup.doh(-133688568), UnitProviders.owt.GetUnit());
+        text = text.Replace(StringLookup.doh(-133688473), UnitProviders.owu.GetUnit());
+        text = text.Replace(StringLookup.doh(-133688460), UnitProviders.owv.GetUnit());
+        text = text.Replace(StringLookup.doh(-133688511), UnitProviders.owp.GetUnit());
+        text = text.Replace(StringLookup.doh(-133688488), UnitProviders.owq.GetUnit());
+        text = text.Replace(StringLookup.doh(-133688398), UnitProviders.owr.GetUnit());
+        text = text.Replace(StringLookup.doh(-133688435), UnitProviders.ows.GetUnit());
+        return text;
+    }
+
+    public enum UnitsTemperature
+    {
+        CELCIUS,
+        FARENHEIT
+    }
+
+    public enum UnitsPressure
+    {
+        KPA,
+        BAR,
+        PSI
+    }
+
+    public enum UnitsSpeed
+    {
+        KMH,
+        MPH,
+        KNOTS
+    }
+
+    public enum UnitsVolume
+    {
+        L_CC,
+        GAL
+    }
+
+    public enum UnitsDistance
+    {
+        METER,
+        MILE_FEET
+    }
+
+    public enum UnitsConsumption
+    {
+        L100KM,
+        MPG
+    }
+}
