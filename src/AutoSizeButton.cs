@@ -2,13 +2,14 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-public sealed class AutoSizeButton : FlatRoundButton {
+namespace CaltaVex {
+public sealed class FormGenButton : FlatRoundButton {
     public Size CalculatedSize = Size.Empty;
 
     private int _menuWidth = -1;
     private int _menuHeight = 8;
 
-    public AutoSizeButton() {
+    public FormGenButton() {
     }
 
     protected override void OnCreateControl() {
@@ -82,4 +83,5 @@ public sealed class AutoSizeButton : FlatRoundButton {
         base.OnFontChanged(e);
         UpdateSize();
     }
+}
 }

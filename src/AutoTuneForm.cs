@@ -1,6 +1,6 @@
 using FenleLin;
 using FenleLin.ECUCom;
-using FenleLin.ECUCom.ECUSetting;
+using static FenleLin.ECUCom.ECUSetting;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

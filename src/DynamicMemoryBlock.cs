@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml;
-using Brotli;
+using BrotliSharpLib;
 using System.IO;
 using System.IO.Compression;
 using System.Text;

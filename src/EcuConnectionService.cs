@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using FenleLin.ECUCom.ECUConnection;
+using static FenleLin.ECUCom.ECUConnection;
+using FTD2XX_NET;
 
 /// <summary>
 /// USB serial link to the controller; only the first port whose name matches the lookup prefix is
@@ -19,7 +20,7 @@ public sealed class EcuConnectionService : ConnectionBase
         this.device = new SerialDriver();
     }
 
-    public ConnectionKind ConnectionMode()
+    public override ConnectionKind GetCommType()
     {
         return ConnectionKind.Usb;
     }
@@ -64,7 +65,7 @@ public sealed class EcuConnectionService : ConnectionBase
         return devices;
     }
 
-    public string GetPortName()
+    public override string GetCommPartnerInfo()
     {
         return this.portName;
     }
@@ -79,13 +80,13 @@ public sealed class EcuConnectionService : ConnectionBase
     /// open it, then apply baud, frame, timeouts and buffering. Each failing step returns at once
     /// without closing a port it already opened.
     /// </summary>
-    public EcuResult Connect(ItemDescriptor deviceInfo)
+    public override EcuResult Do(ItemDescriptor deviceInfo)
     {
         uint numPorts = 0;
         status = SerialDriver.DriverStatus.OK;
         // Closes a previous session first; its ERROR_PORTNOTOPEN result when nothing is open is
         // ignored on purpose.
-        Disconnect();
+        HoExStatusClear();
         status = device.NumOpenPorts(ref numPorts);
         if (status != SerialDriver.DriverStatus.OK)
         {
@@ -172,9 +173,9 @@ public sealed class EcuConnectionService : ConnectionBase
         return EcuResult.OK;
     }
 
-    public EcuResult Disconnect()
+    public override EcuResult HoExStatusClear()
     {
-        if (!IsPortOpen())
+        if (!IsOpened())
         {
             return EcuResult.ERROR_PORTNOTOPEN;
         }
@@ -183,13 +184,13 @@ public sealed class EcuConnectionService : ConnectionBase
         return EcuResult.OK;
     }
 
-    public bool IsPortOpen()
+    public override bool IsOpened()
     {
         bool result = device.IsOpen();
         return result;
     }
 
-    public EcuResult SetTimeouts(uint timeout)
+    public override EcuResult WaitForCommand(uint timeout)
     {
         this.status = device.SetTimeouts(timeout, timeout);
         if (status != SerialDriver.DriverStatus.OK)
@@ -202,7 +203,7 @@ public sealed class EcuConnectionService : ConnectionBase
 
     private EcuResult Receive(byte[] inBuffer, uint bytesToRead, ref uint bytesRead)
     {
-        if (device == null || !this.IsPortOpen())
+        if (device == null || !this.IsOpened())
         {
             return EcuResult.ERROR_PORTNOTOPEN;
         }
@@ -225,7 +226,7 @@ public sealed class EcuConnectionService : ConnectionBase
 
     private EcuResult Transmit(byte[] outBuffer, uint bytesToWrite, ref uint bytesWritten)
     {
-        if (device == null || !this.IsPortOpen())
+        if (device == null || !this.IsOpened())
         {
             return EcuResult.ERROR_PORTNOTOPEN;
         }
@@ -255,7 +256,7 @@ public sealed class EcuConnectionService : ConnectionBase
     /// Sends the command and then reads the reply; on a write failure nothing is read, and
     /// receivedBytes must be checked by the caller for a short reply.
     /// </summary>
-    public EcuResult WriteAndRead(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes)
+    public override EcuResult HoExSendAndReceivePackets(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes)
     {
         uint bytesWritten = 0;
         EcuResult ecuComStatus = this.Transmit(transmit, transmitBytes, ref bytesWritten);

@@ -1,3 +1,4 @@
+global using ECURealtimeDataItem = EcuParameter;
 using FenleLin.ECUCom;
 using FenleLin.Helpers;
 using System;
@@ -819,4 +820,53 @@ public sealed class EcuParameter
         }
     }
 
+    #region Names the realtime handler's callers use
+    /// <summary>
+    /// Time (seconds since the program started) of the realtime image this value was last read from.
+    /// </summary>
+    public double LastUpdatedTimestamp;
+
+    public int Index { get { return GetId(); } }
+
+    public string Name { get { return GetFullLabel(); } }
+
+    /// <summary>
+    /// The text put in place of the name's placeholder.
+    /// </summary>
+    public string UserName { get { return GetTextValue(); } set { SetTextValue(value); } }
+
+    public string Unit { get { return GetUnitLabel(); } }
+
+    public string UserUnit { get { return GetUnitName(); } set { SetUnitName(value); } }
+
+    public bool HideToUser { get { return GetIsDisabled(); } set { SetIsDisabled(value); } }
+
+    public bool VisibleToUser { get { return IsEnabled(); } set { SetEnabled(value); } }
+
+    public double Value { get { return GetDisplayValue(); } }
+
+    public double ValueNativeUnit { get { return GetScaledRawValue(); } }
+
+    public double ValueFiltered { get { return GetAverageDisplayValue(); } }
+
+    public double Scale { get { return GetScaleFactor(); } }
+
+    public double DefaultScale { get { return GetDefaultScaleFactor(); } }
+
+    public IValueConverter ValueConverter { get { return GetConverter(); } set { SetConverter(value); } }
+
+    public int FilterLength { get { return GetSampleCount(); } set { SetSampleCount(value); } }
+
+    public event EventHandler ScaleChanged { add { AddValueChanged(value); } remove { RemoveValueChanged(value); } }
+
+    public string FormatAsStringNoUnit(double value)
+    {
+        return FormatNumber(value);
+    }
+
+    public string ToStringFiltered()
+    {
+        return FormatCurrentValue();
+    }
+    #endregion
 }

@@ -1,48 +1,58 @@
 using System;
 using System.Windows.Forms;
 
+namespace CaltaVex
+{
 /// <summary>
 /// Text box bound two-way to an ECU setting: setting events update the text, and accepted input
 /// writes back.
 /// </summary>
-public sealed class EcuSettingInput : HexNumericTextBox
+public sealed class LinkedNumericTextBox : NumericTextBox
 {
     private FenleLin.ECUCom.ECUSetting setting;
-    public FenleLin.ECUCom.ECUSetting GetSetting()
+    public FenleLin.ECUCom.ECUSetting Setting
     {
-        return this.setting;
+        get { return this.setting; }
     }
+
+    public double MinRange;
+
+    public double MaxRange;
 
     private void SetSetting(FenleLin.ECUCom.ECUSetting setting)
     {
         this.setting = setting;
     }
 
-    public void Bind(FenleLin.ECUCom.ECUSetting setting)
+    public void Link(FenleLin.ECUCom.ECUSetting setting)
     {
         // Bind requires a setting; the other members dereference it with no null check.
         if (setting == null) throw new NullReferenceException();
         SetSetting(setting);
         setting.SettingUsed = true;
-        SetDoubleValue(GetSetting().ValueDouble);
+        MinRange = setting.MinVal;
+        MaxRange = setting.MaxVal;
+        SetDoubleValue(Setting.ValueDouble);
         // Load and change share one handler; events are never unsubscribed, so the setting holds a
         // reference to this box.
-        GetSetting().SettingLoaded += OnSettingValueChanged;
-        GetSetting().SettingChanged += OnSettingValueChanged;
-        GetSetting().ScaleChanged += OnScaleChanged;
+        Setting.SettingLoaded += OnSettingValueChanged;
+        Setting.SettingChanged += OnSettingValueChanged;
+        Setting.ScaleChanged += UpdateLink;
     }
 
-    public void OnScaleChanged(object sender, EventArgs e)
+    public void UpdateLink(object sender, EventArgs e)
     {
-        SetDoubleValue(GetSetting().ValueDouble);
+        MinRange = Setting.MinVal;
+        MaxRange = Setting.MaxVal;
+        SetDoubleValue(Setting.ValueDouble);
     }
 
     private void OnSettingValueChanged(object sender, EventArgs e)
     {
         // Skipping equal values avoids resetting the text and caret while the user's value already
         // matches.
-        if (GetDoubleValue() != GetSetting().ValueDouble)
-            SetDoubleValue(GetSetting().ValueDouble);
+        if (GetDoubleValue() != Setting.ValueDouble)
+            SetDoubleValue(Setting.ValueDouble);
     }
 
     protected override void OnValidated(EventArgs e)
@@ -76,14 +86,14 @@ public sealed class EcuSettingInput : HexNumericTextBox
     {
         Text = Text.Replace(',', '.');
 
-        if (GetDoubleValue() > GetSetting().MaxVal || GetDoubleValue() < GetSetting().MinVal)
+        if (GetDoubleValue() > MaxRange || GetDoubleValue() < MinRange)
         {
             BackColor = System.Drawing.Color.Pink;
 
             // Show tooltip
             ToolTip ToolTip = new ToolTip();
             ToolTip.IsBalloon = true;
-            ToolTip.Show($"{"Value must be between "}{GetSetting().MinVal}{" and "}{GetSetting().MaxVal}{StringLookup.GetString(-766053697)}",
+            ToolTip.Show($"{"Value must be between "}{MinRange}{" and "}{MaxRange}{StringLookup.GetString(-766053697)}",
                 this, Width - 40, -30, 2000);
             // Select text for easy retry
             SelectionStart = 0;
@@ -98,7 +108,7 @@ public sealed class EcuSettingInput : HexNumericTextBox
         // Reformats the text from the parsed value before it is written to the setting.
         SetDoubleValue(GetDoubleValue());
         BackColor = System.Drawing.Color.White;
-        GetSetting().ValueDouble = GetDoubleValue();
+        Setting.ValueDouble = GetDoubleValue();
     }
 
     protected override void OnValidating(System.ComponentModel.CancelEventArgs e)
@@ -110,6 +120,7 @@ public sealed class EcuSettingInput : HexNumericTextBox
     public override double getScalarValue()
     {
         // Rounding to 7 places keeps products like 0.1 * 10 from ending up as 0.9999999.
-        return Math.Round(GetSetting().Scale * GetSetting().ValueConverter.GetDisplayDecimalAdjustment(), 7);        // Rounding added to ensure floating point arithmetic doesn't mess with the scalar value
+        return Math.Round(Setting.Scale * Setting.ValueConverter.GetDisplayDecimalAdjustment(), 7);        // Rounding added to ensure floating point arithmetic doesn't mess with the scalar value
     }
+}
 }

@@ -5,17 +5,20 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using FenleLin.ECUCom;
+using FenleLin.Helpers;
+using CaltaVex;
 
-public sealed class EcuSettingPanel : UserControl {
+namespace FenleLin.ECUGuiCtrl {
+public sealed class LinkedTableController : UserControl {
    public ValueTableGrid valueEditor;
    private CurveEditor curveEditor;
    private Label titleLabel;
    private Label topNoteLabel;
    private VerticalLabel bottomNoteLabel;
    private HelpLabel helpLabel;
-   public ECUSettingsHandler settingsHandler;
-   public ECURealtimeDataHandler realtimeHandler;
-   public ValueStore connectionInfo;
+   public ECUSettingsHandler SettingsHandler;
+   public ECURealtimeDataHandler RealtimeDataHandler;
+   public ECUFreezeFrameDataHandler FreezeFrameHandler;
    private ECUSetting primarySetting;
    private ECUSetting secondarySetting;
    private ECUSetting thirdSetting;
@@ -30,7 +33,7 @@ public sealed class EcuSettingPanel : UserControl {
    private bool showChart;
    private bool showHistory;
    private bool showMarkers;
-   private SettingsLayout displayOptions;
+   private AutoFormGenerator displayOptions;
    private int valueIndex;
    private int columnIndex;
    private ValueTableGrid.DefaultKind editorMode;
@@ -42,62 +45,70 @@ public sealed class EcuSettingPanel : UserControl {
    private string bottomNote;
    private IContainer components;
 
-   public EcuSettingPanel() => InitializeComponent();
+   public LinkedTableController() => InitializeComponent();
 
-   public ECUSetting GetPrimarySetting() => primarySetting;
-
-   public void SetPrimarySetting(ECUSetting e) {
-      primarySetting = e;
-      e.SettingUsed = true;
+   public ECUSetting DataTableSettObj {
+      get => primarySetting;
+      set {
+         primarySetting = value;
+         value.SettingUsed = true;
+      }
    }
 
-   public ECUSetting GetSecondarySetting() => secondarySetting;
-
-   public void SetSecondarySetting(ECUSetting e) {
-      secondarySetting = e;
-      e.SettingUsed = true;
+   public ECUSetting XAxisSettObj {
+      get => secondarySetting;
+      set {
+         secondarySetting = value;
+         value.SettingUsed = true;
+      }
    }
 
-   public ECUSetting GetThirdSetting() => thirdSetting;
-
-   public void SetThirdSetting(ECUSetting e) {
-      thirdSetting = e;
-      e.SettingUsed = true;
+   public ECUSetting YAxisSettObj {
+      get => thirdSetting;
+      set {
+         thirdSetting = value;
+         value.SettingUsed = true;
+      }
    }
 
-   public ECUSetting GetFourthSetting() => fourthSetting;
-
-   public void SetFourthSetting(ECUSetting e) {
-      fourthSetting = e;
-      e.SettingUsed = true;
+   public ECUSetting XAxisDataSourceSettObj {
+      get => fourthSetting;
+      set {
+         fourthSetting = value;
+         value.SettingUsed = true;
+      }
    }
 
-   public ECUSetting GetFifthSetting() => fifthSetting;
-
-   public void SetFifthSetting(ECUSetting e) {
-      fifthSetting = e;
-      e.SettingUsed = true;
+   public ECUSetting YAxisDataSourceSettObj {
+      get => fifthSetting;
+      set {
+         fifthSetting = value;
+         value.SettingUsed = true;
+      }
    }
 
-   public ECUSetting GetSixthSetting() => sixthSetting;
-
-   public void SetSixthSetting(ECUSetting e) {
-      sixthSetting = e;
-      e.SettingUsed = true;
+   public ECUSetting XAxisSizeSettObj {
+      get => sixthSetting;
+      set {
+         sixthSetting = value;
+         value.SettingUsed = true;
+      }
    }
 
-   public ECUSetting GetSeventhSetting() => seventhSetting;
-
-   public void SetSeventhSetting(ECUSetting e) {
-      seventhSetting = e;
-      e.SettingUsed = true;
+   public ECUSetting YAxisSizeSettObj {
+      get => seventhSetting;
+      set {
+         seventhSetting = value;
+         value.SettingUsed = true;
+      }
    }
 
-   public ECUSetting GetEighthSetting() => eighthSetting;
-
-   public void SetEighthSetting(ECUSetting e) {
-      eighthSetting = e;
-      e.SettingUsed = true;
+   public ECUSetting InterpolateModeSettObj {
+      get => eighthSetting;
+      set {
+         eighthSetting = value;
+         value.SettingUsed = true;
+      }
    }
 
    public void SetShowHeader(bool e) => showHeader = e;
@@ -120,25 +131,30 @@ public sealed class EcuSettingPanel : UserControl {
 
    public bool GetShowHistory() => showHistory;
 
-   public void SetShowMarkers(bool e) => showMarkers = e;
+   public bool ResistanceSensor {
+      get => showMarkers;
+      set => showMarkers = value;
+   }
 
-   public bool GetShowMarkers() => showMarkers;
+   public AutoFormGenerator FormGenerator {
+      get => displayOptions;
+      set => displayOptions = value;
+   }
 
-   public void SetDisplayOptions(SettingsLayout e) => displayOptions = e;
+   public int XAxisDataSourceIndex {
+      get => valueIndex;
+      set => valueIndex = value;
+   }
 
-   public SettingsLayout GetDisplayOptions() => displayOptions;
+   public int YAxisDataSourceIndex {
+      get => columnIndex;
+      set => columnIndex = value;
+   }
 
-   public void SetValueIndex(int e) => valueIndex = e;
-
-   public int GetValueIndex() => valueIndex;
-
-   public void SetColumnIndex(int e) => columnIndex = e;
-
-   public int GetColumnIndex() => columnIndex;
-
-   public void SetEditorMode(ValueTableGrid.DefaultKind e) => editorMode = e;
-
-   public ValueTableGrid.DefaultKind GetEditorMode() => editorMode;
+   public ValueTableGrid.DefaultKind TableColor {
+      get => editorMode;
+      set => editorMode = value;
+   }
 
    public void SetPointIndices(List<int> e) => pointIndices = e;
 
@@ -160,57 +176,60 @@ public sealed class EcuSettingPanel : UserControl {
       };
       Controls.Add((Control)panelHost);
       valueEditor = new ValueTableGrid();
-      valueEditor.SetXAxisSetting(GetSecondarySetting());
-      valueEditor.SetYAxisSetting(GetThirdSetting());
-      valueEditor.SetTableSetting(GetPrimarySetting());
-      valueEditor.SetXIndex(GetValueIndex());
-      valueEditor.SetYIndex(GetColumnIndex());
-      valueEditor.SetXIndexSetting(GetFourthSetting());
-      valueEditor.SetYIndexSetting(GetFifthSetting());
-      valueEditor.SetColumnCountSetting(GetSixthSetting());
-      valueEditor.SetRowCountSetting(GetSeventhSetting());
-      valueEditor.SetInterpolationSetting(GetEighthSetting());
-      valueEditor.SetRealtimeData(realtimeHandler);
-      valueEditor.SetViewMode(GetEditorMode());
+      valueEditor.SetXAxisSetting(XAxisSettObj);
+      valueEditor.SetYAxisSetting(YAxisSettObj);
+      valueEditor.SetTableSetting(DataTableSettObj);
+      valueEditor.SetXIndex(XAxisDataSourceIndex);
+      valueEditor.SetYIndex(YAxisDataSourceIndex);
+      valueEditor.SetXIndexSetting(XAxisDataSourceSettObj);
+      valueEditor.SetYIndexSetting(YAxisDataSourceSettObj);
+      valueEditor.SetColumnCountSetting(XAxisSizeSettObj);
+      valueEditor.SetRowCountSetting(YAxisSizeSettObj);
+      valueEditor.SetInterpolationSetting(InterpolateModeSettObj);
+      valueEditor.SetRealtimeData(RealtimeDataHandler);
+      valueEditor.SetViewMode(TableColor);
       valueEditor.SetHasHistory(GetShowDescription());
-      valueEditor.SetSettingsHandler(settingsHandler);
-      valueEditor.SetCursorOverlay(connectionInfo);
+      valueEditor.SetSettingsHandler(SettingsHandler);
+      valueEditor.SetCursorOverlay(FreezeFrameHandler);
       valueEditor.isModified = GetShowChart();
       valueEditor.SetSettingsSubscribed(GetShowHistory());
-      valueEditor.SetResistanceConverter(GetShowMarkers());
+      valueEditor.SetResistanceConverter(ResistanceSensor);
       valueEditor.Location = new Point(0, 0);
       valueEditor.Visible = true;
       valueEditor.AddSelectionChangedHandler(new EventHandler(OnValueEditorVisibleChanged));
       panelHost.Controls.Add((Control)valueEditor);
       curveEditor = new CurveEditor();
-      curveEditor.SetRealtimeData(realtimeHandler);
+      curveEditor.SetRealtimeData(RealtimeDataHandler);
       curveEditor.SetTableSource(valueEditor);
       curveEditor.Width = ScaleManager.ScaleInt(400);
       curveEditor.Height = ScaleManager.ScaleInt(200);
       curveEditor.Visible = false;
-      if (GetTitle() == "Dummy LTC String")
+      if (DataText == "Dummy LTC String")
          curveEditor.SetTitle("mqs.Dummy LTC String"); else
-         curveEditor.SetTitle(GetTitle());
+         curveEditor.SetTitle(DataText);
       curveEditor.Name = Name;
       panelHost.Controls.Add((Control)curveEditor);
       Parent.SizeChanged += new EventHandler(OnParentSizeChanged);
       valueEditor.AddChangedHandler((object e, EventArgs p) => { RefreshLayout(); });
-      realtimeHandler.ItemAvailabilityUpdateEvent += new EventHandler(OnItemAvailabilityUpdated);
-      GetPrimarySetting().SettingChanged += new EventHandler(OnPrimarySettingChanged);
+      RealtimeDataHandler.ItemAvailabilityUpdateEvent += new EventHandler(OnItemAvailabilityUpdated);
+      DataTableSettObj.SettingChanged += new EventHandler(OnPrimarySettingChanged);
       valueEditor.RefreshTable();
    }
 
-   public string GetTitle() => title;
+   public string DataText {
+      get => title;
+      set => title = value;
+   }
 
-   public void SetTitle(string e) => title = e;
+   public string XAxisText {
+      get => topNote;
+      set => topNote = value;
+   }
 
-   public string GetTopNote() => topNote;
-
-   public void SetTopNote(string e) => topNote = e;
-
-   public string GetBottomNote() => bottomNote;
-
-   public void SetBottomNote(string e) => bottomNote = e;
+   public string YAxisText {
+      get => bottomNote;
+      set => bottomNote = value;
+   }
 
    public void RefreshLayout() {
       if (panelHost == null)
@@ -219,10 +238,10 @@ public sealed class EcuSettingPanel : UserControl {
       panelHost.Controls.Remove(topNoteLabel);
       panelHost.Controls.Remove(bottomNoteLabel);
       panelHost.Controls.Remove(helpLabel);
-      if (realtimeHandler[valueEditor.GetXIndex()] != null)
-         SetTopNote(realtimeHandler[valueEditor.GetXIndex()].GetFullLabel() + " [" + realtimeHandler[valueEditor.GetXIndex()].GetUnitLabel() + "]");
-      if (realtimeHandler[valueEditor.GetYIndex()] != null)
-         SetBottomNote(realtimeHandler[valueEditor.GetYIndex()].GetFullLabel() + " [" + realtimeHandler[valueEditor.GetYIndex()].GetUnitLabel() + "]");
+      if (RealtimeDataHandler[valueEditor.GetXIndex()] != null)
+         XAxisText = RealtimeDataHandler[valueEditor.GetXIndex()].GetFullLabel() + " [" + RealtimeDataHandler[valueEditor.GetXIndex()].GetUnitLabel() + "]";
+      if (RealtimeDataHandler[valueEditor.GetYIndex()] != null)
+         YAxisText = RealtimeDataHandler[valueEditor.GetYIndex()].GetFullLabel() + " [" + RealtimeDataHandler[valueEditor.GetYIndex()].GetUnitLabel() + "]";
       panelHost.Text = Name;
       valueEditor.Top = ScaleManager.ScaleInt(30);
       valueEditor.Left = ScaleManager.ScaleInt(35);
@@ -232,13 +251,13 @@ public sealed class EcuSettingPanel : UserControl {
          BackColor = Color.Transparent
       };
       if (valueEditor.GetTableSetting().Name != string.Empty)
-         LocalizationManager.AttachTooltip(helpLabel, valueEditor.GetTableSetting().Name, Name);
+         HelpHandler.AddDynamicHelpToolTipToCtrl(helpLabel, valueEditor.GetTableSetting().Name);
       helpLabel.Top = ScaleManager.ScaleInt(12);
       helpLabel.Left = ScaleManager.ScaleInt(12);
       helpLabel.Visible = helpLabel.Enabled;
       panelHost.Controls.Add((Control)helpLabel);
       titleLabel = new Label();
-      titleLabel.Text = UnitSettings.xsz(GetTitle());
+      titleLabel.Text = UnitSettings.ReplaceUnitPlaceholders(DataText);
       titleLabel.Width = TextRenderer.MeasureText(titleLabel.Text, titleLabel.Font).Width + ScaleManager.ScaleInt(40);
       titleLabel.Height = ScaleManager.ScaleInt(14);
       titleLabel.BackColor = Color.Transparent;
@@ -246,11 +265,11 @@ public sealed class EcuSettingPanel : UserControl {
       titleLabel.Left = 35 + valueEditor.Width / ScaleManager.ScaleInt(2) - titleLabel.Width / ScaleManager.ScaleInt(2) + ScaleManager.ScaleInt(100);
       titleLabel.Visible = true;
       panelHost.Controls.Add((Control)titleLabel);
-      if (GetTopNote() != string.Empty && valueEditor.GetColumnCount() > ScaleManager.ScaleInt(1)) {
+      if (XAxisText != string.Empty && valueEditor.GetColumnCount() > ScaleManager.ScaleInt(1)) {
          topNoteLabel = new Label();
          topNoteLabel.MouseEnter += new EventHandler(OnTopNoteMouseEnter);
          topNoteLabel.MouseLeave += new EventHandler(OnNoteMouseLeave);
-         topNoteLabel.Text = GetTopNote();
+         topNoteLabel.Text = XAxisText;
          topNoteLabel.TextAlign = ContentAlignment.TopCenter;
          topNoteLabel.Width = TextRenderer.MeasureText(topNoteLabel.Text, topNoteLabel.Font).Width + ScaleManager.ScaleInt(10);
          topNoteLabel.BackColor = Color.Transparent;
@@ -259,15 +278,15 @@ public sealed class EcuSettingPanel : UserControl {
          topNoteLabel.Visible = true;
          panelHost.Controls.Add((Control)topNoteLabel);
       }
-      if (GetBottomNote() != string.Empty && valueEditor.GetRowCount() > ScaleManager.ScaleInt(1)) {
+      if (YAxisText != string.Empty && valueEditor.GetRowCount() > ScaleManager.ScaleInt(1)) {
          bottomNoteLabel = new VerticalLabel();
          bottomNoteLabel.MouseEnter += new EventHandler(OnBottomNoteMouseEnter);
          bottomNoteLabel.MouseLeave += new EventHandler(OnNoteMouseLeave);
-         bottomNoteLabel.Text = GetBottomNote();
-         bottomNoteLabel.TextOrigin = CaptionAlignment.Center;
+         bottomNoteLabel.Text = YAxisText;
+         bottomNoteLabel.TextDrawMode = CaltaVex.DrawMode.BottomUp;
          Size size = TextRenderer.MeasureText(bottomNoteLabel.Text, bottomNoteLabel.Font);
          if (size.Width > valueEditor.Height - ScaleManager.ScaleInt(5)) {
-            bottomNoteLabel.Text = GetBottomNote().Insert(GetBottomNote().Length / ScaleManager.ScaleInt(2), "-" + Environment.NewLine);
+            bottomNoteLabel.Text = YAxisText.Insert(YAxisText.Length / ScaleManager.ScaleInt(2), "-" + Environment.NewLine);
             size = TextRenderer.MeasureText(bottomNoteLabel.Text, bottomNoteLabel.Font);
          }
          bottomNoteLabel.Height = size.Width + ScaleManager.ScaleInt(10);
@@ -293,7 +312,7 @@ public sealed class EcuSettingPanel : UserControl {
    void OnBottomNoteMouseEnter(object e, EventArgs p) => HoverTooltip.ShowIfEnabled(this, bottomNoteLabel.Location, BuildTooltip(valueEditor.GetYIndex()), null);
 
    MenuEntry BuildTooltip(int e) {
-      EcuParameter parameter = realtimeHandler?[e];
+      EcuParameter parameter = RealtimeDataHandler?[e];
       if (parameter == null)
          return null;
       ParameterStore.GetInstance().TryGetTextByKey(e, ParameterStore.ParameterCategory.RTValue, out string empty);
@@ -346,4 +365,5 @@ public sealed class EcuSettingPanel : UserControl {
    void OnItemAvailabilityUpdated(object e, EventArgs p) => RefreshLayout();
 
    void OnPrimarySettingChanged(object e, EventArgs p) => curveEditor.Invalidate();
+}
 }

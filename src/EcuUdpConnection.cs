@@ -5,7 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
-using FenleLin.ECUCom.ECUConnection;
+using static FenleLin.ECUCom.ECUConnection;
 using ManagedNativeWifi;
 
 public sealed class EcuUdpConnection : ConnectionBase
@@ -96,7 +96,7 @@ public sealed class EcuUdpConnection : ConnectionBase
         this.SetConnectionType(ConnectionKind.UdpStandard);
     }
 
-    public string GetConnectionName()
+    public override string GetCommPartnerInfo()
     {
         return this.connectionName;
     }
@@ -106,7 +106,7 @@ public sealed class EcuUdpConnection : ConnectionBase
         this.connectionName = text;
     }
 
-    public ConnectionKind GetConnectionType()
+    public override ConnectionKind GetCommType()
     {
         return this.connectionType;
     }
@@ -656,7 +656,7 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// The Wi-Fi network is joined first, outside the lock; the socket is set up only when that
     /// succeeds.
     /// </summary>
-    public EcuResult Open(ItemDescriptor target)
+    public override EcuResult Do(ItemDescriptor target)
     {
         DetailedLogEntry entry;
         EcuResult result = this.ValidateTarget(target, out entry);
@@ -683,25 +683,25 @@ public sealed class EcuUdpConnection : ConnectionBase
                 // Message ids and statistics restart with each new session.
                 this.nextMessageId = 0;
                 this.ResetCounters();
-                SettingsForm2.EcuLog.LogInformation(string.Format(StringLookup.GetString(-766085123), StringLookup.GetString(-766085141), 11000));
+                main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(string.Format(StringLookup.GetString(-766085123), StringLookup.GetString(-766085141), 11000));
                 return EcuResult.OK;
             }
             catch (SocketException ex)
             {
                 this.ReleaseSocket();
-                SettingsForm2.EcuLog.LogInformation(string.Format(StringLookup.GetString(-766085220), ex.SocketErrorCode));
+                main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(string.Format(StringLookup.GetString(-766085220), ex.SocketErrorCode));
                 return EcuResult.ERROR_CONNECT_NOTARGET;
             }
             catch (Exception ex)
             {
                 this.ReleaseSocket();
-                SettingsForm2.EcuLog.LogInformation(StringLookup.GetString(-766085192) + ex.Message);
+                main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766085192) + ex.Message);
                 return EcuResult.ERROR_CONNECT_DRIVERERROR;
             }
         }
     }
 
-    public EcuResult Disconnect()
+    public override EcuResult HoExStatusClear()
     {
         lock (this.syncLock)
         {
@@ -734,7 +734,7 @@ public sealed class EcuUdpConnection : ConnectionBase
         this.pendingRequest = null;
     }
 
-    public bool IsConnected()
+    public override bool IsOpened()
     {
         lock (this.syncLock)
         {
@@ -750,7 +750,7 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// <summary>
     /// The value is cast to int, so it also changes the overall deadline used in Exchange.
     /// </summary>
-    public EcuResult SetResponseTimeout(uint value)
+    public override EcuResult WaitForCommand(uint value)
     {
         this.responseTimeoutMs = (int)value;
         return EcuResult.OK;
@@ -760,7 +760,7 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// Requests must be 1 to 5000 bytes. A reply longer than rxMaxLength is cut to fit, and
     /// rxLength reports the copied length, not the received one.
     /// </summary>
-    public EcuResult Read(byte[] txData, uint txLength, byte[] rxData, uint rxMaxLength, ref uint rxLength)
+    public override EcuResult HoExSendAndReceivePackets(byte[] txData, uint txLength, byte[] rxData, uint rxMaxLength, ref uint rxLength)
     {
         rxLength = 0u;
         if (txData == null || txLength == 0)
@@ -897,7 +897,7 @@ public sealed class EcuUdpConnection : ConnectionBase
             return EcuResult.ERROR_CONNECT_NOTARGET;
         }
 
-        SettingsForm2.EcuLog.LogInformation(StringLookup.GetString(-766084927) + response.GetDescription());
+        main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766084927) + response.GetDescription());
         if (response.GetKind() == ParameterKind.UserCanceled)
         {
             return EcuResult.ERROR_USERCANCELED;

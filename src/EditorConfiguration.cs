@@ -23,31 +23,31 @@ public static class EditorConfiguration
         {
             p_editor.Styles[i].Font = "Consolas";
             p_editor.Styles[i].SizeF = 10.5f;
-            p_editor.Styles[i].ForeColor = EditorTheme.TextColor;
-            p_editor.Styles[i].BackColor = EditorTheme.EditorBackground;
+            p_editor.Styles[i].ForeColor = EditorTheme2.PrimaryText;
+            p_editor.Styles[i].BackColor = EditorTheme2.EditorBackground;
             continue;
         }
 
-        p_editor.SelectionBackColor = EditorTheme.SelectionColor;
-        p_editor.CaretForeColor = EditorTheme.CaretColor;
-        p_editor.CaretLineBackColor = EditorTheme.LineNumberBackground;
+        p_editor.SelectionBackColor = EditorTheme2.SelectionColor;
+        p_editor.CaretForeColor = EditorTheme2.LightText;
+        p_editor.CaretLineBackColor = EditorTheme2.MenuBackground;
         p_editor.CaretLineLayer = Layer.Base;
 
         // Configure lexer styles
-        p_editor.Styles[Style.Cpp.CommentLine].ForeColor = EditorTheme.CommentColor;
+        p_editor.Styles[Style.Cpp.CommentLine].ForeColor = EditorTheme2.CommentColor;
         p_editor.Styles[Style.Cpp.CommentLine].Italic = true;
-        p_editor.Styles[Style.Cpp.Number].ForeColor = EditorTheme.NumberColor;
-        p_editor.Styles[Style.Cpp.Word].ForeColor = EditorTheme.KeywordColor;
+        p_editor.Styles[Style.Cpp.Number].ForeColor = EditorTheme2.NumberColor;
+        p_editor.Styles[Style.Cpp.Word].ForeColor = EditorTheme2.KeywordColor;
         p_editor.Styles[Style.Cpp.Word].Bold = true;
 
-        p_editor.Styles[Style.Cpp.Operator].ForeColor = EditorTheme.IdentifierColor;
-        p_editor.Styles[Style.Cpp.Identifier].ForeColor = EditorTheme.TextColor;
+        p_editor.Styles[Style.Cpp.Operator].ForeColor = EditorTheme2.LineNumberColor;
+        p_editor.Styles[Style.Cpp.Identifier].ForeColor = EditorTheme2.PrimaryText;
 
-        p_editor.Styles[Style.Cpp.Verbatim].ForeColor = EditorTheme.FunctionColor;
+        p_editor.Styles[Style.Cpp.Verbatim].ForeColor = EditorTheme2.FunctionColor;
 
-        p_editor.Styles[Style.Cpp.Regex].ForeColor = EditorTheme.HighlightColor;
+        p_editor.Styles[Style.Cpp.Regex].ForeColor = EditorTheme2.TypeColor;
         p_editor.Styles[Style.Cpp.Regex].Bold = true;
-        p_editor.Styles[Style.Cpp.CommentLineDoc].ForeColor = EditorTheme.HighlightColor;
+        p_editor.Styles[Style.Cpp.CommentLineDoc].ForeColor = EditorTheme2.TypeColor;
         p_editor.Styles[Style.Cpp.CommentLineDoc].Bold = true;
 
         // Set keywords
@@ -59,9 +59,9 @@ public static class EditorConfiguration
         // Configure line numbers
         p_editor.Margins[0].Type = MarginType.Number;
         p_editor.Margins[0].Width = 40;
-        p_editor.Margins[0].BackColor = EditorTheme.DarkBorderColor;
-        p_editor.Styles[Style.LineNumber].ForeColor = EditorTheme.BorderColor;
-        p_editor.Styles[Style.LineNumber].BackColor = EditorTheme.DarkBorderColor;
+        p_editor.Margins[0].BackColor = EditorTheme2.TabBackground;
+        p_editor.Styles[Style.LineNumber].ForeColor = EditorTheme2.BorderColor;
+        p_editor.Styles[Style.LineNumber].BackColor = EditorTheme2.TabBackground;
         p_editor.Styles[Style.LineNumber].Font = "Consolas";
         p_editor.Styles[Style.LineNumber].SizeF = 9.5f;
 
@@ -70,23 +70,23 @@ public static class EditorConfiguration
         p_editor.Margins[1].Width = 16;
         // Mask 1 shows only marker 0 in this margin.
         p_editor.Margins[1].Mask = 1u;
-        p_editor.Margins[1].BackColor = EditorTheme.DarkBorderColor;
+        p_editor.Margins[1].BackColor = EditorTheme2.TabBackground;
 
         // Configure marker
         p_editor.Markers[0].Symbol = MarkerSymbol.Circle;
-        p_editor.Markers[0].SetForeColor(EditorTheme.ErrorMarkColor);
-        p_editor.Markers[0].SetBackColor(EditorTheme.ErrorMarkColor);
+        p_editor.Markers[0].SetForeColor(EditorTheme2.ErrorColor);
+        p_editor.Markers[0].SetBackColor(EditorTheme2.ErrorColor);
 
         // Configure indicator style
         p_editor.Indicators[8].Style = IndicatorStyle.Squiggle;
-        p_editor.Indicators[8].ForeColor = EditorTheme.ErrorMarkColor;
+        p_editor.Indicators[8].ForeColor = EditorTheme2.ErrorColor;
         p_editor.Indicators[8].Under = true;
 
         // Configure brace matching
-        p_editor.Styles[Style.BraceLight].ForeColor = EditorTheme.WarningColor;
+        p_editor.Styles[Style.BraceLight].ForeColor = EditorTheme2.WarningColor;
         p_editor.Styles[Style.BraceLight].BackColor = Color.FromArgb(50, 50, 60);
         p_editor.Styles[Style.BraceLight].Bold = true;
-        p_editor.Styles[Style.BraceBad].ForeColor = EditorTheme.ErrorColor;
+        p_editor.Styles[Style.BraceBad].ForeColor = EditorTheme2.ErrorColor;
         p_editor.Styles[Style.BraceBad].Bold = true;
 
         // Configure autocomplete

@@ -111,7 +111,7 @@ public sealed class EditorForm : Form
     {
         if (errors != null)
         {
-            errors.wxz(OnErrorsChanged);
+            errors.ListModified -= OnErrorsChanged;
         }
 
         errors = value;
@@ -120,7 +120,7 @@ public sealed class EditorForm : Form
             if (errors != null)
             {
                 messageLog.SetSource(errors);
-                errors.wxy(OnErrorsChanged);
+                errors.ListModified += OnErrorsChanged;
             }
         }
     }
@@ -779,16 +779,16 @@ public sealed class EditorForm : Form
         try
         {
             var result = lintRunner.RunAnalysis(editor.Text, GetScriptIndex());
-            ShowErrors(result.sgy());
+            ShowErrors(result.GetErrors());
             // On failure the message names the first error, or a fixed fallback text when there is
             // none, and compiledBytes keeps its previous value.
-            if (!result.shc())
+            if (!result.IsSuccess())
             {
                 MessageBoxHelper.ShowMessage(this, StringLookup.GetString(-766009648) + (firstError?.GetName() ?? StringLookup.GetString(-766009605)) + StringLookup.GetString(-766009713), StringLookup.GetString(-766009692), MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             else
             {
-                SetCompiledBytes(result.sha());
+                SetCompiledBytes(result.GetImage());
                 sourceText = editor.Text;
                 isModified = false;
                 // The success status reports the byte count of the new output before compiled
@@ -871,7 +871,7 @@ public sealed class EditorForm : Form
         }
         if (errors != null)
         {
-            errors.wxz(OnErrorsChanged);
+            errors.ListModified -= OnErrorsChanged;
         }
         statusTimer?.Stop();
         statusTimer?.Dispose();

@@ -813,7 +813,11 @@ public sealed class GridForm : Form
 }
 public sealed class Crc32
 {
-	private static uint[] table;
+	private static uint[] table = new uint[16]
+	{
+		0x00000000u, 0x04C11DB7u, 0x09823B6Eu, 0x0D4326D9u, 0x130476DCu, 0x17C56B6Bu, 0x1A864DB2u, 0x1E475005u,
+		0x2608EDB8u, 0x22C9F00Fu, 0x2F8AD6D6u, 0x2B4BCB61u, 0x350C9B64u, 0x31CD86D3u, 0x3C8EA00Au, 0x384FBDBDu
+	};
 
 	/// <summary>
 	/// Copies the range to a fresh array so the word loop can start at index 0.

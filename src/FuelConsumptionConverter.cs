@@ -5,7 +5,7 @@ public sealed class FuelConsumptionConverter : IValueConverter
 {
 	public double DisplayValueToECUValue(double value, double decimals, bool isMicroOrBand = false)
 	{
-		if (UnitSettings.xsy == UnitSettings.UnitsConsumption.MPG || isMicroOrBand)
+		if (UnitSettings.ConsumptionUnit == UnitSettings.UnitsConsumption.MPG || isMicroOrBand)
 		{
 			// Zero would divide by zero, so it maps to 0.0.
 			if (value == 0.0)
@@ -21,7 +21,7 @@ public sealed class FuelConsumptionConverter : IValueConverter
 
 	public double ECUValueToDisplayValue(double value, double decimals)
 	{
-		if (UnitSettings.xsy == UnitSettings.UnitsConsumption.MPG)
+		if (UnitSettings.ConsumptionUnit == UnitSettings.UnitsConsumption.MPG)
 		{
 			if (value == 0.0)
 			{
@@ -40,7 +40,7 @@ public sealed class FuelConsumptionConverter : IValueConverter
 
 	public string GetUnit()
 	{
-		if (UnitSettings.xsy == UnitSettings.UnitsConsumption.MPG)
+		if (UnitSettings.ConsumptionUnit == UnitSettings.UnitsConsumption.MPG)
 		{
 			return StringLookup.GetString(-766119502);
 		}

@@ -4,8 +4,29 @@ using System.Text;
 using System.Windows.Forms;
 using System.Globalization;
 
-public class HexNumericTextBox : TextBox {
+namespace CaltaVex {
+public class NumericTextBox : TextBox {
     private bool hexMode = false;
+
+    public bool Hexadecimal {
+        get { return IsHexMode(); }
+        set { SetHexMode(value); }
+    }
+
+    public int IntValue {
+        get { return GetIntValue(); }
+        set { SetIntValue(value); }
+    }
+
+    public double DoubleValue {
+        get { return GetDoubleValue(); }
+        set { SetDoubleValue(value); }
+    }
+
+    public double DisplayScale {
+        get { return getScalarValue(); }
+        set { SetPrecision(value); }
+    }
 
     public bool IsHexMode() {
         return hexMode;
@@ -115,13 +136,13 @@ public class HexNumericTextBox : TextBox {
     public void SetDoubleValue(double d) {
         // Precision is compared for exact equality, so only these four values pick a fixed format;
         // any other value, including the default 0, falls to the hex or plain branch.
-        if (GetPrecision() == 0.1)
+        if (getScalarValue() == 0.1)
             Text = string.Format(CultureInfo.InvariantCulture, StringLookup.GetString(-766099453), d);
-        else if (GetPrecision() == 0.01)
+        else if (getScalarValue() == 0.01)
             Text = string.Format(CultureInfo.InvariantCulture, StringLookup.GetString(-766099439), d);
-        else if (GetPrecision() == 0.001)
+        else if (getScalarValue() == 0.001)
             Text = string.Format(CultureInfo.InvariantCulture, StringLookup.GetString(-766099424), d);
-        else if (GetPrecision() == 0.0001)
+        else if (getScalarValue() == 0.0001)
             Text = string.Format(CultureInfo.InvariantCulture, StringLookup.GetString(-766099408), d);
         else {
             if (IsHexMode()) {
@@ -136,11 +157,12 @@ public class HexNumericTextBox : TextBox {
 
     private double precision = 0;
 
-    public virtual double GetPrecision() {
+    public virtual double getScalarValue() {
         return precision;
     }
 
     public virtual void SetPrecision(double value) {
         precision = value;
     }
+}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Keeps items in insertion order in a list, plus a case-insensitive index by uqi() name for exact
+/// Keeps items in insertion order in a list, plus a case-insensitive index by name for exact
 /// lookups.
 /// </summary>
 public sealed class ItemCatalog
@@ -35,7 +35,7 @@ public sealed class ItemCatalog
     public void AddItem(CatalogItem e)
     {
         items.Add(e);
-        itemsByName[e.uqi()] = e;
+        itemsByName[e.GetName()] = e;
     }
 
     /// <summary>
@@ -64,11 +64,11 @@ public sealed class ItemCatalog
         List<CatalogItem> list2 = new List<CatalogItem>();
         foreach (CatalogItem item in items)
         {
-            if (item.uqi().StartsWith(e, StringComparison.OrdinalIgnoreCase))
+            if (item.GetName().StartsWith(e, StringComparison.OrdinalIgnoreCase))
             {
                 list.Add(item);
             }
-            else if (item.uqi().IndexOf(e, StringComparison.OrdinalIgnoreCase) >= 0)
+            else if (item.GetName().IndexOf(e, StringComparison.OrdinalIgnoreCase) >= 0)
             {
                 list2.Add(item);
             }

@@ -309,12 +309,12 @@ public sealed class CodeCompletion {
     }
     public void RegisterImages()
     {
-        editor.RegisterRgbaImage(0, CreateIcon(EditorTheme.KeywordColor));
-        editor.RegisterRgbaImage(1, CreateIcon(EditorTheme.FunctionColor));
-        editor.RegisterRgbaImage(2, CreateIcon(EditorTheme.HighlightColor));
-        editor.RegisterRgbaImage(3, CreateIcon(EditorTheme.TextColor));
-        editor.RegisterRgbaImage(4, CreateIcon(EditorTheme.NumberColor));
-        editor.RegisterRgbaImage(5, CreateIcon(EditorTheme.HighlightColor));
+        editor.RegisterRgbaImage(0, CreateIcon(EditorTheme2.KeywordColor));
+        editor.RegisterRgbaImage(1, CreateIcon(EditorTheme2.FunctionColor));
+        editor.RegisterRgbaImage(2, CreateIcon(EditorTheme2.TypeColor));
+        editor.RegisterRgbaImage(3, CreateIcon(EditorTheme2.PrimaryText));
+        editor.RegisterRgbaImage(4, CreateIcon(EditorTheme2.NumberColor));
+        editor.RegisterRgbaImage(5, CreateIcon(EditorTheme2.TypeColor));
     }
     private static System.Drawing.Bitmap CreateIcon(System.Drawing.Color color)
     {

@@ -67,7 +67,7 @@ public static class EntryCatalog
         // prefixing the same looked-up string to the key.
         foreach (string key in EntryCatalog.BaseKeys)
         {
-            list.Add(new ChannelDescriptor(key, StringLookup.GetString(-766290360) + key, EntryKind.Base, null));
+            list.Add(new ChannelDescriptor(key, StringLookup.GetString(-766290360) + key, EntryKind.Keyword, null));
         }
         // Order of the result is fixed: base, then mode, then type, then flag entries. With the
         // current tables that is 10 + 5 + 23 + 5 = 43 items.
@@ -109,29 +109,29 @@ public static class EntryCatalog
 
     public static readonly List<ChannelDescriptor> TypeEntries = new List<ChannelDescriptor>
     {
-            new ChannelDescriptor(StringLookup.GetString(-766294912), StringLookup.GetString(-766292198), EntryKind.Type, StringLookup.GetString(-766292168)),
-            new ChannelDescriptor(StringLookup.GetString(-766294886), StringLookup.GetString(-766292171), EntryKind.Type, StringLookup.GetString(-766291992)),
-            new ChannelDescriptor(StringLookup.GetString(-766294892), StringLookup.GetString(-766291995), EntryKind.Type, StringLookup.GetString(-766292070)),
-            new ChannelDescriptor(StringLookup.GetString(-766294866), StringLookup.GetString(-766292073), EntryKind.Type, StringLookup.GetString(-766291891)),
-            new ChannelDescriptor(StringLookup.GetString(-766294856), StringLookup.GetString(-766291878), EntryKind.Type, StringLookup.GetString(-766291931)),
-            new ChannelDescriptor(StringLookup.GetString(-766294861), StringLookup.GetString(-766291917), EntryKind.Type, StringLookup.GetString(-766291734)),
-            new ChannelDescriptor(StringLookup.GetString(-766294707), StringLookup.GetString(-766291737), EntryKind.Type, StringLookup.GetString(-766291640)),
-            new ChannelDescriptor(StringLookup.GetString(-766294713), StringLookup.GetString(-766291643), EntryKind.Type, StringLookup.GetString(-766291588)),
-            new ChannelDescriptor(StringLookup.GetString(-766294701), StringLookup.GetString(-766291701), EntryKind.Type, StringLookup.GetString(-766291665)),
-            new ChannelDescriptor(StringLookup.GetString(-766294674), StringLookup.GetString(-766291651), EntryKind.Type, StringLookup.GetString(-766291497)),
-            new ChannelDescriptor(StringLookup.GetString(-766294662), StringLookup.GetString(-766291482), EntryKind.Type, StringLookup.GetString(-766291557)),
-            new ChannelDescriptor(StringLookup.GetString(-766294667), StringLookup.GetString(-766291543), EntryKind.Type, StringLookup.GetString(-766291377)),
-            new ChannelDescriptor(StringLookup.GetString(-766294783), StringLookup.GetString(-766291362), EntryKind.Type, StringLookup.GetString(-766291338)),
-            new ChannelDescriptor(StringLookup.GetString(-766294757), StringLookup.GetString(-766291450), EntryKind.Type, StringLookup.GetString(-766291394)),
-            new ChannelDescriptor(StringLookup.GetString(-766294763), StringLookup.GetString(-766291250), EntryKind.Type, StringLookup.GetString(-766291228)),
-            new ChannelDescriptor(StringLookup.GetString(-766294737), StringLookup.GetString(-766291212), EntryKind.Type, StringLookup.GetString(-766291295)),
-            new ChannelDescriptor(StringLookup.GetString(-766294725), StringLookup.GetString(-766291128), EntryKind.Type, StringLookup.GetString(-766291101)),
-            new ChannelDescriptor(StringLookup.GetString(-766294730), StringLookup.GetString(-766291081), EntryKind.Type, StringLookup.GetString(-766290997)),
-            new ChannelDescriptor(StringLookup.GetString(-766294592), StringLookup.GetString(-766290984), EntryKind.Type, StringLookup.GetString(-766291067)),
-            new ChannelDescriptor(StringLookup.GetString(-766294566), StringLookup.GetString(-766291051), EntryKind.Type, StringLookup.GetString(-766290876)),
-            new ChannelDescriptor(StringLookup.GetString(-766050317), StringLookup.GetString(-766290862), EntryKind.Type, StringLookup.GetString(-766290725)),
-            new ChannelDescriptor(StringLookup.GetString(-766294558), StringLookup.GetString(-766290698), EntryKind.Type, StringLookup.GetString(-766290613)),
-            new ChannelDescriptor(StringLookup.GetString(-766294571), StringLookup.GetString(-766290597), EntryKind.Type, StringLookup.GetString(-766290648))
+            new ChannelDescriptor(StringLookup.GetString(-766294912), StringLookup.GetString(-766292198), EntryKind.Function, StringLookup.GetString(-766292168)),
+            new ChannelDescriptor(StringLookup.GetString(-766294886), StringLookup.GetString(-766292171), EntryKind.Function, StringLookup.GetString(-766291992)),
+            new ChannelDescriptor(StringLookup.GetString(-766294892), StringLookup.GetString(-766291995), EntryKind.Function, StringLookup.GetString(-766292070)),
+            new ChannelDescriptor(StringLookup.GetString(-766294866), StringLookup.GetString(-766292073), EntryKind.Function, StringLookup.GetString(-766291891)),
+            new ChannelDescriptor(StringLookup.GetString(-766294856), StringLookup.GetString(-766291878), EntryKind.Function, StringLookup.GetString(-766291931)),
+            new ChannelDescriptor(StringLookup.GetString(-766294861), StringLookup.GetString(-766291917), EntryKind.Function, StringLookup.GetString(-766291734)),
+            new ChannelDescriptor(StringLookup.GetString(-766294707), StringLookup.GetString(-766291737), EntryKind.Function, StringLookup.GetString(-766291640)),
+            new ChannelDescriptor(StringLookup.GetString(-766294713), StringLookup.GetString(-766291643), EntryKind.Function, StringLookup.GetString(-766291588)),
+            new ChannelDescriptor(StringLookup.GetString(-766294701), StringLookup.GetString(-766291701), EntryKind.Function, StringLookup.GetString(-766291665)),
+            new ChannelDescriptor(StringLookup.GetString(-766294674), StringLookup.GetString(-766291651), EntryKind.Function, StringLookup.GetString(-766291497)),
+            new ChannelDescriptor(StringLookup.GetString(-766294662), StringLookup.GetString(-766291482), EntryKind.Function, StringLookup.GetString(-766291557)),
+            new ChannelDescriptor(StringLookup.GetString(-766294667), StringLookup.GetString(-766291543), EntryKind.Function, StringLookup.GetString(-766291377)),
+            new ChannelDescriptor(StringLookup.GetString(-766294783), StringLookup.GetString(-766291362), EntryKind.Function, StringLookup.GetString(-766291338)),
+            new ChannelDescriptor(StringLookup.GetString(-766294757), StringLookup.GetString(-766291450), EntryKind.Function, StringLookup.GetString(-766291394)),
+            new ChannelDescriptor(StringLookup.GetString(-766294763), StringLookup.GetString(-766291250), EntryKind.Function, StringLookup.GetString(-766291228)),
+            new ChannelDescriptor(StringLookup.GetString(-766294737), StringLookup.GetString(-766291212), EntryKind.Function, StringLookup.GetString(-766291295)),
+            new ChannelDescriptor(StringLookup.GetString(-766294725), StringLookup.GetString(-766291128), EntryKind.Function, StringLookup.GetString(-766291101)),
+            new ChannelDescriptor(StringLookup.GetString(-766294730), StringLookup.GetString(-766291081), EntryKind.Function, StringLookup.GetString(-766290997)),
+            new ChannelDescriptor(StringLookup.GetString(-766294592), StringLookup.GetString(-766290984), EntryKind.Function, StringLookup.GetString(-766291067)),
+            new ChannelDescriptor(StringLookup.GetString(-766294566), StringLookup.GetString(-766291051), EntryKind.Function, StringLookup.GetString(-766290876)),
+            new ChannelDescriptor(StringLookup.GetString(-766050317), StringLookup.GetString(-766290862), EntryKind.Function, StringLookup.GetString(-766290725)),
+            new ChannelDescriptor(StringLookup.GetString(-766294558), StringLookup.GetString(-766290698), EntryKind.Function, StringLookup.GetString(-766290613)),
+            new ChannelDescriptor(StringLookup.GetString(-766294571), StringLookup.GetString(-766290597), EntryKind.Function, StringLookup.GetString(-766290648))
     };
 
     /// <summary>
@@ -139,11 +139,11 @@ public static class EntryCatalog
     /// </summary>
     public static readonly List<ChannelDescriptor> FlagEntries = new List<ChannelDescriptor>
     {
-            new ChannelDescriptor(StringLookup.GetString(-766032139), StringLookup.GetString(-766034297), EntryKind.Flag, null),
-            new ChannelDescriptor(StringLookup.GetString(-766034049), StringLookup.GetString(-766034167), EntryKind.Flag, null),
-            new ChannelDescriptor(StringLookup.GetString(-766290639), StringLookup.GetString(-766290482), EntryKind.Flag, null),
-            new ChannelDescriptor(StringLookup.GetString(-766032249), StringLookup.GetString(-766290455), EntryKind.Flag, null),
-            new ChannelDescriptor(StringLookup.GetString(-766048011), StringLookup.GetString(-766290446), EntryKind.Flag, null)
+            new ChannelDescriptor(StringLookup.GetString(-766032139), StringLookup.GetString(-766034297), EntryKind.Macro, null),
+            new ChannelDescriptor(StringLookup.GetString(-766034049), StringLookup.GetString(-766034167), EntryKind.Macro, null),
+            new ChannelDescriptor(StringLookup.GetString(-766290639), StringLookup.GetString(-766290482), EntryKind.Macro, null),
+            new ChannelDescriptor(StringLookup.GetString(-766032249), StringLookup.GetString(-766290455), EntryKind.Macro, null),
+            new ChannelDescriptor(StringLookup.GetString(-766048011), StringLookup.GetString(-766290446), EntryKind.Macro, null)
     };
 }
 /// <summary>

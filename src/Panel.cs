@@ -10,28 +10,35 @@ using System.Threading;
 using System.Windows.Forms;
 using FenleLin.Dialogs;
 using FenleLin.ECUCom;
+using main;
 
-public sealed class DataPanel : Panel
+namespace CaltaVex
 {
-	public DataPanel(string name, SettingsForm2 project, string label, int row, int column)
+public sealed class SettingsPanelPage : Panel
+{
+	public SettingsPanelPage(string name, Main mainForm, string helpItemName = "", int pageLockID = -1)
 	{
 		this.Name = name;
 		this.Tag = Guid.NewGuid().ToString();
-		this.SetKey(name);
+		this.DisplayName = name;
 		this.AutoScroll = true;
 		this.BackColor = Color.Transparent;
 		this.Dock = DockStyle.Fill;
 		this.Visible = false;
-		this.SetLabel(label);
-		this.Project = project;
-		this.Row = row;
-		this.Column = column;
-		DataPanel.Registry.Add(this);
+		this.HelpItemName = helpItemName;
+		this.mainForm = mainForm;
+		this.PageLockID = pageLockID;
+		SettingsPanelPage.Registry.Add(this);
 		this.GotFocus += new EventHandler(this.HandleGotFocus);
 		this.LostFocus += new EventHandler(this.HandleLostFocus);
 	}
 
-	public DataPanel()
+	public SettingsPanelPage(string name, Main mainForm, string helpItemName, ECUSetting.ECUIndexes ecuIndex) : this(name, mainForm, helpItemName, -1)
+	{
+		this.ECUIndex = ecuIndex;
+	}
+
+	public SettingsPanelPage()
 	{
 		this.AutoScroll = true;
 		this.BackColor = Color.Transparent;
@@ -102,13 +109,13 @@ public sealed class DataPanel : Panel
 			}
 		};
 		this.popupForm.BackColor = ThemeApplier.DarkBackColor;
-		SettingsLayout layout = this.plotController;
+		AutoFormGenerator layout = this.FormGenerator;
 		if (layout != null) {
-			layout.LayoutEnabled = true;
+			layout.FirstShown = true;
 		}
-		SettingsLayout layout2 = this.plotController;
+		AutoFormGenerator layout2 = this.FormGenerator;
 		if (layout2 != null) {
-			layout2.Relayout();
+			layout2.ArangeControls();
 		}
 		this.popupForm.Height = height;
 		this.popupForm.Width = width;
@@ -119,18 +126,18 @@ public sealed class DataPanel : Panel
 
 	public void UpdateTreeText()
 	{
-		if (this.GetTreeNode() == null)
+		if (this.MyTreeNode == null)
 		{
 			return;
 		}
-		this.Project.BeginTreeUpdate();
-		string text = this.GetKey();
-		DataPanel item = this.Project.FindItemByName(this.Tag as string);
-		if (item != null && this.Project.IsItemFlagged(item))
+		this.mainForm.TreeView1_AutoEndUpdateSet();
+		string text = this.DisplayName;
+		SettingsPanelPage item = this.mainForm.getSettingsPanelPageFromName(this.Name);
+		if (item != null && this.mainForm.GetPageLockState(item.PageLockID))
 		{
 			text = " \u263a " + text;
 		}
-		foreach (KeyValuePair<Keys, string> keyValuePair in this.Project.hotkeyBindings)
+		foreach (KeyValuePair<Keys, string> keyValuePair in this.mainForm.settingsPageFKeysShortCutList)
 		{
 			if (keyValuePair.Value.Equals(this.Name))
 			{
@@ -138,12 +145,12 @@ public sealed class DataPanel : Panel
 				break;
 			}
 		}
-		this.GetTreeNode().Text = text;
+		this.MyTreeNode.Text = text;
 	}
 
 	public void Rename(string key)
 	{
-		this.SetKey(key);
+		this.DisplayName = key;
 		this.UpdateTreeText();
 	}
 
@@ -157,75 +164,56 @@ public sealed class DataPanel : Panel
 		Console.WriteLine(StringLookup.GetString(-766279851));
 	}
 
-	public Control GetOwnerControl()
+	public Control FocusCtrl
 	{
-		return this.ownerControl;
+		get { return this.ownerControl; }
+		set { this.ownerControl = value; }
 	}
 
-	public void SetOwnerControl(Control control)
+	public string HelpItemName
 	{
-		this.ownerControl = control;
+		get { return this.label; }
+		set { this.label = value; }
 	}
 
-	public string GetLabel()
+	public TreeNode MyTreeNode
 	{
-		return this.label;
+		get { return this.treeNode; }
+		set { this.treeNode = value; }
 	}
 
-	public void SetLabel(string value)
+	public string DisplayName
 	{
-		this.label = value;
+		get { return this.key; }
+		set { this.key = value; }
 	}
 
-	public TreeNode GetTreeNode()
+	public int FormGenHeight
 	{
-		return this.treeNode;
+		get { return this.index; }
+		set { this.index = value; }
 	}
 
-	public void SetTreeNode(TreeNode node)
+	public string AutoSelectRTTABName
 	{
-		this.treeNode = node;
+		get { return this.title; }
+		set { this.title = value; }
 	}
 
-	public string GetKey()
+	public bool IsCreated
 	{
-		return this.key;
-	}
-
-	public void SetKey(string value)
-	{
-		this.key = value;
-	}
-
-	public int GetIndex()
-	{
-		return this.index;
-	}
-
-	public void SetIndex(int value)
-	{
-		this.index = value;
-	}
-
-	public string GetTitle()
-	{
-		return this.title;
-	}
-
-	public void SetTitle(string value)
-	{
-		this.title = value;
+		get { return this.IsEcuMatch(); }
 	}
 
 	public bool IsEcuMatch()
 	{
 		if (this.GetIsLocked())
 		{
-			return this.Project.SettingsHandler.ECUType == this.selectedEcuType && (this.selectedGen1 || this.selectedGen2);
+			return this.mainForm.settingsHandler.ECUType == this.selectedEcuType && (this.selectedGen1 || this.selectedGen2);
 		}
-		if (this.GetHasDataLog())
+		if (this.ForceGenerationRecreate)
 		{
-			if (this.Project.SettingsHandler.isGEN2)
+			if (this.mainForm.settingsHandler.isGEN2)
 			{
 				return this.selectedGen2;
 			}
@@ -236,7 +224,7 @@ public sealed class DataPanel : Panel
 
 	public void ApplySelection(bool selected)
 	{
-		if (this.Project != null && this.Project.SettingsHandler.isGEN2)
+		if (this.mainForm != null && this.mainForm.settingsHandler.isGEN2)
 		{
 			this.selectedGen1 = false;
 			this.selectedGen2 = selected;
@@ -246,20 +234,16 @@ public sealed class DataPanel : Panel
 			this.selectedGen1 = selected;
 			this.selectedGen2 = false;
 		}
-		if (this.Project != null && selected)
+		if (this.mainForm != null && selected)
 		{
-			this.selectedEcuType = this.Project.SettingsHandler.ECUType;
+			this.selectedEcuType = this.mainForm.settingsHandler.ECUType;
 		}
 	}
 
-	public bool GetHasDataLog()
+	public bool ForceGenerationRecreate
 	{
-		return this.hasDataLog;
-	}
-
-	internal void SetHasDataLog(bool value)
-	{
-		this.hasDataLog = value;
+		get { return this.hasDataLog; }
+		set { this.hasDataLog = value; }
 	}
 
 	public bool GetIsLocked()
@@ -270,6 +254,12 @@ public sealed class DataPanel : Panel
 	internal void SetIsLocked(bool value)
 	{
 		this.isLocked = value;
+	}
+
+	public event EventHandler CreatePageEvent
+	{
+		add { this.AddSelectionRequested(value); }
+		remove { this.RemoveSelectionRequested(value); }
 	}
 
 	public void AddSelectionRequested(EventHandler handler)
@@ -324,7 +314,7 @@ public sealed class DataPanel : Panel
 		while (eventHandler != eventHandler2);
 	}
 
-	public void RequestSelection()
+	public void SendCreatePageEvent()
 	{
 		if (!this.IsEcuMatch())
 		{
@@ -351,26 +341,28 @@ public sealed class DataPanel : Panel
 
 	public void StartController()
 	{
-		SettingsLayout layout = this.plotController;
+		AutoFormGenerator layout = this.FormGenerator;
 		if (layout != null)
 		{
 			layout.RefreshSettingControls();
 		}
 	}
 
-	public void StopController()
+	public void UpdateECUVersion()
 	{
-		if (this.plotController != null)
+		if (this.FormGenerator != null)
 		{
-			this.plotController.UpdateVersionColors();
+			this.FormGenerator.UpdateVersionColoring();
 		}
 	}
 
-	public SettingsForm2 Project;
+	public Main mainForm;
 
-	public int Row = -1;
+	public int PageLockID = -1;
 
-	public int Column = -1;
+	public ECUSetting.ECUIndexes ECUIndex;
+
+	public bool compare_HasDifferences;
 
 	private Form popupForm;
 
@@ -380,7 +372,7 @@ public sealed class DataPanel : Panel
 
 	private string label = "Greenhouse";
 
-	public List<ECUSetting> settings = new List<ECUSetting>();
+	public List<ECUSetting> ExtraECUSettingsList = new List<ECUSetting>();
 
 	private TreeNode treeNode;
 
@@ -406,11 +398,12 @@ public sealed class DataPanel : Panel
 
 	private Control ownerControl;
 
-	public static List<DataPanel> Registry = new List<DataPanel>();
+	public static List<SettingsPanelPage> Registry = new List<SettingsPanelPage>();
 
-	public SettingsLayout plotController;
+	public AutoFormGenerator FormGenerator;
 
 	public bool IsActive;
+}
 }
 
 [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "18.0.0.0")]

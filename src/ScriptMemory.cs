@@ -4,7 +4,7 @@ using System.IO.Compression;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using Brotli;
+using BrotliSharpLib;
 using FenleLin.ECUCom;
 
 public sealed class ScriptMemory
@@ -309,7 +309,7 @@ public sealed class ScriptMemory
         // oversized allocation during load.
         if (header.DataSize > 131072 || header.ScriptSize > 131072)
         {
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098886));
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098886));
             return false;
         }
 
@@ -319,13 +319,13 @@ public sealed class ScriptMemory
         // size. Negative values are not rejected here.
         if (header.DataOffset + header.DataSize > totalSize)
         {
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098331));
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098331));
             return false;
         }
 
         if (header.ScriptOffset + header.ScriptSize > totalSize)
         {
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098432));
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098432));
             return false;
         }
 
@@ -338,7 +338,7 @@ public sealed class ScriptMemory
 
         if (!IsHeaderValid(ref buffer, startAddress))
         {
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098803) + Settings().Name);
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098803) + Settings().Name);
             return false;
         }
 
@@ -364,7 +364,7 @@ public sealed class ScriptMemory
             //check integrity of these bytes directly
             if (Crc32.Compute(m_data, DataLength()) != DataChecksum())
             {
-                SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098409));
+                main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098409));
                 // On a mismatch everything is cleared, so no bytes that failed the check are ever
                 // left behind.
                 Clear();
@@ -382,7 +382,7 @@ public sealed class ScriptMemory
             //check integrity of these bytes directly
             if (Crc32.Compute(m_script, ScriptLength()) != ScriptChecksum())
             {
-                SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098380));
+                main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098380));
                 Clear();
                 return false;
             }

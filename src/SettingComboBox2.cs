@@ -1,10 +1,11 @@
-public class SettingComboBox2 : System.Windows.Forms.UserControl {
+namespace FenleLin.ECUGuiCtrl {
+public class LinkedComboBox : System.Windows.Forms.UserControl {
     private const int WmSetFocus = 7;
     private const int WmKillFocus = 8;
     private FenleLin.ECUCom.ECUSetting setting;
-    public CaltaVex.SettingGUIOneLineControl OneLineControl;
+    public CaltaVex.SettingGUIOneLineControl guiItem;
     private OutsideClickFilter outsideClickFilter;
-    public HelpLabel SettingsHandler;
+    public CaltaVex.HelpLabel SettingsHandler;
     public bool IsDarkStyle;
     private int paddingSize;
     private System.Windows.Forms.Panel dropdownPanel;
@@ -46,10 +47,10 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
     private bool mouseActive = true;
     private System.Drawing.Point lastMousePosition = System.Drawing.Point.Empty;
     private System.DateTime lastCloseTime = System.DateTime.MinValue;
-    public System.Collections.Generic.List<int> DisabledValues = new System.Collections.Generic.List<int>();
+    public System.Collections.Generic.List<int> itemsToDisable = new System.Collections.Generic.List<int>();
     public System.Collections.Generic.Dictionary<int, System.Version> RequiredVersions = new System.Collections.Generic.Dictionary<int, System.Version>();
     private int pendingSelectValue = -1;
-    public SettingComboBox2() {
+    public LinkedComboBox() {
         InitializeComponent();
         this.SetStyle(System.Windows.Forms.ControlStyles.UserPaint | System.Windows.Forms.ControlStyles.ResizeRedraw | System.Windows.Forms.ControlStyles.AllPaintingInWmPaint | System.Windows.Forms.ControlStyles.OptimizedDoubleBuffer, true);
         SetAllItems(new System.Collections.Generic.List<DropdownItem>());
@@ -57,12 +58,12 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
         arrowPanel = new System.Windows.Forms.Panel();
         searchIcon = new System.Windows.Forms.PictureBox();
         this.SuspendLayout();
-        this.ForeColor = SettingsForm2.IsDarkTheme ? darkForeColor : System.Drawing.SystemColors.WindowText;
+        this.ForeColor = IsDarkStyle ? darkForeColor : System.Drawing.SystemColors.WindowText;
         this.Padding = new System.Windows.Forms.Padding(paddingSize);
         this.Font = ThemeApplier.Fonts.SmallFont;
         System.Drawing.Font font = this.Font;
         base.BackColor = backgroundColor;
-        arrowColor = SettingsForm2.IsDarkTheme ? System.Drawing.Color.White : System.Drawing.Color.FromArgb(80, 83, 86);
+        arrowColor = IsDarkStyle ? System.Drawing.Color.White : System.Drawing.Color.FromArgb(80, 83, 86);
         arrowPanel.Dock = System.Windows.Forms.DockStyle.Right;
         arrowPanel.BackColor = this.BackColor;
         arrowPanel.Size = new System.Drawing.Size(ScaleManager.ScaleInt(26), ScaleManager.ScaleInt(26));
@@ -139,26 +140,22 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
     private int GetHeaderHeight() {
         return ScaleManager.ScaleInt(20);
     }
-    public FenleLin.ECUCom.ECUSetting GetSetting() {
-        return setting;
+    public FenleLin.ECUCom.ECUSetting Setting {
+        get { return setting; }
     }
-    public int GetSelectedIndex() {
-        return listBox.SelectedIndex;
+    public int SelectedIndex {
+        get { return listBox.SelectedIndex; }
+        set { listBox.SelectedIndex = value; }
     }
-    public void SetSelectedIndex(int index) {
-        listBox.SelectedIndex = index;
-    }
-    public System.Collections.Generic.IReadOnlyList<object> GetItems() {
-        return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<object>(listBox.Items));
+    public System.Collections.Generic.IReadOnlyList<object> Items {
+        get { return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<object>(listBox.Items)); }
     }
     private System.Windows.Forms.ListBox.ObjectCollection GetListItems() {
         return listBox.Items;
     }
-    public void AddValueChanged(System.EventHandler handler) {
-        valueChanged += handler;
-    }
-    public void RemoveValueChanged(System.EventHandler handler) {
-        valueChanged -= handler;
+    public event System.EventHandler SelectedIndexChanged {
+        add { valueChanged += value; }
+        remove { valueChanged -= value; }
     }
     [System.ComponentModel.DefaultValue(20)]
     public int CornerRadius {
@@ -181,10 +178,10 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
         base.OnHandleCreated(e);
     }
     private void ApplyColors() {
-        this.ForeColor = SettingsForm2.IsDarkTheme ? darkForeColor : System.Drawing.SystemColors.WindowText;
+        this.ForeColor = IsDarkStyle ? darkForeColor : System.Drawing.SystemColors.WindowText;
         this.Padding = new System.Windows.Forms.Padding(paddingSize);
         base.BackColor = backgroundColor;
-        arrowColor = SettingsForm2.IsDarkTheme ? System.Drawing.Color.White : System.Drawing.Color.FromArgb(80, 83, 86);
+        arrowColor = IsDarkStyle ? System.Drawing.Color.White : System.Drawing.Color.FromArgb(80, 83, 86);
         arrowPanel.BackColor = this.BackColor;
         if (IsDarkStyle) {
             clearButton.BackColor = System.Drawing.Color.FromArgb(25, 25, 25);
@@ -207,7 +204,7 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
     /// run exactly as for a mouse pick.
     /// </summary>
     public void ClearSelection() {
-        TrySelectValue(ClearValue);
+        SelectByIndex(ClearValue);
         OnListClick(null, System.EventArgs.Empty);
     }
     /// <summary>
@@ -274,7 +271,7 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
         if (listBox.SelectedIndex == -1) {
             return;
         }
-        if (GetSetting() != null && (IsItemDisabled(listBox.SelectedIndex) || IsItemUnsupported(listBox.SelectedIndex))) {
+        if (Setting != null && (IsItemDisabled(listBox.SelectedIndex) || IsItemUnsupported(listBox.SelectedIndex))) {
             textLabel.ForeColor = System.Drawing.Color.White;
             textLabel.BackColor = System.Drawing.Color.Red;
         } else {
@@ -316,16 +313,16 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
         }
         // ForceDisableFeature pins the setting to ForceDisableValue: any other choice is switched
         // back to it before anything is written.
-        if (GetSetting() != null && GetSelectedValue() != GetSetting().ForceDisableValue && GetSetting().ForceDisableFeature) {
-            TrySelectValue(GetSetting().ForceDisableValue);
+        if (Setting != null && GetCurrentlySelectedIndex() != Setting.ForceDisableValue && Setting.ForceDisableFeature) {
+            SelectByIndex(Setting.ForceDisableValue);
         }
         // Picking a value in DisabledValues also falls back to ForceDisableValue. If that value is
         // not in the list, TrySelectValue fails and the blocked value stays selected and is
         // pushed.
-        if (GetSetting() != null && DisabledValues.Contains(GetSelectedValue())) {
-            TrySelectValue(GetSetting().ForceDisableValue);
+        if (Setting != null && itemsToDisable.Contains(GetCurrentlySelectedIndex())) {
+            SelectByIndex(Setting.ForceDisableValue);
         }
-        if (GetSetting() != null && (IsItemDisabled(listBox.SelectedIndex) || IsItemUnsupported(listBox.SelectedIndex))) {
+        if (Setting != null && (IsItemDisabled(listBox.SelectedIndex) || IsItemUnsupported(listBox.SelectedIndex))) {
             textLabel.ForeColor = System.Drawing.Color.White;
             textLabel.BackColor = System.Drawing.Color.Red;
         } else {
@@ -348,13 +345,13 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
         }
         CloseDropdown();
     }
-    public void BindSetting(FenleLin.ECUCom.ECUSetting ecuSetting) {
+    public void Link(FenleLin.ECUCom.ECUSetting ecuSetting) {
         setting = ecuSetting;
         ecuSetting.SettingUsed = true;
         // When the setting holds a value that is not in the list, the current selection is written
         // back into the setting, so items must be added before binding.
-        if (!TrySelectValue(setting.ValueIntNoScaleNativeUnit)) {
-            setting.ValueIntNoScaleNativeUnit = GetSelectedValue();
+        if (!SelectByIndex(setting.ValueIntNoScaleNativeUnit)) {
+            setting.ValueIntNoScaleNativeUnit = GetCurrentlySelectedIndex();
         }
         setting.SettingLoaded += new System.EventHandler(OnSettingChanged);
         setting.UpdateComboBox += new System.EventHandler(OnSettingChanged);
@@ -371,7 +368,7 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
             }
             return;
         }
-        if (GetSelectedValue() == ClearValue) {
+        if (GetCurrentlySelectedIndex() == ClearValue) {
             clearButton.Image = null;
             textLabel.Width = this.Width - arrowPanel.Width;
             return;
@@ -382,11 +379,9 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
         textLabel.Width = this.Width - arrowPanel.Width - clearButton.Width;
         clearButton.Image = ImageResources.GetBitmap20();
     }
-    public int GetDefaultValue() {
-        return defaultValue;
-    }
-    public void SetDefaultValue(int value) {
-        defaultValue = value;
+    public int DefaultIndex {
+        get { return defaultValue; }
+        set { defaultValue = value; }
     }
     private System.Collections.Generic.List<DropdownItem> GetAllItems() {
         return allItems;
@@ -743,8 +738,8 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
             form.Controls.Add(dropdownPanel);
         }
         LayoutDropdown();
-        listBox.SelectedIndex = GetSelectedIndex();
-        listBox.TopIndex = GetSelectedIndex();
+        listBox.SelectedIndex = SelectedIndex;
+        listBox.TopIndex = SelectedIndex;
         int dropdownHeight = (searchVisible ? searchBox.Height : 0) + listBox.Height + ScaleManager.ScaleInt(3);
         int top, aboveTop, formHeight;
         System.Drawing.Point belowScreen = this.PointToScreen(new System.Drawing.Point(0, this.Height));
@@ -778,9 +773,9 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
         }
         // Selection and scroll are applied again after Focus, as focusing the list or search box
         // can change them.
-        listBox.SelectedIndex = GetSelectedIndex();
-        if (GetSelectedIndex() >= 0) {
-            listBox.TopIndex = GetSelectedIndex();
+        listBox.SelectedIndex = SelectedIndex;
+        if (SelectedIndex >= 0) {
+            listBox.TopIndex = SelectedIndex;
         }
     }
     private void LayoutDropdown() {
@@ -833,11 +828,9 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
             form.Controls.Remove(dropdownPanel);
         }
     }
-    public void AddSelectionCommitted(System.EventHandler handler) {
-        selectionCommitted += handler;
-    }
-    public void RemoveSelectionCommitted(System.EventHandler handler) {
-        selectionCommitted -= handler;
+    public event System.EventHandler SelectionChangeCommitted {
+        add { selectionCommitted += value; }
+        remove { selectionCommitted -= value; }
     }
     protected void DrawListItem(object sender, System.Windows.Forms.DrawItemEventArgs e) {
         System.Windows.Forms.ListBox list = (System.Windows.Forms.ListBox)sender;
@@ -852,7 +845,7 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
         bool hovered = isHoverRow && mouseActive;
         bool keyboardSelected = selected && !mouseActive;
         if (hovered) {
-            using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(SettingsForm2.IsDarkTheme ? System.Windows.Forms.ControlPaint.Light(list.BackColor) : System.Drawing.SystemColors.Highlight)) {
+            using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(IsDarkStyle ? System.Windows.Forms.ControlPaint.Light(list.BackColor) : System.Drawing.SystemColors.Highlight)) {
                 e.Graphics.FillRectangle(brush, e.Bounds);
             }
         } else if (keyboardSelected) {
@@ -898,10 +891,10 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
             return false;
         }
         DropdownItem item = listBox.Items[index] as DropdownItem;
-        if (DisabledValues.Contains(item.GetValue())) {
+        if (itemsToDisable.Contains(item.GetValue())) {
             return true;
         }
-        if (GetSetting() != null && item.GetValue() != GetSetting().ForceDisableValue && GetSetting().ForceDisableFeature) {
+        if (Setting != null && item.GetValue() != Setting.ForceDisableValue && Setting.ForceDisableFeature) {
             return true;
         }
         return false;
@@ -915,11 +908,11 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
             return false;
         }
         DropdownItem item = listBox.Items[index] as DropdownItem;
-        if (GetSetting() == null) {
+        if (Setting == null) {
             return false;
         }
         System.Version requiredVersion;
-        if (RequiredVersions.TryGetValue(item.GetValue(), out requiredVersion) && requiredVersion > GetSetting().ParentSettingsHandler.ecuVersion.fwVersionNoBuild) {
+        if (RequiredVersions.TryGetValue(item.GetValue(), out requiredVersion) && requiredVersion > Setting.ParentSettingsHandler.ecuVersion.fwVersionNoBuild) {
             return true;
         }
         return false;
@@ -934,17 +927,17 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
         }
         // A value the list does not offer is replaced by the default value, or by the current
         // selection when no default is set (-1), and the replaced value is logged.
-        if (!TrySelectValue(setting.ValueIntNoScaleNativeUnit)) {
+        if (!SelectByIndex(setting.ValueIntNoScaleNativeUnit)) {
             int invalidValue = setting.ValueIntNoScaleNativeUnit;
-            if (GetDefaultValue() == -1) {
-                setting.ValueIntNoScaleNativeUnit = GetSelectedValue();
+            if (DefaultIndex == -1) {
+                setting.ValueIntNoScaleNativeUnit = GetCurrentlySelectedIndex();
             } else {
-                setting.ValueIntNoScaleNativeUnit = GetDefaultValue();
+                setting.ValueIntNoScaleNativeUnit = DefaultIndex;
                 // Selection is done after the setting is written, so if the default value is not
                 // in the list the setting keeps it while the box shows the old row.
-                TrySelectValue(GetDefaultValue());
+                SelectByIndex(DefaultIndex);
             }
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766053609) + invalidValue.ToString() + StringLookup.GetString(-766053572) + setting.Name + StringLookup.GetString(-766053435));
+            System.Diagnostics.Debug.WriteLine(StringLookup.GetString(-766053609) + invalidValue.ToString() + StringLookup.GetString(-766053572) + setting.Name + StringLookup.GetString(-766053435));
         }
     }
     /// <summary>
@@ -952,12 +945,12 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
     /// raising events.
     /// </summary>
     protected void OnCommit(object sender, System.EventArgs e) {
-        if (GetSetting() != null) {
-            if (GetSelectedValue() != GetSetting().ForceDisableValue && GetSetting().ForceDisableFeature) {
-                TrySelectValue(GetSetting().ForceDisableValue);
+        if (Setting != null) {
+            if (GetCurrentlySelectedIndex() != Setting.ForceDisableValue && Setting.ForceDisableFeature) {
+                SelectByIndex(Setting.ForceDisableValue);
             }
-            if (DisabledValues.Contains(GetSelectedValue())) {
-                TrySelectValue(GetSetting().ForceDisableValue);
+            if (itemsToDisable.Contains(GetCurrentlySelectedIndex())) {
+                SelectByIndex(Setting.ForceDisableValue);
             }
         }
         PushValueToSetting();
@@ -971,7 +964,7 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
     }
     public void PushValueToSetting() {
         if (setting != null) {
-            setting.ValueIntNoScaleNativeUnit = GetSelectedValue();
+            setting.ValueIntNoScaleNativeUnit = GetCurrentlySelectedIndex();
         }
     }
     /// <summary>
@@ -979,8 +972,8 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
     /// fires. The search runs over the visible (possibly filtered) rows only, so a filtered-out
     /// value returns false.
     /// </summary>
-    public bool TrySelectValue(int value) {
-        if (value == GetSelectedValue()) {
+    public bool SelectByIndex(int value) {
+        if (value == GetCurrentlySelectedIndex()) {
             return true;
         }
         foreach (DropdownItem item in listBox.Items) {
@@ -993,10 +986,10 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
     }
     public string GetDisplayName(int value) {
         if (!ContainsValue(value)) {
-            if (GetDefaultValue() == -1) {
-                value = GetSelectedValue();
+            if (DefaultIndex == -1) {
+                value = GetCurrentlySelectedIndex();
             } else {
-                value = GetDefaultValue();
+                value = DefaultIndex;
             }
         }
         foreach (DropdownItem item in GetListItems()) {
@@ -1010,7 +1003,7 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
     /// Returns 0 when nothing is selected, so a real item with value 0 cannot be told apart from no
     /// selection.
     /// </summary>
-    public int GetSelectedValue() {
+    public int GetCurrentlySelectedIndex() {
         if (listBox.SelectedIndex == -1) {
             return 0;
         }
@@ -1040,7 +1033,7 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
             listBox.SelectedIndex = 0;
         }
     }
-    public void AddItem(string text, int value, ParameterSlot slot) {
+    public void AddOption(string text, int value, ParameterSlot slot = null) {
         // Duplicate values are dropped silently; the first text added for a value is kept.
         if (ContainsValue(value)) {
             return;
@@ -1083,13 +1076,13 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
             this.Invalidate(oldBounds);
         }
     }
-    public void AddItem(string text, int value, System.Version requiredVersion) {
-        AddItem(text, value, (ParameterSlot)null);
+    public void AddOption(string text, int value, System.Version requiredVersion) {
+        AddOption(text, value, (ParameterSlot)null);
         // Set after AddItem, so the version entry is stored even when AddItem skipped a duplicate
         // value, and it then applies to the item already present.
         RequiredVersions[value] = requiredVersion;
     }
-    public void RemoveItem(int value) {
+    public void RemoveIndex(int value) {
         for (int index = 0; index < GetAllItems().Count; index++) {
             DropdownItem item = GetAllItems()[index];
             if (item.GetValue() == value) {
@@ -1182,7 +1175,7 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
     /// Flagged values stay red (OrangeRed while focused) to override the normal highlight colors.
     /// </summary>
     private void UpdateFocusColors(bool focused) {
-        if (GetSetting() != null) {
+        if (Setting != null) {
             if (IsItemDisabled(listBox.SelectedIndex) || IsItemUnsupported(listBox.SelectedIndex)) {
                 if (focused) {
                     textLabel.BackColor = System.Drawing.Color.OrangeRed;
@@ -1255,4 +1248,5 @@ public class SettingComboBox2 : System.Windows.Forms.UserControl {
             return item.GetText().ToLower().Contains(FilterText.ToLower());
         }
     }
+}
 }

@@ -7,21 +7,24 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using FenleLin.ECUCom;
 using CaltaVex;
+using FenleLin.Helpers;
 
-public sealed class SettingSelectorControl : Control
+namespace FenleLin.ECUGuiCtrl
+{
+public sealed class LinkedOutputSelectControl : Control
 {
     private Label valueLabel;
-    private AutoSizeButton selectButton;
+    private FormGenButton selectButton;
     private PictureBox chevronPicture;
-    public SettingGUIOneLineControl SettingControl;
+    public SettingGUIOneLineControl guiItem;
     private ECUSetting setting;
     private EventHandler changed;
     private int selectedValue;
     private int cornerRadius = 5;
     private EventHandler handleCreated;
-    private List<SettingDescriptor> options = new List<SettingDescriptor>();
+    private List<OutputFunctionTextIndex> options = new List<OutputFunctionTextIndex>();
 
-    public SettingSelectorControl()
+    public LinkedOutputSelectControl()
     {
         Height = ScaleManager.ScaleInt(21);
         Width = ScaleManager.ScaleInt(380);
@@ -49,7 +52,7 @@ public sealed class SettingSelectorControl : Control
         SendMessage(valueLabel.Handle, 211, (IntPtr)2, (IntPtr)(chevronPicture.Width << 16));
 
 
-        selectButton = new AutoSizeButton();
+        selectButton = new FormGenButton();
         selectButton.Height = Height;
         selectButton.Width = ScaleManager.ScaleInt(60);
         selectButton.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Right);
@@ -57,7 +60,7 @@ public sealed class SettingSelectorControl : Control
         selectButton.Text = "Select";
         selectButton.Click += OnSelectButtonClick;
 
-        valueLabel.DoubleClick += (e, p) => ShowSelectionDialog(GetSetting().ParentSettingsHandler);
+        valueLabel.DoubleClick += (e, p) => ShowSelectionDialog(Setting.ParentSettingsHandler);
 
 
         Controls.Add(selectButton);
@@ -76,15 +79,17 @@ public sealed class SettingSelectorControl : Control
         changed = (EventHandler) Delegate.Remove(changed, e);
     }
 
-    public ECUSetting GetSetting() => setting;
-
-    public int GetSelectedValue() => selectedValue;
+    public ECUSetting Setting => setting;
 
     /// <summary>
-    /// Stores the value as given, with no option check and no write-back to the setting. Use
-    /// SetValue for that.
+    /// Setting stores the value as given, with no option check and no write-back to the setting.
+    /// Use SetValue for that.
     /// </summary>
-    public void SetSelectedValue(int e) => selectedValue = e;
+    public int SelectedOutputFunction
+    {
+        get => selectedValue;
+        set => selectedValue = value;
+    }
 
     /// <summary>
     ///     Style of bar end (0 = square, 20 = very round)
@@ -99,7 +104,7 @@ public sealed class SettingSelectorControl : Control
     /// <summary>
     ///     Maximum length of values in the list
     /// </summary>
-    private int GetMaxTextWidth() => options.Max(e => TextRenderer.MeasureText(e.GetText(), ThemeApplier.Fonts.SmallFont).Width);
+    private int GetMaxTextWidth() => options.Max(e => TextRenderer.MeasureText(e.Name, ThemeApplier.Fonts.SmallFont).Width);
 
     private void UpdateLayout()
     {
@@ -165,7 +170,7 @@ public sealed class SettingSelectorControl : Control
     private void ShowSelectionDialog(ECUSettingsHandler e)
     {
         var value =
-            EcuSelectionDialog.SelectSetting(options, GetSelectedValue(),
+            EcuSelectionDialog.SelectSetting(options, SelectedOutputFunction,
                 e);
         // A result of -1 means the dialog was dismissed. Neither the value nor the listeners are
         // touched.
@@ -184,15 +189,15 @@ public sealed class SettingSelectorControl : Control
         // Any value with no matching option falls back to 10. So the options must be set before
         // BindSetting, or every bound value collapses to 10.
         if ((!ContainsOption(e)))
-            SetSelectedValue(10);
+            SelectedOutputFunction = 10;
         else
-            SetSelectedValue(e);
+            SelectedOutputFunction = e;
 
         // Writes back only on a real difference, so binding or reloading a setting that already
         // holds a valid value leaves it untouched. An out-of-range value coerced to 10 is written
         // back as 10.
-        if (setting.ValueIntNoScaleNativeUnit != GetSelectedValue())
-            setting.ValueIntNoScaleNativeUnit = GetSelectedValue();
+        if (setting.ValueIntNoScaleNativeUnit != SelectedOutputFunction)
+            setting.ValueIntNoScaleNativeUnit = SelectedOutputFunction;
 
         UpdateText();
     }
@@ -202,9 +207,9 @@ public sealed class SettingSelectorControl : Control
     /// </summary>
     public void UpdateText()
     {
-        valueLabel.Text = GetOptionText(GetSelectedValue());
+        valueLabel.Text = GetOptionText(SelectedOutputFunction);
         // The chevron only appears when there is something to clear.
-        if (GetSelectedValue() == 10)
+        if (SelectedOutputFunction == 10)
             chevronPicture.Visible = false;
         else
             chevronPicture.Visible = true;
@@ -213,7 +218,7 @@ public sealed class SettingSelectorControl : Control
     /// <summary>
     ///     Assigns the setting for this control
     /// </summary>
-    public void BindSetting(ECUSetting e)
+    public void Link(ECUSetting e)
     {
         setting = e;
         e.SettingUsed = true;
@@ -236,7 +241,7 @@ public sealed class SettingSelectorControl : Control
     {
         // Matches on GetIndex, not list position. With duplicate indices, the first entry wins.
         foreach (var a in options)
-            if (a.GetIndex() == e)
+            if (a.Index == e)
                 return true;
 
         return false;
@@ -248,17 +253,19 @@ public sealed class SettingSelectorControl : Control
     public string GetOptionText(int e)
     {
         foreach (var a in options)
-            if (a.GetIndex() == e)
-                return a.BuildDisplayText();
+            if (a.Index == e)
+                return a.NameWithUserText;
 
         // Shown when the selected value matches no option, including the cleared value 10 unless
         // an option uses that index.
         return StringLookup.GetString(-766053389);
     }
 
-    public List<SettingDescriptor> GetOptions() => options;
-
-    public void SetOptions(List<SettingDescriptor> e) => options = e;
+    public List<OutputFunctionTextIndex> SelectableOutputItems
+    {
+        get => options;
+        set => options = value;
+    }
 
     private void OnLabelResize(object e, EventArgs p)
     {
@@ -272,7 +279,7 @@ public sealed class SettingSelectorControl : Control
 
     private void OnSelectButtonClick(object e, EventArgs p)
     {
-        ShowSelectionDialog(GetSetting().ParentSettingsHandler);
+        ShowSelectionDialog(Setting.ParentSettingsHandler);
     }
 
     [DllImport("gdi32.dll")]
@@ -315,4 +322,5 @@ public sealed class SettingSelectorControl : Control
         IntPtr p2,
         IntPtr p3
     );
+}
 }

@@ -809,7 +809,7 @@ public sealed class SettingsDisplayControl : UserControl
 
 			this.titleLabel = new Label();
 			this.titleLabel.Font = new Font(StringLookup.GetString(-766021353), 8f);
-			this.titleLabel.Text = UnitSettings.FormatTitle(this.GetTitleText());
+			this.titleLabel.Text = UnitSettings.ReplaceUnitPlaceholders(this.GetTitleText());
 			// The title width adds a fixed 40 px that is not DPI-scaled. This differs from the
 			// axis labels, which add scaled padding.
 			this.titleLabel.Width = TextRenderer.MeasureText(this.titleLabel.Text, this.titleLabel.Font).Width + 40;

@@ -9,9 +9,9 @@ public sealed class SpeedValueConverter : FenleLin.Helpers.IValueConverter
     /// </summary>
     public double DisplayValueToECUValue(double Value, double round, bool selectspecific = false)
     { 
-            if (UnitSettings.Units == UnitSettings.UnitsSpeed.MPH || selectspecific == true)
+            if (UnitSettings.SpeedUnit == UnitSettings.UnitsSpeed.MPH || selectspecific == true)
                 return Math.Round((Value / 0.621371192), GraphicsHelpers.GetDecimalPlaces(round));
-            else if (UnitSettings.Units == UnitSettings.UnitsSpeed.KNOTS)
+            else if (UnitSettings.SpeedUnit == UnitSettings.UnitsSpeed.KNOTS)
                 return Math.Round((Value / 0.539957), GraphicsHelpers.GetDecimalPlaces(round));
             else
                 return Math.Round((Value), GraphicsHelpers.GetDecimalPlaces(round));
@@ -23,9 +23,9 @@ public sealed class SpeedValueConverter : FenleLin.Helpers.IValueConverter
     /// </summary>
     public double ECUValueToDisplayValue(double Value, double round)
     {
-            if (UnitSettings.Units == UnitSettings.UnitsSpeed.MPH)
+            if (UnitSettings.SpeedUnit == UnitSettings.UnitsSpeed.MPH)
                 return Math.Round((Value * 0.621371192), GraphicsHelpers.GetDecimalPlaces(round * GetDisplayDecimalAdjustment()));
-            else if (UnitSettings.Units == UnitSettings.UnitsSpeed.KNOTS)
+            else if (UnitSettings.SpeedUnit == UnitSettings.UnitsSpeed.KNOTS)
                 return Math.Round((Value * 0.539957), GraphicsHelpers.GetDecimalPlaces(round * GetDisplayDecimalAdjustment()));
             else
                 return Math.Round((Value), GraphicsHelpers.GetDecimalPlaces(round * GetDisplayDecimalAdjustment()));
@@ -38,9 +38,9 @@ public sealed class SpeedValueConverter : FenleLin.Helpers.IValueConverter
 
     public string GetUnit()
     {
-            if (UnitSettings.Units == UnitSettings.UnitsSpeed.MPH)
+            if (UnitSettings.SpeedUnit == UnitSettings.UnitsSpeed.MPH)
                 return "mph";
-            else if (UnitSettings.Units == UnitSettings.UnitsSpeed.KNOTS)
+            else if (UnitSettings.SpeedUnit == UnitSettings.UnitsSpeed.KNOTS)
                 return "knots";
             else
                 return "km/h";

@@ -159,6 +159,11 @@ internal static partial class StringLookup
 					chunk = -1257896976 - baseKey + mixKey;
 					stringBuilder.Append((char)((byte)chunk));
 					Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(stringBuilder.ToString());
+					// The encrypted resource is not shipped: without it the id alone names the string.
+					if (manifestResourceStream == null)
+					{
+						return "s" + id.ToString("x8");
+					}
 					int skipFrames = 2;
 					StackTrace stackTrace = new StackTrace(skipFrames, false);
 					StringLookup.integrityState ^= baseKey + 1257903517 - mixKey | skipFrames;

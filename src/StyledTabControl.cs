@@ -15,8 +15,10 @@ using FenleLin.Controls;
 /// <summary>
 /// Exposes various attributes to the TabControl class
 /// </summary>
+namespace CaltaVex
+{
 [ToolboxBitmap(typeof(TabControl))]
-public sealed class StyledTabControl : TabControl
+public sealed class FenleLinTabControl : TabControl
 {
     private Container components;
     private EventHandler<Rectangle> tabControl1_SizeChanged;
@@ -44,9 +46,9 @@ public sealed class StyledTabControl : TabControl
     private Rectangle plusButtonRect = new Rectangle(0, 0, 0, 0);
 
     /// <summary>
-    /// Creates a new instance of the StyledTabControl class
+    /// Creates a new instance of the FenleLinTabControl class
     /// </summary>
-    public StyledTabControl()
+    public FenleLinTabControl()
     {
         InitializeComponent();
 
@@ -124,6 +126,69 @@ public sealed class StyledTabControl : TabControl
             EventHandler<List<Rectangle>> value = (EventHandler<List<Rectangle>>)Delegate.Remove(handler2, e2);
             handler = Interlocked.CompareExchange(ref TabRectsChanged, value, handler2);
         } while (handler != handler2);
+    }
+
+    public Color BorderSelectedColor
+    {
+        get { return GetSelectedBorderColor(); }
+        set { SetSelectedBorderColor(value); }
+    }
+
+    public Color BorderUnselectedColor
+    {
+        get { return GetBorderColor(); }
+        set { SetBorderColor(value); }
+    }
+
+    public Color TextSelectedColor
+    {
+        get { return GetSelectedTextColor(); }
+        set { SetSelectedTextColor(value); }
+    }
+
+    public Color TextUnselectedColor
+    {
+        get { return GetTextColor(); }
+        set { SetTextColor(value); }
+    }
+
+    public Color FillColorSelected
+    {
+        get { return GetSelectedTabColor(); }
+        set { SetSelectedTabColor(value); }
+    }
+
+    public Color FillColorUnselected
+    {
+        get { return GetTabColor(); }
+        set { SetTabColor(value); }
+    }
+
+    /// <summary>
+    /// Unscaled radius; reading GetCornerRadius gives it scaled.
+    /// </summary>
+    public int BorderRadius
+    {
+        get { return cornerRadius; }
+        set { SetCornerRadius(value); }
+    }
+
+    public int BorderWidth
+    {
+        get { return GetBorderThickness(); }
+        set { SetBorderThicknessValue(value); }
+    }
+
+    public bool DisplayExtraButton
+    {
+        get { return GetShowHeaderText(); }
+        set { SetShowHeaderText(value); }
+    }
+
+    public string ExtraButtonText
+    {
+        get { return GetHeaderText(); }
+        set { SetHeaderText(value); }
     }
 
     /// <summary>
@@ -1006,4 +1071,5 @@ public sealed class StyledTabControl : TabControl
             return typeof(TabPage);
         }
     }
+}
 }

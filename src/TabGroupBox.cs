@@ -5,7 +5,9 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
-public class TabGroupBox : GroupBox
+namespace main
+{
+public class FenleLinGroupBox : GroupBox
 {
 	private Color borderColor;
 
@@ -27,7 +29,7 @@ public class TabGroupBox : GroupBox
 
 	private System.Collections.Generic.List<Rectangle> tabRectangles = new System.Collections.Generic.List<Rectangle>();
 
-	public TabGroupBox()
+	public FenleLinGroupBox()
 	{
 		borderColor = ThemeApplier.Palette.GridColor;
 		fillColor = Color.Transparent;
@@ -38,6 +40,59 @@ public class TabGroupBox : GroupBox
 		Font = ThemeApplier.Fonts.SmallFont;
 		SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
 		SetSelectedIndex(0);
+	}
+
+	public Color BorderColor
+	{
+		get { return GetBorderColor(); }
+		set { SetBorderColor(value); }
+	}
+
+	public Color FillColor
+	{
+		get { return GetFillColor(); }
+		set { SetFillColor(value); }
+	}
+
+	public bool TabMode
+	{
+		get { return IsTabbed(); }
+		set { SetTabbed(value); }
+	}
+
+	public int SelectedIndex
+	{
+		get { return GetSelectedIndex(); }
+		set { SetSelectedIndex(value); }
+	}
+
+	/// <summary>
+	/// The tab hit by the last mouse press, or -1 when the press was off the tabs.
+	/// </summary>
+	public int LastClickedTab
+	{
+		get { return GetHoverIndex(); }
+		set { SetHoverIndex(value); }
+	}
+
+	public int BorderRadius
+	{
+		get { return CornerRadius; }
+		set { CornerRadius = value; }
+	}
+
+	/// <summary>
+	/// The tab captions; entry 0 is the group box Text.
+	/// </summary>
+	public System.Collections.Generic.List<string> FakeTabList
+	{
+		get { return TabTexts; }
+	}
+
+	public event EventHandler SelectedIndexChanged
+	{
+		add { AddSelectionChanged(value); }
+		remove { RemoveSelectionChanged(value); }
 	}
 
 	public Color GetBorderColor()
@@ -471,4 +526,5 @@ public class TabGroupBox : GroupBox
 		SuspendLayout();
 		ResumeLayout(false);
 	}
+}
 }

@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using CrossingChartsLibrary;
 
 public sealed class TableChartControl : UserControl, IChartHost
 {
@@ -193,14 +194,14 @@ public sealed class TableChartControl : UserControl, IChartHost
             case 1:
                 {
                     this.chart.SurfaceWireOnly = false;
-                    this.chart.SurfaceGradientType = CrossingChartsLibrary.SURFACE_GRADIENT_TYPE.None;
+                    this.chart.SurfaceGradientType = CrossingChartsLibrary.SURFACE_GRADIENT_TYPE.COLOR_SINGLE;
                     this.chart.SurfaceGradientColors = null;
                     this.chart.SurfaceBrushStyle = new SolidBrush(Color.FromArgb(220, Color.LightBlue));
                     this.chart.SurfaceGradientSmooth = false;
 
                     // The None and solid-brush settings above are overwritten straight away by the
                     // interpolation gradient.
-                    this.chart.SurfaceGradientType = CrossingChartsLibrary.SURFACE_GRADIENT_TYPE.Interpolation;
+                    this.chart.SurfaceGradientType = CrossingChartsLibrary.SURFACE_GRADIENT_TYPE.COLOR_MULTIPLE;
                     this.chart.SurfaceGradientColors = new List<Color>();
                     this.chart.SurfaceGradientColors.AddRange(new Color[] { Color.LightBlue, Color.DarkBlue });
 
@@ -238,7 +239,7 @@ public sealed class TableChartControl : UserControl, IChartHost
             case 3:
                 {
                     this.chart.SurfaceWireOnly = false;
-                    this.chart.SurfaceGradientType = CrossingChartsLibrary.SURFACE_GRADIENT_TYPE.Interpolation;
+                    this.chart.SurfaceGradientType = CrossingChartsLibrary.SURFACE_GRADIENT_TYPE.COLOR_MULTIPLE;
                     this.chart.SurfaceGradientColors = new List<Color>();
                     this.chart.SurfaceGradientColors.AddRange(new Color[] { Color.LightBlue, Color.Green, Color.Yellow, Color.Red });
                     this.chart.SurfaceGradientSmooth = true;
@@ -286,7 +287,7 @@ public sealed class TableChartControl : UserControl, IChartHost
                 var result = GraphicsHelpers.InterpolateBilinear(ecuConnection.GetValue(this.GetZAxisIndex()), ecuConnection.GetValue(this.GetXAxisIndex()), GetEcuSetting().DynamicTable.ecw().GetScaledValues().ToArray(), GetEcuSetting().DynamicTable.ecx().GetScaledValues().ToArray(), GetEcuSetting().DynamicTable.edt()[this.GetSelectedTable()].pkn());
                 // Marker 0 shows the ECU's reported operating point. Marker 1, set in
                 // UpdateLiveMarker, shows the live data point.
-                var marker = chart.AdditionalMarkersManager.SetMarker(0, ecuConnection.GetValue(this.GetXAxisIndex()), result, ecuConnection.GetValue(this.GetZAxisIndex()), CrossingChartsLibrary.STYLEPOINT.Circle, this.state.primaryMarkerColor, this.state.primaryMarkerSize, true);
+                var marker = chart.AdditionalMarkersManager.SetMarker(0, ecuConnection.GetValue(this.GetXAxisIndex()), result, ecuConnection.GetValue(this.GetZAxisIndex()), CrossingChartsLibrary.STYLEPOINT.NONE, this.state.primaryMarkerColor, this.state.primaryMarkerSize, true);
                 var labelText = string.Empty;
                 if (this.GetShowUnits())
                 {
@@ -343,7 +344,7 @@ public sealed class TableChartControl : UserControl, IChartHost
             }
             else
             {
-                chart.AdditionalMarkersManager.SetMarker(0, 0d, 0d, 0d, CrossingChartsLibrary.STYLEPOINT.TriangleLeft, Color.Yellow, this.state.primaryMarkerSize, false);
+                chart.AdditionalMarkersManager.SetMarker(0, 0d, 0d, 0d, CrossingChartsLibrary.STYLEPOINT.TRIANGLE, Color.Yellow, this.state.primaryMarkerSize, false);
                 chart.AdditionalMarkersManager.QuickRefresh();
             }
         }
@@ -510,11 +511,11 @@ public sealed class TableChartControl : UserControl, IChartHost
 
         if (isOutOfRange == true)
         {
-            marker = chart.AdditionalMarkersManager.SetMarker(1, xValue, markerValue, zValue, CrossingChartsLibrary.STYLEPOINT.Circle, this.state.outOfRangeColor, this.state.secondaryMarkerSize, true);
+            marker = chart.AdditionalMarkersManager.SetMarker(1, xValue, markerValue, zValue, CrossingChartsLibrary.STYLEPOINT.NONE, this.state.outOfRangeColor, this.state.secondaryMarkerSize, true);
         }
         else
         {
-            marker = chart.AdditionalMarkersManager.SetMarker(1, xValue, markerValue, zValue, CrossingChartsLibrary.STYLEPOINT.Circle, this.state.normalMarkerColor, this.state.secondaryMarkerSize, true);
+            marker = chart.AdditionalMarkersManager.SetMarker(1, xValue, markerValue, zValue, CrossingChartsLibrary.STYLEPOINT.NONE, this.state.normalMarkerColor, this.state.secondaryMarkerSize, true);
         }
 
         int[] cornersX = new int[4];
@@ -617,7 +618,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         }
 
         marker.labelAlignment = StringAlignment.Near;
-        marker.labelPosition = CrossingChartsLibrary.MARKER_LABEL_POSITION.BottomCenter;
+        marker.labelPosition = CrossingChartsLibrary.MARKER_LABEL_POSITION.CENTER;
 
         if (isOutOfRange == true)
         {
@@ -702,7 +703,7 @@ public sealed class TableChartControl : UserControl, IChartHost
             this.quickSelectMenuItem.Enabled = false;
             this.chart.SelectionClear();
             this.chart.SelectionAddItem(this.state.selectedX, this.state.selectedZ);
-            this.chart.AdditionalMarkersManager.SetMarker(1, 0, 0, 0, CrossingChartsLibrary.STYLEPOINT.TriangleLeft, Color.Yellow, state.secondaryMarkerSize, false);
+            this.chart.AdditionalMarkersManager.SetMarker(1, 0, 0, 0, CrossingChartsLibrary.STYLEPOINT.TRIANGLE, Color.Yellow, state.secondaryMarkerSize, false);
             this.chart.RefreshChart();
         }
         else
@@ -713,7 +714,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         if (!chart.Visible || !this.state.isInitialized)
             return;
 
-        chart.AdditionalMarkersManager.SetMarker(1, 0, 0, 0, CrossingChartsLibrary.STYLEPOINT.TriangleLeft, Color.Yellow, this.state.secondaryMarkerSize, false);
+        chart.AdditionalMarkersManager.SetMarker(1, 0, 0, 0, CrossingChartsLibrary.STYLEPOINT.TRIANGLE, Color.Yellow, this.state.secondaryMarkerSize, false);
         chart.AdditionalMarkersManager.QuickRefresh();
     }
 
@@ -959,7 +960,7 @@ public sealed class TableChartControl : UserControl, IChartHost
 
             chart.XAxisDividersCount = this.GetXAxisLength() - 1;
             chart.XAxisTitle = StringLookup.GetString(-765997894) + this.GetRealtimeData()[this.GetXAxisIndex()].utv() + StringLookup.GetString(-766025061);
-            chart.XAxisScaleMode = CrossingChartsLibrary.SCALEMODE.ValueCaptions;
+            chart.XAxisScaleMode = CrossingChartsLibrary.SCALEMODE.MANUAL;
             chart.XAxisValues = xValues;
 
             if (!(this.state.invertXAxis == true))
@@ -973,7 +974,7 @@ public sealed class TableChartControl : UserControl, IChartHost
 
             chart.ZAxisDividersCount = this.GetZAxisLength() - 1;
             chart.ZAxisTitle = this.GetRealtimeData()[this.GetZAxisIndex()].utv();
-            chart.ZAxisScaleMode = CrossingChartsLibrary.SCALEMODE.ValueCaptions;
+            chart.ZAxisScaleMode = CrossingChartsLibrary.SCALEMODE.MANUAL;
             chart.ZAxisValues = zValues;
 
             if (selectedCount >= 1)
@@ -1940,7 +1941,7 @@ public sealed class TableChartControl : UserControl, IChartHost
             }
             else
             {
-                chart.AdditionalMarkersManager.SetMarker(0, 0, 0, 0, CrossingChartsLibrary.STYLEPOINT.TriangleLeft, Color.Yellow, this.state.primaryMarkerSize, false);
+                chart.AdditionalMarkersManager.SetMarker(0, 0, 0, 0, CrossingChartsLibrary.STYLEPOINT.TRIANGLE, Color.Yellow, this.state.primaryMarkerSize, false);
                 chart.AdditionalMarkersManager.QuickRefresh();
             }
             if (showStatus == true && state.isAutoRefreshOn == false)
@@ -1980,7 +1981,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.Visible = false;
         state.isChartActive = false;
         state.isRefreshEnabled = false;
-        chart.AdditionalMarkersManager.SetMarker(1, 0, 0, 0, CrossingChartsLibrary.STYLEPOINT.TriangleLeft, Color.Yellow, state.secondaryMarkerSize, false);
+        chart.AdditionalMarkersManager.SetMarker(1, 0, 0, 0, CrossingChartsLibrary.STYLEPOINT.TRIANGLE, Color.Yellow, state.secondaryMarkerSize, false);
         chart.AdditionalMarkersManager.QuickRefresh();
 
         if (state.isVisibleLatched == true)
@@ -2693,19 +2694,19 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.AutoRefresh = false;
         this.chart.BackColor = Color.Black;
         this.chart.BackgroundImageLayout = ImageLayout.None;
-        this.chart.BackStyle = CrossingChartsLibrary.STYLEBACKGROUND.None;
+        this.chart.BackStyle = CrossingChartsLibrary.STYLEBACKGROUND.NOTHING;
         this.chart.BorderColor = Color.FromArgb(64, 64, 64);
         this.chart.BubbleMaxRadius = 100;
         this.chart.BuiltinDialogAllowed = true;
-        this.chart.BuiltinDialogLanguage = CrossingChartsLibrary.LANGUAGE.ENG;
-        this.chart.Calculation = CrossingChartsLibrary.CALCULATION.Normal;
+        this.chart.BuiltinDialogLanguage = CrossingChartsLibrary.LANGUAGE.ENGLISH;
+        this.chart.Calculation = CrossingChartsLibrary.CALCULATION.NONE;
         this.chart.CastShadows = true;
         this.chart.CausesValidation = false;
         this.chart.ChartInnerRectangle = new Rectangle(0, 0, 0, 0);
         this.chart.ClipChartArea = false;
         this.chart.CompositeMode = false;
         this.chart.DataSource = null;
-        this.chart.DataSourceMode = CrossingChartsLibrary.DATASOURCE_SCHEME.FullData;
+        this.chart.DataSourceMode = CrossingChartsLibrary.DATASOURCE_SCHEME.SERIES_IN_ROWS;
         this.chart.DataTableAdditionalRowTitle = null;
         this.chart.DataTableAdditionalRowValues = null;
         this.chart.DataTableBackColor = Color.Black;
@@ -2753,7 +2754,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.HotSpotLabelOffset = ((PointF)(resources.GetObject(StringLookup.GetString(-765996927))));
         this.chart.HotSpotLabelShadowColor = Color.Black;
         this.chart.HotSpotLabelShadowOffset = 2;
-        this.chart.HotSpotLabelStyle = CrossingChartsLibrary.HOTSPOT_LABEL_STYLE.Normal;
+        this.chart.HotSpotLabelStyle = CrossingChartsLibrary.HOTSPOT_LABEL_STYLE.DEFAULT;
         this.chart.HotSpotNumericFormat = StringLookup.GetString(-766034768);
         this.chart.HotSpotOutlineEnabled = true;
         this.chart.HotSpotsEnabled = true;
@@ -2765,7 +2766,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.ItemsHighlight = null;
         this.chart.ItemsLegend = null;
         this.chart.ItemsLineWidth = 2F;
-        this.chart.LegendAlignment = CrossingChartsLibrary.STYLEALIGNMENT.Outside;
+        this.chart.LegendAlignment = CrossingChartsLibrary.STYLEALIGNMENT.TOP;
         this.chart.LegendBackColor = Color.Black;
         this.chart.LegendColor = Color.Black;
         this.chart.LegendColorChartSteps = 5;
@@ -2783,7 +2784,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.MarkLowest = false;
         this.chart.Name = StringLookup.GetString(-765996717);
         this.chart.PointSize = 4;
-        this.chart.PointStyle = CrossingChartsLibrary.STYLEPOINT.None;
+        this.chart.PointStyle = CrossingChartsLibrary.STYLEPOINT.DIAMOND;
         this.chart.Quality = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
         this.chart.QualityMarkers = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
         this.chart.Resolution = 72;
@@ -2828,14 +2829,14 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.Size = new Size(930, 500);
         this.chart.SlantX = 30D;
         this.chart.SlantY = 30D;
-        this.chart.Style = CrossingChartsLibrary.STYLE2D3D.Style3D30x30;
+        this.chart.Style = CrossingChartsLibrary.STYLE2D3D.Surface3d;
         this.chart.SurfaceBrushMaxBrightness = 1D;
         this.chart.SurfaceBrushMinBrightness = 0D;
         this.chart.SurfaceGradientColors = null;
         this.chart.SurfaceGradientHueEnd = null;
         this.chart.SurfaceGradientHueStart = null;
         this.chart.SurfaceGradientSmooth = false;
-        this.chart.SurfaceGradientType = CrossingChartsLibrary.SURFACE_GRADIENT_TYPE.None;
+        this.chart.SurfaceGradientType = CrossingChartsLibrary.SURFACE_GRADIENT_TYPE.COLOR_SINGLE;
         this.chart.SurfaceHideEmptyValues = false;
         this.chart.SurfaceWireOnly = false;
         this.chart.TabIndex = 0;
@@ -2855,13 +2856,13 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.ValuesColor = Color.Black;
         this.chart.ValuesFont = new Font(StringLookup.GetString(-766021353), 11F);
         this.chart.ValuesFormat = StringLookup.GetString(-766034768);
-        this.chart.ValuesLocationStyle = CrossingChartsLibrary.STYLECAPTIONLOCATION.Outside;
-        this.chart.ValuesStyle = CrossingChartsLibrary.STYLECAPTION.Rectangle;
+        this.chart.ValuesLocationStyle = CrossingChartsLibrary.STYLECAPTIONLOCATION.TOP;
+        this.chart.ValuesStyle = CrossingChartsLibrary.STYLECAPTION.VALUE;
         this.chart.Visible = false;
         this.chart.WallsBackColorPrincipal = Color.FromArgb(228, 249, 255);
         this.chart.WallsBackColorSecondary = Color.FromArgb(201, 243, 255);
-        this.chart.WallsBackStyle = CrossingChartsLibrary.STYLEWALLBACKGROUND.Lateral;
-        this.chart.WallStyle = CrossingChartsLibrary.STYLEWALLS.Full;
+        this.chart.WallsBackStyle = CrossingChartsLibrary.STYLEWALLBACKGROUND.GRADIENT;
+        this.chart.WallStyle = CrossingChartsLibrary.STYLEWALLS.NONE;
         this.chart.XAxisAngle = 0.3141593F;
         this.chart.XAxisColor = Color.Black;
         this.chart.XAxisDirection = 1;
@@ -2876,7 +2877,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.XAxisScaleMaximumDateTime = new DateTime(0L);
         this.chart.XAxisScaleMinimum = 0D;
         this.chart.XAxisScaleMinimumDateTime = new DateTime(0L);
-        this.chart.XAxisScaleMode = CrossingChartsLibrary.SCALEMODE.Automatic;
+        this.chart.XAxisScaleMode = CrossingChartsLibrary.SCALEMODE.AUTO;
         this.chart.XAxisTickLength = 5;
         this.chart.XAxisTitle = string.Empty;
         this.chart.XAxisTitleFont = new Font(StringLookup.GetString(-766021353), 11F, FontStyle.Bold);
@@ -2890,13 +2891,13 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.YAxisIndicators = null;
         this.chart.YAxisLabelsRotated = false;
         this.chart.YAxisLeftWidth = 0;
-        this.chart.YAxisLocation = CrossingChartsLibrary.STYLEYAXISLOCATION.Left;
+        this.chart.YAxisLocation = CrossingChartsLibrary.STYLEYAXISLOCATION.LEFT;
         this.chart.YAxisNumericFormat = StringLookup.GetString(-766034768);
         this.chart.YAxisRightWidth = 0;
         this.chart.YAxisRotationEnabled = true;
         this.chart.YAxisScaleMaximum = 0D;
         this.chart.YAxisScaleMinimum = 0D;
-        this.chart.YAxisScaleMode = CrossingChartsLibrary.SCALEMODE.Automatic;
+        this.chart.YAxisScaleMode = CrossingChartsLibrary.SCALEMODE.AUTO;
         this.chart.YAxisTickLength = 5;
         this.chart.YAxisTitle = string.Empty;
         this.chart.YAxisTitleFont = new Font(StringLookup.GetString(-766021353), 11F, FontStyle.Bold);
@@ -2911,7 +2912,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.ZAxisNumericFormat = StringLookup.GetString(-766034768);
         this.chart.ZAxisScaleMaximum = 0D;
         this.chart.ZAxisScaleMinimum = 0D;
-        this.chart.ZAxisScaleMode = CrossingChartsLibrary.SCALEMODE.Automatic;
+        this.chart.ZAxisScaleMode = CrossingChartsLibrary.SCALEMODE.AUTO;
         this.chart.ZAxisShowDividers = true;
         this.chart.ZAxisTickLength = 5;
         this.chart.ZAxisTitle = string.Empty;
@@ -2922,7 +2923,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.chart.ZoomEnabled = false;
         this.chart.ZoomFactor = 1D;
         this.chart.ZoomInterval = 0.1F;
-        this.chart.ZoomMode = CrossingChartsLibrary.ZOOM_MODE.XYZ;
+        this.chart.ZoomMode = CrossingChartsLibrary.ZOOM_MODE.NORMAL;
         this.chart.ZoomOffsetX = 0D;
         this.chart.ZoomOffsetY = 0D;
         this.chart.ZoomOffsetZ = 0D;
@@ -2980,9 +2981,9 @@ public sealed class TableChartControl : UserControl, IChartHost
             chart.ShowDataTable = false;
             chart.ShowValues = false;
             chart.ShowLegend = false;
-            chart.BackStyle = CrossingChartsLibrary.STYLEBACKGROUND.None;
+            chart.BackStyle = CrossingChartsLibrary.STYLEBACKGROUND.NOTHING;
             chart.BackColor = Color.FromArgb(64, 64, 64);
-            chart.WallsBackStyle = CrossingChartsLibrary.STYLEWALLBACKGROUND.None;
+            chart.WallsBackStyle = CrossingChartsLibrary.STYLEWALLBACKGROUND.NOTHING;
             chart.WallsBackColorPrincipal = Color.WhiteSmoke;
             chart.BuiltinDialogAllowed = false;
             chart.ZoomEnabled = false;
@@ -3018,9 +3019,9 @@ public sealed class TableChartControl : UserControl, IChartHost
             chart.HotSpotsEnabled = true;
             chart.HotSpotOutlineStyle = new Pen(this.state.highlightColor);
             chart.PointSize = 8;
-            chart.PointStyle = CrossingChartsLibrary.STYLEPOINT.Circle;
+            chart.PointStyle = CrossingChartsLibrary.STYLEPOINT.NONE;
             chart.HotSpotLabelEnabled = false;
-            chart.HotSpotLabelStyle = CrossingChartsLibrary.HOTSPOT_LABEL_STYLE.OnlyText;
+            chart.HotSpotLabelStyle = CrossingChartsLibrary.HOTSPOT_LABEL_STYLE.VALUE;
             chart.HotSpotLabelOffset = new PointF(0, -8);
             chart.HotSpotLabelShadowOffset = 0;
             chart.HotSpotOutlineEnabled = true;

@@ -401,7 +401,7 @@ public sealed class TableGraphControl : UserControl
             Rectangle valueRect = new Rectangle(plotArea.Left - 4, num11, 0, 0);
             e.Graphics.DrawString(text3, labelFont, textBrush, valueRect, rightFormat);
         }
-        string str2 = UnitSettings.FormatCaption(GetCaption());
+        string str2 = UnitSettings.ReplaceUnitPlaceholders(GetCaption());
         System.Drawing.SizeF sizeF = e.Graphics.MeasureString(str2, titleFont);
         e.Graphics.RotateTransform(-90f);
         // After the -90 degree rotation the drawing X runs upward on screen, so the negative X

@@ -211,6 +211,32 @@ public sealed class ShadowPanel : TabGroupBox
 }
 public sealed partial class StyledButton : FlatRoundButton
 {
+    /// <summary>
+    /// The four flat styles, and the names the dialogs give them: the accept buttons take the
+    /// navigation (OK) colour, the cancel and close buttons the discouraged (fault) colour.
+    /// </summary>
+    public enum ButtonStyle
+    {
+        STYLE_FROM_ECUSCRIPT_THEME,
+        FLAT_NORMAL,
+        FLAT_NAVIGATION,
+        FLAT_DISCOURAGED,
+        FLAT_EMPHASIZED,
+        Default = FLAT_NORMAL,
+        Normal = FLAT_NORMAL,
+        ENormal = FLAT_NORMAL,
+        Success = FLAT_NAVIGATION,
+        Accept = FLAT_NAVIGATION,
+        Green = FLAT_NAVIGATION,
+        Highlight = FLAT_NAVIGATION,
+        NormalActive = FLAT_NAVIGATION,
+        Danger = FLAT_DISCOURAGED,
+        Cancel = FLAT_DISCOURAGED,
+        Red = FLAT_DISCOURAGED,
+        CloseActive = FLAT_DISCOURAGED,
+        Warning = FLAT_EMPHASIZED,
+    }
+
     ButtonStyle currentStyle;
 
     public StyledButton()
@@ -241,24 +267,24 @@ public sealed partial class StyledButton : FlatRoundButton
         switch(style)
         {
         case ButtonStyle.FLAT_NORMAL:
-            NormalBackColor = ThemeApplier.Palette.bda.bdc.NeutralColor;
-            ForeColor = ThemeApplier.Palette.bda.bdb.LabelColor;
-            BorderColor = ControlPaint.Light(ThemeApplier.Palette.bda.bdc.NeutralColor);
+            NormalBackColor = ThemeApplier.Palette.Gauge.Status.NeutralColor;
+            ForeColor = ThemeApplier.Palette.Gauge.Text.LabelColor;
+            BorderColor = ControlPaint.Light(ThemeApplier.Palette.Gauge.Status.NeutralColor);
             break;
         case ButtonStyle.FLAT_NAVIGATION:
-            NormalBackColor = ThemeApplier.Palette.bda.bdc.OkColor;
-            ForeColor = ThemeApplier.Palette.bda.bdb.TitleColor;
-            BorderColor = ControlPaint.Light(ThemeApplier.Palette.bda.bdc.OkColor);
+            NormalBackColor = ThemeApplier.Palette.Gauge.Status.OkColor;
+            ForeColor = ThemeApplier.Palette.Gauge.Text.TitleColor;
+            BorderColor = ControlPaint.Light(ThemeApplier.Palette.Gauge.Status.OkColor);
             break;
         case ButtonStyle.FLAT_DISCOURAGED:
-            NormalBackColor = ThemeApplier.Palette.bda.bdc.FaultColor;
-            ForeColor = ThemeApplier.Palette.bda.bdb.ValueColor;
-            BorderColor = ControlPaint.Light(ThemeApplier.Palette.bda.bdc.FaultColor);
+            NormalBackColor = ThemeApplier.Palette.Gauge.Status.FaultColor;
+            ForeColor = ThemeApplier.Palette.Gauge.Text.ValueColor;
+            BorderColor = ControlPaint.Light(ThemeApplier.Palette.Gauge.Status.FaultColor);
             break;
         case ButtonStyle.FLAT_EMPHASIZED:
-            NormalBackColor = ThemeApplier.Palette.bda.bdc.WarningColor;
-            ForeColor = ThemeApplier.Palette.bda.bdb.UnitColor;
-            BorderColor = ControlPaint.Light(ThemeApplier.Palette.bda.bdc.WarningColor);
+            NormalBackColor = ThemeApplier.Palette.Gauge.Status.WarningColor;
+            ForeColor = ThemeApplier.Palette.Gauge.Text.UnitColor;
+            BorderColor = ControlPaint.Light(ThemeApplier.Palette.Gauge.Status.WarningColor);
             break;
         }
         // Hover and press colours derive from the resolved back colour. For a style not handled
@@ -353,7 +379,7 @@ public static class EditorTheme2
 public sealed class ChannelSelector : UserControl
 {
     TextBox textBox1;
-    AutoSizeButton button1;
+    CaltaVex.FormGenButton button1;
     public FenleLin.ECUCom.ECURealtimeDataHandler RealtimeData;
     FenleLin.ECUCom.ECUSetting setting;
     EventHandler settingChanged;
@@ -376,7 +402,7 @@ public sealed class ChannelSelector : UserControl
         textBox1.ReadOnly = true;
         if (withButton)
         {
-            button1 = new AutoSizeButton();
+            button1 = new CaltaVex.FormGenButton();
             button1.Height = Height;
             button1.Width = ScaleManager.ScaleInt(30);
             button1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Right;

@@ -14,7 +14,7 @@ public sealed class TemperatureConverter : IValueConverter
 	{
 		// isDisplayUnit forces the Fahrenheit-to-Celsius path even when Celsius is selected.
 		// Example: 212 gives (212-32)/1.8 = 100.
-		if (UnitSettings.xst == UnitSettings.UnitsTemperature.FARENHEIT || isDisplayUnit)
+		if (UnitSettings.TemperatureUnit == UnitSettings.UnitsTemperature.FARENHEIT || isDisplayUnit)
 		{
 			return Math.Round((displayValue - 32.0) / 1.8, GraphicsHelpers.GetDecimalPlaces(defaultDecimals));
 		}
@@ -23,7 +23,7 @@ public sealed class TemperatureConverter : IValueConverter
 
 	public double ECUValueToDisplayValue(double ECUValue, double defaultDecimals)
 	{
-		if (UnitSettings.xst == UnitSettings.UnitsTemperature.FARENHEIT)
+		if (UnitSettings.TemperatureUnit == UnitSettings.UnitsTemperature.FARENHEIT)
 		{
 			// Example: 100 becomes 100*1.8+32 = 212. Rounding uses decimals derived from
 			// defaultDecimals.
@@ -39,7 +39,7 @@ public sealed class TemperatureConverter : IValueConverter
 
 	public string GetUnit()
 	{
-		if (UnitSettings.xst == UnitSettings.UnitsTemperature.FARENHEIT)
+		if (UnitSettings.TemperatureUnit == UnitSettings.UnitsTemperature.FARENHEIT)
 		{
 			return StringLookup.GetString(-766089090);
 		}

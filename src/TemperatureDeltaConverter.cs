@@ -13,7 +13,7 @@ public sealed class TemperatureDeltaConverter : IValueConverter
 {
 	public double DisplayValueToECUValue(double displayValue, double defaultDecimals, bool isDisplayUnit = false)
 	{
-		if (UnitSettings.xst == UnitSettings.UnitsTemperature.FARENHEIT || isDisplayUnit)
+		if (UnitSettings.TemperatureUnit == UnitSettings.UnitsTemperature.FARENHEIT || isDisplayUnit)
 		{
 			// Example: a 9 degree Fahrenheit difference gives 9/1.8 = 5 Celsius. isDisplayUnit
 			// forces this path.
@@ -24,7 +24,7 @@ public sealed class TemperatureDeltaConverter : IValueConverter
 
 	public double ECUValueToDisplayValue(double ECUValue, double defaultDecimals)
 	{
-		if (UnitSettings.xst == UnitSettings.UnitsTemperature.FARENHEIT)
+		if (UnitSettings.TemperatureUnit == UnitSettings.UnitsTemperature.FARENHEIT)
 		{
 			// Example: a 5 degree Celsius difference shows as 9 Fahrenheit.
 			return Math.Round(ECUValue * 1.8, GraphicsHelpers.GetDecimalPlaces(defaultDecimals * GetDisplayDecimalAdjustment()));
@@ -39,7 +39,7 @@ public sealed class TemperatureDeltaConverter : IValueConverter
 
 	public string GetUnit()
 	{
-		if (UnitSettings.xst == UnitSettings.UnitsTemperature.FARENHEIT)
+		if (UnitSettings.TemperatureUnit == UnitSettings.UnitsTemperature.FARENHEIT)
 		{
 			return StringLookup.GetString(-766089090);
 		}

@@ -14,7 +14,7 @@ using System.Collections.Generic;
 //   Expr       → Or
 //   Or         → And ('or' And)*
 //   And        → Comparison ('and' Comparison)*
-//   Comparison → BitOr (('<' | '<=' | '>' | '>=' | '==' | '~=') BitOr)*
+//   Comparison → BitOr (('<' | '<=' | '>' | '>=' | '==' | '!=') BitOr)*
 //   BitOr      → BitXor ('|' BitXor)*
 //   BitXor     → BitAnd ('^' BitAnd)*
 //   BitAnd     → Shift ('&' Shift)*
@@ -356,7 +356,7 @@ internal sealed class TokenParser
                 case TokenKind.Gt: op = ">"; break;
                 case TokenKind.Ge: op = ">="; break;
                 case TokenKind.Eq: op = "=="; break;
-                case TokenKind.Ne: op = "~="; break;
+                case TokenKind.Ne: op = "!="; break;
             }
             if (op == null)
                 return left;

@@ -16,6 +16,12 @@ public sealed class UnitSettings
     public static UnitsConsumption ConsumptionUnit = 0;
 
     /// <summary>
+    /// PressureUnit and DistanceUnit under the names the converters read them by.
+    /// </summary>
+    public static UnitsPressure current { get { return PressureUnit; } set { PressureUnit = value; } }
+    public static UnitsDistance CurrentUnits { get { return DistanceUnit; } set { DistanceUnit = value; } }
+
+    /// <summary>
     /// Applies eleven fixed placeholder-to-label substitutions in sequence; each Replace returns a
     /// new string, so the result must be reassigned. A null text throws on the first Replace. Order
     /// matters if one placeholder is contained in another, since an earlier replacement would
@@ -23,17 +29,17 @@ public sealed class UnitSettings
     /// </summary>
     internal static string ReplaceUnitPlaceholders(string text)
     {
-        text = text.Replace(StringLookup.doh(-133689104), UnitProviders.owj.GetUnit());
-        text = text.Replace(StringLookup.doh(-133689144), UnitProviders.owl.GetUnit());
-        text = text.Replace(StringLookup.doh(-133688539), UnitProviders.own.GetUnit());
-        text = text.Replace(StringLookup.doh(-133688518), UnitProviders.owo.GetUnit());
-        text = text.Replace(StringLookup.doh(-133688568), UnitProviders.owt.GetUnit());
-        text = text.Replace(StringLookup.doh(-133688473), UnitProviders.owu.GetUnit());
-        text = text.Replace(StringLookup.doh(-133688460), UnitProviders.owv.GetUnit());
-        text = text.Replace(StringLookup.doh(-133688511), UnitProviders.owp.GetUnit());
-        text = text.Replace(StringLookup.doh(-133688488), UnitProviders.owq.GetUnit());
-        text = text.Replace(StringLookup.doh(-133688398), UnitProviders.owr.GetUnit());
-        text = text.Replace(StringLookup.doh(-133688435), UnitProviders.ows.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133689104), UnitProviders.owj.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133689144), UnitProviders.owl.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688539), UnitProviders.own.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688518), UnitProviders.owo.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688568), UnitProviders.owt.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688473), UnitProviders.owu.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688460), UnitProviders.owv.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688511), UnitProviders.owp.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688488), UnitProviders.owq.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688398), UnitProviders.owr.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688435), UnitProviders.ows.GetUnit());
         return text;
     }
 

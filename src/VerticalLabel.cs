@@ -20,7 +20,7 @@ public sealed class VerticalLabel : Control {
 
 	private bool _transparentBackground = false;
 	private TextRenderingHint _renderingMode = TextRenderingHint.SystemDefault;
-	private CaptionAlignment _textDrawMode = CaptionAlignment.Rotate90;
+	private CaltaVex.DrawMode _textDrawMode = CaltaVex.DrawMode.BottomUp;
 	private Container components = new Container();
 
 	#region Control Creation
@@ -102,7 +102,7 @@ public sealed class VerticalLabel : Control {
 		e.Graphics.TextRenderingHint = _renderingMode;
 		e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
 
-		if (_textDrawMode == CaptionAlignment.Rotate90) {
+		if (_textDrawMode == CaltaVex.DrawMode.BottomUp) {
 			using (StringFormat stringFormat = new StringFormat()) {
 				stringFormat.Alignment = StringAlignment.Center;
 				stringFormat.LineAlignment = StringAlignment.Center;
@@ -182,7 +182,7 @@ public sealed class VerticalLabel : Control {
 		get { return _text; }
 		set {
 			_text = value;
-			// Only Text forces a repaint; changing TextRendering, TextOrigin or
+			// Only Text forces a repaint; changing TextRendering, TextDrawMode or
 			// TransparentBackground waits for the next repaint.
 			Invalidate();
 		}
@@ -192,11 +192,11 @@ public sealed class VerticalLabel : Control {
 	/// Whether the text will be drawn from Bottom or from Top.
 	/// </value>
 	/// <returns>
-	/// Contains the current CaptionAlignment.
+	/// Contains the current DrawMode.
 	/// </returns>
 	/// <remarks>Gets and sets how the text will be drawing.</remarks>
 	[Category("Properties"), Description("Whether the text will be drawn from Bottom or from Top.")]
-	public CaptionAlignment TextOrigin {
+	public CaltaVex.DrawMode TextDrawMode {
 		get { return _textDrawMode; }
 		set { _textDrawMode = value; }
 	}

@@ -6,7 +6,7 @@ public sealed class VolumeUnitConverter : IValueConverter
     {
         // Passing isUsingGallons forces a conversion from gallons even when the global unit is
         // liters.
-        if (UnitSettings.UnitsVolume.GAL == UnitSettings.xsw || isUsingGallons)
+        if (UnitSettings.UnitsVolume.GAL == UnitSettings.VolumeUnit || isUsingGallons)
         {
             // Convert gallons to liters
             return System.Math.Round(displayValue / 0.264172052, GraphicsHelpers.GetDecimalPlaces(decimalPlaces));
@@ -19,7 +19,7 @@ public sealed class VolumeUnitConverter : IValueConverter
 
     public double ECUValueToDisplayValue(double displayValue, double decimalPlaces)
     {
-        if (UnitSettings.UnitsVolume.GAL == UnitSettings.xsw)
+        if (UnitSettings.UnitsVolume.GAL == UnitSettings.VolumeUnit)
         {
             // Convert liters to gallons
             return System.Math.Round(displayValue * 0.264172052, GraphicsHelpers.GetDecimalPlaces(decimalPlaces * GetDisplayDecimalAdjustment()));
@@ -37,7 +37,7 @@ public sealed class VolumeUnitConverter : IValueConverter
 
     public string GetUnit()
     {
-        if (UnitSettings.UnitsVolume.GAL == UnitSettings.xsw)
+        if (UnitSettings.UnitsVolume.GAL == UnitSettings.VolumeUnit)
         {
             return "gal";
         }

@@ -195,7 +195,7 @@ internal sealed class VsCanDevice
 		Marshal.FreeHGlobal(intPtr);
 	}
 
-	public void SetBlockParam6(DeviceConfig filter)
+	public void SetBlockParam6(VSCAN_CODE_MASK filter)
 	{
 		IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(filter));
 		Marshal.StructureToPtr(filter, intPtr, fDeleteOld: false);
@@ -209,7 +209,7 @@ internal sealed class VsCanDevice
 		Marshal.FreeHGlobal(intPtr);
 	}
 
-	public void SetBlockParam4(ChannelConfig filter)
+	public void SetBlockParam4(VSCAN_BTR filter)
 	{
 		IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(filter));
 		Marshal.StructureToPtr(filter, intPtr, fDeleteOld: false);

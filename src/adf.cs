@@ -254,13 +254,13 @@ internal sealed class BytecodeCompiler
     public void CompileScript(Block block)
     {
         // An empty statement list makes this index -1 and throws before any check runs.
-        Statement last = block.muk[block.muk.Count - 1];
+        Statement last = block.Statements[block.Statements.Count - 1];
         // Every script must reach a statement that always returns, either an expression statement
         // or an if chain whose arms all return; otherwise it is rejected at the position of the
         // last statement.
-        if (!AlwaysReturns(block.muk)) { throw new ParseException(ErrorCode.ParseError, StringLookup.GetString(-766294529), last.opp, last.opq); }
+        if (!AlwaysReturns(block.Statements)) { throw new ParseException(ErrorCode.ParseError, StringLookup.GetString(-766294529), last.Line, last.Column); }
 
-        foreach (Statement statement in block.muk)
+        foreach (Statement statement in block.Statements)
         {
             // Compilation stops after the first top-level expression statement, so later top-level
             // statements emit no code.
@@ -291,15 +291,15 @@ internal sealed class BytecodeCompiler
     private static bool IfChainAlwaysReturns(IfChain chain)
     {
         // If every arm ends with a return the block never falls through.
-        if (!(chain.ost.Count > 0 && chain.ost[chain.ost.Count - 1].gwu == null))
+        if (!(chain.Branches.Count > 0 && chain.Branches[chain.Branches.Count - 1].Condition == null))
         {
             // No else, so control can fall through with no value.
             return false;
         }
 
-        foreach (IfBranch branch in chain.ost)
+        foreach (IfBranch branch in chain.Branches)
         {
-            if (AlwaysReturns(branch.gwv) is false)
+            if (AlwaysReturns(branch.Body) is false)
             {
                 return false;
             }
@@ -325,63 +325,63 @@ internal sealed class BytecodeCompiler
         if (chain != null) { CompileIfChain(chain); return; }
 
         CallStatement call = statement as CallStatement;
-        if (call != null) { CompileCallStatement(call); return; } throw new ParseException(ErrorCode.InternalError, StringLookup.GetString(-766294633) + statement.GetType().Name, statement.opp, statement.opq);
+        if (call != null) { CompileCallStatement(call); return; } throw new ParseException(ErrorCode.InternalError, StringLookup.GetString(-766294633) + statement.GetType().Name, statement.Line, statement.Column);
     }
 
     private void CompileLocalDeclaration(LocalDeclaration declaration)
     {
-        if (IsInputName(declaration.szi)) { throw new ParseException(ErrorCode.AssignToInput, StringLookup.GetString(-766294603) + declaration.szi + StringLookup.GetString(-766025229), declaration.opp, declaration.opq); }
-        if (locals.ContainsKey(declaration.szi)) { throw new ParseException(ErrorCode.DuplicateLocal, StringLookup.GetString(-766294427) + declaration.szi + StringLookup.GetString(-766294413), declaration.opp, declaration.opq); }
-        if (locals.Count >= 8) { int maxLocals = 8; throw new ParseException((ErrorCode)6, StringLookup.GetString(-766294500) + maxLocals.ToString() + StringLookup.GetString(-766025061), declaration.opp, declaration.opq); }
+        if (IsInputName(declaration.Name)) { throw new ParseException(ErrorCode.AssignToInput, StringLookup.GetString(-766294603) + declaration.Name + StringLookup.GetString(-766025229), declaration.Line, declaration.Column); }
+        if (locals.ContainsKey(declaration.Name)) { throw new ParseException(ErrorCode.DuplicateLocal, StringLookup.GetString(-766294427) + declaration.Name + StringLookup.GetString(-766294413), declaration.Line, declaration.Column); }
+        if (locals.Count >= 8) { int maxLocals = 8; throw new ParseException((ErrorCode)6, StringLookup.GetString(-766294500) + maxLocals.ToString() + StringLookup.GetString(-766025061), declaration.Line, declaration.Column); }
         // Locals take slots from 5 upward because inputs A to E hold slots 0 to 4; with the limit
         // of 8 the last local gets slot 12.
         byte slot = (byte)(5 + locals.Count);
         // The slot is recorded before the initializer compiles, so an initializer that names its
         // own local reads that slot instead of raising an unknown-identifier error.
-        locals[declaration.szi] = slot;
-        CompileExpression(declaration.szj);
+        locals[declaration.Name] = slot;
+        CompileExpression(declaration.Value);
         Emit(3);
         Emit(slot);
     }
 
     private void CompileAssignment(AssignStatement assignment)
     {
-        if (IsInputName(assignment.omw)) { throw new ParseException(ErrorCode.AssignToInput, StringLookup.GetString(-766294479) + assignment.omw + StringLookup.GetString(-766025229), assignment.opp, assignment.opq); }
-        byte slot; if (!locals.TryGetValue(assignment.omw, out slot)) { throw new ParseException(ErrorCode.UnknownIdentifier, StringLookup.GetString(-766294295) + assignment.omw + StringLookup.GetString(-766294397), assignment.opp, assignment.opq); }
+        if (IsInputName(assignment.Name)) { throw new ParseException(ErrorCode.AssignToInput, StringLookup.GetString(-766294479) + assignment.Name + StringLookup.GetString(-766025229), assignment.Line, assignment.Column); }
+        byte slot; if (!locals.TryGetValue(assignment.Name, out slot)) { throw new ParseException(ErrorCode.UnknownIdentifier, StringLookup.GetString(-766294295) + assignment.Name + StringLookup.GetString(-766294397), assignment.Line, assignment.Column); }
 
-        CompileExpression(assignment.omx);
+        CompileExpression(assignment.Value);
         Emit(3);
         Emit(slot);
     }
 
     private void CompileExpressionStatement(ExpressionStatement statement)
     {
-        CompileExpression(statement.dza);
+        CompileExpression(statement.Value);
         Emit(4);
     }
 
     private void CompileIfChain(IfChain chain)
     {
         List<int> endJumps = new System.Collections.Generic.List<int>();
-        for (int index = 0; index < chain.ost.Count; index++)
+        for (int index = 0; index < chain.Branches.Count; index++)
         {
-            IfBranch branch = chain.ost[index];
+            IfBranch branch = chain.Branches[index];
             int skipJump = -1;
-            if (branch.gwu != null)
+            if (branch.Condition != null)
             {
-                CompileExpression(branch.gwu);
+                CompileExpression(branch.Condition);
                 Emit(65);
                 // The two placeholder bytes hold the offset that jumps past this branch when the
                 // condition is false; PatchJump fills them after the branch body is emitted.
                 skipJump = EmitJumpPlaceholder();
             }
-            foreach (Statement statement in branch.gwv)
+            foreach (Statement statement in branch.Body)
             {
                 CompileStatement(statement);
             }
             // Every branch but the last needs a jump to the end of the chain so it does not run
             // into the next branch's condition test.
-            if (index != chain.ost.Count - 1)
+            if (index != chain.Branches.Count - 1)
             {
                 Emit(64);
                 endJumps.Add(EmitJumpPlaceholder());
@@ -419,18 +419,18 @@ internal sealed class BytecodeCompiler
         if (binary != null) { CompileBinary(binary); return; }
 
         CallExpression call = expression as CallExpression;
-        if (call != null) { CompileCall(call); return; } throw new ParseException(ErrorCode.InternalError, StringLookup.GetString(-766294359) + expression.GetType().Name, expression.opp, expression.opq);
+        if (call != null) { CompileCall(call); return; } throw new ParseException(ErrorCode.InternalError, StringLookup.GetString(-766294359) + expression.GetType().Name, expression.Line, expression.Column);
     }
 
     private void CompileCallStatement(CallStatement statement)
     {
-        CompileExpression(statement.omv);
+        CompileExpression(statement.Expr);
         Emit(5);
     }
 
     private void CompileNumber(NumberLiteral number)
     {
-        byte index = AddConstant((float)(number.nua), number.opp, number.opq);
+        byte index = AddConstant((float)(number.Value), number.Line, number.Column);
         Emit(1);
         Emit(index);
     }
@@ -438,13 +438,13 @@ internal sealed class BytecodeCompiler
     private void CompileIdentifier(IdentifierExpression identifier)
     {
         byte slot;
-        if (IsInputName(identifier.otr))
+        if (IsInputName(identifier.Name))
         {
-            slot = GetInputSlot(identifier.otr);
+            slot = GetInputSlot(identifier.Name);
         }
-        else if (!locals.TryGetValue(identifier.otr, out slot))
+        else if (!locals.TryGetValue(identifier.Name, out slot))
         {
-            throw new ParseException(ErrorCode.UnknownIdentifier, StringLookup.GetString(-766294200) + identifier.otr + StringLookup.GetString(-766025229), identifier.opp, identifier.opq);
+            throw new ParseException(ErrorCode.UnknownIdentifier, StringLookup.GetString(-766294200) + identifier.Name + StringLookup.GetString(-766025229), identifier.Line, identifier.Column);
         }
         Emit(2);
         Emit(slot);
@@ -452,22 +452,22 @@ internal sealed class BytecodeCompiler
 
     private void CompileUnary(UnaryExpression unary)
     {
-        CompileExpression(unary.pkw);
-        if (unary.pkv == StringLookup.GetString(-765988582)) { Emit(16); }
+        CompileExpression(unary.Operand);
+        if (unary.Op == StringLookup.GetString(-765988582)) { Emit(16); }
         else
-            if (unary.pkv == StringLookup.GetString(-766032211)) { Emit(17); }
+            if (unary.Op == StringLookup.GetString(-766032211)) { Emit(17); }
         else
-                if (unary.pkv == StringLookup.GetString(-766294191)) { Emit(18); }
-        else throw new ParseException(ErrorCode.InternalError, StringLookup.GetString(-766294167) + unary.pkv + StringLookup.GetString(-766025229), unary.opp, unary.opq);
+                if (unary.Op == StringLookup.GetString(-766294191)) { Emit(18); }
+        else throw new ParseException(ErrorCode.InternalError, StringLookup.GetString(-766294167) + unary.Op + StringLookup.GetString(-766025229), unary.Line, unary.Column);
     }
 
     private void CompileBinary(BinaryExpression binary)
     {
         // Both operands are emitted before the operator, left operand first, so the operator finds
         // the right operand on top of the stack.
-        CompileExpression(binary.nhn);
-        CompileExpression(binary.nho);
-        string op = binary.nhm;
+        CompileExpression(binary.Left);
+        CompileExpression(binary.Right);
+        string op = binary.Op;
         if (op != null)
             switch (op.Length)
             {
@@ -489,23 +489,23 @@ internal sealed class BytecodeCompiler
                     if (op == StringLookup.GetString(-766032380)) { Emit(54); return; }
                     break;
             }
-        throw new ParseException(ErrorCode.InternalError, StringLookup.GetString(-766294223) + binary.nhm + StringLookup.GetString(-766025229), binary.opp, binary.opq);
+        throw new ParseException(ErrorCode.InternalError, StringLookup.GetString(-766294223) + binary.Op + StringLookup.GetString(-766025229), binary.Line, binary.Column);
     }
 
     private void CompileCall(CallExpression call)
     {
         FunctionInfo function;
-        if (!ParameterTable.TryFindParameter(call.wis, out function)) { throw new ParseException(ErrorCode.UnknownFunction, StringLookup.GetString(-766294053) + call.wis + StringLookup.GetString(-766025229), call.opp, call.opq); }
+        if (!ParameterTable.TryFindParameter(call.FunctionName, out function)) { throw new ParseException(ErrorCode.UnknownFunction, StringLookup.GetString(-766294053) + call.FunctionName + StringLookup.GetString(-766025229), call.Line, call.Column); }
         // The argument count must match the function's declared count exactly; a mismatch is
         // reported before any argument code is emitted.
-        if (call.wit.Count != function.shf)
+        if (call.Arguments.Count != function.Category)
         {
-            string[] parts = new string[] { StringLookup.GetString(-766294044), function.shd, StringLookup.GetString(-766294027), function.shf.ToString(), StringLookup.GetString(-766294138), call.wit.Count.ToString() };
-            throw new ParseException((ErrorCode)5, string.Concat(parts), call.opp, call.opq);
+            string[] parts = new string[] { StringLookup.GetString(-766294044), function.Name, StringLookup.GetString(-766294027), function.Category.ToString(), StringLookup.GetString(-766294138), call.Arguments.Count.ToString() };
+            throw new ParseException((ErrorCode)5, string.Concat(parts), call.Line, call.Column);
         }
         // Arguments are pushed left to right and then the call opcode is emitted with the
         // function's one-byte id.
-        foreach (Expression argument in call.wit) { CompileExpression(argument); } Emit(80); Emit(function.she);
+        foreach (Expression argument in call.Arguments) { CompileExpression(argument); } Emit(80); Emit(function.Id);
     }
     #endregion
 
@@ -580,9 +580,9 @@ public sealed class UsbConnection : ConnectionBase
 {
     private MadWizard.WinUSBNet.USBDevice device;
     private string serialNumber;
-    public string GetSerialNumber() { return serialNumber; }
+    public override string GetCommPartnerInfo() { return serialNumber; }
     public void SetSerialNumber(string value) { serialNumber = value; }
-    public FenleLin.ECUCom.ECUConnection.ConnectionKind GetConnectionType() { return (FenleLin.ECUCom.ECUConnection.ConnectionKind)(2); }
+    public override FenleLin.ECUCom.ECUConnection.ConnectionKind GetCommType() { return (FenleLin.ECUCom.ECUConnection.ConnectionKind)(2); }
 
     #region constructor & destructor
 
@@ -631,11 +631,11 @@ public sealed class UsbConnection : ConnectionBase
 
     #region connection API
 
-    public EcuResult Connect(ItemDescriptor item)
+    public override EcuResult Do(ItemDescriptor item)
     {
         // Any previously opened device is released first so only one handle stays open; the result
         // of that disconnect is ignored.
-        Disconnect();	//close before open
+        HoExStatusClear();	//close before open
         EcuResult result;
         try
         {
@@ -648,9 +648,7 @@ public sealed class UsbConnection : ConnectionBase
             }
             else
             {
-                // No matching device found is reported with a code separate from the exception
-                // path below.
-                result = (EcuResult)9;
+                result = EcuResult.ERROR_CONNECT_NOTARGET;
             }
         }
         catch (System.Exception)
@@ -662,7 +660,7 @@ public sealed class UsbConnection : ConnectionBase
 
         return result;
     }
-    public EcuResult Disconnect()
+    public override EcuResult HoExStatusClear()
     {
         if (device != null)
         {
@@ -670,21 +668,21 @@ public sealed class UsbConnection : ConnectionBase
         }
         return EcuResult.ERROR_PORTNOTOPEN;
     }
-    public bool IsOpen()
+    public override bool IsOpened()
     {
         return device != null;
     }
     /// <summary>
     /// The timeout argument is ignored and success is always reported.
     /// </summary>
-    public EcuResult SetTimeout(uint timeout)
+    public override EcuResult WaitForCommand(uint timeout)
     {
         return EcuResult.OK;
     }
 
     public EcuResult ReadBytes(byte[] buffer, uint count, ref uint bytesRead)
     {
-        if (!IsOpen()) { return EcuResult.ERROR_PORTNOTOPEN; }
+        if (!IsOpened()) { return EcuResult.ERROR_PORTNOTOPEN; }
         // The buffer must hold at least count bytes; the same check guards WriteBytes.
         if (buffer == null || buffer.Length < count) { return EcuResult.ERROR_WRITE_COMMANDERROR; }
 
@@ -716,7 +714,7 @@ public sealed class UsbConnection : ConnectionBase
 
     public EcuResult WriteBytes(byte[] buffer, uint count, ref uint bytesWritten)
     {
-        if (!IsOpen()) { return EcuResult.ERROR_PORTNOTOPEN; }
+        if (!IsOpened()) { return EcuResult.ERROR_PORTNOTOPEN; }
         if (buffer == null || buffer.Length < count) { return EcuResult.ERROR_WRITE_COMMANDERROR; }
 
         try
@@ -727,12 +725,12 @@ public sealed class UsbConnection : ConnectionBase
         {
             string message = StringLookup.GetString(-766084950) + ex.ToString();
             System.Console.WriteLine(message);
-            return (EcuResult)6;
+            return EcuResult.ERROR_WRITE_DATAERROR;
         }
         return EcuResult.OK;
     }
 
-    public EcuResult WriteThenRead(byte[] writeBuffer, uint writeCount, byte[] readBuffer, uint readCount, ref uint bytesRead)
+    public override EcuResult HoExSendAndReceivePackets(byte[] writeBuffer, uint writeCount, byte[] readBuffer, uint readCount, ref uint bytesRead)
     {
         uint bytesWritten = 0;
         EcuResult writeResult = WriteBytes(writeBuffer, writeCount, ref bytesWritten);

@@ -21,6 +21,15 @@ namespace CaltaVex
 		/// </summary>
         private System.Windows.Forms.Control _Parent;
 
+        /// <summary>
+        /// Fixed hide group numbers for rows that several pages share.
+        /// </summary>
+        public enum Groups
+        {
+            CheckboxRow = 1000,
+            AsInCheckBoxRow = 1001
+        }
+
         private static int testCntr2;
         private static int testCntr;
 
@@ -103,7 +112,7 @@ namespace CaltaVex
         /// <param name="Ctrl">Control (CheckBox, TextBox or LTableControler) to add with an setting link</param>
         /// <param name="Name">Name of the setting to display as description</param>
         /// <param name="Desc">Description text. use "^" for line break</param>
-        public void AddOneLineItem(Control Ctrl, string Name, string Desc, params Control[] extraControls)
+        public void AddOneLineItem(Control Ctrl, string Name = "", string Desc = "", params Control[] extraControls)
         {
             AddOneLineItem(Ctrl, Name, Desc, 0, extraControls);
         }
@@ -116,8 +125,8 @@ namespace CaltaVex
         /// <param name="Ctrl">Control (CheckBox, TextBox or LTableControler) to add with an setting link</param>
         /// <param name="Name">Name of the setting to display as description</param>
         /// <param name="Desc">Description text. use "^" for line break</param>
-        /// <param name="HideGroup">Hide group nr.</param>
-        public SettingGUIOneLineControl AddOneLineItem(Control Ctrl, string Name, string Desc, int HideGroup, params Control[] extraControls)
+        /// <param name="itemGroupId">Hide group nr.</param>
+        public SettingGUIOneLineControl AddOneLineItem(Control Ctrl, string Name, string Desc, int itemGroupId, params Control[] extraControls)
         {
             // The item joins the last created group box, so AddGroupBox must be called before the
             // items that belong to it.
@@ -144,7 +153,7 @@ namespace CaltaVex
             _SetGUIList.Add(setGui);
 
             // Appended right after the item so the parallel index stays aligned.
-            _SetGUIListHideGroup.Add(HideGroup);
+            _SetGUIListHideGroup.Add(itemGroupId);
             return setGui;
         }
 
@@ -159,7 +168,7 @@ namespace CaltaVex
         {
             AddTableController(Ctrl, Name, DataText, XAxisText, YAxisText, 0);
         }
-        public void AddTableController(LinkedTableController Ctrl, string Name, string DataText, string XAxisText)
+        public void AddTableController(LinkedTableController Ctrl, string Name, string DataText, string XAxisText = "")
         {
             AddTableController(Ctrl, Name, DataText, XAxisText, "", 0);
         }
@@ -171,13 +180,13 @@ namespace CaltaVex
         /// <param name="Name">Name of the setting to display as description</param>
         /// <param name="DataText">Y axis description</param>
         /// <param name="XAxisText">X axis description</param>
-        /// <param name="HideGroup">Hide group nr.</param>
-        public void AddTableController(LinkedTableController Ctrl, string Name, string DataText, string XAxisText, int HideGroup)
+        /// <param name="itemGroupId">Hide group nr.</param>
+        public void AddTableController(LinkedTableController Ctrl, string Name, string DataText, string XAxisText, int itemGroupId)
         {
-            AddTableController(Ctrl, Name, DataText, XAxisText, "", HideGroup);
+            AddTableController(Ctrl, Name, DataText, XAxisText, "", itemGroupId);
         }
 
-        public void AddTableController(LinkedTableController Ctrl, string Name, string DataText, string XAxisText, string YAxisText, int HideGroup)
+        public void AddTableController(LinkedTableController Ctrl, string Name, string DataText, string XAxisText, string YAxisText, int itemGroupId)
         {
             Ctrl.XAxisText = XAxisText;
             Ctrl.YAxisText = YAxisText;
@@ -187,7 +196,7 @@ namespace CaltaVex
             int groupNr = GetCurrentGroupNr();
             DynSettingsGroupBox curGrp = grpBoxList[groupNr];
             _SetGUIList.Add(new SettingGUITableController(Ctrl, curGrp, Name, DataText, XAxisText, YAxisText, groupNr));
-            _SetGUIListHideGroup.Add(HideGroup);
+            _SetGUIListHideGroup.Add(itemGroupId);
 
             // Any size change of a fixed table triggers a full relayout.
             Ctrl.SizeChanged += delegate (Object a, EventArgs b)
@@ -200,15 +209,15 @@ namespace CaltaVex
         {
             AddTableController(Ctrl, Name, DataText, XAxisText, YAxisText, 0);
         }
-        public void AddTableController(LinkedTableControllerDynamicTable Ctrl, string Name, string DataText, string XAxisText)
+        public void AddTableController(LinkedTableControllerDynamicTable Ctrl, string Name, string DataText, string XAxisText = "")
         {
             AddTableController(Ctrl, Name, DataText, XAxisText, "", 0);
         }
-        public void AddTableController(LinkedTableControllerDynamicTable Ctrl, string Name, string DataText, string XAxisText, int HideGroup)
+        public void AddTableController(LinkedTableControllerDynamicTable Ctrl, string Name, string DataText, string XAxisText, int itemGroupId)
         {
-            AddTableController(Ctrl, Name, DataText, XAxisText, "", HideGroup);
+            AddTableController(Ctrl, Name, DataText, XAxisText, "", itemGroupId);
         }
-        public void AddTableController(LinkedTableControllerDynamicTable Ctrl, string Name, string DataText, string XAxisText, string YAxisText, int HideGroup)
+        public void AddTableController(LinkedTableControllerDynamicTable Ctrl, string Name, string DataText, string XAxisText, string YAxisText, int itemGroupId)
         {
             Ctrl.XAxisText = XAxisText;
             Ctrl.YAxisText = YAxisText;
@@ -218,7 +227,7 @@ namespace CaltaVex
             int groupNr = GetCurrentGroupNr();
             DynSettingsGroupBox curGrp = grpBoxList[groupNr];
             _SetGUIList.Add(new SettingGUITableController(Ctrl, curGrp, Name, DataText, XAxisText, YAxisText, groupNr));
-            _SetGUIListHideGroup.Add(HideGroup);
+            _SetGUIListHideGroup.Add(itemGroupId);
 
             // The closure keeps the last seen height per control, so a change in width only skips
             // the relayout.
@@ -249,7 +258,8 @@ namespace CaltaVex
                     SettingGUIOneLineControl setGui = (SettingGUIOneLineControl)setGuiBase;
                     if (setGui.CompareCtrl(ctrl))
                     {
-                        setGui.DescText = Desc;
+                        setGui.DescString = Desc;
+                        setGui.UpdateNameAndDescLabels();
                         break;
                     }
                 }
@@ -521,6 +531,24 @@ namespace CaltaVex
                 }
             }
             return new Point(0, 0);
+        }
+
+        /// <summary>
+        /// Lays out again the visible dynamic tables of the form's table items.
+        /// </summary>
+        internal void RefreshSettingControls()
+        {
+            foreach (SettingGUIBase setGui in _SetGUIList)
+            {
+                if (!(setGui is SettingGUITableController))
+                    continue;
+                foreach (Control ctrl in setGui.ControlList)
+                {
+                    LinkedTableControllerDynamicTable dynamicTable = ctrl as LinkedTableControllerDynamicTable;
+                    if (dynamicTable != null && dynamicTable.Visible)
+                        dynamicTable.RefreshLayout();
+                }
+            }
         }
 
         public void UpdateVersionColoring()

@@ -8,7 +8,7 @@ namespace CaltaVex
     /// Dark, tabbed group box with a red border, plus layout flags whose setters are internal, so
     /// only this assembly can change them.
     /// </summary>
-    public class DynSettingsGroupBox : TabGroupBox
+    public class DynSettingsGroupBox : main.FenleLinGroupBox
     {
         internal int layoutSpacing;
         private int EqualButtonLengthPrivate = 0;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using FenleLin.Forms;
 using System.Windows.Forms;
 
 namespace CaltaVex
@@ -49,6 +48,15 @@ namespace CaltaVex
             return _Ctrl.Equals(ctrl);
         }
 
+        public FenleLin.ECUCom.ECUSetting Setting
+        {
+            get
+            {
+                FenleLin.ECUGuiCtrl.Grid.LinkedGrid grid = _Ctrl as FenleLin.ECUGuiCtrl.Grid.LinkedGrid;
+                return grid != null ? grid.DataTableSettObj : null;
+            }
+        }
+
 
 
         public SettingGUIGridControlXX(Control Ctrl, DynSettingsGroupBox Parent, string Name, string DataAxisText, string XAxisText, int grpNr)
@@ -75,7 +83,7 @@ namespace CaltaVex
             if (_YAxisLabel == null) return;
 
             _YAxisLabel.Text = text;
-            _YAxisLabel.TextDrawMode = VerticalLabel.DrawMode.BottomUp;
+            _YAxisLabel.TextDrawMode = DrawMode.BottomUp;
             _YAxisLabel.Height = TextRenderer.MeasureText(_YAxisLabel.Text, _YAxisLabel.Font).Width + 10;
         }
 

@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using FenleLin.ECUCom;
+using FenleLin.ECUGuiCtrl;
+using FenleLin.Helpers;
 using SourceGrid;
 
 namespace CaltaVex
@@ -13,7 +15,7 @@ namespace CaltaVex
     /// description label, extra controls and an optional control after the description. All of them
     /// are children of the parent group box, not of this object.
     /// </summary>
-    public class SettingGUIOneLineControl : SettingControlBase
+    public class SettingGUIOneLineControl : SettingGUIBase
     {
         public List<Control> ExtraCtrlList = new List<Control>();
         public Dictionary<string, HelpLabel> ExtraCtrlListHelpLabels = new Dictionary<string, HelpLabel>();
@@ -58,40 +60,40 @@ namespace CaltaVex
             Graphics g = Parent.CreateGraphics();
             // Exact type checks, so subclasses of these control types are not recognised and leave
             // Setting null.
-            if (ctrl.GetType() == typeof(SettingCheckBox))
+            if (ctrl.GetType() == typeof(LinkedCheckBox))
             {
-                SettingCheckBox mxc = ctrl as SettingCheckBox;
-                SettingInternal = mxc.GetSetting();
+                LinkedCheckBox mxc = ctrl as LinkedCheckBox;
+                SettingInternal = mxc.Setting;
 
             }
-            else if (ctrl.GetType() == typeof(SettingComboBox2))
+            else if (ctrl.GetType() == typeof(LinkedComboBox))
             {
-                SettingComboBox2 mxc = ctrl as SettingComboBox2;
-                SettingInternal = mxc.GetSetting();
+                LinkedComboBox mxc = ctrl as LinkedComboBox;
+                SettingInternal = mxc.Setting;
 
             }
-            else if (ctrl.GetType() == typeof(SettingTextBox))
+            else if (ctrl.GetType() == typeof(LinkedTextBox))
             {
-                SettingTextBox mxc = ctrl as SettingTextBox;
-                SettingInternal = mxc.GetSetting();
+                LinkedTextBox mxc = ctrl as LinkedTextBox;
+                SettingInternal = mxc.Setting;
 
             }
-            else if (ctrl.GetType() == typeof(EcuSettingInput))
+            else if (ctrl.GetType() == typeof(LinkedNumericTextBox))
             {
-                EcuSettingInput mxc = ctrl as EcuSettingInput;
-                SettingInternal = mxc.GetSetting();
+                LinkedNumericTextBox mxc = ctrl as LinkedNumericTextBox;
+                SettingInternal = mxc.Setting;
 
             }
-            else if (ctrl.GetType() == typeof(ChannelSelector))
+            else if (ctrl.GetType() == typeof(LinkedRTSelectControl))
             {
-                ChannelSelector mxc = ctrl as ChannelSelector;
-                SettingInternal = mxc.GetSetting();
+                LinkedRTSelectControl mxc = ctrl as LinkedRTSelectControl;
+                SettingInternal = mxc.Setting;
 
             }
-            else if (ctrl.GetType() == typeof(SettingSelectorControl))
+            else if (ctrl.GetType() == typeof(LinkedOutputSelectControl))
             {
-                SettingSelectorControl mxc = ctrl as SettingSelectorControl;
-                SettingInternal = mxc.GetSetting();
+                LinkedOutputSelectControl mxc = ctrl as LinkedOutputSelectControl;
+                SettingInternal = mxc.Setting;
             }
 
             // With a setting the tooltip is keyed by the setting name; otherwise the help marker
@@ -101,14 +103,14 @@ namespace CaltaVex
             {
                 helpDesclabel = new HelpLabel();
                 helpDesclabel.Visible = false;
-                LocalizationManager.AttachTooltip(helpDesclabel, SettingInternal.Name, Name);
+                HelpHandler.AddDynamicHelpToolTipToCtrl(helpDesclabel, SettingInternal.Name);
             }
             else
             {
                 if (ctrl is IHelpTextProvider && !string.IsNullOrEmpty(((IHelpTextProvider)ctrl).__n021864d5ed88d1d3b0a973d5()))
                 {
                     helpDesclabel = new HelpLabel() { Visible = false };
-                    LocalizationManager.AttachTooltip(helpDesclabel, ((IHelpTextProvider)ctrl).__n021864d5ed88d1d3b0a973d5(), Name);
+                    HelpHandler.AddDynamicHelpToolTipToCtrl(helpDesclabel, ((IHelpTextProvider)ctrl).__n021864d5ed88d1d3b0a973d5());
                 }
             }
             // This list is the row's full set of controls; the add, replace and after-description
@@ -234,7 +236,7 @@ namespace CaltaVex
         public void UpdateNameAndDescLabels()
         {
             label.Text = NameString;
-            desclabel.Text = UnitSettings.xsz(DescString);
+            desclabel.Text = UnitSettings.ReplaceUnitPlaceholders(DescString);
             // Measured with the label's current font, but ArangeControl later switches the label
             // to SmallFont, so the widths can differ from what is drawn.
             Size s = TextRenderer.MeasureText(label.Text, label.Font);
@@ -312,7 +314,7 @@ namespace CaltaVex
 
                     AdjustGridHeight(g2);
                 }
-                AutoSizeButton button = ctrl as AutoSizeButton;
+                FormGenButton button = ctrl as FormGenButton;
                 if (button != null)
                 {
                     if (ParentGroupBox.UseEqualButtonLength)
@@ -334,7 +336,7 @@ namespace CaltaVex
                     helpDesclabel.Top = YPos;
                 }
 
-                if(ctrl.GetType() == typeof(SettingCheckBox))
+                if(ctrl.GetType() == typeof(LinkedCheckBox))
                 {
                     // This shift is overwritten when ctrl.Top is set further down, so it has no
                     // effect on the final position.
@@ -381,7 +383,7 @@ namespace CaltaVex
                 {
                     extraCtrl.Top = YPos + (ctrlHeight - extraCtrl.Height) / 2;
                     int offset = ScaleManager.ScaleInt(10);
-                    SettingComboBox2 comboBox = extraCtrl as SettingComboBox2;
+                    LinkedComboBox comboBox = extraCtrl as LinkedComboBox;
                     if (comboBox != null)
                     {
                         int leftoffset = ScaleManager.ScaleInt(25);
@@ -390,18 +392,18 @@ namespace CaltaVex
                         // re-layout reuses it instead of adding duplicates. It copies
                         // helpDesclabel's height and top, so it needs the main help marker to
                         // exist, and two combos with the same setting name share one marker.
-                        if (comboBox.GetSetting() != null)
+                        if (comboBox.Setting != null)
                         {
                             helpdecriptionlabel = new HelpLabel() { Width = ScaleManager.ScaleInt(15) };
-                            if (!ExtraCtrlListHelpLabels.ContainsKey(comboBox.GetSetting().Name))
+                            if (!ExtraCtrlListHelpLabels.ContainsKey(comboBox.Setting.Name))
                             {
-                                LocalizationManager.AttachTooltip(helpdecriptionlabel, comboBox.GetSetting().Name, null);
-                                ExtraCtrlListHelpLabels.Add(comboBox.GetSetting().Name, helpdecriptionlabel);
+                                HelpHandler.AddDynamicHelpToolTipToCtrl(helpdecriptionlabel, comboBox.Setting.Name);
+                                ExtraCtrlListHelpLabels.Add(comboBox.Setting.Name, helpdecriptionlabel);
                                 ParentGroupBox.Controls.Add(helpdecriptionlabel);
                             }
                             else
                             {
-                                helpdecriptionlabel = ExtraCtrlListHelpLabels[comboBox.GetSetting().Name];
+                                helpdecriptionlabel = ExtraCtrlListHelpLabels[comboBox.Setting.Name];
                             }
                             helpdecriptionlabel.Height = helpDesclabel.Height;
                             helpdecriptionlabel.Left = widthctrl + leftoffset;
@@ -440,7 +442,7 @@ namespace CaltaVex
                     this.thirdControl.Left = desclabel.Right + ScaleManager.ScaleInt(10);
                 }
                 // Check-box rows use a fixed scaled 20 px step that ignores extra control heights.
-                if(ctrl.GetType() == typeof(SettingCheckBox))
+                if(ctrl.GetType() == typeof(LinkedCheckBox))
                     YPos = YPos + ScaleManager.ScaleInt(20);
                 else
                     YPos = YPos + ctrlHeight + ScaleManager.ScaleInt(5);

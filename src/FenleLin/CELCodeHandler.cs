@@ -1,5 +1,4 @@
 using FenleLin.ECUCom;
-using FenleLin.LogFileProcessing;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 using TelveFen;
-using ECU3dViewControl;
 
 namespace TelveFen
 {

@@ -150,19 +150,19 @@ namespace main
             { SetFailure("Failed to connect to ECU."); return; }
             AddProgressText("DONE!\n");
 
-            comRes = activeEcu.ECUGetBootstatus(ECUConnection.HardwareTarget.PDM1, ref bootStatus);
+            comRes = activeEcu.ReadStatus(ECUConnection.EcuTarget.Pdm1, ref bootStatus);
             // A failed status query is treated like being in the bootloader, so the module is
             // rebooted before its version and settings are read.
             if ((comRes != ECUComResult.OK) || (bootStatus != 0))
             {
                 AddProgressText("Already in bootloader, restarting ECU\n");
-                activeEcu.ECURebootToECUMode(ECUConnection.HardwareTarget.PDM1);
+                activeEcu.ClearFaults(ECUConnection.EcuTarget.Pdm1);
             }
 
             AddProgressText("Getting previous version... ");
             bool failed = false;
             ECUConnection.ECUVersionStruct verStruct;
-            comRes = activeEcu.ECUGetVersion(ECUConnection.HardwareTarget.PDM1, out verStruct);
+            comRes = activeEcu.ECUGetVersion(ECUConnection.EcuTarget.Pdm1, out verStruct);
             // This stays 1.0 when the version cannot be read, and the bootloader and defaults
             // checks further down use that value.
             var oldVersion = new Version(1, 0);
@@ -188,10 +188,10 @@ namespace main
             if (!failed)
             {
                 AddProgressText("Creating backup of settings... ");
-                comRes = activeEcu.SettingsLoadFromECU(ECUSetting.ECUIndexes.MAINECU, ref setHandler);
+                comRes = activeEcu.ReadSettings(ECUSetting.ECUIndexes.MAINECU, ref setHandler, true, null);
                 if (comRes != ECUComResult.OK)
                 { SetFailure("Failed to load settings from ECU!"); return; }
-                comRes = activeEcu.SettingsLoadFromECU(ECUSetting.ECUIndexes.PDM1, ref setHandler);
+                comRes = activeEcu.ReadSettings(ECUSetting.ECUIndexes.PDM1, ref setHandler, true, null);
                 if (comRes != ECUComResult.OK)
                 { SetFailure("Failed to load settings from PDM!"); return; }
                 setHandler.SetECUVersionData(ECUSetting.ECUIndexes.PDM1, verStruct);
@@ -210,8 +210,8 @@ namespace main
                 AddProgressText("Switching to bootloader... ");
                 // This result is overwritten; entering the bootloader is judged only by the boot
                 // status read afterwards.
-                comRes = activeEcu.ECURebootToBootloaderMode(ECUConnection.HardwareTarget.PDM1);
-                comRes = activeEcu.ECUGetBootstatus(ECUConnection.HardwareTarget.PDM1, ref bootStatus);
+                comRes = activeEcu.InvokeExtension(ECUConnection.EcuTarget.Pdm1);
+                comRes = activeEcu.ReadStatus(ECUConnection.EcuTarget.Pdm1, ref bootStatus);
 
                 if ((comRes != ECUComResult.OK) || (bootStatus == 0))
                 { SetFailure("Failed to enter bootloader mode!"); return; }
@@ -226,7 +226,7 @@ namespace main
             progressBar1.Maximum = eraseList.Count;
             for (var i = 0; i < eraseList.Count; i++)
             {
-                comRes = activeEcu.ECUBootloaderEraseFlashSector(ECUConnection.HardwareTarget.PDM1, eraseList[i]);
+                comRes = activeEcu.SetFlag(ECUConnection.EcuTarget.Pdm1, eraseList[i]);
                 if (comRes != ECUComResult.OK)
                 { SetFailure("Failed to erase sector: " + eraseList[i].ToString()); return; }
                 progressBar1.Value++;
@@ -247,7 +247,7 @@ namespace main
             Marshal.StructureToPtr(idStruct, idPtr, true);
             Marshal.Copy(idPtr, idBytes, 0, idLength);
             Marshal.FreeHGlobal(idPtr);
-            comRes = activeEcu.ECUBootloaderProgramFlash(ECUConnection.HardwareTarget.PDM1,
+            comRes = activeEcu.ReadIndexedData(ECUConnection.EcuTarget.Pdm1,
                 FlashInfoPageAddr, (uint)idLength, ref idBytes);
             if (comRes != ECUComResult.OK)
             { SetFailure("Failed to write info page."); return; }
@@ -267,7 +267,7 @@ namespace main
                 var data = new byte[thisWrite];
                 Array.Copy(hexLoader.dataBuffer, addr - FlashMainProgramStartAddr, data, 0, data.Length);
 
-                comRes = activeEcu.ECUBootloaderProgramFlash(ECUConnection.HardwareTarget.PDM1,
+                comRes = activeEcu.ReadIndexedData(ECUConnection.EcuTarget.Pdm1,
                     addr, (uint)data.Length, ref data);
                 if (comRes != ECUComResult.OK)
                 { SetFailure("Failed to write addr: " + addr.ToString()); return; }
@@ -281,8 +281,8 @@ namespace main
             AddProgressText("DONE!\n");
 
             AddProgressText("Rebooting ECU... ");
-            activeEcu.ECURebootToECUMode(ECUConnection.HardwareTarget.PDM1);
-            activeEcu.CloseECUPort();
+            activeEcu.ClearFaults(ECUConnection.EcuTarget.Pdm1);
+            activeEcu.Disconnect();
 
             comRes = activeEcu.OpenECUPort(ECUConnection.ECUGeneration.ALL);
             if (comRes != ECUComResult.OK)
@@ -291,7 +291,7 @@ namespace main
             // The return code is ignored. If the query fails, bootStatus keeps the nonzero
             // bootloader value from the earlier check, so a failed query is also reported as an
             // integrity failure.
-            activeEcu.ECUGetBootstatus(ECUConnection.HardwareTarget.PDM1, ref bootStatus);
+            activeEcu.ReadStatus(ECUConnection.EcuTarget.Pdm1, ref bootStatus);
             // A zero status after the reboot means the module left the bootloader and is running
             // the new program.
             if (bootStatus != 0)
@@ -303,7 +303,7 @@ namespace main
             {
                 bool writeSettings = false;
                 AddProgressText("Getting new version... ");
-                comRes = activeEcu.ECUGetVersion(ECUConnection.HardwareTarget.PDM1, out verStruct);
+                comRes = activeEcu.ECUGetVersion(ECUConnection.EcuTarget.Pdm1, out verStruct);
                 if (comRes != ECUComResult.OK)
                 {
                     failed = true;
@@ -336,7 +336,7 @@ namespace main
                     // success.
                     for (var s = 0; s < 4; s++)
                     {
-                        comRes = activeEcu.SettingsWriteToECU(ECUSetting.ECUIndexes.PDM1, saveBuf);
+                        comRes = activeEcu.WriteSettings(ECUSetting.ECUIndexes.PDM1, saveBuf);
                         if (comRes == ECUComResult.OK)
                             break;
                         Thread.Sleep(500);
@@ -356,7 +356,7 @@ namespace main
             if (((blUpdateVersion >= oldVersion) && (newVersion >= findformatBugVersion)) || failed)
             {
                 AddProgressText("Updating bootloader... ");
-                activeEcu.PDMSendGeneralCommand(6666, 0, 0);
+                activeEcu.WriteData(ECUSetting.ControllerId.Pdm1, 6666, 0, 0);
                 // This gives the module two seconds to finish before the next command is sent.
                 Thread.Sleep(2000);
                 AddProgressText("DONE!\n");
@@ -364,11 +364,11 @@ namespace main
 
 
             AddProgressText("Clearing faults... ");
-            activeEcu.ECUSendGeneralCommand(11, 0, 0);  // Force clear old faults
+            activeEcu.WriteData(ECUSetting.ControllerId.MAINECU, 11, 0, 0);  // Force clear old faults
             Thread.Sleep(100);
             AddProgressText("DONE!\n");
 
-            activeEcu.CloseECUPort();
+            activeEcu.Disconnect();
 
             AddProgressText("\nFIRMWARE UPDATE COMPLETED!");
             button_Close.Text = "Close";

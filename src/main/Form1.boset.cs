@@ -1,4 +1,3 @@
-using ECU3dViewControl;
 using FenleLin.ECUGuiCtrl;
 using CaltaVex;
 using System;
@@ -15,14 +14,9 @@ using SourceGrid;
 using CellBackColorEventArgs = SourceGrid.CellBackColorEventArgs;
 using FontStyle = System.Drawing.FontStyle;
 using MessageBox = System.Windows.Forms.MessageBox;
-using FenleLin.Helpers.Mano;
-using FenleLin.Helpers.MapEstimator;
 using System.Xml.XPath;
-using System.Windows.Interop;
 using static System.Net.Mime.MediaTypeNames;
-using System.Windows.Controls;
 using System.Windows.Forms.DataVisualization.Charting;
-using System.Windows.Media;
 using System.Windows.Forms;
 
 namespace main
@@ -52,7 +46,7 @@ namespace main
             TabPageHideHandler tabPageHideHandler = new TabPageHideHandler(treeNodeParent, newTreeNode);
             // The page is only offered when some output pin is set to one of these three boost
             // solenoid functions; the TabPageHideHandler hides the tree node otherwise.
-            tabPageHideHandler.AddSettingDependency(allOutputPinsSettingsList, new int[] { (int)setlst.ESOP_BOOST_SOLENOID_CLOSED_LOOP, (int)setlst.ESOP_BOOST_SOLENOID_IC_CONTROL, (int)setlst.ESOP_BOOST_SOLENOID_EFR_CONTROL });
+            tabPageHideHandler.AddSettingDependency(allOutputPinsSettingsList, new int[] { (int)OutputFunctions.GPOModes.CLOSEDBOOST, (int)OutputFunctions.GPOModes.CLOSEDBOOSTINV, (int)OutputFunctions.GPOModes.CLOSEDBOOSTNEG });
 
             SettingsPage.CreatePageEvent += (a, b) =>
             {

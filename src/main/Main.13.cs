@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using FenleLin.CustomControls;
 using FenleLin.ECUGuiCtrl;
 using FenleLin.Helpers;
 using CaltaVex;
-using MS3GUI.Helpers;
 
 namespace main
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms.DataVisualization.Charting;
 using System.Resources;
 using System.IO;
 using System.Linq;
-using FenleLin.Plugin;
 using FenleLin.Dialogs;
 using FenleLin.Helpers;
 using static FenleLin.Helpers.CanProtocols.OEM;
@@ -19,9 +18,7 @@ using SourceGrid.Cells.Controllers;
 using FenleLin.Controls;
 
 using FenleLin.ECUCom;
-using FenleLin.ECUFile;
 using CaltaVex;
-using DevAutomation;
 using System.Web;
 using FenleLin.ECUGuiCtrl;
 

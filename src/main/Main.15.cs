@@ -26,10 +26,11 @@ namespace main
                 // Group 2 is shown when traction control is on, 10 and 20 follow the power limit
                 // type, 11 follows ramp-in and 12 follows dual PID.
                 AutoFormGenerator formGen = new AutoFormGenerator(SettingsPage);
+                LinkedComboBox EnableCombo, RampinEnableCombo, DualPIDEnableCombo, PowerLimitCombo;
 
                 formGen.AddGroupBox("Traction control");
                 {
-                    LinkedComboBox EnableCombo = new LinkedComboBox();
+                    EnableCombo = new LinkedComboBox();
                     EnableCombo.AddOption("Disable", 0);
                     EnableCombo.AddOption("Enable", 1);
                     EnableCombo.Link(settingsHandler["Trac Ctrl Enable"]);
@@ -39,7 +40,7 @@ namespace main
                     MinSpeed.Link(settingsHandler["Trac Ctrl EnableSpeed"]);
                     formGen.AddOneLineItem(MinSpeed, "Min speed", Units.SpeedUnit(), 2);
 
-                    LinkedComboBox RampinEnableCombo = new LinkedComboBox();
+                    RampinEnableCombo = new LinkedComboBox();
                     RampinEnableCombo.AddOption("Disable", 0);
                     RampinEnableCombo.AddOption("Enable", 1);
                     RampinEnableCombo.Link(settingsHandler["Trac Rampin Enable"]);
@@ -86,7 +87,7 @@ namespace main
                 formGen.AddGroupBox("Dual PID");
                 {
 
-                    LinkedComboBox DualPIDEnableCombo = new LinkedComboBox();
+                    DualPIDEnableCombo = new LinkedComboBox();
                     DualPIDEnableCombo.AddOption("Disable", 0);
                     DualPIDEnableCombo.AddOption("Enable", 1);
                     DualPIDEnableCombo.Link(settingsHandler["Trac DualPID Enable"]);
@@ -114,7 +115,7 @@ namespace main
                 {
 
                     //POWER LIMIT TYPE
-                    LinkedComboBox PowerLimitCombo = new LinkedComboBox();
+                    PowerLimitCombo = new LinkedComboBox();
                     PowerLimitCombo.AddOption("Ignition cut", 0);
                     PowerLimitCombo.AddOption("Fuel cut", 1);
                     PowerLimitCombo.AddOption("Ignition retard + Ignition cut", 2);

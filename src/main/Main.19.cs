@@ -1,6 +1,6 @@
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
-using FenleLin.Helpers.AINFunctions;
+using static FenleLin.Helpers.AINFunctions;
 using CaltaVex;
 using System;
 using System.Collections.Generic;

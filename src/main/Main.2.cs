@@ -10,7 +10,6 @@ using System.IO;
 using System.Diagnostics;
 using System.Linq;
 using FenleLin.Controls;
-using CaltaVex.Menu;
 using TelveFen;
 
 namespace main
@@ -80,12 +79,12 @@ namespace main
                 rpmLogTrigArm = true;
 
 
-            rtDataTimer.Stop();
+            rtDataTimer.Sample();
 			// Ring buffer of frame intervals: the pointer wraps to 0 once it reaches the array
 			// length, so the oldest interval is overwritten. The timer is stopped to read the time
 			// since the previous frame and restarted at once, so each slot holds one
 			// frame-to-frame interval in seconds.
-			rtDataFrameTimeLog[rtDataFrameTimeLogPtr++] = rtDataTimer.ElapsedTimeSpan.TotalSeconds;
+			rtDataFrameTimeLog[rtDataFrameTimeLogPtr++] = rtDataTimer.ElapsedTime().TotalSeconds;
 			if (rtDataFrameTimeLogPtr >= rtDataFrameTimeLog.Length)
 				rtDataFrameTimeLogPtr = 0;
 			rtDataTimer.Start();

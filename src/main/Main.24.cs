@@ -4,6 +4,7 @@ using FenleLin.ECUGuiCtrl;
 using CaltaVex;
 using System;
 using System.Windows.Forms;
+using Helpers = FenleLin.Helpers;
 
 namespace main
 {

@@ -2,11 +2,7 @@ namespace main
 {
     public partial class Main : System.Windows.Forms.Form
     {
-        public FenleLin.ECUCom.ECURealtimeDataHandler realtimeDataHandler;
-        public FenleLin.ECUCom.ECUSettingsHandler settingsHandler;
 
-        public System.Collections.Generic.List<FenleLin.ECUCom.ECUSetting> allOutputPinsSettingsList;
-        public System.Collections.Generic.List<FenleLin.ECUCom.ECUSetting> allDINPinsSettingsList;
 
 
         private void AddSettingsPage_TachSettings(System.Windows.Forms.TreeNode treeNodeParent)

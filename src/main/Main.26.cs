@@ -5,8 +5,6 @@ using System.Windows.Forms;
 
 using CaltaVex;
 using SourceGrid;
-using FenleLin.TestChamber;
-using FenleLinBodyPanelGPIO;
 using FenleLin.ECUCom;
 using ECUGuiCtrl = FenleLin.ECUGuiCtrl;
 

@@ -1,7 +1,3 @@
-using ECU_Config;
-using FenleLin.Data_Processing;
-using FenleLin.Data_Processing.Boolean_compare;
-using FenleLin.Data_Processing.Integer_compare;
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 using FenleLin.Helpers;
@@ -26,8 +22,6 @@ namespace main
         /// This list is passed to the page hide handlers, so it has to be filled before those
         /// handlers evaluate pin assignments.
         /// </summary>
-        public List<ECUSetting> allOutputPinsSettingsList;
-        public ECUSettingsHandler settingsHandler = new ECUSettingsHandler(NO_SETTING);
 
         
 

@@ -417,7 +417,6 @@ namespace main
 			this.treeView_ECUTuning.Size = new System.Drawing.Size(276, 335);
 			this.treeView_ECUTuning.TabIndex = 0;
 			this.treeView_ECUTuning.Tag = "Main Tree";
-			this.treeView_ECUTuning.AfterExpand += new System.Windows.Forms.TreeViewEventHandler(this.TreeView1AfterExpand);
 			this.treeView_ECUTuning.DrawNode += new System.Windows.Forms.DrawTreeNodeEventHandler(this.treeView_DrawNodeOptimized);
 			this.treeView_ECUTuning.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.TreeView1AfterSelect);
 			this.treeView_ECUTuning.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.TreeView1NodeMouseClick);
@@ -783,7 +782,6 @@ namespace main
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainFormClosing);
 			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Main_FormClosed);
 			this.Load += new System.EventHandler(this.Main_Load);
-			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.Main_KeyDown);
 			this.panel1.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.pictureHelp)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).EndInit();

@@ -33,7 +33,7 @@ namespace main
             // leaves polling stopped.
             ECUComTimer.Enabled = false;
 
-            HiResTimer watch_overAll = new HiResTimer();
+            HighResTimer watch_overAll = new HighResTimer();
             watch_overAll.Start();
 
             // This holds the status from before this tick. The change monitor near the end
@@ -67,7 +67,7 @@ namespace main
                 if (!ecuComEnable)
                 {
                     conStatus = ECUConStatusEnum.DISABLED;
-                    ecuCon.CloseECUPort();
+                    ecuCon.Disconnect();
                 }
             }
 
@@ -98,7 +98,7 @@ namespace main
                 // A nonzero boot status means the bootloader reports a failed firmware upload.
                 // Auto connect is then switched off on the interface thread so the same dialog
                 // does not pop up again on every tick.
-                Result getBootStatusRes = ecuCon.ECUGetBootstatus(ECUConnection.HardwareTarget.MAINECU, ref bootStatus);
+                Result getBootStatusRes = ecuCon.ReadStatus(ECUConnection.EcuTarget.Ecu, ref bootStatus);
                 if(getBootStatusRes == Result.OK)
                 {
                     if(bootStatus != 0) // If not OK
@@ -118,7 +118,7 @@ namespace main
                         // The version struct is stored and the main unit is flagged as detected
                         // and valid even when the version read fails. Only a successful read sets
                         // ECUValid and moves the state to CONNECTED.
-                        Result getVerRes = ecuCon.ECUGetVersion(ECUConnection.HardwareTarget.MAINECU, out ecuVerStruct);
+                        Result getVerRes = ecuCon.ECUGetVersion(ECUConnection.EcuTarget.Ecu, out ecuVerStruct);
                         VersionStructFromECUs[ECUSetting.ECUIndexes.MAINECU] = ecuVerStruct;
                         ECUsDetected[ECUSetting.ECUIndexes.MAINECU] = true;
                         ECUsComValid[ECUSetting.ECUIndexes.MAINECU] = true;
@@ -138,7 +138,7 @@ namespace main
                             if (ECUDetected(ECUSetting.ECUIndexes.PDM1))
                             {
                                 ECUConnection.ECUVersionStruct pdmVerStruct;
-                                Result getPDMVerRes = ecuCon.ECUGetVersion(ECUConnection.HardwareTarget.PDM1, out pdmVerStruct);
+                                Result getPDMVerRes = ecuCon.ECUGetVersion(ECUConnection.EcuTarget.Pdm1, out pdmVerStruct);
                                 VersionStructFromECUs[ECUSetting.ECUIndexes.PDM1] = pdmVerStruct;
                                 if (getPDMVerRes == Result.OK)
                                 {
@@ -146,7 +146,7 @@ namespace main
                                 }
                                 else
                                 {
-                                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUGetVersion from PDM failed! (" + getPDMVerRes.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUGetVersion from PDM failed! (" + getPDMVerRes.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                                 }
                             }
 
@@ -165,11 +165,11 @@ namespace main
                 else
                 {
                     conStatus = ECUConStatusEnum.NOCONNECTION;
-                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUGetBootstatus failed! (" + getBootStatusRes.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUGetBootstatus failed! (" + getBootStatusRes.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                 }
             }
 
-            HiResTimer watch_ECURealtimeDataRead = new HiResTimer();
+            HighResTimer watch_ECURealtimeDataRead = new HighResTimer();
             if (conStatus == ECUConStatusEnum.CONNECTED)
             {
                 // The first attempt uses the normal read. Retries 1 and 2 use the full read, so at
@@ -180,9 +180,9 @@ namespace main
                 for (retryCounter = 0; retryCounter < 3; retryCounter++)
                 {
                     if(retryCounter == 0)
-                        res = ecuCon.ECURealtimeDataRead(ref realtimeDataHandler, TimeSinceStart.Elapsed.TotalSeconds);
+                        res = ecuCon.ReadRealtimeData(ref realtimeDataHandler, TimeSinceStart.Elapsed.TotalSeconds);
                     else
-                        res = ecuCon.ECURealtimeDataReadFull(ref realtimeDataHandler, TimeSinceStart.Elapsed.TotalSeconds);
+                        res = ecuCon.ReadFullRealtimeData(ref realtimeDataHandler, TimeSinceStart.Elapsed.TotalSeconds);
 
                     if (res == Result.OK)
                     {
@@ -193,7 +193,7 @@ namespace main
                 if (res != Result.OK)
                 {
                     conStatus = ECUConStatusEnum.NOCONNECTION;
-                    UpdateConnectionStatusMessage.ShowStatusMessage("ECURealtimeDataRead failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                    UpdateConnectionStatusMessage.ShowStatusMessage("ECURealtimeDataRead failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                 }
                 else if(retryCounter > 0)
                 {
@@ -211,12 +211,12 @@ namespace main
             // CONNECTED again, so nothing further is polled this tick.
             if (conStatus == ECUConStatusEnum.CONNECTED && realtimeDataHandler["Datapack injresistancetest"].Value != 0)
             {
-                Result res = ecuCon.ECUReadDataBlock(ECUConnection.HardwareTarget.MAINECU, 48, 0, (int)realtimeDataHandler["Datapack injresistancetest"].Value, ref injectorResitanceTestResultData);
+                Result res = ecuCon.ReadBlocks(ECUConnection.EcuTarget.Ecu, 48, 0, (int)realtimeDataHandler["Datapack injresistancetest"].Value, ref injectorResitanceTestResultData);
 
                 if (res != Result.OK)
                 {
                     conStatus = ECUConStatusEnum.NOCONNECTION;
-                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                 }
                 // The OK flags here and for the other captures are set whether or not the read
                 // succeeded. The matching event is raised either way.
@@ -226,12 +226,12 @@ namespace main
             int triggerLoggerLength = (int)realtimeDataHandler["Datapack triggerlogger"].Value;
             if (conStatus == ECUConStatusEnum.CONNECTED && triggerLoggerLength > 0)
             {
-                Result res = ecuCon.ECUReadDataBlock(ECUConnection.HardwareTarget.MAINECU, 49, 0, triggerLoggerLength, ref triggerLoggerResultData);
+                Result res = ecuCon.ReadBlocks(ECUConnection.EcuTarget.Ecu, 49, 0, triggerLoggerLength, ref triggerLoggerResultData);
 
                 if (res != Result.OK)
                 {
                     conStatus = ECUConStatusEnum.NOCONNECTION;
-                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                 }
                 TriggerLoggerDataOK = true;
             }
@@ -243,12 +243,12 @@ namespace main
                 // the same lock.
                 lock (canAnalyzerResultDataLock)
                 {
-                    Result res = ecuCon.ECUReadDataBlock(ECUConnection.HardwareTarget.MAINECU, 56, 0, CanTxtDataSize, ref canAnalyzerResultData, 510);
+                    Result res = ecuCon.ReadBlocks(ECUConnection.EcuTarget.Ecu, 56, 0, CanTxtDataSize, ref canAnalyzerResultData, 510);
 
                     if (res != Result.OK)
                     {
                         conStatus = ECUConStatusEnum.NOCONNECTION;
-                        UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                        UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                     }
                 }
                 CanAnalyzerDataOK = true;
@@ -261,12 +261,12 @@ namespace main
             {
                 byte[] invListData = null;
                 watch_ECURealtimeDataRead.Start();
-                Result res = ecuCon.ECUReadDataBlock(ECUConnection.HardwareTarget.MAINECU, 57, 0, invListLength, ref invListData, 511);
+                Result res = ecuCon.ReadBlocks(ECUConnection.EcuTarget.Ecu, 57, 0, invListLength, ref invListData, 511);
 
                 if (res != Result.OK)
                 {
                     conStatus = ECUConStatusEnum.NOCONNECTION;
-                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                 }
 
                 // Each entry is 7 bytes: 1 flag byte, a 4-byte address at offset 1 and a 2-byte
@@ -294,12 +294,12 @@ namespace main
 
                         // Failed reads are not queued. The loop still goes on to the remaining
                         // entries even after the state has dropped to NOCONNECTION.
-                        res = ecuCon.ECUReadDataBlock(ECUConnection.HardwareTarget.MAINECU, 5, (int)memInfo.addr, (int)memInfo.length, ref memInfo.dataBuffer);
+                        res = ecuCon.ReadBlocks(ECUConnection.EcuTarget.Ecu, 5, (int)memInfo.addr, (int)memInfo.length, ref memInfo.dataBuffer);
 
                         if (res != Result.OK)
                         {
                             conStatus = ECUConStatusEnum.NOCONNECTION;
-                            UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                            UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                         }
                         else
                         {
@@ -314,12 +314,12 @@ namespace main
                 // The buffer is passed by ref, so the read may replace it. The text is decoded
                 // from whatever bytes the buffer holds afterwards.
                 byte[] buffer = new byte[512];
-                Result res = ecuCon.ECUReadDataBlock(ECUConnection.HardwareTarget.MAINECU, 52, 0, (int)realtimeDataHandler["Datapack DebugText"].Value, ref buffer);
+                Result res = ecuCon.ReadBlocks(ECUConnection.EcuTarget.Ecu, 52, 0, (int)realtimeDataHandler["Datapack DebugText"].Value, ref buffer);
 
                 if (res != Result.OK)
                 {
                     conStatus = ECUConStatusEnum.NOCONNECTION;
-                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                 }
                 else
                 {
@@ -330,12 +330,12 @@ namespace main
 
             if (conStatus == ECUConStatusEnum.CONNECTED && realtimeDataHandler["Datapack triggerosc"].Value != 0)
             {
-                Result res = ecuCon.ECUReadDataBlock(ECUConnection.HardwareTarget.MAINECU, 50, 0, (int)realtimeDataHandler["Datapack triggerosc"].Value, ref triggerOscResultData);
+                Result res = ecuCon.ReadBlocks(ECUConnection.EcuTarget.Ecu, 50, 0, (int)realtimeDataHandler["Datapack triggerosc"].Value, ref triggerOscResultData);
 
                 if (res != Result.OK)
                 {
                     conStatus = ECUConStatusEnum.NOCONNECTION;
-                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                 }
                 TriggerOscDataOK = true;
             }
@@ -344,12 +344,12 @@ namespace main
             // block is read about once every 12 ticks. The length is the reported size plus 2.
             if (conStatus == ECUConStatusEnum.CONNECTED && getCELDataCounter++ > 10 && realtimeDataHandler["Datapack CEL"].Value != 0)
             {
-                Result res = ecuCon.ECUReadDataBlock(ECUConnection.HardwareTarget.MAINECU, 51, 0, (int)realtimeDataHandler["Datapack CEL"].Value + 2, ref CELResultData);
+                Result res = ecuCon.ReadBlocks(ECUConnection.EcuTarget.Ecu, 51, 0, (int)realtimeDataHandler["Datapack CEL"].Value + 2, ref CELResultData);
 
                 if (res != Result.OK)
                 {
                     conStatus = ECUConStatusEnum.NOCONNECTION;
-                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                 }
                 CELDataOK = true;
 
@@ -360,11 +360,11 @@ namespace main
             // detected and valid for communication.
             if (conStatus == ECUConStatusEnum.CONNECTED && ECUDetectedAndValid(ECUSetting.ECUIndexes.PDM1) && getPDMCELDataCounter++ > 39 && realtimeDataHandler["Datapack PDM CEL"].Value != 0)
             {
-                Result res = ecuCon.ECUReadDataBlock(ECUConnection.HardwareTarget.PDM1, 51, 0, (int)realtimeDataHandler["Datapack PDM CEL"].Value + 2, ref PDMCELResultData);
+                Result res = ecuCon.ReadBlocks(ECUConnection.EcuTarget.Pdm1, 51, 0, (int)realtimeDataHandler["Datapack PDM CEL"].Value + 2, ref PDMCELResultData);
                 if (res != Result.OK)
                 {
                     conStatus = ECUConStatusEnum.NOCONNECTION;
-                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock PDM failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                    UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock PDM failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                 }
                 PDMCELDataOK = true;
 
@@ -389,12 +389,12 @@ namespace main
                     if (settCommandReadHandler.GetReadRequest())
                     {
                         watch_ECURealtimeDataRead.Start();
-                        res = ecuCon.SettingsLoadFromECU(ECUSetting.ECUIndexes.MAINECU, ref settingsHandlerTemp);
+                        res = ecuCon.ReadSettings(ECUSetting.ECUIndexes.MAINECU, ref settingsHandlerTemp, true, null);
                         UpdateConnectionStatusMessage.ShowStatusMessage("ECU read completed in " + watch_ECURealtimeDataRead.ToString() + ".");
                      
                         if (res != Result.OK)
                         {
-                            UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsLoadFromECU failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                            UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsLoadFromECU failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                         }
 
                         // The PDM settings are loaded into the same temp handler, and only after
@@ -403,12 +403,12 @@ namespace main
                         if (ECUDetectedAndValid(ECUSetting.ECUIndexes.PDM1) && res == Result.OK)
                         {
                             watch_ECURealtimeDataRead.Start();
-                            res = ecuCon.SettingsLoadFromECU(ECUSetting.ECUIndexes.PDM1, ref settingsHandlerTemp);
+                            res = ecuCon.ReadSettings(ECUSetting.ECUIndexes.PDM1, ref settingsHandlerTemp, true, null);
                             UpdateConnectionStatusMessage.ShowStatusMessage("PDM read completed in " + watch_ECURealtimeDataRead.ToString() + ".");
 
                             if (res != Result.OK)
                             {
-                                UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsLoadFromPDM failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                                UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsLoadFromPDM failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                                 ECUsComValid[ECUSetting.ECUIndexes.PDM1] = false;
                             }
                         }
@@ -420,7 +420,7 @@ namespace main
                         // only written after the main unit's write has succeeded.
                         for (int ecuWriteRetry = 0; ecuWriteRetry < 3; ecuWriteRetry++)
                         {
-                            res = ecuCon.SettingsWriteToECU(ECUSetting.ECUIndexes.MAINECU, ecuWriteBuffer_ECU);
+                            res = ecuCon.WriteSettings(ECUSetting.ECUIndexes.MAINECU, ecuWriteBuffer_ECU);
                             if (res == Result.OK)
                             {
                                 break;
@@ -433,7 +433,7 @@ namespace main
 
                         if (res != Result.OK)
                         {
-                            UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsWriteToECU failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                            UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsWriteToECU failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                         }
 
                         if (ECUDetectedAndValid(ECUSetting.ECUIndexes.PDM1) && res == Result.OK)
@@ -441,7 +441,7 @@ namespace main
                             watch_ECURealtimeDataRead.Start();
                             for (int ecuWriteRetry = 0; ecuWriteRetry < 3; ecuWriteRetry++)
                             {
-                                res = ecuCon.SettingsWriteToECU(ECUSetting.ECUIndexes.PDM1, ecuWriteBuffer_PDM);
+                                res = ecuCon.WriteSettings(ECUSetting.ECUIndexes.PDM1, ecuWriteBuffer_PDM);
                                 if (res == Result.OK)
                                 {
                                     break;
@@ -454,12 +454,12 @@ namespace main
 
                             if (res != Result.OK)
                             {
-                                UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsWriteToPDM failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                                UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsWriteToPDM failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                                 ECUsComValid[ECUSetting.ECUIndexes.PDM1] = false;
                             }
                         }
                     }
-                    watch_ECURealtimeDataRead.Stop();
+                    watch_ECURealtimeDataRead.Sample();
                     // Any failed settings operation drops the connection. Both handlers always get
                     // the same result.
                     if (res != Result.OK)
@@ -479,13 +479,13 @@ namespace main
                 // are dropped. Index i has to line up across all three lists.
                 for (int i = 0; i < ECUGeneralCommand_commandIDList.Count; i++)
                 {
-                    HiResTimer wo = new HiResTimer();
+                    HighResTimer wo = new HighResTimer();
                     wo.Start();
-                    res = ecuCon.ECUSendGeneralCommand(ECUGeneralCommand_commandIDList[i], ECUGeneralCommand_param1List[i], ECUGeneralCommand_param2List[i]);
-                    wo.Stop();
+                    res = ecuCon.WriteData(ECUSetting.ControllerId.MAINECU, ECUGeneralCommand_commandIDList[i], ECUGeneralCommand_param1List[i], ECUGeneralCommand_param2List[i]);
+                    wo.Sample();
                     if (res != Result.OK)
                     {
-                        UpdateConnectionStatusMessage.ShowStatusMessage("ECUSendGeneralCommand failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                        UpdateConnectionStatusMessage.ShowStatusMessage("ECUSendGeneralCommand failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                         break;
                     }
                 }
@@ -505,14 +505,14 @@ namespace main
                 Result res = Result.OK;
                 for (int i = 0; i < PDMGeneralCommand_commandIDList.Count; i++)
                 {
-                    HiResTimer wo = new HiResTimer();
+                    HighResTimer wo = new HighResTimer();
                     wo.Start();
-                    res = ecuCon.PDMSendGeneralCommand(PDMGeneralCommand_commandIDList[i], PDMGeneralCommand_param1List[i], PDMGeneralCommand_param2List[i]);
-                    wo.Stop();
-                    Debug.WriteLine(wo.ElapsedMicroseconds.ToString() + "µs");
+                    res = ecuCon.WriteData(ECUSetting.ControllerId.Pdm1, PDMGeneralCommand_commandIDList[i], PDMGeneralCommand_param1List[i], PDMGeneralCommand_param2List[i]);
+                    wo.Sample();
+                    Debug.WriteLine(wo.ElapsedMicroseconds().ToString() + "µs");
                     if (res != Result.OK)
                     {
-                        UpdateConnectionStatusMessage.ShowStatusMessage("PDMSendGeneralCommand failed! (" + res.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                        UpdateConnectionStatusMessage.ShowStatusMessage("PDMSendGeneralCommand failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                         break;
                     }
                 }
@@ -535,7 +535,7 @@ namespace main
                     if (logInfoHandler.result != Result.OK)
                     {
                         conStatus = ECUConStatusEnum.NOCONNECTION;
-                        UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + logInfoHandler.result.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                        UpdateConnectionStatusMessage.ShowStatusMessage("ECUReadDataBlock failed! (" + logInfoHandler.result.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                     }
 
                     // The list and the flag are stored even when the read failed, so the requester
@@ -561,7 +561,7 @@ namespace main
                     if (ldh.result != Result.OK)
                     {
                         conStatus = ECUConStatusEnum.NOCONNECTION;
-                        UpdateConnectionStatusMessage.ShowStatusMessage("Log download failed! ECUReadDataBlock failed! ("+ ldh.result.ToString() + ", NACK= " + ecuCon.LastECUNACKCode.ToString() + ")");
+                        UpdateConnectionStatusMessage.ShowStatusMessage("Log download failed! ECUReadDataBlock failed! ("+ ldh.result.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                     }
                     if(ldh.result == Result.OK)
                     {
@@ -579,22 +579,22 @@ namespace main
                 }
             }
 
-            watch_overAll.Stop();
-            ecuComTimeList.Add(watch_overAll.ElapsedMicroseconds);
+            watch_overAll.Sample();
+            ecuComTimeList.Add(watch_overAll.ElapsedMicroseconds());
 
             // Connection state change monitor
             if (lastConStatus != ECUConStatusEnum.CONNECTED && conStatus == ECUConStatusEnum.CONNECTED)
             {
                 // New Connection established
                 newConnect = true;
-                ecuCon.ResetLastECUBuffers();
+                ecuCon.ClearCaches();
                 UpdateConnectionStatusMessage.ShowStatusMessage("ECU Connected.");
             }
             else if (lastConStatus == ECUConStatusEnum.CONNECTED && conStatus != ECUConStatusEnum.CONNECTED)
             {
                 // Connection lost
                 ECULost = true;
-                ecuCon.ResetLastECUBuffers();
+                ecuCon.ClearCaches();
             }
             lastConStatus = conStatus;  // Save old connection status
 

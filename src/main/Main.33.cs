@@ -1,4 +1,3 @@
-using ECU3dViewControl;
 using FenleLin;
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;

@@ -6,9 +6,6 @@ namespace main
 {
     public partial class Main : Form
     {
-        public ECURealtimeDataHandler realtimeDataHandler = null;
-        public ECUSettingsHandler settingsHandler = null;
-        ECUFreezeFrameDataHandler freezeFrameHandler = null;
 
         private void AddSettingsPage_LaunchCtrl(TreeNode treeNodeParent) 
         {

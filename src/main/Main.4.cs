@@ -6,15 +6,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using FenleLin.ECUCom;
-using FenleLin.InstallHandler;
-using FenleLinFileHandler;
 using TelveFen;
 using FenleLin;
 using System.Threading;
 using CaltaVex;
 using FenleLin.Controls.LogPlotControl;
-using FenleLinGUIEXT;
-using FenleLinFileHandler.V2;
 
 namespace main 
 {

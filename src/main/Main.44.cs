@@ -8,7 +8,6 @@ using TelveFen;
 using System.Drawing.Imaging;
 using FenleLin.Dialogs;
 using System.Linq;
-using FenleLin.FileManagement;
 using FenleLin.Helpers;
 using FenleLin.Misc;
 using FenleLin.ECUGuiCtrl;
@@ -18,8 +17,6 @@ namespace main
 {
     public partial class Main : Form
     {
-        public ECURealtimeDataHandler realtimeDataHandler;
-        public ECUSettingsHandler settingsHandler = null;
 
         private void AddAINSensorPage(AutoFormGenerator formGen,
                                       SettingsPanelPage SettingsPage, int sensorNr,

@@ -8,7 +8,6 @@ using System.Threading;
 
 using System.Windows.Forms;
 using System.Drawing;
-using FenleLinConfLib;
 using Microsoft.VisualBasic;
 
 
@@ -17,23 +16,11 @@ using Microsoft.VisualBasic;
 
 using Calvato.Collections;
 using FenleLin.Controls;
-using FenleLin.Dash.DashCommon;
-using FenleLin.Development;
-using FenleLin.DragTimeControls;
-using FenleLin.Dyno;
 using FenleLin.ECUCom;
-using FenleLin.ECUCom.ECUFileHandling;
-using FenleLin.ECUCom.MScriptHandling;
 using FenleLin.ECUGuiCtrl;
-using FenleLin.ECUGuiCtrl.DasherComponents.DigitalComponents;
-using FenleLin.ECUGuiCtrl.LogPlayerComponents;
 using FenleLin.Helpers;
 using CaltaVex;
 using TelveFen;
-using Main.TriggerLog;
-using FenleLinToolbox5.Dialogs;
-using FenleLin.ECUCom.FormulaParser;
-using FenleLin.ECUCom.FormulaParser.Evaluator;
 
 namespace main
 {

@@ -10,12 +10,7 @@ namespace main
 {
     public partial class Main : Form
     {
-        public ECURealtimeDataHandler realtimeDataHandler;
-        public ECUSettingsHandler settingsHandler;
-        private PredefLoader predefHandler;
-        private ECUFreezeFrameDataHandler freezeFrameHandler;
 
-        public List<ECUSetting> allOutputPinsSettingsList;
 
         private void AddSettingsPage_BoostCtrl(TreeNode treeNodeParent)
         {

@@ -6,10 +6,7 @@ using System.Drawing;
 using FenleLin.ECUCom;
 using CaltaVex;
 using System.Diagnostics;
-using ECU3dViewControl;
 using FenleLin.ECUGuiCtrl;
-using FenleLin.TuningTableControl;
-using FenleLin.SensorLogging;
 using FenleLin.Dialogs;
 using System.Text.RegularExpressions;
 

@@ -1,8 +1,5 @@
-using ECU3dViewControl;
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
-using FenleLin.ECUWarningHandler;
-using FenleLin.GraphCompactPresentation;
 using CaltaVex;
 using SourceGrid.Cells;
 using SourceGrid.Cells.Editors;
@@ -20,10 +17,6 @@ namespace main
 {
     public partial class Main
     {
-        public ECURealtimeDataHandler realtimeDataHandler;
-        public ECUSettingsHandler settingsHandler;
-        public Helpers.DINFunctions DINFunctionsHandler;
-        public List<ECUSetting> allDINPinsSettingsList;
 
         private string GetKeypadButtonPageName(int chNr, ECUIndexes ecuIndex)
         {

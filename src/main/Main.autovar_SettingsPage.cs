@@ -6,17 +6,11 @@ using System.Windows.Forms;
 
 using FenleLin;
 using FenleLin.ECUCom;
-using FenleLin.ECUCom.Protocol.SerialProtocol;
-using FenleLin.ECUCom.ToolProcess;
 
-using FenleLin.ECUPacketHandler;
 using FenleLin.Helpers;
-using FenleLinUserDataTypes;
 using CaltaVex;
 
 using FenleLin.ECUGuiCtrl;
-using FenleLinDialogs;
-using FenleLin.Export;
 
 namespace main
 {

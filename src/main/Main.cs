@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Forms;
 using SourceGrid;
 using CaltaVex;
-using CaltaVex.Helpers;
 using System.IO.Compression;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -19,7 +18,6 @@ using TelveFen;
 using FenleLin;
 using FenleLin.ECUCom;
 using System.Timers;
-using FenleLin.ECUMethods;
 using Microsoft.Win32;
 using FenleLin.Helpers;
 using FenleLin.Controls;
@@ -29,16 +27,11 @@ using System.Net.Mail;
 using CrossingCharts;
 using System.Collections.Concurrent;
 using System.Resources;
-using CaltaVex.Dialogs;
 using System.Threading;
 using static FenleLin.ECUCom.ECUSettingsHandler;
-using FenleLin.ECUMethods.SettingsRegru;
-using System.Deployment.Application;
 using System.Diagnostics.Eventing.Reader;
 using static FenleLin.ECUCom.ECUSetting;
 using FenleLin.Dialogs;
-using ECU3dViewControl;
-using System.Windows.Input;
 using static System.Windows.Forms.LinkLabel;
 
 
@@ -246,7 +239,7 @@ namespace main
         /// </summary>
         double[] rtDataFrameTimeLog = new double[128];
         int rtDataFrameTimeLogPtr = 0;
-        TelveFen.HiResTimer rtDataTimer = new TelveFen.HiResTimer();
+        HighResTimer rtDataTimer = new HighResTimer();
 
         bool rpmLogTrigArm = false;
 
@@ -389,7 +382,7 @@ namespace main
         /// </summary>
         public Main()
         {
-            FenleLin.Dialogs.SplashScreen.ShowSplashScreen();
+            SplashScreen.ShowSplash();
 
             InitializeComponent();
 

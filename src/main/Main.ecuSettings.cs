@@ -4,7 +4,6 @@ using FenleLin;
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 using FenleLin.Helpers;
-using FenleLin.Helpers.InterLinkHelper;
 using CaltaVex;
 using System;
 using System.Windows.Forms;

@@ -1,11 +1,7 @@
 using FenleLin;
-using FenleLin.ECU3dViewCtrl;
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 using CaltaVex;
-using CaltaVex.LinkControls;
-using CaltaVex.NicePopupToolTip;
-using CaltaVex.VariableLabelHandler;
 using System;
 using System.Data.Common;
 using System.IO.Compression;
@@ -15,6 +11,7 @@ using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.Runtime.Serialization.Formatters;
 using System.Timers;
 using System.Windows.Forms;
+using Helpers = FenleLin.Helpers;
 using System.Windows.Forms.DataVisualization.Charting;
 using static SourceGrid.Grid;
 

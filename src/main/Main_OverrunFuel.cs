@@ -4,7 +4,6 @@ using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 using FenleLin.Helpers;
 using CaltaVex;
-using CaltaVex.ChartControl;
 using SourceGrid.Cells;
 using SourceGrid.Cells.Controllers;
 using SourceGrid.Cells.Editors;

@@ -5,8 +5,7 @@ using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 using FenleLin.Helpers;
 using CaltaVex;
-using FenleLin.Messengers;
-using FenleLin.Helpers.CanProtocols;
+using static FenleLin.Helpers.CanProtocols;
 
 namespace main
 {

@@ -3,10 +3,7 @@ using System;
 using System.Windows.Forms;
 using FenleLin.Helpers;
 using FenleLin.ECUGuiCtrl;
-using FenleLin.Helpers.GraphDraw;
 using FenleLin.ECUCom;
-using FenleLin.Helpers.IDSaver;
-using FenleLin.ECUCom.BinFile;
 
 namespace main
 {
@@ -22,15 +19,10 @@ namespace main
             SettingsPanelPage SettingsPage = new SettingsPanelPage("Lockup Converter", this, "settings-transmission_control-lockup_converter", 20);
             TreeNode treeNode = AddSettingsPage(SettingsPage, treeNodeParent);
 
-            // The page is shown only when some output pin uses one of the listed alternative
-            // functions. Tr appears twice in the list.
+            // The page is shown only when some output pin is the TCC/lockup solenoid.
             TabPageHideHandler cantx_tabpagehide = new TabPageHideHandler(treeNodeParent, treeNode);
             cantx_tabpagehide.AddSettingDependency(allOutputPinsSettingsList,
-                ECUDeviceOutputPin.AlternativeOutputFunction.Tr
-                , ECUDeviceOutputPin.AlternativeOutputFunction.TrArd
-                , ECUDeviceOutputPin.AlternativeOutputFunction.TCU
-                , ECUDeviceOutputPin.AlternativeOutputFunction.Tr
-                , ECUDeviceOutputPin.AlternativeOutputFunction.TCUEmu
+                (int)OutputFunctions.GPOModes.AUTO_SHIFTSOL_TCC
             );
 
             // Create page event

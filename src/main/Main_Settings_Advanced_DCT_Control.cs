@@ -1,9 +1,6 @@
 using FenleLin.ECUCom;
-using FenleLin.ECUCom.BinFile;
 using FenleLin.ECUGuiCtrl;
 using FenleLin.Helpers;
-using FenleLin.Helpers.GraphDraw;
-using FenleLin.Helpers.IDSaver;
 using CaltaVex;
 using System;
 using System.Windows.Forms;

@@ -1,13 +1,11 @@
 using FenleLin.ECUCom;
-using FenleLin.ECUCom.BinFile;
 using FenleLin.ECUGuiCtrl;
 using FenleLin.Helpers;
-using FenleLin.Helpers.GraphDraw;
-using FenleLin.Helpers.IDSaver;
 using CaltaVex;
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using Helpers = FenleLin.Helpers;
 
 namespace main
 {

@@ -3,7 +3,6 @@ using System;
 using System.Windows.Forms;
 using FenleLin.Helpers;
 using FenleLin.ECUGuiCtrl;
-using FenleLin.ECUCom.BinFile;
 
 namespace main
 {
@@ -11,7 +10,7 @@ namespace main
     {
         /// <summary>
         /// Builds the Downshift Lockout page. It appears only when a digital input pin is set to
-        /// InGearDown. The help id is empty.
+        /// the transmission downshift input. The help id is empty.
         /// </summary>
         private void AddSettingsPage_DownshiftLockout(TreeNode treeNodeParent)
         {
@@ -19,7 +18,7 @@ namespace main
             TreeNode treeNode = AddSettingsPage(SettingsPage, treeNodeParent);
             TabPageHideHandler cantx_tabpagehide = new TabPageHideHandler(treeNodeParent, treeNode);
             cantx_tabpagehide.AddSettingDependency(allDINPinsSettingsList,
-                ECUDeviceDigitalInputPin.AlternativeInputFunction.InGearDown);
+                (int)DINFunctions.INPUTPINModes.TRANSMISSION_DOWNSHIFT);
 
             // Create page event
             SettingsPage.CreatePageEvent += (a, b) =>

@@ -1,5 +1,6 @@
 using System;
 using CaltaVex;
+using FenleLin;
 using FenleLin.ECUGuiCtrl;
 using System.Windows.Forms;
 using System.Drawing;

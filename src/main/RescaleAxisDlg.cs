@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using FenleLin.Controls;
-using FenleLin.Utils;
-using FenleLin.Help;
 using CaltaVex;
 using FenleLin.Dialogs;
 

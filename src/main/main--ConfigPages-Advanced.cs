@@ -2,10 +2,8 @@ using FenleLin.Properties;
 using FenleLin.ECUGuiCtrl;
 using FenleLin.Helpers;
 using CaltaVex;
-using FenleLinExtensionClasses;
 using SourceGrid;
 using SourceGrid.Cells;
-using FenleLinRealtimePanelLib.RealtimeData;
 using FenleLin.ECUCom;
 using System;
 using System.Collections.Generic;
@@ -13,9 +11,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using FenleLinGeneralTableEditor;
 using static FenleLin.ECUGuiCtrl.CustomLinkedGraph.EditableSubgraph;
-using FenleLin.Helpers.SettingConversion;
 
 namespace main
 {

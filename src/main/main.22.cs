@@ -6,11 +6,9 @@ using Microsoft.VisualBasic.FileIO;
 using Microsoft.Win32;
 using SourceGrid.Cells.Editors;
 
-using FenleLin.ECUGui;
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 using CaltaVex;
-using FenleLin.ECUGuiTableController2;
 
 using LTD = global::CaltaVex.LineTextDefault;
 using CTR = global::FenleLin.ECUCom.ECUSetting.ChannelTimeResolution;

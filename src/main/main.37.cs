@@ -299,7 +299,7 @@ namespace main
                             string name = "ECUConfData";
                             // The header size is taken from the last MAINECU memory buffer read.
                             // That buffer must be filled by a read before this button is used.
-                            int dataSize = ecuCon.lastECUMemory_Buffers[ECUSetting.ECUIndexes.MAINECU].Length;
+                            int dataSize = ecuCon.SettingsCache[ECUSetting.ECUIndexes.MAINECU].Length;
 
                             outputFile.Write("#pragma once\r\n\r\n\r\n");
                             outputFile.Write("#define " + name.ToUpper() + "FWDATASIZE " + dataSize.ToString() + "\r\n\r\n");
@@ -307,7 +307,7 @@ namespace main
 
                             for(int i=0;i < dataSize; i++)
                             {
-                                outputFile.Write("0x" + ecuCon.lastECUMemory_Buffers[ECUSetting.ECUIndexes.MAINECU][i].ToString("X2"));
+                                outputFile.Write("0x" + ecuCon.SettingsCache[ECUSetting.ECUIndexes.MAINECU][i].ToString("X2"));
                                 // A comma is written after every byte except the last one. A line
                                 // break is added after every 32 bytes, so a 100-byte buffer
                                 // produces 4 lines, the last holding 4 bytes.
@@ -466,15 +466,15 @@ namespace main
                     {
                         byte[] dataTest = new byte[256];
 
-                        var timer = new HiResTimer();
+                        var timer = new HighResTimer();
 
                         timer.Start();
                         // The timer measures how long one blocking pass-through read takes, and
                         // the result is reported in microseconds.
-                        var res = ecuCon.ReadPassThroughCommand(5, 0, 250, dataTest);
-                        timer.Stop();
+                        var res = ecuCon.ExchangeData(ECUConnection.EcuTarget.Pdm1, 5, 0, 250, dataTest);
+                        timer.Sample();
 
-                        Debug.WriteLine(timer.ElapsedMicroseconds.ToString()+"µs");
+                        Debug.WriteLine(timer.ElapsedMicroseconds().ToString()+"µs");
                     };
                 }
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using FenleLin;
 using FenleLin.ECUGuiCtrl;
 using FenleLin.ECUCom;
-using FenleLin.ECUSettingsLogic;
 using CaltaVex;
 
 namespace main
@@ -12,11 +11,8 @@ namespace main
     public partial class Main : Form
     {
 
-        public ECUSettingsHandler settingsHandler;//Interface to GUI component settings
         
-        TelveFen.SensorHandler sensorHandler;
 
-        bool ecuComOnline = false;//Indicates if communcation with ECU has been established
 
 
         /// <summary>

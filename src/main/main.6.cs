@@ -5,14 +5,11 @@ using System.Reflection;
 using System.Windows.Forms;
 
 // 3D OpenGL control
-using ECU3dViewControl;
 
 // Charting library
 using System.Windows.Forms.DataVisualization.Charting;
 
 // WPF for WFH
-using System.Windows;
-using System.Windows.Media.Animation;
 
 using System.Linq;
 
@@ -27,7 +24,6 @@ using CaltaVex;
 using System.Numerics;
 
 using FenleLin;
-using FenleLin.COM;
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 
@@ -835,9 +831,9 @@ namespace main
             //Visibility handling
             RtItemHideHandler turbo1HideHandler = new RtItemHideHandler(this.realtimeDataHandler, this.realtimeDataHandler["Turbo 1 RPM"].Index);
             // Turbo RPM values depend only on a DIN pin being set to the matching pulse function.
-            turbo1HideHandler.AddSettingDependency(allDINPinsSettingsList, (int)NewPinFunctions.Functions.pulse_turbineSpeed);
+            turbo1HideHandler.AddSettingDependency(allDINPinsSettingsList, (int)DINFunctions.INPUTPINModes.TURBOSPEED1);
             RtItemHideHandler turbo2HideHandler = new RtItemHideHandler(this.realtimeDataHandler, this.realtimeDataHandler["Turbo 2 RPM"].Index);
-            turbo2HideHandler.AddSettingDependency(allDINPinsSettingsList, (int)NewPinFunctions.Functions.pulse_turbineSpeed2);
+            turbo2HideHandler.AddSettingDependency(allDINPinsSettingsList, (int)DINFunctions.INPUTPINModes.TURBOSPEED2);
 
             AddSettingsPage_AngleLogger(inputSettingsTreeNode);
             AddSettingsPage_FlexfuelSensor(inputSettingsTreeNode);
@@ -972,7 +968,7 @@ namespace main
                         // A DIN set to the flex fuel function makes both values visible. A sensor
                         // class of FUELTEMP_50HZ shows only ethanol, so fuel temperature stays
                         // hidden unless a DIN has flex fuel.
-                        if (dinSetting.ValueIntNoScaleNativeUnit == (Int32)NewPinFunctions.Functions.analog_flexFuel)
+                        if (dinSetting.ValueIntNoScaleNativeUnit == (Int32)DINFunctions.INPUTPINModes.ETHANOLSENSOR)
                         {
                             ethanolHaveItemsAssigned = true;
                             tempHaveItemAssigned = true;

@@ -72,7 +72,7 @@ public class DynamicECUMemoryHandler
 			{
 				continue;
 			}
-			if (setting.VariableType == ECUSetting.SettingType.TunableAxis)
+			if (setting.VariableType == ECUSetting.SettingType.DynamicTable)
 			{
 				if (!setting.DynamicTable.IsNotLoaded())
 				{
@@ -114,7 +114,7 @@ public class DynamicECUMemoryHandler
 					result.Add(object2);
 				}
 			}
-			else if (setting.VariableType == ECUSetting.SettingType.miniscript)
+			else if (setting.VariableType == ECUSetting.SettingType.MiniScript)
 			{
 				if (setting.MiniScript.GetPrimaryLength() != 0)
 				{
@@ -136,6 +136,11 @@ public class DynamicECUMemoryHandler
 		}
 		timer.Sample();
 		return result;
+	}
+
+	public double GetMemoryUsage()
+	{
+		return BuildMemoryMap(null);
 	}
 
 	public void CreateEmptyMemoryArea()
@@ -164,7 +169,7 @@ public class DynamicECUMemoryHandler
 		}
 
 		// Returns the number of cells in the range, whether or not they were already set.
-		dynamicMemoryMap.AsSpan(num2, num - num2).Fill(true);
+		for (int i = num2; i < num; i++) dynamicMemoryMap[i] = true;
 		return num - num2;
 	}
 
@@ -186,7 +191,7 @@ public class DynamicECUMemoryHandler
 
 			if (setting.Generation < 2 || SettingsHandler.isGEN2)
 			{
-				if (setting.VariableType == ECUSetting.SettingType.TunableAxis)
+				if (setting.VariableType == ECUSetting.SettingType.DynamicTable)
 				{
 					if (!setting.DynamicTable.IsNotLoaded())
 					{
@@ -205,7 +210,7 @@ public class DynamicECUMemoryHandler
 						num += FillMemArea(setting.UserScript.ScriptAddress(), setting.UserScript.ScriptLength());
 					}
 				}
-				else if (setting.VariableType == ECUSetting.SettingType.miniscript)
+				else if (setting.VariableType == ECUSetting.SettingType.MiniScript)
 				{
 					num += FillMemArea(setting.MiniScript.GetPrimaryOffset(), setting.MiniScript.GetPrimaryLength());
 					num += FillMemArea(setting.MiniScript.GetSecondaryOffset(), setting.MiniScript.GetSecondaryLength());
@@ -313,7 +318,7 @@ public class DynamicECUMemoryHandler
 		CreateEmptyMemoryArea();
 		foreach (ECUSetting eCUSetting in SettingsHandler.SettingsList)
 		{
-			if (eCUSetting.VariableType == ECUSetting.SettingType.TunableAxis)
+			if (eCUSetting.VariableType == ECUSetting.SettingType.DynamicTable)
 			{
 				if (eCUSetting.DynamicTable.IsNotLoaded() || (eCUSetting.Generation >= 2 && !SettingsHandler.isGEN2))
 				{
@@ -383,7 +388,7 @@ public class DynamicECUMemoryHandler
 					MarkMemoryAsUsedInTempBuffer(eCUSetting.UserScript.ScriptAddress(), eCUSetting.UserScript.ScriptLength());
 				}
 			}
-			else if (eCUSetting.VariableType == ECUSetting.SettingType.miniscript)
+			else if (eCUSetting.VariableType == ECUSetting.SettingType.MiniScript)
 			{
 				if (!CheckIfMemAreaIsFree(eCUSetting.MiniScript.GetPrimaryOffset(), eCUSetting.MiniScript.GetPrimaryLength()) || forceCompleteOrganisation)
 				{

@@ -1,3 +1,6 @@
+global using EcuResult = FenleLin.ECUCom.ECUComResult;
+global using ECUComStatus = FenleLin.ECUCom.ECUComResult;
+
 namespace FenleLin.ECUCom
 {
     public enum ECUComResult
@@ -7,6 +10,7 @@ namespace FenleLin.ECUCom
         /// reads as success.
         /// </summary>
         OK,
+        Success = OK,
 
         ERROR_PORTNOTOPEN,
         ERROR_COMMANDERR,
@@ -24,6 +28,12 @@ namespace FenleLin.ECUCom
         ERROR_CONNECT_NOTARGET,
         ERROR_CONNECT_DRIVERERROR,
         ERROR_THREADTIMEOUT,
-        ERROR_NORESULT
+        ERROR_NORESULT,
+        ERROR_CRCMISSMATCH,
+        ERROR_ECULOCK,
+        ERROR_INVALIDCOMMAND,
+        ERROR_TARGET_ERRORRESPONSE,
+        ERROR_TIMEOUT,
+        ERROR_USERCANCELED
     }
 }

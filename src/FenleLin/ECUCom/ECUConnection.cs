@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
 
 namespace FenleLin.ECUCom
 {
@@ -68,6 +69,65 @@ namespace FenleLin.ECUCom
             {
                 return entry.GetChecksum() == Checksum;
             }
+        }
+
+        /// <summary>
+        /// The link in use. Gen1 is the FTDI serial link (Usb), Gen2 the WinUSB link, which carries
+        /// 32-bit addresses and 4 KiB transfers.
+        /// </summary>
+        public enum ConnectionKind
+        {
+            None = 0,
+            Gen1 = 1,
+            Usb = Gen1,
+            USB = Gen1,
+            Gen2 = 2,
+            UdpLightweight = 3,
+            UdpStandard = 4
+        }
+
+        public enum ECUGeneration
+        {
+            ALL
+        }
+
+        /// <summary>
+        /// Command that reads the version block (ECUVersionStruct) of the ECU or a PDM.
+        /// </summary>
+        private const byte VersionCommand = 1;
+
+        /// <summary>
+        /// Opens the first ECU found, on the FTDI serial link or on WinUSB.
+        /// </summary>
+        public EcuResult OpenECUPort(ECUGeneration generation)
+        {
+            List<ItemDescriptor> devices = EcuConnectionService.ListDevicesAsync(null, CancellationToken.None).Result;
+            devices.AddRange(UsbConnection.GetDeviceListAsync(null, CancellationToken.None).Result);
+            if (devices.Count == 0)
+            {
+                return EcuResult.ERROR_CONNECT_NOTARGET;
+            }
+            return SelectDriver(devices[0]);
+        }
+
+        /// <summary>
+        /// Reads the version block of the ECU or a PDM.
+        /// </summary>
+        public EcuResult ECUGetVersion(EcuTarget target, out ECUVersionStruct version)
+        {
+            version = default(ECUVersionStruct);
+            int size = Marshal.SizeOf<ECUVersionStruct>();
+            byte[] data = new byte[GetTransferSize(target)];
+            EcuResult result = ExchangeData(target, VersionCommand, 0, (ushort)size, data);
+            if (result != EcuResult.OK)
+            {
+                return result;
+            }
+            IntPtr pointer = Marshal.AllocHGlobal(size);
+            Marshal.Copy(data, 0, pointer, size);
+            version = Marshal.PtrToStructure<ECUVersionStruct>(pointer);
+            Marshal.FreeHGlobal(pointer);
+            return result;
         }
 
         public ConnectionKind GetConnectionState()
@@ -392,11 +452,11 @@ namespace FenleLin.ECUCom
             byte[] chunk = null;
             bool aborted = false;
             SettingsReadState state = new SettingsReadState();
-            int size = ((area == ECUSetting.ControllerId.ECU) ? settings.ECUMemAreaSize : settings.PDMMemAreaSize);
+            int size = ((area == ECUSetting.ControllerId.MAINECU) ? settings.ECUMemAreaSize : settings.PDMMemAreaSize);
             state.BytesRead = 0;
             byte[] buffer = new byte[size];
             progress?.Invoke(0);
-            if (area == ECUSetting.ControllerId.ECU && size > GetMaxSettingsSize())
+            if (area == ECUSetting.ControllerId.MAINECU && size > GetMaxSettingsSize())
             {
                 size = GetMaxSettingsSize();
             }
@@ -554,7 +614,7 @@ namespace FenleLin.ECUCom
             int length = data.Length;
             int offset = 0;
             byte[] buffer = new byte[GetPacketSize(EcuTarget.FromSettingArea(area))];
-            if (area == ECUSetting.ControllerId.ECU && length > GetMaxSettingsSize())
+            if (area == ECUSetting.ControllerId.MAINECU && length > GetMaxSettingsSize())
             {
                 length = GetMaxSettingsSize();
             }
@@ -902,7 +962,7 @@ namespace FenleLin.ECUCom
 
             public static EcuTarget FromSettingArea(ECUSetting.ControllerId area)
             {
-                if (area == ECUSetting.ControllerId.ECU)
+                if (area == ECUSetting.ControllerId.MAINECU)
                 {
                     return Ecu;
                 }

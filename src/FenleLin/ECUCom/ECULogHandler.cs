@@ -149,7 +149,7 @@ namespace FenleLin.ECUCom
                 return false;
 
             byte[] readBuffer;
-            result = EcuConnection.ECUReadLogPage(pagePtr, out readBuffer, protVersion);
+            result = EcuConnection.ReadDataPages(pagePtr, out readBuffer, protVersion == ProtocolVersion.V1 ? EcuDataLoader.EcuGeneration.Gen1 : EcuDataLoader.EcuGeneration.Gen2);
             if (result != ECUComResult.OK)
                 return false;
 
@@ -164,7 +164,7 @@ namespace FenleLin.ECUCom
                 int actualFrameSize;
                 LogFrame frame = getLogFrameFromBuffer(frameBuffer, headerStruct, out actualFrameSize);
                 // The CRC covers everything except its own trailing 4 bytes.
-                uint crc = ECUComCRC32.Get_CRC(frameBuffer, frameLength - 4);
+                uint crc = Crc32.Compute(frameBuffer, frameLength - 4);
                 if (crc != frame.crc)
                     return false;
                 // A frame from a different log run means this log ended on the previous page, so
@@ -184,7 +184,7 @@ namespace FenleLin.ECUCom
                 return false;
 
             byte[] readBuffer;
-            result = EcuConnection.ECUReadLogPage(pagePtr, out readBuffer, protVersion);
+            result = EcuConnection.ReadDataPages(pagePtr, out readBuffer, protVersion == ProtocolVersion.V1 ? EcuDataLoader.EcuGeneration.Gen1 : EcuDataLoader.EcuGeneration.Gen2);
             if (result != ECUComResult.OK)
                 return false;
 
@@ -200,7 +200,7 @@ namespace FenleLin.ECUCom
 
                 int actualFrameSize;
                 LogFrame frame = getLogFrameFromBuffer(frameBuffer, headerStruct, out actualFrameSize);
-                uint crc = ECUComCRC32.Get_CRC(frameBuffer, actualFrameSize - 4);
+                uint crc = Crc32.Compute(frameBuffer, actualFrameSize - 4);
                 if ((frame.startHeader != ECULogHandler.LOG_DATA_START_HEADERV2 && frame.startHeader != ECULogHandler.LOG_DATA_START_HEADERV3) || 
                      crc != frame.crc || headerStruct.logStartNr != frame.logStartNr)
                 {
@@ -226,7 +226,7 @@ namespace FenleLin.ECUCom
 
             // This reads only the first 256 bytes of the page, which must be enough to hold the
             // first frame. The address passed is pagePtr * 16.
-            result = EcuConnection.ReadECUCommand((byte)FenleLinData.MessageId.ONLINE_MESSAGE_ECU_REQUEST_LOG_BLOCK, (ushort)(pagePtr * 16), 256, readBuffer);
+            result = EcuConnection.ReadMemory((byte)FenleLinData.MessageId.ONLINE_MESSAGE_ECU_REQUEST_LOG_BLOCK, (ushort)(pagePtr * 16), 256, readBuffer);
             if (result != ECUComResult.OK)
                 return false;
 
@@ -240,7 +240,7 @@ namespace FenleLin.ECUCom
             {
                 return false;
             }
-            uint crc = ECUComCRC32.Get_CRC(readBuffer, actualFrameSize - 4);
+            uint crc = Crc32.Compute(readBuffer, actualFrameSize - 4);
 
             if (crc != frame.crc)
             {
@@ -329,7 +329,7 @@ namespace FenleLin.ECUCom
             Marshal.FreeHGlobal(buffer2);
 
             // The CRC covers the first 60 bytes, that is, all but the trailing crc32.
-            uint crc = ECUComCRC32.Get_CRC(headerBuffer, 60);
+            uint crc = Crc32.Compute(headerBuffer, 60);
             if (crc != headerStruct.crc32)
                 return false;
 
@@ -359,7 +359,7 @@ namespace FenleLin.ECUCom
             headerStruct = (ECULogStartHeaderStructV2)Marshal.PtrToStructure(headerBufferPtr, typeof(ECULogStartHeaderStructV2));
             Marshal.FreeHGlobal(headerBufferPtr);
 
-            uint crc = ECUComCRC32.Get_CRC(headerBuffer, 256 - 4);
+            uint crc = Crc32.Compute(headerBuffer, 256 - 4);
             if (crc != headerStruct.crc32)
                 return false;
 
@@ -632,7 +632,7 @@ namespace FenleLin.ECUCom
                 throw new System.OverflowException();
 
             byte[] buffer;
-            result = EcuConnection.ECUReadSDCard(startBlock, rawsize, out buffer);
+            result = EcuConnection.ReadRegion(startBlock, rawsize, out buffer);
 
             if (result != ECUComResult.OK)
                 return false;
@@ -642,7 +642,7 @@ namespace FenleLin.ECUCom
             headerStruct = (ECULogGEN2FileStartHeaderStruct)Marshal.PtrToStructure(ptr, typeof(ECULogGEN2FileStartHeaderStruct));
             Marshal.FreeHGlobal(ptr);
 
-            uint crc = ECUComCRC32.Get_CRC(buffer, rawsize - 4);
+            uint crc = Crc32.Compute(buffer, rawsize - 4);
             if (crc != headerStruct.crc32)
                 return false;
 
@@ -693,7 +693,7 @@ namespace FenleLin.ECUCom
                 actualFrameSize = frameSize;
 
                 frame.crc = BitConverter.ToUInt32(buffer, offset + frameSize - 4);
-                if (frame.crc != ECUComCRC32.Get_CRC(buffer, offset, frameSize - 4))
+                if (frame.crc != Crc32.Compute(buffer, offset, frameSize - 4))
                 {
                     //this should not ever happen because we are reading from an SD CARD
                     return false;
@@ -748,7 +748,7 @@ namespace FenleLin.ECUCom
                     uint numblocksRemaining = SettingsHandler.ecuVersion.memCardUsableBlocks - blockToRead;
                     uint blocksToRead = Math.Min(NumBlocksToRead, numblocksRemaining);
                     int bytesToRcv = (int)(blocksToRead * 512);
-                    result = EcuConnection.ECUReadSDCard(blockToRead, bytesToRcv, out byte[] buffer);
+                    result = EcuConnection.ReadRegion(blockToRead, bytesToRcv, out byte[] buffer);
                     if (result != ECUComResult.OK)
                         return false;
 
@@ -822,7 +822,7 @@ namespace FenleLin.ECUCom
                 ECULogGEN2NVFileInfoStruct headerStruct = new ECULogGEN2NVFileInfoStruct();
                 int rawsize = Marshal.SizeOf(headerStruct);
                 byte[] buffer = new byte[rawsize];
-                result = EcuConnection.ECUReadDataBlock(ECUConnection.HardwareTarget.MAINECU, (byte)FenleLinData.MessageId.ONLINE_MESSAGE_READ_NVRAM_MEMORY_CARD_INFO, 0, rawsize, ref buffer);
+                result = EcuConnection.ReadBlocks(ECUConnection.EcuTarget.Ecu, (byte)FenleLinData.MessageId.ONLINE_MESSAGE_READ_NVRAM_MEMORY_CARD_INFO, 0, rawsize, ref buffer);
                 if (result != ECUComResult.OK)
                     return;
 
@@ -867,7 +867,7 @@ namespace FenleLin.ECUCom
 
                 // Page 0 holds the start headers: 8 slots of 64 bytes for V1, 16 slots of 256
                 // bytes for V2.
-                result = EcuConnection.ECUReadLogPage(0, out byte[] memBuffer, protVersion);
+                result = EcuConnection.ReadDataPages(0, out byte[] memBuffer, protVersion == ProtocolVersion.V1 ? EcuDataLoader.EcuGeneration.Gen1 : EcuDataLoader.EcuGeneration.Gen2);
                 if (result != ECUComResult.OK)
                     return;
 
@@ -877,7 +877,7 @@ namespace FenleLin.ECUCom
 
                 //get the 16 file info structs with their log indexes (last log written first)
                 byte[] fileInfoArrayBuffer = new byte[numHeaderToRead * 2];
-                result = EcuConnection.ECUReadDataBlock(ECUConnection.HardwareTarget.MAINECU, (byte)FenleLinData.MessageId.ONLINE_MESSAGE_READ_NVRAM_MEMORY_CARD_INFO, 0, numHeaderToRead * 2, ref fileInfoArrayBuffer);
+                result = EcuConnection.ReadBlocks(ECUConnection.EcuTarget.Ecu, (byte)FenleLinData.MessageId.ONLINE_MESSAGE_READ_NVRAM_MEMORY_CARD_INFO, 0, numHeaderToRead * 2, ref fileInfoArrayBuffer);
                 if (result != ECUComResult.OK)
                     return;
 

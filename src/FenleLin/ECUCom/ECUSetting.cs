@@ -633,6 +633,45 @@ namespace FenleLin.ECUCom
         }
 
 
+        public enum SettingType
+        {
+            Byte,
+            UInt16,
+            Int16,
+            UInt32,
+            Int32,
+            String,
+            List,
+            Table,
+            DynamicTable,
+            UserScript,
+            MiniScript
+        }
+
+        /// <summary>
+        /// Output functions a pin setting can select. The callers compare pin setting values with
+        /// these.
+        /// </summary>
+        public enum OutputPinIndex
+        {
+            NotUsed = 0,
+            Trig = 1,
+            Cam1 = 2,
+            IdleAir = 3,
+            IdleAirDC = 4,
+            IdleUp = 5,
+            IdleLockSol = 6,
+            IdleFuelup = 7,
+            IdleCoolfanLow = 8,
+            IdleCoolfanHigh = 9,
+            ThrottleAct = 10,
+            ThrottleActDC = 11,
+            DBW = 12,
+            StarterCtrl = 13,
+            AltCtrl = 14,
+            BumpCtrl = 15
+        }
+
         public enum ControllerId
         {
             MAINECU = 0,

@@ -6,7 +6,6 @@ using FenleLin;
 using FenleLin.Misc;
 using TelveFen;
 using System.Diagnostics;
-using FenleLin.main;
 
 namespace FenleLin.ECUCom
 {
@@ -181,7 +180,7 @@ namespace FenleLin.ECUCom
         /// Checks sizes, pointer range and every CRC on the raw buffer before any field of this
         /// object is touched. A failed load therefore leaves the current table unchanged.
         /// </summary>
-        private static bool VerifyTableIntegirtyBeforeLoad(ref byte[] buffer, int offset)
+        private bool VerifyTableIntegirtyBeforeLoad(ref byte[] buffer, int offset)
         {
             ECUdynamic4DTableMainStruct tableData = fromBytes(ref buffer, offset);
 
@@ -191,7 +190,7 @@ namespace FenleLin.ECUCom
                 || tableData.yAxisUsedSize > 64
                 || tableData.zAxisUsedSize > 12)
             {
-                Main.UpdateConnectionStatusMessage.ShowStatusMessage("Invalid size (to large)");
+                global::main.Main.UpdateConnectionStatusMessage.ShowStatusMessage("Invalid size (to large)");
                 Debug.WriteLine("Invalid size (to large)");
                 return false;
             }
@@ -202,7 +201,7 @@ namespace FenleLin.ECUCom
                 || tableData.yAxisUsedSize == 0
                 || tableData.zAxisUsedSize == 0)
             {
-                Main.UpdateConnectionStatusMessage.ShowStatusMessage("Invalid size (to small)");
+                global::main.Main.UpdateConnectionStatusMessage.ShowStatusMessage("Invalid size (to small)");
                 Debug.WriteLine("Invalid size (to small)");
                 return false;
             }
@@ -210,21 +209,21 @@ namespace FenleLin.ECUCom
             int axisDefMemSize = GetAxisDefMemSize(tableData.xAxisUsedSize, tableData.yAxisUsedSize, tableData.zAxisUsedSize);
             // The whole axis block must lie inside the dynamic area before any CRC read, otherwise
             // the reads below could run past the buffer.
-            if (tableData.axisPointer + axisDefMemSize > DynamicECUMemoryHandler.TotalDynamicMemorySize)
+            if (tableData.axisPointer + axisDefMemSize > ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize)
             {
-                Main.UpdateConnectionStatusMessage.ShowStatusMessage("Invalid Axis PTR");
+                global::main.Main.UpdateConnectionStatusMessage.ShowStatusMessage("Invalid Axis PTR");
                 Debug.WriteLine("Invalid Axis PTR");
                 return false;
             }
 
             // The axis block's CRC32 is its last 4 bytes, so it is read from the end of the
             // axisDefMemSize range.
-            UInt32 crc = BitConverter.ToUInt32(buffer, DynamicECUMemoryHandler.DynamicMemoryStartAddr + tableData.axisPointer + axisDefMemSize - 4);
+            UInt32 crc = BitConverter.ToUInt32(buffer, ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr + tableData.axisPointer + axisDefMemSize - 4);
             // The CRC covers the axis block from its header byte up to, but not including, the
             // stored CRC.
-            if (ECUComCRC32.Get_CRC(buffer, DynamicECUMemoryHandler.DynamicMemoryStartAddr + tableData.axisPointer, axisDefMemSize - 4) != crc)  //Ignore crc value at end,
+            if (ECUComCRC32.Get_CRC(buffer, ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr + tableData.axisPointer, axisDefMemSize - 4) != crc)  //Ignore crc value at end,
             {
-                Main.UpdateConnectionStatusMessage.ShowStatusMessage("CRC FAILED!!!");
+                global::main.Main.UpdateConnectionStatusMessage.ShowStatusMessage("CRC FAILED!!!");
                 Debug.WriteLine("CRC FAILED!!!");
                 return false;
             }
@@ -235,9 +234,9 @@ namespace FenleLin.ECUCom
                 // Each table-pointer slot sits after a 1-byte header and the X, Y and Z axis
                 // values (2 bytes per cell). Example: x=16, y=16, z=2 puts slot i at axisPointer +
                 // 1 + 32 + 32 + 4 + 2*i.
-                int arrayPointerAdr = DynamicECUMemoryHandler.DynamicMemoryStartAddr + tableData.axisPointer + 1 + 2 * tableData.xAxisUsedSize + 2 * tableData.yAxisUsedSize + 2 * tableData.zAxisUsedSize + 2 * i;
+                int arrayPointerAdr = ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr + tableData.axisPointer + 1 + 2 * tableData.xAxisUsedSize + 2 * tableData.yAxisUsedSize + 2 * tableData.zAxisUsedSize + 2 * i;
                 int arrayOffsetAdr = BitConverter.ToUInt16(buffer, arrayPointerAdr);
-                arrayOffsetAdr += DynamicECUMemoryHandler.DynamicMemoryStartAddr;
+                arrayOffsetAdr += ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr;
                 // A table page is laid out as a 1-byte header, x*y 16-bit cells, then the CRC32.
                 // For 16x16 the CRC starts at offset 1 + 512 = 513 into the page.
                 crc = BitConverter.ToUInt32(buffer, arrayOffsetAdr + 1 + tableData.xAxisUsedSize * tableData.yAxisUsedSize * 2);
@@ -245,7 +244,7 @@ namespace FenleLin.ECUCom
                 // The page CRC covers the header byte and all cells but not the stored CRC itself.
                 if (ECUComCRC32.Get_CRC(buffer, arrayOffsetAdr, 1 + (tableData.xAxisUsedSize * tableData.yAxisUsedSize * 2)) != crc)
                 {
-                    Main.UpdateConnectionStatusMessage.ShowStatusMessage("CRC FAILED!!!");
+                    global::main.Main.UpdateConnectionStatusMessage.ShowStatusMessage("CRC FAILED!!!");
                     Debug.WriteLine("CRC FAILED!!!");
                     return false;
                 }
@@ -263,7 +262,7 @@ namespace FenleLin.ECUCom
             // are not rolled back.
             if (!VerifyTableIntegirtyBeforeLoad(ref buffer, offset))
             {
-                Main.UpdateConnectionStatusMessage.ShowStatusMessage("FAILED TO LOAD PAGE! " + ParentSetting.Name);
+                global::main.Main.UpdateConnectionStatusMessage.ShowStatusMessage("FAILED TO LOAD PAGE! " + ParentSetting.Name);
                 Debug.WriteLine("FAILED TO LOAD PAGE! " + ParentSetting.Name);
                 return false;
             }
@@ -309,7 +308,7 @@ namespace FenleLin.ECUCom
                     for (int x = 0; x < xAxis.AxisCellCount; x++)
                     {
                         //PTR1 = PTR0 + 1 + (y*xAxisCnt + x)*2
-                        int arrayOffsetAdr = DynamicECUMemoryHandler.DynamicMemoryStartAddr + tablePages[i].DynamicMemoryAddress + 1 + (y * xAxis.AxisCellCount + x) * 2;
+                        int arrayOffsetAdr = ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr + tablePages[i].DynamicMemoryAddress + 1 + (y * xAxis.AxisCellCount + x) * 2;
                         // Cells are stored as signed 16-bit raw values. Native value = raw * Scale
                         // / ScaleCorrection, for example raw 500 with Scale 0.1 and correction 1
                         // gives 50.
@@ -339,7 +338,7 @@ namespace FenleLin.ECUCom
 
         private bool LoadAxisFromDynamicMemoryBuffer(ref byte[] buffer)
         {
-            int offset = AxisPageMemAddr + DynamicECUMemoryHandler.DynamicMemoryStartAddr;
+            int offset = AxisPageMemAddr + ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr;
             // Skips the 1-byte header at the start of the axis block. SaveToByteArray writes it as
             // 0.
             byte dummy = buffer[offset];
@@ -365,7 +364,7 @@ namespace FenleLin.ECUCom
             for (int i = 0; i < list.Count; i++)
             {
                 Int16 val = list[i];
-                ECUStatic.ToBytes(val, buffer, offset);
+                AppUtilities.WriteLittleEndian(val, buffer, offset);
                 offset += 2;
             }
         }
@@ -412,7 +411,7 @@ namespace FenleLin.ECUCom
                 int tempcount = tablePages.Count;
                 var tempTablePage = tablePages[i];
                 UInt16 tempVal = (UInt16)tempTablePage.DynamicMemoryAddress;
-                ECUStatic.ToBytes(tempVal, memArray, offset);
+                AppUtilities.WriteLittleEndian(tempVal, memArray, offset);
                 offset += 2;
             }
 
@@ -420,14 +419,14 @@ namespace FenleLin.ECUCom
             // load.
             UInt32 crc = ECUComCRC32.Get_CRC(memArray, AxisDefSizeInECUMemory - 4);
             // After the pointer loop, offset already points at the last 4 bytes of memArray.
-            ECUStatic.ToBytes(crc, memArray, offset);
+            AppUtilities.WriteLittleEndian(crc, memArray, offset);
 
-            if (AxisPageMemAddr + AxisDefSizeInECUMemory > DynamicECUMemoryHandler.TotalDynamicMemorySize)
+            if (AxisPageMemAddr + AxisDefSizeInECUMemory > ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize)
             {
                 Debug.WriteLine("PAGE OUTSIDE MEM AREA!!!");
                 return false;
             }
-            Array.Copy(memArray, 0, buffer, AxisPageMemAddr + DynamicECUMemoryHandler.DynamicMemoryStartAddr, memArray.Length);
+            Array.Copy(memArray, 0, buffer, AxisPageMemAddr + ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr, memArray.Length);
 
 
             //Table pages..
@@ -444,21 +443,21 @@ namespace FenleLin.ECUCom
                         // This is the inverse of the load scaling. Convert.ToInt16 rounds and
                         // throws OverflowException for values outside the Int16 range.
                         Int16 val = Convert.ToInt16(tablePages[i].TableDataNative[x, y] * tablePages[i].ScaleCorrection / ParentSetting.Scale);
-                        ECUStatic.ToBytes(val, tableMemArray, 1 + (y * xAxis.AxisCellCount + x) * 2);
+                        AppUtilities.WriteLittleEndian(val, tableMemArray, 1 + (y * xAxis.AxisCellCount + x) * 2);
                     }
                 }
 
                 crc = ECUComCRC32.Get_CRC(tableMemArray, tableMemArray.Length - 4);
                 // The CRC sits right after the cells, at 1 + x*y*2, which is where
                 // VerifyTableIntegirtyBeforeLoad reads it.
-                ECUStatic.ToBytes(crc, tableMemArray, 1 + xAxis.AxisCellCount * yAxis.AxisCellCount * 2);
+                AppUtilities.WriteLittleEndian(crc, tableMemArray, 1 + xAxis.AxisCellCount * yAxis.AxisCellCount * 2);
 
-                if (tablePages[i].DynamicMemoryAddress + TablePages[i].SizeInECUMemory > DynamicECUMemoryHandler.TotalDynamicMemorySize)
+                if (tablePages[i].DynamicMemoryAddress + TablePages[i].SizeInECUMemory > ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize)
                 {
                     Debug.WriteLine("PAGE OUTSIDE MEM AREA!!!");
                     return false;
                 }
-                Array.Copy(tableMemArray, 0, buffer, tablePages[i].DynamicMemoryAddress + DynamicECUMemoryHandler.DynamicMemoryStartAddr, tableMemArray.Length);
+                Array.Copy(tableMemArray, 0, buffer, tablePages[i].DynamicMemoryAddress + ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr, tableMemArray.Length);
             }
 
             return true;

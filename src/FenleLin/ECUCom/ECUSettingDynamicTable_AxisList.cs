@@ -168,6 +168,24 @@ namespace FenleLin.ECUCom
             }
         }
 
+        // The names the callers of TableSetting use for this axis.
+        public int GetCount() { return AxisCellCount; }
+        public int ten() { return AxisCellCount; }
+        public void teo(int count) { AxisCellCount = count; }
+        public int GetSizeElements() { return AxisCellCount; }
+        public int GetChannelIndex() { return AxisDataSource; }
+        public int tep() { return AxisDataSource; }
+        public void SetChannelIndex(int index) { AxisDataSource = index; }
+        public List<double> GetScaledValues() { return GetList; }
+        public List<short> tew() { return GetListECUUnits; }
+        public void SetSize(int count) { AxisCellCount = count; }
+        public void SetCount(int count) { AxisCellCount = count; }
+        public int GetChannel() { return AxisDataSource; }
+        public void SetScaledValues(List<double> values) { SetFromListInDisplayUnits(values); }
+        public ECURealtimeDataItem GetRealtimeChannel() { return LinkedRealtimeDataItem; }
+        public void SetRealtimeIndex(int index) { AxisDataSource = index; }
+        public void SetValues(EcuTable list, int count) { SetFromOldECUSettingsList(list, count); }
+
         public void SetFromOldECUSettingsList(SettingListInt16 oldList, int count)
         {
             SetFromListInNativeUnits(oldList.createNewListNative(count));

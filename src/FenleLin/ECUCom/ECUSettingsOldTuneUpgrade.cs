@@ -68,7 +68,7 @@ namespace FenleLin.ECUCom
             Debug.WriteLine("Import verison: " + ECUSettingsOldHandler.loadedFileSoftwareVersion.ToString());
 
             //Delete any custom fields                      
-            ECUSettingsOldHandler.LoadSettingsFromFile(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + "\\" + "default_v108.FenleLin-save", ECUSettingsOldHandler.loadedFileSoftwareVersion, ECUSetting.ECUIndexes.ANY, true);            
+            ECUSettingsOldHandler.LoadSettingsFromFile(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + "\\" + "default_v108.FenleLin-save", ECUSettingsOldHandler.loadedFileSoftwareVersion, ECUSetting.ControllerId.ANY, true);            
 
             // Set before any destination table is written and cleared at the end, right before the
             // loading completed event is sent. Everything in between counts as one load of the new
@@ -275,7 +275,7 @@ namespace FenleLin.ECUCom
             // The list and table objects are taken before the scale links are changed below.
             SettingListInt16 cOldXAxis = oldHandler[xAxisName].GetList();
             SettingListInt16 cOldYAxis = oldHandler[yAxisName].GetList();
-            SettingTableInt16 cOldTable = oldHandler[dataName].GetTable();
+            MapTable cOldTable = oldHandler[dataName].GetTable();
 
             /* insert the linkages */
             oldHandler[xAxisName].LinkScaleAndRangeToRTDataItem(RTDataHandler[oldXDataItem]);
@@ -296,7 +296,7 @@ namespace FenleLin.ECUCom
             cDestination.YAxis.SetFromOldECUSettingsList(cOldYAxis, oldYSize);
             // Only page 0 of the destination is written. The data is copied as an oldXSize by
             // oldYSize block of the old table.
-            cDestination.TablePages[0].SetTableDataAndSize(cOldTable.getArrayCopy(oldXSize, oldYSize));
+            cDestination.TablePages[0].SetTableDataAndSize(cOldTable.GetDisplayValues(oldXSize, oldYSize));
         }
 
         /// <summary>

@@ -141,7 +141,7 @@ namespace FenleLin.ECUCom
             }
 
             // CRC covers only dataLength bytes from the buffer start, matching the parsed image.
-            this.dataCRC = ECUComCRC32.Get_CRC(dataBuffer, (int)this.dataLength);
+            this.dataCRC = Crc32.Compute(dataBuffer, (int)this.dataLength);
 
             reader.Close();
 

@@ -1,7 +1,5 @@
 using FenleLin.Controls.LogPlotControl;
-using FenleLin.DataDictionaryData;
 using FenleLin.ECUCom;
-using FenleLin.Random;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using FenleLin.ECUCom;
-using ECUScriptParser;
 
 
 namespace FenleLin.Controls.LogPlotControl

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DigitalPlotter;
 using System.Drawing;
 
 namespace FenleLin.Controls.LogPlotControl

@@ -4,7 +4,6 @@ using SourceGrid;
 using SourceGrid.Cells;
 using SourceGrid.Cells.Controllers;
 using FenleLin.ECUCom;
-using FenleLin.ECUGeneralOptions;
 
 namespace FenleLin.ECUGuiCtrl.Grid
 {

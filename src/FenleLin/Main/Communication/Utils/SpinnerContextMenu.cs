@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using FenleLin.Resources;
 
 namespace FenleLin.Main.Communication.Utils;
 

@@ -1,0 +1,57 @@
+namespace FenleLin.Helpers
+{
+    /// <summary>
+    /// The program's choice of metric or imperial display, and the unit names shown for it. The ECU
+    /// always works in metric; the value converters (ValueConverterSI) convert when ImperialUnits is
+    /// set.
+    /// </summary>
+    public static class Units
+    {
+        public static bool ImperialUnits = false;
+
+        public static string TemperatureUnit()
+        {
+            return ImperialUnits ? "°F" : "°C";
+        }
+
+        public static string PressureUnit()
+        {
+            return ImperialUnits ? "psi" : "kPa";
+        }
+
+        public static string PressureRampUnit()
+        {
+            return PressureUnit() + "/s";
+        }
+
+        public static string SpeedUnit()
+        {
+            return ImperialUnits ? "mph" : "km/h";
+        }
+
+        public static string KMHPer1000RPMUnit()
+        {
+            return SpeedUnit() + " per 1000 rpm";
+        }
+
+        public static string DistanceKMUnit()
+        {
+            return ImperialUnits ? "mi" : "km";
+        }
+
+        public static string PulsePerKMUnit()
+        {
+            return "pulses/" + DistanceKMUnit();
+        }
+
+        public static string FlowUnit()
+        {
+            return ImperialUnits ? "gal/h" : "l/h";
+        }
+
+        public static string FuelConsUnit()
+        {
+            return ImperialUnits ? "mpg" : "l/100km";
+        }
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// A control that has help text of its own (not keyed by an ECU setting); a settings row shows a
+/// help marker with that text when it is not empty.
+/// </summary>
+public interface IHelpTextProvider
+{
+    string __n021864d5ed88d1d3b0a973d5();
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using FenleLin;
+using FenleLin.ECUCom;
+using FenleLin.Helpers;
+using TelveFen;
+
+namespace main
+{
+    public partial class Main : Form
+    {
+        /// <summary>
+        /// Loads what the window works on: the local settings, the setting and realtime
+        /// definitions, sensors and predefined files, the settings tree, and the timers that drive
+        /// the ECU communication. The window is put back where it was when it was last closed
+        /// (Main_FormClosed stores what is read back here).
+        /// </summary>
+        private void Main_Load(object sender, EventArgs e)
+        {
+            localSettings = new XmlSettingsSaver();
+
+            // The measurement system is read once at start; a change takes effect after a restart.
+            Units.ImperialUnits = localSettings.GetSetting("Mainform/MeasurementSystem", 0) != 0;
+            SetHelpLanguage(localSettings.GetSetting("Help/Language", "eng"));
+            UpdateSpeedIndex = localSettings.GetSetting("Mainform/UpdateSpeed", UpdateSpeedIndex);
+            ForcePerformanceMode = localSettings.GetSetting("Mainform/ForcePerformanceMode", ForcePerformanceMode);
+            EnableKeyboardStartShortcut = localSettings.GetSetting("Mainform/EnableStarterShortcut", EnableKeyboardStartShortcut);
+
+            UpdateConnectionStatusMessage.mainwin = this;
+            UpdateConnectionStatusMessage.OnNewStatusMessage += OnNewConnectionStatusMessage;
+
+            realtimeDataHandler = new ECURealtimeDataHandler();
+            realtimeDataHandler.LoadItemsFromXMLFile(ECUSettingsHandler.GetDefinitionsFilePath());
+
+            settingsHandler = new ECUSettingsHandler();
+            settingsHandler.RTDataHandler = realtimeDataHandler;
+            settingsHandler.LoadItemsFromXMLFile();
+
+            // The communication worker reads the ECU's settings into this handler, and
+            // ReadSettingsFromECU takes them over from it.
+            settingsHandlerTemp = new ECUSettingsHandler();
+            settingsHandlerTemp.RTDataHandler = realtimeDataHandler;
+            settingsHandlerTemp.LoadItemsFromXMLFile();
+
+            settCommandReadHandler = new ECUSettingsComReadObj();
+            settCommandWriteHandler = new ECUSettingsComWriteObj();
+
+            string appDir = Path.GetDirectoryName(Application.ExecutablePath);
+            sensorHandler = new SensorHandler(Path.Combine(appDir, "sensors"));
+            predefHandler = new PredefLoader();
+            predefHandler.LoadFromFiles();
+
+            logFileTest = new LogFileWriter();
+
+            InitMemLogging();
+            AddSettingsPages();
+
+            int tabIndex = localSettings.GetSetting("Mainform/ActiceTab", 0);
+            if (tabIndex >= 0 && tabIndex < fenleLinTabControl1.TabCount)
+                fenleLinTabControl1.SelectedIndex = tabIndex;
+
+            int width = localSettings.GetSetting("Mainform/Width", Width);
+            int height = localSettings.GetSetting("Mainform/Height", Height);
+            int top = localSettings.GetSetting("Mainform/Top", Top);
+            int left = localSettings.GetSetting("Mainform/Left", Left);
+            if (ECUStatic.IsSomeOnScreen(left, top, width, height))
+                Bounds = new Rectangle(left, top, width, height);
+            if (localSettings.GetSetting("Mainform/Maximized", false))
+                WindowState = FormWindowState.Maximized;
+
+            System.Windows.Forms.Timer undoSaveTimer = new System.Windows.Forms.Timer();
+            undoSaveTimer.Interval = 1000;
+            undoSaveTimer.Tick += Timer_Tick_UndoSaveTimer;
+            undoSaveTimer.Enabled = true;
+
+            startCmdSendTimer = new System.Timers.Timer(100);
+            startCmdSendTimer.Elapsed += Timer_Tick_StarterCmdSend;
+
+            ainTestTimer = new System.Timers.Timer(300);
+            ainTestTimer.Elapsed += Timer_Tick_AINTest;
+
+            // "Slow" (0) polls the ECU every 50 ms, "Fast" every 20 ms.
+            ECUComTimer = new System.Timers.Timer(UpdateSpeedIndex == 0 ? 50 : 20);
+            ECUComTimer.Elapsed += ECUCOMWorker;
+            ECUComTimer.Enabled = true;
+
+            settingsLoadingComplete = true;
+            SplashScreen.RequestClose();
+        }
+
+        private void StatusLabelClick(object sender, EventArgs e)
+        {
+            OpenConnectionStatusWindow();
+        }
+
+        /// <summary>
+        /// Switches the connection to the ECU on or off; the communication worker connects while
+        /// it is on.
+        /// </summary>
+        private void SetAutoConnect(bool connect)
+        {
+            ecuComEnable = connect;
+            ButtonConnect.Visible = !connect;
+            ButtonDisconnect.Visible = connect;
+            if (!connect)
+                SetDisplayConnectionStatus(DisplayConStatus.NOTCONNECTED);
+        }
+
+        private void SetDisplayConnectionStatus(DisplayConStatus status)
+        {
+            switch (status)
+            {
+                case DisplayConStatus.CONNECTED:
+                    ECUStatusGradient.Text = "Connected";
+                    ECUStatusGradient.GradientColor = Color.GreenYellow;
+                    break;
+                case DisplayConStatus.ERROR:
+                    ECUStatusGradient.Text = "Communication error";
+                    ECUStatusGradient.GradientColor = Color.Red;
+                    break;
+                case DisplayConStatus.BUSY:
+                    ECUStatusGradient.Text = "Busy...";
+                    ECUStatusGradient.GradientColor = Color.Yellow;
+                    break;
+                case DisplayConStatus.WRITECOMPLETE:
+                    ECUStatusGradient.Text = "Write complete";
+                    ECUStatusGradient.GradientColor = Color.GreenYellow;
+                    break;
+                default:
+                    ECUStatusGradient.Text = "Not connected";
+                    ECUStatusGradient.GradientColor = Color.DimGray;
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Has the communication worker read the settings of the connected ECU (and PDM), and
+        /// takes them over into settingsHandler.
+        /// </summary>
+        private void ReadSettingsFromECU()
+        {
+            SetDisplayConnectionStatus(DisplayConStatus.BUSY);
+            ECUComResult res = settCommandReadHandler.ReadCommand();
+            if (res != ECUComResult.OK)
+            {
+                SetDisplayConnectionStatus(DisplayConStatus.ERROR);
+                return;
+            }
+
+            settingsHandler.LoadSettingsFromXMLString(settingsHandlerTemp.SaveSettingsToXMLString(false), new Version(0, 0), ECUSetting.ECUIndexes.ANY, false);
+            settingsHandler.PostLoadSettingsCorrections();
+            ClearUndoBuffer();
+            SendLoadedEvents();
+            ECUConnectedLoadingDone = true;
+            SetDisplayConnectionStatus(DisplayConStatus.CONNECTED);
+        }
+
+        /// <summary>
+        /// Has the communication worker write the settings to the ECU (and to the PDM when one
+        /// is connected).
+        /// </summary>
+        private void WriteSettingsToECU(bool waitForResult)
+        {
+            ecuWriteBuffer_ECU = new byte[settingsHandler.ECUMemAreaSize];
+            settingsHandler.SaveSettingsToDataBuffer(ECUSetting.ECUIndexes.MAINECU, ref ecuWriteBuffer_ECU);
+            if (ECUDetectedAndValid(ECUSetting.ECUIndexes.PDM1))
+            {
+                ecuWriteBuffer_PDM = new byte[settingsHandler.PDMMemAreaSize];
+                settingsHandler.SaveSettingsToDataBuffer(ECUSetting.ECUIndexes.PDM1, ref ecuWriteBuffer_PDM);
+            }
+
+            SetDisplayConnectionStatus(DisplayConStatus.BUSY);
+            ECUComResult res = settCommandWriteHandler.WriteCommand(waitForResult);
+            if (waitForResult)
+                SetDisplayConnectionStatus(res == ECUComResult.OK ? DisplayConStatus.WRITECOMPLETE : DisplayConStatus.ERROR);
+        }
+
+        /// <summary>
+        /// Tells every control linked to a setting that its value was loaded, then that loading
+        /// is complete.
+        /// </summary>
+        private void SendLoadedEvents()
+        {
+            settingsHandler.SendLoadedEventForAllUpdatedSettings();
+            settingsHandler.SendLoadingCompletedEvent();
+        }
+
+        /// <summary>
+        /// Selects the settings page whose name is given (the tree node's Tag holds the page
+        /// name; its Text may carry a shortcut or lock mark).
+        /// </summary>
+        private void SelectNodeByText(string pageName)
+        {
+            foreach (TreeNode node in ECUStatic.GetAllNodes(treeView_ECUTuning))
+            {
+                if ((node.Tag as string) == pageName || node.Text == pageName)
+                {
+                    treeView_ECUTuning.SelectedNode = node;
+                    return;
+                }
+            }
+        }
+    }
+}
