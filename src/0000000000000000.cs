@@ -358,12 +358,12 @@ public sealed class CurveEditor : UserControl
                 e.Graphics.DrawLine(Pens.Black, x, plotArea.Bottom, x, plotArea.Bottom - 5);
             }
 
-            var label = GetRealtimeData()[axisIndex].usw(axisValue);
+            var label = GetRealtimeData()[axisIndex].FormatAsStringNoUnit(axisValue);
             var layoutRectangle = new Rectangle(x, plotArea.Bottom + 12, 0, 0);
             e.Graphics.DrawString(label, labelFont, textBrush, layoutRectangle, centerFormat);
         }
 
-        var axisTitle = GetRealtimeData()[axisIndex].utv() + " " + GetRealtimeData()[axisIndex].uty() + StringLookup.GetString(-766025061);
+        var axisTitle = GetRealtimeData()[axisIndex].GetFullLabel() + " " + GetRealtimeData()[axisIndex].GetUnitLabel() + StringLookup.GetString(-766025061);
         var axisTitleRectangle = new Rectangle(plotArea.Left + ((plotArea.Right - plotArea.Left) / 2), plotArea.Bottom + 32, 0, 0);
         e.Graphics.DrawString(axisTitle, titleFont, textBrush, axisTitleRectangle, centerFormat);
         var divisions = 6;

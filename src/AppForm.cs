@@ -15,8 +15,8 @@ public sealed class AppForm : TitleBarForm
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.TextBox statusBox;
     private SegmentedProgressBar progressBar;
-    private StyledButton cancelButton;
-    private StyledButton okButton;
+    private CaltaVex.DialogButton cancelButton;
+    private CaltaVex.DialogButton okButton;
 
     public AppForm(System.Threading.CancellationTokenSource cancellationSource)
     {
@@ -111,8 +111,8 @@ public sealed class AppForm : TitleBarForm
         System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AppForm));
         statusBox = new System.Windows.Forms.TextBox();
         progressBar = new SegmentedProgressBar();
-        cancelButton = new StyledButton();
-        okButton = new StyledButton();
+        cancelButton = new CaltaVex.DialogButton();
+        okButton = new CaltaVex.DialogButton();
         SuspendLayout();
 
         // statusBox
@@ -172,7 +172,7 @@ public sealed class AppForm : TitleBarForm
         cancelButton.TabIndex = 7;
         cancelButton.Text = "abort";
         cancelButton.TextColor = Color.White;
-        cancelButton.SetStyle(StyledButton.ButtonStyle.Danger);
+        cancelButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         cancelButton.UseVisualStyleBackColor = false;
         cancelButton.Click += (object sender, System.EventArgs e) =>
         {
@@ -200,7 +200,7 @@ public sealed class AppForm : TitleBarForm
         okButton.TabIndex = 8;
         okButton.Text = "ok";
         okButton.TextColor = Color.White;
-        okButton.SetStyle(StyledButton.ButtonStyle.Success);
+        okButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
         okButton.UseVisualStyleBackColor = false;
         okButton.Click += OkButton_Click;
 

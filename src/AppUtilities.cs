@@ -133,12 +133,12 @@ public static class AppUtilities
 		if (setting.ValueDouble > setting.MaxVal)
 		{
 			setting.ValueDouble = setting.MaxVal;
-			SettingsForm2.EcuLog.LogInformation("Value in \"" + setting.Name + "\" is outside value range");
+			main.Main.UpdateConnectionStatusMessage.ShowStatusMessage("Value in \"" + setting.Name + "\" is outside value range");
 		}
 		else if (setting.MinVal > setting.ValueDouble)
 		{
 			setting.ValueDouble = setting.MinVal;
-			SettingsForm2.EcuLog.LogInformation("Value in \"" + setting.Name + "\" is outside value range");
+			main.Main.UpdateConnectionStatusMessage.ShowStatusMessage("Value in \"" + setting.Name + "\" is outside value range");
 		}
 	}
 

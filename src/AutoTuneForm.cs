@@ -578,7 +578,7 @@ public sealed class AutoTuneForm : TitleBarForm
         this.panel = new Panel();
         this.thresholdLabel = new Label();
         this.thresholdCombo = new ComboBox();
-        this.actionButton = new StyledButton();
+        this.actionButton = new CaltaVex.DialogButton();
         this.statusLabel = new Label();
         this.timer = new System.Windows.Forms.Timer(this.components);
         this.timingChart = new Chart();
@@ -821,7 +821,7 @@ public sealed class AutoTuneForm : TitleBarForm
 
     private Label statusLabel;
 
-    private StyledButton actionButton;
+    private CaltaVex.DialogButton actionButton;
 
     private Panel panel;
 

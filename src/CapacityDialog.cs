@@ -20,11 +20,11 @@ public sealed class CapacityDialog : TitleBarForm
 
     private Label lblCurrentMax;
 
-    private HexNumericTextBox txtDisplacement;
+    private CaltaVex.NumericTextBox txtDisplacement;
 
-    private StyledButton btnCancel;
+    private CaltaVex.DialogButton btnCancel;
 
-    private StyledButton btnOK;
+    private CaltaVex.DialogButton btnOK;
 
     private Label lblResult;
 
@@ -166,9 +166,9 @@ public sealed class CapacityDialog : TitleBarForm
     {
         lblOutput = new Label();
         lblResult = new Label();
-        btnOK = new StyledButton();
-        btnCancel = new StyledButton();
-        txtDisplacement = new HexNumericTextBox();
+        btnOK = new CaltaVex.DialogButton();
+        btnCancel = new CaltaVex.DialogButton();
+        txtDisplacement = new CaltaVex.NumericTextBox();
         lblCurrentMax = new Label();
         SuspendLayout();
         lblOutput.BackColor = Color.Transparent;
@@ -206,7 +206,7 @@ public sealed class CapacityDialog : TitleBarForm
         btnOK.TabIndex = 10;
         btnOK.Text = "OK";
         btnOK.TextColor = Color.White;
-        btnOK.SetStyle(StyledButton.ButtonStyle.Success);
+        btnOK.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
         btnOK.UseVisualStyleBackColor = false;
         btnOK.Click += OkClick;
         btnCancel.BackColor = Color.FromArgb(220, 53, 69);
@@ -228,7 +228,7 @@ public sealed class CapacityDialog : TitleBarForm
         btnCancel.TabIndex = 9;
         btnCancel.Text = "Cancel";
         btnCancel.TextColor = Color.White;
-        btnCancel.SetStyle(StyledButton.ButtonStyle.Danger);
+        btnCancel.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         btnCancel.UseVisualStyleBackColor = false;
         btnCancel.Click += CancelClick;
         txtDisplacement.BackColor = Color.WhiteSmoke;

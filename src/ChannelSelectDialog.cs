@@ -27,17 +27,17 @@ public sealed class ChannelSelectDialog : TitleBarForm
 
 	private CheckBox aftercoolerCheckBox;
 
-	private StyledButton cancelButton;
+	private CaltaVex.DialogButton cancelButton;
 
-	private StyledButton saveButton;
+	private CaltaVex.DialogButton saveButton;
 
 	private ComboBox ecuComboBox;
 
-	private TabGroupBox aftercoolerGroup;
+	private main.FenleLinGroupBox aftercoolerGroup;
 
-	private RoundedGradientLabel headerLabel;
+	private main.FenleLinGradientLabel headerLabel;
 
-	private TabGroupBox mainGroup;
+	private main.FenleLinGroupBox mainGroup;
 
 	public ChannelSelectDialog()
     {
@@ -103,14 +103,14 @@ public sealed class ChannelSelectDialog : TitleBarForm
 		// a null index list throws here.
 		foreach (int index in channelIndices)
 		{
-			DropdownItem entry = new DropdownItem(dataHandler[index].utv(), index, null);
+			DropdownItem entry = new DropdownItem(dataHandler[index].GetFullLabel(), index, null);
 			// The current unit is always listed even when the uud check fails, so the preselection
 			// has an entry to land on.
-			if (index == originalIndex || dataHandler[index].uud())
+			if (index == originalIndex || dataHandler[index].IsEnabled())
             {
                 if (index == originalIndex)
                 {
-					entry.vgw(entry.vgx() + "AC#");
+					entry.SetText(entry.GetText() + "AC#");
 				}
 				ecuComboBox.Items.Add(entry);
                 if (index == originalIndex)
@@ -126,7 +126,7 @@ public sealed class ChannelSelectDialog : TitleBarForm
     private void OnEcuSelectedIndexChanged(object sender, EventArgs e)
     {
         DropdownItem entry = (DropdownItem)ecuComboBox.SelectedItem;
-        selectedIndex = entry.vhb();
+        selectedIndex = entry.GetValue();
         // Keeping the current unit leaves the checkbox editable; switching units forces it on and
         // locks it.
         if (GetOriginalIndex() == GetSelectedIndex())
@@ -185,12 +185,12 @@ public sealed class ChannelSelectDialog : TitleBarForm
     {
 		ComponentResourceManager resources = new ComponentResourceManager(typeof(ChannelSelectDialog));
 		ecuComboBox = new ComboBox();
-		saveButton = new StyledButton();
-		cancelButton = new StyledButton();
+		saveButton = new CaltaVex.DialogButton();
+		cancelButton = new CaltaVex.DialogButton();
 		aftercoolerCheckBox = new CheckBox();
-		aftercoolerGroup = new TabGroupBox();
-		headerLabel = new RoundedGradientLabel();
-		mainGroup = new TabGroupBox();
+		aftercoolerGroup = new main.FenleLinGroupBox();
+		headerLabel = new main.FenleLinGradientLabel();
+		mainGroup = new main.FenleLinGroupBox();
 		aftercoolerGroup.SuspendLayout();
 		mainGroup.SuspendLayout();
 		SuspendLayout();
@@ -251,11 +251,11 @@ public sealed class ChannelSelectDialog : TitleBarForm
 		aftercoolerGroup.TabStop = false;
 		aftercoolerGroup.Text = "Aftercooler Boost";
 		headerLabel.BackColor = Color.FromArgb(25, 25, 25);
-		headerLabel.SetCornerRadius(10);
+		headerLabel.BorderRadius = 10;
 		headerLabel.Font = new Font("Bahnschrift SemiBold", 12f, FontStyle.Bold, GraphicsUnit.Point, 0);
 		headerLabel.ForeColor = Color.White;
-		headerLabel.SetGradientAngle(180f);
-		headerLabel.SetGradientColor(Color.Red);
+		headerLabel.GradientAngle = 180f;
+		headerLabel.GradientColor = Color.Red;
 		headerLabel.Location = new Point(18, 2);
 		headerLabel.Name = "xl_categoryheader";
 		headerLabel.Size = new Size(236, 27);

@@ -25,8 +25,8 @@ public sealed class ChannelSelectForm : TitleBarForm
     private IContainer components;
 
     private TextBox SearchTextBox;
-    private StyledButton OKButton;
-    private StyledButton CancelButton;
+    private CaltaVex.DialogButton OKButton;
+    private CaltaVex.DialogButton CancelButton;
     private CheckTreeView ResultTreeView;
 
     #region Base Functions
@@ -44,8 +44,7 @@ public sealed class ChannelSelectForm : TitleBarForm
     }
 
     /// <summary>
-    /// Channel indices hidden in PickChannelIndex when HasFeatureBit64 is set, or when
-    /// HasFeatureBit8 is set and the setting name is listed.
+    /// Channel indices hidden in PickChannelIndex when the NHRA feature set (bit 64) is on.
     /// </summary>
     public static List<int> HiddenChannelIds = new List<int> {
         88, 89, 76,
@@ -173,7 +172,7 @@ public sealed class ChannelSelectForm : TitleBarForm
 
         if (RtDataHandler != null)
         {
-            string[] lines = RtDataHandler[index].uuk();
+            string[] lines = RtDataHandler[index].GetValueLabels();
             if (lines.Length < 1)
                 return null;
 
@@ -272,17 +271,17 @@ public sealed class ChannelSelectForm : TitleBarForm
     /// whole list is replaced. Otherwise only channels on that plot area are pre-checked and
     /// replaced, and the others stay.
     /// </summary>
-    public static DialogResult ShowChannelDialog(List<GraphSeries> channelList, int plotArea, LogData lmp, List<Color> channelColorList)
+    public static DialogResult ShowChannelDialog(List<LogPlotSeries> channelList, int plotArea, ILogPlotDataHandler lmp, List<Color> channelColorList)
     {
         var form1 = new ChannelSelectForm(lmp.RtDataHandler);
 
         //Get List of Selected Channels
-        var selectedChannels = new List<GraphSeries>(channelList);
+        var selectedChannels = new List<LogPlotSeries>(channelList);
         var added = new List<int>();
         foreach (var chan in channelList)
         {
-            if (chan.Settings.PlotArea != plotArea && plotArea != -1) continue;
-            added.Add(chan.Settings.DataIndex);
+            if (chan.GraphSettings.PlotArea != plotArea && plotArea != -1) continue;
+            added.Add(chan.GraphSettings.DataIndex);
         }
 
         lmp.FillChannelTreeView(ref form1.OriginalTreeview, added);
@@ -296,10 +295,10 @@ public sealed class ChannelSelectForm : TitleBarForm
                     int pos = (int)existingNodes2.Tag;
                     // The break after the first qualifying match stops the group from being
                     // expanded more than once. An already expanded group is left as is.
-                    foreach (var chan in channelList.Where(chan => chan.Settings.DataIndex == pos))
+                    foreach (var chan in channelList.Where(chan => chan.GraphSettings.DataIndex == pos))
                     {
                         // EDGE case - only multiple data allowed on multiple plots
-                        if (chan.Settings.PlotArea != plotArea && plotArea != -1) continue;
+                        if (chan.GraphSettings.PlotArea != plotArea && plotArea != -1) continue;
                         existingNodes2.Checked = true;
                         if (existingNodes1.IsExpanded) break;
                         existingNodes1.Expand();
@@ -338,14 +337,7 @@ public sealed class ChannelSelectForm : TitleBarForm
                         existingNodes2.Tag.GetType() == typeof(int))
                     {
                         int dataI = (int)existingNodes2.Tag;
-                        var nCh = new GraphSeries(dataI, plotArea, lmp, channelColorList);
-
-                        // Try to get data from previous channel info
-                        var oldCh = selectedChannels.FirstOrDefault(oa => oa.Settings.DataIndex == dataI);
-                        if (oldCh != null)
-                        {
-                            nCh.SetVisible(oldCh.IsVisible());
-                        }
+                        var nCh = new LogPlotSeries(dataI, plotArea, lmp, channelColorList);
 
                         channelList.Add(nCh);
                     }
@@ -360,14 +352,14 @@ public sealed class ChannelSelectForm : TitleBarForm
     /// Walks from the end so RemoveAt-style removal does not skip items. Remove(item) takes out the
     /// first equal element, which is the same one only if the list holds no duplicates.
     /// </summary>
-    private static void RemoveDataOnPlot(List<GraphSeries> channelList, int plotArea)
+    private static void RemoveDataOnPlot(List<LogPlotSeries> channelList, int plotArea)
     {
         // first we need to remove all selected channels on same plot area
         int i =  channelList.Count;
         while (i > 0)
         {
             i -= 1;
-            if (channelList[i].Settings.PlotArea == plotArea)
+            if (channelList[i].GraphSettings.PlotArea == plotArea)
             {
                 channelList.Remove(channelList[i]);
             }
@@ -398,15 +390,15 @@ public sealed class ChannelSelectForm : TitleBarForm
 
     public static bool IsSupported(ECURealtimeDataHandler lh, int dataIndex)
     {            
-        return lh[dataIndex].utv().Contains("Throttle Position");
+        return lh[dataIndex].GetFullLabel().Contains("Throttle Position");
     }
 
     public static bool IsSpecial(ECURealtimeDataHandler lh, int dataIndex)
     {
-        return lh[dataIndex].uty() == ".Mil" 
-            || lh[dataIndex].uty() == ".MilFloat"
-            || lh[dataIndex].uty() == ".MilFloatCumulative"
-            || lh[dataIndex].uty() == StringLookup.GetString(-766087847);
+        return lh[dataIndex].GetUnitLabel() == ".Mil" 
+            || lh[dataIndex].GetUnitLabel() == ".MilFloat"
+            || lh[dataIndex].GetUnitLabel() == ".MilFloatCumulative"
+            || lh[dataIndex].GetUnitLabel() == StringLookup.GetString(-766087847);
     }
 
     /// <summary>
@@ -433,20 +425,12 @@ public sealed class ChannelSelectForm : TitleBarForm
             {
                 if (!lh.isItemAvailibleInECU(eType, group, dataIndex)) continue;
 
-                if (HiddenChannelIds.Contains(dataIndex) && SettingsForm2.HasFeatureBit64) continue;
-                if (SettingsForm2.HasFeatureBit8)
-                {
-                    bool hideChannel = true;
-                    if (settingName != null)
-                        hideChannel = SettingsValidator.FeatureSettingNames.Contains(settingName);
-
-                    if (HiddenChannelIds.Contains(dataIndex) && hideChannel) continue;
-                }
-                // Special channels are dropped only when both HasFeatureBit64 and doFilter are
+                if (HiddenChannelIds.Contains(dataIndex) && main.Main.NHRAFeatureSet) continue;
+                // Special channels are dropped only when both the NHRA feature set and doFilter are
                 // set, and 260 is always kept.
-                if (!(SettingsForm2.HasFeatureBit64 && doFilter) || (!IsSpecial(lh, dataIndex)) || (dataIndex == 260))
+                if (!(main.Main.NHRAFeatureSet && doFilter) || (!IsSpecial(lh, dataIndex)) || (dataIndex == 260))
                 {
-                    var dataFieldNode = new TreeNode(lh[dataIndex].utv())
+                    var dataFieldNode = new TreeNode(lh[dataIndex].GetFullLabel())
                     {
                         Tag = dataIndex
                     };
@@ -808,8 +792,8 @@ public sealed class ChannelSelectForm : TitleBarForm
         ComponentResourceManager resources = new ComponentResourceManager(typeof(ChannelSelectForm));
         SearchTextBox = new TextBox();
         ResultTreeView = new CheckTreeView();
-        CancelButton = new StyledButton();
-        OKButton = new StyledButton();
+        CancelButton = new CaltaVex.DialogButton();
+        OKButton = new CaltaVex.DialogButton();
         SuspendLayout();
         // 
         // SearchTextBox
@@ -851,7 +835,7 @@ public sealed class ChannelSelectForm : TitleBarForm
         CancelButton.TabIndex = 2;
         CancelButton.Text = "Cancel";
         CancelButton.TextColor = Color.White;
-        CancelButton.SetStyle(StyledButton.ButtonStyle.CloseActive);
+        CancelButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.CloseActive);
         CancelButton.UseVisualStyleBackColor = false;
         CancelButton.Click += CancelButton_Click;
         // 
@@ -876,7 +860,7 @@ public sealed class ChannelSelectForm : TitleBarForm
         OKButton.TabIndex = 0;
         OKButton.Text = "OK";
         OKButton.TextColor = Color.White;
-        OKButton.SetStyle(StyledButton.ButtonStyle.NormalActive);
+        OKButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.NormalActive);
         OKButton.UseVisualStyleBackColor = false;
         OKButton.Click += OkButtonClick;
         // 

@@ -90,7 +90,7 @@ public sealed class ChannelSelector2 : ChannelSource
     {
         if (this.realtimeData[channel] != null)
         {
-            return this.ExceedsThreshold(channel, this.realtimeData[channel].usx());
+            return this.ExceedsThreshold(channel, this.realtimeData[channel].GetDisplayValue());
         }
         return false;
     }
@@ -134,14 +134,14 @@ public sealed class ChannelSelector2 : ChannelSource
             // Fires only above 90.0 and 1200.0 on the two live gating values, and when value is
             // above another live value plus a configured offset; with offset 200 and live value
             // 1000, value must exceed 1200.
-            if (this.realtimeData[StringLookup.GetString(-766050317)].usx() > 90.0 && this.realtimeData[StringLookup.GetString(-766088011)].usx() > 1200.0 && value > this.realtimeData[StringLookup.GetString(-765998197)].usx() + this.settings[StringLookup.GetString(-766279745)].ValueDouble)
+            if (this.realtimeData[StringLookup.GetString(-766050317)].GetDisplayValue() > 90.0 && this.realtimeData[StringLookup.GetString(-766088011)].GetDisplayValue() > 1200.0 && value > this.realtimeData[StringLookup.GetString(-765998197)].GetDisplayValue() + this.settings[StringLookup.GetString(-766279745)].ValueDouble)
             {
                 return true;
             }
         }
         else if (channel == 128 || channel == 129 || channel == 130 || channel == 131 || channel == 132 || channel == 133 || channel == 134 || channel == 135 || channel == 136)
         {
-            if (this.realtimeData[StringLookup.GetString(-766050317)].usx() > 90.0 && this.realtimeData[StringLookup.GetString(-766088011)].usx() > 1200.0 && value > this.settings[StringLookup.GetString(-766295996)].ValueDouble)
+            if (this.realtimeData[StringLookup.GetString(-766050317)].GetDisplayValue() > 90.0 && this.realtimeData[StringLookup.GetString(-766088011)].GetDisplayValue() > 1200.0 && value > this.settings[StringLookup.GetString(-766295996)].ValueDouble)
             {
                 return true;
             }

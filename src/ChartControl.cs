@@ -715,7 +715,7 @@ public sealed class ChartControl : UserControl {
                     } else {
                         // When no home sensor is configured, the band runs from zero to the live
                         // TPS percentage, negated when the home sense is inverted.
-                        double tps = realtime[string.Format("TPS{0}Percentage", channel)].usx();
+                        double tps = realtime[string.Format("TPS{0}Percentage", channel)].GetDisplayValue();
                         double limit = 0;
 
                         if (settings["RtFlap" + channel + "Homesens_Inv"].ValueIntNoScaleNativeUnit == 1) {
@@ -767,7 +767,7 @@ public sealed class ChartControl : UserControl {
 
                     SetSecondaryRange(0, refVoltage, inducedVoltage);
                 } else {
-                    double tps = realtime["TPS1Percentage"].usx();
+                    double tps = realtime["TPS1Percentage"].GetDisplayValue();
                     if (settings["RtFlap1Homesens_Inv"].ValueIntNoScaleNativeUnit == 1) {
                         tps = -tps;
                     }
@@ -812,7 +812,7 @@ public sealed class ChartControl : UserControl {
                     return;
                 }
 
-                double secondTps = realtime["TPS2Percentage"].usx();
+                double secondTps = realtime["TPS2Percentage"].GetDisplayValue();
                 if (settings["RtFlap2Homesens_Inv"].ValueIntNoScaleNativeUnit == 1) {
                     secondTps = -secondTps;
                 }

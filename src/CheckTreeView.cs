@@ -115,7 +115,7 @@ public sealed class CheckTreeView : TreeView
 
     private static bool IsDisabledNode(TreeNode node)
     {
-        return node is ChannelGroupNode group && group.xwg;
+        return node is ChannelGroupNode group && group.IsDimmed;
     }
 
     /// <summary>
@@ -187,7 +187,7 @@ public sealed class CheckTreeView : TreeView
     public string GetNodeDisplayText(TreeNode treeNode)
     {
         var node = treeNode;
-        return node is ChannelGroupNode group ? group.zsE8MDPkXNYY79oekqEj3yO() : null;
+        return node is ChannelGroupNode group ? group.GetDescription() : null;
     }
 
     protected override void OnHandleCreated(EventArgs e)

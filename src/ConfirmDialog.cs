@@ -6,8 +6,8 @@ using System.ComponentModel;
 /// </summary>
 public sealed class ConfirmDialog : TitleBarForm {
   private IContainer components;
-  private StyledButton yesButton;
-  private StyledButton noButton;
+  private CaltaVex.DialogButton yesButton;
+  private CaltaVex.DialogButton noButton;
   private System.Windows.Forms.PictureBox pictureBox2;
   private System.Windows.Forms.Label confirmationMessageLabel;
   private System.Windows.Forms.Label saveBootLabel;
@@ -54,8 +54,8 @@ public sealed class ConfirmDialog : TitleBarForm {
 
   private void InitializeComponent() {
     var resources = new ComponentResourceManager(typeof(ConfirmDialog));
-    this.yesButton = new StyledButton();
-    this.noButton = new StyledButton();
+    this.yesButton = new CaltaVex.DialogButton();
+    this.noButton = new CaltaVex.DialogButton();
     this.pictureBox2 = new System.Windows.Forms.PictureBox();
     this.confirmationMessageLabel = new System.Windows.Forms.Label();
     this.saveBootLabel = new System.Windows.Forms.Label();
@@ -84,7 +84,7 @@ public sealed class ConfirmDialog : TitleBarForm {
     this.yesButton.TabIndex = 1;
     this.yesButton.Text = StringLookup.GetString(-766013167);
     this.yesButton.TextColor = System.Drawing.Color.White;
-    this.yesButton.SetStyle(StyledButton.ButtonStyle.Success);
+    this.yesButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
     this.yesButton.UseVisualStyleBackColor = false;
     this.yesButton.Click += new EventHandler(this.YesButton_Click);
 
@@ -110,7 +110,7 @@ public sealed class ConfirmDialog : TitleBarForm {
     this.noButton.TabIndex = 2;
     this.noButton.Text = StringLookup.GetString(-766013126);
     this.noButton.TextColor = System.Drawing.Color.White;
-    this.noButton.SetStyle(StyledButton.ButtonStyle.Danger);
+    this.noButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
     this.noButton.UseVisualStyleBackColor = false;
     this.noButton.Click += new EventHandler(this.NoButton_Click);
 

@@ -7,13 +7,13 @@ public sealed class ConfirmationDialog : TitleBarForm
 {
 	private IContainer components;
 
-	private StyledButton confirmButton;
+	private CaltaVex.DialogButton confirmButton;
 
 	private Label messageLabel;
 
 	private CheckBox acknowledgeCheckBox;
 
-	private StyledButton cancelButton;
+	private CaltaVex.DialogButton cancelButton;
 
 	public ConfirmationDialog()
 	{
@@ -70,9 +70,9 @@ public sealed class ConfirmationDialog : TitleBarForm
 
 	private void InitializeComponent()
 	{
-		this.cancelButton = new StyledButton();
+		this.cancelButton = new CaltaVex.DialogButton();
 		this.acknowledgeCheckBox = new CheckBox();
-		this.confirmButton = new StyledButton();
+		this.confirmButton = new CaltaVex.DialogButton();
 		this.messageLabel = new Label();
 		this.SuspendLayout();
 		this.cancelButton.BackColor = Color.FromArgb(220, 53, 69);
@@ -89,7 +89,7 @@ public sealed class ConfirmationDialog : TitleBarForm
 		this.cancelButton.Size = new Size(115, 29);
 		this.cancelButton.TabIndex = 14;
 		this.cancelButton.Text = StringLookup.GetString(-765985226);
-		this.cancelButton.SetStyle(StyledButton.ButtonStyle.Danger);
+		this.cancelButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
 		this.cancelButton.UseVisualStyleBackColor = false;
 		this.cancelButton.Click += this.OnCancelClick;
 		this.acknowledgeCheckBox.AutoSize = true;
@@ -115,7 +115,7 @@ public sealed class ConfirmationDialog : TitleBarForm
 		this.confirmButton.Size = new Size(115, 29);
 		this.confirmButton.TabIndex = 12;
 		this.confirmButton.Text = StringLookup.GetString(-765999088);
-		this.confirmButton.SetStyle(StyledButton.ButtonStyle.Success);
+		this.confirmButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
 		this.confirmButton.UseVisualStyleBackColor = false;
 		this.confirmButton.Click += delegate (object sender, EventArgs e)
 		{

@@ -16,9 +16,9 @@ public sealed class ConnectionCheckDialog : BorderlessForm
     private Label label5;
     private Label label6;
     private Panel panel3;
-    private StyledButton button1;
-    private StyledButton button2;
-    private StyledButton button3;
+    private CaltaVex.DialogButton button1;
+    private CaltaVex.DialogButton button2;
+    private CaltaVex.DialogButton button3;
 
     /// <summary>
     /// Dialog that reports whether the internet and a download address can be reached.
@@ -65,7 +65,7 @@ public sealed class ConnectionCheckDialog : BorderlessForm
         if (success)
         {
             label6.Text = StringLookup.GetString(-766288016);
-            label6.ForeColor = BorderlessForm.sin;
+            label6.ForeColor = BorderlessForm.SuccessColor;
         }
         else
         {
@@ -132,9 +132,9 @@ public sealed class ConnectionCheckDialog : BorderlessForm
         label5 = new Label();
         label6 = new Label();
         panel3 = new Panel();
-        button1 = new StyledButton();
-        button2 = new StyledButton();
-        button3 = new StyledButton();
+        button1 = new CaltaVex.DialogButton();
+        button2 = new CaltaVex.DialogButton();
+        button3 = new CaltaVex.DialogButton();
         headerPanel.SuspendLayout();
         panel1.SuspendLayout();
         panel3.SuspendLayout();

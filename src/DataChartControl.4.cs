@@ -725,7 +725,7 @@ public sealed partial class DataChartControl : UserControl
     {
         try
         {
-            this.FollowLatest = SettingsForm2.Logger.GetBool("PlotNumericValues", true);
+            this.FollowLatest = main.Main.localSettings.GetSetting("PlotNumericValues", true);
         }
         catch (Exception)
         {
@@ -737,7 +737,7 @@ public sealed partial class DataChartControl : UserControl
     {
         try
         {
-            SettingsForm2.Logger.SetBool("PlotNumericValues", this.FollowLatest);
+            main.Main.localSettings.PutSetting("PlotNumericValues", this.FollowLatest);
         }
         catch (Exception)
         {
@@ -747,16 +747,16 @@ public sealed partial class DataChartControl : UserControl
     }
     void SavePageSetups()
     {
-        SettingsForm2.Logger.SetInt("PlotPageCount", this.GraphSetups.Count);
+        main.Main.localSettings.PutSetting("PlotPageCount", this.GraphSetups.Count);
         // The page id, not its position, is stored as the active page; 0 is used when no page is
         // standard.
-        SettingsForm2.Logger.SetInt("PlotActivePage", this.GraphSetups.FirstOrDefault(s => s.IsStandard)?.Id ?? 0);
+        main.Main.localSettings.PutSetting("PlotActivePage", this.GraphSetups.FirstOrDefault(s => s.IsStandard)?.Id ?? 0);
         // Save all page setups individually
         for (int i = 0; i < this.GraphSetups.Count; i++)
         {
             var idx = "Plotpage" + i.ToString() + "_";
-            SettingsForm2.Logger.SetInt(idx + "PlotAreaCount", this.GraphSetups[i].PlotAreaCount);
-            SettingsForm2.Logger.SetString(idx + "PageName", this.GraphSetups[i].PageName);
+            main.Main.localSettings.PutSetting(idx + "PlotAreaCount", this.GraphSetups[i].PlotAreaCount);
+            main.Main.localSettings.PutSetting(idx + "PageName", this.GraphSetups[i].PageName);
             for (int j = 0; j < this.GraphSetups[i].PlotAreaCount; j++)
             {
                 var ch = this.GetDataIndexes(this.GraphSetups[i].ChannelBindings, j);
@@ -764,7 +764,7 @@ public sealed partial class DataChartControl : UserControl
                 // Areas with no channels are not written, so a reader has to treat a missing key
                 // as an empty area.
                 if (ch.Count > 0)
-                    SettingsForm2.Logger.SetIntList(idx + "Area" + j.ToString(), ch);
+                    main.Main.localSettings.PutSetting(idx + "Area" + j.ToString(), ch);
             }
         }
     }

@@ -642,7 +642,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
             PlotSeries = list.OrderBy((GraphSeries v) => v.Settings.SortIndex).ToList();
             foreach (GraphSeries item4 in PlotSeries)
             {
-                SettingsForm2.savedGraphSetup.PutSetup(item4.Settings);
+                main.Main.SavedGraphSetups.PutSetup(item4.Settings);
             }
             // Only realtime logs persist the pages here. File logs are marked as resized instead.
             if (Log is RealtimeDataPlotLogHandler)

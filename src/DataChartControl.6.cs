@@ -213,10 +213,10 @@ public sealed partial class DataChartControl : UserControl
     // Only the visible range is written, unlike ExportRealtimeLog, which writes every row.
     logger.WriteRows(Log, RangeStart, RangeEnd);
     logger.Close();
-    // The exact type is compared, so a form derived from SettingsForm2 does not open the file.
-    if (this.ParentForm.GetType() != typeof (SettingsForm2))
+    // The exact type is compared, so a form derived from main.Main does not open the file.
+    if (this.ParentForm.GetType() != typeof (main.Main))
       return;
-    (this.ParentForm as SettingsForm2).LoadFileAsync(filePath, false);
+    (this.ParentForm as main.Main).OpenLogFileWindow(filePath);
   }
 
   private async void OpenLogFileAsync(object e, EventArgs p)

@@ -131,7 +131,7 @@ public sealed class DataLogger
 		double[] snapshot = new double[handler.highestIndex + 1];
 		foreach (int index in allItemsIndexList)
 		{
-			snapshot[index] = handler[index].usx();
+			snapshot[index] = handler[index].GetDisplayValue();
 		}
 		samples.Add(snapshot);
 		RaiseDataChanged();

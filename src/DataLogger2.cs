@@ -62,7 +62,7 @@ public sealed class DataLogger2
     public static string CreateLogFileName()
     {
         string s = StringLookup.GetString(-766162007);
-        if (SettingsForm2.ShowAdvancedMenu) s = SettingsForm2.settingsFilePath;
+        if (main.Main.ActiveSaveFileValid) s = main.Main.ActiveSaveFile;
 
         var t = DateTime.Now;
         s = Path.GetFileName(s) + StringLookup.GetString(-766034436) + string.Format(StringLookup.GetString(-766161987), t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second);
@@ -257,7 +257,7 @@ public sealed class DataLogger2
                 // An element with no realtime entry still gets a header column, so the column
                 // count always matches LogEntries.
                 if (rhh[l] != null)
-                    s = rhh[l].GetName() + StringLookup.GetString(-766161510) + l.ToString() + StringLookup.GetString(-766004879);
+                    s = rhh[l].GetFullLabel() + StringLookup.GetString(-766161510) + l.ToString() + StringLookup.GetString(-766004879);
                 else
                     s = StringLookup.GetString(-766161517) + l.ToString() + StringLookup.GetString(-766004879);
 
@@ -334,7 +334,7 @@ public sealed class DataLogger2
                 string s;
 
                 if (rhh[l] != null)
-                    s = rhh[l].GetName() + StringLookup.GetString(-766161510) + l.ToString() + StringLookup.GetString(-766004879);
+                    s = rhh[l].GetFullLabel() + StringLookup.GetString(-766161510) + l.ToString() + StringLookup.GetString(-766004879);
                 else
                     s = StringLookup.GetString(-766161517) + l.ToString() + StringLookup.GetString(-766004879);
 
@@ -420,9 +420,9 @@ public sealed class DataLogger2
                 // Values are formatted with the invariant culture and commas become dots, so
                 // decimals never clash with the comma-based format.
                 if (ReplacesCommas() && UsesScaledValues())
-                    data_string += rhh[r].GetValue().ToString(CultureInfo.InvariantCulture).Replace(',', '.') + Separator();
+                    data_string += rhh[r].GetDisplayValue().ToString(CultureInfo.InvariantCulture).Replace(',', '.') + Separator();
                 else
-                    data_string += rhh[r].GetNativeValue().ToString(CultureInfo.InvariantCulture).Replace(',', '.') + Separator();
+                    data_string += rhh[r].GetScaledRawValue().ToString(CultureInfo.InvariantCulture).Replace(',', '.') + Separator();
             }
 
             Writer.WriteLine(data_string);
@@ -433,14 +433,14 @@ public sealed class DataLogger2
     /// Writes all datapoints to the log.
     /// </summary>
     /// <param name="vh">Datapoints</param>
-    public void WriteAllRows(LogData vh)
+    public void WriteAllRows(FenleLin.Controls.LogPlotControl.ILogPlotDataHandler vh)
     {
         // DataLength - 1 makes the last sample the inclusive end index. With fewer than two
         // samples nothing is written.
         WriteRows(vh, 0, vh.DataLength - 1);
     }
 
-    public async Task WriteAllRowsAsync(LogData vh, CancellationToken tn)
+    public async Task WriteAllRowsAsync(FenleLin.Controls.LogPlotControl.ILogPlotDataHandler vh, CancellationToken tn)
     {
         await WriteRowsAsync(vh, 0, vh.DataLength - 1, tn);
     }
@@ -451,7 +451,7 @@ public sealed class DataLogger2
     /// <param name="vh">Data points array</param>
     /// <param name="start">Starting index</param>
     /// <param name="end">Ending index</param>
-    public void WriteRows(LogData vh, int start, int end)
+    public void WriteRows(FenleLin.Controls.LogPlotControl.ILogPlotDataHandler vh, int start, int end)
     {
         // Only ranges with start strictly below end and both ends inside the data are written; a
         // range of one row (start == end) or an empty log writes nothing.
@@ -577,7 +577,7 @@ public sealed class DataLogger2
         while (endHandler != assumedValue);
     }
 
-    public async Task WriteRowsAsync(LogData vh, int start, int end, CancellationToken token)
+    public async Task WriteRowsAsync(FenleLin.Controls.LogPlotControl.ILogPlotDataHandler vh, int start, int end, CancellationToken token)
     {
         // With an invalid range no status, progress or completion event is raised at all, so
         // callers waiting for EndHandler never get it.
@@ -654,7 +654,7 @@ public sealed class DataLogger2
         }
     }
 
-    public async Task WriteSamplesAsync(LogData vh, int start, int end, CancellationToken token)
+    public async Task WriteSamplesAsync(FenleLin.Controls.LogPlotControl.ILogPlotDataHandler vh, int start, int end, CancellationToken token)
     {
         if (InformationHandler != null)
         {
@@ -670,7 +670,7 @@ public sealed class DataLogger2
             {
                 int r = LogEntries[i];
                 if (vh.RtDataHandler[r] != null)
-                    scales[i] = vh.RtDataHandler[r].GetScale();
+                    scales[i] = vh.RtDataHandler[r].GetScaleFactor();
                 else
                     scales[i] = 1.0;
             }

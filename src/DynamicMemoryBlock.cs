@@ -192,19 +192,19 @@ public sealed class DynamicMemoryBlock
         // total dynamic memory size.
         if (header.SecondaryLengthField > 32768 || header.PrimaryLengthField > 32768)
         {
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098886));
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098886));
 
             return false;
         }
         if (header.PrimaryOffsetField + header.PrimaryLengthField > GetEcuSetting().ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize)
         {
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098331));
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098331));
 
             return false;
         }
         if (header.SecondaryOffsetField + header.SecondaryLengthField > GetEcuSetting().ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize)
         {
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098432));
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098432));
 
             return false;
         }
@@ -219,7 +219,7 @@ public sealed class DynamicMemoryBlock
     {
         if (ValidateHeader(ref buffer, position) == false)
         {
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098803) + GetEcuSetting().Name);
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098803) + GetEcuSetting().Name);
             return false;
         }
         // The header is parsed a second time here because ValidateHeader does not hand back its
@@ -239,7 +239,7 @@ public sealed class DynamicMemoryBlock
 
             if ((ushort)Crc32.Compute(primaryData, GetPrimaryLength()) != GetPrimaryChecksum())
             {
-                SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098409));
+                main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098409));
                 // Any checksum failure wipes both parts, so a block is never left half loaded.
                 ClearData();
                 return false;
@@ -254,7 +254,7 @@ public sealed class DynamicMemoryBlock
 
             if ((ushort)Crc32.Compute(secondaryData, GetSecondaryLength()) != GetSecondaryChecksum())
             {
-                SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766098380));
+                main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766098380));
                 ClearData();
                 return false;
             }

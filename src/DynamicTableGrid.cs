@@ -381,12 +381,12 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (GetRealtimeData()[GetRowSelection()] == null)
         {
             SetRowSelection(61);
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766035059) + GetCurrentSetting().Name + StringLookup.GetString(-766281492));
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766035059) + GetCurrentSetting().Name + StringLookup.GetString(-766281492));
         }
         if (GetRealtimeData()[GetColumnSelection()] == null)
         {
             SetColumnSelection(61);
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766035059) + GetCurrentSetting().Name + StringLookup.GetString(-766281482));
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766035059) + GetCurrentSetting().Name + StringLookup.GetString(-766281482));
         }
 
         // The grid is built before the controllers are reloaded, because the controllers write

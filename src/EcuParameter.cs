@@ -12,8 +12,8 @@ public sealed class EcuParameter
     protected ushort DataType;
     protected ushort m_resolution;
     protected int Offset;
-    protected double MinValue;
-    protected double MaxValue;
+    public double MinValue;
+    public double MaxValue;
     protected double RawValue;
     protected bool IsValid;
 
@@ -828,6 +828,27 @@ public sealed class EcuParameter
 
     public int Index { get { return GetId(); } }
 
+    /// <summary>
+    /// The group the channel is listed under.
+    /// </summary>
+    public int Group;
+
+    /// <summary>
+    /// The name the channel is defined and looked up by.
+    /// </summary>
+    public string NameFromXML { get { return curveURIText; } }
+
+    /// <summary>
+    /// Name of the setting whose value selects this channel's scale (ApplySettingType); empty when
+    /// the scale is fixed.
+    /// </summary>
+    public string ScaleLinkSettingName = string.Empty;
+
+    /// <summary>
+    /// Position of the channel's name in the dash display's name table.
+    /// </summary>
+    public int MDashNameItemIndex;
+
     public string Name { get { return GetFullLabel(); } }
 
     /// <summary>
@@ -858,6 +879,11 @@ public sealed class EcuParameter
     public int FilterLength { get { return GetSampleCount(); } set { SetSampleCount(value); } }
 
     public event EventHandler ScaleChanged { add { AddValueChanged(value); } remove { RemoveValueChanged(value); } }
+
+    public string FormatAsString(double value)
+    {
+        return FormatValue(value);
+    }
 
     public string FormatAsStringNoUnit(double value)
     {

@@ -31,8 +31,8 @@ partial class EcuSelectionDialog
     {
         this.components = new System.ComponentModel.Container();
         this.mcListViewTypes = new CheckTreeView();
-        this.mbOK = new StyledButton();
-        this.mbCancel = new StyledButton();
+        this.mbOK = new CaltaVex.DialogButton();
+        this.mbCancel = new CaltaVex.DialogButton();
         this.SuspendLayout();
         // 
         // mcListViewTypes
@@ -61,7 +61,7 @@ partial class EcuSelectionDialog
         this.mbOK.Size = new System.Drawing.Size(75, 28);
         this.mbOK.TabIndex = 1;
         this.mbOK.Text = "OK";
-        this.mbOK.SetStyle(StyledButton.ButtonStyle.Accept);
+        this.mbOK.SetStyle(CaltaVex.DialogButton.ButtonStyle.Accept);
         this.mbOK.UseVisualStyleBackColor = false;
         // 
         // mbCancel
@@ -79,7 +79,7 @@ partial class EcuSelectionDialog
         this.mbCancel.Size = new System.Drawing.Size(75, 28);
         this.mbCancel.TabIndex = 2;
         this.mbCancel.Text = "Cancel";
-        this.mbCancel.SetStyle(StyledButton.ButtonStyle.Cancel);
+        this.mbCancel.SetStyle(CaltaVex.DialogButton.ButtonStyle.Cancel);
         this.mbCancel.UseVisualStyleBackColor = false;
         // 
         // EcuSelectionDialog
@@ -101,6 +101,6 @@ partial class EcuSelectionDialog
     #endregion
 
     private CheckTreeView mcListViewTypes;
-    private StyledButton mbOK;
-    private StyledButton mbCancel;
+    private CaltaVex.DialogButton mbOK;
+    private CaltaVex.DialogButton mbCancel;
 }

@@ -39,7 +39,7 @@ public sealed class LinkedTableController : UserControl {
    private ValueTableGrid.DefaultKind editorMode;
    private List<int> pointIndices;
    private List<int> highlightIndices;
-   public ShadowPanel panelHost;
+   public TableGroupBox panelHost;
    private string title;
    private string topNote;
    private string bottomNote;
@@ -169,7 +169,7 @@ public sealed class LinkedTableController : UserControl {
    }
 
    void InitializePanel() {
-      panelHost = new ShadowPanel {
+      panelHost = new TableGroupBox {
          Visible = true,
          Dock = DockStyle.Fill,
          Text = StringLookup.GetString(-766094640)

@@ -24,11 +24,11 @@ public sealed class EditorForm : Form
     private Panel errorPanel;
     private Label errorLabel;
     private Label statusLabel;
-    private StyledButton closeButton;
-    private StyledButton compileButton;
-    private StyledButton saveButton;
-    private StyledButton helpButton;
-    private StyledButton applyButton;
+    private CaltaVex.DialogButton closeButton;
+    private CaltaVex.DialogButton compileButton;
+    private CaltaVex.DialogButton saveButton;
+    private CaltaVex.DialogButton helpButton;
+    private CaltaVex.DialogButton applyButton;
     private Label titleLabel;
     private ToolTip toolTip;
     private string title = string.Empty;
@@ -560,9 +560,9 @@ public sealed class EditorForm : Form
         errorLabel.ForeColor = EditorTheme2.SecondaryText;
     }
 
-    private StyledButton CreateButton(string text, Color backColor, int width, Image image)
+    private CaltaVex.DialogButton CreateButton(string text, Color backColor, int width, Image image)
     {
-        var button = new StyledButton
+        var button = new CaltaVex.DialogButton
         {
             Text = text,
             FlatStyle = FlatStyle.Flat,

@@ -38,7 +38,7 @@ public sealed class GradientColorBarChart : UserControl
 
 	private IContainer components;
 
-	private LogData data;
+	private FenleLin.Controls.LogPlotControl.ILogPlotDataHandler data;
 
 	private Font smallFont = new Font(StringLookup.GetString(-766021353), 6.75f);
 
@@ -79,7 +79,7 @@ public sealed class GradientColorBarChart : UserControl
 	[Browsable(false)]
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-	public LogData Data
+	public FenleLin.Controls.LogPlotControl.ILogPlotDataHandler Data
 	{
 		get
 		{
@@ -153,19 +153,19 @@ public sealed class GradientColorBarChart : UserControl
 		double maxY = data.GetMaxValue(yChannel);
 		double minZ = data.GetMinValue(zChannel);
 		double maxZ = data.GetMaxValue(zChannel);
-		string xLabel = DataHandler[xChannel].utv();
+		string xLabel = DataHandler[xChannel].GetFullLabel();
 		SizeF labelSize = e.Graphics.MeasureString(xLabel, boldFont);
 		e.Graphics.DrawString(xLabel, boldFont, textBrush, (float)plotRect.Left + (float)plotRect.Width * 0.5f - labelSize.Width * 0.5f, plotRect.Bottom + 17);
-		string yLabel = DataHandler[yChannel].utv();
+		string yLabel = DataHandler[yChannel].GetFullLabel();
 		labelSize = e.Graphics.MeasureString(yLabel, boldFont);
 		GraphicsHelpers.DrawRotatedText(e.Graphics, -90f, yLabel, 4, (int)((double)plotRect.Top + (double)plotRect.Height * 0.5 + (double)labelSize.Width * 0.5), boldFont, textBrush);
-		string zLabel = DataHandler[zChannel].utv();
+		string zLabel = DataHandler[zChannel].GetFullLabel();
 		labelSize = e.Graphics.MeasureString(zLabel, boldFont);
 		GraphicsHelpers.DrawRotatedText(e.Graphics, -90f, zLabel, ClientRectangle.Right - (int)labelSize.Height - 4, (int)((double)plotRect.Top + (double)plotRect.Height * 0.5 + (double)labelSize.Width * 0.5), boldFont, textBrush);
 		int tickCount = 13;
-		// ComputeTickRange may widen the axis past the data range and change tickCount. Ticks are
+		// GetMinMaxRangeFromValues may widen the axis past the data range and change tickCount. Ticks are
 		// still placed against the data min/max, so some fall outside 0..1.
-		AxisMath.ComputeTickRange(minY, maxY, out var yAxisMin, out var yAxisMax, ref tickCount, DataHandler[yChannel]);
+		FenleLin.Controls.FenleLinLogPlotControl.GetMinMaxRangeFromValues(minY, maxY, out var yAxisMin, out var yAxisMax, ref tickCount, DataHandler[yChannel]);
 		for (int i = 0; i <= tickCount; i++)
 		{
 			double tickValue = yAxisMin + ((yAxisMax - yAxisMin) / (double)tickCount * (double)i);
@@ -175,7 +175,7 @@ public sealed class GradientColorBarChart : UserControl
 				fraction = (tickValue - minY) / (maxY - minY);
 			}
 			int tickY = ValueToY(plotRect, fraction);
-			string tickText = DataHandler[yChannel].usv(tickValue);
+			string tickText = DataHandler[yChannel].FormatValue(tickValue);
 			SizeF tickSize = e.Graphics.MeasureString(tickText, smallFont);
 			// The end ticks get no grid line because the border already draws there.
 			if (i != 0 && i != tickCount)
@@ -196,7 +196,7 @@ public sealed class GradientColorBarChart : UserControl
 			}
 		}
 		tickCount = 10;
-		AxisMath.ComputeTickRange(minX, maxX, out var xAxisMin, out var xAxisMax, ref tickCount, DataHandler[xChannel]);
+		FenleLin.Controls.FenleLinLogPlotControl.GetMinMaxRangeFromValues(minX, maxX, out var xAxisMin, out var xAxisMax, ref tickCount, DataHandler[xChannel]);
 		for (int j = 0; j <= tickCount; j++)
 		{
 			double tickValue = xAxisMin + ((xAxisMax - xAxisMin) / (double)tickCount * (double)j);
@@ -206,7 +206,7 @@ public sealed class GradientColorBarChart : UserControl
 				fraction = (tickValue - minX) / (maxX - minX);
 			}
 			int tickX = ValueToX(plotRect, fraction);
-			string tickText = DataHandler[xChannel].usv(tickValue);
+			string tickText = DataHandler[xChannel].FormatValue(tickValue);
 			SizeF tickSize = e.Graphics.MeasureString(tickText, smallFont);
 			if (j != 0 && j != tickCount)
 			{
@@ -219,7 +219,7 @@ public sealed class GradientColorBarChart : UserControl
 			}
 		}
 		tickCount = 8;
-		AxisMath.ComputeTickRange(minZ, maxZ, out var zAxisMin, out var zAxisMax, ref tickCount, DataHandler[zChannel]);
+		FenleLin.Controls.FenleLinLogPlotControl.GetMinMaxRangeFromValues(minZ, maxZ, out var zAxisMin, out var zAxisMax, ref tickCount, DataHandler[zChannel]);
 		colorBarRect = new Rectangle(plotRect.Right + 10, plotRect.Y, 10, plotRect.Height);
 		e.Graphics.SmoothingMode = SmoothingMode.None;
 		// One pen line per pixel row. Row k maps to 1 - k/Height, so the top row shows the high
@@ -308,7 +308,7 @@ public sealed class GradientColorBarChart : UserControl
 			e.Graphics.DrawLine(Pens.Gray, hoverX, plotRect.Top, hoverX, plotRect.Bottom);
 			e.Graphics.DrawLine(Pens.Gray, plotRect.Left, hoverY, plotRect.Right, hoverY);
 			// Tooltip lists the hovered sample's X, Y and Z values, each on its own line.
-			string tooltip = DataHandler[xChannel].utv() + StringLookup.GetString(-765988555) + DataHandler[xChannel].usv(data.GetDataValue(xChannel, hoverIndex)) + Environment.NewLine + DataHandler[yChannel].utv() + StringLookup.GetString(-765988555) + DataHandler[yChannel].usv(data.GetDataValue(yChannel, hoverIndex)) + Environment.NewLine + DataHandler[zChannel].utv() + StringLookup.GetString(-765988555) + DataHandler[zChannel].usv(data.GetDataValue(zChannel, hoverIndex));
+			string tooltip = DataHandler[xChannel].GetFullLabel() + StringLookup.GetString(-765988555) + DataHandler[xChannel].FormatValue(data.GetDataValue(xChannel, hoverIndex)) + Environment.NewLine + DataHandler[yChannel].GetFullLabel() + StringLookup.GetString(-765988555) + DataHandler[yChannel].FormatValue(data.GetDataValue(yChannel, hoverIndex)) + Environment.NewLine + DataHandler[zChannel].GetFullLabel() + StringLookup.GetString(-765988555) + DataHandler[zChannel].FormatValue(data.GetDataValue(zChannel, hoverIndex));
 			labelSize = e.Graphics.MeasureString(tooltip, smallFont);
 			Point location = new Point(hoverX + 5, hoverY + 5);
 			Rectangle rect = new Rectangle(location, labelSize.ToSize());
@@ -339,7 +339,7 @@ public sealed class GradientColorBarChart : UserControl
 		}
 		fraction = GraphicsHelpers.ClampDouble(fraction, 0.0, 1.0);
 		int labelY = ValueToY(colorBarRect, fraction);
-		string text = DataHandler[zChannel].usv(x);
+		string text = DataHandler[zChannel].FormatValue(x);
 		SizeF sizeF = e.Graphics.MeasureString(text, smallFont);
 		e.Graphics.DrawLine(Pens.Gray, colorBarRect.Right, labelY, colorBarRect.Right + 5, labelY);
 		float y = (float)labelY - sizeF.Height * 0.5f;
@@ -755,7 +755,7 @@ public sealed class GridForm : Form
 
 	private SourceGrid.Grid grid;
 
-	private SettingSelectorControl settingSelector;
+	private FenleLin.ECUGuiCtrl.LinkedOutputSelectControl settingSelector;
 
 	public GridForm()
 	{
@@ -776,7 +776,7 @@ public sealed class GridForm : Form
 		ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(GridForm));
 		groupBox = new GroupBox();
 		grid = new SourceGrid.Grid();
-		settingSelector = new SettingSelectorControl();
+		settingSelector = new FenleLin.ECUGuiCtrl.LinkedOutputSelectControl();
 		groupBox.SuspendLayout();
 		SuspendLayout();
 		groupBox.Controls.Add(grid);
@@ -798,7 +798,7 @@ public sealed class GridForm : Form
 		settingSelector.BackColor = Color.Transparent;
 		settingSelector.Location = new Point(0, 0);
 		settingSelector.Name = StringLookup.GetString(-766053548);
-		settingSelector.SetSelectedValue(0);
+		settingSelector.SelectedOutputFunction = 0;
 		settingSelector.Size = new Size(300, 20);
 		settingSelector.TabIndex = 0;
 		AutoScaleDimensions = new SizeF(6f, 13f);

@@ -31,8 +31,8 @@ public class FirmwareUploadForm : TitleBarForm
     private Panel bottomPanel;
     private CheckBox eraseCheckBox;
     private CheckBox verifyCheckBox;
-    private StyledButton startButton;
-    private StyledButton closeButton;
+    private CaltaVex.DialogButton startButton;
+    private CaltaVex.DialogButton closeButton;
     protected ECUSetting.ControllerId Target = ECUSetting.ControllerId.ANY;
     private List<string> logLines = new List<string>();
     private List<string> allLogLines = new List<string>();
@@ -473,7 +473,7 @@ public class FirmwareUploadForm : TitleBarForm
         hasError = false;
         Cancellation = new CancellationTokenSource();
         ClearLogBox();
-        startButton.ApplyStyle(StyledButton.ButtonStyle.Danger);
+        startButton.ApplyStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         closeButton.Enabled = false;
         startButton.Enabled = false;
         try
@@ -529,7 +529,7 @@ public class FirmwareUploadForm : TitleBarForm
         allLogLines.AddRange(logLines);
         logLines.Clear();
         hasError = false;
-        closeButton.ApplyStyle(StyledButton.ButtonStyle.Danger);
+        closeButton.ApplyStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         progressBar.Value = 0;
     }
 
@@ -539,7 +539,7 @@ public class FirmwareUploadForm : TitleBarForm
         closeButton.Enabled = true;
         progressBar.DisableEffects();
         SaveLogFile();
-        closeButton.ApplyStyle(StyledButton.ButtonStyle.Success);
+        closeButton.ApplyStyle(CaltaVex.DialogButton.ButtonStyle.Success);
     }
 
     public void SetTarget(ECUSetting.ControllerId target)
@@ -564,8 +564,8 @@ public class FirmwareUploadForm : TitleBarForm
         progressPanel = new Panel();
         progressBar = new SegmentedProgressBar();
         bottomPanel = new Panel();
-        closeButton = new StyledButton();
-        startButton = new StyledButton();
+        closeButton = new CaltaVex.DialogButton();
+        startButton = new CaltaVex.DialogButton();
         verifyCheckBox = new CheckBox();
         eraseCheckBox = new CheckBox();
         logPanel.SuspendLayout();
@@ -656,7 +656,7 @@ public class FirmwareUploadForm : TitleBarForm
         closeButton.Size = new Size(122, 28);
         closeButton.TabIndex = 5;
         closeButton.Text = StringLookup.GetString(-765985226);
-        closeButton.SetStyle(StyledButton.ButtonStyle.Danger);
+        closeButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         closeButton.UseVisualStyleBackColor = false;
         closeButton.Click += (object sender, EventArgs args) => Close();
 
@@ -674,7 +674,7 @@ public class FirmwareUploadForm : TitleBarForm
         startButton.Size = new Size(122, 28);
         startButton.TabIndex = 4;
         startButton.Text = StringLookup.GetString(-766302692);
-        startButton.SetStyle(StyledButton.ButtonStyle.Success);
+        startButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
         startButton.UseVisualStyleBackColor = false;
         startButton.Click += OnStartClick;
 

@@ -1,10 +1,13 @@
+global using FuelTableTuner = FenleLin.ECUCom.ECUAutoTune;
 using FenleLin.ECUCom;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 
-public sealed class FuelTableTuner
+namespace FenleLin.ECUCom;
+
+public sealed class ECUAutoTune
 {
     private EventHandler tableChanged;
 
@@ -12,11 +15,18 @@ public sealed class FuelTableTuner
 
     private ECUSettingsHandler settingsHandler;
 
-    public SettingsDisplayControl EcuContext;
+    public FenleLin.ECUGuiCtrl.LinkedTableControllerDynamicTable EcuContext;
 
-    public SettingsForm2 TuningView;
+    public main.Main parentForm;
+
+    public FenleLin.ECUGuiCtrl.LinkedTableControllerDynamicTable VEGrid;
 
     public Dictionary<int, List<double>> SampleSeries = new Dictionary<int, List<double>>();
+
+    /// <summary>
+    /// The logged samples to tune from, by channel index (the same dictionary as SampleSeries).
+    /// </summary>
+    public Dictionary<int, List<double>> logToTuneFrom { get { return SampleSeries; } }
 
     /// <summary>
     /// Lock-free subscribe: the swap is retried whenever another thread changed the delegate
@@ -241,7 +251,7 @@ public sealed class FuelTableTuner
         (sender as Timer).Enabled = false;
         int xChannel = EcuContext.CurrentSetting.DynamicTable.ecw().tep();
         int yChannel = EcuContext.CurrentSetting.DynamicTable.ecx().tep();
-        int correctionChannel = GetRealtimeDataHandler()[StringLookup.GetString(-766085868)].uui();
+        int correctionChannel = GetRealtimeDataHandler()[StringLookup.GetString(-766085868)].Index;
         // All three logged channels must exist; otherwise nothing is changed and a message is
         // shown.
         if (SampleSeries.ContainsKey(xChannel) && SampleSeries.ContainsKey(yChannel) && SampleSeries.ContainsKey(correctionChannel))
@@ -298,6 +308,14 @@ public sealed class FuelTableTuner
         {
             MessageBoxHelper.ShowMessage(StringLookup.GetString(-766085835) + Environment.NewLine + StringLookup.GetString(-766085648), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
         }
+    }
+
+    /// <summary>
+    /// Tunes the table from logToTuneFrom (the same run as RestoreState).
+    /// </summary>
+    public void ExecuteAutotune()
+    {
+        RestoreState();
     }
 
     public void RestoreState()

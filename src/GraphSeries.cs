@@ -16,7 +16,7 @@ public sealed class GraphSeries
 
     public GraphSeries(int channelIndex, int plotarea, LogData config, List<Color> cols)
     {
-        Settings = new FenleLin.Controls.LogPlotControl.SavedGraphSettings(SettingsForm2.savedGraphSetup.GetSetupForDataIndex(channelIndex));
+        Settings = new FenleLin.Controls.LogPlotControl.SavedGraphSettings(main.Main.SavedGraphSetups.GetSetupForDataIndex(channelIndex));
         Settings.DataIndex = channelIndex;
         if(plotarea != -1)
             Settings.PlotArea = plotarea;

@@ -556,15 +556,15 @@ public sealed class GraphSettingsForm : TitleBarForm
         var value8 = new ListViewItem(new[] { "Minimum value" }, -1, Color.Empty, Color.FromArgb(30, 30, 30), null);
         var value9 = new ListViewItem(new[] { "Plot area" }, -1, Color.Empty, Color.FromArgb(30, 30, 30), null);
         var componentResourceManager = new ComponentResourceManager(typeof(GraphSettingsForm));
-        this.groupBoxData = new TabGroupBox();
+        this.groupBoxData = new main.FenleLinGroupBox();
         this.listViewProperties = new ListView();
         this.columnHeader = new ColumnHeader();
         this.buttonDown = new Button();
         this.buttonUp = new Button();
-        this.buttonAddCurve = new StyledButton();
-        this.buttonRemoveCurve = new StyledButton();
-        this.buttonOK = new StyledButton();
-        this.buttonCancel = new StyledButton();
+        this.buttonAddCurve = new CaltaVex.DialogButton();
+        this.buttonRemoveCurve = new CaltaVex.DialogButton();
+        this.buttonOK = new CaltaVex.DialogButton();
+        this.buttonCancel = new CaltaVex.DialogButton();
         this.checkBoxAutoRange = new CheckBox();
         this.labelZeroValue = new Label();
         this.labelFullScale = new Label();
@@ -578,9 +578,9 @@ public sealed class GraphSettingsForm : TitleBarForm
         this.numericMaxSizeProcent = new MinMaxInputBox();
         this.checkBoxRestoreColor = new CheckBox();
         this.numericMinSizeProcent = new MinMaxInputBox();
-        this.buttonSelectColor = new StyledButton();
+        this.buttonSelectColor = new CaltaVex.DialogButton();
         this.panelColor = new Panel();
-        this.groupBoxProperties = new TabGroupBox();
+        this.groupBoxProperties = new main.FenleLinGroupBox();
         this.groupBoxData.SuspendLayout();
         this.groupBoxProperties.SuspendLayout();
         base.SuspendLayout();
@@ -674,7 +674,7 @@ public sealed class GraphSettingsForm : TitleBarForm
         this.buttonAddCurve.TabIndex = 15;
         this.buttonAddCurve.Text = "Add Graph";
         this.buttonAddCurve.TextColor = Color.White;
-        this.buttonAddCurve.SetStyle(StyledButton.ButtonStyle.Default);
+        this.buttonAddCurve.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         this.buttonAddCurve.UseVisualStyleBackColor = true;
         this.buttonAddCurve.Click += this.OnAddClick;
         this.buttonRemoveCurve.BackColor = Color.FromArgb(55, 55, 60);
@@ -694,7 +694,7 @@ public sealed class GraphSettingsForm : TitleBarForm
         this.buttonRemoveCurve.TabIndex = 14;
         this.buttonRemoveCurve.Text = "Remove graph";
         this.buttonRemoveCurve.TextColor = Color.White;
-        this.buttonRemoveCurve.SetStyle(StyledButton.ButtonStyle.Default);
+        this.buttonRemoveCurve.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         this.buttonRemoveCurve.UseVisualStyleBackColor = true;
         this.buttonRemoveCurve.Click += this.OnRemoveClick;
         this.buttonOK.BackColor = Color.FromArgb(0, 192, 0);
@@ -716,7 +716,7 @@ public sealed class GraphSettingsForm : TitleBarForm
         this.buttonOK.TabIndex = 10;
         this.buttonOK.Text = "OK";
         this.buttonOK.TextColor = Color.White;
-        this.buttonOK.SetStyle(StyledButton.ButtonStyle.Success);
+        this.buttonOK.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
         this.buttonOK.UseVisualStyleBackColor = false;
         this.buttonOK.Click += this.OnOkClick;
         this.buttonCancel.BackColor = Color.FromArgb(220, 53, 69);
@@ -738,7 +738,7 @@ public sealed class GraphSettingsForm : TitleBarForm
         this.buttonCancel.TabIndex = 9;
         this.buttonCancel.Text = "Cancel";
         this.buttonCancel.TextColor = Color.White;
-        this.buttonCancel.SetStyle(StyledButton.ButtonStyle.Danger);
+        this.buttonCancel.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         this.buttonCancel.UseVisualStyleBackColor = true;
         this.buttonCancel.Click += this.OnCancelClick;
         this.checkBoxAutoRange.ForeColor = Color.GhostWhite;
@@ -894,7 +894,7 @@ public sealed class GraphSettingsForm : TitleBarForm
         this.buttonSelectColor.TabIndex = 2;
         this.buttonSelectColor.Text = "Select color";
         this.buttonSelectColor.TextColor = Color.White;
-        this.buttonSelectColor.SetStyle(StyledButton.ButtonStyle.Default);
+        this.buttonSelectColor.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         this.buttonSelectColor.UseVisualStyleBackColor = true;
         this.buttonSelectColor.Click += this.OnSelectColorClick;
         this.panelColor.BorderStyle = BorderStyle.FixedSingle;
@@ -965,7 +965,7 @@ public sealed class GraphSettingsForm : TitleBarForm
 
     private IContainer components;
 
-    private TabGroupBox groupBoxData;
+    private main.FenleLinGroupBox groupBoxData;
 
     private MinMaxInputBox numericFullScale;
 
@@ -995,15 +995,15 @@ public sealed class GraphSettingsForm : TitleBarForm
 
     private Panel panelColor;
 
-    private StyledButton buttonAddCurve;
+    private CaltaVex.DialogButton buttonAddCurve;
 
-    private StyledButton buttonRemoveCurve;
+    private CaltaVex.DialogButton buttonRemoveCurve;
 
-    private StyledButton buttonOK;
+    private CaltaVex.DialogButton buttonOK;
 
-    private StyledButton buttonCancel;
+    private CaltaVex.DialogButton buttonCancel;
 
-    private StyledButton buttonSelectColor;
+    private CaltaVex.DialogButton buttonSelectColor;
 
     private Button buttonDown;
 
@@ -1013,5 +1013,5 @@ public sealed class GraphSettingsForm : TitleBarForm
 
     private ColumnHeader columnHeader;
 
-    private TabGroupBox groupBoxProperties;
+    private main.FenleLinGroupBox groupBoxProperties;
 }

@@ -29,7 +29,7 @@ public sealed class LogPageManager
 
     private XmlSettings _settings = null;
     public DataChartControl PlotGraph;
-    public StyledTabControl TabHost;
+    public CaltaVex.FenleLinTabControl TabHost;
     private bool _unsavedChanges = false;
 
 

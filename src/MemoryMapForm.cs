@@ -12,7 +12,7 @@ using System.Windows.Forms;
 public sealed class MemoryMapForm : TitleBarForm
 {
     private ECUSettingsHandler m_ecuSettings;
-    private SettingsForm2 _parentPage;
+    private main.Main _parentPage;
 
     private IContainer components;
     private Label label1;
@@ -20,12 +20,12 @@ public sealed class MemoryMapForm : TitleBarForm
     private Label label2;
     private Timer timer1;
     private MemoryMapControl memMap;
-    private StyledButton optimizeAligned;
-    private StyledButton optimizeMinimal;
-    private StyledButton closeButton;
-    private StyledButton buttonRefresh;
+    private CaltaVex.DialogButton optimizeAligned;
+    private CaltaVex.DialogButton optimizeMinimal;
+    private CaltaVex.DialogButton closeButton;
+    private CaltaVex.DialogButton buttonRefresh;
 
-    public MemoryMapForm(SettingsForm2 ParentPage, ECUSettingsHandler m_ecuSettings)
+    public MemoryMapForm(main.Main ParentPage, ECUSettingsHandler m_ecuSettings)
     {
         InitializeComponent();
         this._parentPage = ParentPage;
@@ -83,8 +83,9 @@ public sealed class MemoryMapForm : TitleBarForm
 
     private void optimizeAligned_Click(object sender, EventArgs e)
     {
-        // The tree is synced first so the redrawn map reflects the re-sorted placement.
-        _parentPage.SyncTreeNodes();
+        // The placement is re-sorted (aligned, not a complete reorganisation) before the map is
+        // redrawn.
+        m_ecuSettings.DynamicMemoryHandler.CheckAndCorrectMemPlacment(false);
         FillDataSet();
     }
 
@@ -109,11 +110,11 @@ public sealed class MemoryMapForm : TitleBarForm
         timer1 = new Timer(components);
         label2 = new Label();
         label3 = new Label();
-        buttonRefresh = new StyledButton();
-        closeButton = new StyledButton();
-        optimizeMinimal = new StyledButton();
+        buttonRefresh = new CaltaVex.DialogButton();
+        closeButton = new CaltaVex.DialogButton();
+        optimizeMinimal = new CaltaVex.DialogButton();
         label1 = new Label();
-        optimizeAligned = new StyledButton();
+        optimizeAligned = new CaltaVex.DialogButton();
         this.SuspendLayout();
 
         memMap.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;

@@ -21,13 +21,13 @@ public sealed class MessageDialog2 : TitleBarForm
     private readonly string firstButtonText;
     private readonly string secondButtonText;
     private readonly string thirdButtonText;
-    private readonly StyledButton.ButtonStyle? firstButtonStyle;
-    private readonly StyledButton.ButtonStyle? secondButtonStyle;
-    private readonly StyledButton.ButtonStyle? thirdButtonStyle;
+    private readonly CaltaVex.DialogButton.ButtonStyle? firstButtonStyle;
+    private readonly CaltaVex.DialogButton.ButtonStyle? secondButtonStyle;
+    private readonly CaltaVex.DialogButton.ButtonStyle? thirdButtonStyle;
     private IContainer components;
-    private StyledButton firstButton;
-    private StyledButton secondButton;
-    private StyledButton thirdButton;
+    private CaltaVex.DialogButton firstButton;
+    private CaltaVex.DialogButton secondButton;
+    private CaltaVex.DialogButton thirdButton;
     private Label messageLabel;
     private PictureBox iconPictureBox;
     private TableLayoutPanel layoutPanel;
@@ -44,7 +44,7 @@ public sealed class MessageDialog2 : TitleBarForm
     /// <summary>
     /// Null or empty texts and null styles keep the defaults for the chosen button set.
     /// </summary>
-    public MessageDialog2(string message, string caption = "", MessageBoxButtons buttons = MessageBoxButtons.OK, MessageBoxIcon icon = MessageBoxIcon.Asterisk, string firstButtonText = null, string secondButtonText = null, string thirdButtonText = null, StyledButton.ButtonStyle? firstButtonStyle = null, StyledButton.ButtonStyle? secondButtonStyle = null, StyledButton.ButtonStyle? thirdButtonStyle = null)
+    public MessageDialog2(string message, string caption = "", MessageBoxButtons buttons = MessageBoxButtons.OK, MessageBoxIcon icon = MessageBoxIcon.Asterisk, string firstButtonText = null, string secondButtonText = null, string thirdButtonText = null, CaltaVex.DialogButton.ButtonStyle? firstButtonStyle = null, CaltaVex.DialogButton.ButtonStyle? secondButtonStyle = null, CaltaVex.DialogButton.ButtonStyle? thirdButtonStyle = null)
     {
         InitializeComponent();
         Text = caption;
@@ -232,9 +232,9 @@ public sealed class MessageDialog2 : TitleBarForm
     private void InitializeComponent()
     {
         ComponentResourceManager resources = new ComponentResourceManager(typeof(MessageDialog2));
-        firstButton = new StyledButton();
-        secondButton = new StyledButton();
-        thirdButton = new StyledButton();
+        firstButton = new CaltaVex.DialogButton();
+        secondButton = new CaltaVex.DialogButton();
+        thirdButton = new CaltaVex.DialogButton();
         messageLabel = new Label();
         iconPictureBox = new PictureBox();
         layoutPanel = new TableLayoutPanel();
@@ -265,7 +265,7 @@ public sealed class MessageDialog2 : TitleBarForm
         firstButton.TabIndex = 3;
         firstButton.Text = StringLookup.GetString(-766089668);
         firstButton.TextColor = Color.White;
-        firstButton.SetStyle(StyledButton.ButtonStyle.Success);
+        firstButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
         firstButton.UseVisualStyleBackColor = false;
         firstButton.Visible = false;
         //
@@ -292,7 +292,7 @@ public sealed class MessageDialog2 : TitleBarForm
         secondButton.TabIndex = 4;
         secondButton.Text = StringLookup.GetString(-766089526);
         secondButton.TextColor = Color.White;
-        secondButton.SetStyle(StyledButton.ButtonStyle.Danger);
+        secondButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         secondButton.UseVisualStyleBackColor = false;
         secondButton.Visible = false;
         //
@@ -319,7 +319,7 @@ public sealed class MessageDialog2 : TitleBarForm
         thirdButton.TabIndex = 5;
         thirdButton.Text = StringLookup.GetString(-766089512);
         thirdButton.TextColor = Color.White;
-        thirdButton.SetStyle(StyledButton.ButtonStyle.Warning);
+        thirdButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Warning);
         thirdButton.UseVisualStyleBackColor = false;
         thirdButton.Visible = false;
         //

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 /// Numeric text box that checks its value against a min and max only once both limits have been
 /// set.
 /// </summary>
-public sealed class MinMaxInputBox : HexNumericTextBox
+public sealed class MinMaxInputBox : CaltaVex.NumericTextBox
 {
     public MinMaxInputBox()
     {

@@ -16,10 +16,10 @@ public sealed class OutsideClickFilter : IMessageFilter
     private const int WM_MBUTTONUP   = 0x0208;
 
     private readonly Control invalidationTargetControl;
-    private readonly SettingComboBox2 checkAgainstChild;
+    private readonly FenleLin.ECUGuiCtrl.LinkedComboBox checkAgainstChild;
     private readonly Action<DateTime, bool> reactionDelegate;
 
-    public OutsideClickFilter(Control control, SettingComboBox2 child, Action<DateTime, bool> action)
+    public OutsideClickFilter(Control control, FenleLin.ECUGuiCtrl.LinkedComboBox child, Action<DateTime, bool> action)
     {
         invalidationTargetControl = control;
         checkAgainstChild         = child;

@@ -33,7 +33,7 @@ public sealed class SettingsPanelPage : Panel
 		this.LostFocus += new EventHandler(this.HandleLostFocus);
 	}
 
-	public SettingsPanelPage(string name, Main mainForm, string helpItemName, ECUSetting.ECUIndexes ecuIndex) : this(name, mainForm, helpItemName, -1)
+	public SettingsPanelPage(string name, Main mainForm, string helpItemName, ECUSetting.ControllerId ecuIndex) : this(name, mainForm, helpItemName, -1)
 	{
 		this.ECUIndex = ecuIndex;
 	}
@@ -360,7 +360,7 @@ public sealed class SettingsPanelPage : Panel
 
 	public int PageLockID = -1;
 
-	public ECUSetting.ECUIndexes ECUIndex;
+	public ECUSetting.ControllerId ECUIndex;
 
 	public bool compare_HasDifferences;
 

@@ -43,14 +43,14 @@ public sealed class PresetLibrary
         return null;
     }
 
-    public void ExportByName(ref SettingComboBox2 e, string p)
+    public void ExportByName(ref FenleLin.ECUGuiCtrl.LinkedComboBox e, string p)
     {
         List<ConfigInfo> list = FindAllByName(p);
         // Sorts by title so the combo box lists the presets alphabetically.
         list.Sort((ConfigInfo ea, ConfigInfo pa) => ea.Title.CompareTo(pa.Title));
         foreach (ConfigInfo item in list)
         {
-            e.AddItem(item.Title, item.Revision, default(ParameterSlot));
+            e.AddOption(item.Title, item.Revision, default(ParameterSlot));
         }
     }
 

@@ -24,7 +24,7 @@ internal sealed class ProfileCatalog
 		}
 		if (profiles.Count == 0)
 		{
-			MessageBoxHelper.ShowMessage(StringLookup.GetString(-766191288), StringLookup.GetString(-765994915), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand, string.Empty, string.Empty, string.Empty, default(System.Nullable<StyledButton.ButtonStyle>), default(System.Nullable<StyledButton.ButtonStyle>), default(System.Nullable<StyledButton.ButtonStyle>));
+			MessageBoxHelper.ShowMessage(StringLookup.GetString(-766191288), StringLookup.GetString(-765994915), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand, string.Empty, string.Empty, string.Empty, default(System.Nullable<CaltaVex.DialogButton.ButtonStyle>), default(System.Nullable<CaltaVex.DialogButton.ButtonStyle>), default(System.Nullable<CaltaVex.DialogButton.ButtonStyle>));
 		}
 	}
 

@@ -19,7 +19,7 @@ public sealed class ProgressSplash : TitleBarForm
     private Timer refreshTimer;
     private Label stepLabel;
     private SegmentedProgressBar progressBar;
-    private StyledButton cancelButton;
+    private CaltaVex.DialogButton cancelButton;
 
     public ProgressSplash()
     {
@@ -133,7 +133,7 @@ public sealed class ProgressSplash : TitleBarForm
         refreshTimer = new Timer(components);
         stepLabel = new Label();
         progressBar = new SegmentedProgressBar();
-        cancelButton = new StyledButton();
+        cancelButton = new CaltaVex.DialogButton();
         SuspendLayout();
 
         refreshTimer.Enabled = true;
@@ -186,7 +186,7 @@ public sealed class ProgressSplash : TitleBarForm
         cancelButton.Size = new Size(87, 28);
         cancelButton.TabIndex = 4;
         cancelButton.Text = "CANCEL";
-        cancelButton.SetStyle(StyledButton.ButtonStyle.Danger);
+        cancelButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         cancelButton.UseVisualStyleBackColor = false;
         cancelButton.Click += cancelButton_Click;
 

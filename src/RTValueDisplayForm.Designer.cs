@@ -29,22 +29,22 @@ public sealed partial class RTValueDisplayForm
     private void InitializeComponent()
     {
         lblMarker = new Label();
-        btnColor2 = new StyledButton();
+        btnColor2 = new CaltaVex.DialogButton();
         panel2 = new Panel();
         lblMarkerValue = new Label();
-        txtColor = new StyledButton();
-        cmbScaling = new SettingComboBox2();
-        cmbType = new SettingComboBox2();
+        txtColor = new CaltaVex.DialogButton();
+        cmbScaling = new FenleLin.ECUGuiCtrl.LinkedComboBox();
+        cmbType = new FenleLin.ECUGuiCtrl.LinkedComboBox();
         lblType = new Label();
         lblMax = new Label();
         lblMinimum = new Label();
         lblColor = new Label();
         txtTo = new MinMaxInputBox();
         txtFrom = new MinMaxInputBox();
-        btnColor = new StyledButton();
+        btnColor = new CaltaVex.DialogButton();
         panel1 = new Panel();
         chkSecondaryChannel = new CheckBox();
-        btnColor3 = new StyledButton();
+        btnColor3 = new CaltaVex.DialogButton();
         panel4 = new Panel();
         lblTargetColor2 = new Label();
         lblColors = new Label();
@@ -52,9 +52,9 @@ public sealed partial class RTValueDisplayForm
         lblSecondaryChannel = new Label();
         panel3 = new Panel();
         txtChannel = new Label();
-        cmbFiter = new SettingComboBox2();
-        btnCancel = new StyledButton();
-        btnOK = new StyledButton();
+        cmbFiter = new FenleLin.ECUGuiCtrl.LinkedComboBox();
+        btnCancel = new CaltaVex.DialogButton();
+        btnOK = new CaltaVex.DialogButton();
         tlpMain = new TableLayoutPanel();
         panel3.SuspendLayout();
         tlpMain.SuspendLayout();
@@ -93,7 +93,7 @@ public sealed partial class RTValueDisplayForm
         btnColor2.TabIndex = 21;
         btnColor2.Text = "...";
         btnColor2.TextColor = Color.Black;
-        btnColor2.SetStyle(StyledButton.ButtonStyle.Default);
+        btnColor2.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         btnColor2.UseVisualStyleBackColor = true;
         btnColor2.Click += BtnColor2_OnClick;
         // 
@@ -141,7 +141,7 @@ public sealed partial class RTValueDisplayForm
         txtColor.TabIndex = 17;
         txtColor.Text = "...";
         txtColor.TextColor = Color.Black;
-        txtColor.SetStyle(StyledButton.ButtonStyle.Default);
+        txtColor.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         txtColor.UseVisualStyleBackColor = true;
         txtColor.Click += delegate(object e, EventArgs p)
         {
@@ -163,7 +163,7 @@ public sealed partial class RTValueDisplayForm
         //
         cmbScaling.BackColor = Color.FromArgb(242, 242, 242);
         tlpMain.SetColumnSpan(cmbScaling, 2);
-        cmbScaling.SetDefaultValue(-1);
+        cmbScaling.DefaultIndex = -1;
         cmbScaling.Dock = DockStyle.Fill;
         cmbScaling.SetSavedIndex(0);
         cmbScaling.Font = new Font("Segoe UI", 8F, FontStyle.Regular, GraphicsUnit.Point, 0);
@@ -173,17 +173,17 @@ public sealed partial class RTValueDisplayForm
         cmbScaling.MinimumSize = new Size(130, 20);
         cmbScaling.Name = "cmbScaling";
         cmbScaling.CornerRadius = 3;
-        cmbScaling.SetSelectedIndex(-1);
+        cmbScaling.SelectedIndex = -1;
         cmbScaling.SetClearButtonShown(false);
         cmbScaling.Size = new Size(215, 24);
         cmbScaling.TabIndex = 16;
-        cmbScaling.AddValueChanged(cmbScaling_OnSelectEvent);
+        cmbScaling.SelectedIndexChanged += cmbScaling_OnSelectEvent;
         // 
         // cmbType
         //
         cmbType.BackColor = Color.FromArgb(242, 242, 242);
         tlpMain.SetColumnSpan(cmbType, 2);
-        cmbType.SetDefaultValue(-1);
+        cmbType.DefaultIndex = -1;
         cmbType.Dock = DockStyle.Fill;
         cmbType.SetSavedIndex(0);
         cmbType.Font = new Font("Segoe UI", 8F, FontStyle.Regular, GraphicsUnit.Point, 0);
@@ -193,11 +193,11 @@ public sealed partial class RTValueDisplayForm
         cmbType.MinimumSize = new Size(130, 20);
         cmbType.Name = "cmbType";
         cmbType.CornerRadius = 3;
-        cmbType.SetSelectedIndex(-1);
+        cmbType.SelectedIndex = -1;
         cmbType.SetClearButtonShown(false);
         cmbType.Size = new Size(215, 24);
         cmbType.TabIndex = 13;
-        cmbType.AddValueChanged(cmbType_OnSelectEvent);
+        cmbType.SelectedIndexChanged += cmbType_OnSelectEvent;
         // 
         // lblType
         // 
@@ -304,7 +304,7 @@ public sealed partial class RTValueDisplayForm
         btnColor.TabIndex = 2;
         btnColor.Text = "...";
         btnColor.TextColor = Color.Black;
-        btnColor.SetStyle(StyledButton.ButtonStyle.Default);
+        btnColor.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         btnColor.UseVisualStyleBackColor = true;
         // 
         // panel1
@@ -351,7 +351,7 @@ public sealed partial class RTValueDisplayForm
         btnColor3.TabIndex = 68;
         btnColor3.Text = "...";
         btnColor3.TextColor = Color.Black;
-        btnColor3.SetStyle(StyledButton.ButtonStyle.Default);
+        btnColor3.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         btnColor3.UseVisualStyleBackColor = true;
         btnColor3.Click += btnColor3_OnClick;
         // 
@@ -438,7 +438,7 @@ public sealed partial class RTValueDisplayForm
         //
         cmbFiter.BackColor = Color.FromArgb(242, 242, 242);
         tlpMain.SetColumnSpan(cmbFiter, 2);
-        cmbFiter.SetDefaultValue(-1);
+        cmbFiter.DefaultIndex = -1;
         cmbFiter.Dock = DockStyle.Fill;
         cmbFiter.SetSavedIndex(0);
         cmbFiter.Font = new Font("Segoe UI", 8F, FontStyle.Regular, GraphicsUnit.Point, 0);
@@ -448,11 +448,11 @@ public sealed partial class RTValueDisplayForm
         cmbFiter.MinimumSize = new Size(130, 20);
         cmbFiter.Name = "cmbFiter";
         cmbFiter.CornerRadius = 3;
-        cmbFiter.SetSelectedIndex(-1);
+        cmbFiter.SelectedIndex = -1;
         cmbFiter.SetClearButtonShown(false);
         cmbFiter.Size = new Size(215, 24);
         cmbFiter.TabIndex = 62;
-        cmbFiter.AddValueChanged(cmbFiter_OnSelectEvent);
+        cmbFiter.SelectedIndexChanged += cmbFiter_OnSelectEvent;
         // 
         // btnCancel
         //
@@ -476,7 +476,7 @@ public sealed partial class RTValueDisplayForm
         btnCancel.TabIndex = 59;
         btnCancel.Text = "Abbrechen";
         btnCancel.TextColor = Color.White;
-        btnCancel.SetStyle(StyledButton.ButtonStyle.Danger);
+        btnCancel.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         btnCancel.UseVisualStyleBackColor = false;
         btnCancel.Click += delegate (object e, EventArgs p)
         {
@@ -506,7 +506,7 @@ public sealed partial class RTValueDisplayForm
         btnOK.TabIndex = 23;
         btnOK.Text = "OK";
         btnOK.TextColor = Color.White;
-        btnOK.SetStyle(StyledButton.ButtonStyle.Success);
+        btnOK.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
         btnOK.UseVisualStyleBackColor = false;
         btnOK.Click += btnOK_Click;
         // 
@@ -580,30 +580,30 @@ public sealed partial class RTValueDisplayForm
     #endregion
 
     private IContainer components;
-    private SettingComboBox2 cmbType;
+    private FenleLin.ECUGuiCtrl.LinkedComboBox cmbType;
     private Label lblType;
     private Label lblMax;
     private Label lblMinimum;
     private Label lblColor;
     private MinMaxInputBox txtTo;
     private MinMaxInputBox txtFrom;
-    private StyledButton btnColor;
+    private CaltaVex.DialogButton btnColor;
     private Panel panel1;
-    private SettingComboBox2 cmbScaling;
-    private StyledButton txtColor;
+    private FenleLin.ECUGuiCtrl.LinkedComboBox cmbScaling;
+    private CaltaVex.DialogButton txtColor;
     private Label lblMarkerValue;
     private Label lblMarker;
-    private StyledButton btnColor2;
+    private CaltaVex.DialogButton btnColor2;
     private Panel panel2;
-    private StyledButton btnOK;
-    private StyledButton btnCancel;
+    private CaltaVex.DialogButton btnOK;
+    private CaltaVex.DialogButton btnCancel;
     private Label txtChannel;
     private Panel panel3;
     private Label lblChype;
-    private SettingComboBox2 cmbFiter;
+    private FenleLin.ECUGuiCtrl.LinkedComboBox cmbFiter;
     private Label lblSecondaryChannel;
     private Label lblColors;
-    private StyledButton btnColor3;
+    private CaltaVex.DialogButton btnColor3;
     private Panel panel4;
     private Label lblTargetColor2;
     private CheckBox chkSecondaryChannel;

@@ -50,14 +50,14 @@ public sealed partial class RTValueDisplayForm : TitleBarForm
 	private void InitControls()
 	{
 		this.cmbType.ClearItems();
-		// Each DisplayType item stores its enum integer as its value, so TrySelectValue and the
+		// Each DisplayType item stores its enum integer as its value, so SelectByIndex and the
 		// cast in cmbType_OnSelectEvent round-trip through int.
 		foreach (object obj in Enum.GetValues(typeof(RTValueDisplay.DisplayType)))
 		{
 			RTValueDisplay.DisplayType displayType = (RTValueDisplay.DisplayType)obj;
-			this.cmbType.AddItem(EnumDescriptionExtensions.GetDescription(displayType), (int)displayType, (ParameterSlot)null);
+			this.cmbType.AddOption(EnumDescriptionExtensions.GetDescription(displayType), (int)displayType, (ParameterSlot)null);
 		}
-		this.cmbType.TrySelectValue((int)this.GetValueDisplay().Type);
+		this.cmbType.SelectByIndex((int)this.GetValueDisplay().Type);
 		// The keys are the values stored in MarkerScaling. The texts come only from the resource
 		// strings.
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
@@ -68,9 +68,9 @@ public sealed partial class RTValueDisplayForm : TitleBarForm
 		this.cmbScaling.ClearItems();
 		foreach (KeyValuePair<int, string> keyValuePair in dictionary)
 		{
-			this.cmbScaling.AddItem(keyValuePair.Value, keyValuePair.Key, (ParameterSlot)null);
+			this.cmbScaling.AddOption(keyValuePair.Value, keyValuePair.Key, (ParameterSlot)null);
 		}
-		this.cmbScaling.TrySelectValue(this.GetValueDisplay().MarkerScaling);
+		this.cmbScaling.SelectByIndex(this.GetValueDisplay().MarkerScaling);
 		// The keys are the values stored in Filter.
 		Dictionary<int, string> dictionary2 = new Dictionary<int, string>();
 		dictionary2.Add(1, Strings.Get("@aswcanconfigdlg1242674560"));
@@ -80,9 +80,9 @@ public sealed partial class RTValueDisplayForm : TitleBarForm
 		this.cmbFiter.ClearItems();
 		foreach (KeyValuePair<int, string> keyValuePair2 in dictionary2)
 		{
-			this.cmbFiter.AddItem(keyValuePair2.Value, keyValuePair2.Key, (ParameterSlot)null);
+			this.cmbFiter.AddOption(keyValuePair2.Value, keyValuePair2.Key, (ParameterSlot)null);
 		}
-		this.cmbFiter.TrySelectValue(this.GetValueDisplay().Filter);
+		this.cmbFiter.SelectByIndex(this.GetValueDisplay().Filter);
 		// Setting Checked raises CheckedChanged when the state changes. That handler then rewrites
 		// TargetChannel from the mapping of the current channel.
 		this.chkSecondaryChannel.Checked = this.GetValueDisplay().TargetChannel != -1;
@@ -192,7 +192,7 @@ public sealed partial class RTValueDisplayForm : TitleBarForm
 
 	private void cmbType_OnSelectEvent(object sender, EventArgs evArgs)
 	{
-		RTValueDisplay.DisplayType displayType = (RTValueDisplay.DisplayType)this.cmbType.GetSelectedValue();
+		RTValueDisplay.DisplayType displayType = (RTValueDisplay.DisplayType)this.cmbType.GetCurrentlySelectedIndex();
 		this.GetValueDisplay().Type = displayType;
 		this.UpdateChannelControl();
 	}
@@ -355,13 +355,13 @@ public sealed partial class RTValueDisplayForm : TitleBarForm
 
 	private void cmbScaling_OnSelectEvent(object sender, EventArgs evArgs)
 	{
-		int selectedId = this.cmbScaling.GetSelectedValue();
+		int selectedId = this.cmbScaling.GetCurrentlySelectedIndex();
 		this.GetValueDisplay().MarkerScaling = selectedId;
 	}
 
 	private void cmbFiter_OnSelectEvent(object sender, EventArgs evArgs)
 	{
-		int selectedId = this.cmbFiter.GetSelectedValue();
+		int selectedId = this.cmbFiter.GetCurrentlySelectedIndex();
 		this.GetValueDisplay().Filter = selectedId;
 	}
 

@@ -14,10 +14,10 @@ public sealed class RealtimeValueDialog : TitleBarForm
 
     private ECURealtimeDataHandler dataHandler;
     private IContainer components;
-    private StyledButton btnClose;
-    private StyledButton btnSet;
-    private StyledButton btnReadLowerRight;
-    private StyledButton btnReadUpperRight;
+    private CaltaVex.DialogButton btnClose;
+    private CaltaVex.DialogButton btnSet;
+    private CaltaVex.DialogButton btnReadLowerRight;
+    private CaltaVex.DialogButton btnReadUpperRight;
     private MinMaxInputBox numLowerLeft;
     private Label lblLowerLeft;
     private MinMaxInputBox numLowerRight;
@@ -26,7 +26,7 @@ public sealed class RealtimeValueDialog : TitleBarForm
     private Label lblUpperRight;
     private Label lblUpperLeft;
     private MinMaxInputBox numUpperLeft;
-    private StyledButton btnReadMiddleRight;
+    private CaltaVex.DialogButton btnReadMiddleRight;
     private Label lblMiddleRight;
     private MinMaxInputBox numMiddleRight;
     private Label lblMiddleLeft;
@@ -163,17 +163,17 @@ public sealed class RealtimeValueDialog : TitleBarForm
     private void btnReadUpperRight_Click(object sender, EventArgs e)
     {
         // Needs a handler from SetDataHandler first, and ChannelIndex must be valid for it.
-        SetUpperRightValue(GetDataHandler()[ChannelIndex].usx());
+        SetUpperRightValue(GetDataHandler()[ChannelIndex].GetDisplayValue());
     }
 
     private void btnReadLowerRight_Click(object sender, EventArgs e)
     {
-        SetLowerRightValue(GetDataHandler()[ChannelIndex].usx());
+        SetLowerRightValue(GetDataHandler()[ChannelIndex].GetDisplayValue());
     }
 
     private void btnReadMiddleRight_Click(object sender, EventArgs e)
     {
-        SetMiddleRightValue(GetDataHandler()[ChannelIndex].usx());
+        SetMiddleRightValue(GetDataHandler()[ChannelIndex].GetDisplayValue());
     }
 
     protected override void Dispose(bool disposing)
@@ -197,11 +197,11 @@ public sealed class RealtimeValueDialog : TitleBarForm
         numLowerRight = new MinMaxInputBox();
         lblLowerLeft = new System.Windows.Forms.Label();
         numLowerLeft = new MinMaxInputBox();
-        btnReadUpperRight = new StyledButton();
-        btnReadLowerRight = new StyledButton();
-        btnSet = new StyledButton();
-        btnClose = new StyledButton();
-        btnReadMiddleRight = new StyledButton();
+        btnReadUpperRight = new CaltaVex.DialogButton();
+        btnReadLowerRight = new CaltaVex.DialogButton();
+        btnSet = new CaltaVex.DialogButton();
+        btnClose = new CaltaVex.DialogButton();
+        btnReadMiddleRight = new CaltaVex.DialogButton();
         lblMiddleRight = new System.Windows.Forms.Label();
         numMiddleRight = new MinMaxInputBox();
         lblMiddleLeft = new System.Windows.Forms.Label();
@@ -309,7 +309,7 @@ public sealed class RealtimeValueDialog : TitleBarForm
         btnReadUpperRight.Size = new Size(75, 27);
         btnReadUpperRight.TabIndex = 2;
         btnReadUpperRight.Text = StringLookup.GetString(-766086579);
-        btnReadUpperRight.SetStyle(StyledButton.ButtonStyle.Default);
+        btnReadUpperRight.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         btnReadUpperRight.UseVisualStyleBackColor = true;
         btnReadUpperRight.Click += btnReadUpperRight_Click;
         // 
@@ -326,7 +326,7 @@ public sealed class RealtimeValueDialog : TitleBarForm
         btnReadLowerRight.Size = new Size(75, 27);
         btnReadLowerRight.TabIndex = 8;
         btnReadLowerRight.Text = StringLookup.GetString(-766086579);
-        btnReadLowerRight.SetStyle(StyledButton.ButtonStyle.Default);
+        btnReadLowerRight.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         btnReadLowerRight.UseVisualStyleBackColor = true;
         btnReadLowerRight.Click += btnReadLowerRight_Click;
         // 
@@ -345,7 +345,7 @@ public sealed class RealtimeValueDialog : TitleBarForm
         btnSet.Size = new Size(75, 27);
         btnSet.TabIndex = 10;
         btnSet.Text = StringLookup.GetString(-765985238);
-        btnSet.SetStyle(StyledButton.ButtonStyle.Green);
+        btnSet.SetStyle(CaltaVex.DialogButton.ButtonStyle.Green);
         btnSet.UseVisualStyleBackColor = false;
         btnSet.Click += btnSet_Click;
         // 
@@ -364,7 +364,7 @@ public sealed class RealtimeValueDialog : TitleBarForm
         btnClose.Size = new Size(75, 27);
         btnClose.TabIndex = 9;
         btnClose.Text = StringLookup.GetString(-765985226);
-        btnClose.SetStyle(StyledButton.ButtonStyle.Red);
+        btnClose.SetStyle(CaltaVex.DialogButton.ButtonStyle.Red);
         btnClose.UseVisualStyleBackColor = false;
         btnClose.Click += btnClose_Click;
         // 
@@ -381,7 +381,7 @@ public sealed class RealtimeValueDialog : TitleBarForm
         btnReadMiddleRight.Size = new Size(75, 27);
         btnReadMiddleRight.TabIndex = 5;
         btnReadMiddleRight.Text = StringLookup.GetString(-766086579);
-        btnReadMiddleRight.SetStyle(StyledButton.ButtonStyle.Default);
+        btnReadMiddleRight.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         btnReadMiddleRight.UseVisualStyleBackColor = true;
         btnReadMiddleRight.Click += btnReadMiddleRight_Click;
         // 

@@ -7,10 +7,10 @@ public sealed class RealtimeValueDialog2 : TitleBarForm
     private FenleLin.ECUCom.ECURealtimeDataHandler realtimeHandler;
     public int SelectedIndex;
     private System.ComponentModel.IContainer components;
-    private StyledButton cancelButton;
-    private StyledButton okButton;
-    private StyledButton bottomRightReadButton;
-    private StyledButton topRightReadButton;
+    private CaltaVex.DialogButton cancelButton;
+    private CaltaVex.DialogButton okButton;
+    private CaltaVex.DialogButton bottomRightReadButton;
+    private CaltaVex.DialogButton topRightReadButton;
     private MinMaxInputBox bottomLeftInput;
     private Label bottomLeftLabel;
     private MinMaxInputBox bottomRightInput;
@@ -92,7 +92,7 @@ public sealed class RealtimeValueDialog2 : TitleBarForm
     {
         if (this.GetTopRight() == this.GetBottomRight())
         {
-            MessageBoxHelper.ShowMessage(StringLookup.GetString(-766086897), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, default(StyledButton.ButtonStyle?), default(StyledButton.ButtonStyle?), default(StyledButton.ButtonStyle?));
+            MessageBoxHelper.ShowMessage(StringLookup.GetString(-766086897), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, default(CaltaVex.DialogButton.ButtonStyle?), default(CaltaVex.DialogButton.ButtonStyle?), default(CaltaVex.DialogButton.ButtonStyle?));
         }
 
         this.DialogResult = DialogResult.OK;
@@ -107,12 +107,12 @@ public sealed class RealtimeValueDialog2 : TitleBarForm
 
     private void TopRightReadButton_Click(object sender, EventArgs e)
     {
-        this.SetTopRight(this.GetRealtimeHandler()[SelectedIndex].GetValue());
+        this.SetTopRight(this.GetRealtimeHandler()[SelectedIndex].GetDisplayValue());
     }
 
     private void BottomRightReadButton_Click(object sender, EventArgs e)
     {
-        this.SetBottomRight(this.GetRealtimeHandler()[SelectedIndex].GetValue());
+        this.SetBottomRight(this.GetRealtimeHandler()[SelectedIndex].GetDisplayValue());
     }
 
     protected override void Dispose(bool disposing)
@@ -135,10 +135,10 @@ public sealed class RealtimeValueDialog2 : TitleBarForm
         this.bottomRightInput = new MinMaxInputBox();
         this.bottomLeftLabel = new Label();
         this.bottomLeftInput = new MinMaxInputBox();
-        this.topRightReadButton = new StyledButton();
-        this.bottomRightReadButton = new StyledButton();
-        this.okButton = new StyledButton();
-        this.cancelButton = new StyledButton();
+        this.topRightReadButton = new CaltaVex.DialogButton();
+        this.bottomRightReadButton = new CaltaVex.DialogButton();
+        this.okButton = new CaltaVex.DialogButton();
+        this.cancelButton = new CaltaVex.DialogButton();
         this.SuspendLayout();
         this.topLeftInput.SetPrecision(0.0);
         this.topLeftInput.SetDoubleValue(0.0);
@@ -215,7 +215,7 @@ public sealed class RealtimeValueDialog2 : TitleBarForm
         this.topRightReadButton.Size = new Size(75, 27);
         this.topRightReadButton.TabIndex = 2;
         this.topRightReadButton.Text = StringLookup.GetString(-766086579);
-        this.topRightReadButton.SetStyle(StyledButton.ButtonStyle.Default);
+        this.topRightReadButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         this.topRightReadButton.UseVisualStyleBackColor = true;
         this.topRightReadButton.Click += this.TopRightReadButton_Click;
         this.bottomRightReadButton.BackColor = Color.FromArgb(55, 55, 60);
@@ -229,7 +229,7 @@ public sealed class RealtimeValueDialog2 : TitleBarForm
         this.bottomRightReadButton.Size = new Size(75, 27);
         this.bottomRightReadButton.TabIndex = 5;
         this.bottomRightReadButton.Text = StringLookup.GetString(-766086579);
-        this.bottomRightReadButton.SetStyle(StyledButton.ButtonStyle.Default);
+        this.bottomRightReadButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Default);
         this.bottomRightReadButton.UseVisualStyleBackColor = true;
         this.bottomRightReadButton.Click += this.BottomRightReadButton_Click;
         this.okButton.BackColor = Color.FromArgb(0, 192, 0);
@@ -245,7 +245,7 @@ public sealed class RealtimeValueDialog2 : TitleBarForm
         this.okButton.Size = new Size(75, 27);
         this.okButton.TabIndex = 7;
         this.okButton.Text = StringLookup.GetString(-765985238);
-        this.okButton.SetStyle(StyledButton.ButtonStyle.Success);
+        this.okButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
         this.okButton.UseVisualStyleBackColor = false;
         this.okButton.Click += this.OkButton_Click;
         this.cancelButton.BackColor = Color.FromArgb(220, 53, 69);
@@ -261,7 +261,7 @@ public sealed class RealtimeValueDialog2 : TitleBarForm
         this.cancelButton.Size = new Size(75, 27);
         this.cancelButton.TabIndex = 6;
         this.cancelButton.Text = StringLookup.GetString(-765985226);
-        this.cancelButton.SetStyle(StyledButton.ButtonStyle.Danger);
+        this.cancelButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         this.cancelButton.UseVisualStyleBackColor = false;
         this.cancelButton.Click += this.CancelButton_Click;
         this.AutoScaleDimensions = new SizeF(6f, 15f);

@@ -133,7 +133,7 @@ public sealed class SearchableGrid<T>
     /// <summary>
     /// 検索バーとグリッドを生成してレイアウトに追加し、データ変更時に再読み込みするよう登録する。
     /// </summary>
-    public SearchableGrid<T> AttachLayout(SettingsLayout layout, DataPanel dataPanel)
+    public SearchableGrid<T> AttachLayout(CaltaVex.AutoFormGenerator layout, CaltaVex.SettingsPanelPage dataPanel)
     {
         // At least one column must stretch to absorb spare width, so the last column is made to
         // stretch if none was. This needs at least one column, because columns[-1] throws on an
@@ -143,8 +143,8 @@ public sealed class SearchableGrid<T>
             columns[columns.Count - 1].AutoSize = true;
         }
 
-        layout.AddOneLineControl(CreateSearchBar(), string.Empty, string.Empty);
-        layout.AddOneLineControl(CreateGrid(), string.Empty, string.Empty);
+        layout.AddOneLineItem(CreateSearchBar(), string.Empty, string.Empty);
+        layout.AddOneLineItem(CreateGrid(), string.Empty, string.Empty);
         // Every later data change rebuilds the grid through Reload.
         dataPanel.AddDataChanged(new EventHandler(OnDataChanged));
 

@@ -40,7 +40,7 @@ public sealed class SensorCalibrationForm : TitleBarForm
 
 	private Label labelCurrentState;
 
-	private StyledButton buttonMainAction;
+	private CaltaVex.DialogButton buttonMainAction;
 
 	private Panel panel1;
 
@@ -48,7 +48,7 @@ public sealed class SensorCalibrationForm : TitleBarForm
 
 	private Chart chart1;
 
-	private StyledButton buttonClose;
+	private CaltaVex.DialogButton buttonClose;
 
 	public SensorCalibrationForm()
 	{
@@ -210,15 +210,15 @@ public sealed class SensorCalibrationForm : TitleBarForm
 			return;
 		}
 		string text = string.Empty;
-		text = text + GetRealtimeHandler()["io_throttle_position"].GetUnit() + ": " + GetRealtimeHandler()["io_throttle_position"].ToString() + Environment.NewLine;
-		text = text + GetRealtimeHandler()["io_torque_estimate"].GetUnit() + ": " + GetRealtimeHandler()["io_torque_estimate"].ToString();
+		text = text + GetRealtimeHandler()["io_throttle_position"].GetFullLabel() + ": " + GetRealtimeHandler()["io_throttle_position"].ToString() + Environment.NewLine;
+		text = text + GetRealtimeHandler()["io_torque_estimate"].GetFullLabel() + ": " + GetRealtimeHandler()["io_torque_estimate"].ToString();
 		labelInfo.Text = text;
 		if (_collectData)
 		{
 			// Throttle readings go into _knockValues and torque readings into _throttleValues, and
 			// the rest of the form relies on this pairing.
-			_knockValues.Add(GetRealtimeHandler()["io_throttle_position"].GetValueDouble());
-			_throttleValues.Add(GetRealtimeHandler()["io_torque_estimate"].GetValueDouble());
+			_knockValues.Add(GetRealtimeHandler()["io_throttle_position"].GetDisplayValue());
+			_throttleValues.Add(GetRealtimeHandler()["io_torque_estimate"].GetDisplayValue());
 		}
 	}
 
@@ -249,9 +249,9 @@ public sealed class SensorCalibrationForm : TitleBarForm
 		labelInfo = new Label();
 		panel1 = new Panel();
 		labelCurrentState = new Label();
-		buttonMainAction = new StyledButton();
+		buttonMainAction = new CaltaVex.DialogButton();
 		timerRepaint = new Timer(components);
-		buttonClose = new StyledButton();
+		buttonClose = new CaltaVex.DialogButton();
 		((ISupportInitialize)chart1).BeginInit();
 		panel1.SuspendLayout();
 		SuspendLayout();
@@ -336,7 +336,7 @@ public sealed class SensorCalibrationForm : TitleBarForm
 		buttonMainAction.TabIndex = 1;
 		buttonMainAction.Text = "New Pull";
 		buttonMainAction.TextColor = Color.White;
-		buttonMainAction.SetStyle(StyledButton.ButtonStyle.Success);
+		buttonMainAction.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
 		buttonMainAction.UseVisualStyleBackColor = false;
 		buttonMainAction.Click += TimerRepaint_Tick;
 		timerRepaint.Enabled = true;
@@ -361,7 +361,7 @@ public sealed class SensorCalibrationForm : TitleBarForm
 		buttonClose.TabIndex = 3;
 		buttonClose.Text = "Close";
 		buttonClose.TextColor = Color.White;
-		buttonClose.SetStyle(StyledButton.ButtonStyle.Danger);
+		buttonClose.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
 		buttonClose.UseVisualStyleBackColor = false;
 		buttonClose.Click += ButtonClose_Click;
 		base.AutoScaleDimensions = new SizeF(7f, 15f);

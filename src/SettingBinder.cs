@@ -168,9 +168,9 @@ internal sealed class SettingBinder
 
 	public void BindSettingToValueList(ECUSetting setting, List<int> values)
 	{
-		// When SettingsForm2.hii is set, the binding counts as permanently true and no events are
+		// When main.Main.ShowAllSettings is set, the binding counts as permanently true and no events are
 		// attached, which shows the node whatever the setting holds.
-		if (SettingsForm2.hii)
+		if (main.Main.ShowAllSettings)
 		{
 			nextIndex = nextIndex + 1;
 			visibilityFlags.Add(item: true);
@@ -192,7 +192,7 @@ internal sealed class SettingBinder
 
 	public void BindSettingToVersionPredicate(ECUSettingsHandler settingsHandler, ECUSetting setting, Func<ECUSetting, bool> predicate)
 	{
-		if (SettingsForm2.hii)
+		if (main.Main.ShowAllSettings)
 		{
 			nextIndex = nextIndex + 1;
 			visibilityFlags.Add(item: true);
@@ -212,7 +212,7 @@ internal sealed class SettingBinder
 
 	public void BindSettingToPredicate(ECUSetting setting, Func<ECUSetting, bool> predicate)
 	{
-		if (SettingsForm2.hii)
+		if (main.Main.ShowAllSettings)
 		{
 			nextIndex = nextIndex + 1;
 			visibilityFlags.Add(item: true);

@@ -316,9 +316,9 @@ public sealed class SettingsDisplayControl : UserControl
 
 		this.RefreshLayout();
 
-		// The parent size is watched only when the form is a SettingsForm2. Removing the handler
+		// The parent size is watched only when the form is a main.Main. Removing the handler
 		// before adding it keeps a reload from subscribing twice.
-		if (this.ParentForm is SettingsForm2)
+		if (this.ParentForm is main.Main)
 		{
 			this.Parent.SizeChanged -= new EventHandler(this.OnParentSizeChanged);
 			this.Parent.SizeChanged += new EventHandler(this.OnParentSizeChanged);

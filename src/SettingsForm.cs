@@ -14,11 +14,11 @@ public sealed class SettingsForm : TitleBarForm
     public ECURealtimeDataHandler RealtimeDataHandler;
     public SettingsForm2 SettingsController;
     public string Title;
-    public List<DataPanel> Pages = new List<DataPanel>();
+    public List<CaltaVex.SettingsPanelPage> Pages = new List<CaltaVex.SettingsPanelPage>();
 
     private Grid grid;
-    private TabGroupBox tabGroupBox;
-    private StyledButton closeButton;
+    private main.FenleLinGroupBox tabGroupBox;
+    private CaltaVex.DialogButton closeButton;
 
     public SettingsForm()
     {
@@ -50,9 +50,9 @@ public sealed class SettingsForm : TitleBarForm
         this.SettingsHandler.compareSettingsHandlerValid = false;
         foreach (var item in this.Pages)
         {
-            if (item.plotController != null)
+            if (item.FormGenerator != null)
             {
-                foreach (SettingControlBase item2 in item.plotController.GetControls())
+                foreach (CaltaVex.SettingGUIBase item2 in item.FormGenerator.SetGUIList)
                 {
                     // The test is for the exact type, so a subclass of SettingGUIOneLineControl
                     // would keep its difference flag.
@@ -91,8 +91,8 @@ public sealed class SettingsForm : TitleBarForm
     private void InitializeComponent()
     {
         ComponentResourceManager resources = new ComponentResourceManager(typeof(SettingsForm));
-        this.closeButton = new StyledButton();
-        this.tabGroupBox = new TabGroupBox();
+        this.closeButton = new CaltaVex.DialogButton();
+        this.tabGroupBox = new main.FenleLinGroupBox();
         this.grid = new Grid();
         this.tabGroupBox.SuspendLayout();
         this.SuspendLayout();

@@ -281,7 +281,7 @@ public sealed class SettingsLayout
     public void SetGroupHidden(int group, bool hide)
     {
         // While this static flag is set, all hide/show requests are ignored.
-        if (SettingsForm2.hii)
+        if (main.Main.ShowAllSettings)
         {
             return;
         }

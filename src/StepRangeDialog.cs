@@ -38,23 +38,23 @@ public sealed class StepRangeDialog : TitleBarForm
 
     private System.Windows.Forms.Label lblStart;
 
-    private HexNumericTextBox txtEnd;
+    private CaltaVex.NumericTextBox txtEnd;
 
-    private HexNumericTextBox txtStart;
+    private CaltaVex.NumericTextBox txtStart;
 
     private System.Windows.Forms.Label lblStepCount;
 
-    private HexNumericTextBox txtStepCount;
+    private CaltaVex.NumericTextBox txtStepCount;
 
-    private HexNumericTextBox txtStepSize;
+    private CaltaVex.NumericTextBox txtStepSize;
 
     private System.Windows.Forms.Label lblStepSize;
 
     private System.Windows.Forms.CheckBox chkStepMode;
 
-    private StyledButton btnOK;
+    private CaltaVex.DialogButton btnOK;
 
-    private StyledButton btnCancel;
+    private CaltaVex.DialogButton btnCancel;
 
     /// <summary>
     /// Upper bound on the step count accepted by OK; the lower bound is fixed at 2.
@@ -158,15 +158,15 @@ public sealed class StepRangeDialog : TitleBarForm
         this.lblEnd = new System.Windows.Forms.Label();
         this.lblStartUnit = new System.Windows.Forms.Label();
         this.lblEndUnit = new System.Windows.Forms.Label();
-        this.txtEnd = new HexNumericTextBox();
-        this.txtStart = new HexNumericTextBox();
+        this.txtEnd = new CaltaVex.NumericTextBox();
+        this.txtStart = new CaltaVex.NumericTextBox();
         this.lblStepCount = new System.Windows.Forms.Label();
-        this.txtStepCount = new HexNumericTextBox();
-        this.txtStepSize = new HexNumericTextBox();
+        this.txtStepCount = new CaltaVex.NumericTextBox();
+        this.txtStepSize = new CaltaVex.NumericTextBox();
         this.lblStepSize = new System.Windows.Forms.Label();
         this.chkStepMode = new System.Windows.Forms.CheckBox();
-        this.btnOK = new StyledButton();
-        this.btnCancel = new StyledButton();
+        this.btnOK = new CaltaVex.DialogButton();
+        this.btnCancel = new CaltaVex.DialogButton();
         base.SuspendLayout();
         this.lblStart.ForeColor = System.Drawing.Color.White;
         this.lblStart.Location = new System.Drawing.Point(22, 27);
@@ -269,7 +269,7 @@ public sealed class StepRangeDialog : TitleBarForm
         this.btnOK.Size = new System.Drawing.Size(75, 28);
         this.btnOK.TabIndex = 18;
         this.btnOK.Text = "&OK";
-        this.btnOK.SetStyle(StyledButton.ButtonStyle.Success);
+        this.btnOK.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
         this.btnOK.UseVisualStyleBackColor = false;
         this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
         this.btnCancel.BackColor = System.Drawing.Color.FromArgb(220, 53, 69);
@@ -285,7 +285,7 @@ public sealed class StepRangeDialog : TitleBarForm
         this.btnCancel.Size = new System.Drawing.Size(75, 28);
         this.btnCancel.TabIndex = 19;
         this.btnCancel.Text = "&Cancel";
-        this.btnCancel.SetStyle(StyledButton.ButtonStyle.Danger);
+        this.btnCancel.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         this.btnCancel.UseVisualStyleBackColor = false;
         this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
         this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 15f);

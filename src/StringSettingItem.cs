@@ -1,7 +1,7 @@
 using FenleLin.ECUCom;
 using System.ComponentModel;
 
-public sealed class StringSettingItem : SettingComboBox2, IHelpTextProvider
+public sealed class StringSettingItem : FenleLin.ECUGuiCtrl.LinkedComboBox, IHelpTextProvider
 {
     private string mAdditionalText;
 
@@ -13,6 +13,11 @@ public sealed class StringSettingItem : SettingComboBox2, IHelpTextProvider
     public void SetDisplayName(string value)
     {
         this.mAdditionalText = value;
+    }
+
+    public string __n021864d5ed88d1d3b0a973d5()
+    {
+        return GetDisplayName();
     }
 
     /// <summary>

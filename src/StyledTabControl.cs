@@ -480,7 +480,7 @@ public sealed class FenleLinTabControl : TabControl
         return pg;
     }
 
-    public List<LogPlotControl.RTValueDisplay> GetPageDisplays(TabPage sender)
+    public List<FenleLin.Controls.LogPlotControl.RTValueDisplay> GetPageDisplays(TabPage sender)
     {
         LogPlotGraph plot = null;
 

@@ -123,7 +123,7 @@ public sealed class TableChartControl : UserControl, IChartHost
     private Label refreshTimeLabel;
     private Label totalTimeLabel;
     private Label selectionInfoLabel;
-    private TabGroupBox selectionInfoBox;
+    private main.FenleLinGroupBox selectionInfoBox;
     private Label statusLabel;
     private Label counterCaptionLabel;
     private Label counterLabel;
@@ -131,10 +131,10 @@ public sealed class TableChartControl : UserControl, IChartHost
     private Label spareLabelA;
     private Label spareLabelB;
     private Panel chartPanel;
-    private TabGroupBox debugInfoBox;
+    private main.FenleLinGroupBox debugInfoBox;
     private Label cellLabel;
     private Label cellCaptionLabel;
-    private TabGroupBox tableListBox;
+    private main.FenleLinGroupBox tableListBox;
 
     private ContextMenuStrip chartContextMenu;
     private ToolStripMenuItem select1x1MenuItem;
@@ -2403,11 +2403,11 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.spareLabelA = new Label();
         this.spareLabelB = new Label();
         this.chartPanel = new Panel();
-        this.tableListBox = new TabGroupBox();
-        this.selectionInfoBox = new TabGroupBox();
+        this.tableListBox = new main.FenleLinGroupBox();
+        this.selectionInfoBox = new main.FenleLinGroupBox();
         this.selectionInfoLabel = new Label();
         this.statusLabel = new Label();
-        this.debugInfoBox = new TabGroupBox();
+        this.debugInfoBox = new main.FenleLinGroupBox();
         this.updateCounterLabel = new Label();
         this.averageTimeLabel = new Label();
         this.refreshTimeLabel = new Label();
@@ -2947,9 +2947,9 @@ public sealed class TableChartControl : UserControl, IChartHost
             {
                 this.state.isTableListVisible = false;
 
-                if (this.Parent.Parent.GetType() == typeof(SettingsDisplayControl))
+                if (this.Parent.Parent.GetType() == typeof(FenleLin.ECUGuiCtrl.LinkedTableControllerDynamicTable))
                 {
-                    if ((this.Parent.Parent as SettingsDisplayControl).CurrentMode == SettingsDisplayControl.DisplayMode.Analyzer)
+                    if ((this.Parent.Parent as FenleLin.ECUGuiCtrl.LinkedTableControllerDynamicTable).DisplayModes == FenleLin.ECUGuiCtrl.LinkedTableControllerDynamicTable.TableDisplayModes.MODE_3D)
                     {
                         state.isTableListVisible = true;
                         if (!this.tableListBox.Visible)

@@ -151,7 +151,7 @@ public sealed class TableGraph : UserControl
 			EventHandler eventHandler = OnLogValueChanged;
 			// Only repaints on change; whether the logged crosshair is drawn is decided at paint
 			// time from GetModified.
-			GetLogSource().AddValueChanged(eventHandler);
+			GetLogSource().UpdateEvent += eventHandler;
 		}
 
 		public int GetVisibleSeries()
@@ -307,7 +307,7 @@ public sealed class TableGraph : UserControl
 					e.Graphics.DrawLine(Pens.Black, x, plotArea.Bottom, x, plotArea.Bottom - tickLength);
 				}
 				double xValue = XMin + (XMax - XMin) * (double)i / (double)XDivisions;
-				string xLabel = Channels[XChannelIndex].usw(xValue);
+				string xLabel = Channels[XChannelIndex].FormatAsStringNoUnit(xValue);
 				Rectangle xLabelBounds = new Rectangle(x, plotArea.Bottom + 12, 0, 0);
 				e.Graphics.DrawString(xLabel, labelFont, Brushes.Black, (RectangleF)xLabelBounds, centerFormat);
 			}
@@ -323,14 +323,14 @@ public sealed class TableGraph : UserControl
 				// Rows are counted from the top, so j = 0 labels YMax. With YMin 0, YMax 100 and
 				// 10 divisions, row 2 reads 80.
 				double yValue = YMin + (YMax - YMin) * (YDivisions - j) / YDivisions;
-				string yLabel = Channels[YChannelIndex].usw(yValue);
+				string yLabel = Channels[YChannelIndex].FormatAsStringNoUnit(yValue);
 				Rectangle yLabelBounds = new Rectangle(plotArea.Left - 4, y, 0, 0);
 				e.Graphics.DrawString(yLabel, labelFont, Brushes.Black, (RectangleF)yLabelBounds, rightFormat);
 			}
-			string xTitle = Channels[XChannelIndex].utv() + StringLookup.GetString(-765987775) + Channels[XChannelIndex].uty() + StringLookup.GetString(-766025061);
+			string xTitle = Channels[XChannelIndex].GetFullLabel() + StringLookup.GetString(-765987775) + Channels[XChannelIndex].GetUnitLabel() + StringLookup.GetString(-766025061);
 			Rectangle xTitleBounds = new Rectangle(plotArea.Left + (plotArea.Right - plotArea.Left) / 2, plotArea.Bottom + 32, 0, 0);
 			e.Graphics.DrawString(xTitle, boldFont, Brushes.Black, (RectangleF)xTitleBounds, centerFormat);
-			string yTitle = Channels[YChannelIndex].utv() + StringLookup.GetString(-765987775) + Channels[YChannelIndex].uty() + StringLookup.GetString(-766025061);
+			string yTitle = Channels[YChannelIndex].GetFullLabel() + StringLookup.GetString(-765987775) + Channels[YChannelIndex].GetUnitLabel() + StringLookup.GetString(-766025061);
 			Rectangle yTitleBounds = new Rectangle(plotArea.Left - 50, plotArea.Top + (plotArea.Bottom - plotArea.Top) / 2, 0, 0);
 			e.Graphics.DrawString(yTitle, boldFont, Brushes.Black, (RectangleF)yTitleBounds, verticalFormat);
 			// previous carries across points so each segment joins to the prior point; the k != 0
@@ -362,8 +362,8 @@ public sealed class TableGraph : UserControl
 			int radius = 4;
 			if (GetRealtimeHandler() != null && realtimeActive)
 			{
-				double liveX = realtimeHandler[XChannelIndex].usx();
-				double liveY = realtimeHandler[YChannelIndex].usx();
+				double liveX = realtimeHandler[XChannelIndex].GetDisplayValue();
+				double liveY = realtimeHandler[YChannelIndex].GetDisplayValue();
 				Point livePoint = ValueToPoint(liveX, liveY);
 				int cursorX = livePoint.X;
 				int cursorY = livePoint.Y;
@@ -382,7 +382,7 @@ public sealed class TableGraph : UserControl
 			}
 			// The logged crosshair is half-transparent red and is drawn only while the store
 			// reports a modified value.
-			if (logSource != null && logSource.GetModified())
+			if (logSource != null && logSource.FreezeFrameValid)
 			{
 				double logX = logSource.GetValue(XChannelIndex);
 				double logY = logSource.GetValue(YChannelIndex);

@@ -369,7 +369,7 @@ public sealed class TableGraphControl : UserControl
             e.Graphics.DrawString(text2, font, textBrush, 0f, 0f, centerFormat);
             e.Graphics.ResetTransform();
         }
-        string str = GetDataHandler()[num].GetName() + StringLookup.GetString(-765987775) + GetDataHandler()[num].GetUnit() + StringLookup.GetString(-766025061);
+        string str = GetDataHandler()[num].GetFullLabel() + StringLookup.GetString(-765987775) + GetDataHandler()[num].GetUnitLabel() + StringLookup.GetString(-766025061);
         double tickValue;
         ScaledValueTable comparisonValues;
         Rectangle axisTitleRect = new Rectangle(plotArea.Left + (plotArea.Right - plotArea.Left) / 2, plotArea.Bottom + 32, 0, 0);

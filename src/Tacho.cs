@@ -149,14 +149,14 @@ public sealed class SettingDescriptor
         return GetText();
     }
 }
-public sealed class ShadowPanel : TabGroupBox
+public sealed class TableGroupBox : main.FenleLinGroupBox
 {
-    public Rectangle PanelBounds;
-    public Rectangle InnerBounds;
-    public bool ShowShadow;
+    public Rectangle TableRect;
+    public Rectangle ZAxisRect;
+    public bool Draw4DIndication;
     public Color ShadowColor = Color.FromArgb(64, 64, 64);
 
-    public ShadowPanel()
+    public TableGroupBox()
     {
         SetBorderColor(Color.WhiteSmoke);
         BackColor = Color.Transparent;
@@ -168,16 +168,16 @@ public sealed class ShadowPanel : TabGroupBox
     }
 
     /// <summary>
-    /// Draws three stacked rectangles starting 6 px down-right of PanelBounds, each moved 2 scaled
+    /// Draws three stacked rectangles starting 6 px down-right of TableRect, each moved 2 scaled
     /// px back up-left. For example, at scale 1 they sit at +6, +4 and +2. Each is painted after
     /// the base panel, so it lies on top of it.
     /// </summary>
     protected override void OnPaint(PaintEventArgs e)
     {
         base.OnPaint(e);
-        if (ShowShadow)
+        if (Draw4DIndication)
         {
-            Rectangle staticFrame = PanelBounds;
+            Rectangle staticFrame = TableRect;
             staticFrame.Offset(6, 6);
             e.Graphics.FillRectangle(Brushes.Gray, staticFrame);
             e.Graphics.DrawRectangle(Pens.Black, staticFrame);
@@ -209,7 +209,8 @@ public sealed class ShadowPanel : TabGroupBox
         SetFillColor(ShadowColor);
     }
 }
-public sealed partial class StyledButton : FlatRoundButton
+namespace CaltaVex {
+public sealed partial class DialogButton : FlatRoundButton
 {
     /// <summary>
     /// The four flat styles, and the names the dialogs give them: the accept buttons take the
@@ -239,7 +240,7 @@ public sealed partial class StyledButton : FlatRoundButton
 
     ButtonStyle currentStyle;
 
-    public StyledButton()
+    public DialogButton()
     {
         Font = ThemeApplier.Fonts.SmallBoldFont;
         Cursor = Cursors.Hand;
@@ -326,6 +327,7 @@ public sealed partial class StyledButton : FlatRoundButton
         BorderWidth = 0;
     }
 }
+}
 /// <summary>
 /// Fixed editor colours and font settings. The font family names come from the string lookup at
 /// type initialisation.
@@ -372,23 +374,24 @@ public static class EditorTheme2
     public static readonly String FallbackFontFamily = StringLookup.GetString(-766032267);
     public static readonly Int32 SmallFontSize = 9;
 }
+namespace FenleLin.ECUGuiCtrl {
 /// <summary>
 /// Read-only text box that shows a live data channel's label, with an optional button that opens
 /// the channel picker. The chosen channel index can be written back to a bound setting.
 /// </summary>
-public sealed class ChannelSelector : UserControl
+public sealed class LinkedRTSelectControl : UserControl
 {
     TextBox textBox1;
     CaltaVex.FormGenButton button1;
-    public FenleLin.ECUCom.ECURealtimeDataHandler RealtimeData;
+    public FenleLin.ECUCom.ECURealtimeDataHandler rtDataHandler;
     FenleLin.ECUCom.ECUSetting setting;
     EventHandler settingChanged;
     int index;
     public FenleLin.ECUCom.ECUSetting.ControllerId SelectionMode = FenleLin.ECUCom.ECUSetting.ControllerId.ANY;
 
-    public ChannelSelector(FenleLin.ECUCom.ECURealtimeDataHandler realtimeData, Boolean withButton)
+    public LinkedRTSelectControl(FenleLin.ECUCom.ECURealtimeDataHandler realtimeData = null, Boolean withButton = true)
     {
-        this.RealtimeData = realtimeData;
+        this.rtDataHandler = realtimeData;
         Height = ScaleManager.ScaleInt(20);
         Width = ScaleManager.ScaleInt(240);
         SetStyle(ControlStyles.SupportsTransparentBackColor, true);
@@ -414,10 +417,10 @@ public sealed class ChannelSelector : UserControl
             Controls.Add(button1);
         }
         // Without realtime data the control never hears about availability changes, and
-        // SetSelectedIndex and RefreshText index RealtimeData directly.
-        if (RealtimeData != null)
+        // SelectByIndex and RefreshText index rtDataHandler directly.
+        if (rtDataHandler != null)
         {
-            RealtimeData.ItemAvailabilityUpdateEvent += RealtimeData_ItemAvailabilityUpdateEvent;
+            rtDataHandler.ItemAvailabilityUpdateEvent += RealtimeData_ItemAvailabilityUpdateEvent;
         }
         Controls.Add(textBox1);
     }
@@ -457,9 +460,30 @@ public sealed class ChannelSelector : UserControl
         } while (cameFromValue != originalValue);
     }
 
-    public FenleLin.ECUCom.ECUSetting GetSetting()
+    public event EventHandler IndexChangedEvent
     {
-        return setting;
+        add { AddValueChanged(value); }
+        remove { RemoveValueChanged(value); }
+    }
+
+    public FenleLin.ECUCom.ECUSetting Setting
+    {
+        get { return setting; }
+    }
+
+    public int SelectedIndex
+    {
+        get { return GetIndex(); }
+        set { SetIndex(value); }
+    }
+
+    /// <summary>
+    /// Offers only the PDM's channels in the picker (SelectionMode Pdm1) instead of every channel.
+    /// </summary>
+    public bool ShowOnlyPDMItems
+    {
+        get { return SelectionMode == FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1; }
+        set { SelectionMode = value ? FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1 : FenleLin.ECUCom.ECUSetting.ControllerId.ANY; }
     }
 
     public int GetIndex()
@@ -489,8 +513,8 @@ public sealed class ChannelSelector : UserControl
     /// </summary>
     MenuEntry GetDescriptionItem(int channelIndex)
     {
-        // With no RealtimeData attached, item is null and no tooltip entry is produced.
-        EcuParameter item = RealtimeData?[channelIndex];
+        // With no rtDataHandler attached, item is null and no tooltip entry is produced.
+        EcuParameter item = rtDataHandler?[channelIndex];
         if (item == null)
         {
             return null;
@@ -519,15 +543,15 @@ public sealed class ChannelSelector : UserControl
     void UserLoadTargetChannel()
     {
         string preSelectedValuePathString = null;
-        if (GetSetting() != null)
+        if (Setting != null)
         {
-            preSelectedValuePathString = GetSetting().Name;
+            preSelectedValuePathString = Setting.Name;
         }
-        int loadTarget = ChannelSelectForm.PickChannelIndex(RealtimeData, GetIndex(), preSelectedValuePathString, SelectionMode, null, false);
+        int loadTarget = ChannelSelectForm.PickChannelIndex(rtDataHandler, GetIndex(), preSelectedValuePathString, SelectionMode, null, false);
         if (loadTarget != (-1))
         {
-            SetSelectedIndex(loadTarget);
-            // Fires only after SetSelectedIndex has updated the bound setting, so handlers read
+            SelectByIndex(loadTarget);
+            // Fires only after SelectByIndex has updated the bound setting, so handlers read
             // the new value.
             settingChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -538,9 +562,9 @@ public sealed class ChannelSelector : UserControl
     /// existing channel or 0. A bound setting is written only when its value differs, which avoids
     /// a needless write when SettingLoaded feeds the same value back in.
     /// </summary>
-    public void SetSelectedIndex(int id)
+    public void SelectByIndex(int id)
     {
-        if (RealtimeData[id] == null)
+        if (rtDataHandler[id] == null)
         {
             SetIndex(0);
         } else
@@ -563,9 +587,9 @@ public sealed class ChannelSelector : UserControl
     /// </summary>
     public void RefreshText()
     {
-        if (RealtimeData[GetIndex()] != null)
+        if (rtDataHandler[GetIndex()] != null)
         {
-            textBox1.Text = RealtimeData[GetIndex()].GetFullLabel();
+            textBox1.Text = rtDataHandler[GetIndex()].GetFullLabel();
         }
     }
 
@@ -574,17 +598,17 @@ public sealed class ChannelSelector : UserControl
     /// display does not wait for a SettingLoaded event. Each call adds another SettingLoaded
     /// subscription, and the setting must not be null.
     /// </summary>
-    public void Bind(FenleLin.ECUCom.ECUSetting setting)
+    public void Link(FenleLin.ECUCom.ECUSetting setting)
     {
         this.setting = setting;
         setting.SettingUsed = true;
-        SetSelectedIndex(this.setting.ValueIntNoScaleNativeUnit);
+        SelectByIndex(this.setting.ValueIntNoScaleNativeUnit);
         this.setting.SettingLoaded += Setting_SettingLoaded;
     }
 
     private void Setting_SettingLoaded(object sender, EventArgs e)
     {
-        SetSelectedIndex(setting.ValueIntNoScaleNativeUnit);
+        SelectByIndex(setting.ValueIntNoScaleNativeUnit);
     }
 
     private void Button1_Click(object sender, EventArgs e)
@@ -599,6 +623,7 @@ public sealed class ChannelSelector : UserControl
     {
         RefreshText();
     }
+}
 }
 public sealed class IndexChangedEventArgs : EventArgs
 {

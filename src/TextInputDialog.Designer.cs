@@ -30,8 +30,8 @@ partial class TextInputDialog
     private void InitializeComponent()
     {
         this.mtxbText = new System.Windows.Forms.TextBox();
-        this.mbOk = new StyledButton();
-        this.mbCancel = new StyledButton();
+        this.mbOk = new CaltaVex.DialogButton();
+        this.mbCancel = new CaltaVex.DialogButton();
         this.SuspendLayout();
         // 
         // mtxbText
@@ -62,7 +62,7 @@ partial class TextInputDialog
         this.mbOk.TabIndex = 1;
         this.mbOk.Text = "OK";
         this.mbOk.TextColor = Color.White;
-        this.mbOk.SetStyle(StyledButton.ButtonStyle.Accept);
+        this.mbOk.SetStyle(CaltaVex.DialogButton.ButtonStyle.Accept);
         this.mbOk.UseVisualStyleBackColor = false;
         this.mbOk.Click += new System.EventHandler(this.mbOk_Click);
         // 
@@ -87,7 +87,7 @@ partial class TextInputDialog
         this.mbCancel.TabIndex = 2;
         this.mbCancel.Text = "Cancel";
         this.mbCancel.TextColor = Color.White;
-        this.mbCancel.SetStyle(StyledButton.ButtonStyle.Cancel);
+        this.mbCancel.SetStyle(CaltaVex.DialogButton.ButtonStyle.Cancel);
         this.mbCancel.UseVisualStyleBackColor = false;
         this.mbCancel.Click += new System.EventHandler(this.mbCancel_Click);
         // 
@@ -108,6 +108,6 @@ partial class TextInputDialog
     #endregion
 
     private System.Windows.Forms.TextBox mtxbText;
-    private StyledButton mbOk;
-    private StyledButton mbCancel;
+    private CaltaVex.DialogButton mbOk;
+    private CaltaVex.DialogButton mbCancel;
 }

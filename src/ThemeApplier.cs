@@ -48,9 +48,9 @@ internal sealed class ThemeApplier {
             treeView.Font = new System.Drawing.Font(ThemeApplier.Fonts.SmallFont.FontFamily, control.Font.Size, System.Drawing.FontStyle.Bold);
             return;
         }
-        // StyledButton is checked before Button so the more specific styling wins and the Button
+        // CaltaVex.DialogButton is checked before Button so the more specific styling wins and the Button
         // branch never runs for it.
-        StyledButton styledButton = control as StyledButton;
+        CaltaVex.DialogButton styledButton = control as CaltaVex.DialogButton;
         if (styledButton != null) {
             styledButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             // Styled buttons get a transparent border, while plain buttons below get BorderColor.

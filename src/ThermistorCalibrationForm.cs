@@ -14,19 +14,19 @@ public sealed class ThermistorCalibrationForm : TitleBarForm
 
     private IContainer components;
 
-    private HexNumericTextBox temperature1TextBox;
+    private CaltaVex.NumericTextBox temperature1TextBox;
 
     private Label resistanceLabel;
 
-    private HexNumericTextBox resistance1TextBox;
+    private CaltaVex.NumericTextBox resistance1TextBox;
 
-    private HexNumericTextBox temperature2TextBox;
+    private CaltaVex.NumericTextBox temperature2TextBox;
 
-    private HexNumericTextBox temperature3TextBox;
+    private CaltaVex.NumericTextBox temperature3TextBox;
 
-    private HexNumericTextBox resistance2TextBox;
+    private CaltaVex.NumericTextBox resistance2TextBox;
 
-    private HexNumericTextBox resistance3TextBox;
+    private CaltaVex.NumericTextBox resistance3TextBox;
 
     private Label coefficientLabel;
 
@@ -38,11 +38,11 @@ public sealed class ThermistorCalibrationForm : TitleBarForm
 
     private Label minMaxLabel;
 
-    private HexNumericTextBox minTempTextBox;
+    private CaltaVex.NumericTextBox minTempTextBox;
 
     private Label toLabel;
 
-    private HexNumericTextBox maxTempTextBox;
+    private CaltaVex.NumericTextBox maxTempTextBox;
 
     private Label unitLabel1;
 
@@ -52,9 +52,9 @@ public sealed class ThermistorCalibrationForm : TitleBarForm
 
     private Label unitLabel4;
 
-    private StyledButton applyButton;
+    private CaltaVex.DialogButton applyButton;
 
-    private StyledButton cancelButton;
+    private CaltaVex.DialogButton cancelButton;
 
     public List<double> Temperatures = new List<double>();
 
@@ -185,20 +185,20 @@ public sealed class ThermistorCalibrationForm : TitleBarForm
         instructionsLabel = new System.Windows.Forms.Label();
         minMaxLabel = new System.Windows.Forms.Label();
         toLabel = new System.Windows.Forms.Label();
-        maxTempTextBox = new HexNumericTextBox();
-        minTempTextBox = new HexNumericTextBox();
-        resistance3TextBox = new HexNumericTextBox();
-        resistance2TextBox = new HexNumericTextBox();
-        temperature3TextBox = new HexNumericTextBox();
-        temperature2TextBox = new HexNumericTextBox();
-        resistance1TextBox = new HexNumericTextBox();
-        temperature1TextBox = new HexNumericTextBox();
+        maxTempTextBox = new CaltaVex.NumericTextBox();
+        minTempTextBox = new CaltaVex.NumericTextBox();
+        resistance3TextBox = new CaltaVex.NumericTextBox();
+        resistance2TextBox = new CaltaVex.NumericTextBox();
+        temperature3TextBox = new CaltaVex.NumericTextBox();
+        temperature2TextBox = new CaltaVex.NumericTextBox();
+        resistance1TextBox = new CaltaVex.NumericTextBox();
+        temperature1TextBox = new CaltaVex.NumericTextBox();
         unitLabel1 = new System.Windows.Forms.Label();
         unitLabel2 = new System.Windows.Forms.Label();
         unitLabel3 = new System.Windows.Forms.Label();
         unitLabel4 = new System.Windows.Forms.Label();
-        applyButton = new StyledButton();
-        cancelButton = new StyledButton();
+        applyButton = new CaltaVex.DialogButton();
+        cancelButton = new CaltaVex.DialogButton();
         this.SuspendLayout();
         resistanceLabel.AutoSize = true;
         resistanceLabel.Location = new System.Drawing.Point(22, 82);
@@ -362,7 +362,7 @@ public sealed class ThermistorCalibrationForm : TitleBarForm
         applyButton.TabIndex = 21;
         applyButton.Text = "Apply";
         applyButton.TextColor = System.Drawing.Color.White;
-        applyButton.SetStyle(StyledButton.ButtonStyle.Success);
+        applyButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
         applyButton.UseVisualStyleBackColor = false;
         applyButton.Click += new System.EventHandler((object sender, EventArgs args) => {
             double lnR1, resistance, lnR2;
@@ -428,7 +428,7 @@ public sealed class ThermistorCalibrationForm : TitleBarForm
             }
             if (Resistances.Count != 18)
             {
-                MessageBoxHelper.ShowMessage("Bad input values.  Ensure:\nMix temp < Max temp\nData should span min, max, and calculated temperature range.", string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, default(StyledButton.ButtonStyle?), default(StyledButton.ButtonStyle?), default(StyledButton.ButtonStyle?));
+                MessageBoxHelper.ShowMessage("Bad input values.  Ensure:\nMix temp < Max temp\nData should span min, max, and calculated temperature range.", string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, default(CaltaVex.DialogButton.ButtonStyle?), default(CaltaVex.DialogButton.ButtonStyle?), default(CaltaVex.DialogButton.ButtonStyle?));
                 return;
             }
             DialogResult = DialogResult.OK;
@@ -454,7 +454,7 @@ public sealed class ThermistorCalibrationForm : TitleBarForm
         cancelButton.TabIndex = 22;
         cancelButton.Text = "Cancel";
         cancelButton.TextColor = System.Drawing.Color.White;
-        cancelButton.SetStyle(StyledButton.ButtonStyle.Danger);
+        cancelButton.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         cancelButton.UseVisualStyleBackColor = false;
         cancelButton.Click += new System.EventHandler(CancelButton_Click);
         this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);

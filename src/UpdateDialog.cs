@@ -13,10 +13,10 @@ public sealed partial class UpdateDialog : TitleBarForm
     private System.Windows.Forms.PictureBox picBootloaderInactive;
     private System.Windows.Forms.PictureBox picBootloaderActivated;
     private System.Windows.Forms.Label lblWarning;
-    private StyledButton btnSelectFlashFile;
-    private StyledButton btnSelectGenerated;
-    private StyledButton btnCancel;
-    private TabGroupBox grpOptions;
+    private CaltaVex.DialogButton btnSelectFlashFile;
+    private CaltaVex.DialogButton btnSelectGenerated;
+    private CaltaVex.DialogButton btnCancel;
+    private main.FenleLinGroupBox grpOptions;
     private System.Windows.Forms.Label lblOutput;
 
     public UpdateChoice Result = UpdateChoice.None;
@@ -271,13 +271,13 @@ public sealed partial class UpdateDialog : TitleBarForm
     private void InitializeComponent()
     {
         ComponentResourceManager resources = new ComponentResourceManager(typeof(UpdateDialog));
-        grpOptions = new TabGroupBox();
+        grpOptions = new main.FenleLinGroupBox();
         picBootloaderActivated = new System.Windows.Forms.PictureBox();
         picBootloaderInactive = new System.Windows.Forms.PictureBox();
         picDevice = new System.Windows.Forms.PictureBox();
-        btnSelectFlashFile = new StyledButton();
-        btnSelectGenerated = new StyledButton();
-        btnCancel = new StyledButton();
+        btnSelectFlashFile = new CaltaVex.DialogButton();
+        btnSelectGenerated = new CaltaVex.DialogButton();
+        btnCancel = new CaltaVex.DialogButton();
         lblOutput = new System.Windows.Forms.Label();
         lblWarning = new System.Windows.Forms.Label();
         grpOptions.SuspendLayout();
@@ -344,7 +344,7 @@ public sealed partial class UpdateDialog : TitleBarForm
         this.btnSelectFlashFile.TabIndex = 0;
         this.btnSelectFlashFile.Text = "Select Image File";
         this.btnSelectFlashFile.TextColor = System.Drawing.Color.White;
-        this.btnSelectFlashFile.SetStyle(StyledButton.ButtonStyle.ENormal);
+        this.btnSelectFlashFile.SetStyle(CaltaVex.DialogButton.ButtonStyle.ENormal);
         this.btnSelectFlashFile.UseVisualStyleBackColor = true;
         this.btnSelectFlashFile.Click += new System.EventHandler(OnSelectFileClick);
         this.btnSelectGenerated.BackColor = System.Drawing.Color.FromArgb(55, 55, 60);
@@ -364,7 +364,7 @@ public sealed partial class UpdateDialog : TitleBarForm
         this.btnSelectGenerated.TabIndex = 1;
         this.btnSelectGenerated.Text = "Reset To Auto";
         this.btnSelectGenerated.TextColor = System.Drawing.Color.White;
-        this.btnSelectGenerated.SetStyle(StyledButton.ButtonStyle.ENormal);
+        this.btnSelectGenerated.SetStyle(CaltaVex.DialogButton.ButtonStyle.ENormal);
         this.btnSelectGenerated.UseVisualStyleBackColor = true;
         this.btnSelectGenerated.Click += delegate (object send, EventArgs ee) { Result = UpdateChoice.Retry; this.Close(); };
         this.btnCancel.BackColor = System.Drawing.Color.FromArgb(55, 55, 60);
@@ -384,7 +384,7 @@ public sealed partial class UpdateDialog : TitleBarForm
         this.btnCancel.TabIndex = 2;
         this.btnCancel.Text = "Cancel";
         this.btnCancel.TextColor = System.Drawing.Color.White;
-        this.btnCancel.SetStyle(StyledButton.ButtonStyle.ENormal);
+        this.btnCancel.SetStyle(CaltaVex.DialogButton.ButtonStyle.ENormal);
         this.btnCancel.UseVisualStyleBackColor = true;
         this.btnCancel.Click += new System.EventHandler(this.OnCancelClick);
         this.lblOutput.BackColor = System.Drawing.Color.Transparent;

@@ -23,8 +23,8 @@ public sealed class ValueInputDialog : TitleBarForm
     private double mDoubleResult;
     private IContainer components;
     private MinMaxInputBox decTxtValue;
-    private StyledButton btn_ok;
-    private StyledButton btn_cancel;
+    private CaltaVex.DialogButton btn_ok;
+    private CaltaVex.DialogButton btn_cancel;
 
     public ValueInputDialog()
     {
@@ -149,8 +149,8 @@ public sealed class ValueInputDialog : TitleBarForm
     private void InitializeComponent()
     {
         ComponentResourceManager resources = new ComponentResourceManager(typeof(ValueInputDialog));
-        this.btn_cancel = new StyledButton();
-        this.btn_ok = new StyledButton();
+        this.btn_cancel = new CaltaVex.DialogButton();
+        this.btn_ok = new CaltaVex.DialogButton();
         this.decTxtValue = new MinMaxInputBox();
         base.SuspendLayout();
         this.btn_cancel.BackColor = Color.FromArgb(220, 53, 69);
@@ -173,7 +173,7 @@ public sealed class ValueInputDialog : TitleBarForm
         this.btn_cancel.TabIndex = 1;
         this.btn_cancel.Text = StringLookup.GetString(-765985226);
         this.btn_cancel.TextColor = Color.White;
-        this.btn_cancel.SetStyle(StyledButton.ButtonStyle.Danger);
+        this.btn_cancel.SetStyle(CaltaVex.DialogButton.ButtonStyle.Danger);
         this.btn_cancel.UseVisualStyleBackColor = false;
         this.btn_cancel.Click += new EventHandler(this.btn_cancel_Click);
         this.btn_ok.BackColor = Color.FromArgb(0, 192, 0);
@@ -196,7 +196,7 @@ public sealed class ValueInputDialog : TitleBarForm
         this.btn_ok.TabIndex = 2;
         this.btn_ok.Text = StringLookup.GetString(-765985238);
         this.btn_ok.TextColor = Color.White;
-        this.btn_ok.SetStyle(StyledButton.ButtonStyle.Success);
+        this.btn_ok.SetStyle(CaltaVex.DialogButton.ButtonStyle.Success);
         this.btn_ok.UseVisualStyleBackColor = false;
         this.btn_ok.Click += new EventHandler(this.btn_ok_Click);
         this.decTxtValue.SetPrecision(0d);

@@ -524,12 +524,12 @@ public sealed class ValueTableGrid : SourceGrid.Grid
         if (GetRealtimeData()[GetXIndex()] == null)
         {
             SetXIndex(61);
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766035059) + GetXAxisSetting().Name + StringLookup.GetString(-766282841));
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766035059) + GetXAxisSetting().Name + StringLookup.GetString(-766282841));
         }
         if (GetRealtimeData()[GetYIndex()] == null)
         {
             SetYIndex(61);
-            SettingsForm2.EcuLog.LogError(StringLookup.GetString(-766035059) + GetYAxisSetting().Name + StringLookup.GetString(-766282663));
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766035059) + GetYAxisSetting().Name + StringLookup.GetString(-766282663));
         }
         if (GetXAxisSetting() != null)
             GetXAxisSetting().LinkScaleAndRangeToRTDataItem(GetRealtimeData()[GetXIndex()], false);

@@ -34,7 +34,7 @@ public sealed class DelayedSelectorEditor : EditorBase
         // then sets both from the mode.
         stateCheckBox.Checked = false;//We need to set these to the state
         stateCheckBox.Visible = false;//machine data before we add handler
-        base.xvp +=
+        base.FilterChanged +=
             ((System.Windows.Forms.IWin32Window owner, int mode) =>
             {
                 // Any mode other than 1 resets the selector to its first entry and hides it. Mode
@@ -101,11 +101,11 @@ public sealed class DelayedSelectorEditor : EditorBase
     public string GetCurrentValue()
     {
         string value = StringLookup.GetString(-766168227);
-        string[] parts = base.xvg.Split(new char[] { '|' });
+        string[] parts = base.Filter.Split(new char[] { '|' });
         // Values are stored as pairs separated by '|', and the value for a 1-based position sits
         // at the odd index after it. Position 1 reads index 1, position 3 reads index 5. A
         // position of 0 or less leaves the default.
-        int index = ((base.xvh - 1) * 2) + 1;
+        int index = ((base.FilterIndex - 1) * 2) + 1;
 
         if (index > 0)
         {
@@ -199,11 +199,11 @@ public sealed class DelayedSelectorEditor : EditorBase
         Controls.Add(modeLabel);
         Controls.Add(modeComboBox);
         Controls.Add(stateCheckBox);
-        base.xvi = false;
-        base.xvd = StringLookup.GetString(-766168108);
-        base.xvk = false;
-        base.xuy = (ala)(2);
-        base.xva = (FileDialogKind)(1);
+        base.CheckFileExists = false;
+        base.MenuText = StringLookup.GetString(-766168108);
+        base.AddExtension = false;
+        base.StageType = (ala)(2);
+        base.DialogKind = (FileDialogKind)(1);
         Name = StringLookup.GetString(-766168072);
         Size = new System.Drawing.Size(926, 40);
         ResumeLayout(false);

@@ -479,17 +479,17 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
     private bool IsItemDisabled(int e)
     {
         DropdownItem item = this.Items[e] as DropdownItem;
-        if (this.disabledValues.Contains(item.vhb()))
+        if (this.disabledValues.Contains(item.GetValue()))
         {
             return true;
         }
-        if (item.vhb() != this.GetSetting().ForceDisableValue && this.GetSetting().ForceDisableFeature)
+        if (item.GetValue() != this.GetSetting().ForceDisableValue && this.GetSetting().ForceDisableFeature)
         {
             return true;
         }
         System.Version version;
         // The requirement is compared with the firmware version without its build part.
-        return this.versionRequirements.TryGetValue(item.vhb(), out version) && version > this.GetSetting().ParentSettingsHandler.ecuVersion.fwVersionNoBuild;
+        return this.versionRequirements.TryGetValue(item.GetValue(), out version) && version > this.GetSetting().ParentSettingsHandler.ecuVersion.fwVersionNoBuild;
     }
     private void OnSettingLoaded(object e, System.EventArgs p)
     {
@@ -513,7 +513,7 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
                 this.setting.ValueIntNoScaleNativeUnit = this.GetPendingValue();
                 this.SelectValue(this.GetPendingValue());
             }
-            SettingsForm2.EcuLog.LogError(string.Concat(new string[]
+            main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(string.Concat(new string[]
             {
                 StringLookup.GetString(-766053609),
                 valueIntNoScaleNativeUnit.ToString(),
@@ -567,7 +567,7 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
         }
         foreach (DropdownItem item in this.Items)
         {
-            if (item.vhb() != e)
+            if (item.GetValue() != e)
             {
                 continue;
             }
@@ -596,9 +596,9 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
         }
         foreach (DropdownItem item in this.Items)
         {
-            if (item.vhb() == setVal)
+            if (item.GetValue() == setVal)
             {
-                return item.vgx();
+                return item.GetText();
             }
         }
         return StringLookup.GetString(-765988582);
@@ -613,13 +613,13 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
         {
             return 0;
         }
-        return item.vhb();
+        return item.GetValue();
     }
     public bool ContainsValue(int e)
     {
         foreach (System.Object obj in this.Items)
         {
-            if (((DropdownItem)obj).vhb() == e)
+            if (((DropdownItem)obj).GetValue() == e)
             {
                 return true;
             }
@@ -650,11 +650,11 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
             DropdownItem item = obj as DropdownItem;
             if (item != null)
             {
-                if (item.vhb() != valFromECU)
+                if (item.GetValue() != valFromECU)
                 {
                     continue;
                 }
-                item.vgw(name);
+                item.SetText(name);
                 break;
             }
         }
@@ -672,7 +672,7 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
     {
         for (int i = 0; i < this.Items.Count; i++)
         {
-            if ((this.Items[i] as DropdownItem).vhb() == removeValFromECU)
+            if ((this.Items[i] as DropdownItem).GetValue() == removeValFromECU)
             {
                 this.Items.RemoveAt(i);
                 return;

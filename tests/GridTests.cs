@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using FenleLin.ECUGuiCtrl.Grid;
 using SourceGrid;
 using Xunit;
 
@@ -16,12 +17,12 @@ public class GridTests
     [Fact]
     public void TypingADigitOnATableCellEditsItAndCommitsTheNumber()
     {
-        // A table cell as ValueTableGrid builds it: a double with a text editor and NumericInputController.
+        // A table cell as ValueTableGrid builds it: a double with a range editor and NumericInputController.
         using (TypingGrid grid = new TypingGrid())
         {
             grid.Redim(2, 2);
             grid[1, 1] = new SourceGrid.Cells.Cell(0.0, typeof(double));
-            grid[1, 1].Editor = new SourceGrid.Cells.Editors.TextBox(typeof(double));
+            grid[1, 1].Editor = new NumericRangeEditor { MinValue = -10, MaxValue = 10 };
             grid[1, 1].AddController(new NumericInputController());
             object changedTo = null;
             SourceGrid.Cells.Controllers.CustomEvents events = new SourceGrid.Cells.Controllers.CustomEvents();

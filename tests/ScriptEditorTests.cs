@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using Xunit;
 
+[Collection("Windows Forms")]
 public class ScriptEditorTests
 {
     // Keywords of the script language are hidden strings; the tests ask the program for them.
@@ -78,5 +79,25 @@ public class ScriptEditorTests
         string[] lines = listing.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(4 + 2 + 1 + 9 + 1, lines.Length);
         Assert.Single(((string)disassemble.Invoke(null, new object[] { new byte[3] })).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+    }
+
+    [Fact]
+    public void MemberListOpensAfterACountedGroupName()
+    {
+        ScintillaNET.Scintilla editor = new ScintillaNET.Scintilla();
+        TokenCounter counter = new TokenCounter();
+        counter.Record("engine.rpm", 5);
+        CompletionProvider completion = new CompletionProvider(editor, counter);
+
+        editor.Text = "other.";
+        editor.GotoPosition(editor.TextLength);
+        completion.OnCharTyped('.');
+        Assert.False(editor.AutoCActive);
+
+        editor.Text = "engine.";
+        editor.GotoPosition(editor.TextLength);
+        completion.OnCharTyped('.');
+        Assert.True(editor.AutoCActive);
+        editor.Dispose();
     }
 }

@@ -188,13 +188,13 @@ namespace main
             if (!failed)
             {
                 AddProgressText("Creating backup of settings... ");
-                comRes = activeEcu.ReadSettings(ECUSetting.ECUIndexes.MAINECU, ref setHandler, true, null);
+                comRes = activeEcu.ReadSettings(ECUSetting.ControllerId.MAINECU, ref setHandler, true, null);
                 if (comRes != ECUComResult.OK)
                 { SetFailure("Failed to load settings from ECU!"); return; }
-                comRes = activeEcu.ReadSettings(ECUSetting.ECUIndexes.PDM1, ref setHandler, true, null);
+                comRes = activeEcu.ReadSettings(ECUSetting.ControllerId.Pdm1, ref setHandler, true, null);
                 if (comRes != ECUComResult.OK)
                 { SetFailure("Failed to load settings from PDM!"); return; }
-                setHandler.SetECUVersionData(ECUSetting.ECUIndexes.PDM1, verStruct);
+                setHandler.SetECUVersionData(ECUSetting.ControllerId.Pdm1, verStruct);
                 var backDir = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenleLin", "Update Backups");
                 // A failure to create the folder is ignored here, and the save call below decides
                 // the final path.
@@ -315,14 +315,14 @@ namespace main
                     AddProgressText("DONE! (" + ECUSettingsHandler.MakeVersionFromECUVersionData(verStruct.fwVersion, verStruct.build).ToString() + ")\n");
                 }
 
-                var changedSettings = setHandler.GetAddedSettingsCount(oldVersion, ECUSetting.ECUIndexes.PDM1);
+                var changedSettings = setHandler.GetAddedSettingsCount(oldVersion, ECUSetting.ControllerId.Pdm1);
                 // Defaults are loaded only when this version adds settings and the version
                 // actually changed. Otherwise the settings already on the module are left as they
                 // are.
                 if (changedSettings != 0 && oldVersion != newVersion)
                 {
                     AddProgressText("Saving new settings default values... ");
-                    setHandler.LoadSettingsFromFile(System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\default.FenleLin-save", oldVersion, ECUSetting.ECUIndexes.PDM1, true);
+                    setHandler.LoadSettingsFromFile(System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\default.FenleLin-save", oldVersion, ECUSetting.ControllerId.Pdm1, true);
                     writeSettings = true;
                     AddProgressText("DONE!\n" + changedSettings.ToString() + " new values set to default.\n");
                 }
@@ -331,12 +331,12 @@ namespace main
                 {
                     AddProgressText("Writing settings... ");
                     var saveBuf = new byte[setHandler.PDMMemAreaSize];
-                    setHandler.SaveSettingsToDataBuffer(ECUSetting.ECUIndexes.PDM1, ref saveBuf);
+                    setHandler.SaveSettingsToDataBuffer(ECUSetting.ControllerId.Pdm1, ref saveBuf);
                     // The write is tried up to four times, 500 ms apart, and stops at the first
                     // success.
                     for (var s = 0; s < 4; s++)
                     {
-                        comRes = activeEcu.WriteSettings(ECUSetting.ECUIndexes.PDM1, saveBuf);
+                        comRes = activeEcu.WriteSettings(ECUSetting.ControllerId.Pdm1, saveBuf);
                         if (comRes == ECUComResult.OK)
                             break;
                         Thread.Sleep(500);

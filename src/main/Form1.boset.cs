@@ -11,7 +11,6 @@ using FenleLin.Helpers;
 using crossingcharts;
 using FTD2XX_NET;
 using SourceGrid;
-using CellBackColorEventArgs = SourceGrid.CellBackColorEventArgs;
 using FontStyle = System.Drawing.FontStyle;
 using MessageBox = System.Windows.Forms.MessageBox;
 using System.Xml.XPath;

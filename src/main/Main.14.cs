@@ -195,7 +195,7 @@ namespace main
 				TabPage wheelTypePage = null;
 
 
-				TepLib.SettingsTabComponent wheelTypeSelectTab = TepLib.SettingsTabComponent.addSettingsTabComponent(SettingsPage, ECUDef, "WheelType", "Wheel Selection", "settings-wheel_transmission_speed-wheels");
+				TepLib.SettingsTabComponent wheelTypeSelectTab = TepLib.SettingsTabComponent.addSettingsTabComponent(SettingsPage, settingsHandler, "WheelType", "Wheel Selection", "settings-wheel_transmission_speed-wheels");
 
 				// The tab is built without waiting for settings to load.
 				wheelTypeSelectTab.WaitForSettingLoad = false;

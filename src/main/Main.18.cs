@@ -19,7 +19,7 @@ namespace main
         {
             // The page is bound to PDM1, so its linked settings are read from and written to that
             // unit.
-            SettingsPanelPage SettingsPage = new SettingsPanelPage("PDM Settings", this, "settings-pdm-settings", FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1);
+            SettingsPanelPage SettingsPage = new SettingsPanelPage("PDM Settings", this, "settings-pdm-settings", FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1);
 
             System.Windows.Forms.TreeNode treeNodeTmp;
             treeNodeTmp = AddSettingsPage(SettingsPage, treeNodeParent);
@@ -151,7 +151,7 @@ namespace main
 
         private void AddSettingsPage_PDMWipers(TreeNode treeNodeParent)
         {
-            SettingsPanelPage SettingsPage = new SettingsPanelPage("Wiper control", this, "settings-pdm-settings", FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1);
+            SettingsPanelPage SettingsPage = new SettingsPanelPage("Wiper control", this, "settings-pdm-settings", FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1);
 
             System.Windows.Forms.TreeNode treeNodeTmp;
             treeNodeTmp = AddSettingsPage(SettingsPage, treeNodeParent);
@@ -195,7 +195,7 @@ namespace main
 
         private void AddSettingsPage_PDMIndicators(TreeNode treeNodeParent)
         {
-            SettingsPanelPage SettingsPage = new SettingsPanelPage("Turn Signal Control", this, "settings-pdm-turn_signal_control", FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1);
+            SettingsPanelPage SettingsPage = new SettingsPanelPage("Turn Signal Control", this, "settings-pdm-turn_signal_control", FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1);
 
             System.Windows.Forms.TreeNode treeNodeTmp;
             treeNodeTmp = AddSettingsPage(SettingsPage, treeNodeParent);
@@ -274,7 +274,7 @@ namespace main
 
         private void AddSettingsPage_PDMConstantIndicators(TreeNode treeNodeParent)
         {
-            SettingsPanelPage SettingsPage = new SettingsPanelPage("Turn Signal Blinker", this, "settings-pdm-turn_signal_control", FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1);
+            SettingsPanelPage SettingsPage = new SettingsPanelPage("Turn Signal Blinker", this, "settings-pdm-turn_signal_control", FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1);
 
             System.Windows.Forms.TreeNode treeNodeTmp;
             treeNodeTmp = AddSettingsPage(SettingsPage, treeNodeParent);
@@ -308,7 +308,7 @@ namespace main
 
         private void AddSettingsPage_PDMBrakeSettings(TreeNode treeNodeParent)
         {
-            SettingsPanelPage SettingsPage = new SettingsPanelPage("Brake Light Settings", this, "settings-pdm-brake_light_settings", FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1);
+            SettingsPanelPage SettingsPage = new SettingsPanelPage("Brake Light Settings", this, "settings-pdm-brake_light_settings", FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1);
 
             System.Windows.Forms.TreeNode treeNodeTmp;
             treeNodeTmp = AddSettingsPage(SettingsPage, treeNodeParent);
@@ -596,16 +596,16 @@ namespace main
         /// MAINECU is treated as PDM. The created tree node is returned so the caller can attach to
         /// it.
         /// </summary>
-        private TreeNode AddSettingsPage_CANKeypadGeneral(TreeNode treeNodeParent, ECUSetting.ECUIndexes ecuIndex)
+        private TreeNode AddSettingsPage_CANKeypadGeneral(TreeNode treeNodeParent, ECUSetting.ControllerId ecuIndex)
         {
             string ECUTextPart;
             // ECUTextPart is put into each setting name, as in "CAN PDM Keypad 1 Buttoncount".
             // Both ECU and PDM variants of these settings must exist under those exact names.
-            if (ecuIndex == ECUSetting.ECUIndexes.MAINECU) ECUTextPart = "ECU";
+            if (ecuIndex == ECUSetting.ControllerId.MAINECU) ECUTextPart = "ECU";
             else ECUTextPart = "PDM";
 
             string titleText = "Keypad 1 settings";
-            if (ecuIndex == ECUSetting.ECUIndexes.PDM1) titleText = "PDM " + titleText;
+            if (ecuIndex == ECUSetting.ControllerId.Pdm1) titleText = "PDM " + titleText;
 
             SettingsPanelPage SettingsPage = new SettingsPanelPage(titleText, this, "settings-can_keypad-keypad_settings");
 
@@ -614,7 +614,7 @@ namespace main
 
             // Both branches register the same dependency on "HaveCAN Keypad1" with values 1 and 2.
             // The node's visibility does not differ by index.
-            if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+            if (ecuIndex == ECUSetting.ControllerId.Pdm1)
             {
                 TabPageHideHandler hideHandlerPdm = new TabPageHideHandler(treeNodeParent, treeNodeTmp);
                 hideHandlerPdm.AddSettingDependency(settingsHandler["HaveCAN Keypad1"], new int[] { 1, 2 }); //if keypad is first keypad is different
@@ -642,14 +642,14 @@ namespace main
                 KeypadTypeCombo.AddOption("Blink Marine, 15-buttons", 16);
                 // The Motec option is offered only for PDM1. On the main ECU a stored 15 has no
                 // matching entry in this list.
-                if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+                if (ecuIndex == ECUSetting.ControllerId.Pdm1)
                 {
                     KeypadTypeCombo.AddOption("Motec, 15-buttons", 15);
                 }
                 KeypadTypeCombo.Link(settingsHandler["CAN " + ECUTextPart + " Keypad 1 Buttoncount"]);
                 formGen.AddOneLineItem(KeypadTypeCombo, "Keypad", "");
 
-                if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+                if (ecuIndex == ECUSetting.ControllerId.Pdm1)
                 {
                     FenleLin.ECUGuiCtrl.LinkedComboBox KeypadBacklightControl = new FenleLin.ECUGuiCtrl.LinkedComboBox();
                     // 65535 is the top of an unsigned 16-bit range and stands for always on. The

@@ -472,15 +472,15 @@ namespace main
         /// Builds the tree label for a user CAN input, e.g. channel 3 on PDM1 named "Boost" gives
         /// "PDM CAN input value 3 (Boost)"; when the name is empty no brackets are added.
         /// </summary>
-        string GetUserCANPageName(int chNr, ECUSetting.ECUIndexes ecuIndex)
+        string GetUserCANPageName(int chNr, ECUSetting.ControllerId ecuIndex)
         {
             string item = "";
             string prefix = "";
             // The "PDM1 " prefix selects the PDM setting names; every other ecuIndex uses the
             // plain names.
-            if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+            if (ecuIndex == ECUSetting.ControllerId.Pdm1)
                 prefix = "PDM1 ";
-            if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+            if (ecuIndex == ECUSetting.ControllerId.Pdm1)
                 item = "PDM CAN input value " + chNr;
             else
                 item = "CAN input value " + chNr;

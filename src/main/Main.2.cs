@@ -162,7 +162,7 @@ namespace main
         //Called on ECU version data
         private void OnECUVersionData()
         {
-            foreach (KeyValuePair<ECUSetting.ECUIndexes, ECUConnection.ECUVersionStruct> ECUVers in VersionStructFromECUs)
+            foreach (KeyValuePair<ECUSetting.ControllerId, ECUConnection.ECUVersionStruct> ECUVers in VersionStructFromECUs)
             {
                 // Version data is stored only for units that are both detected and have valid
                 // communication. A unit missing from either dictionary is skipped, not treated as
@@ -585,7 +585,7 @@ namespace main
                 SelectNodeByText(undoStepList[LastUndoStepIndex].SnapshotPageTag);
 
                 //It's actually not ok, since we already have a save of the current state. Just request an additional -1 step instead of adding a reversal to the stack!
-                settingsHandler.LoadSettingsFromXMLString(undoStepList[LastUndoStepIndex - 1].SaveXMLData, new Version(0, 0), ECUSetting.ECUIndexes.ANY, true);
+                settingsHandler.LoadSettingsFromXMLString(undoStepList[LastUndoStepIndex - 1].SaveXMLData, new Version(0, 0), ECUSetting.ControllerId.ANY, true);
                 // The change-tracking baseline is reset after restoring, so the restored state
                 // itself is not recorded as a new undo step by the timer.
                 settingsHandler.SettingsChangedSinceLastUndoSave_SaveCurrentState();
@@ -607,7 +607,7 @@ namespace main
             {
                 LastUndoStepIndex++;
                 SelectNodeByText(undoStepList[LastUndoStepIndex].SnapshotPageTag);
-                settingsHandler.LoadSettingsFromXMLString(undoStepList[LastUndoStepIndex].SaveXMLData, new Version(0, 0), ECUSetting.ECUIndexes.ANY, true);
+                settingsHandler.LoadSettingsFromXMLString(undoStepList[LastUndoStepIndex].SaveXMLData, new Version(0, 0), ECUSetting.ControllerId.ANY, true);
                 settingsHandler.SettingsChangedSinceLastUndoSave_SaveCurrentState();
                 SendLoadedEvents();
             }

@@ -17,7 +17,7 @@ namespace main
 {
     public partial class Main : Form
     {
-		void AddSettingsPage_CANUserInputValue(TreeNode treeNodeParent, ECUSetting.ECUIndexes ecuIndex, int canInputIndex)
+		void AddSettingsPage_CANUserInputValue(TreeNode treeNodeParent, ECUSetting.ControllerId ecuIndex, int canInputIndex)
 		{
 			int logicNumber = canInputIndex + 1;
 
@@ -29,7 +29,7 @@ namespace main
 			// PDM1 inputs use the same setting keys as the main ECU with a "PDM1 " prefix, so
 			// every key in this page is built from this prefix.
 			string settingNamePrefix = "";
-			if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+			if (ecuIndex == ECUSetting.ControllerId.Pdm1)
 				settingNamePrefix = "PDM1 ";
 
 			// The tree node and page title follow the name setting, so they change whenever the
@@ -60,14 +60,14 @@ namespace main
 
 					// OBD2 input is offered only on the main ECU and only for inputs 1 to 12. The
 					// PID, ECU, rate and mask rows below use the same condition.
-					if (ecuIndex == ECUSetting.ECUIndexes.MAINECU)
+					if (ecuIndex == ECUSetting.ControllerId.MAINECU)
 						if (logicNumber <= 12)
 							EnableCombo.AddOption("Enable, OBD2 Input", 2);
 
 					EnableCombo.Link(settingsHandler[settingNamePrefix + "CANInVal " + logicNumber + " Enable"]);
 					formGen.AddOneLineItem(EnableCombo, "Enable");
 
-					if (ecuIndex == ECUSetting.ECUIndexes.MAINECU)
+					if (ecuIndex == ECUSetting.ControllerId.MAINECU)
 					{
 						var CANBusCombo = new LinkedComboBox();
 						CANBusCombo.AddOption("CAN 1", 0);
@@ -82,7 +82,7 @@ namespace main
 					canMsgIdTextbox.Link(settingsHandler[settingNamePrefix + "CANInVal " + logicNumber + " MsgID"]);
 					formGen.AddOneLineItem(canMsgIdTextbox, "CAN Message ID", "", 101);
 
-					if (ecuIndex == ECUSetting.ECUIndexes.MAINECU)
+					if (ecuIndex == ECUSetting.ControllerId.MAINECU)
 					if (logicNumber <= 12)
 					{
 						// OBD2 PID
@@ -163,7 +163,7 @@ namespace main
 					typeCombo.Link(settingsHandler[settingNamePrefix + "CANInVal " + logicNumber + " ValueType"]);
 					formGen.AddOneLineItem(typeCombo, "Type", "", 1);
 
-					if (ecuIndex == ECUSetting.ECUIndexes.MAINECU)
+					if (ecuIndex == ECUSetting.ControllerId.MAINECU)
 					if (logicNumber <= 12)
 					{
 						var maskTextbox = new LinkedNumericTextBox();
@@ -194,7 +194,7 @@ namespace main
 					CANValDivTextbox.Link(settingsHandler[settingNamePrefix + "CANInVal " + logicNumber + " ValDiv"]);
 					formGen.AddOneLineItem(CANValDivTextbox, "Divider", "", 1);
 
-					if (ecuIndex == ECUSetting.ECUIndexes.MAINECU)
+					if (ecuIndex == ECUSetting.ControllerId.MAINECU)
 					{
 						// Scale 
 						var ScaleCombo = new LinkedComboBox();
@@ -217,7 +217,7 @@ namespace main
 					CANValTextUnit.Link(settingsHandler[settingNamePrefix + "CANInVal " + logicNumber + " TextUnit"]);
 					formGen.AddOneLineItem(CANValTextUnit, "Unit", "", 1);
 
-					if (ecuIndex == ECUSetting.ECUIndexes.MAINECU)
+					if (ecuIndex == ECUSetting.ControllerId.MAINECU)
 					{
 						// Mux
 						var MuxCombo = new LinkedComboBox();
@@ -254,7 +254,7 @@ namespace main
 					formGen.AddOneLineItem(ModeCombo, "Mode 1", "", 1);
 
 					var FunctionCombo = new LinkedComboBox();
-					if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+					if (ecuIndex == ECUSetting.ControllerId.Pdm1)
 						AddPDMDinFunctionsToCombo(FunctionCombo);
 					else
 						AddDINOptions(FunctionCombo, DinType.Virtual);
@@ -281,7 +281,7 @@ namespace main
 					formGen.AddOneLineItem(ModeCombo2, "Mode 2", "", 1);
 
 					var FunctionCombo2 = new LinkedComboBox();
-					if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+					if (ecuIndex == ECUSetting.ControllerId.Pdm1)
 						AddPDMDinFunctionsToCombo(FunctionCombo2);
 					else
 						AddDINOptions(FunctionCombo2, DinType.Virtual);
@@ -298,7 +298,7 @@ namespace main
 						// cached, so it follows any change in the realtime item list.
 						int valueIndex = 0;
 
-						if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+						if (ecuIndex == ECUSetting.ControllerId.Pdm1)
 							valueIndex = realtimeDataHandler["PDM User CAN" + logicNumber + " {x}"].Index;
 						else
 							valueIndex = realtimeDataHandler["User CAN" + logicNumber + " {x}"].Index;

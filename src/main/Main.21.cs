@@ -296,17 +296,17 @@ namespace main
         /// This builds the caption for a user CAN output page. PDM1 pages get a "PDM " prefix, and
         /// any other ECU index gets the plain caption.
         /// </summary>
-        string GetUserCANOutPageName(int chNr, FenleLin.ECUCom.ECUSetting.ECUIndexes ecuIndex)
+        string GetUserCANOutPageName(int chNr, FenleLin.ECUCom.ECUSetting.ControllerId ecuIndex)
         {
             string name = "";
-            if (ecuIndex == FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1)
+            if (ecuIndex == FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1)
                 name = "PDM CAN Output " + chNr;
             else
                 name = "CAN Output " + chNr;
 
             // Only the main ECU adds its text name. A PDM channel is never given a suffix, even
             // when a "CanOut Textname" value exists for the same number.
-            if (ecuIndex == FenleLin.ECUCom.ECUSetting.ECUIndexes.MAINECU)//Only set textname for main ECU
+            if (ecuIndex == FenleLin.ECUCom.ECUSetting.ControllerId.MAINECU)//Only set textname for main ECU
             {
                 // An empty name leaves the caption as it is. Channel 2 named "Dash" gives "CAN
                 // Output 2 (Dash)".

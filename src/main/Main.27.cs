@@ -249,7 +249,7 @@ namespace main
                 // redrawn.
                 int SelRTIDOffset = settingsHandler[$"{condPrefix} ID"].ValueIntNoScaleNativeUnit;
 
-                RealtimeDataItem Item = realtimeDataHandler[SelRTIDOffset];
+                ECURealtimeDataItem Item = realtimeDataHandler[SelRTIDOffset];
 
                 // Without a matching realtime item there is no unit or range to apply, so the
                 // compare value keeps its current scaling.
@@ -579,7 +579,7 @@ namespace main
                 // back.
                 if (ecuComOnline)
                 {
-                    AddGeneralECUCommand((ushort)ECUCom.CommandString.Starter, 0, 0);
+                    AddGeneralECUCommand(4072, 0, 0);
                     Console.WriteLine("STARTER MSG");
                 }
             }

@@ -119,9 +119,9 @@ namespace main
                         // and valid even when the version read fails. Only a successful read sets
                         // ECUValid and moves the state to CONNECTED.
                         Result getVerRes = ecuCon.ECUGetVersion(ECUConnection.EcuTarget.Ecu, out ecuVerStruct);
-                        VersionStructFromECUs[ECUSetting.ECUIndexes.MAINECU] = ecuVerStruct;
-                        ECUsDetected[ECUSetting.ECUIndexes.MAINECU] = true;
-                        ECUsComValid[ECUSetting.ECUIndexes.MAINECU] = true;
+                        VersionStructFromECUs[ECUSetting.ControllerId.MAINECU] = ecuVerStruct;
+                        ECUsDetected[ECUSetting.ControllerId.MAINECU] = true;
+                        ECUsComValid[ECUSetting.ControllerId.MAINECU] = true;
 
                         if(getVerRes == Result.OK)
                         {
@@ -131,18 +131,18 @@ namespace main
                             // invalid for communication until its own version read succeeds.
                             if ((ecuVerStruct.hwSystemBits & 0x02) > 0)
                             {
-                                ECUsDetected[ECUSetting.ECUIndexes.PDM1] = true;
-                                ECUsComValid[ECUSetting.ECUIndexes.PDM1] = false;
+                                ECUsDetected[ECUSetting.ControllerId.Pdm1] = true;
+                                ECUsComValid[ECUSetting.ControllerId.Pdm1] = false;
                                 UpdateConnectionStatusMessage.ShowStatusMessage("PDM 1 Detected!");
                             }
-                            if (ECUDetected(ECUSetting.ECUIndexes.PDM1))
+                            if (ECUDetected(ECUSetting.ControllerId.Pdm1))
                             {
                                 ECUConnection.ECUVersionStruct pdmVerStruct;
                                 Result getPDMVerRes = ecuCon.ECUGetVersion(ECUConnection.EcuTarget.Pdm1, out pdmVerStruct);
-                                VersionStructFromECUs[ECUSetting.ECUIndexes.PDM1] = pdmVerStruct;
+                                VersionStructFromECUs[ECUSetting.ControllerId.Pdm1] = pdmVerStruct;
                                 if (getPDMVerRes == Result.OK)
                                 {
-                                    ECUsComValid[ECUSetting.ECUIndexes.PDM1] = true;
+                                    ECUsComValid[ECUSetting.ControllerId.Pdm1] = true;
                                 }
                                 else
                                 {
@@ -358,7 +358,7 @@ namespace main
 
             // The PDM fault codes are read about once every 41 ticks, and only while the PDM is
             // detected and valid for communication.
-            if (conStatus == ECUConStatusEnum.CONNECTED && ECUDetectedAndValid(ECUSetting.ECUIndexes.PDM1) && getPDMCELDataCounter++ > 39 && realtimeDataHandler["Datapack PDM CEL"].Value != 0)
+            if (conStatus == ECUConStatusEnum.CONNECTED && ECUDetectedAndValid(ECUSetting.ControllerId.Pdm1) && getPDMCELDataCounter++ > 39 && realtimeDataHandler["Datapack PDM CEL"].Value != 0)
             {
                 Result res = ecuCon.ReadBlocks(ECUConnection.EcuTarget.Pdm1, 51, 0, (int)realtimeDataHandler["Datapack PDM CEL"].Value + 2, ref PDMCELResultData);
                 if (res != Result.OK)
@@ -389,7 +389,7 @@ namespace main
                     if (settCommandReadHandler.GetReadRequest())
                     {
                         watch_ECURealtimeDataRead.Start();
-                        res = ecuCon.ReadSettings(ECUSetting.ECUIndexes.MAINECU, ref settingsHandlerTemp, true, null);
+                        res = ecuCon.ReadSettings(ECUSetting.ControllerId.MAINECU, ref settingsHandlerTemp, true, null);
                         UpdateConnectionStatusMessage.ShowStatusMessage("ECU read completed in " + watch_ECURealtimeDataRead.ToString() + ".");
                      
                         if (res != Result.OK)
@@ -400,16 +400,16 @@ namespace main
                         // The PDM settings are loaded into the same temp handler, and only after
                         // the main unit succeeded. If the PDM fails, it is marked invalid and the
                         // final result fails.
-                        if (ECUDetectedAndValid(ECUSetting.ECUIndexes.PDM1) && res == Result.OK)
+                        if (ECUDetectedAndValid(ECUSetting.ControllerId.Pdm1) && res == Result.OK)
                         {
                             watch_ECURealtimeDataRead.Start();
-                            res = ecuCon.ReadSettings(ECUSetting.ECUIndexes.PDM1, ref settingsHandlerTemp, true, null);
+                            res = ecuCon.ReadSettings(ECUSetting.ControllerId.Pdm1, ref settingsHandlerTemp, true, null);
                             UpdateConnectionStatusMessage.ShowStatusMessage("PDM read completed in " + watch_ECURealtimeDataRead.ToString() + ".");
 
                             if (res != Result.OK)
                             {
                                 UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsLoadFromPDM failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
-                                ECUsComValid[ECUSetting.ECUIndexes.PDM1] = false;
+                                ECUsComValid[ECUSetting.ControllerId.Pdm1] = false;
                             }
                         }
                     }
@@ -420,7 +420,7 @@ namespace main
                         // only written after the main unit's write has succeeded.
                         for (int ecuWriteRetry = 0; ecuWriteRetry < 3; ecuWriteRetry++)
                         {
-                            res = ecuCon.WriteSettings(ECUSetting.ECUIndexes.MAINECU, ecuWriteBuffer_ECU);
+                            res = ecuCon.WriteSettings(ECUSetting.ControllerId.MAINECU, ecuWriteBuffer_ECU);
                             if (res == Result.OK)
                             {
                                 break;
@@ -436,12 +436,12 @@ namespace main
                             UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsWriteToECU failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
                         }
 
-                        if (ECUDetectedAndValid(ECUSetting.ECUIndexes.PDM1) && res == Result.OK)
+                        if (ECUDetectedAndValid(ECUSetting.ControllerId.Pdm1) && res == Result.OK)
                         {
                             watch_ECURealtimeDataRead.Start();
                             for (int ecuWriteRetry = 0; ecuWriteRetry < 3; ecuWriteRetry++)
                             {
-                                res = ecuCon.WriteSettings(ECUSetting.ECUIndexes.PDM1, ecuWriteBuffer_PDM);
+                                res = ecuCon.WriteSettings(ECUSetting.ControllerId.Pdm1, ecuWriteBuffer_PDM);
                                 if (res == Result.OK)
                                 {
                                     break;
@@ -455,7 +455,7 @@ namespace main
                             if (res != Result.OK)
                             {
                                 UpdateConnectionStatusMessage.ShowStatusMessage("ECUSettingsWriteToPDM failed! (" + res.ToString() + ", NACK= " + ecuCon.LastTargetError.ToString() + ")");
-                                ECUsComValid[ECUSetting.ECUIndexes.PDM1] = false;
+                                ECUsComValid[ECUSetting.ControllerId.Pdm1] = false;
                             }
                         }
                     }

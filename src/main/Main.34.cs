@@ -259,19 +259,19 @@ namespace main
     }
     #endregion
     #region SETTINGS: Inputs / Switch Decoder
-    void AddSettingsPage_SwitchMultiplexer(TreeNode treeNodeParent, ECUSetting.ECUIndexes ecuIndex, int pinLogicNumber)
+    void AddSettingsPage_SwitchMultiplexer(TreeNode treeNodeParent, ECUSetting.ControllerId ecuIndex, int pinLogicNumber)
     {
       string functionNameStr = "Switch Decoder " + pinLogicNumber.ToString();
       // The PDM variant gets a prefixed title and, further down, a "PDM1 " setting-name prefix, so
       // the same page builder serves both units.
-      if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+      if (ecuIndex == ECUSetting.ControllerId.Pdm1)
         functionNameStr = "PDM " + functionNameStr;
 
       SettingsPanelPage SettingsPage = new SettingsPanelPage(functionNameStr, this, "settings-inputs-switch_decoder", 164 + pinLogicNumber);
       TreeNode newNode = AddSettingsPage(SettingsPage, treeNodeParent);
 
       TabPageHideHandler HideNode = new TabPageHideHandler(treeNodeParent, newNode);
-      if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+      if (ecuIndex == ECUSetting.ControllerId.Pdm1)
       {
         if (pinLogicNumber == 1)
           HideNode.AddSettingDependency(pdmAllAINClassList, 2);
@@ -289,7 +289,7 @@ namespace main
 
 
       string settPrefix = "";
-      if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+      if (ecuIndex == ECUSetting.ControllerId.Pdm1)
         settPrefix = "PDM1 ";
 
       //-----------------
@@ -304,7 +304,7 @@ namespace main
         UsedInputsCombo.AddOption("3 inputs, 5V pullup", 3);
         UsedInputsCombo.AddOption("4 inputs, 5V pullup", 4);
 
-        if (ecuIndex == ECUSetting.ECUIndexes.PDM1)
+        if (ecuIndex == ECUSetting.ControllerId.Pdm1)
         {
           // 12V pullup options are encoded as the input count plus 10; the handler removes the 10
           // again, so 13 means 3 inputs with 12V pullup.
@@ -336,7 +336,7 @@ namespace main
           AutoFormGen.AddGroupBox("Function " + i.ToString());
 
           LinkedComboBox cb = new LinkedComboBox();
-          if (ecuIndex == ECUSetting.ECUIndexes.MAINECU)
+          if (ecuIndex == ECUSetting.ControllerId.MAINECU)
             AddDINOptions(cb, DinType.Virtual);
           else
             AddPDMDinFunctionsToCombo(cb);
@@ -355,7 +355,7 @@ namespace main
           AutoFormGen.AddOneLineItem(PinActiveCombo, "Active State", "", 100 + i);
 
           LinkedComboBox PinLatchCombo = new LinkedComboBox();
-          AddECUDinLatchOptions(PinLatchCombo);
+          AddECUDinLatchOptions(PinLatchCombo, false);
           PinLatchCombo.Link(settingsHandler[settPrefix + "SwitchDecoder " + pinLogicNumber.ToString() + " In " + i.ToString() + " PinLatch"]);
           AutoFormGen.AddOneLineItem(PinLatchCombo, "Latch", "", 200 + i);
         }

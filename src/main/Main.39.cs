@@ -317,7 +317,7 @@ namespace main
                 {
                     // Unlike the throttle wizard, the pedal wizard takes no sensor number. This
                     // button also starts hidden, and nothing on this page shows it.
-                    EThrottlePedalWizard WizardForm = new EThrottlePedalWizard();
+                    EThrottleWizard WizardForm = new EThrottleWizard();
                     WizardForm.SettingsHandler = settingsHandler;
                     WizardForm.RtDataHandler = realtimeDataHandler;
                     WizardForm.Show();

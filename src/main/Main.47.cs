@@ -484,7 +484,7 @@ namespace main
         /// starts the update, and each call restarts the 50 ms timer. EndUpdate runs only after 50
         /// ms with no further calls.
         /// </summary>
-        private void TreeView1_AutoEndUpdateSet()
+        internal void TreeView1_AutoEndUpdateSet()
         {
             if (beginUpdateSetTreeView1==false){
                 Console.WriteLine("BEGINUPDATE");

@@ -21,6 +21,7 @@ using FenleLin.ECUGuiCtrl;
 using FenleLin.Helpers;
 using CaltaVex;
 using TelveFen;
+using LogPlotControl = FenleLin.Controls.LogPlotControl;
 
 namespace main
 {
@@ -29,9 +30,9 @@ namespace main
         public static LogPlotControl.SavedGraphSetupHandler SavedGraphSetups = new LogPlotControl.SavedGraphSetupHandler();
         public static string helpID = "";
 
-        static Dictionary<ECUSetting.ECUIndexes, ECUConnection.ECUVersionStruct> VersionStructFromECUs = new Dictionary<ECUSetting.ECUIndexes, ECUConnection.ECUVersionStruct>();
-        static Dictionary<ECUSetting.ECUIndexes, bool> ECUsDetected = new Dictionary<ECUSetting.ECUIndexes, bool>();
-        static Dictionary<ECUSetting.ECUIndexes, bool> ECUsComValid = new Dictionary<ECUSetting.ECUIndexes, bool>();
+        static Dictionary<ECUSetting.ControllerId, ECUConnection.ECUVersionStruct> VersionStructFromECUs = new Dictionary<ECUSetting.ControllerId, ECUConnection.ECUVersionStruct>();
+        static Dictionary<ECUSetting.ControllerId, bool> ECUsDetected = new Dictionary<ECUSetting.ControllerId, bool>();
+        static Dictionary<ECUSetting.ControllerId, bool> ECUsComValid = new Dictionary<ECUSetting.ControllerId, bool>();
 
 
         public static bool IsDevBuild = false;

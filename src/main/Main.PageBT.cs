@@ -311,7 +311,7 @@ namespace main
             }
             else
             {
-                var dlgConf = new EnterPasswordDialog();
+                var dlgConf = new PasswordDialog();
                 if (dlgConf.ShowDialog() == DialogResult.OK)
                 {
                     // Only an exact, case-sensitive match is accepted. Cancelling the dialog falls

@@ -18,10 +18,10 @@ namespace main
     public partial class Main
     {
 
-        private string GetKeypadButtonPageName(int chNr, ECUIndexes ecuIndex)
+        private string GetKeypadButtonPageName(int chNr, ControllerId ecuIndex)
         {
             var ret = "Button " + chNr.ToString();
-            if (ecuIndex == ECUIndexes.PDM1)
+            if (ecuIndex == ControllerId.Pdm1)
             {
                 ret = "PDM " + ret;
             }
@@ -37,12 +37,12 @@ namespace main
             return ret;
         }
 
-        private void AddSettingsPage_CANKeypadButton(TreeNode treeNodeParent, ECUIndexes ecuIndex, int buttonIndex)
+        private void AddSettingsPage_CANKeypadButton(TreeNode treeNodeParent, ControllerId ecuIndex, int buttonIndex)
         {
             string ECUTextPart;
             // Settings keys and labels use 1-based button numbers, while buttonIndex is 0-based.
             int logicNr = buttonIndex + 1;
-            if (ecuIndex == ECUIndexes.MAINECU)
+            if (ecuIndex == ControllerId.MAINECU)
             {
                 ECUTextPart = "ECU";
             }
@@ -101,7 +101,7 @@ namespace main
 
                 // These step modes are offered only on the PDM. The visibility logic relies on
                 // codes of 110 and above meaning three functions.
-                if (ecuIndex == ECUIndexes.PDM1)
+                if (ecuIndex == ControllerId.Pdm1)
                 {
                     ButtonStepsCombo.AddOption("3 positions, 2 functions (off-func1-func2-hold for off)", 105);
                     ButtonStepsCombo.AddOption("4 positions, 3 functions (off-func1-func2-func3)", 110);
@@ -118,7 +118,7 @@ namespace main
                     var Button1_FuncCombo = new LinkedComboBox();
                     // On the main ECU a button is a virtual digital input with the ECU's DIN
                     // functions. On the PDM it uses the PDM function list.
-                    if (ecuIndex == ECUIndexes.MAINECU)
+                    if (ecuIndex == ControllerId.MAINECU)
                         AddDINOptions(Button1_FuncCombo, DinType.Virtual);
                     else //PDM
                         AddPDMDinFunctionsToCombo(Button1_FuncCombo);
@@ -131,7 +131,7 @@ namespace main
 
                 {
                     var Button1_FuncCombo = new LinkedComboBox();
-                    if (ecuIndex == ECUIndexes.MAINECU)
+                    if (ecuIndex == ControllerId.MAINECU)
                         AddDINOptions(Button1_FuncCombo, DinType.Virtual);
                     else //PDM
                         AddPDMDinFunctionsToCombo(Button1_FuncCombo);
@@ -142,7 +142,7 @@ namespace main
                     formGen.AddOneLineItem(Button1_FuncCombo, "Function 2", "", 300);
                 }
                 
-                if (ecuIndex == ECUIndexes.PDM1)
+                if (ecuIndex == ControllerId.Pdm1)
                 {
                     var Button1_Func3Combo = new LinkedComboBox();
                     AddPDMDinFunctionsToCombo(Button1_Func3Combo);
@@ -160,7 +160,7 @@ namespace main
                     ButtonColorCombo.AddOption("Blink Marine: Red, Green, Blue, Yellow, Cyan, Purple", 1);
                     ButtonColorCombo.AddOption("Not used", 255);
 
-                    if (ecuIndex == ECUIndexes.PDM1)
+                    if (ecuIndex == ControllerId.Pdm1)
                     {
                         ButtonColorCombo.AddOption("Motec: Off, Green", 10);
                         ButtonColorCombo.AddOption("Motec: Off, Green, Orange", 11);
@@ -175,7 +175,7 @@ namespace main
 
                 // Fault indication is offered only for PDM keypads, since the options refer to PDM
                 // outputs.
-                if (ecuIndex == ECUIndexes.MAINECU)
+                if (ecuIndex == ControllerId.MAINECU)
                 {
                     //nothing
                 }
@@ -249,8 +249,8 @@ namespace main
 
                 // The condition controls go into groups 1000 and 1100, which the visibility
                 // handler toggles. On non-main ECUs the conditions are built with the PDM flag.
-                AddGPPWMGPOCondition(formGen, "User LED Color 1 Activation", "CAN " + ECUTextPart + " Keypad 1 " + logicNr.ToString() + " LED1", 1000, ecuIndex != ECUIndexes.MAINECU, true);
-                AddGPPWMGPOCondition(formGen, "User LED Color 2 Activation", "CAN " + ECUTextPart + " Keypad 1 " + logicNr.ToString() + " LED2", 1100, ecuIndex != ECUIndexes.MAINECU, true);
+                AddGPPWMGPOCondition(formGen, "User LED Color 1 Activation", "CAN " + ECUTextPart + " Keypad 1 " + logicNr.ToString() + " LED1", 1000, ecuIndex != ControllerId.MAINECU, true);
+                AddGPPWMGPOCondition(formGen, "User LED Color 2 Activation", "CAN " + ECUTextPart + " Keypad 1 " + logicNr.ToString() + " LED2", 1100, ecuIndex != ControllerId.MAINECU, true);
 
                 // Setup change events to update visible controls
                 EventHandler saveEventHandler = (sender, e) =>

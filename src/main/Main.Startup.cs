@@ -150,7 +150,7 @@ namespace main
                 return;
             }
 
-            settingsHandler.LoadSettingsFromXMLString(settingsHandlerTemp.SaveSettingsToXMLString(false), new Version(0, 0), ECUSetting.ECUIndexes.ANY, false);
+            settingsHandler.LoadSettingsFromXMLString(settingsHandlerTemp.SaveSettingsToXMLString(false), new Version(0, 0), ECUSetting.ControllerId.ANY, false);
             settingsHandler.PostLoadSettingsCorrections();
             ClearUndoBuffer();
             SendLoadedEvents();
@@ -165,11 +165,11 @@ namespace main
         private void WriteSettingsToECU(bool waitForResult)
         {
             ecuWriteBuffer_ECU = new byte[settingsHandler.ECUMemAreaSize];
-            settingsHandler.SaveSettingsToDataBuffer(ECUSetting.ECUIndexes.MAINECU, ref ecuWriteBuffer_ECU);
-            if (ECUDetectedAndValid(ECUSetting.ECUIndexes.PDM1))
+            settingsHandler.SaveSettingsToDataBuffer(ECUSetting.ControllerId.MAINECU, ref ecuWriteBuffer_ECU);
+            if (ECUDetectedAndValid(ECUSetting.ControllerId.Pdm1))
             {
                 ecuWriteBuffer_PDM = new byte[settingsHandler.PDMMemAreaSize];
-                settingsHandler.SaveSettingsToDataBuffer(ECUSetting.ECUIndexes.PDM1, ref ecuWriteBuffer_PDM);
+                settingsHandler.SaveSettingsToDataBuffer(ECUSetting.ControllerId.Pdm1, ref ecuWriteBuffer_PDM);
             }
 
             SetDisplayConnectionStatus(DisplayConStatus.BUSY);

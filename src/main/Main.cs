@@ -178,7 +178,7 @@ namespace main
         /// <summary>
         /// An ECU index that has never been recorded counts as not detected.
         /// </summary>
-        public static bool ECUDetected(ECUSetting.ECUIndexes ecuIndex)
+        public static bool ECUDetected(ECUSetting.ControllerId ecuIndex)
         {
             bool det;
             if (ECUsDetected.TryGetValue(ecuIndex, out det))
@@ -190,7 +190,7 @@ namespace main
         /// This is true only when the index has entries in both the detected and the com-valid maps
         /// and both are true. A missing entry in either map gives false.
         /// </summary>
-        public static bool ECUDetectedAndValid(ECUSetting.ECUIndexes ecuIndex)
+        public static bool ECUDetectedAndValid(ECUSetting.ControllerId ecuIndex)
         {
             bool det,valid;
             if (ECUsDetected.TryGetValue(ecuIndex, out det) && ECUsComValid.TryGetValue(ecuIndex, out valid))
@@ -268,7 +268,7 @@ namespace main
 
         public string LastSelectedTreeViewNodeTag = "";
 
-        Dictionary<Keys, string> settingsPageFKeysShortCutList = new Dictionary<Keys, string>();
+        internal Dictionary<Keys, string> settingsPageFKeysShortCutList = new Dictionary<Keys, string>();
         List<string> settingsPageTabShortCutList = new List<string>();
 
         /// <summary>

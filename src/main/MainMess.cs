@@ -245,7 +245,7 @@ namespace main
             {
                 // Non-modal: several memory dialogs can be open at once, each reading the same
                 // settingsHandler.
-                MemVisualsationDialog dlg = new MemVisualsationDialog(settingsHandler);
+                MemoryMapForm dlg = new MemoryMapForm(this, settingsHandler);
                 dlg.Show();
             };
 

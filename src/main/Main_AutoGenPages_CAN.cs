@@ -5,7 +5,6 @@ using CaltaVex;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using static FenleLinRealtime.ECUGuiRealtimeControls;
 
 namespace main
 {
@@ -16,7 +15,7 @@ namespace main
 		/// based and logicNumber is one based, so index 0 uses the "CANOutVal 1 ..." settings. The
 		/// form is only built when CreatePageEvent fires.
 		/// </summary>
-		private void AddSettingsPage_CANUserOututValue(TreeNode treeNodeParent, ECUIndexes ecuIndex, int canOutputIndex)
+		private void AddSettingsPage_CANUserOututValue(TreeNode treeNodeParent, ControllerId ecuIndex, int canOutputIndex)
 		{
 			int logicNumber = canOutputIndex + 1;
 			SettingsPanelPage SettingsPage = new SettingsPanelPage(GetUserCANOutPageName(logicNumber, ecuIndex), this, "settings-can-outputs", 162);
@@ -25,7 +24,7 @@ namespace main
 			// PDM1 settings share the main ECU names with a "PDM1 " prefix. Only the main ECU has
 			// a per-message description, so only its page title follows the text name.
 			string settingNamePrefix = "";
-			if (ecuIndex == ECUIndexes.PDM1)
+			if (ecuIndex == ControllerId.Pdm1)
 				settingNamePrefix = "PDM1 ";
 			else
 			{
@@ -52,14 +51,14 @@ namespace main
 
 				// Description and bus selection are only offered for the main ECU. PDM1 pages have
 				// no such settings to link.
-				if (ecuIndex == ECUIndexes.MAINECU)
+				if (ecuIndex == ControllerId.MAINECU)
 				{
 					LinkedTextBox ecuDescription = new LinkedTextBox();
 					ecuDescription.Link(settingsHandler["CanOut Textname " + logicNumber]);
 					formGen.AddOneLineItem(ecuDescription, "Description");
 				}
 
-				if (ecuIndex == ECUIndexes.MAINECU)
+				if (ecuIndex == ControllerId.MAINECU)
 				{
 					LinkedComboBox Combo = new LinkedComboBox();
 					Combo.AddOption("CAN 1", 0);
@@ -108,7 +107,7 @@ namespace main
 				ValueCountCombo.AddOption("6", 6);
 				// The main ECU packs up to 8 values and PDM1 up to 6. This must match countOfItems
 				// below, or the count combo could select values that have no controls.
-				if (ecuIndex == ECUIndexes.MAINECU)
+				if (ecuIndex == ControllerId.MAINECU)
 				{
 				ValueCountCombo.AddOption("7", 7);
 				ValueCountCombo.AddOption("8", 8);
@@ -121,7 +120,7 @@ namespace main
 				// The number of data value blocks built here matches the highest option in the
 				// value count combo.
 				int countOfItems = 8;
-				if (ecuIndex != ECUIndexes.MAINECU)
+				if (ecuIndex != ControllerId.MAINECU)
 					countOfItems = 6;
 
 				// Each value i gets item groups 100*i (type), 100*i+1 (fixed value) and 100*i+2
@@ -169,7 +168,7 @@ namespace main
 					formGen.AddOneLineItem(ValNr2FixedEdit, "Value", "", 100 * i + 1);
 
 					LinkedRTSelectControl ConstEdit = new LinkedRTSelectControl(realtimeDataHandler);
-					ConstEdit.ShowOnlyPDMItems = ecuIndex == ECUIndexes.PDM1;
+					ConstEdit.ShowOnlyPDMItems = ecuIndex == ControllerId.Pdm1;
 					ConstEdit.Link(settingsHandler[settingNamePrefix + "CANOutVal " + logicNumber + " " + i + " ValSrcIndex"]);
 					formGen.AddOneLineItem(ConstEdit, "Variable" , "", 100 * i + 2);
 

@@ -4,7 +4,6 @@ using CaltaVex;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using static FenleLinRealtime.ECUGuiRealtimeControls;
 
 namespace main
 {

@@ -140,4 +140,17 @@ namespace main
             Jeep_Wrangler_36_2_2,
         }
     }
+
+    public static class ECUDLLBridge
+    {
+        /// <summary>
+        /// Values of "IgnitionSplit Enable" (trailing ignition).
+        /// </summary>
+        public enum EcuIgnSplitModes
+        {
+            IGN_SPLIT_DISABLE = 0,
+            IGN_SPLIT_ENABLE = 1,
+            IGN_SPLIT_SIMULTANEOUS = 2,
+        }
+    }
 }

@@ -11,7 +11,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using static FenleLin.ECUGuiCtrl.CustomLinkedGraph.EditableSubgraph;
 
 namespace main
 {

@@ -10,8 +10,6 @@ using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 using CaltaVex;
 
-using LTD = global::CaltaVex.LineTextDefault;
-using CTR = global::FenleLin.ECUCom.ECUSetting.ChannelTimeResolution;
 using System.Linq.Expressions;
 
 namespace main

@@ -299,7 +299,7 @@ namespace main
                             string name = "ECUConfData";
                             // The header size is taken from the last MAINECU memory buffer read.
                             // That buffer must be filled by a read before this button is used.
-                            int dataSize = ecuCon.SettingsCache[ECUSetting.ECUIndexes.MAINECU].Length;
+                            int dataSize = ecuCon.SettingsCache[ECUSetting.ControllerId.MAINECU].Length;
 
                             outputFile.Write("#pragma once\r\n\r\n\r\n");
                             outputFile.Write("#define " + name.ToUpper() + "FWDATASIZE " + dataSize.ToString() + "\r\n\r\n");
@@ -307,7 +307,7 @@ namespace main
 
                             for(int i=0;i < dataSize; i++)
                             {
-                                outputFile.Write("0x" + ecuCon.SettingsCache[ECUSetting.ECUIndexes.MAINECU][i].ToString("X2"));
+                                outputFile.Write("0x" + ecuCon.SettingsCache[ECUSetting.ControllerId.MAINECU][i].ToString("X2"));
                                 // A comma is written after every byte except the last one. A line
                                 // break is added after every 32 bytes, so a 100-byte buffer
                                 // produces 4 lines, the last holding 4 bytes.

@@ -5,6 +5,7 @@ using FenleLin;
 using FenleLin.ECUGuiCtrl;
 using FenleLin.ECUCom;
 using CaltaVex;
+using Helpers = FenleLin.Helpers;
 
 namespace main
 {

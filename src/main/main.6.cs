@@ -302,7 +302,7 @@ namespace main
             // The main ECU gets 36 CAN user input pages, numbered 0 to 35. The PDM further down
             // gets 12.
             for (int i = 0; i < 36; i++)
-                AddSettingsPage_CANUserInputValue(CANInputsSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ECUIndexes.MAINECU, i);
+                AddSettingsPage_CANUserInputValue(CANInputsSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ControllerId.MAINECU, i);
 
             // CAN input names are handled after their pages are created. DIN, math, ROC and timer
             // names are handled before their pages.
@@ -317,14 +317,14 @@ namespace main
 
             // The main ECU has 10 CAN user output pages, numbered 0 to 9. The PDM has 6.
             for (int i = 0; i < 10; i++)
-                AddSettingsPage_CANUserOututValue(CANOutputsSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ECUIndexes.MAINECU, i);
+                AddSettingsPage_CANUserOututValue(CANOutputsSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ControllerId.MAINECU, i);
 
             //Keypad
-            TreeNode CANkeypadTN = AddSettingsPage_CANKeypadGeneral(CanBusSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ECUIndexes.MAINECU);
+            TreeNode CANkeypadTN = AddSettingsPage_CANKeypadGeneral(CanBusSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ControllerId.MAINECU);
             // There are 15 keypad button pages, numbered 0 to 14, for the main ECU.
             for (int i = 0; i < 15; i++)
             {
-                AddSettingsPage_CANKeypadButton(CANkeypadTN, FenleLin.ECUCom.ECUSetting.ECUIndexes.MAINECU, i);
+                AddSettingsPage_CANKeypadButton(CANkeypadTN, FenleLin.ECUCom.ECUSetting.ControllerId.MAINECU, i);
             }
 
             AddSettingsPage_CANKeypadSetup(CanBusSettingsTreeNode);
@@ -480,10 +480,10 @@ namespace main
             AddSettingsPage_PDMCountersSettings(PDMSettingsTreeNode, 4);
             AddSettingsPage_PDMCountersSettings(PDMSettingsTreeNode, 5);
 
-            TreeNode PDMkeypadTN = AddSettingsPage_CANKeypadGeneral(PDMSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1);
+            TreeNode PDMkeypadTN = AddSettingsPage_CANKeypadGeneral(PDMSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1);
             for (int i = 0; i < 15; i++)
             {
-                AddSettingsPage_CANKeypadButton(PDMkeypadTN, FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1, i);
+                AddSettingsPage_CANKeypadButton(PDMkeypadTN, FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1, i);
             }
 
             // PDM GPO control pages 1 to 6 go directly under the PDM node. Pages 7 to 10 go under
@@ -501,8 +501,8 @@ namespace main
             //Brakelights
             AddSettingsPage_PDMBrakeSettings(PDMSettingsTreeNode);
             //Multiplexer
-            AddSettingsPage_SwitchMultiplexer(PDMSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1, 1);
-            AddSettingsPage_SwitchMultiplexer(PDMSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1, 2);
+            AddSettingsPage_SwitchMultiplexer(PDMSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1, 1);
+            AddSettingsPage_SwitchMultiplexer(PDMSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1, 2);
 
             //Advanced will insert stuff to the index list so must be added last!
             TreeNode PDMAdvancedSettingsTreeNode = new TreeNode();
@@ -531,7 +531,7 @@ namespace main
             PDMAdvancedSettingsTreeNode.Nodes.Add(PDMCANInputsSubSubSettingsTreeNode);
 
             for (int i = 0; i < 12; i++)
-                AddSettingsPage_CANUserInputValue(PDMCANInputsSubSubSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1, i);
+                AddSettingsPage_CANUserInputValue(PDMCANInputsSubSubSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1, i);
 
             //Outputs
             TreeNode PDMCANOutputsSubSubSettingsTreeNode = new TreeNode();
@@ -541,7 +541,7 @@ namespace main
             PDMAdvancedSettingsTreeNode.Nodes.Add(PDMCANOutputsSubSubSettingsTreeNode);
 
             for (int i = 0; i < 6; i++)
-                AddSettingsPage_CANUserOututValue(PDMCANOutputsSubSubSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ECUIndexes.PDM1, i);
+                AddSettingsPage_CANUserOututValue(PDMCANOutputsSubSubSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ControllerId.Pdm1, i);
 
             //Bitbuilder
             TreeNode PDMBitBuilderSubSubSettingsTreeNode = new TreeNode();
@@ -839,8 +839,8 @@ namespace main
             AddSettingsPage_FlexfuelSensor(inputSettingsTreeNode);
 
             // Analog switch settings for GEN2
-            AddSettingsPage_SwitchMultiplexer(inputSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ECUIndexes.MAINECU, 1);
-            AddSettingsPage_SwitchMultiplexer(inputSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ECUIndexes.MAINECU, 2);
+            AddSettingsPage_SwitchMultiplexer(inputSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ControllerId.MAINECU, 1);
+            AddSettingsPage_SwitchMultiplexer(inputSettingsTreeNode, FenleLin.ECUCom.ECUSetting.ControllerId.MAINECU, 2);
 
             // Multiposition switch
             AddSettingsPage_MultipositionSwitch(inputSettingsTreeNode, 1);

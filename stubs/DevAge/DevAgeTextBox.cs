@@ -7,10 +7,10 @@ namespace DevAge.Windows.Forms
     public class DevAgeTextBox : System.Windows.Forms.TextBox
     {
         /// <summary>Turns text into a value (throws when it can't); set by the editor that owns the box.</summary>
-        public Func<string, object> TextToValue;
+        internal Func<string, object> TextToValue;
 
         /// <summary>Turns a value into the text shown; set by the editor that owns the box.</summary>
-        public Func<object, string> ValueToText;
+        internal Func<object, string> ValueToText;
 
         /// <summary>The text converted to a value; throws FormatException when the text is not a valid value.</summary>
         public object Value
@@ -27,11 +27,20 @@ namespace DevAge.Windows.Forms
             }
         }
 
+        private System.ComponentModel.CancelEventHandler validating;
+
+        /// <summary>Checks the edited value: raised when the editor applies the edit (not on focus changes, which end the edit themselves).</summary>
+        public new event System.ComponentModel.CancelEventHandler Validating
+        {
+            add { validating += value; }
+            remove { validating -= value; }
+        }
+
         /// <summary>Runs the Validating handlers; true when none of them cancelled.</summary>
-        public bool ValidateValue()
+        internal bool ValidateValue()
         {
             System.ComponentModel.CancelEventArgs e = new System.ComponentModel.CancelEventArgs();
-            OnValidating(e);
+            validating?.Invoke(this, e);
             return !e.Cancel;
         }
     }

@@ -32,7 +32,7 @@ namespace DevAge.Drawing
             Bottom = bottom;
         }
 
-        public RectangleF Shrink(RectangleF r)
+        internal RectangleF Shrink(RectangleF r)
         {
             return new RectangleF(r.X + Left, r.Y + Top, System.Math.Max(0f, r.Width - Left - Right), System.Math.Max(0f, r.Height - Top - Bottom));
         }
@@ -48,21 +48,11 @@ namespace DevAge.Drawing
     {
         public Color Color;
         public float Width;
-        /// <summary>Colour used for the inner (light) side of a raised border; equals Color for a flat line.</summary>
-        public Color LightColor;
 
         public BorderLine(Color color, float width)
         {
             Color = color;
             Width = width;
-            LightColor = color;
-        }
-
-        public BorderLine(Color color, Color lightColor, float width)
-        {
-            Color = color;
-            Width = width;
-            LightColor = lightColor;
         }
     }
 
@@ -132,11 +122,6 @@ namespace DevAge.Drawing.VisualElements
     public class BackgroundSolid : IVisualElement
     {
         public Color BackColor;
-
-        public BackgroundSolid()
-        {
-            BackColor = SystemColors.Control;
-        }
 
         public BackgroundSolid(Color backColor)
         {

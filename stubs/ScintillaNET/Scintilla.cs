@@ -23,6 +23,7 @@ namespace ScintillaNET
         private bool caretAtSelectionStart;
         private int autoCStart = InvalidPosition;
         private bool dwelling;
+        private bool autoCActive;
         private int[] braceHighlightPositions;
         private int braceBadPosition;
         private string callTipText;
@@ -35,7 +36,7 @@ namespace ScintillaNET
             AcceptsTab = true;
             WordWrap = false;
             ScrollBars = ScrollBars.Both;
-            Styles = new ItemCollection<Style>(index => new Style(index));
+            Styles = new ItemCollection<Style>(index => new Style());
             Margins = new ItemCollection<Margin>(index => new Margin());
             Markers = new ItemCollection<Marker>(index => new Marker());
             Indicators = new ItemCollection<Indicator>(index => new Indicator());
@@ -103,17 +104,13 @@ namespace ScintillaNET
         public int AutoCMaxHeight { get; set; }
         public int AutoCMaxWidth { get; set; }
         public Order AutoCOrder { get; set; }
-        public bool AutoCActive => autoCList.Visible;
+        public bool AutoCActive => autoCActive;
 
         public bool CallTipActive { get; private set; }
 
         // ---- Text and positions ----
 
-        public int CurrentPosition
-        {
-            get => caretAtSelectionStart ? SelectionStart : SelectionStart + SelectionLength;
-            set => GotoPosition(value);
-        }
+        public int CurrentPosition => caretAtSelectionStart ? SelectionStart : SelectionStart + SelectionLength;
 
         public int SelectionEnd => SelectionStart + SelectionLength;
 
@@ -412,18 +409,20 @@ namespace ScintillaNET
                 autoCList.Location = new Point(at.X, at.Y + Font.Height);
             }
             autoCList.Visible = true;
+            autoCActive = true;
         }
 
         public void AutoCCancel()
         {
             autoCList.Visible = false;
+            autoCActive = false;
             autoCStart = InvalidPosition;
         }
 
         /// <summary>Inserts the selected item over the typed word and raises AutoCCompleted.</summary>
         private void AutoCComplete()
         {
-            if (!autoCList.Visible || autoCList.SelectedItem == null) return;
+            if (!autoCActive || autoCList.SelectedItem == null) return;
             string chosen = (string)autoCList.SelectedItem;
             int start = autoCStart < 0 ? CurrentPosition : Math.Min(autoCStart, CurrentPosition);
             int end = CurrentPosition;
@@ -441,7 +440,7 @@ namespace ScintillaNET
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (autoCList.Visible)
+            if (autoCActive)
             {
                 switch (e.KeyCode)
                 {
@@ -468,7 +467,7 @@ namespace ScintillaNET
             base.OnKeyPress(e);
             if (e.Handled) return;
             char ch = e.KeyChar;
-            if (autoCList.Visible && (ch == '\r' || ch == '\t'))
+            if (autoCActive && (ch == '\r' || ch == '\t'))
             {
                 AutoCComplete();
                 e.Handled = true;
@@ -486,7 +485,7 @@ namespace ScintillaNET
             InsertCheck?.Invoke(this, check);
             ReplaceRange(pos, SelectionLength, check.Text);
             GotoPosition(pos + check.Text.Length);
-            if (autoCList.Visible && AutoCAutoHide && !IsWordChar(ch)) AutoCCancel();
+            if (autoCActive && AutoCAutoHide && !IsWordChar(ch)) AutoCCancel();
             CharAdded?.Invoke(this, new CharAddedEventArgs(ch == '\r' ? '\n' : ch));
         }
 

@@ -59,7 +59,7 @@ namespace ScintillaNET
             public const int Word2 = 16;
         }
 
-        internal Style(int index) { }
+        internal Style() { }
         public string Font { get; set; }
         public int Size { get; set; }
         public float SizeF { get => Size; set => Size = (int)Math.Round(value); }

@@ -99,11 +99,6 @@ namespace SourceGrid.Cells
             Controller.RemoveController(controller);
         }
 
-        public ControllerBase FindController(Type type)
-        {
-            return Controller.FindController(type);
-        }
-
         /// <summary>The text shown: the editor's display string of the value, else the value's own text.</summary>
         public string DisplayText
         {

@@ -21,7 +21,6 @@ namespace SourceGrid.Cells.Controllers
         /// <summary>Cancelling keeps the focus off the cell.</summary>
         public virtual void OnFocusEntering(CellContext sender, CancelEventArgs e) { }
         public virtual void OnFocusEntered(CellContext sender, EventArgs e) { }
-        public virtual void OnFocusLeft(CellContext sender, EventArgs e) { }
         /// <summary>Cancelling stops the edit from starting.</summary>
         public virtual void OnEditStarting(CellContext sender, CancelEventArgs e) { }
         public virtual void OnEditStarted(CellContext sender, EventArgs e) { }
@@ -54,11 +53,6 @@ namespace SourceGrid.Cells.Controllers
                 if (c.GetType() == type)
                     return c;
             return null;
-        }
-
-        public bool Contains(ControllerBase controller)
-        {
-            return controllers.Contains(controller);
         }
 
         /// <summary>Calls the action on a copy, so a controller may add or remove controllers meanwhile.</summary>

@@ -79,7 +79,9 @@ namespace SourceGrid.Cells.Editors
             if (IsEditing && EditCellContext.Position == context.Position && EditCellContext.Grid == context.Grid)
                 return true;
             EditorBase current = context.Grid.ActiveEditor;
-            if (current != null && current.IsEditing && !current.EndEdit(false))
+            if (current != null && current != this && current.IsEditing && !current.EndEdit(false))
+                return false;
+            if (IsEditing && !EndEdit(false))
                 return false;
             CancelEventArgs cancel = new CancelEventArgs();
             context.Grid.RaiseCellEvent(context, c => c.OnEditStarting(context, cancel));

@@ -155,11 +155,9 @@ namespace SourceGrid
         public HScrollBar HScrollBar { get { return hScrollBar; } }
 
         /// <summary>Its Value is the number of scrollable rows scrolled out at the top.</summary>
-        public VScrollBar VScrollBar { get { return vScrollBar; } }
+        internal VScrollBar VScrollBar { get { return vScrollBar; } }
 
         public bool HScrollBarVisible { get { return hScrollShown; } }
-
-        public bool VScrollBarVisible { get { return vScrollShown; } }
 
         public abstract Cell GetCell(int row, int column);
 
@@ -201,26 +199,16 @@ namespace SourceGrid
             get { return borderStyle == BorderStyle.None ? 0 : (borderStyle == BorderStyle.FixedSingle ? 1 : 2); }
         }
 
+        /// <summary>Width of the scrollable columns scrolled out on the left.</summary>
         private int ScrollOffsetX
         {
-            get
-            {
-                int x = 0;
-                for (int i = fixedColumns; i < fixedColumns + hScrollBar.Value && i < columns.Count; i++)
-                    x += columns[i].Width;
-                return x;
-            }
+            get { return columns.GetLeft(fixedColumns + hScrollBar.Value) - columns.GetLeft(fixedColumns); }
         }
 
+        /// <summary>Height of the scrollable rows scrolled out at the top.</summary>
         private int ScrollOffsetY
         {
-            get
-            {
-                int y = 0;
-                for (int i = fixedRows; i < fixedRows + vScrollBar.Value && i < rows.Count; i++)
-                    y += rows[i].Height;
-                return y;
-            }
+            get { return rows.GetTop(fixedRows + vScrollBar.Value) - rows.GetTop(fixedRows); }
         }
 
         /// <summary>The client rectangle the cells are drawn in (inside the border, beside the scroll bars).</summary>
@@ -254,7 +242,7 @@ namespace SourceGrid
         }
 
         /// <summary>The cell's rectangle in client coordinates (as scrolled).</summary>
-        public Rectangle GetCellRectangle(Position position)
+        internal Rectangle GetCellRectangle(Position position)
         {
             if (position.IsEmpty() || position.Row >= rows.Count || position.Column >= columns.Count)
                 return Rectangle.Empty;
@@ -264,7 +252,7 @@ namespace SourceGrid
         }
 
         /// <summary>The cell shown at the client point, or Position.Empty.</summary>
-        public Position PositionAtPoint(Point p)
+        internal Position PositionAtPoint(Point p)
         {
             Rectangle area = GetCellsArea();
             if (!area.Contains(p))
@@ -307,7 +295,8 @@ namespace SourceGrid
 
         internal void OnLayoutChanged()
         {
-            if (layingOut)
+            // Control's constructor may lay out before this class has made its collections.
+            if (layingOut || rows == null)
                 return;
             layingOut = true;
             try
@@ -436,7 +425,7 @@ namespace SourceGrid
         }
 
         /// <summary>Scrolls so that the cell shows in full (as far as it fits).</summary>
-        public void ShowCell(Position position)
+        internal void ShowCell(Position position)
         {
             if (position.IsEmpty() || position.Row >= rows.Count || position.Column >= columns.Count)
                 return;
@@ -852,8 +841,17 @@ namespace SourceGrid
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && toolTip != null)
-                toolTip.Dispose();
+            if (disposing)
+            {
+                if (toolTip != null)
+                    toolTip.Dispose();
+                if (ActiveEditor != null && ActiveEditor.IsEditing)
+                    ActiveEditor.EndEdit(true);
+                // Edit controls belong to their editors, which other grids may share: take them out before the children are disposed.
+                for (int i = Controls.Count - 1; i >= 0; i--)
+                    if (Controls[i] != hScrollBar && Controls[i] != vScrollBar)
+                        Controls.RemoveAt(i);
+            }
             base.Dispose(disposing);
         }
 
@@ -884,7 +882,7 @@ namespace SourceGrid
             return cell;
         }
 
-        public void SetCell(int row, int column, Cell cell)
+        private void SetCell(int row, int column, Cell cell)
         {
             RowInfo rowInfo = Rows[row];
             ColumnInfo columnInfo = Columns[column];
@@ -901,8 +899,9 @@ namespace SourceGrid
                 rowInfo.cells.Remove(columnInfo);
             else
             {
-                if (cell.grid != null && (cell.grid != this || cell.rowInfo != rowInfo || cell.columnInfo != columnInfo))
-                    throw new ArgumentException("The cell already stands in a grid");
+                // A cell stands in one place: put elsewhere, it leaves where it was.
+                if (cell.grid != null && (cell.rowInfo != rowInfo || cell.columnInfo != columnInfo))
+                    cell.rowInfo.cells.Remove(cell.columnInfo);
                 cell.grid = this;
                 cell.rowInfo = rowInfo;
                 cell.columnInfo = columnInfo;

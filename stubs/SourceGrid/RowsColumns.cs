@@ -29,6 +29,7 @@ namespace SourceGrid
             set
             {
                 height = Math.Max(0, value);
+                grid.Rows.tops = null;
                 grid.OnLayoutChanged();
             }
         }
@@ -57,6 +58,7 @@ namespace SourceGrid
             {
                 width = Math.Max(0, value);
                 BaseWidth = width;
+                grid.Columns.lefts = null;
                 grid.OnLayoutChanged();
             }
         }
@@ -67,6 +69,7 @@ namespace SourceGrid
         internal void SetStretchedWidth(int value)
         {
             width = Math.Max(0, value);
+            grid.Columns.lefts = null;
         }
 
         /// <summary>EnableStretch: the column takes a share of the spare width when the grid stretches its columns.</summary>
@@ -106,7 +109,7 @@ namespace SourceGrid
             InsertRange(index, 1);
         }
 
-        public void InsertRange(int index, int count)
+        internal void InsertRange(int index, int count)
         {
             for (int i = 0; i < count; i++)
                 list.Insert(index + i, new RowInfo(grid, grid.DefaultHeight));
@@ -143,8 +146,12 @@ namespace SourceGrid
         {
             for (int i = 0; i < list.Count; i++)
                 list[i].Index = i;
+            tops = null;
             grid.OnRowsColumnsChanged();
         }
+
+        /// <summary>Cached tops of the rows (one more entry: the bottom of the last); null when stale.</summary>
+        internal int[] tops;
 
         public void SetHeight(int row, int height)
         {
@@ -152,12 +159,16 @@ namespace SourceGrid
         }
 
         /// <summary>Top of the row, counted from the top of the first row (not scrolled).</summary>
-        public int GetTop(int row)
+        internal int GetTop(int row)
         {
-            int y = 0;
-            for (int i = 0; i < row && i < list.Count; i++)
-                y += list[i].Height;
-            return y;
+            if (tops == null)
+            {
+                int[] t = new int[list.Count + 1];
+                for (int i = 0; i < list.Count; i++)
+                    t[i + 1] = t[i] + list[i].Height;
+                tops = t;
+            }
+            return tops[Math.Max(0, Math.Min(row, list.Count))];
         }
 
         /// <summary>Bottom of the row, counted from the top of the first row (not scrolled).</summary>
@@ -237,7 +248,7 @@ namespace SourceGrid
 
     public class ColumnInfoCollection : IEnumerable<ColumnInfo>
     {
-        public const int DefaultWidth = 50;
+        private const int DefaultWidth = 50;
 
         private readonly GridVirtual grid;
         internal readonly List<ColumnInfo> list = new List<ColumnInfo>();
@@ -250,29 +261,6 @@ namespace SourceGrid
         public int Count { get { return list.Count; } }
 
         public ColumnInfo this[int index] { get { return list[index]; } }
-
-        public void Insert(int index)
-        {
-            list.Insert(index, new ColumnInfo(grid, DefaultWidth));
-            Changed();
-        }
-
-        public void Remove(int index)
-        {
-            ColumnInfo column = list[index];
-            list.RemoveAt(index);
-            foreach (RowInfo row in grid.Rows)
-                row.cells.Remove(column);
-            Changed();
-        }
-
-        public void Clear()
-        {
-            list.Clear();
-            foreach (RowInfo row in grid.Rows)
-                row.cells.Clear();
-            Changed();
-        }
 
         internal void SetCount(int count)
         {
@@ -292,8 +280,12 @@ namespace SourceGrid
         {
             for (int i = 0; i < list.Count; i++)
                 list[i].Index = i;
+            lefts = null;
             grid.OnRowsColumnsChanged();
         }
+
+        /// <summary>Cached lefts of the columns (one more entry: the right of the last); null when stale.</summary>
+        internal int[] lefts;
 
         /// <summary>Spreads the grid's spare width over the columns whose AutoSizeMode has EnableStretch.</summary>
         public void StretchToFit()
@@ -302,18 +294,17 @@ namespace SourceGrid
             grid.OnLayoutChanged();
         }
 
-        public void SetWidth(int column, int width)
-        {
-            list[column].Width = width;
-        }
-
         /// <summary>Left of the column, counted from the left of the first column (not scrolled).</summary>
-        public int GetLeft(int column)
+        internal int GetLeft(int column)
         {
-            int x = 0;
-            for (int i = 0; i < column && i < list.Count; i++)
-                x += list[i].Width;
-            return x;
+            if (lefts == null)
+            {
+                int[] l = new int[list.Count + 1];
+                for (int i = 0; i < list.Count; i++)
+                    l[i + 1] = l[i] + list[i].Width;
+                lefts = l;
+            }
+            return lefts[Math.Max(0, Math.Min(column, list.Count))];
         }
 
         public int GetWidth(int column)
@@ -328,7 +319,7 @@ namespace SourceGrid
         }
 
         /// <summary>Sets the column's width to its widest cell text.</summary>
-        public void AutoSizeColumn(int column)
+        internal void AutoSizeColumn(int column)
         {
             int width = 0;
             using (Graphics g = grid.CreateGraphics())

@@ -101,21 +101,14 @@ namespace SourceGrid.Selection
             return true;
         }
 
-        /// <summary>Ends an edit in progress and tells the focused cell's controllers it lost the focus.</summary>
+        /// <summary>Takes the focus off the focused cell, ending an edit in progress first (false when the edit won't end).</summary>
         private bool LeaveFocus()
         {
             if (activePosition.IsEmpty())
                 return true;
             if (grid.ActiveEditor != null && grid.ActiveEditor.IsEditing && !grid.ActiveEditor.EndEdit(false))
                 return false;
-            Position old = activePosition;
             activePosition = Position.Empty;
-            Cells.Cell cell = grid.GetCell(old);
-            if (cell != null)
-            {
-                CellContext context = new CellContext(grid, old, cell);
-                grid.RaiseCellEvent(context, c => c.OnFocusLeft(context, EventArgs.Empty));
-            }
             return true;
         }
 

@@ -16,7 +16,7 @@ namespace Calvato.Collections
             for (int i = 0; i < Count; i++)
             {
                 // Stops at the first edited item. An empty list gives false.
-                if (this[i].isModified())
+                if (this[i].IsDirty())
                     return true;
             }
             return false;
@@ -34,12 +34,12 @@ namespace Calvato.Collections
                     // Unhooks the outgoing item before the slot is overwritten, so a replaced item
                     // no longer raises change notifications for this list.
                     if (base[index] != null)                    
-                        base[index].Modified    -=  new EventHandler(_item_ListItemModified);
+                        base[index].RemoveModifiedListener(new EventHandler(_item_ListItemModified));
                                            
                     base[index] = value;
                     
                     if (base[index] != null)
-                        base[index].Modified    +=  new EventHandler(_item_ListItemModified);
+                        base[index].AddModifiedListener(new EventHandler(_item_ListItemModified));
                 }
             }
         }
@@ -49,7 +49,7 @@ namespace Calvato.Collections
             lock (SyncRoot)
             {
                 base.Add(item);
-                item.Modified       +=  new EventHandler(this._item_ListItemModified);
+                item.AddModifiedListener(new EventHandler(this._item_ListItemModified));
             }
         }
         
@@ -63,7 +63,7 @@ namespace Calvato.Collections
             lock (SyncRoot)
             {
                 for (int i = 0; i < Count; i++)
-                    this[i].Modified     -=  new EventHandler(_item_ListItemModified);
+                    this[i].RemoveModifiedListener(new EventHandler(_item_ListItemModified));
 
 
                 base.Clear();
@@ -77,7 +77,7 @@ namespace Calvato.Collections
             lock (SyncRoot)
             {
                 for (int i = 0; i < Count; i++)
-                    newList.Add((T)(object)this[i].Clone());
+                    newList.Add((T)(object)this[i].CloneObject());
             }
 
             return newList;
@@ -102,7 +102,7 @@ namespace Calvato.Collections
             lock (SyncRoot)
             {
                 base.Insert(index, item);
-                item.Modified           +=  new EventHandler(this._item_ListItemModified);
+                item.AddModifiedListener(new EventHandler(this._item_ListItemModified));
             }
         }
 
@@ -114,7 +114,7 @@ namespace Calvato.Collections
                 // Enumerates the collection a second time, so it has to return the same items as
                 // it did for the insert.
                 foreach (T item in collection)
-                    item.Modified       +=  new EventHandler(this._item_ListItemModified);
+                    item.AddModifiedListener(new EventHandler(this._item_ListItemModified));
             }
         }
 
@@ -126,7 +126,7 @@ namespace Calvato.Collections
             {
                 return_val = base.Remove(item);
                 if (return_val)
-                    item.Modified       -=  new EventHandler(this._item_ListItemModified);                
+                    item.RemoveModifiedListener(new EventHandler(this._item_ListItemModified));                
             }
 
             return return_val;
@@ -142,7 +142,7 @@ namespace Calvato.Collections
                 List<T> itemsToRemove = FindAll(match);
 
                 for (int i = 0; i < itemsToRemove.Count; i++)
-                    itemsToRemove[i].Modified   -= new EventHandler(_item_ListItemModified);
+                    itemsToRemove[i].RemoveModifiedListener(new EventHandler(_item_ListItemModified));
 
                 return base.RemoveAll(match);
             }
@@ -152,7 +152,7 @@ namespace Calvato.Collections
         {
             lock (SyncRoot)
             {
-                base[index].Modified    -=  new EventHandler(this._item_ListItemModified);
+                base[index].RemoveModifiedListener(new EventHandler(this._item_ListItemModified));
                 base.RemoveAt(index);
             }
         }
@@ -164,7 +164,7 @@ namespace Calvato.Collections
                 // Handlers are detached while the range still holds these items, before the base
                 // removal shifts later items down.
                 for (int i = index; i < index + count; i++)
-                    this[i].Modified    -=  new EventHandler(this._item_ListItemModified);
+                    this[i].RemoveModifiedListener(new EventHandler(this._item_ListItemModified));
 
                 base.RemoveRange(index, count);
             }

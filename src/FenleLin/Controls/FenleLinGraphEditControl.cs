@@ -471,7 +471,7 @@ namespace FenleLin.Controls
         private double GetValueForXPoint(int xPt)
         {
 
-            if (linkedGrid.DataTableSettObj.VariableType == ECUCom.ECUSetting.VariableTypes.Table)
+            if (linkedGrid.DataTableSettObj.VariableType == ECUCom.ECUSetting.SettingType.Table)
             {
                 ECUCom.SettingTableInt16 list = linkedGrid.DataTableSettObj.GetTable();
 
@@ -499,7 +499,7 @@ namespace FenleLin.Controls
         /// </summary>
         private void SetValueForXPoint(int xPt, double value)
         {
-            if (linkedGrid.DataTableSettObj.VariableType == ECUCom.ECUSetting.VariableTypes.Table)
+            if (linkedGrid.DataTableSettObj.VariableType == ECUCom.ECUSetting.SettingType.Table)
             {
                 ECUCom.SettingTableInt16 list = linkedGrid.DataTableSettObj.GetTable();
 

@@ -28,14 +28,14 @@ namespace FenleLin.Controls
         public FenleLin.Dialogs.LogPageGraphSetup LogGraphSetup = new FenleLin.Dialogs.LogPageGraphSetup();
         public int PlotAreaCount // Local handler
         {
-            get { return LogGraphSetup.plotAreaCount; }
-            set { LogGraphSetup.plotAreaCount = value; CalcPlotAreas(); }
+            get { return LogGraphSetup.PlotAreaCount; }
+            set { LogGraphSetup.PlotAreaCount = value; CalcPlotAreas(); }
         }
         [Browsable(false), EditorBrowsable(EditorBrowsableState.Never), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)] // Local handler
         public List<LogPlotSeries> PlotChannels
         {
-            get { return LogGraphSetup.plotChannels; }
-            set { LogGraphSetup.plotChannels = value; }
+            get { return LogGraphSetup.ChannelBindings; }
+            set { LogGraphSetup.ChannelBindings = value; }
         }
         static double[] stdZoomLevels = { 0.25, 0.5, 1, 2, 4, 8, 16, 32 };
 
@@ -115,7 +115,7 @@ namespace FenleLin.Controls
             // Walks backwards so removing an item does not shift the indexes still to be visited.
             for (int nr = plotChannels.Count; nr-- > 0; ) // remove items in selected area
             {
-                if (plotChannels[nr].p.PlotArea == plotAreaNr)
+                if (plotChannels[nr].GraphSettings.PlotArea == plotAreaNr)
                 {
                     plotChannels.Remove(plotChannels[nr]);
                 }
@@ -138,9 +138,9 @@ namespace FenleLin.Controls
 
             foreach (LogPlotSeries plotCH in plotChannels)
             {
-                if (plotCH.p.PlotArea == plotAreaNr)
+                if (plotCH.GraphSettings.PlotArea == plotAreaNr)
                 {
-                    chList.Add(plotCH.p.DataIndex);
+                    chList.Add(plotCH.GraphSettings.DataIndex);
                 }
             }
             return chList;
@@ -426,7 +426,7 @@ namespace FenleLin.Controls
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-            HiResTimer tA = new HiResTimer();
+            HighResTimer tA = new HighResTimer();
             tA.Start();
             Brush frameColor2 = new SolidBrush(FrameColor);
             e.Graphics.FillRectangle(frameColor2, ClientRectangle);
@@ -552,14 +552,14 @@ namespace FenleLin.Controls
                     {
                         // Channels assigned to an area that no longer exists are skipped instead
                         // of indexing past the list.
-                        if (plotCH.p.PlotArea >= PlotAreaCount)
+                        if (plotCH.GraphSettings.PlotArea >= PlotAreaCount)
                             continue;
 
-                        Rectangle plotArea = plotAreas[plotCH.p.PlotArea];
+                        Rectangle plotArea = plotAreas[plotCH.GraphSettings.PlotArea];
 
                         // Grid lines and their labels are drawn only for the channel under the
                         // mouse, scaled to that channel's range.
-                        if (GraphLineToHighlight == plotCH.p.DataIndex)
+                        if (GraphLineToHighlight == plotCH.GraphSettings.DataIndex)
                         {
                             double minValue, maxValue;
                             GetPlotChannelMinMax(plotCH, out minValue, out maxValue);
@@ -573,7 +573,7 @@ namespace FenleLin.Controls
                             double minRange, maxRange;
                             // May double the line count when the range spans zero, then picks the
                             // count giving the tidiest labels.
-                            GetMinMaxRangeFromValues(minValue, maxValue, out minRange, out maxRange, ref LineCount, rtDataHandler[plotCH.p.DataIndex]);
+                            GetMinMaxRangeFromValues(minValue, maxValue, out minRange, out maxRange, ref LineCount, rtDataHandler[plotCH.GraphSettings.DataIndex]);
 
                             for (int i = 0; i <= LineCount; i++)
                             {
@@ -594,7 +594,7 @@ namespace FenleLin.Controls
 
                                 int YPosition = YPosFromValue(plotCH, plotArea, calcVal);
 
-                                string str = rtDataHandler[plotCH.p.DataIndex].FormatAsString(dispDataVal);
+                                string str = rtDataHandler[plotCH.GraphSettings.DataIndex].FormatAsString(dispDataVal);
 
                                 SizeF format = e.Graphics.MeasureString(str, plotValueFont2);
 
@@ -720,7 +720,7 @@ namespace FenleLin.Controls
                 LastDrawGraphLines.Capacity = PlotChannels.Count;
                 foreach (LogPlotSeries plotCH in PlotChannels)
                 {
-                    if (plotCH.p.PlotArea >= PlotAreaCount)
+                    if (plotCH.GraphSettings.PlotArea >= PlotAreaCount)
                         continue;
 
                     // Fewer than 5 points are not drawn, and such a channel also gets no hover
@@ -730,7 +730,7 @@ namespace FenleLin.Controls
                         continue;
                     }
 
-                    int logDataIndex = plotCH.p.DataIndex;
+                    int logDataIndex = plotCH.GraphSettings.DataIndex;
 
                     GraphLine graphLineHelper = new GraphLine();
                     graphLineHelper.chNr = logDataIndex;
@@ -741,7 +741,7 @@ namespace FenleLin.Controls
                     LastDrawGraphLines.Add(graphLineHelper);
 
 
-                    Rectangle plotArea = plotAreas[plotCH.p.PlotArea];
+                    Rectangle plotArea = plotAreas[plotCH.GraphSettings.PlotArea];
                     Point[] points = new Point[PointCountInPlot];
 
                     Point newPoint = new Point(), newPointC = new Point(), oldPointC = new Point();
@@ -1047,25 +1047,25 @@ namespace FenleLin.Controls
                     for (int chPtr = 0; chPtr < PlotChannels.Count; chPtr++)
                     {
                         LogPlotSeries plotCH = PlotChannels[chPtr];
-                        if (plotCH.p.PlotArea == areaNrDraw)
+                        if (plotCH.GraphSettings.PlotArea == areaNrDraw)
                         {
-                            String valString = logDataHandler.GetDataValueString(plotCH.p.DataIndex, GetCurrentHightlightDataPt());
-                            String name = logDataHandler.GetChName(plotCH.p.DataIndex);
+                            String valString = logDataHandler.GetDataValueString(plotCH.GraphSettings.DataIndex, GetCurrentHightlightDataPt());
+                            String name = logDataHandler.GetChName(plotCH.GraphSettings.DataIndex);
 
                             if (compareFileDataLogHandler != null)
                             {
-                                if (compareFileDataLogHandler.IsChValid(plotCH.p.DataIndex))
+                                if (compareFileDataLogHandler.IsChValid(plotCH.GraphSettings.DataIndex))
                                 {
                                     if (GetCurrentHightlightDataPt() + fileCompareOffset >= 0 && compareFileDataLogHandler.DataLength > GetCurrentHightlightDataPt() + fileCompareOffset)
                                     {
-                                        valString += " (" + compareFileDataLogHandler.GetDataValueString(plotCH.p.DataIndex, GetCurrentHightlightDataPt() + fileCompareOffset) + ")";
+                                        valString += " (" + compareFileDataLogHandler.GetDataValueString(plotCH.GraphSettings.DataIndex, GetCurrentHightlightDataPt() + fileCompareOffset) + ")";
                                     }
                                 }
                             }
 
                             int valWidthDraw = (int)(e.Graphics.MeasureString(valString, plotValueFont).Width);
                             int nameWidthDraw = (int)(Math.Round(e.Graphics.MeasureString(name, plotNameFont).Width));
-                            valuesToDraw.AddItem(name, valString, nameWidthDraw, valWidthDraw, AdjustLineColor(plotCH.LineColor), plotCH.RelativeCompareValue, plotCH.p.DataIndex);
+                            valuesToDraw.AddItem(name, valString, nameWidthDraw, valWidthDraw, AdjustLineColor(plotCH.LineColor), plotCH.RelativeCompareValue, plotCH.GraphSettings.DataIndex);
                         }
                     }
 
@@ -1176,7 +1176,7 @@ namespace FenleLin.Controls
                     areaNrDraw++;
                 }
 
-                HiResTimer t2 = new HiResTimer();
+                HighResTimer t2 = new HighResTimer();
                 t2.Start();
                 // Draw compressed view picture
                 if (DisplayOverview && logDataHandler.DataLength > 10)
@@ -1187,9 +1187,9 @@ namespace FenleLin.Controls
                     bool first = true;
                     foreach (LogPlotSeries plotCH in PlotChannels)
                     {
-                        int logDataIndex = plotCH.p.DataIndex;
+                        int logDataIndex = plotCH.GraphSettings.DataIndex;
 
-                        if (plotCH.p.PlotArea != 0)
+                        if (plotCH.GraphSettings.PlotArea != 0)
                             continue;
 
                         Pen graphLine2 = new Pen(AdjustLineColor(plotCH.LineColor), 1.5f);
@@ -1240,7 +1240,7 @@ namespace FenleLin.Controls
                         first = false;
                     }
                 }
-                t2.Stop();
+                t2.Sample();
 
                 // The live button rectangle is worked out on every paint and is the one the click
                 // handler tests.
@@ -1273,7 +1273,7 @@ namespace FenleLin.Controls
                 plotAreaColor.Dispose();
                 backContrastPen.Dispose();
                 redrawTimerBackground.Dispose();
-                tA.Stop();
+                tA.Sample();
                 // Set only when a paint with data reaches its end; the early returns above leave
                 // it false.
                 drawComplete = true;
@@ -1454,22 +1454,22 @@ namespace FenleLin.Controls
         /// </summary>
         private void GetPlotChannelMinMax(LogPlotSeries plotChannel, out double minValue, out double maxValue)
         {
-            minValue = logDataHandler.GetMinValue(plotChannel.p.DataIndex);
-            maxValue = logDataHandler.GetMaxValue(plotChannel.p.DataIndex);
+            minValue = logDataHandler.GetMinValue(plotChannel.GraphSettings.DataIndex);
+            maxValue = logDataHandler.GetMaxValue(plotChannel.GraphSettings.DataIndex);
 
             if (compareFileDataLogHandler != null)
             {
-                if (compareFileDataLogHandler.IsChValid(plotChannel.p.DataIndex))
+                if (compareFileDataLogHandler.IsChValid(plotChannel.GraphSettings.DataIndex))
                 {
-                    minValue = Math.Min(minValue, compareFileDataLogHandler.GetMinValue(plotChannel.p.DataIndex));
-                    maxValue = Math.Max(maxValue, compareFileDataLogHandler.GetMaxValue(plotChannel.p.DataIndex));
+                    minValue = Math.Min(minValue, compareFileDataLogHandler.GetMinValue(plotChannel.GraphSettings.DataIndex));
+                    maxValue = Math.Max(maxValue, compareFileDataLogHandler.GetMaxValue(plotChannel.GraphSettings.DataIndex));
                 }
             }
 
-            if (!plotChannel.p.AutoRange)
+            if (!plotChannel.GraphSettings.AutoRange)
             {
-                minValue = plotChannel.p.ZeroValue;
-                maxValue = plotChannel.p.FullScale;
+                minValue = plotChannel.GraphSettings.ZeroValue;
+                maxValue = plotChannel.GraphSettings.FullScale;
 
             }
         }
@@ -1480,8 +1480,8 @@ namespace FenleLin.Controls
         /// </summary>
         private int YPosFromValue(LogPlotSeries plotChannel, Rectangle plotArea, double ptValue)
         {
-            double lowerLimit = plotChannel.p.MinSizeProcent * 0.01;
-            double higherLimit = plotChannel.p.MaxSizeProcent * 0.01;
+            double lowerLimit = plotChannel.GraphSettings.MinSizeProcent * 0.01;
+            double higherLimit = plotChannel.GraphSettings.MaxSizeProcent * 0.01;
 
             ptValue = (ptValue * (higherLimit - lowerLimit)) + lowerLimit;
 
@@ -2540,20 +2540,20 @@ namespace FenleLin.Controls
 
         private void ChannelSetupAdd(object sender, EventArgs e)
         {
-            StringDlg inputWindow = new StringDlg();
+            TextInputDialog inputWindow = new TextInputDialog();
             inputWindow.Text = "Enter name";
             if (inputWindow.ShowDialog() == DialogResult.OK)
             {
                 List<int> dataSt = new List<int>();
                 foreach (LogPlotSeries plotCH in PlotChannels)
                 {
-                    if (plotCH.p.PlotArea == lastMenuPlotArea)
+                    if (plotCH.GraphSettings.PlotArea == lastMenuPlotArea)
                     {
-                        dataSt.Add(plotCH.p.DataIndex);
+                        dataSt.Add(plotCH.GraphSettings.DataIndex);
                     }
                 }
                 ChannelSetupCH.Add(dataSt);
-                ChannelSetupNames.Add(inputWindow.TextVal);
+                ChannelSetupNames.Add(inputWindow.GetText());
             }
         }
 
@@ -2571,7 +2571,7 @@ namespace FenleLin.Controls
         {
             for (int nr = PlotChannels.Count; nr-- > 0; ) // remove items in selected area
             {
-                if (PlotChannels[nr].p.PlotArea == lastMenuPlotArea)
+                if (PlotChannels[nr].GraphSettings.PlotArea == lastMenuPlotArea)
                 {
                     PlotChannels.Remove(PlotChannels[nr]);
                 }
@@ -2651,7 +2651,7 @@ namespace FenleLin.Controls
                 PlotChannels = items;
                 foreach (LogPlotSeries plotCH in PlotChannels)
                 {
-                    Main.SavedGraphSetups.PutSetup(plotCH.p);
+                    main.Main.SavedGraphSetups.PutSetup(plotCH.GraphSettings);
                 }
                 InvalidateLocalControl();
             }
@@ -2659,7 +2659,7 @@ namespace FenleLin.Controls
 
         private void DisplayAddDialog(object sender, EventArgs e)
         {
-            DialogResult res = SelectLogChannelsDialog.FillAndShowLogViewSelectDialog(
+            DialogResult res = ChannelSelectForm.ShowChannelDialog(
                 PlotChannels, lastMenuPlotArea, logDataHandler, graphLineColorList
                 );
             if (res == DialogResult.OK)
@@ -2786,14 +2786,14 @@ namespace FenleLin.Controls
                 return;
             for (int nr = PlotChannels.Count; nr-- > 0; ) // remove items in selected area
             {
-                if (PlotChannels[nr].p.PlotArea == lastMenuPlotArea)
+                if (PlotChannels[nr].GraphSettings.PlotArea == lastMenuPlotArea)
                 {
                     PlotChannels.Remove(PlotChannels[nr]);
                 }
-                else if (PlotChannels[nr].p.PlotArea > lastMenuPlotArea)
+                else if (PlotChannels[nr].GraphSettings.PlotArea > lastMenuPlotArea)
                 {
                     // Channels of later areas move up one so the indexes stay contiguous.
-                    PlotChannels[nr].p.PlotArea--;
+                    PlotChannels[nr].GraphSettings.PlotArea--;
                 }
             }
             PlotAreaCount--;
@@ -2832,9 +2832,9 @@ namespace FenleLin.Controls
                 logWrite.LogRangeFromRTLogHandler(logDataHandler, selectionStartIndex, selectionEndIndex);
                 logWrite.StopLog();
 
-                if (ParentForm.GetType() == typeof(Main))
+                if (ParentForm.GetType() == typeof(main.Main))
                 {
-                    Main Main = ParentForm as Main;
+                    main.Main Main = ParentForm as main.Main;
                     Main.OpenLogFileWindow(fn);
                 }
             }
@@ -2867,7 +2867,7 @@ namespace FenleLin.Controls
                 compareFileDataLogHandler.SetChMinValue(219, -1);
                 compareFileDataLogHandler.SetChMinValue(220, -1);
                 compareFileDataLogHandler.SetChMinValue(221, -1);
-                if (!compareFileDataLogHandler.LoadFile())
+                if (!compareFileDataLogHandler.LoadFile(FenleLin.Helpers.Units.ImperialUnits))
                 {
                     MessageBox.Show("Failed to load logfile!" + Environment.NewLine + "The file may be damaged or be of an incompatible format.");
                 }
@@ -2951,7 +2951,7 @@ namespace FenleLin.Controls
             if (logDataHandler.GetType() == typeof(RealtimeDataPlotLogHandler))
             {
                 RealtimeDataPlotLogHandler localLogDataHandler = logDataHandler as RealtimeDataPlotLogHandler;
-                localLogDataHandler.MarkLatestData();
+                localLogDataHandler.MarkLastDataPoint();
             }
         }
 

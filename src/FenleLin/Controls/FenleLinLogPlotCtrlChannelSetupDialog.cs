@@ -78,7 +78,7 @@ namespace FenleLin.Controls
 		{
 			// The label is 1-based and the stored Index is 0-based, so i = 0 shows "Area 1" and
 			// maps to PlotArea 0.
-			this.comboBoxPlotArea.Items.Add(new LinkedComboItem("Area " + (i + 1).ToString(), i));
+			this.comboBoxPlotArea.Items.Add(new DropdownItem("Area " + (i + 1).ToString(), i, null));
 		}
 
 		/// <summary>
@@ -86,9 +86,9 @@ namespace FenleLin.Controls
 		/// </summary>
 		public bool SelectPlotAreaByIndex(int Index)
 		{
-			foreach (LinkedComboItem LCI in this.comboBoxPlotArea.Items)
+			foreach (DropdownItem LCI in this.comboBoxPlotArea.Items)
 			{
-				if (LCI.Index == Index)
+				if (LCI.GetValue() == Index)
 				{
 					this.comboBoxPlotArea.SelectedItem = LCI;
 					return true;
@@ -129,7 +129,7 @@ namespace FenleLin.Controls
 					if (this.channelListBox.Items.Contains(LPS)) this.channelListBox.SelectedItem = LPS;
 					IsSeriesSelected = true;
 				}
-				else if (LPS.p.DataIndex == this.HightlightDataIndex)
+				else if (LPS.GraphSettings.DataIndex == this.HightlightDataIndex)
 				{
 					if (this.channelListBox.Items.Contains(LPS)) this.channelListBox.SelectedItem = LPS;
 				}
@@ -193,25 +193,25 @@ namespace FenleLin.Controls
 				else this.defaultColorCheckBox1.Checked = false;
 				
 				this.ColorPanel.BackColor = currentSelection.LineColor;
-				this.numericTextBoxMin.DoubleValue = this.currentSelection.p.MinSizeProcent;
-				this.numericTextBoxMax.DoubleValue = this.currentSelection.p.MaxSizeProcent;
+				this.numericTextBoxMin.DoubleValue = this.currentSelection.GraphSettings.MinSizeProcent;
+				this.numericTextBoxMax.DoubleValue = this.currentSelection.GraphSettings.MaxSizeProcent;
 
-				if (this.currentSelection.p.AutoRange)
+				if (this.currentSelection.GraphSettings.AutoRange)
 				{
 					// With auto range on, the boxes show the data's own minimum and maximum rather
 					// than the stored ZeroValue and FullScale.
-					this.validatingNumericTextBoxZeroVal.DoubleValue = this.currentSelection.LogDataHandler.GetMinValue(this.currentSelection.p.DataIndex);
-					this.validatingNumericTextBoxFullScaleVal.DoubleValue = this.currentSelection.LogDataHandler.GetMaxValue(this.currentSelection.p.DataIndex);
+					this.validatingNumericTextBoxZeroVal.DoubleValue = this.currentSelection.LogDataHandler.GetMinValue(this.currentSelection.GraphSettings.DataIndex);
+					this.validatingNumericTextBoxFullScaleVal.DoubleValue = this.currentSelection.LogDataHandler.GetMaxValue(this.currentSelection.GraphSettings.DataIndex);
 					this.AutoRangeCheckBox.Checked = true;
 				}
 				else
 				{
-					this.validatingNumericTextBoxZeroVal.DoubleValue = this.currentSelection.p.ZeroValue;
-					this.validatingNumericTextBoxFullScaleVal.DoubleValue = this.currentSelection.p.FullScale;
+					this.validatingNumericTextBoxZeroVal.DoubleValue = this.currentSelection.GraphSettings.ZeroValue;
+					this.validatingNumericTextBoxFullScaleVal.DoubleValue = this.currentSelection.GraphSettings.FullScale;
 					this.AutoRangeCheckBox.Checked = false;
 				}
 
-				this.SelectPlotAreaByIndex(this.currentSelection.p.PlotArea);
+				this.SelectPlotAreaByIndex(this.currentSelection.GraphSettings.PlotArea);
 			}
 		}
 
@@ -240,12 +240,12 @@ namespace FenleLin.Controls
 
 		private void NumericTextBoxMinValidated(object sender, EventArgs e)
 		{
-			if (currentSelection != null) this.currentSelection.p.MinSizeProcent = this.numericTextBoxMin.DoubleValue;
+			if (currentSelection != null) this.currentSelection.GraphSettings.MinSizeProcent = this.numericTextBoxMin.DoubleValue;
 		}
 
 		private void NumericTextBoxMaxValidated(object sender, EventArgs e)
 		{
-			if (currentSelection != null) this.currentSelection.p.MaxSizeProcent = this.numericTextBoxMax.DoubleValue;
+			if (currentSelection != null) this.currentSelection.GraphSettings.MaxSizeProcent = this.numericTextBoxMax.DoubleValue;
 		}
 
 		private void ButtonRemoveSelectedClick(object sender, EventArgs e)
@@ -279,7 +279,7 @@ namespace FenleLin.Controls
 		{
 			// The list is rebuilt whatever the dialog returns, so the selection restarts at the
 			// first series.
-			DialogResult res = Dialogs.SelectLogChannelsDialog.FillAndShowLogViewSelectDialog(this.plotChannels, -1, this.logDataHandler, this.graphLineColorList);
+			DialogResult res = ChannelSelectForm.ShowChannelDialog(this.plotChannels, -1, this.logDataHandler, this.graphLineColorList);
 			this.RefillList();
 		}
 
@@ -287,8 +287,8 @@ namespace FenleLin.Controls
 		{
 			if (this.comboBoxPlotArea.SelectedItem != null)
 			{
-				FenleLin.ECUGuiCtrl.LinkedComboItem A = this.comboBoxPlotArea.SelectedItem as FenleLin.ECUGuiCtrl.LinkedComboItem;
-				if (currentSelection != null) this.currentSelection.p.PlotArea = A.Index;
+				DropdownItem A = this.comboBoxPlotArea.SelectedItem as DropdownItem;
+				if (currentSelection != null) this.currentSelection.GraphSettings.PlotArea = A.GetValue();
 			}
 		}
 
@@ -306,8 +306,8 @@ namespace FenleLin.Controls
 
 				// With auto range on, the boxes are disabled and refreshed from the data, and the
 				// stored fixed range is left untouched.
-				if (this.currentSelection != null) this.validatingNumericTextBoxZeroVal.DoubleValue = this.currentSelection.LogDataHandler.GetMinValue(this.currentSelection.p.DataIndex);
-				if (this.currentSelection != null) this.validatingNumericTextBoxFullScaleVal.DoubleValue = this.currentSelection.LogDataHandler.GetMaxValue(this.currentSelection.p.DataIndex);
+				if (this.currentSelection != null) this.validatingNumericTextBoxZeroVal.DoubleValue = this.currentSelection.LogDataHandler.GetMinValue(this.currentSelection.GraphSettings.DataIndex);
+				if (this.currentSelection != null) this.validatingNumericTextBoxFullScaleVal.DoubleValue = this.currentSelection.LogDataHandler.GetMaxValue(this.currentSelection.GraphSettings.DataIndex);
 			}
 			else
 			{
@@ -316,17 +316,17 @@ namespace FenleLin.Controls
 			}
 
 			// The flag is written last, so the box values set above do not depend on it.
-			if (this.currentSelection != null) this.currentSelection.p.AutoRange = this.AutoRangeCheckBox.Checked;
+			if (this.currentSelection != null) this.currentSelection.GraphSettings.AutoRange = this.AutoRangeCheckBox.Checked;
 		}
 
 		private void ValidatingNumericTextBoxFullScaleValValidated(object sender, EventArgs e)
 		{
-			if (this.currentSelection != null) this.currentSelection.p.FullScale = this.validatingNumericTextBoxFullScaleVal.DoubleValue;
+			if (this.currentSelection != null) this.currentSelection.GraphSettings.FullScale = this.validatingNumericTextBoxFullScaleVal.DoubleValue;
 		}
 
 		private void ValidatingNumericTextBoxZeroValValidated(object sender, EventArgs e)
 		{
-			if (this.currentSelection != null) this.currentSelection.p.ZeroValue = this.validatingNumericTextBoxZeroVal.DoubleValue;
+			if (this.currentSelection != null) this.currentSelection.GraphSettings.ZeroValue = this.validatingNumericTextBoxZeroVal.DoubleValue;
 		}
 
 		protected override void Dispose(bool disposing)

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace FenleLin.Dialogs
 {
-    public class FilePlotLogHandler : LogData
+    public class FilePlotLogHandler : FenleLin.Controls.LogPlotControl.ILogPlotDataHandler
     {
         public bool IsCompressedFormat;
 
@@ -1080,6 +1080,20 @@ namespace FenleLin.Dialogs
                     refTimeFrameNr = 0;
                 return FormatSecondsAsTime(GetDataValue(RefTimeDataItem, dataPtr) - GetDataValue(RefTimeDataItem, refTimeFrameNr));
             }
+        }
+        /// <summary>
+        /// The seconds GetTimestamp shows for a sample: from the reference channel when there is a
+        /// valid one, else from the accumulated time axis, both relative to the reference frame.
+        /// </summary>
+        public double GetTimeStampValue(int dataPtr)
+        {
+            if (RefTimeDataItem == -1 || !IsChValid(RefTimeDataItem))
+            {
+                return (double)(GetAccumulatedTime(dataPtr) - GetAccumulatedTime(RefTimeFrameNr));
+            }
+            if (refTimeFrameNr >= DataLength)
+                refTimeFrameNr = 0;
+            return GetDataValue(RefTimeDataItem, dataPtr) - GetDataValue(RefTimeDataItem, refTimeFrameNr);
         }
         /// <summary>
         /// Async loader. It picks a plain text stream or a compressed table stream and fills either

@@ -22,10 +22,10 @@ public sealed class LogPageGraphSetup
 	/// before saving.
 	/// </summary>
 	[XmlIgnore]
-	public List<GraphSeries> ChannelBindings = new List<GraphSeries>();
+	public List<LogPlotSeries> ChannelBindings = new List<LogPlotSeries>();
 
 	[XmlIgnore]
-	public List<GraphSeries> SecondaryBindings = new List<GraphSeries>();
+	public List<LogPlotSeries> SecondaryBindings = new List<LogPlotSeries>();
 
 	[XmlArray]
 	[XmlArrayItem("RTValue")]
@@ -138,14 +138,14 @@ public sealed class LogPageGraphSetup
 		// themselves are shared with it.
 		RTValues = new List<RTValueDisplay>(other.RTValues);
 		RawChannels = new List<LogPlotSeriesDTO>(other.RawChannels);
-		foreach (GraphSeries channelBinding in other.ChannelBindings)
+		foreach (LogPlotSeries channelBinding in other.ChannelBindings)
 		{
-			// Bindings are copied one by one with the GraphSeries copy constructor.
-			ChannelBindings.Add(new GraphSeries(channelBinding));
+			// Bindings are copied one by one with the LogPlotSeries copy constructor.
+			ChannelBindings.Add(new LogPlotSeries(channelBinding));
 		}
-		foreach (GraphSeries secondaryBinding in other.SecondaryBindings)
+		foreach (LogPlotSeries secondaryBinding in other.SecondaryBindings)
 		{
-			SecondaryBindings.Add(new GraphSeries(secondaryBinding));
+			SecondaryBindings.Add(new LogPlotSeries(secondaryBinding));
 		}
 	}
 
@@ -154,7 +154,7 @@ public sealed class LogPageGraphSetup
 		// Throws away any existing raw entries. Afterwards RawChannels holds exactly one
 		// (DataIndex, PlotArea) pair per ChannelBinding.
 		RawChannels.Clear();
-		RawChannels.AddRange(ChannelBindings.Select((GraphSeries s) => new LogPlotSeriesDTO(s.Settings.DataIndex, s.Settings.PlotArea)));
+		RawChannels.AddRange(ChannelBindings.Select((LogPlotSeries s) => new LogPlotSeriesDTO(s.GraphSettings.DataIndex, s.GraphSettings.PlotArea)));
 	}
 
 	public bool ReadIsStandard()

@@ -157,7 +157,7 @@ namespace FenleLin.Dialogs
             // A failed load closes the form and sets dontSaveSettings first, so the settings saved
             // on deactivate and close do not overwrite the user's view with the defaults of an
             // unloaded log.
-            if (!(fileDataLogHandler.LoadFile()))
+            if (!(fileDataLogHandler.LoadFile(FenleLin.Helpers.Units.ImperialUnits)))
             {
                 MessageBox.Show("Failed to load logfile!" + Environment.NewLine + "The file may be damaged or be of an incompatible format.");
 
@@ -166,7 +166,7 @@ namespace FenleLin.Dialogs
             }
             else
             {
-                if (fileDataLogHandler.isCompressed)
+                if (fileDataLogHandler.IsCompressed())
                 {
 
                     ECUSettingsHandler tuneSettingHandler = null;
@@ -221,7 +221,7 @@ namespace FenleLin.Dialogs
                 }
                 // Logs without an embedded tune hide the embedded-tune tab, since its buttons
                 // would only report an extraction failure.
-                if (!fileDataLogHandler.isCompressed)
+                if (!fileDataLogHandler.IsCompressed())
                 {
                     if (fenleLinTabControl1.TabPages.Contains(tabPage4))
                         fenleLinTabControl1.TabPages.Remove(tabPage4);
@@ -282,10 +282,10 @@ namespace FenleLin.Dialogs
                     }
 
                     int graphPageAreaCount = localSettings.GetSetting(path + "PlotAreaCount", fenleLinLogPlotControl1.PlotAreaCount);
-                    logGraphPages[i].plotAreaCount = graphPageAreaCount;
+                    logGraphPages[i].PlotAreaCount = graphPageAreaCount;
 
                     string defaultName = "Graph " + (i + 1);
-                    logGraphPages[i].plotName = localSettings.GetSetting(path + "Name", defaultName);
+                    logGraphPages[i].PageName = localSettings.GetSetting(path + "Name", defaultName);
 
                     for (int j = 0; j < graphPageAreaCount; j++)
                     {
@@ -294,7 +294,7 @@ namespace FenleLin.Dialogs
                         // which skips writing empty area lists.
                         List<int> savedCHList = localSettings.GetSetting(path + "Items-" + j, FenleLinLogPlotControl.GetChannelListForPlotAreaNr(fenleLinLogPlotControl1.PlotChannels, j));
 
-                        FenleLinLogPlotControl.SetChannelListForPlotAreaNr(logGraphPages[i].plotChannels, fenleLinLogPlotControl1.LogDataHandler, savedCHList, j);
+                        FenleLinLogPlotControl.SetChannelListForPlotAreaNr(logGraphPages[i].ChannelBindings, fenleLinLogPlotControl1.LogDataHandler, savedCHList, j);
                     }
                 }
 
@@ -389,7 +389,7 @@ namespace FenleLin.Dialogs
             {
                 string cmp = fenleLinGroupBox1.FakeTabList[fenleLinGroupBox1.SelectedIndex];
 
-                if (a.plotName == cmp)
+                if (a.PageName == cmp)
                 {
                     SetCurrentLogGraph(a);
                 }
@@ -404,7 +404,7 @@ namespace FenleLin.Dialogs
         {
             fenleLinLogPlotControl1.LogGraphSetup = g;
 
-            fenleLinLogPlotControl1.PlotAreaCount = g.plotAreaCount;
+            fenleLinLogPlotControl1.PlotAreaCount = g.PlotAreaCount;
 
             fenleLinLogPlotControl1.NewDataAdded();
         }
@@ -448,14 +448,14 @@ namespace FenleLin.Dialogs
             int idx = fenleLinGroupBox1.LastClickedTab;
             if (idx != -1 && logGraphPages.Count > idx)
             {
-                StringDlg d = new StringDlg();
+                TextInputDialog d = new TextInputDialog();
                 d.Text = "Enter name";
 
-                d.TextVal = logGraphPages[idx].plotName;
+                d.SetText(logGraphPages[idx].PageName);
 
                 if (d.ShowDialog() == DialogResult.OK)
                 {
-                    logGraphPages[idx].plotName = d.TextVal;
+                    logGraphPages[idx].PageName = d.GetText();
 
                     UpdateTabs();
                 }
@@ -501,16 +501,16 @@ namespace FenleLin.Dialogs
 
             if (logGraphPages.Count > idx)
             {
-                StringDlg d = new StringDlg();
+                TextInputDialog d = new TextInputDialog();
                 d.Text = "Enter name";
 
-                d.TextVal = "Graph name";
+                d.SetText("Graph name");
 
                 if (d.ShowDialog() == DialogResult.OK)
                 {
                     // Inserting at idx + 1 places the page directly after its source. For example,
                     // clicking tab 0 of three puts the new page at index 1.
-                    logGraphPages.Insert(idx + 1, new LogPageGraphSetup(d.TextVal, logGraphPages[idx]));
+                    logGraphPages.Insert(idx + 1, new LogPageGraphSetup(d.GetText(), logGraphPages[idx]));
 
                     UpdateTabs();
                 }
@@ -527,7 +527,7 @@ namespace FenleLin.Dialogs
 
             foreach (LogPageGraphSetup a in logGraphPages)
             {
-                fenleLinGroupBox1.FakeTabList.Add(a.plotName);
+                fenleLinGroupBox1.FakeTabList.Add(a.PageName);
             }
 
             fenleLinGroupBox1.Invalidate();
@@ -589,12 +589,12 @@ namespace FenleLin.Dialogs
                         path = "LogView/Page" + i + "_";
                     }
 
-                    localSettings.PutSetting(path + "PlotAreaCount", logGraphPages[i].plotAreaCount);
-                    localSettings.PutSetting(path + "Name", logGraphPages[i].plotName);
+                    localSettings.PutSetting(path + "PlotAreaCount", logGraphPages[i].PlotAreaCount);
+                    localSettings.PutSetting(path + "Name", logGraphPages[i].PageName);
 
-                    for (int j = 0; j < logGraphPages[i].plotAreaCount; j++)
+                    for (int j = 0; j < logGraphPages[i].PlotAreaCount; j++)
                     {
-                        List<int> savedCHList = FenleLinLogPlotControl.GetChannelListForPlotAreaNr(logGraphPages[i].plotChannels, j);
+                        List<int> savedCHList = FenleLinLogPlotControl.GetChannelListForPlotAreaNr(logGraphPages[i].ChannelBindings, j);
                         if (savedCHList.Count != 0)
                             localSettings.PutSetting(path + "Items-" + j, savedCHList);
                     }

@@ -1019,15 +1019,15 @@ namespace FenleLin.ECUCom
             }
         }
 
-        public struct DataBlock
+        public struct ECUMemInvalidationStruct
         {
-            public byte Flags;
+            public byte bits;
 
-            public uint Address;
+            public uint addr;
 
-            public ushort Size;
+            public ushort length;
 
-            public byte[] Payload;
+            public byte[] dataBuffer;
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]

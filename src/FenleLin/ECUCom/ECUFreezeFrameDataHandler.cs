@@ -1,3 +1,4 @@
+global using ValueStore = FenleLin.ECUCom.ECUFreezeFrameDataHandler;
 using System;
 using System.Collections.Generic;
 

@@ -50,7 +50,6 @@ namespace FenleLin.ECUCom
 
         private readonly SortedDictionary<int, ECURealtimeDataItem> itemsByIndex = new SortedDictionary<int, ECURealtimeDataItem>();
         private readonly Dictionary<string, ECURealtimeDataItem> itemsByName = new Dictionary<string, ECURealtimeDataItem>();
-        private readonly Dictionary<int, int> itemGroup = new Dictionary<int, int>();
         private readonly Dictionary<int, ECUSetting.ControllerId> itemController = new Dictionary<int, ECUSetting.ControllerId>();
         private readonly List<int> groupOrder = new List<int>();
         private readonly Dictionary<int, string> groupNames = new Dictionary<int, string>();
@@ -159,7 +158,8 @@ namespace FenleLin.ECUCom
         /// Reads the Group and Item elements of a RealtimeItems section. An Item names its channel
         /// (name), its index, its byte offset in the realtime image (offset), its type (u8, u16, s16,
         /// u32, s32, wu16), scale, min, max, the unit template (unit), group, and optionally ecu (the
-        /// controller it belongs to), ecuTypes, converter, labels, valueGroup and hidden.
+        /// controller it belongs to), ecuTypes, converter, labels, valueGroup, hidden, scaleLink (the
+        /// setting that selects its scale) and mdashIndex (its place in the dash display's names).
         /// </summary>
         public void LoadItemsFromXml(XmlNode section)
         {
@@ -206,7 +206,9 @@ namespace FenleLin.ECUCom
                 RealtimeDataItemsList.Add(item);
                 itemsByIndex[index] = item;
                 itemsByName[name] = item;
-                itemGroup[index] = ReadInt(node, "group", 0);
+                item.Group = ReadInt(node, "group", 0);
+                item.ScaleLinkSettingName = ReadString(node, "scaleLink", string.Empty);
+                item.MDashNameItemIndex = ReadInt(node, "mdashIndex", 0);
                 itemController[index] = (ECUSetting.ControllerId)Enum.Parse(typeof(ECUSetting.ControllerId), ReadString(node, "ecu", ECUSetting.ControllerId.MAINECU.ToString()), true);
                 highestIndex = Math.Max(highestIndex, index);
                 imageSize = Math.Max(imageSize, offset + item.GetDataLength());
@@ -358,7 +360,7 @@ namespace FenleLin.ECUCom
             {
                 return new List<int>();
             }
-            IEnumerable<ECURealtimeDataItem> items = RealtimeDataItemsList.Where(item => itemGroup[item.GetId()] == group && (includeHidden || item.IsEnabled()));
+            IEnumerable<ECURealtimeDataItem> items = RealtimeDataItemsList.Where(item => item.Group == group && (includeHidden || item.IsEnabled()));
             switch (kind)
             {
                 case ChannelGroupKind.GroupSortByChannelName:
@@ -375,7 +377,7 @@ namespace FenleLin.ECUCom
         public bool isItemAvailibleInECU(ECUSetting.ControllerId controller, int group, int dataIndex)
         {
             ECUSetting.ControllerId itemOwner;
-            if (!itemController.TryGetValue(dataIndex, out itemOwner) || itemGroup[dataIndex] != group)
+            if (!itemController.TryGetValue(dataIndex, out itemOwner) || itemsByIndex[dataIndex].Group != group)
             {
                 return false;
             }

@@ -16,7 +16,7 @@ namespace FenleLin.ECUCom
         private ECUSettingDynamicTable_AxisList xAxis;
         private ECUSettingDynamicTable_AxisList yAxis;
         private ECUSettingDynamicTable_AxisList zAxis;
-        private int tableSettingsBits = 0;
+        protected int tableSettingsBits = 0;
 
         private List<ECUSettingDynamicTable_TableData> tablePages = new List<ECUSettingDynamicTable_TableData>();
 
@@ -221,7 +221,7 @@ namespace FenleLin.ECUCom
             UInt32 crc = BitConverter.ToUInt32(buffer, ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr + tableData.axisPointer + axisDefMemSize - 4);
             // The CRC covers the axis block from its header byte up to, but not including, the
             // stored CRC.
-            if (ECUComCRC32.Get_CRC(buffer, ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr + tableData.axisPointer, axisDefMemSize - 4) != crc)  //Ignore crc value at end,
+            if (Crc32.Compute(buffer, ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr + tableData.axisPointer, axisDefMemSize - 4) != crc)  //Ignore crc value at end,
             {
                 global::main.Main.UpdateConnectionStatusMessage.ShowStatusMessage("CRC FAILED!!!");
                 Debug.WriteLine("CRC FAILED!!!");
@@ -242,7 +242,7 @@ namespace FenleLin.ECUCom
                 crc = BitConverter.ToUInt32(buffer, arrayOffsetAdr + 1 + tableData.xAxisUsedSize * tableData.yAxisUsedSize * 2);
 
                 // The page CRC covers the header byte and all cells but not the stored CRC itself.
-                if (ECUComCRC32.Get_CRC(buffer, arrayOffsetAdr, 1 + (tableData.xAxisUsedSize * tableData.yAxisUsedSize * 2)) != crc)
+                if (Crc32.Compute(buffer, arrayOffsetAdr, 1 + (tableData.xAxisUsedSize * tableData.yAxisUsedSize * 2)) != crc)
                 {
                     global::main.Main.UpdateConnectionStatusMessage.ShowStatusMessage("CRC FAILED!!!");
                     Debug.WriteLine("CRC FAILED!!!");
@@ -364,7 +364,7 @@ namespace FenleLin.ECUCom
             for (int i = 0; i < list.Count; i++)
             {
                 Int16 val = list[i];
-                AppUtilities.WriteLittleEndian(val, buffer, offset);
+                ECUStatic.ToBytes(val, buffer, offset);
                 offset += 2;
             }
         }
@@ -411,15 +411,15 @@ namespace FenleLin.ECUCom
                 int tempcount = tablePages.Count;
                 var tempTablePage = tablePages[i];
                 UInt16 tempVal = (UInt16)tempTablePage.DynamicMemoryAddress;
-                AppUtilities.WriteLittleEndian(tempVal, memArray, offset);
+                ECUStatic.ToBytes(tempVal, memArray, offset);
                 offset += 2;
             }
 
             // The CRC is taken over everything except the last 4 bytes, matching the check made on
             // load.
-            UInt32 crc = ECUComCRC32.Get_CRC(memArray, AxisDefSizeInECUMemory - 4);
+            UInt32 crc = Crc32.Compute(memArray, AxisDefSizeInECUMemory - 4);
             // After the pointer loop, offset already points at the last 4 bytes of memArray.
-            AppUtilities.WriteLittleEndian(crc, memArray, offset);
+            ECUStatic.ToBytes(crc, memArray, offset);
 
             if (AxisPageMemAddr + AxisDefSizeInECUMemory > ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize)
             {
@@ -443,14 +443,14 @@ namespace FenleLin.ECUCom
                         // This is the inverse of the load scaling. Convert.ToInt16 rounds and
                         // throws OverflowException for values outside the Int16 range.
                         Int16 val = Convert.ToInt16(tablePages[i].TableDataNative[x, y] * tablePages[i].ScaleCorrection / ParentSetting.Scale);
-                        AppUtilities.WriteLittleEndian(val, tableMemArray, 1 + (y * xAxis.AxisCellCount + x) * 2);
+                        ECUStatic.ToBytes(val, tableMemArray, 1 + (y * xAxis.AxisCellCount + x) * 2);
                     }
                 }
 
-                crc = ECUComCRC32.Get_CRC(tableMemArray, tableMemArray.Length - 4);
+                crc = Crc32.Compute(tableMemArray, tableMemArray.Length - 4);
                 // The CRC sits right after the cells, at 1 + x*y*2, which is where
                 // VerifyTableIntegirtyBeforeLoad reads it.
-                AppUtilities.WriteLittleEndian(crc, tableMemArray, 1 + xAxis.AxisCellCount * yAxis.AxisCellCount * 2);
+                ECUStatic.ToBytes(crc, tableMemArray, 1 + xAxis.AxisCellCount * yAxis.AxisCellCount * 2);
 
                 if (tablePages[i].DynamicMemoryAddress + TablePages[i].SizeInECUMemory > ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize)
                 {

@@ -180,7 +180,11 @@ namespace FenleLin.ECUCom
         public List<short> tew() { return GetListECUUnits; }
         public void SetSize(int count) { AxisCellCount = count; }
         public void SetCount(int count) { AxisCellCount = count; }
+        public void SetNewWidth(int count) { AxisCellCount = count; }
+        public void SetMin(double channelIndex) { AxisDataSource = (int)channelIndex; }
+        public void SetAligment(List<double> values) { SetFromListInDisplayUnits(values); }
         public int GetChannel() { return AxisDataSource; }
+        public ECUSetting GetEcuSetting() { return ParentSetting; }
         public void SetScaledValues(List<double> values) { SetFromListInDisplayUnits(values); }
         public ECURealtimeDataItem GetRealtimeChannel() { return LinkedRealtimeDataItem; }
         public void SetRealtimeIndex(int index) { AxisDataSource = index; }

@@ -61,6 +61,9 @@ namespace FenleLin.ECUCom
         public bool pkb { get { return SendChangedEvents; } set { SendChangedEvents = value; } }
         public void SetValues(double[,] newTableData) { SetTableDataAndSize(newTableData); }
         public void Assign(double[,] newTableData) { SetTableDataAndSize(newTableData); }
+        public void SetDataBrickAlign(double[,] newTableData) { SetTableDataAndSize(newTableData); }
+        public int GetRows() { return XSize; }
+        public int GetColumns() { return YSize; }
         public bool autoNotify { get { return SendChangedEvents; } set { SendChangedEvents = value; } }
         // Per-cell markers: -1 locked, 1 changed by autotune.
         public double[,] pka { get { return ExtraDataTable1; } }

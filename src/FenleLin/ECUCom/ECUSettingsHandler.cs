@@ -103,7 +103,6 @@ namespace FenleLin.ECUCom
         /// </summary>
         public Version saveAsFileSoftwareVersion;
 
-        private bool forceCompleteSaveEncryption;
         private string undoStateXml;
         private string defaultSettingsXml;
 
@@ -179,7 +178,7 @@ namespace FenleLin.ECUCom
             target.fwVersion = MakeVersionFromECUVersionData(version.fwVersion, version.build);
             target.fwVersionNoBuild = MakeVersionFromECUVersionData(version.fwVersion);
             target.hwRevision = version.hwVersion;
-            target.hwSerial = ToBase36(version.serial);
+            target.hwSerial = AppUtilities.ToBase36String(version.serial, 0);
             target.fwChecksum = version.checksum;
             target.fwFeatureBits = version.specialFWBits;
             target.memCardUsableBlocks = version.memCardUsableBlocks;
@@ -193,21 +192,10 @@ namespace FenleLin.ECUCom
             }
         }
 
-        /// <summary>
-        /// Serial numbers are shown in base 36 (digits, then capital letters).
-        /// </summary>
-        private static string ToBase36(uint value)
-        {
-            const string digits = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-            string text = string.Empty;
-            do { text = digits[(int)(value % 36)] + text; value /= 36; } while (value != 0);
-            return text;
-        }
-
         public void ExportEcuInfoValues(ECUSetting.ControllerId ecuIndex, ECUConnection.ECUVersionStruct version)
         {
             if (ecuIndex != ECUSetting.ControllerId.MAINECU) return;
-            EcuSerial = ToBase36(version.serial);
+            EcuSerial = AppUtilities.ToBase36String(version.serial, 0);
             EcuHWVersion = version.hwVersion.ToString(CultureInfo.InvariantCulture);
             EcuFWVersion = MakeVersionFromECUVersionData(version.fwVersion, version.build).ToString();
         }
@@ -421,9 +409,13 @@ namespace FenleLin.ECUCom
             catch (XmlException) { return true; }
         }
 
+        /// <summary>
+        /// A complete encrypted save is forced for tunes that were read encrypted. This build reads
+        /// plain tunes only (LoadTuneDocument turns encrypted files away), so it never is.
+        /// </summary>
         public bool GetForceCompleteSaveEncryption()
         {
-            return this.forceCompleteSaveEncryption;
+            return false;
         }
 
         public static Version GetSoftwareVFromFile(string fileName)
@@ -527,6 +519,7 @@ namespace FenleLin.ECUCom
         public bool LoadSettingsFromXMLString(string xml, Version fromVersion, ECUSetting.ControllerId ecuIndex, bool sendLoadedEvents)
         {
             XmlDocument doc = new XmlDocument();
+            doc.PreserveWhitespace = true;
             doc.LoadXml(xml);
             bool success = this.LoadSettingsFromDocument(doc, fromVersion, ecuIndex, false, null, null, null);
             this.AfterLoad(sendLoadedEvents, true);
@@ -541,6 +534,8 @@ namespace FenleLin.ECUCom
                 return null;
             }
             XmlDocument doc = new XmlDocument();
+            // The readers of the tables expect the line breaks between elements.
+            doc.PreserveWhitespace = true;
             doc.Load(fileName);
             return doc;
         }
@@ -616,7 +611,7 @@ namespace FenleLin.ECUCom
                             }
                         }
                     }
-                    catch (FormatException)
+                    catch (Exception ex) when (ex is FormatException || ex is OverflowException)
                     {
                         System.Diagnostics.Debug.WriteLine("Could not read the value of " + name);
                         success = false;
@@ -663,7 +658,9 @@ namespace FenleLin.ECUCom
         public string SaveSettingsToXMLString(bool allowEncryptedSave)
         {
             StringBuilder builder = new StringBuilder();
-            using (XmlWriter writer = XmlWriter.Create(builder))
+            XmlWriterSettings writerSettings = new XmlWriterSettings();
+            writerSettings.Indent = true;
+            using (XmlWriter writer = XmlWriter.Create(builder, writerSettings))
             {
                 this.WriteTune(writer);
             }
@@ -673,11 +670,7 @@ namespace FenleLin.ECUCom
         private void WriteTune(XmlWriter writer)
         {
             Version softwareVersion = this.saveAsFileSoftwareVersion;
-            if (softwareVersion == null)
-            {
-                Version programVersion = typeof(ECUSettingsHandler).Assembly.GetName().Version;
-                softwareVersion = new Version(programVersion.Major, programVersion.Minor);
-            }
+            if (softwareVersion == null) { softwareVersion = AppUtilities.GetMajorMinorVersion(); }
             writer.WriteStartDocument();
             writer.WriteStartElement(RootElementName);
             writer.WriteAttributeString("SoftwareVersion", softwareVersion.ToString());

@@ -63,7 +63,7 @@ namespace FenleLin.ECUCom
             //Import old work copy from path
             ECUSettingsOldHandler.LoadSettingsFromFile(importPath, false);
             // The version recorded here is the one read from the imported file. The following
-            // reload of the defaults file passes it along with ECUIndexes.ANY and true, so that
+            // reload of the defaults file passes it along with ControllerId.ANY and true, so that
             // reload is tied to the imported file's version rather than the current one.
             Debug.WriteLine("Import verison: " + ECUSettingsOldHandler.loadedFileSoftwareVersion.ToString());
 

@@ -102,7 +102,7 @@ namespace FenleLin.ECUCom
         {
             for (ushort i = 0; i < data.Length; i++)
             {
-                AppUtilities.WriteLittleEndian(data[i], buffer, offset + i * 2);
+                ECUStatic.ToBytes(data[i], buffer, offset + i * 2);
             }
         }
 

@@ -131,7 +131,7 @@ namespace FenleLin.ECUCom
             {
                 for (ushort X = 0; X < _SizeX; X++)
                 {
-                    AppUtilities.WriteLittleEndian(data[X, Y], buffer, (int)(offset + ((Y * _SizeX + X) * 2)));
+                    ECUStatic.ToBytes(data[X, Y], buffer, (int)(offset + ((Y * _SizeX + X) * 2)));
                 }
             }
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -26,6 +27,9 @@ namespace FenleLin.ECUCom
         public ECUSettingDynamicTable_AxisList GetOutputHeader() { return this.ZAxis; }
         public List<ECUSettingDynamicTable_TableData> GetRows() { return this.TablePages; }
 
+        public ECUSettingDynamicTable_AxisList DataBrickHelper { get { return this.XAxis; } }
+        public ECUSettingDynamicTable_AxisList DataBrickHelperY { get { return this.YAxis; } }
+        public ECUSettingDynamicTable_AxisList DataBrickHelperZ { get { return this.ZAxis; } }
         public ECUSettingDynamicTable_AxisList GetColumnAxis() { return this.XAxis; }
         public ECUSettingDynamicTable_AxisList GetRowAxis() { return this.YAxis; }
         public ECUSettingDynamicTable_AxisList GetSelectorAxis() { return this.ZAxis; }
@@ -44,6 +48,53 @@ namespace FenleLin.ECUCom
         public void SetZAxisAddr(int addr) { this.AxisPageMemAddr = addr; }
         public int GetDefMemSize() { return this.AxisDefSizeInECUMemory; }
         public bool IsNotLoaded() { return this.ZAxis.AxisCellCount == 0 || this.TablePages.Count == 0; }
+
+        // Interpolation modes, bits of tableSettingsBits: step (0x01 X, 0x02 Y, 0x04 Z, as in
+        // ECUSettingDynamicTable) and nearest (0x08 X, 0x10 Y, 0x20 Z).
+        private bool GetModeBit(int mask) { return (this.tableSettingsBits & mask) != 0; }
+        private void SetModeBit(int mask, bool value) { if (value) { this.tableSettingsBits |= mask; } else { this.tableSettingsBits &= ~mask; } }
+        public bool edb() { return GetModeBit(0x08); }
+        public void edc(bool value) { SetModeBit(0x08, value); }
+        public bool edd() { return this.StepModeXAxis; }
+        public void ede(bool value) { this.StepModeXAxis = value; }
+        public bool edf() { return GetModeBit(0x10); }
+        public void edg(bool value) { SetModeBit(0x10, value); }
+        public bool edh() { return this.StepModeYAxis; }
+        public void edi(bool value) { this.StepModeYAxis = value; }
+        public bool edj() { return GetModeBit(0x20); }
+        public void edk(bool value) { SetModeBit(0x20, value); }
+        public bool edl() { return this.StepModeZAxis; }
+        public void edm(bool value) { this.StepModeZAxis = value; }
+        public bool IsXAxisStepped() { return this.StepModeXAxis; }
+        public bool IsYAxisStepped() { return this.StepModeYAxis; }
+        public bool IsXAxisSwitched() { return edb(); }
+        public bool IsYAxisSwitched() { return edf(); }
+
+        public void ecs(EventHandler handler) { this.RecreateTableEvent += handler; }
+        public void AddChangedHandler(EventHandler handler) { this.RecreateTableEvent += handler; }
+        public void ecu() { this.SendRecreateTablesEvent(); }
+        public bool RefitTable() { return this.ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.RefitTableAfterResize(this); }
+
+        /// <summary>
+        /// A change of one cell: CellToChangeObject under the name its callers use, with the cell
+        /// as Column (x) and Row (y).
+        /// </summary>
+        public class TableCellDelta : CellToChangeObject
+        {
+            public TableCellDelta(int column, int row, double multiplier, double adder) : base(column, row, multiplier, adder) { }
+            public TableCellDelta(int column, int row, double setToVal) : base(column, row, setToVal) { }
+            public int Column { get { return this.XPos; } }
+            public int Row { get { return this.YPos; } }
+        }
+
+        private static List<TableCellDelta> ToDeltas(List<CellToChangeObject> cells)
+        {
+            return cells.ConvertAll(c => c.Operation == CellToChangeObject.CellChangeOperation.SET ? new TableCellDelta(c.XPos, c.YPos, c.setVal) : new TableCellDelta(c.XPos, c.YPos, c.multiplier, c.adder));
+        }
+
+        public List<TableCellDelta> eej(bool liveAutotune, int maxCorrLevel) { return ToDeltas(this.AutotuneAutoTuneCurrentVE(liveAutotune, maxCorrLevel)); }
+        public void een(List<TableCellDelta> cells, int activePage, bool dontChangeLockedCells, bool markAsChanged) { this.ApplyChangeList(cells.ConvertAll<CellToChangeObject>(c => c), activePage, dontChangeLockedCells, markAsChanged); }
+        public void setDynamicTableValuesByOffset(List<TableCellDelta> cells, int activePage, bool dontChangeLockedCells, bool markAsChanged) { this.een(cells, activePage, dontChangeLockedCells, markAsChanged); }
 
         public bool eec(ref byte[] buffer, int offset) { return this.LoadFromByteArray(ref buffer, offset); }
         public bool eeg(ref byte[] buffer, int offset) { return this.SaveToByteArray(ref buffer, offset); }

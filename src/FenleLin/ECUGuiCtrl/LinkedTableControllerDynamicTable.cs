@@ -106,19 +106,19 @@ namespace FenleLin.ECUGuiCtrl
             graphCtrl.Name = this.Name;
             grpBox.Controls.Add(graphCtrl);
 
-            ModeButton2D = new TableButton();
+            ModeButton2D = new BoldTextControl();
             ModeButton2D.Text = "2D";
             ModeButton2D.Width = 30;
             ModeButton2D.Height = 18;
             ModeButton2D.Click += ModeButton2D_Click;
             grpBox.Controls.Add(ModeButton2D);
-            ModeButton3D = new TableButton();
+            ModeButton3D = new BoldTextControl();
             ModeButton3D.Text = "3D";
             ModeButton3D.Width = 30;
             ModeButton3D.Height = 18;
             ModeButton3D.Click += ModeButton3D_Click;
             grpBox.Controls.Add(ModeButton3D);
-            ModeButtonBoth = new TableButton();
+            ModeButtonBoth = new BoldTextControl();
             ModeButtonBoth.Text = "2D+3D";
             ModeButtonBoth.Width = 55;
             ModeButtonBoth.Height = 18;
@@ -276,9 +276,9 @@ namespace FenleLin.ECUGuiCtrl
         VerticalLabel _YAxisInterpolationLabel;
         Label _ZAxisInterpolationModeLabel;
 
-        TableButton ModeButton2D;
-        TableButton ModeButton3D;
-        TableButton ModeButtonBoth;
+        BoldTextControl ModeButton2D;
+        BoldTextControl ModeButton3D;
+        BoldTextControl ModeButtonBoth;
 
 
         private bool CanHave3D()
@@ -339,9 +339,9 @@ namespace FenleLin.ECUGuiCtrl
                 ModeButtonBoth.Top = 10;
                 ModeButtonBoth.Left = grpBox.Width - 60;
 
-                ModeButton2D.SetBold(DisplayModes == TableDisplayModes.MODE_2D);
-                ModeButton3D.SetBold(DisplayModes == TableDisplayModes.MODE_3D);
-                ModeButtonBoth.SetBold(DisplayModes == (TableDisplayModes.MODE_2D | TableDisplayModes.MODE_3D));
+                ModeButton2D.SetBoldText(DisplayModes == TableDisplayModes.MODE_2D);
+                ModeButton3D.SetBoldText(DisplayModes == TableDisplayModes.MODE_3D);
+                ModeButtonBoth.SetBoldText(DisplayModes == (TableDisplayModes.MODE_2D | TableDisplayModes.MODE_3D));
             }
             else
             {

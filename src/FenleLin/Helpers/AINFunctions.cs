@@ -23,7 +23,11 @@ namespace FenleLin.Helpers
             /// <summary>
             /// Used for the "Not used" entry, which fits any pin kind.
             /// </summary>
-            ANY = 3
+            ANY = 3,
+            /// <summary>
+            /// A 0-5 V input with a pull-up resistor.
+            /// </summary>
+            WIRED_05V_PULLUP = 4
         }
 
         /// <summary>

@@ -127,7 +127,7 @@ namespace FenleLin.Helpers
                     // allows only one entry open for writing, and the log entry stays open until
                     // StopLog.
                     zipFile.CreateEntryFromFile(settingsTempPath, Path.GetFileName(settingsTempPath));
-                    Dialogs.FilePlotLogHandler.SaveMetaDataFileToZipArchive(zipFile, loggingRate, null);
+                    Dialogs.FilePlotLogHandler.SaveMetaDataFileToZipArchive(zipFile, loggingRate, (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), null);
 
                     ZipArchiveEntry entry = zipFile.CreateEntry(logMainFileName);
                     logFileStream = new StreamWriter(entry.Open());

@@ -201,7 +201,7 @@ namespace FenleLin.Helpers
         {
             if (logFileOpen)
             {
-                for (int i = 0; i < logHandler.GetDataLength(); i++)
+                for (int i = 0; i < logHandler.DataLength; i++)
                 {
                     List<double> valueList = new List<double>();
                     foreach (int chIndex in chListToLog)
@@ -209,7 +209,7 @@ namespace FenleLin.Helpers
                         valueList.Add(logHandler.GetDataValue(chIndex, i));
                     }
 
-                    LogFrame(logHandler.rtDataHandler, valueList);
+                    LogFrame(logHandler.RtDataHandler, valueList);
                 }
             }
         }

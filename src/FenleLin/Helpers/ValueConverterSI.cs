@@ -12,7 +12,7 @@ namespace FenleLin.Helpers
         /// Rounds to the decimals implied by ECUScale so the stored value matches the ECU's
         /// resolution; in metric mode the value passes through unchanged apart from rounding.
         /// </summary>
-        public double DisplayValueToECUValue(double displayValue, double ECUScale)
+        public double DisplayValueToECUValue(double displayValue, double ECUScale, bool special = false)
         {
             if (!Units.ImperialUnits)
                 return Math.Round(displayValue, Misc.MiscStatic.GetDecimalsFromScale(ECUScale));
@@ -43,6 +43,11 @@ namespace FenleLin.Helpers
             return true;
         }
 
+        public double GetDisplayDecimalAdjustment()
+        {
+            return 1d;
+        }
+
         public string GetUnit()
         {
             return Units.PressureUnit();
@@ -55,7 +60,7 @@ namespace FenleLin.Helpers
     /// </summary>
     public class ValueConverterVolumeFlow : IValueConverter
     {
-        public double DisplayValueToECUValue(double displayValue, double ECUScale)
+        public double DisplayValueToECUValue(double displayValue, double ECUScale, bool special = false)
         {
             if (!Units.ImperialUnits)
                 return Math.Round(displayValue, Misc.MiscStatic.GetDecimalsFromScale(ECUScale));
@@ -82,6 +87,11 @@ namespace FenleLin.Helpers
             return true;
         }
 
+        public double GetDisplayDecimalAdjustment()
+        {
+            return 1d;
+        }
+
         public string GetUnit()
         {
             return Units.FlowUnit();
@@ -96,7 +106,7 @@ namespace FenleLin.Helpers
     /// </summary>
     public class ValueConverterFuelCons : IValueConverter
     {
-        public double DisplayValueToECUValue(double displayValue, double ECUScale)
+        public double DisplayValueToECUValue(double displayValue, double ECUScale, bool special = false)
         {
             if (!Units.ImperialUnits)
                 return Math.Round(displayValue, Misc.MiscStatic.GetDecimalsFromScale(ECUScale));
@@ -131,6 +141,11 @@ namespace FenleLin.Helpers
             return true;
         }
 
+        public double GetDisplayDecimalAdjustment()
+        {
+            return 1d;
+        }
+
         public string GetUnit()
         {
             return Units.FuelConsUnit();
@@ -143,7 +158,7 @@ namespace FenleLin.Helpers
     /// </summary>
     public class ValueConverterKM2Miles : IValueConverter
     {
-        public double DisplayValueToECUValue(double displayValue, double ECUScale)
+        public double DisplayValueToECUValue(double displayValue, double ECUScale, bool special = false)
         {
             if (!Units.ImperialUnits)
                 return Math.Round(displayValue, Misc.MiscStatic.GetDecimalsFromScale(ECUScale));
@@ -168,6 +183,11 @@ namespace FenleLin.Helpers
         public bool UnitValid()
         {
             return true;
+        }
+
+        public double GetDisplayDecimalAdjustment()
+        {
+            return 1d;
         }
 
         public string GetUnit()

@@ -56,7 +56,7 @@ namespace FenleLin.Controls.LogPlotControl
 
         void SetPause(bool pause);
 
-        void FillChannelTreeView(ref ChannelTree TreeV, List<int> currentIndexList);
+        void FillChannelTreeView(ref CheckTreeView TreeV, List<int> currentIndexList);
 
         List<int> GetAllChannels();
 

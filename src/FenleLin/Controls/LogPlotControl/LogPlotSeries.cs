@@ -15,12 +15,18 @@ namespace FenleLin.Controls.LogPlotControl
 		List<Color> graphLineColorList;
 		public ILogPlotDataHandler LogDataHandler;
 
+		/// <summary>
+		/// Pixel height of this series at the plot's centre sample, set while drawing; the value
+		/// list at the cursor is ordered by it.
+		/// </summary>
+		public double RelativeCompareValue;
+
 
 		public LogPlotSeries(int DataIndex_, int PlotArea_, ILogPlotDataHandler LogDataHandler_, List<Color> graphLineColorList_)
 		{
 			// Replaces the default with settings built from the stored setup for this channel
 			// index.
-			GraphSettings = new SavedGraphSettings(SetupRepository.hte.GetSetupForDataIndex(DataIndex_));
+			GraphSettings = new SavedGraphSettings(main.Main.SavedGraphSetups.GetSetupForDataIndex(DataIndex_));
 			GraphSettings.DataIndex = DataIndex_;
 			// A plot area of -1 keeps the area taken from the stored setup.
 			if (PlotArea_ != (-1))

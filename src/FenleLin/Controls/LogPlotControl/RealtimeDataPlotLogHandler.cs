@@ -15,7 +15,7 @@ namespace FenleLin.Controls.LogPlotControl
     /// strings, accumulated seconds, marks) that share one index, plus per-channel min and max of
     /// the raw scaled values.
     /// </summary>
-    public class RealtimeDataPlotLogHandler : LogData
+    public class RealtimeDataPlotLogHandler : ILogPlotDataHandler
     
     {
 

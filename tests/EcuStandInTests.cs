@@ -1,0 +1,193 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using EcuStandIn;
+using FenleLin.ECUCom;
+using Xunit;
+
+// The program's ECU link (ECUConnection over EcuConnectionService and the FTDI driver
+// replacement) against the ECU stand-in. ECU_STANDIN_PORT is process-wide, so these tests share
+// the collection of the other tests that set it.
+[Collection("ECU_STANDIN_PORT")]
+public class EcuStandInTests
+{
+    private static EcuStandInServer StartEcu(string definitions)
+    {
+        EcuStandInServer server = new EcuStandInServer(definitions, 0);
+        server.Start();
+        Environment.SetEnvironmentVariable("ECU_STANDIN_PORT", server.Port.ToString(CultureInfo.InvariantCulture));
+        // EcuConnectionService takes only ports whose name starts with its (hidden) prefix.
+        Environment.SetEnvironmentVariable("ECU_STANDIN_SERIAL", StringLookup.GetString(-766085398) + "-StandIn");
+        return server;
+    }
+
+    private static void StopEcu(EcuStandInServer server)
+    {
+        server.Stop();
+        Environment.SetEnvironmentVariable("ECU_STANDIN_PORT", null);
+        Environment.SetEnvironmentVariable("ECU_STANDIN_SERIAL", null);
+    }
+
+    private static ECUConnection Connect()
+    {
+        ECUConnection connection = new ECUConnection();
+        Assert.Equal(EcuResult.OK, connection.OpenECUPort(ECUConnection.ECUGeneration.ALL));
+        return connection;
+    }
+
+    private static ECUSettingsHandler NewHandler()
+    {
+        ECUSettingsHandler handler = new ECUSettingsHandler();
+        ECURealtimeDataHandler realtime = new ECURealtimeDataHandler();
+        realtime.LoadItemsFromXMLFile();
+        handler.RTDataHandler = realtime;
+        handler.LoadItemsFromXMLFile();
+        return handler;
+    }
+
+    [Fact]
+    public void ProgramReadsTheVersionsOfTheEcuAndItsPdm()
+    {
+        EcuStandInServer server = StartEcu(ECUSettingsHandler.GetDefinitionsFilePath());
+        try
+        {
+            ECUConnection connection = Connect();
+            ECUConnection.ECUVersionStruct ecu;
+            ECUConnection.ECUVersionStruct pdm;
+            Assert.Equal(EcuResult.OK, connection.ECUGetVersion(ECUConnection.EcuTarget.Ecu, out ecu));
+            // hwSystemBits 0x02: a PDM is attached, read through the ECU (command 47).
+            Assert.NotEqual(0, ecu.hwSystemBits & 0x02);
+            Assert.Equal(EcuResult.OK, connection.ECUGetVersion(ECUConnection.EcuTarget.Pdm1, out pdm));
+            Assert.NotEqual(ecu.serial, pdm.serial);
+            connection.Disconnect();
+        }
+        finally
+        {
+            StopEcu(server);
+        }
+    }
+
+    [Fact]
+    public void SettingsWrittenToTheEcuAndPdmReadBack()
+    {
+        EcuStandInServer server = StartEcu(ECUSettingsHandler.GetDefinitionsFilePath());
+        try
+        {
+            ECUConnection connection = Connect();
+            ECUSettingsHandler sent = NewHandler();
+            sent["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
+            sent["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit = -150;
+            byte[] ecuImage = new byte[sent.ECUMemAreaSize];
+            byte[] pdmImage = new byte[sent.PDMMemAreaSize];
+            sent.SaveSettingsToDataBuffer(ECUSetting.ControllerId.MAINECU, ecuImage);
+            sent.SaveSettingsToDataBuffer(ECUSetting.ControllerId.Pdm1, ref pdmImage);
+            Assert.Equal(EcuResult.OK, connection.WriteSettings(ECUSetting.ControllerId.MAINECU, ecuImage));
+            Assert.Equal(EcuResult.OK, connection.WriteSettings(ECUSetting.ControllerId.Pdm1, pdmImage));
+
+            // Read without the page cache, so the values come from the device.
+            ECUSettingsHandler read = NewHandler();
+            Assert.Equal(EcuResult.OK, connection.ReadSettings(ECUSetting.ControllerId.MAINECU, ref read, false, null));
+            Assert.Equal(EcuResult.OK, connection.ReadSettings(ECUSetting.ControllerId.Pdm1, ref read, false, null));
+            Assert.Equal(4500, read["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
+            Assert.Equal(-150, read["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit);
+            connection.Disconnect();
+        }
+        finally
+        {
+            StopEcu(server);
+        }
+    }
+
+    [Fact]
+    public void RealtimeFramesReachTheRealtimeDataHandler()
+    {
+        string definitions = Path.Combine(Path.GetTempPath(), "EcuStandInTests-" + Guid.NewGuid().ToString("N") + ".xml");
+        File.WriteAllText(definitions,
+            "<ECUDefinitions><Settings/><RealtimeItems>" +
+            "<Group id=\"1\" name=\"Engine\"/>" +
+            "<Item name=\"RPM\" index=\"0\" offset=\"0\" type=\"u16\" scale=\"1\" unit=\"rpm\" group=\"1\"/>" +
+            "<Item name=\"Coolant temp\" index=\"1\" offset=\"2\" type=\"s16\" scale=\"0.1\" unit=\"C\" group=\"1\"/>" +
+            "</RealtimeItems></ECUDefinitions>");
+        EcuStandInServer server = StartEcu(definitions);
+        try
+        {
+            ECUConnection connection = Connect();
+            ECURealtimeDataHandler handler = new ECURealtimeDataHandler();
+            handler.LoadItemsFromXMLFile(definitions);
+
+            // The first read takes the whole image, the next one the changes since.
+            Assert.Equal(EcuResult.OK, connection.ReadRealtimeData(ref handler, 1.0));
+            Assert.False(handler.DoFullECURead);
+            Thread.Sleep(300);
+            Assert.Equal(EcuResult.OK, connection.ReadRealtimeData(ref handler, 2.0));
+
+            Assert.False(handler.DoFullECURead);
+            Assert.True(handler["RPM"].Value > 0);
+            Assert.True(handler["Coolant temp"].Value > 0);
+            connection.Disconnect();
+        }
+        finally
+        {
+            StopEcu(server);
+            File.Delete(definitions);
+        }
+    }
+
+    [Fact]
+    public void PdmFirmwareWrittenAfterEraseStartsAfterTheRestart()
+    {
+        EcuStandInServer server = StartEcu(ECUSettingsHandler.GetDefinitionsFilePath());
+        try
+        {
+            ECUConnection connection = Connect();
+            byte[] image = new byte[1300];
+            new Random(7).NextBytes(image);
+            // FirmwareUpdatePDM's steps: erase the info page and program sectors, write the info
+            // page (CRC, length, key) and the image in 512-byte pieces, restart, status 0.
+            Assert.Equal(EcuResult.OK, connection.SetFlag(ECUConnection.EcuTarget.Pdm1, 2));
+            Assert.Equal(EcuResult.OK, connection.SetFlag(ECUConnection.EcuTarget.Pdm1, 3));
+            byte[] info = new byte[12];
+            Array.Copy(BitConverter.GetBytes(Crc32.Compute(image, image.Length)), info, 4);
+            Array.Copy(BitConverter.GetBytes((uint)image.Length), 0, info, 4, 4);
+            Assert.Equal(EcuResult.OK, connection.ReadIndexedData(ECUConnection.EcuTarget.Pdm1, 0x8008000u, (uint)info.Length, ref info));
+            for (int offset = 0; offset < image.Length; offset += 512)
+            {
+                byte[] piece = new byte[Math.Min(512, image.Length - offset)];
+                Array.Copy(image, offset, piece, 0, piece.Length);
+                Assert.Equal(EcuResult.OK, connection.ReadIndexedData(ECUConnection.EcuTarget.Pdm1, 0x800C000u + (uint)offset, (uint)piece.Length, ref piece));
+            }
+            int status = -1;
+            Assert.Equal(EcuResult.OK, connection.ReadStatus(ECUConnection.EcuTarget.Pdm1, ref status));
+            Assert.NotEqual(0, status);
+            Assert.Equal(EcuResult.OK, connection.ClearFaults(ECUConnection.EcuTarget.Pdm1));
+            Assert.Equal(EcuResult.OK, connection.ReadStatus(ECUConnection.EcuTarget.Pdm1, ref status));
+            Assert.Equal(0, status);
+            connection.Disconnect();
+        }
+        finally
+        {
+            StopEcu(server);
+        }
+    }
+
+    [Fact]
+    public void NoDeviceGivesNoTarget()
+    {
+        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+        closed.Start();
+        int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+        closed.Stop();
+        Environment.SetEnvironmentVariable("ECU_STANDIN_PORT", port.ToString(CultureInfo.InvariantCulture));
+        try
+        {
+            Assert.Equal(EcuResult.ERROR_CONNECT_NOTARGET, new ECUConnection().OpenECUPort(ECUConnection.ECUGeneration.ALL));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("ECU_STANDIN_PORT", null);
+        }
+    }
+}

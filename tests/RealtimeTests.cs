@@ -1,0 +1,62 @@
+using System;
+using System.Xml;
+using FenleLin.ECUCom;
+using Xunit;
+
+public class RealtimeTests
+{
+    private static ECURealtimeDataHandler LoadHandler()
+    {
+        XmlDocument document = new XmlDocument();
+        document.LoadXml(
+            "<Definitions><RealtimeItems>" +
+            "<Group id=\"1\" name=\"Engine\"/>" +
+            "<Item name=\"RPM\" index=\"0\" offset=\"0\" type=\"u16\" scale=\"1\" unit=\"rpm\" group=\"1\"/>" +
+            "<Item name=\"Coolant temp\" index=\"1\" offset=\"2\" type=\"s16\" scale=\"0.1\" unit=\"C\" group=\"1\"/>" +
+            "<Item name=\"Injector duty\" index=\"2\" offset=\"4\" type=\"wu16\" scale=\"1\" unit=\"\" group=\"1\"/>" +
+            "</RealtimeItems></Definitions>");
+        ECURealtimeDataHandler handler = new ECURealtimeDataHandler();
+        handler.LoadItemsFromXml(document.SelectSingleNode("//RealtimeItems"));
+        return handler;
+    }
+
+    [Fact]
+    public void RealtimeImageDecodesToTheChannelValues()
+    {
+        ECURealtimeDataHandler handler = LoadHandler();
+        Assert.Equal(6, handler.ECUMemAreaSizeGEN1);
+
+        // RPM 3000, coolant -12.5 (raw -125), duty 0x8005 (top bit: tenfold, 50).
+        byte[] image = { 0xB8, 0x0B, 0x83, 0xFF, 0x05, 0x80 };
+        handler.LoadValuesFromDataBuffer(ref image, 1.0);
+
+        Assert.Equal(3000, handler["RPM"].Value, 6);
+        Assert.Equal(-12.5, handler["Coolant temp"].Value, 6);
+        Assert.Equal(50, handler[2].Value, 6);
+    }
+
+    [Fact]
+    public void DifferentialImageChangesOnlyTheWordsItNames()
+    {
+        ECURealtimeDataHandler handler = LoadHandler();
+        byte[] changes = { 0x00, 0x00, 0xAC, 0x0D };
+        handler.LoadValuesFromDifferentrialDataBuffer(ref changes, 1.0);
+        Assert.True(handler.DoFullECURead);
+
+        byte[] image = { 0xB8, 0x0B, 0x83, 0xFF, 0x05, 0x00 };
+        handler.LoadValuesFromDataBuffer(ref image, 1.0);
+        handler.DoFullECURead = false;
+        handler.LoadValuesFromDifferentrialDataBuffer(ref changes, 2.0);
+
+        Assert.Equal(3500, handler["RPM"].Value, 6);
+        Assert.Equal(-12.5, handler["Coolant temp"].Value, 6);
+        Assert.False(handler.DoFullECURead);
+    }
+
+    [Fact]
+    public void Crc32MatchesTheStm32HardwareCrc()
+    {
+        // The STM32 CRC unit gives 0xDF8A8A2B for the word 0x12345678 from its reset value.
+        Assert.Equal(0xDF8A8A2Bu, Crc32.Compute(BitConverter.GetBytes(0x12345678u), 4));
+    }
+}

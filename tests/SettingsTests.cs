@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using FenleLin.ECUCom;
+using Xunit;
+
+public class SettingsTests
+{
+    // A handler as the program makes one: the shipped definitions, and the live channels the
+    // dynamic tables' axes read their scales from.
+    private static ECUSettingsHandler NewHandler()
+    {
+        ECUSettingsHandler handler = new ECUSettingsHandler();
+        ECURealtimeDataHandler realtime = new ECURealtimeDataHandler();
+        realtime.LoadItemsFromXMLFile();
+        handler.RTDataHandler = realtime;
+        handler.LoadItemsFromXMLFile();
+        return handler;
+    }
+
+    [Fact]
+    public void TuneSavedToFileLoadsBackWithTheSameValues()
+    {
+        ECUSettingsHandler saved = NewHandler();
+        saved["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
+        saved["StarterCtrl Mode"].ValueIntNoScaleNativeUnit = 2;
+        saved["CANAIN 1 Name"].ValueString = "Oil temp";
+        saved["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit = -150;
+        string file = saved.SaveSettingsToFile(Path.Combine(Path.GetTempPath(), "SettingsTests-" + Guid.NewGuid().ToString("N")), false);
+        try
+        {
+            ECUSettingsHandler loaded = NewHandler();
+            loaded.LoadSettingsFromFile(file, false);
+
+            Assert.Equal(4500, loaded["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
+            Assert.Equal(2, loaded["StarterCtrl Mode"].ValueIntNoScaleNativeUnit);
+            Assert.Equal("Oil temp", loaded["CANAIN 1 Name"].ValueString);
+            Assert.Equal(-150, loaded["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit);
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    [Fact]
+    public void TuneThroughTheMemoryImagesKeepsItsValues()
+    {
+        ECUSettingsHandler sent = NewHandler();
+        sent["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
+        sent["CANAIN 1 Name"].ValueString = "Oil temp";
+        sent["DBW FPS Backup MainTable Mainpt"].GetList().SetScaledValue(3, 77);
+        sent["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit = -150;
+        byte[] ecuImage = new byte[sent.ECUMemAreaSize];
+        byte[] pdmImage = new byte[sent.PDMMemAreaSize];
+        sent.SaveSettingsToDataBuffer(ECUSetting.ControllerId.MAINECU, ecuImage);
+        sent.SaveSettingsToDataBuffer(ECUSetting.ControllerId.Pdm1, ref pdmImage);
+
+        ECUSettingsHandler read = NewHandler();
+        read.LoadSettingsFromDataBuffer(ECUSetting.ControllerId.MAINECU, ecuImage);
+        read.LoadSettingsFromDataBuffer(ECUSetting.ControllerId.Pdm1, pdmImage);
+
+        Assert.Equal(4500, read["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
+        Assert.Equal("Oil temp", read["CANAIN 1 Name"].ValueString);
+        Assert.Equal(77, read["DBW FPS Backup MainTable Mainpt"].GetList().GetScaledValue(3));
+        Assert.Equal(-150, read["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit);
+    }
+}
