@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using FenleLin.ECUCom;
+using FenleLin.ECUGuiCtrl.Grid;
 
 public sealed class CurveEditor : UserControl
 {

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 /// Upgrade progress dialog. Abort cancels the shared token source and closes; OK stays disabled
 /// until EnableStartButton is called.
 /// </summary>
-public sealed class AppForm : TitleBarForm
+public sealed class AppForm : FenleLin.Dialogs.FenleLinDialogBase
 {
     private readonly CancellationTokenSource cancellationSource;
     private EventHandler loaded;

@@ -16,7 +16,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 /// spread, 4 advance run, 5 advance done. OnTimerTick does the work and OnActionClick moves between
 /// steps.
 /// </summary>
-public sealed class AutoTuneForm : TitleBarForm
+public sealed class AutoTuneForm : FenleLin.Dialogs.FenleLinDialogBase
 {
     public AutoTuneForm(SettingsForm2 settingsForm, int mode)
     {
@@ -383,9 +383,9 @@ public sealed class AutoTuneForm : TitleBarForm
         if (this.GetRealtimeData() != null)
         {
             string text = string.Empty;
-            text = text + this.GetRealtimeData()[this.xChannel].ToLocalizedString() + ": " + this.GetRealtimeData()[this.xChannel].ToString() + Environment.NewLine;
-            text = text + this.GetRealtimeData()[this.yChannel].ToLocalizedString() + ": " + this.GetRealtimeData()[this.yChannel].ToString() + Environment.NewLine;
-            text = text + this.GetRealtimeData()[this.knockChannel].ToLocalizedString() + ": " + this.GetRealtimeData()[this.knockChannel].ToString();
+            text = text + this.GetRealtimeData()[this.xChannel].GetFullLabel() + ": " + this.GetRealtimeData()[this.xChannel].ToString() + Environment.NewLine;
+            text = text + this.GetRealtimeData()[this.yChannel].GetFullLabel() + ": " + this.GetRealtimeData()[this.yChannel].ToString() + Environment.NewLine;
+            text = text + this.GetRealtimeData()[this.knockChannel].GetFullLabel() + ": " + this.GetRealtimeData()[this.knockChannel].ToString();
             this.liveLabel.Text = text;
             if (this.sweeping)
             {
@@ -395,7 +395,7 @@ public sealed class AutoTuneForm : TitleBarForm
                 this.timingOffset = Math.Min(this.timingOffset, 100.0);
                 this.timingOffset = Math.Max(this.timingOffset, -100.0);
                 this.maxTiming = Math.Max(this.maxTiming, this.timingOffset);
-                if (Math.Abs(this.timingOffset) >= 100.0 || Math.Abs(this.GetRealtimeData()[this.knockChannel].ToDouble()) > this.knockThreshold)
+                if (Math.Abs(this.timingOffset) >= 100.0 || Math.Abs(this.GetRealtimeData()[this.knockChannel].GetDisplayValue()) > this.knockThreshold)
                 {
                     // A positive step means the second (advance) half is running, so this ends the
                     // sweep. Otherwise the sign flips, the offset returns to 0 and the next tick
@@ -428,14 +428,14 @@ public sealed class AutoTuneForm : TitleBarForm
                 // ordered by timing offset for FinishSweep.
                 if (this.timingStep > 0.0)
                 {
-                    this.xSamples.Add(this.GetRealtimeData()[this.xChannel].ToDoubleNativeUnit());
-                    this.ySamples.Add(this.GetRealtimeData()[this.yChannel].ToDoubleNativeUnit());
+                    this.xSamples.Add(this.GetRealtimeData()[this.xChannel].GetScaledRawValue());
+                    this.ySamples.Add(this.GetRealtimeData()[this.yChannel].GetScaledRawValue());
                     this.timingSamples.Add(this.timingOffset);
                 }
                 else
                 {
-                    this.xSamples.Insert(0, this.GetRealtimeData()[this.xChannel].ToDoubleNativeUnit());
-                    this.ySamples.Insert(0, this.GetRealtimeData()[this.yChannel].ToDoubleNativeUnit());
+                    this.xSamples.Insert(0, this.GetRealtimeData()[this.xChannel].GetScaledRawValue());
+                    this.ySamples.Insert(0, this.GetRealtimeData()[this.yChannel].GetScaledRawValue());
                     this.timingSamples.Insert(0, this.timingOffset);
                 }
                 if (this.stopRequested)
@@ -461,7 +461,7 @@ public sealed class AutoTuneForm : TitleBarForm
                 // anchor point.
                 if (this.hystPoints.Count == 0)
                 {
-                    this.sweepStart = this.GetRealtimeData()[this.sweepChannel].ToDouble();
+                    this.sweepStart = this.GetRealtimeData()[this.sweepChannel].GetDisplayValue();
                     this.lastSweepValue = this.sweepStart;
                     this.hystPoints.Add(this.sweepStart);
                     this.hystTiming.Add(0.0);
@@ -475,8 +475,8 @@ public sealed class AutoTuneForm : TitleBarForm
                     // pulse was sent.
                     if (this.settleTicks == 0)
                     {
-                        double sweepValue = this.GetRealtimeData()[this.sweepChannel].ToDouble();
-                        this.lastKnock = this.GetRealtimeData()[this.knockChannel].ToDouble();
+                        double sweepValue = this.GetRealtimeData()[this.sweepChannel].GetDisplayValue();
+                        this.lastKnock = this.GetRealtimeData()[this.knockChannel].GetDisplayValue();
                         if (Math.Abs(sweepValue - this.lastSweepValue) >= 1.0)
                         {
                             // When the channel moves at least 1 while the step is still coarse
@@ -508,7 +508,7 @@ public sealed class AutoTuneForm : TitleBarForm
                     // Settling ends when the channel is back within 1 of its start. It also ends
                     // after more than 20 further ticks: settleTicks only counts up while the first
                     // test fails, and the post-increment allows 21 of them.
-                    if (1.0 >= Math.Abs(this.GetRealtimeData()[this.sweepChannel].ToDouble() - this.sweepStart) || this.settleTicks++ > 20)
+                    if (1.0 >= Math.Abs(this.GetRealtimeData()[this.sweepChannel].GetDisplayValue() - this.sweepStart) || this.settleTicks++ > 20)
                     {
                         this.waitingForSettle = false;
                         // A channel at 99 or above, at 1 or below, or knock above the threshold

@@ -65,7 +65,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         }
         referenceTable = value;
         EventHandler handler = new EventHandler(OnReferenceValueChanged);
-        GetReferenceTable().AddValueChanged(handler);
+        GetReferenceTable().UpdateEvent += handler;
     }
 
     public void BindSettingsHandler(ECUSettingsHandler value)
@@ -272,7 +272,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
             num = (list2[index - 1] + list2[index]) / 2.0;
         }
         list2.Insert(index, num);
-        ScaledValueTable axisTable = ecuSetting.DynamicTable.ecy();
+        ECUSettingDynamicTable_AxisList axisTable = ecuSetting.DynamicTable.ecy();
         int count = axisTable.GetCount();
         axisTable.SetCount(count + 1);
         ecuSetting.DynamicTable.ecy().SetScaledValues(list2);
@@ -328,7 +328,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     private void EditValue(object sender, EventArgs e)
     {
         int index = axisController.PositionToIndex(base.Selection.ActivePosition);
-        ScaledValueTable axisTable = GetSetting().DynamicTable.ecy();
+        ECUSettingDynamicTable_AxisList axisTable = GetSetting().DynamicTable.ecy();
         int channelIndex = GetCurrentIndex();
         int count = GetPointCount();
         ValueInputDialog dialog = new ValueInputDialog();
@@ -341,7 +341,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         }
         else
         {
-            dialog.SetMaxLimit(GetRealtimeHandler()[channelIndex].utl());
+            dialog.SetMaxLimit(GetRealtimeHandler()[channelIndex].GetMinDisplayValue());
         }
         if (index != count - 1)
         {
@@ -349,7 +349,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         }
         else
         {
-            dialog.SetMinLimit(GetRealtimeHandler()[channelIndex].utm());
+            dialog.SetMinLimit(GetRealtimeHandler()[channelIndex].GetMaxDisplayValue());
         }
         if (DialogShadowHelper.ShowShadowedDialog(dialog, null, 15, 0.5, 2, null, true) == DialogResult.OK)
         {
@@ -381,7 +381,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
             {
                 // Linear step. For example, 5 points from 0 to 100 give 0, 25, 50, 75, 100.
                 double num2 = (double)i * (max - min) / (double)(list.Count - 1) + min;
-                list[i] = Math.Round(num2, GraphicsHelpers.GetDecimalPlaces(GetRealtimeHandler()[num].uth()));
+                list[i] = Math.Round(num2, GraphicsHelpers.GetDecimalPlaces(GetRealtimeHandler()[num].GetScaleFactor()));
             }
             GetSetting().DynamicTable.ecy().SetScaledValues(list);
             RefreshView();
@@ -491,7 +491,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
             {
                 return;
             }
-            double axisValue = GetRealtimeHandler()[GetCurrentIndex()].usx();
+            double axisValue = GetRealtimeHandler()[GetCurrentIndex()].GetDisplayValue();
             int num = ValueToPixel(axisValue);
             Pen pen = new Pen(Color.FromArgb(90, 0, 0, 255), 2f);
             if (GetPointCount() > 1)
@@ -499,7 +499,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                 e.Graphics.DrawLine(pen, 0, num, base.Columns[0].Width, num);
             }
             pen.Dispose();
-            if (referenceTable != null && referenceTable.GetModified())
+            if (referenceTable != null && referenceTable.FreezeFrameValid)
             {
                 axisValue = referenceTable.GetValue(GetCurrentIndex());
                 num = ValueToPixel(axisValue);
@@ -535,7 +535,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         for (int i = 0; i < num; i++)
         {
             base.Rows.Insert(i);
-            if (SettingsForm2.IsTuningUnlocked)
+            if (main.Main.ShowAllSettings)
             {
                 base.Rows.SetHeight(i, ScaleManager.ScaleInt(24));
             }
@@ -546,7 +546,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         }
         for (int j = 0; j < num2; j++)
         {
-            if (SettingsForm2.IsTuningUnlocked)
+            if (main.Main.ShowAllSettings)
             {
                 base.Columns[j].Width = ScaleManager.ScaleInt(60);
             }
@@ -555,7 +555,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                 base.Columns[j].Width = ScaleManager.ScaleInt(50);
             }
         }
-        valueEditor = new AxisEditor(GetRealtimeHandler(), GetSetting().DynamicTable.ecy().GetRealtimeChannel().uui());
+        valueEditor = new NumericRangeEditorRTHandlerLinked(GetRealtimeHandler(), GetSetting().DynamicTable.ecy().GetRealtimeChannel().Index);
         valueEditor.EditableMode = EditableMode.None;
         CellEventController obj = new CellEventController();
         obj.FocusOnRightClick = true;
@@ -592,7 +592,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                 {
                     flag = true;
                 }
-                int num3 = ChannelSelectForm.PickChannelIndex(this.GetRealtimeHandler(), index, null, ECUSetting.ControllerId.ANY, list2, flag);
+                int num3 = FenleLin.Dialogs.SelectLogChannelsDialog.PickChannelIndex(this.GetRealtimeHandler(), index, null, ECUSetting.ControllerId.ANY, list2, flag);
                 // -1 means the picker was cancelled. Choosing the current channel leaves values
                 // unchanged.
                 if (num3 != -1)
@@ -621,7 +621,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                     for (int i = 0; i < list.Count; i++)
                     {
                         double temp = (double)i * (max - min) / (double)(list.Count - 1) + min;
-                        list[i] = Math.Round(temp, GraphicsHelpers.GetDecimalPlaces(this.GetRealtimeHandler()[num3].uth()));
+                        list[i] = Math.Round(temp, GraphicsHelpers.GetDecimalPlaces(this.GetRealtimeHandler()[num3].GetScaleFactor()));
                     }
                     this.GetSetting().DynamicTable.ecy().SetScaledValues(list);
                     this.RefreshView();

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 /// Borderless dark dialog base: shared theme colours, a 44-pixel header whose drag moves the
 /// window, and an optional 2-pixel rounded accent border.
 /// </summary>
-public class BorderlessForm : TitleBarForm
+public class BorderlessForm : FenleLin.Dialogs.FenleLinDialogBase
 {
 	private const int WM_NCLBUTTONDOWN = 161;
 

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 /// Takes a line size in cubic inches and shows it in cm³. OK is enabled only while the value is
 /// above 16 cm³ and no more than the maximum.
 /// </summary>
-public sealed class CapacityDialog : TitleBarForm
+public sealed class CapacityDialog : FenleLin.Dialogs.FenleLinDialogBase
 {
     private double maximum;
 

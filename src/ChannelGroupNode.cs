@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 
 /// <summary>
-/// Tree node of the channel and type pickers (ChannelSelectForm) that carries a description
+/// Tree node of the channel and type pickers (SelectLogChannelsDialog) that carries a description
 /// (shown as its tooltip) besides its text. A dimmed node is one that does not apply to the
 /// connected ECU: it is drawn greyed and cannot be checked (CheckTreeView).
 /// </summary>

@@ -311,10 +311,9 @@ public sealed class ChannelListControl : UserControl {
         rows = newGnd;
 
        
+        // The uptime clock was the other version's main window's; main.Main has none, so this
+        // stays 0.
         double ccr = 0;
-        SettingsForm2 cats = this.ParentForm as SettingsForm2;
-        if (cats != null)
-            ccr = cats.Uptime.Elapsed.TotalSeconds;
 
         // Only the first column starts below the search box; later columns restart at y = 0 when
         // the column closes.
@@ -382,8 +381,8 @@ public sealed class ChannelListControl : UserControl {
                     }
 
                     // The threshold is compared with the parent form's uptime in seconds, so a
-                    // value stays green for about 2 s after it changes; without a SettingsForm2
-                    // parent, uptime stays 0, and log mode never highlights.
+                    // value stays green for about 2 s after it changes; with uptime 0 (main.Main
+                    // keeps no uptime clock), log mode never highlights.
                     var cc = realtimeData[pv2.Index].GetChangeThreshold();
 
                     if (cc + 2 > ccr && plotLog == null) {

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 /// Lists the units named by the channel indices, preselects the current one and returns the chosen
 /// index and the checkbox state; only OK means the result should be used.
 /// </summary>
-public sealed class ChannelSelectDialog : TitleBarForm
+public sealed class ChannelSelectDialog : FenleLin.Dialogs.FenleLinDialogBase
 {
 	private List<int> channelIndices;
 

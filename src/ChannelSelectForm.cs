@@ -12,7 +12,9 @@ using System.Drawing.Text;
 using FenleLin.Controls.LogPlotControl;
 using FenleLin.ECUCom;
 
-public sealed class ChannelSelectForm : TitleBarForm
+namespace FenleLin.Dialogs;
+
+public sealed class SelectLogChannelsDialog : FenleLinDialogBase
 {
     private bool LimitSingleSelection;
     /// <summary>
@@ -35,7 +37,7 @@ public sealed class ChannelSelectForm : TitleBarForm
     private static extern int SendMessage(IntPtr hWnd, int msg, int wParam,
         [MarshalAs(UnmanagedType.LPWStr)] string lParam);
 
-    public ChannelSelectForm(ECURealtimeDataHandler rtDataHandler = null)
+    public SelectLogChannelsDialog(ECURealtimeDataHandler rtDataHandler = null)
     {
         InitializeComponent();
         KeyPreview = true;
@@ -273,7 +275,7 @@ public sealed class ChannelSelectForm : TitleBarForm
     /// </summary>
     public static DialogResult ShowChannelDialog(List<LogPlotSeries> channelList, int plotArea, ILogPlotDataHandler lmp, List<Color> channelColorList)
     {
-        var form1 = new ChannelSelectForm(lmp.RtDataHandler);
+        var form1 = new SelectLogChannelsDialog(lmp.RtDataHandler);
 
         //Get List of Selected Channels
         var selectedChannels = new List<LogPlotSeries>(channelList);
@@ -411,7 +413,7 @@ public sealed class ChannelSelectForm : TitleBarForm
                                        ECUSetting.ControllerId eType, List<int> extraItems, bool doFilter)
     {
         int targetItem;
-        var form1 = new ChannelSelectForm(lh);
+        var form1 = new SelectLogChannelsDialog(lh);
 
         int group;
         foreach (int grp in lh.GetGroupList(ECURealtimeDataHandler.ChannelGroupKind.RawData))
@@ -490,9 +492,9 @@ public sealed class ChannelSelectForm : TitleBarForm
     /// and the extras at the end are dropped. With a max of 4 and 6 checked, the last 2 in tree
     /// order are removed. On cancel the list keeps only the first maxChannelCount entries.
     /// </summary>
-    public static DialogResult SelectChannels(ECURealtimeDataHandler lh, ref List<int> listMuxSignals, bool filter, bool stringOnly, int maxChannelCount)
+    public static DialogResult OpenMutipleSelectionDialog(ECURealtimeDataHandler lh, ref List<int> listMuxSignals, bool filter, bool stringOnly, int maxChannelCount)
     {
-        var form1 = new ChannelSelectForm(lh);
+        var form1 = new SelectLogChannelsDialog(lh);
         CheckTreeView treeview = form1.GetChannelTree();
 
         // Remove selections if they exceed the requirements
@@ -789,7 +791,7 @@ public sealed class ChannelSelectForm : TitleBarForm
     private void InitializeComponent()
     {
         components = new Container();
-        ComponentResourceManager resources = new ComponentResourceManager(typeof(ChannelSelectForm));
+        ComponentResourceManager resources = new ComponentResourceManager(typeof(SelectLogChannelsDialog));
         SearchTextBox = new TextBox();
         ResultTreeView = new CheckTreeView();
         CancelButton = new CaltaVex.DialogButton();
@@ -864,7 +866,7 @@ public sealed class ChannelSelectForm : TitleBarForm
         OKButton.UseVisualStyleBackColor = false;
         OKButton.Click += OkButtonClick;
         // 
-        // ChannelSelectForm
+        // SelectLogChannelsDialog
         // 
         AutoScaleDimensions = new SizeF(6F, 13F);
         AutoScaleMode = AutoScaleMode.Font;

@@ -4,7 +4,7 @@ using System.ComponentModel;
 /// <summary>
 /// Defines <see cref="ConfirmDialog"/> class.
 /// </summary>
-public sealed class ConfirmDialog : TitleBarForm {
+public sealed class ConfirmDialog : FenleLin.Dialogs.FenleLinDialogBase {
   private IContainer components;
   private CaltaVex.DialogButton yesButton;
   private CaltaVex.DialogButton noButton;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-public sealed class ConfirmationDialog : TitleBarForm
+public sealed class ConfirmationDialog : FenleLin.Dialogs.FenleLinDialogBase
 {
 	private IContainer components;
 

@@ -550,9 +550,9 @@ public sealed partial class DataChartControl : UserControl
                                         maxValue = dataValue;
                                     avgValue += dataValue / (endIndex - startIndex);
                                 }
-                                cursorPlotTriggerData = " Min:" + RealtimeData[HighlightChannel].ConvertValueToString(minValue)
-                                                                + " Max:" + RealtimeData[HighlightChannel].ConvertValueToString(maxValue)
-                                                                + " Avg:" + RealtimeData[HighlightChannel].ConvertValueToString(avgValue);
+                                cursorPlotTriggerData = " Min:" + RealtimeData[HighlightChannel].FormatValue(minValue)
+                                                                + " Max:" + RealtimeData[HighlightChannel].FormatValue(maxValue)
+                                                                + " Avg:" + RealtimeData[HighlightChannel].FormatValue(avgValue);
                             }
                             SizeF cPos = e.Graphics.MeasureString(cursorPos, LabelFont);
                             SizeF cPlottriggerData = e.Graphics.MeasureString(cursorPlotTriggerData, DetailFont);

@@ -61,7 +61,7 @@ public sealed partial class DataChartControl : UserControl
                         }
 
                         int yPos = (int)ValueToY(series, pos, normalizedValue);
-                        string valueText = RealtimeData[series.Settings.DataIndex].DataInfoText(val);
+                        string valueText = RealtimeData[series.Settings.DataIndex].FormatValue(val);
 
                         SizeF stringRect = e.Graphics.MeasureString(valueText, DetailFont);
 

@@ -621,8 +621,8 @@ public sealed partial class DataChartControl : UserControl
                 f = -f;
             if (e.Shift)
                 f *= 5;
-            this.Surface.Tolerance = f;
-            this.Surface.RaiseChanged();
+            this.Surface.ChangeRequestValue = f;
+            this.Surface.SendChangeRequestEvent();
         }
         else if (this.Focused && e.KeyCode == Keys.C)
         {
@@ -667,11 +667,11 @@ public sealed partial class DataChartControl : UserControl
         // unmodified.
         if (this.GetFitToWindow() || this.Log.DataLength == 0)
         {
-            this.Surface.SetModified(false);
-            this.Surface.RaiseValueChanged();
+            this.Surface.FreezeFrameValid = false;
+            this.Surface.SendUpdateEvent();
             return;
         }
-        this.Surface.SetModified(true);
+        this.Surface.FreezeFrameValid = true;
         List<int> channels = this.Log.GetAllChannels();
         int index = this.GetCurrentIndex();
         // Keeps the index inside the log when it has become shorter.
@@ -681,7 +681,7 @@ public sealed partial class DataChartControl : UserControl
         {
             this.Surface.SetValue(channel, this.Log.GetDataValue(channel, index));
         }
-        this.Surface.RaiseValueChanged();
+        this.Surface.SendUpdateEvent();
         this.RaiseViewChanged();
     }
     public void AddViewChanged(EventHandler handler)

@@ -660,7 +660,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
 
     private void ApplyPageSetup(object e, EventArgs p)
     {
-        if (ChannelSelectForm.ShowChannelDialog(PlotSeries, deletedPlotArea, Log, ColorPalette) == DialogResult.OK)
+        if (SelectLogChannelsDialog.ShowChannelDialog(PlotSeries, deletedPlotArea, Log, ColorPalette) == DialogResult.OK)
         {
             if (Log is RealtimeDataPlotLogHandler)
             {

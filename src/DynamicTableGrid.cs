@@ -27,12 +27,12 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
     private NumericRangeEditor yAxisEditor;
 
     private ValueStore channelSource;
-    private DataLogger overlay;
+    private ECUTUneMarkerHandler overlay;
     private ECUSetting setting;
     public int selectedTableIndex;
     private ECUSettingsHandler settingsHandler;
     private bool colorsEnabled;
-    private ColorMode colorMode;
+    private ValueTableGrid.DefaultKind colorMode;
     private bool showMainLabel;
     private bool showSecondaryLabel;
     private bool heatmapVisible;
@@ -93,7 +93,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         redrawTimer.Enabled = true;
 
         OnToggleFixedColumn(this, EventArgs.Empty);
-        SetColorMode(ColorMode.GreenToRed);
+        SetColorMode(ValueTableGrid.DefaultKind.Gradient);
     }
 
     public ValueStore GetChannelSource()
@@ -107,21 +107,21 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             return;
 
         this.channelSource = source;
-        GetChannelSource().AddValueChanged(new EventHandler(this.OnChannelSourceChanged));
+        GetChannelSource().UpdateEvent += new EventHandler(this.OnChannelSourceChanged);
     }
 
-    public DataLogger GetOverlay()
+    public ECUTUneMarkerHandler GetOverlay()
     {
         return this.overlay;
     }
 
-    public void SetOverlay(DataLogger logger)
+    public void SetOverlay(ECUTUneMarkerHandler logger)
     {
         if (logger == null)
             return;
 
         this.overlay = logger;
-        GetOverlay().AddDataChanged(new EventHandler(this.OnOverlayChanged));
+        GetOverlay().UpdateEvent += new EventHandler(this.OnOverlayChanged);
     }
 
     /// <summary>
@@ -175,16 +175,16 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         return this.settingsHandler;
     }
 
-    public ColorMode GetColorMode()
+    public ValueTableGrid.DefaultKind GetColorMode()
     {
         return this.colorMode;
     }
 
-    public void SetColorMode(ColorMode mode)
+    public void SetColorMode(ValueTableGrid.DefaultKind mode)
     {
         this.colorMode = mode;
 
-        if (mode == ColorMode.Off)
+        if (mode == ValueTableGrid.DefaultKind.None)
         {
             colorsEnabled = false;
             return;
@@ -192,14 +192,14 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
         colorsEnabled = true;
         colorRamp.GetColors().Clear();
-        if (mode == ColorMode.GreenToRed)
+        if (mode == ValueTableGrid.DefaultKind.Gradient)
         {
             colorRamp.GetColors().Add(Color.LightGreen);
             colorRamp.GetColors().Add(Color.LightYellow);
             colorRamp.GetColors().Add(Color.Pink);
             return;
         }
-        if (mode == ColorMode.RedToGreen)
+        if (mode == ValueTableGrid.DefaultKind.GradientInverted)
         {
             colorRamp.GetColors().Add(Color.Pink);
             colorRamp.GetColors().Add(Color.LightYellow);
@@ -304,9 +304,9 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         double xValue = 0d;
         double yValue = 0d;
         if (GetRealtimeData()[GetRowSelection()] != null)
-            xValue = GetRealtimeData()[GetRowSelection()].usx();
+            xValue = GetRealtimeData()[GetRowSelection()].GetDisplayValue();
         if (GetRealtimeData()[GetColumnSelection()] != null)
-            yValue = GetRealtimeData()[GetColumnSelection()].usx();
+            yValue = GetRealtimeData()[GetColumnSelection()].GetDisplayValue();
 
         xHistory.Add(xValue);
         yHistory.Add(yValue);
@@ -641,7 +641,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 index = 0;
             }
             values = GetCurrentSetting().DynamicTable.ecw().GetScaledValues();
-            maxValue = GetRealtimeData()[GetRowSelection()].utm();
+            maxValue = GetRealtimeData()[GetRowSelection()].GetMaxDisplayValue();
         }
         else
         {
@@ -668,7 +668,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 index = 0;
             }
             values = GetCurrentSetting().DynamicTable.ecx().GetScaledValues();
-            maxValue = GetRealtimeData()[GetColumnSelection()].utm();
+            maxValue = GetRealtimeData()[GetColumnSelection()].GetMaxDisplayValue();
         }
 
         if (after)
@@ -782,7 +782,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (GetCurrentSetting().Name == StringLookup.GetString(-766057830) || GetCurrentSetting().Name == StringLookup.GetString(-766057462))
             restricted = true;
 
-        int newIndex = ChannelSelectForm.PickChannelIndex(GetRealtimeData(), currentIndex, null, ECUSetting.ControllerId.ANY, usedChannels, restricted);
+        int newIndex = FenleLin.Dialogs.SelectLogChannelsDialog.PickChannelIndex(GetRealtimeData(), currentIndex, null, ECUSetting.ControllerId.ANY, usedChannels, restricted);
         if (newIndex != -1)
         {
             // Picking the same channel on an axis that already has several values changes nothing.
@@ -829,7 +829,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
     {
         int index;
         ValueInputDialog dialog;
-        ScaledValueTable axisValues;
+        ECUSettingDynamicTable_AxisList axisValues;
         int channel, count;
         Axis axis = GetAxisAt(Selection.ActivePosition);
 
@@ -865,12 +865,12 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (index != 0)
             dialog.SetMaxLimit(axisValues[index - 1]);
         else
-            dialog.SetMaxLimit(GetRealtimeData()[channel].utl());
+            dialog.SetMaxLimit(GetRealtimeData()[channel].GetMinDisplayValue());
 
         if (index != count - 1)
             dialog.SetMinLimit(axisValues[index + 1]);
         else
-            dialog.SetMinLimit(GetRealtimeData()[channel].utm());
+            dialog.SetMinLimit(GetRealtimeData()[channel].GetMaxDisplayValue());
 
         if (DialogShadowHelper.ShowShadowedDialog(dialog, null, 15, 0.5, 2, null, true) == DialogResult.OK)
         {
@@ -916,8 +916,8 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             dialog.StepsChanged = true;
             dialog.StepControlsVisible = true;
             dialog.StepModeChecked = true;
-            dialog.SetEndValue(GetRealtimeData()[channel].utm());
-            dialog.SetStartValue(GetRealtimeData()[channel].utl());
+            dialog.SetEndValue(GetRealtimeData()[channel].GetMaxDisplayValue());
+            dialog.SetStartValue(GetRealtimeData()[channel].GetMinDisplayValue());
         }
         else
         {
@@ -950,7 +950,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             // steps give 0, 25, 50, 75, 100. Each value is rounded to the channel's decimal
             // places.
             double value = i * (endValue - startValue) / (values.Count - 1) + startValue;
-            values[i] = Math.Round(value, GraphicsHelpers.GetDecimalPlaces(GetRealtimeData()[channel].uth()));
+            values[i] = Math.Round(value, GraphicsHelpers.GetDecimalPlaces(GetRealtimeData()[channel].GetScaleFactor()));
         }
 
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
@@ -1038,14 +1038,14 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         double[,] corrections = new double[xCount, yCount];
         for (int x = 0; x < xCount; x++)
         {
-            xAxis[x] = handler[sourcePrefix + StringLookup.GetString(-766280838)].GetList().qpu(x) * realtime[xChannel].uth();
+            xAxis[x] = handler[sourcePrefix + StringLookup.GetString(-766280838)].GetList().qpu(x) * realtime[xChannel].GetScaleFactor();
             // Raw axis values are scaled by the channel factor, then converted to display units,
             // so they match the target axes.
-            xAxis[x] = realtime[xChannel].uss().ECUValueToDisplayValue(xAxis[x], 0.001);
+            xAxis[x] = realtime[xChannel].GetConverter().ECUValueToDisplayValue(xAxis[x], 0.001);
             for (int y = 0; y < yCount; y++)
             {
-                yAxis[y] = handler[sourcePrefix + StringLookup.GetString(-766280952)].GetList().qpu(y) * realtime[yChannel].uth();
-                yAxis[y] = realtime[yChannel].uss().ECUValueToDisplayValue(yAxis[y], 0.001);
+                yAxis[y] = handler[sourcePrefix + StringLookup.GetString(-766280952)].GetList().qpu(y) * realtime[yChannel].GetScaleFactor();
+                yAxis[y] = realtime[yChannel].GetConverter().ECUValueToDisplayValue(yAxis[y], 0.001);
                 corrections[x, y] = source.GetTable()[x, y];
             }
         }
@@ -1069,7 +1069,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 double correction = GraphicsHelpers.InterpolateBilinear(xValue, yValue, xAxis, yAxis, corrections);
                 if (correction != 0d && !outside)
                 {
-                    CalibrationTable table = target.DynamicTable.edt()[tableIndex];
+                    ECUSettingDynamicTable_TableData table = target.DynamicTable.edt()[tableIndex];
                     // The correction is a percentage. Example: a cell of 50 with a 4 correction
                     // becomes 52.
                     table[row, column] = table[row, column] + table[row, column] * correction * 0.01;
@@ -1123,9 +1123,9 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             return;
         }
 
-        CalibrationTable table = setting.DynamicTable.edt()[tableIndex];
-        ScaledValueTable xAxis = setting.DynamicTable.ecw();
-        ScaledValueTable yAxis = setting.DynamicTable.ecx();
+        ECUSettingDynamicTable_TableData table = setting.DynamicTable.edt()[tableIndex];
+        ECUSettingDynamicTable_AxisList xAxis = setting.DynamicTable.ecw();
+        ECUSettingDynamicTable_AxisList yAxis = setting.DynamicTable.ecx();
         double smoothing = 0.35;
 
         table.autoNotify = false;
@@ -1187,7 +1187,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         }
 
         Range range = Selection.GetSelectionRegion()[0];
-        ScaledValueTable axisValues;
+        ECUSettingDynamicTable_AxisList axisValues;
         int start, length;
         int crossStart = 0;
         int crossCount = 0;
@@ -1213,7 +1213,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (2 >= length)
             return;
 
-        CalibrationTable table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
         table.autoNotify = false;
         for (int i = 0; i < crossCount; i++)
         {
@@ -1265,7 +1265,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         int column = ToTableColumn(range.Start.Column);
         int row = InvertRow(range.Start.Row);
 
-        CalibrationTable table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
         ValueInputDialog dialog = new ValueInputDialog();
         dialog.SetDisplayValue(table[column, row]);
         // The min and max values go into the opposite limit setters, as elsewhere in this class.
@@ -1287,15 +1287,15 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void OnAddToSelection(object sender, EventArgs e)
     {
-        AdjustSelection(AdjustMode.Add);
+        AdjustSelection(ValueTableGrid.AdjustMode.Offset);
     }
 
     private void OnPercentSelection(object sender, EventArgs e)
     {
-        AdjustSelection(AdjustMode.Percent);
+        AdjustSelection(ValueTableGrid.AdjustMode.Percent);
     }
 
-    private void AdjustSelection(AdjustMode mode)
+    private void AdjustSelection(ValueTableGrid.AdjustMode mode)
     {
         if (Selection.GetSelectionRegion().Count == 0)
         {
@@ -1305,24 +1305,24 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
         ValueInputDialog dialog = new ValueInputDialog();
         dialog.SetDisplayValue(0d);
-        if (mode == AdjustMode.Add)
+        if (mode == ValueTableGrid.AdjustMode.Offset)
             dialog.Text = StringLookup.GetString(-766282219);
-        else if (mode == AdjustMode.Percent)
+        else if (mode == ValueTableGrid.AdjustMode.Percent)
             dialog.Text = StringLookup.GetString(-766282178);
 
         if (DialogShadowHelper.ShowShadowedDialog(dialog, null, 15, 0.5, 2, null, true) == DialogResult.OK)
         {
             PositionCollection positions = Selection.GetSelectionRegion().GetCellsPositions();
             double amount = dialog.GetResult();
-            CalibrationTable table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+            ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
             table.autoNotify = false;
             foreach (Position position in positions)
             {
                 Position tablePosition = ToTablePosition(position);
                 double value = table[tablePosition.Column, tablePosition.Row];
-                if (mode == AdjustMode.Add)
+                if (mode == ValueTableGrid.AdjustMode.Offset)
                     value += amount;
-                else if (mode == AdjustMode.Percent)
+                else if (mode == ValueTableGrid.AdjustMode.Percent)
                     value += amount * value * 0.01;
                 table[tablePosition.Column, tablePosition.Row] = GraphicsHelpers.ClampDouble(value, GetCurrentSetting().MinVal, GetCurrentSetting().MaxVal);
             }
@@ -1343,7 +1343,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void SetCellsLocked(bool locked)
     {
-        CalibrationTable table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
         foreach (Position position in Selection.GetSelectionRegion().GetCellsPositions())
         {
             Position tablePosition = ToTablePosition(position);
@@ -1359,7 +1359,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private bool SelectionHasLockedCells()
     {
-        CalibrationTable table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
         foreach (Position position in Selection.GetSelectionRegion().GetCellsPositions())
         {
             Position tablePosition = ToTablePosition(position);
@@ -1430,7 +1430,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
         double value = (double)context.Value;
         PositionCollection positions = Selection.GetSelectionRegion().GetCellsPositions();
-        CalibrationTable table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
         table.autoNotify = false;
         foreach (Position position in positions)
         {
@@ -1529,7 +1529,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void OnRemoveExtraTables(object sender, EventArgs e)
     {
-        List<CalibrationTable> tables = GetCurrentSetting().DynamicTable.edt();
+        List<ECUSettingDynamicTable_TableData> tables = GetCurrentSetting().DynamicTable.edt();
         // Only the first table is kept, and the stack count drops to one.
         tables.RemoveRange(1, GetCurrentSetting().DynamicTable.edt().Count - 1);
         GetCurrentSetting().DynamicTable.ecy().SetCount(1);
@@ -1585,7 +1585,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (Columns.Count != GetRowCount() + offset)
             return 0;
 
-        ScaledValueTable xValues = GetCurrentSetting().DynamicTable.ecw();
+        ECUSettingDynamicTable_AxisList xValues = GetCurrentSetting().DynamicTable.ecw();
         int index = 0;
         for (; index < GetRowCount() - 1; index++)
         {
@@ -1650,7 +1650,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private bool FindXCell(double value, out int first, out int second, out double fraction)
     {
-        ScaledValueTable values = GetCurrentSetting().DynamicTable.ecw();
+        ECUSettingDynamicTable_AxisList values = GetCurrentSetting().DynamicTable.ecw();
         if (GetRowCount() == 1)
         {
             second = 1;
@@ -1699,7 +1699,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private bool FindYCell(double value, out int first, out int second, out double fraction)
     {
-        ScaledValueTable values = GetCurrentSetting().DynamicTable.ecx();
+        ECUSettingDynamicTable_AxisList values = GetCurrentSetting().DynamicTable.ecx();
         if (GetColumnCount() == 1)
         {
             second = 0;
@@ -1788,7 +1788,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (Rows.Count != GetColumnCount() + 1)
             return 0;
 
-        ScaledValueTable yValues = GetCurrentSetting().DynamicTable.ecx();
+        ECUSettingDynamicTable_AxisList yValues = GetCurrentSetting().DynamicTable.ecx();
         int index = 0;
         // Grid rows run top to bottom while axis values run upward, so each index goes through
         // InvertRow. The loop stops at the first row whose lower neighbour is at or below the
@@ -1877,8 +1877,8 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             if (Columns.Count != GetRowCount() + 1)
                 return;
 
-            double yValue = GetRealtimeData()[GetColumnSelection()].usx();
-            double xValue = GetRealtimeData()[GetRowSelection()].usx();
+            double yValue = GetRealtimeData()[GetColumnSelection()].GetDisplayValue();
+            double xValue = GetRealtimeData()[GetRowSelection()].GetDisplayValue();
             double xFraction, yFraction;
             int x = GetXPixel(xValue, out xFraction);
             int y = GetYPixel(yValue, out yFraction);
@@ -1974,9 +1974,9 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             }
 
             if (GetShowMainLabel())
-                DrawLabel(e, string.Concat(StringLookup.GetString(-765998159), GetRealtimeData()[StringLookup.GetString(-765998004)].usu()), new Point(marker.X + marker.Width, marker.Y + marker.Height));
+                DrawLabel(e, string.Concat(StringLookup.GetString(-765998159), GetRealtimeData()[StringLookup.GetString(-765998004)].FormatCurrentValue()), new Point(marker.X + marker.Width, marker.Y + marker.Height));
             if (GetShowSecondaryLabel() && GetSettingsHandler()[StringLookup.GetString(-766280741)].ValueIntNoScaleNativeUnit != 0)
-                DrawLabel(e, string.Concat(StringLookup.GetString(-765997991), GetRealtimeData()[StringLookup.GetString(-765997996)].usu()), new Point(marker.X + marker.Width, marker.Y - marker.Height - 3));
+                DrawLabel(e, string.Concat(StringLookup.GetString(-765997991), GetRealtimeData()[StringLookup.GetString(-765997996)].FormatCurrentValue()), new Point(marker.X + marker.Width, marker.Y - marker.Height - 3));
 
             linePen.Dispose();
             circlePen.Dispose();
@@ -2014,14 +2014,14 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (Columns.Count != GetRowCount() + 1)
             return;
 
-        if (GetOverlay() != null && GetOverlay().GetSampleCount() != 0)
+        if (GetOverlay() != null && GetOverlay().MarkCount != 0)
         {
             Pen crossPen = new Pen(Color.FromArgb(90, 255, 0, 0), 2f);
             int i = 0;
-            while (i < GetOverlay().GetSampleCount())
+            while (i < GetOverlay().MarkCount)
             {
-                double xValue = GetOverlay().GetSample(i, GetRowSelection());
-                double yValue = GetOverlay().GetSample(i, GetColumnSelection());
+                double xValue = GetOverlay().GetMarkValue(i, GetRowSelection());
+                double yValue = GetOverlay().GetMarkValue(i, GetColumnSelection());
                 int x = GetXPixel(xValue);
                 int y = GetYPixel(yValue);
                 g.DrawLine(crossPen, x - markerRadius, y - markerRadius, x + markerRadius, y + markerRadius);
@@ -2052,7 +2052,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             g.TranslateTransform(tableArea.X, tableArea.Y);
         }
 
-        if (channelSource != null && channelSource.GetModified())
+        if (channelSource != null && channelSource.FreezeFrameValid)
         {
             int radius = 1;
             double xValue = channelSource.GetValue(GetRowSelection());
@@ -2090,7 +2090,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             g.DrawLine(pen, x - radius, y, x + radius, y);
             g.DrawLine(pen, x, y - radius, x, y + radius);
 
-            if (GetShowMainLabel() && GetChannelSource().HasValue(5))
+            if (GetShowMainLabel() && GetChannelSource().HaveValue(5))
             {
                 Font font = new Font(Font, FontStyle.Bold);
                 Brush brush = new SolidBrush(Color.FromArgb(255, 255, 0, 0));
@@ -2099,7 +2099,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 font.Dispose();
                 brush.Dispose();
             }
-            if (GetShowSecondaryLabel() && GetChannelSource().HasValue(136) && GetChannelSource().GetValue(136) != 0d)
+            if (GetShowSecondaryLabel() && GetChannelSource().HaveValue(136) && GetChannelSource().GetValue(136) != 0d)
             {
                 Font font = new Font(Font, FontStyle.Bold);
                 Brush brush = new SolidBrush(Color.FromArgb(255, 255, 0, 0));
@@ -2175,23 +2175,23 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         for (int row = 0; row < rowCount; row++)
         {
             Rows.Insert(row);
-            if (SettingsForm2.IsTuningUnlocked)
+            if (main.Main.ShowAllSettings)
                 Rows.SetHeight(row, ScaleManager.ScaleInt(24));
             else
                 Rows.SetHeight(row, ScaleManager.ScaleInt(20));
         }
         for (int column = 0; column < columnCount; column++)
         {
-            if (SettingsForm2.IsTuningUnlocked)
+            if (main.Main.ShowAllSettings)
                 Columns[column].Width = ScaleManager.ScaleInt(60);
             else
                 Columns[column].Width = ScaleManager.ScaleInt(46);
         }
 
-        tableEditor = new ECUSettingRangeEditor(GetCurrentSetting());
-        xAxisEditor = new AxisEditor(GetRealtimeData(), GetCurrentSetting().DynamicTable.ecw().GetRealtimeChannel().uui());
+        tableEditor = new NumericRangeEditorSettingsLinked(GetCurrentSetting());
+        xAxisEditor = new NumericRangeEditorRTHandlerLinked(GetRealtimeData(), GetCurrentSetting().DynamicTable.ecw().GetRealtimeChannel().Index);
         xAxisEditor.EditableMode = EditableMode.None;
-        yAxisEditor = new AxisEditor(GetRealtimeData(), GetCurrentSetting().DynamicTable.ecx().GetRealtimeChannel().uui());
+        yAxisEditor = new NumericRangeEditorRTHandlerLinked(GetRealtimeData(), GetCurrentSetting().DynamicTable.ecx().GetRealtimeChannel().Index);
         yAxisEditor.EditableMode = EditableMode.None;
 
         NumericInputController numericController = new NumericInputController();
@@ -2357,7 +2357,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         {
             menu.Items.Add(new ToolStripMenuItem(StringLookup.GetString(-765996514), ImageResources.GetBitmap6(), new EventHandler((p, q) =>
             {
-                CalibrationTable table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+                ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
                 for (int row = 0; row < GetColumnCount(); row++)
                 {
                     for (int column = 0; column < GetRowCount(); column++)
@@ -2426,11 +2426,11 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             menu.Items.Add(historyMenu);
         }
 
-        if (GetOverlay() != null && GetOverlay().GetSampleCount() != 0)
+        if (GetOverlay() != null && GetOverlay().MarkCount != 0)
         {
             ToolStripMenuItem resetOverlayItem = new ToolStripMenuItem(StringLookup.GetString(-766280549), ImageResources.GetBitmap20(), new EventHandler((p, q) =>
             {
-                GetOverlay().Reset();
+                GetOverlay().ClearAllMarks();
             }));
             menu.Items.Add(resetOverlayItem);
         }
@@ -2613,7 +2613,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         min = 1e+06;
         max = -1e+06;
         double sum = 0d;
-        CalibrationTable table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
         for (int row = 0; row < GetColumnCount(); row++)
         {
             for (int column = 0; column < GetRowCount(); column++)
@@ -2662,7 +2662,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             lastSum = sum;
         }
 
-        CalibrationTable table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
         for (int row = 0; row < GetColumnCount(); row++)
         {
             for (int column = 0; column < GetRowCount(); column++)
@@ -2871,19 +2871,19 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         return GetSelectionIndex(GetOppositeAxis(axis));
     }
 
-    public ScaledValueTable GetAxisValues(TableSetting table, Axis axis)
+    public ECUSettingDynamicTable_AxisList GetAxisValues(TableSetting table, Axis axis)
     {
         if (axis == Axis.X)
             return table.ecw();
         return table.ecx();
     }
 
-    public ScaledValueTable GetAxisTable(Axis axis)
+    public ECUSettingDynamicTable_AxisList GetAxisTable(Axis axis)
     {
         return GetAxisValues(GetCurrentSetting().DynamicTable, GetOppositeAxis(axis));
     }
 
-    public ScaledValueTable GetComparisonAxisValues(Axis axis)
+    public ECUSettingDynamicTable_AxisList GetComparisonAxisValues(Axis axis)
     {
         ECUSettingsHandler compareHandler = GetSettingsHandler().compareSettingsHandler;
         return GetAxisValues(compareHandler[GetCurrentSetting().Name].DynamicTable, GetOppositeAxis(axis));

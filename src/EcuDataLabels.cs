@@ -339,7 +339,7 @@ public sealed class EcuDataLabels
                     // that index. Otherwise the text stays empty before the suffix is added.
                     if (GetRealtimeHandler()[engine_index] != null)
                     {
-                        injectorText = GetRealtimeHandler()[engine_index].GetEngineName();
+                        injectorText = GetRealtimeHandler()[engine_index].GetFullLabel();
                     }
                     // A mode bit of 0 appends " MAF cutoff" and a bit of 1 appends " (60)". The
                     // suffix is added even when no engine name was found, so the text can start

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-public sealed partial class EcuSelectionDialog : TitleBarForm
+public sealed partial class EcuSelectionDialog : FenleLin.Dialogs.FenleLinDialogBase
 {
     /// <summary>
     ///     Constructs a selection window

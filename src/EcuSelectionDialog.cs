@@ -18,7 +18,7 @@ public sealed partial class EcuSelectionDialog
         // Groups come back sorted naturally, and the tree is built in that order.
         var groups = GetGroups(types);
 
-        var selectTypeWindow = new ChannelSelectForm(null);
+        var selectTypeWindow = new FenleLin.Dialogs.SelectLogChannelsDialog(null);
 
         foreach (var currentGroup in groups)
         {

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using FenleLin.ECUCom;
 using Timer = System.Windows.Forms.Timer;
 
-public class FirmwareUploadForm : TitleBarForm
+public class FirmwareUploadForm : FenleLin.Dialogs.FenleLinDialogBase
 {
     protected PackageLoader EcuConnection;
     protected SettingsForm2 Context;

@@ -249,15 +249,15 @@ public sealed class ECUAutoTune
     private void OnTimerTick(object sender, EventArgs e)
     {
         (sender as Timer).Enabled = false;
-        int xChannel = EcuContext.CurrentSetting.DynamicTable.ecw().tep();
-        int yChannel = EcuContext.CurrentSetting.DynamicTable.ecx().tep();
+        int xChannel = VEGrid.DynamicTableSetting.DynamicTable.ecw().tep();
+        int yChannel = VEGrid.DynamicTableSetting.DynamicTable.ecx().tep();
         int correctionChannel = GetRealtimeDataHandler()[StringLookup.GetString(-766085868)].Index;
         // All three logged channels must exist; otherwise nothing is changed and a message is
         // shown.
         if (SampleSeries.ContainsKey(xChannel) && SampleSeries.ContainsKey(yChannel) && SampleSeries.ContainsKey(correctionChannel))
         {
-            List<double> xAxis = EcuContext.CurrentSetting.DynamicTable.ecw().tew();
-            List<double> yAxis = EcuContext.CurrentSetting.DynamicTable.ecx().tew();
+            List<double> xAxis = VEGrid.DynamicTableSetting.DynamicTable.ecw().GetScaledValues();
+            List<double> yAxis = VEGrid.DynamicTableSetting.DynamicTable.ecx().GetScaledValues();
             double[,] correctionSum = new double[xAxis.Count, yAxis.Count];
             double[,] weightSum = new double[xAxis.Count, yAxis.Count];
             // The loop indexes the y and correction series with the x index, so all three series
@@ -283,25 +283,25 @@ public sealed class ECUAutoTune
                 {
                     // A negative mark locks a cell. A cell is changed only when it is not locked
                     // and its mean correction is nonzero.
-                    if (correctionSum[l, m] != 0.0 && EcuContext.CurrentSetting.DynamicTable.edt()[EcuContext.SettingsGrid.rco()].pka[l, m] >= 0.0)
+                    if (correctionSum[l, m] != 0.0 && VEGrid.DynamicTableSetting.DynamicTable.edt()[VEGrid.gridTableCtrl.GetSelectedTableIndex()].pka[l, m] >= 0.0)
                     {
                         // The correction is a percentage. For example, a mean of 5 on a value of
                         // 20 gives 1.05 * 20 = 21, and -5 gives 19.
-                        newValues[l, m] = (1.0 + correctionSum[l, m] * 0.01) * EcuContext.CurrentSetting.DynamicTable.edt()[EcuContext.SettingsGrid.rco()][l, m];
+                        newValues[l, m] = (1.0 + correctionSum[l, m] * 0.01) * VEGrid.DynamicTableSetting.DynamicTable.edt()[VEGrid.gridTableCtrl.GetSelectedTableIndex()][l, m];
                         // A mark of 1.0 flags the cell as changed. It stays non-negative, so the
                         // cell can be corrected again later.
-                        EcuContext.CurrentSetting.DynamicTable.edt()[EcuContext.SettingsGrid.rco()].pka[l, m] = 1.0;
+                        VEGrid.DynamicTableSetting.DynamicTable.edt()[VEGrid.gridTableCtrl.GetSelectedTableIndex()].pka[l, m] = 1.0;
                     }
                     else
                     {
-                        newValues[l, m] = EcuContext.CurrentSetting.DynamicTable.edt()[EcuContext.SettingsGrid.rco()][l, m];
+                        newValues[l, m] = VEGrid.DynamicTableSetting.DynamicTable.edt()[VEGrid.gridTableCtrl.GetSelectedTableIndex()][l, m];
                     }
                 }
             }
             // The new values are written in one call, then the loaded event and tableChanged
             // listeners are raised, so they see the updated table.
-            EcuContext.CurrentSetting.DynamicTable.edt()[EcuContext.SettingsGrid.rco()].pko(newValues);
-            EcuContext.CurrentSetting.SendLoadedEvent();
+            VEGrid.DynamicTableSetting.DynamicTable.edt()[VEGrid.gridTableCtrl.GetSelectedTableIndex()].pko(newValues);
+            VEGrid.DynamicTableSetting.SendLoadedEvent();
             this.tableChanged?.Invoke(this, EventArgs.Empty);
         }
         else

@@ -13,7 +13,7 @@ using FenleLin.Controls.LogPlotControl;
 /// row per plot area, tagged with the area index as an int, followed by that area's series, tagged
 /// with the GraphSeries.
 /// </summary>
-public sealed class GraphSettingsForm : TitleBarForm
+public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
 {
     public GraphSettingsForm()
     {
@@ -471,7 +471,7 @@ public sealed class GraphSettingsForm : TitleBarForm
         // indices can be put back afterward. The match is by DataIndex, and the first match wins
         // when indices repeat.
         var list = new List<SavedGraphSettings>(this.Plots.Select((GraphSeries series) => series.Settings));
-        ChannelSelectForm.ShowChannelDialog(this.Plots, -1, this.DataContext, this.PlotColors);
+        FenleLin.Dialogs.SelectLogChannelsDialog.ShowChannelDialog(this.Plots, -1, this.DataContext, this.PlotColors);
         try
         {
             foreach (var plot in this.Plots)

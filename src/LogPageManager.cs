@@ -284,7 +284,7 @@ public sealed class LogPageManager
     {
         foreach (TabPage tabPage in this.TabHost.Pages)
         {
-            List<RTValueDisplay> values = this.TabHost.GetPageValues(tabPage);
+            List<RTValueDisplay> values = this.TabHost.GetPageDisplays(tabPage);
             // Each tab's Tag must hold a boxed int page id, or the cast throws. Tabs with no
             // matching page are skipped.
             LogPageGraphSetup logPage = this.GetPages().FirstOrDefault((LogPageGraphSetup e) => e.Id == (int)tabPage.Tag);

@@ -1031,7 +1031,7 @@ public sealed class LogPlotGraph : UserControl
 
         try
         {
-            if (ChannelSelectForm.SelectChannels(realtimeData, ref pickedChannels, false, false, macSelectedChannels) == DialogResult.OK)
+            if (SelectLogChannelsDialog.OpenMutipleSelectionDialog(realtimeData, ref pickedChannels, false, false, macSelectedChannels) == DialogResult.OK)
             {
                 var insertPosition = 0;
                 if (!insertBefore)

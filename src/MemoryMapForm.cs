@@ -9,7 +9,7 @@ using System.Windows.Forms;
 /// Shows how the curves occupy dynamic memory and offers refresh, optimise, re-sort and close
 /// actions.
 /// </summary>
-public sealed class MemoryMapForm : TitleBarForm
+public sealed class MemoryMapForm : FenleLin.Dialogs.FenleLinDialogBase
 {
     private ECUSettingsHandler m_ecuSettings;
     private main.Main _parentPage;

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 /// Modal message box on the app's title-bar form: a system icon, a message, and up to three buttons
 /// that each close the dialog with a fixed DialogResult.
 /// </summary>
-public sealed class MessageDialog2 : TitleBarForm
+public sealed class MessageDialog2 : FenleLin.Dialogs.FenleLinDialogBase
 {
     private readonly MessageBoxButtons buttons;
     private readonly MessageBoxIcon icon;

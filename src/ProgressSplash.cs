@@ -7,7 +7,7 @@ using System.Windows.Forms;
 /// Static state is shared between the worker thread and the splash thread; only the timer tick
 /// touches controls, apart from the progress-bar setters below.
 /// </summary>
-public sealed class ProgressSplash : TitleBarForm
+public sealed class ProgressSplash : FenleLin.Dialogs.FenleLinDialogBase
 {
     private static bool closeRequested;
     public static bool cancelled;

@@ -145,7 +145,7 @@ public sealed partial class RTValueDisplayForm
         txtColor.UseVisualStyleBackColor = true;
         txtColor.Click += delegate(object e, EventArgs p)
         {
-            int num = ChannelSelectForm.PickChannelIndex(m_dataHandler, GetValueDisplay().Channel, GetChannel().GetFullLabel(), ECUSetting.ControllerId.ANY, null, false);
+            int num = FenleLin.Dialogs.SelectLogChannelsDialog.PickChannelIndex(m_dataHandler, GetValueDisplay().Channel, GetChannel().GetFullLabel(), ECUSetting.ControllerId.ANY, null, false);
             if (num != -1)
             {
                 GetValueDisplay().Channel = num;

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using FenleLin.Controls.LogPlotControl;
 using FenleLin.ECUCom;
 
-public sealed partial class RTValueDisplayForm : TitleBarForm
+public sealed partial class RTValueDisplayForm : FenleLin.Dialogs.FenleLinDialogBase
 {
 	/// <summary>
 	/// Edits go to m_display, and the caller reads the result through GetValueDisplay. The channel

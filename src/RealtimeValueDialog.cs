@@ -8,7 +8,7 @@ using FenleLin.ECUCom;
 /// Dialog for three rows of left and right values. The caller reads the six values back through the
 /// getters after it closes with OK.
 /// </summary>
-public sealed class RealtimeValueDialog : TitleBarForm
+public sealed class RealtimeValueDialog : FenleLin.Dialogs.FenleLinDialogBase
 {
     #region private vars
 

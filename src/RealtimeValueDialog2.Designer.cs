@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-public sealed class RealtimeValueDialog2 : TitleBarForm
+public sealed class RealtimeValueDialog2 : FenleLin.Dialogs.FenleLinDialogBase
 {
     private FenleLin.ECUCom.ECURealtimeDataHandler realtimeHandler;
     public int SelectedIndex;

@@ -12,7 +12,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 /// Calibration dialog driven by a stage number: 0 idle, 1 recording, 2 spread wide enough, 3 spread
 /// too narrow. The main button steps it forward through TimerRepaint_Tick.
 /// </summary>
-public sealed class SensorCalibrationForm : TitleBarForm
+public sealed class SensorCalibrationForm : FenleLin.Dialogs.FenleLinDialogBase
 {
 	private ECURealtimeDataHandler _ecuRealtimeDataHandler;
 

@@ -150,6 +150,13 @@ public class LinkedComboBox : System.Windows.Forms.UserControl {
     public System.Collections.Generic.IReadOnlyList<object> Items {
         get { return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<object>(listBox.Items)); }
     }
+    /// <summary>
+    /// The drop-down list opens at the box's own width, so this is the box's width.
+    /// </summary>
+    public int DropDownWidth {
+        get { return this.Width; }
+        set { this.Width = value; }
+    }
     private System.Windows.Forms.ListBox.ObjectCollection GetListItems() {
         return listBox.Items;
     }
@@ -1081,6 +1088,9 @@ public class LinkedComboBox : System.Windows.Forms.UserControl {
         // Set after AddItem, so the version entry is stored even when AddItem skipped a duplicate
         // value, and it then applies to the item already present.
         RequiredVersions[value] = requiredVersion;
+    }
+    public void AddOption(string text, uint value) {
+        AddOption(text, (int)value);
     }
     public void RemoveIndex(int value) {
         for (int index = 0; index < GetAllItems().Count; index++) {

@@ -7,12 +7,12 @@ using FenleLin.ECUCom;
 using System.Drawing;
 using SourceGrid;
 
-public sealed class SettingsForm : TitleBarForm
+public sealed class SettingsForm : FenleLin.Dialogs.FenleLinDialogBase
 {
     private IContainer components = null;
     public ECUSettingsHandler SettingsHandler;
     public ECURealtimeDataHandler RealtimeDataHandler;
-    public SettingsForm2 SettingsController;
+    public main.Main SettingsController;
     public string Title;
     public List<CaltaVex.SettingsPanelPage> Pages = new List<CaltaVex.SettingsPanelPage>();
 
@@ -63,8 +63,8 @@ public sealed class SettingsForm : TitleBarForm
                 }
             }
         }
-        this.SettingsController.ResetHighlights();
-        this.SettingsController.HighlightChanged();
+        this.SettingsController.UpdateTreeNodeColors_ClearAll();
+        this.SettingsController.UpdateTreeNodeColors();
     }
 
     private void SettingsForm_KeyDown(object e, KeyEventArgs p)

@@ -234,7 +234,7 @@ internal sealed class SettingsValidator
 
             foreach (string name in SettingsValidator.FeatureSettingNames)
             {
-                if (!ChannelSelectForm.HiddenChannelIds.Contains(this.SettingsHandler[name].ValueIntNoScaleNativeUnit))
+                if (!FenleLin.Dialogs.SelectLogChannelsDialog.HiddenChannelIds.Contains(this.SettingsHandler[name].ValueIntNoScaleNativeUnit))
                 {
                     continue;
                 }
@@ -252,7 +252,7 @@ internal sealed class SettingsValidator
                 TableSetting table = this.SettingsHandler[name].DynamicTable;
                 // A size of 1 or less means the axis is not in use, so its source is left alone
                 // even if it points at a hidden channel.
-                if (table.GetXAxis().GetSize() > 1 && ChannelSelectForm.HiddenChannelIds.Contains(table.GetXAxis().GetSourceId()))
+                if (table.GetXAxis().GetSize() > 1 && FenleLin.Dialogs.SelectLogChannelsDialog.HiddenChannelIds.Contains(table.GetXAxis().GetSourceId()))
                 {
                     table.GetXAxis().SetSourceId(0);
                     // Sent once for each axis that is reset, so one table may raise up to three
@@ -262,7 +262,7 @@ internal sealed class SettingsValidator
                     text += StringLookup.GetString(-766174088);
                     this.Issues.Add(new SettingsValidator.ValidationIssue(StringLookup.GetString(-766174210), text, string.Empty));
                 }
-                if (table.GetYAxis().GetSize() > 1 && ChannelSelectForm.HiddenChannelIds.Contains(table.GetYAxis().GetSourceId()))
+                if (table.GetYAxis().GetSize() > 1 && FenleLin.Dialogs.SelectLogChannelsDialog.HiddenChannelIds.Contains(table.GetYAxis().GetSourceId()))
                 {
                     table.GetYAxis().SetSourceId(0);
                     table.GetSetting().SendLoadedEvent();
@@ -270,7 +270,7 @@ internal sealed class SettingsValidator
                     text += StringLookup.GetString(-766174088);
                     this.Issues.Add(new SettingsValidator.ValidationIssue(StringLookup.GetString(-766174210), text, string.Empty));
                 }
-                if (table.GetZAxis().GetSize() > 1 && ChannelSelectForm.HiddenChannelIds.Contains(table.GetZAxis().GetSourceId()))
+                if (table.GetZAxis().GetSize() > 1 && FenleLin.Dialogs.SelectLogChannelsDialog.HiddenChannelIds.Contains(table.GetZAxis().GetSourceId()))
                 {
                     table.GetZAxis().SetSourceId(0);
                     table.GetSetting().SendLoadedEvent();

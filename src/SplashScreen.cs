@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 
-public sealed class SplashScreen : TitleBarForm
+public sealed class SplashScreen : FenleLin.Dialogs.FenleLinDialogBase
 {
 
     #region Private Member Variables

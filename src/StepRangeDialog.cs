@@ -5,7 +5,7 @@ using System.Windows.Forms;
 /// Dialog that edits a start/end pair for an EcuParameter, optionally as evenly spaced steps;
 /// results are read back through the getters only after DialogResult.OK.
 /// </summary>
-public sealed class StepRangeDialog : TitleBarForm
+public sealed class StepRangeDialog : FenleLin.Dialogs.FenleLinDialogBase
 {
     private EcuParameter range;
     private double startValue;

@@ -278,7 +278,7 @@ public sealed class TableChartControl : UserControl, IChartHost
     {
         if (ecuConnection != null)
         {
-            if (ecuConnection.GetModified())
+            if (ecuConnection.FreezeFrameValid)
             {
                 var finder = new MarkerDistanceFinder();
                 finder.xValue = ecuConnection.GetValue(this.GetXAxisIndex());
@@ -291,7 +291,7 @@ public sealed class TableChartControl : UserControl, IChartHost
                 var labelText = string.Empty;
                 if (this.GetShowUnits())
                 {
-                    labelText = StringLookup.GetString(-765998159) + this.GetRealtimeData()[StringLookup.GetString(-765998004)].usw(this.GetEcuConnection().GetValue(5)) + StringLookup.GetString(-765987775) + this.GetRealtimeData()[StringLookup.GetString(-765998197)].usw(this.GetEcuConnection().GetValue(81)) + StringLookup.GetString(-766025061);
+                    labelText = StringLookup.GetString(-765998159) + this.GetRealtimeData()[StringLookup.GetString(-765998004)].FormatNumber(this.GetEcuConnection().GetValue(5)) + StringLookup.GetString(-765987775) + this.GetRealtimeData()[StringLookup.GetString(-765998197)].FormatNumber(this.GetEcuConnection().GetValue(81)) + StringLookup.GetString(-766025061);
                 }
 
                 if (this.GetShowDelta())
@@ -303,7 +303,7 @@ public sealed class TableChartControl : UserControl, IChartHost
 
                     if (this.GetEcuConnection().GetValue(136) != 0)
                     {
-                        labelText = labelText + StringLookup.GetString(-765997991) + Convert.ToDouble(this.GetEcuConnection().GetValue(136)).ToString().Replace(StringLookup.GetString(-766034436), string.Empty) + this.GetRealtimeData()[StringLookup.GetString(-765997996)].uty();
+                        labelText = labelText + StringLookup.GetString(-765997991) + Convert.ToDouble(this.GetEcuConnection().GetValue(136)).ToString().Replace(StringLookup.GetString(-766034436), string.Empty) + this.GetRealtimeData()[StringLookup.GetString(-765997996)].GetUnitLabel();
                     }
                 }
 
@@ -311,11 +311,11 @@ public sealed class TableChartControl : UserControl, IChartHost
                 // channel's value to the label.
                 if (state.valueChannelId != 32000)
                 {
-                    marker.SetLabel(labelText + StringLookup.GetString(-766034436) + Convert.ToDouble(finder.xValue).ToString().Replace(StringLookup.GetString(-766034436), string.Empty) + this.GetRealtimeData()[GetXAxisIndex()].uty() + StringLookup.GetString(-766034436) + Convert.ToDouble(finder.zValue).ToString().Replace(StringLookup.GetString(-766034436), string.Empty) + this.GetRealtimeData()[GetZAxisIndex()].uty() + StringLookup.GetString(-766034436) + ecuConnection.GetValue(state.valueChannelId).ToString() + GetRealtimeData()[state.unitX].uty(), state.labelFont, 8, -16, state.labelTextColor, state.labelBackColor, state.labelBorderColor, 0, Color.Black);
+                    marker.SetLabel(labelText + StringLookup.GetString(-766034436) + Convert.ToDouble(finder.xValue).ToString().Replace(StringLookup.GetString(-766034436), string.Empty) + this.GetRealtimeData()[GetXAxisIndex()].GetUnitLabel() + StringLookup.GetString(-766034436) + Convert.ToDouble(finder.zValue).ToString().Replace(StringLookup.GetString(-766034436), string.Empty) + this.GetRealtimeData()[GetZAxisIndex()].GetUnitLabel() + StringLookup.GetString(-766034436) + ecuConnection.GetValue(state.valueChannelId).ToString() + GetRealtimeData()[state.unitX].GetUnitLabel(), state.labelFont, 8, -16, state.labelTextColor, state.labelBackColor, state.labelBorderColor, 0, Color.Black);
                 }
                 else
                 {
-                    marker.SetLabel(labelText + StringLookup.GetString(-766034436) + Convert.ToDouble(finder.xValue).ToString().Replace(StringLookup.GetString(-766034436), string.Empty) + this.GetRealtimeData()[GetXAxisIndex()].uty() + StringLookup.GetString(-766034436) + Convert.ToDouble(finder.zValue).ToString().Replace(StringLookup.GetString(-766034436), string.Empty) + this.GetRealtimeData()[GetZAxisIndex()].uty(), state.labelFont, 8, -16, state.labelTextColor, state.labelBackColor, state.labelBorderColor, 0, Color.Black);
+                    marker.SetLabel(labelText + StringLookup.GetString(-766034436) + Convert.ToDouble(finder.xValue).ToString().Replace(StringLookup.GetString(-766034436), string.Empty) + this.GetRealtimeData()[GetXAxisIndex()].GetUnitLabel() + StringLookup.GetString(-766034436) + Convert.ToDouble(finder.zValue).ToString().Replace(StringLookup.GetString(-766034436), string.Empty) + this.GetRealtimeData()[GetZAxisIndex()].GetUnitLabel(), state.labelFont, 8, -16, state.labelTextColor, state.labelBackColor, state.labelBorderColor, 0, Color.Black);
                 }
 
                 if (GetEcuSetting().Name.Contains(StringLookup.GetString(-765998272)))
@@ -422,7 +422,7 @@ public sealed class TableChartControl : UserControl, IChartHost
 
         // This finds the breakpoint index closest to the live value. Array.IndexOf returns the
         // first match, so a duplicate breakpoint resolves to its first index.
-        var nearestX = Array.IndexOf(xBreakpoints, xBreakpoints.OrderBy((float e) => Math.Abs(this.GetRealtimeData()[this.GetXAxisIndex()].usx() - e)).First());
+        var nearestX = Array.IndexOf(xBreakpoints, xBreakpoints.OrderBy((float e) => Math.Abs(this.GetRealtimeData()[this.GetXAxisIndex()].GetDisplayValue() - e)).First());
         var nearestZ = Array.IndexOf(zBreakpoints, zBreakpoints.OrderBy(this.GetZDistance).First());
 
         if ((state.ctrlHeld || state.followCursor) && state.isChartActive == true)
@@ -467,35 +467,35 @@ public sealed class TableChartControl : UserControl, IChartHost
         var unitText = string.Empty;
         if (state.unitX.Length > 0)
         {
-            unitText = StringLookup.GetString(-766025078) + this.GetRealtimeData()[state.unitX].utd().ToString() + this.GetRealtimeData()[state.unitX].uty();
+            unitText = StringLookup.GetString(-766025078) + this.GetRealtimeData()[state.unitX].GetAverageDisplayValue().ToString() + this.GetRealtimeData()[state.unitX].GetUnitLabel();
         }
 
         // Both flags are false here only when the control is not active. The early return at the
         // top of the method has normally caught that case already.
         if (state.isChartActive != true && state.hasAutoSelect == false) return;
 
-        markerValue = GraphicsHelpers.InterpolateBilinear(this.GetRealtimeData()[this.GetZAxisIndex()].usx(), this.GetRealtimeData()[this.GetXAxisIndex()].usx(), GetEcuSetting().DynamicTable.ecw().GetScaledValues().ToArray(), GetEcuSetting().DynamicTable.ecx().GetScaledValues().ToArray(), GetEcuSetting().DynamicTable.edt()[this.GetSelectedTable()].pkn());
+        markerValue = GraphicsHelpers.InterpolateBilinear(this.GetRealtimeData()[this.GetZAxisIndex()].GetDisplayValue(), this.GetRealtimeData()[this.GetXAxisIndex()].GetDisplayValue(), GetEcuSetting().DynamicTable.ecw().GetScaledValues().ToArray(), GetEcuSetting().DynamicTable.ecx().GetScaledValues().ToArray(), GetEcuSetting().DynamicTable.edt()[this.GetSelectedTable()].pkn());
 
         bool isOutOfRange = false;
         var marker = new CrossingChartsLibrary.AdditionalMarker();
-        double zValue = this.GetRealtimeData()[this.GetZAxisIndex()].usx();
-        double xValue = this.GetRealtimeData()[this.GetXAxisIndex()].usx();
+        double zValue = this.GetRealtimeData()[this.GetZAxisIndex()].GetDisplayValue();
+        double xValue = this.GetRealtimeData()[this.GetXAxisIndex()].GetDisplayValue();
 
         // A live value outside the calculated axis scale is clamped to the nearest edge and
         // flagged. The marker then sits on the border in the out-of-range color instead of leaving
         // the surface.
-        if (this.GetRealtimeData()[this.GetZAxisIndex()].usx() < chart.ZAxisScaleMinimumCalculated || this.GetRealtimeData()[this.GetZAxisIndex()].usx() > chart.ZAxisScaleMaximumCalculated)
+        if (this.GetRealtimeData()[this.GetZAxisIndex()].GetDisplayValue() < chart.ZAxisScaleMinimumCalculated || this.GetRealtimeData()[this.GetZAxisIndex()].GetDisplayValue() > chart.ZAxisScaleMaximumCalculated)
         {
-            if (this.GetRealtimeData()[this.GetZAxisIndex()].usx() < chart.ZAxisScaleMinimumCalculated)
+            if (this.GetRealtimeData()[this.GetZAxisIndex()].GetDisplayValue() < chart.ZAxisScaleMinimumCalculated)
                 zValue = chart.ZAxisScaleMinimumCalculated;
             else
                 zValue = chart.ZAxisScaleMaximumCalculated;
             isOutOfRange = true;
         }
 
-        if (this.GetRealtimeData()[this.GetXAxisIndex()].usx() < chart.XAxisScaleMinimumCalculated || this.GetRealtimeData()[this.GetXAxisIndex()].usx() > chart.XAxisScaleMaximumCalculated)
+        if (this.GetRealtimeData()[this.GetXAxisIndex()].GetDisplayValue() < chart.XAxisScaleMinimumCalculated || this.GetRealtimeData()[this.GetXAxisIndex()].GetDisplayValue() > chart.XAxisScaleMaximumCalculated)
         {
-            if (this.GetRealtimeData()[this.GetXAxisIndex()].usx() < chart.XAxisScaleMinimumCalculated)
+            if (this.GetRealtimeData()[this.GetXAxisIndex()].GetDisplayValue() < chart.XAxisScaleMinimumCalculated)
                 xValue = chart.XAxisScaleMinimumCalculated;
             else
                 xValue = chart.XAxisScaleMaximumCalculated;
@@ -527,12 +527,12 @@ public sealed class TableChartControl : UserControl, IChartHost
         // These four indices are the corners of the cell that surrounds the live point. Corner 0
         // is the nearest breakpoint, and the others step toward the side where the live value
         // lies.
-        if (this.GetRealtimeData()[this.GetXAxisIndex()].usx() > (double)GetEcuSetting().DynamicTable.ecx()[nearestX])
+        if (this.GetRealtimeData()[this.GetXAxisIndex()].GetDisplayValue() > (double)GetEcuSetting().DynamicTable.ecx()[nearestX])
         {
             cornersX[1] = nearestX;
             cornersX[2] = nearestX + 1;
             cornersX[3] = nearestX + 1;
-            if (this.GetRealtimeData()[this.GetZAxisIndex()].usx() > (double)GetEcuSetting().DynamicTable.ecw()[nearestZ])
+            if (this.GetRealtimeData()[this.GetZAxisIndex()].GetDisplayValue() > (double)GetEcuSetting().DynamicTable.ecw()[nearestZ])
             {
                 cornersZ[1] = nearestZ + 1;
                 cornersZ[2] = nearestZ + 1;
@@ -551,7 +551,7 @@ public sealed class TableChartControl : UserControl, IChartHost
             cornersX[2] = nearestX - 1;
             cornersX[3] = nearestX - 1;
 
-            if (this.GetRealtimeData()[this.GetZAxisIndex()].usx() > (double)GetEcuSetting().DynamicTable.ecw()[nearestZ])
+            if (this.GetRealtimeData()[this.GetZAxisIndex()].GetDisplayValue() > (double)GetEcuSetting().DynamicTable.ecw()[nearestZ])
             {
                 cornersZ[1] = nearestZ + 1;
                 cornersZ[2] = nearestZ + 1;
@@ -588,14 +588,14 @@ public sealed class TableChartControl : UserControl, IChartHost
         string markerText = string.Empty;
         if (this.state.showMarkerLabelsFlag)
         {
-            markerText = this.GetRealtimeData()[this.GetXAxisIndex()].usu().Replace(StringLookup.GetString(-766034436), string.Empty) + StringLookup.GetString(-766025078) + this.GetRealtimeData()[this.GetZAxisIndex()].usu().Replace(StringLookup.GetString(-766034436), string.Empty) + unitText + StringLookup.GetString(-766035404);
+            markerText = this.GetRealtimeData()[this.GetXAxisIndex()].FormatCurrentValue().Replace(StringLookup.GetString(-766034436), string.Empty) + StringLookup.GetString(-766025078) + this.GetRealtimeData()[this.GetZAxisIndex()].FormatCurrentValue().Replace(StringLookup.GetString(-766034436), string.Empty) + unitText + StringLookup.GetString(-766035404);
         }
 
         string trendArrow;
         // The arrow shows the sign of (a - b) / a, rounded to two places. For example, a = 100 and
         // b = 103 give -0.03 and a down arrow. An a of 0 gives a non-finite result, which does not
         // count as below 0, so the up arrow is shown.
-        if (Math.Round((this.GetRealtimeData()[StringLookup.GetString(-765998004)].usx() - this.GetRealtimeData()[StringLookup.GetString(-765998197)].usx()) / this.GetRealtimeData()[StringLookup.GetString(-765998004)].usx(), 2) * 100 < 0)
+        if (Math.Round((this.GetRealtimeData()[StringLookup.GetString(-765998004)].GetDisplayValue() - this.GetRealtimeData()[StringLookup.GetString(-765998197)].GetDisplayValue()) / this.GetRealtimeData()[StringLookup.GetString(-765998004)].GetDisplayValue(), 2) * 100 < 0)
         {
             trendArrow = char.ConvertFromUtf32(8595);
         }
@@ -606,15 +606,15 @@ public sealed class TableChartControl : UserControl, IChartHost
 
         if (this.GetShowUnits())
         {
-            markerText = markerText + StringLookup.GetString(-765998159) + this.GetRealtimeData()[StringLookup.GetString(-765998004)].usu() + StringLookup.GetString(-765987775) + this.GetRealtimeData()[StringLookup.GetString(-765998197)].usu() + StringLookup.GetString(-766047916) + trendArrow;
+            markerText = markerText + StringLookup.GetString(-765998159) + this.GetRealtimeData()[StringLookup.GetString(-765998004)].FormatCurrentValue() + StringLookup.GetString(-765987775) + this.GetRealtimeData()[StringLookup.GetString(-765998197)].FormatCurrentValue() + StringLookup.GetString(-766047916) + trendArrow;
         }
 
-        if (this.GetShowDelta() && this.GetRealtimeData()[StringLookup.GetString(-765997996)].utd() > 0)
+        if (this.GetShowDelta() && this.GetRealtimeData()[StringLookup.GetString(-765997996)].GetAverageDisplayValue() > 0)
         {
             if (this.GetShowUnits())
                 markerText += StringLookup.GetString(-766034436);
 
-            markerText = markerText + StringLookup.GetString(-765997991) + this.GetRealtimeData()[StringLookup.GetString(-765997996)].usu().Replace(StringLookup.GetString(-766034436), string.Empty);
+            markerText = markerText + StringLookup.GetString(-765997991) + this.GetRealtimeData()[StringLookup.GetString(-765997996)].FormatCurrentValue().Replace(StringLookup.GetString(-766034436), string.Empty);
         }
 
         marker.labelAlignment = StringAlignment.Near;
@@ -761,12 +761,12 @@ public sealed class TableChartControl : UserControl, IChartHost
     {
         this.ecuConnection = value;
         EventHandler valueChangedHandler = new EventHandler(this.EcuConnection_ValueChanged);
-        this.GetEcuConnection().AddValueChanged(valueChangedHandler);
+        this.GetEcuConnection().UpdateEvent += valueChangedHandler;
         EventHandler changedHandler = (sender, args) =>
         {
-            this.OnEcuValueChanged(this.ecuConnection.Tolerance);
+            this.OnEcuValueChanged(this.ecuConnection.ChangeRequestValue);
         };
-        this.GetEcuConnection().AddChanged(changedHandler);
+        this.GetEcuConnection().ChangeRequestEvent += changedHandler;
     }
 
     public DataLogger GetDataProvider()
@@ -959,7 +959,7 @@ public sealed class TableChartControl : UserControl, IChartHost
             debugText += StringLookup.GetString(-765997909) + buildWatch.ElapsedMilliseconds.ToString();
 
             chart.XAxisDividersCount = this.GetXAxisLength() - 1;
-            chart.XAxisTitle = StringLookup.GetString(-765997894) + this.GetRealtimeData()[this.GetXAxisIndex()].utv() + StringLookup.GetString(-766025061);
+            chart.XAxisTitle = StringLookup.GetString(-765997894) + this.GetRealtimeData()[this.GetXAxisIndex()].GetFullLabel() + StringLookup.GetString(-766025061);
             chart.XAxisScaleMode = CrossingChartsLibrary.SCALEMODE.MANUAL;
             chart.XAxisValues = xValues;
 
@@ -973,7 +973,7 @@ public sealed class TableChartControl : UserControl, IChartHost
             }
 
             chart.ZAxisDividersCount = this.GetZAxisLength() - 1;
-            chart.ZAxisTitle = this.GetRealtimeData()[this.GetZAxisIndex()].utv();
+            chart.ZAxisTitle = this.GetRealtimeData()[this.GetZAxisIndex()].GetFullLabel();
             chart.ZAxisScaleMode = CrossingChartsLibrary.SCALEMODE.MANUAL;
             chart.ZAxisValues = zValues;
 
@@ -1381,7 +1381,7 @@ public sealed class TableChartControl : UserControl, IChartHost
                 selectionInfoBox.Visible = true;
             }
 
-            this.selectionInfoLabel.Text = GetEcuSetting().DynamicTable.ecw()[state.selectedZ] + StringLookup.GetString(-766034436) + this.GetRealtimeData()[this.GetZAxisIndex()].uty() + StringLookup.GetString(-766025078) + GetEcuSetting().DynamicTable.ecx()[state.selectedX] + StringLookup.GetString(-766034436) + this.GetRealtimeData()[this.GetXAxisIndex()].uty() + StringLookup.GetString(-766034436) + this.GetRealtimeData()[this.GetXAxisIndex()].utv().ToString() + StringLookup.GetString(-766025078) + GetEcuSetting().DynamicTable.edt()[this.GetSelectedTable()][state.selectedZ, state.selectedX].ToString() + state.unitZ;
+            this.selectionInfoLabel.Text = GetEcuSetting().DynamicTable.ecw()[state.selectedZ] + StringLookup.GetString(-766034436) + this.GetRealtimeData()[this.GetZAxisIndex()].GetUnitLabel() + StringLookup.GetString(-766025078) + GetEcuSetting().DynamicTable.ecx()[state.selectedX] + StringLookup.GetString(-766034436) + this.GetRealtimeData()[this.GetXAxisIndex()].GetUnitLabel() + StringLookup.GetString(-766034436) + this.GetRealtimeData()[this.GetXAxisIndex()].GetFullLabel().ToString() + StringLookup.GetString(-766025078) + GetEcuSetting().DynamicTable.edt()[this.GetSelectedTable()][state.selectedZ, state.selectedX].ToString() + state.unitZ;
             var textSize = TextRenderer.MeasureText(this.selectionInfoLabel.Text, this.selectionInfoLabel.Font);
             this.selectionInfoBox.Width = textSize.Width + 10;
         }
@@ -1711,9 +1711,9 @@ public sealed class TableChartControl : UserControl, IChartHost
                 {
                     if (state.isChartActive)
                     {
-                        this.GetRealtimeData()[StringLookup.GetString(-765998004)].usx();
-                        var loadValue = GetRealtimeData()[StringLookup.GetString(-765998197)].usx();
-                        this.GetRealtimeData()[StringLookup.GetString(-765997756)].usx();
+                        this.GetRealtimeData()[StringLookup.GetString(-765998004)].GetDisplayValue();
+                        var loadValue = GetRealtimeData()[StringLookup.GetString(-765998197)].GetDisplayValue();
+                        this.GetRealtimeData()[StringLookup.GetString(-765997756)].GetDisplayValue();
                         // Deltas are applied on T only when the second value is nonzero.
                         if (loadValue != 0d)
                         {
@@ -1935,7 +1935,7 @@ public sealed class TableChartControl : UserControl, IChartHost
             state.isRefreshEnabled = true;
             state.isChartActive = true;
             // This assumes ecuConnection is attached before the chart first becomes visible.
-            if (ecuConnection.GetModified())
+            if (ecuConnection.FreezeFrameValid)
             {
                 this.UpdateEcuMarker(0);
             }
@@ -2048,7 +2048,7 @@ public sealed class TableChartControl : UserControl, IChartHost
 
             this.state.lastTableSum = tableSum;
 
-            string axisTitle = this.GetRealtimeData()[GetEcuSetting().DynamicTable.ecy().GetChannelIndex()].utv() + StringLookup.GetString(-765987775) + this.GetRealtimeData()[GetEcuSetting().DynamicTable.ecy().GetChannelIndex()].uty() + StringLookup.GetString(-766025061);
+            string axisTitle = this.GetRealtimeData()[GetEcuSetting().DynamicTable.ecy().GetChannelIndex()].GetFullLabel() + StringLookup.GetString(-765987775) + this.GetRealtimeData()[GetEcuSetting().DynamicTable.ecy().GetChannelIndex()].GetUnitLabel() + StringLookup.GetString(-766025061);
 
             if (needsRebuild)
             {
@@ -3623,7 +3623,7 @@ public sealed class TableChartControl : UserControl, IChartHost
 
     private double GetZDistance(float zValue)
     {
-        return Math.Abs(this.GetRealtimeData()[this.GetZAxisIndex()].usx() - zValue);
+        return Math.Abs(this.GetRealtimeData()[this.GetZAxisIndex()].GetDisplayValue() - zValue);
     }
 
     private void RealtimeData_Changed(object sender, EventArgs e)

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Windows.Forms;
+using FenleLin.ECUGuiCtrl.Grid;
 
 /// <summary>
 /// Plots one row or column of the selected calibration table against its axis values, optionally
@@ -267,7 +268,7 @@ public sealed class TableGraphControl : UserControl
         // 0, so an all-negative curve still gets a yMax of at least 0's upper bound.
         double num = 10000.0;
         double num2 = 0.0;
-        ScaledValueTable axisValues = GetActiveContext().GetAxisTable(GetActiveContext().lastAxis);
+        FenleLin.ECUCom.ECUSettingDynamicTable_AxisList axisValues = GetActiveContext().GetAxisTable(GetActiveContext().lastAxis);
         for (int i = 0; i < axisValues.GetCount(); i++)
         {
             double a = GetValue(i);
@@ -313,7 +314,7 @@ public sealed class TableGraphControl : UserControl
         }
         e.Graphics.DrawString(StringLookup.GetString(-765987912), titleFont, textBrush, plotArea.Left + 5, 0f);
         int num = GetActiveContext().GetOppositeIndex(GetActiveContext().lastAxis);
-        ScaledValueTable axisValues = GetActiveContext().GetAxisTable(GetActiveContext().lastAxis);
+        FenleLin.ECUCom.ECUSettingDynamicTable_AxisList axisValues = GetActiveContext().GetAxisTable(GetActiveContext().lastAxis);
         // The first and last axis entries give the horizontal range, which assumes the axis table
         // is in ascending order and has at least one entry.
         xMin = axisValues[0];
@@ -371,7 +372,7 @@ public sealed class TableGraphControl : UserControl
         }
         string str = GetDataHandler()[num].GetFullLabel() + StringLookup.GetString(-765987775) + GetDataHandler()[num].GetUnitLabel() + StringLookup.GetString(-766025061);
         double tickValue;
-        ScaledValueTable comparisonValues;
+        FenleLin.ECUCom.ECUSettingDynamicTable_AxisList comparisonValues;
         Rectangle axisTitleRect = new Rectangle(plotArea.Left + (plotArea.Right - plotArea.Left) / 2, plotArea.Bottom + 32, 0, 0);
         e.Graphics.DrawString(str, titleFont, textBrush, axisTitleRect, centerFormat);
         int num9 = 6;
@@ -445,7 +446,7 @@ public sealed class TableGraphControl : UserControl
     /// joins between runs; the first and last runs reach the plot edges. Handles are drawn only for
     /// the editable curve.
     /// </summary>
-    private void DrawCurve(PaintEventArgs e, ScaledValueTable axisValues, bool stepped, bool isComparison = false)
+    private void DrawCurve(PaintEventArgs e, FenleLin.ECUCom.ECUSettingDynamicTable_AxisList axisValues, bool stepped, bool isComparison = false)
     {
         Pen pen = linePen;
         Pen pen2 = pointPen;

@@ -547,7 +547,7 @@ public sealed class LinkedRTSelectControl : UserControl
         {
             preSelectedValuePathString = Setting.Name;
         }
-        int loadTarget = ChannelSelectForm.PickChannelIndex(rtDataHandler, GetIndex(), preSelectedValuePathString, SelectionMode, null, false);
+        int loadTarget = FenleLin.Dialogs.SelectLogChannelsDialog.PickChannelIndex(rtDataHandler, GetIndex(), preSelectedValuePathString, SelectionMode, null, false);
         if (loadTarget != (-1))
         {
             SelectByIndex(loadTarget);

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-public sealed partial class TextInputDialog : TitleBarForm
+public sealed partial class TextInputDialog : FenleLin.Dialogs.FenleLinDialogBase
 {
     public TextInputDialog()
     {

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 /// Fits Steinhart–Hart coefficients to three temperature/resistance points and samples 18 points
 /// between the min and max temperatures.
 /// </summary>
-public sealed class ThermistorCalibrationForm : TitleBarForm
+public sealed class ThermistorCalibrationForm : FenleLin.Dialogs.FenleLinDialogBase
 {
     private bool isFahrenheit;
 

@@ -5,10 +5,12 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 
+namespace FenleLin.Dialogs;
+
 /// <summary>
 /// Form with a custom title that can be dragged and that scales its content.
 /// </summary>
-public class TitleBarForm : Form
+public class FenleLinDialogBase : Form
 {
     private const int WM_NCLBUTTONDOWN = 0xA1;
     private const int HT_CAPTION = 0x2;
@@ -32,15 +34,17 @@ public class TitleBarForm : Form
 
     private bool _draggable = true;
 
+    private int _borderLineDistance = 15;
+
     /// <summary>
     /// Allow the scaling to run when the handle is created
     /// </summary>
     protected bool autoLayoutOnHandleCreated = true;
 
     /// <summary>
-    /// Construct a new instance of TitleBarForm
+    /// Construct a new instance of FenleLinDialogBase
     /// </summary>
-    public TitleBarForm() : base()
+    public FenleLinDialogBase() : base()
     {
         // Designer settings are applied first and then overridden below, e.g. AutoScaleMode.None
         // is replaced by Dpi.
@@ -198,6 +202,19 @@ public class TitleBarForm : Form
     public void SetTitleLabel(Label value)
     {
         this._titleLabel = value;
+    }
+
+    /// <summary>
+    /// Distance of the frame from the form's edge; the frame rectangle is measured again with it.
+    /// </summary>
+    public int BorderLineDistance
+    {
+        get { return _borderLineDistance; }
+        set
+        {
+            _borderLineDistance = value;
+            _frameRectangle = DialogShadowHelper.MeasureTextBounds(this, value);
+        }
     }
 
     public bool IsDraggable()
@@ -486,7 +503,7 @@ public class TitleBarForm : Form
     {
         this.SuspendLayout();
         //
-        // TitleBarForm
+        // FenleLinDialogBase
         //
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
         this.BackColor = System.Drawing.SystemColors.ActiveBorder;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 
-public sealed partial class UpdateDialog : TitleBarForm
+public sealed partial class UpdateDialog : FenleLin.Dialogs.FenleLinDialogBase
 {
     private Version currentVersion;
     private Version targetVersion;

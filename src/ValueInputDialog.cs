@@ -10,7 +10,7 @@ using System.Windows.Forms;
 /// Dark number-entry dialog. Each bound is enforced only after its setter has been called, so an
 /// unset bound imposes no limit.
 /// </summary>
-public sealed class ValueInputDialog : TitleBarForm
+public sealed class ValueInputDialog : FenleLin.Dialogs.FenleLinDialogBase
 {
     private double doubleMax;
     private double doubleMin;

@@ -29,7 +29,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
         YOnly = 2
     }
 
-    private enum AdjustMode
+    internal enum AdjustMode
     {
         Offset = 0,
         Percent = 1
@@ -125,7 +125,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
             return;
         m_cursorOverlay = overlay;
         EventHandler callback = new EventHandler(OnCursorValueChanged);
-        GetCursorOverlay().AddValueChanged(callback);
+        GetCursorOverlay().UpdateEvent += callback;
     }
 
     public PaletteMode GetPaletteMode()
@@ -459,9 +459,9 @@ public sealed class ValueTableGrid : SourceGrid.Grid
             // The X sample is read even when there is no X axis; the Y sample is read only when a
             // Y axis exists. A channel that is absent leaves its sample at 0.
             if (GetRealtimeData()[GetXIndex()] != null)
-                valueX = GetRealtimeData()[GetXIndex()].GetScaledValue();
+                valueX = GetRealtimeData()[GetXIndex()].GetScaledRawValue();
             if (GetYAxisSetting() != null && GetRealtimeData()[GetYIndex()] != null)
-                valueY = GetRealtimeData()[GetYIndex()].GetScaledValue();
+                valueY = GetRealtimeData()[GetYIndex()].GetScaledRawValue();
             m_positionsViewX.Add(valueX);
             m_positionsViewY.Add(valueY);
             while (m_positionsViewX.Count > GetHistoryScale() * 17)
@@ -1483,9 +1483,9 @@ public sealed class ValueTableGrid : SourceGrid.Grid
             double col = 0;
             double row = 0;
             if (GetYAxisSetting() != null)
-                row = GetRealtimeData()[GetYIndex()].GetScaledValue();
+                row = GetRealtimeData()[GetYIndex()].GetScaledRawValue();
             if (GetXAxisSetting() != null)
-                col = GetRealtimeData()[GetXIndex()].GetScaledValue();
+                col = GetRealtimeData()[GetXIndex()].GetScaledRawValue();
             int x = GetHorizontalPosition(col);
             int y = GetVerticalPosition(row);
 
@@ -1581,7 +1581,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
                 return;
         }
 
-        if (m_cursorOverlay != null && m_cursorOverlay.GetModified())
+        if (m_cursorOverlay != null && m_cursorOverlay.FreezeFrameValid)
         {
             double col = m_cursorOverlay.GetValue(GetXIndex());
             double row = 0;
@@ -1673,7 +1673,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
         for (int iRowCount = 0; iRowCount < countRowHeader; iRowCount++)
         {
             this.Rows.Insert(iRowCount);
-            if (SettingsForm2.IsTuningUnlocked)
+            if (main.Main.ShowAllSettings)
             {
                 this.Rows.SetHeight(iRowCount, ScaleManager.ScaleInt(24));
             }
@@ -1685,7 +1685,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
 
         for (int iColCount = 0; iColCount < countColHeader; iColCount++)
         {
-            if (SettingsForm2.IsTuningUnlocked)
+            if (main.Main.ShowAllSettings)
             {
                 this.Columns[iColCount].Width = ScaleManager.ScaleInt(60);
             }
@@ -1695,17 +1695,17 @@ public sealed class ValueTableGrid : SourceGrid.Grid
             }
         }
 
-        m_numericRangeEditor = new ECUSettingRangeEditor(GetTableSetting());
+        m_numericRangeEditor = new NumericRangeEditorSettingsLinked(GetTableSetting());
         m_numericRangeEditorRow = null;
         m_numericRangeEditorCol = null;
         if (GetXAxisSetting() != null)
         {
-            m_numericRangeEditorRow = new AxisEditor(GetRealtimeData(), GetXIndex());
+            m_numericRangeEditorRow = new NumericRangeEditorRTHandlerLinked(GetRealtimeData(), GetXIndex());
             m_numericRangeEditorRow.EditableMode = EditableMode.None;
         }
         if (GetYAxisSetting() != null)
         {
-            m_numericRangeEditorCol = new AxisEditor(GetRealtimeData(), GetYIndex());
+            m_numericRangeEditorCol = new NumericRangeEditorRTHandlerLinked(GetRealtimeData(), GetYIndex());
             m_numericRangeEditorCol.EditableMode = EditableMode.None;
         }
 
@@ -2270,7 +2270,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
                 }
                 // The current X and Y channels are passed to the picker. Cancelling or choosing
                 // the same channel changes nothing.
-                int newChannel = ChannelSelectForm.PickChannelIndex(GetRealtimeData(), channel, null, ECUSetting.ControllerId.ANY, new List<int>() { GetXIndex(), GetYIndex() }, false);
+                int newChannel = FenleLin.Dialogs.SelectLogChannelsDialog.PickChannelIndex(GetRealtimeData(), channel, null, ECUSetting.ControllerId.ANY, new List<int>() { GetXIndex(), GetYIndex() }, false);
                 if (newChannel == -1)
                     return;
                 if (newChannel == channel)

@@ -88,6 +88,57 @@ namespace CaltaVex
         public event EventHandler GUIUpdatedEvent;
 
         /// <summary>
+        /// Whether the parent scrolls the generated form (SettingsPanelPage starts with true).
+        /// </summary>
+        public bool AutoScroll
+        {
+            get { return ((ScrollableControl)_Parent).AutoScroll; }
+            set { ((ScrollableControl)_Parent).AutoScroll = value; }
+        }
+
+        /// <summary>
+        /// Size of the generated form, which is the size of its parent.
+        /// </summary>
+        public Size Size
+        {
+            get { return _Parent.Size; }
+            set { _Parent.Size = value; }
+        }
+
+        private bool forceMouseWeel;
+        /// <summary>
+        /// When true the parent takes the focus as the mouse enters it, so the mouse wheel goes to
+        /// it rather than to the control that last had the focus.
+        /// </summary>
+        public bool ForceMouseWeel
+        {
+            get { return forceMouseWeel; }
+            set
+            {
+                if (value && !forceMouseWeel) _Parent.MouseEnter += OnParentMouseEnter;
+                if (!value && forceMouseWeel) _Parent.MouseEnter -= OnParentMouseEnter;
+                forceMouseWeel = value;
+            }
+        }
+
+        private void OnParentMouseEnter(object sender, EventArgs e)
+        {
+            _Parent.Focus();
+        }
+
+        /// <summary>
+        /// Makes a button for an item row; it is placed when it is passed as an extra control of
+        /// AddOneLineItem.
+        /// </summary>
+        public Control addSingleControl(string text, int width)
+        {
+            FormGenButton button = new FormGenButton();
+            button.Text = text;
+            button.SetFixedWidth(width);
+            return button;
+        }
+
+        /// <summary>
         /// defines a internal group (for hide/show or just to describe your group). Has to be added before the respective controls.
         /// </summary>
         /// <param name="Name">text for the group title</param>
@@ -546,7 +597,7 @@ namespace CaltaVex
                 {
                     LinkedTableControllerDynamicTable dynamicTable = ctrl as LinkedTableControllerDynamicTable;
                     if (dynamicTable != null && dynamicTable.Visible)
-                        dynamicTable.RefreshLayout();
+                        dynamicTable.UpdateGUI();
                 }
             }
         }

@@ -178,9 +178,9 @@ namespace CaltaVex
                 }
             }
         }
-        AxisType getAxisFromPosition(SourceGrid.Position pos)
+        Axis getAxisFromPosition(SourceGrid.Position pos)
         {
-            return AxisType.Z_axis;
+            return Axis.Dynamic;
         }
 
         #region Modify_Axis_Size
@@ -341,7 +341,7 @@ namespace CaltaVex
             List<double> axisToModify = DynamicTableSetting.DynamicTable.ZAxis.GetList;
             int oldIndex = 0;
             oldIndex = ZAxisDataSourceIndex;
-            int retVal = SelectLogChannelsDialog.OpenSingleSelectionDialog(RealtimeDataHandler, oldIndex, false, false);
+            int retVal = SelectLogChannelsDialog.PickChannelIndex(RealtimeDataHandler, oldIndex, null, ECUSetting.ControllerId.ANY, null, false);
             // A return of -1 means the dialog was cancelled, and a return equal to the old index
             // means nothing changed. In both cases the source and axis stay untouched.
             if (retVal == -1)
@@ -387,30 +387,30 @@ namespace CaltaVex
             dataIndex = ZAxisDataSourceIndex;
 
             int numCells = ZAxisSize;
-            main.EditValueDlg dlg = new main.EditValueDlg();
-            dlg.NumericValue = axisToEdit[index];
+            ValueInputDialog dlg = new ValueInputDialog();
+            dlg.SetDisplayValue(axisToEdit[index]);
             // An edit is bounded by the neighbouring values, so the axis stays in order. The first
             // and last cells are bounded by the channel's own min and max.
             if (index != 0)
             {
-                dlg.MinValue = axisToEdit[index - 1];
+                dlg.SetMinLimit(axisToEdit[index - 1]);
             }
             else
             {
-                dlg.MinValue = RealtimeDataHandler[dataIndex].MinValue;
+                dlg.SetMinLimit(RealtimeDataHandler[dataIndex].MinValue);
             }
 
             if (index != numCells - 1)
             {
-                dlg.MaxValue = axisToEdit[index + 1];
+                dlg.SetMaxLimit(axisToEdit[index + 1]);
             }
             else
             {
-                dlg.MaxValue = RealtimeDataHandler[dataIndex].MaxValue;
+                dlg.SetMaxLimit(RealtimeDataHandler[dataIndex].MaxValue);
             }
             if (dlg.ShowDialog() == DialogResult.OK)
             {
-                axisToEdit[index] = dlg.NumericValue;
+                axisToEdit[index] = dlg.GetResult();
                 // A loaded event is sent so dependent views rebuild from the edited value.
                 axisToEdit.ParentSetting.SendLoadedEvent();
             }
@@ -670,7 +670,7 @@ namespace CaltaVex
                 this.Controller.AddController(LinkedGridSelectionController.Default);
             }
 
-            zAxisController = new DynamicAxisController(this, AxisType.Z_axis, false);
+            zAxisController = new DynamicAxisController(this, Axis.Dynamic, false);
             // The lowest index sits on the bottom row and the highest on the top row, which
             // matches zRowToZIndex.
             zAxisController.SetLowHighIndexPosition(new SourceGrid.Position(ZAxisSize - 1, 0), new SourceGrid.Position(0, 0));

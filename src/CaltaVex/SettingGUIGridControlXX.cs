@@ -52,8 +52,8 @@ namespace CaltaVex
         {
             get
             {
-                FenleLin.ECUGuiCtrl.Grid.LinkedGrid grid = _Ctrl as FenleLin.ECUGuiCtrl.Grid.LinkedGrid;
-                return grid != null ? grid.DataTableSettObj : null;
+                ValueTableGrid grid = _Ctrl as ValueTableGrid;
+                return grid != null ? grid.GetTableSetting() : null;
             }
         }
 
@@ -128,12 +128,12 @@ namespace CaltaVex
             }
 
             string helpkey = "";
-            // The exact type is compared, so a subclass of LinkedGrid gets no help key and no
+            // The exact type is compared, so a subclass of ValueTableGrid gets no help key and no
             // tooltip.
-            if (_Ctrl.GetType() == typeof(FenleLin.ECUGuiCtrl.Grid.LinkedGrid))
+            if (_Ctrl.GetType() == typeof(ValueTableGrid))
             {
-                FenleLin.ECUGuiCtrl.Grid.LinkedGrid grd = (_Ctrl as FenleLin.ECUGuiCtrl.Grid.LinkedGrid);
-                helpkey = grd.DataTableSettObj.Name;
+                ValueTableGrid grd = (_Ctrl as ValueTableGrid);
+                helpkey = grd.GetTableSetting().Name;
             }
             if (helpkey != "")
                 FenleLin.Helpers.HelpHandler.AddDynamicHelpToolTipToCtrl(_HelpLabel, helpkey);
@@ -184,9 +184,9 @@ namespace CaltaVex
                 _NameLabel.Top = YPos;
                 _NameLabel.Left = 10;
 
-                // This cast throws if the wrapped control is not a LinkedGrid, even though the
+                // This cast throws if the wrapped control is not a ValueTableGrid, even though the
                 // constructor accepts any Control.
-                FenleLin.ECUGuiCtrl.Grid.LinkedGrid GridControl = (FenleLin.ECUGuiCtrl.Grid.LinkedGrid)_Ctrl;
+                ValueTableGrid GridControl = (ValueTableGrid)_Ctrl;
                 GridControl.Top = YPos + 30;
                 GridControl.Left = 35;
 

@@ -8,7 +8,6 @@ using System.Xml.Linq;
 using FenleLin;
 using FenleLin.ECUCom;
 using FenleLin.Helpers;
-using crossingcharts;
 using FTD2XX_NET;
 using SourceGrid;
 using FontStyle = System.Drawing.FontStyle;

@@ -10,7 +10,6 @@ using FenleLin.Dialogs;
 using FenleLin.Helpers;
 using static FenleLin.Helpers.CanProtocols.OEM;
 
-using CrossingCharts;
 
 using SourceGrid;
 using SourceGrid.Cells;

@@ -703,9 +703,9 @@ namespace main
             string undefSet = "";
             for (int i = 0; i < settingsHandler.GetItemCount(); i++)
             {
-                if (false == settingsHandler[i].SettingUsed)
+                if (false == settingsHandler.SettingsList[i].SettingUsed)
                 {
-                    undefSet += settingsHandler[i].Name + "\n";
+                    undefSet += settingsHandler.SettingsList[i].Name + "\n";
                 }
             }
             MessageBox.Show(undefSet);

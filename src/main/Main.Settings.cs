@@ -10,7 +10,6 @@ using System.Linq;
 using System.Windows.Forms;
 using static FenleLin.ECUCom.ECUCommandHandler;
 using static FenleLin.ECUCom.ECUSetting;
-using static CaltaVex.UnitSelector;
 using Helpers = FenleLin.Helpers;
 
 namespace main

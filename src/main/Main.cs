@@ -24,7 +24,6 @@ using FenleLin.Controls;
 using FenleLin.Controls.LogPlotControl;
 using System.Runtime.InteropServices;
 using System.Net.Mail;
-using CrossingCharts;
 using System.Collections.Concurrent;
 using System.Resources;
 using System.Threading;

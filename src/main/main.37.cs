@@ -347,9 +347,9 @@ namespace main
                                 if(item.ScaleLinkSettingName!="")
                                 {
                                     // A linked scale is written as a byte offset into ecuConfig,
-                                    // taken from the linked setting's MemAddr. Items with no link
+                                    // taken from the linked setting's ECUMemAddress. Items with no link
                                     // fall back to the constant scale pointers below.
-                                    scalesList[(int)item.Index] = "(uint8_t*)((uint8_t*)&ecuConfig + " + settingsHandler[item.ScaleLinkSettingName].MemAddr.ToString() + "),";
+                                    scalesList[(int)item.Index] = "(uint8_t*)((uint8_t*)&ecuConfig + " + settingsHandler[item.ScaleLinkSettingName].ECUMemAddress.ToString() + "),";
                                 }
                                 else
                                 { 
@@ -845,7 +845,7 @@ namespace main
         /// </summary>
         void AddCylNumbersToCombo(FenleLin.ECUGuiCtrl.LinkedComboBox combo, int usedCylinders)
         {
-            combo.Items.Clear();
+            combo.ClearItems();
             for (int i = 0; i < usedCylinders; i++)
             {
                 var gIndx = i + 1;

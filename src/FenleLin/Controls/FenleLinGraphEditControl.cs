@@ -473,7 +473,7 @@ namespace FenleLin.Controls
 
             if (linkedGrid.DataTableSettObj.VariableType == ECUCom.ECUSetting.SettingType.Table)
             {
-                ECUCom.SettingTableInt16 list = linkedGrid.DataTableSettObj.GetTable();
+                MapTable list = linkedGrid.DataTableSettObj.GetTable();
 
                 if (linkedGrid.LastAxisSelection_Axis == Grid.AxisType.X_axis)
                 {
@@ -501,7 +501,7 @@ namespace FenleLin.Controls
         {
             if (linkedGrid.DataTableSettObj.VariableType == ECUCom.ECUSetting.SettingType.Table)
             {
-                ECUCom.SettingTableInt16 list = linkedGrid.DataTableSettObj.GetTable();
+                MapTable list = linkedGrid.DataTableSettObj.GetTable();
 
                 if (linkedGrid.LastAxisSelection_Axis == Grid.AxisType.X_axis)
                 {

@@ -2659,7 +2659,7 @@ namespace FenleLin.Controls
 
         private void DisplayAddDialog(object sender, EventArgs e)
         {
-            DialogResult res = ChannelSelectForm.ShowChannelDialog(
+            DialogResult res = SelectLogChannelsDialog.ShowChannelDialog(
                 PlotChannels, lastMenuPlotArea, logDataHandler, graphLineColorList
                 );
             if (res == DialogResult.OK)

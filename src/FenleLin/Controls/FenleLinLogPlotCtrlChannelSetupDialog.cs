@@ -279,7 +279,7 @@ namespace FenleLin.Controls
 		{
 			// The list is rebuilt whatever the dialog returns, so the selection restarts at the
 			// first series.
-			DialogResult res = ChannelSelectForm.ShowChannelDialog(this.plotChannels, -1, this.logDataHandler, this.graphLineColorList);
+			DialogResult res = FenleLin.Dialogs.SelectLogChannelsDialog.ShowChannelDialog(this.plotChannels, -1, this.logDataHandler, this.graphLineColorList);
 			this.RefillList();
 		}
 

@@ -116,11 +116,9 @@ namespace FenleLin.ECUCom
         {
             get
             {
+                // An unknown channel gives null: the axis and display code test for it.
                 ECURealtimeDataItem item;
-                if (!itemsByIndex.TryGetValue(index, out item))
-                {
-                    throw new KeyNotFoundException("Realtime item not defined: " + index.ToString(CultureInfo.InvariantCulture));
-                }
+                itemsByIndex.TryGetValue(index, out item);
                 return item;
             }
         }

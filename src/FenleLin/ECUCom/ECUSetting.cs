@@ -379,9 +379,10 @@ namespace FenleLin.ECUCom
 
         private void UpdateInputSummary()
         {
+            // The input summary cache this fed belongs to the other version's main window
+            // (SettingsForm2), which is not built; main.Main keeps no such summary.
             if (this.ValidForInputSummary())
             {
-                SettingsForm2.UpdateCachedSetting(this);
             }
         }
 

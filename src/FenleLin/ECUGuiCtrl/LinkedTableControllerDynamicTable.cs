@@ -310,7 +310,7 @@ namespace FenleLin.ECUGuiCtrl
         /// repeated calls (resize, table updates, mode switches) never stack duplicates. Removing a
         /// null label on the first call is a no-op for the control collection.
         /// </summary>
-        private void UpdateGUI()
+        internal void UpdateGUI()
         {
             grpBox.Controls.Remove(_DataLabel);
             grpBox.Controls.Remove(_XAxisLabel);

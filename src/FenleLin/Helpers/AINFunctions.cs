@@ -27,7 +27,11 @@ namespace FenleLin.Helpers
             /// <summary>
             /// A 0-5 V input with a pull-up resistor.
             /// </summary>
-            WIRED_05V_PULLUP = 4
+            WIRED_05V_PULLUP = 4,
+            /// <summary>
+            /// A flex fuel sensor's fuel temperature output at 50 Hz.
+            /// </summary>
+            FUELTEMP_50HZ = 5
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
         private static int _loadCount = 0;   
         private int thisLoad;
         private IValueConverterBase m_valueConverter;
-        private ScaledValueTable m_axisSetting;
+        private ECUSettingDynamicTable_AxisList m_axisSetting;
 
         private SourceGrid.Position _lowIndexPos, _highIndexPos;
 
@@ -75,11 +75,11 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 {
                     // The step is ten times the linked realtime channel's scale, so a channel with
                     // scale 0.1 jogs by 1.0, or by 5.0 with Shift.
-                    delta = _getRealtimeHandler()[m_axisSetting.GetChannelIndex()].GetScale() * 10.0;
+                    delta = _getRealtimeHandler()[m_axisSetting.GetChannelIndex()].GetScaleFactor() * 10.0;
                 }
                 else
                 {
-                    delta = - _getRealtimeHandler()[m_axisSetting.GetChannelIndex()].GetScale() * 10.0;
+                    delta = - _getRealtimeHandler()[m_axisSetting.GetChannelIndex()].GetScaleFactor() * 10.0;
                 }
 
                 // Handle shift key
@@ -189,7 +189,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
             }
         }
 
-        public void Link(ScaledValueTable setting)
+        public void Link(ECUSettingDynamicTable_AxisList setting)
         {
             if (setting == null)
             {
@@ -237,14 +237,14 @@ namespace FenleLin.ECUGuiCtrl.Grid
                     return;
                 }
 
-                // A COLUMN axis takes its length from the row count and a ROW axis from the column
-                // count, so the names describe orientation rather than the count that is used.
-                if (_axisType == Axis.COLUMN)
+                // The X axis takes its length from the row count and the Y axis from the column
+                // count: DynamicTableGrid counts the X axis (ecw) as its rows.
+                if (_axisType == Axis.X)
                 {
                     max = linkedListGridHandler.GetRowCount();
 
                 }
-                else if (_axisType == Axis.ROW)
+                else if (_axisType == Axis.Y)
                 {
                     max = linkedListGridHandler.GetColumnCount();
 
@@ -256,7 +256,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
             {
                 AxisTableGrid linkedListGridHandler = (AxisTableGrid)_parentGrid;
 
-                if (_axisType == Axis.MAIN)
+                if (_axisType == Axis.Dynamic)
                 {
                     max = linkedListGridHandler.GetPointCount();
                 }

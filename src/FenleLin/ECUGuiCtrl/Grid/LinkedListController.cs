@@ -181,7 +181,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
             // refresh the cells.
             if (m_valueControllerIndex != -1 )
             {
-                _linkedListGridHandler.GetRealtimeData()[m_valueControllerIndex].AddValueChangedHandler(_onSettingsLoaded);
+                _linkedListGridHandler.GetRealtimeData()[m_valueControllerIndex].AddValueChanged(_onSettingsLoaded);
             }
         }
 
@@ -195,7 +195,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
 
             if (m_valueControllerIndex != -1)
             {
-                _linkedListGridHandler.GetRealtimeData()[m_valueControllerIndex].RemoveValueChangedHandler(_onSettingsLoaded);
+                _linkedListGridHandler.GetRealtimeData()[m_valueControllerIndex].RemoveValueChanged(_onSettingsLoaded);
             }
         }
 
@@ -205,9 +205,8 @@ namespace FenleLin.ECUGuiCtrl.Grid
 
             int max = 0;
 
-            // Unlike DynamicAxisController, a COLUMN axis here spans the column count, and every
-            // other axis type spans the row count.
-            if (_axisType == Axis.COLUMN)
+            // The X axis spans the column count, and every other axis type spans the row count.
+            if (_axisType == Axis.X)
             {
                 max = _linkedListGridHandler.GetColumnCount();
 

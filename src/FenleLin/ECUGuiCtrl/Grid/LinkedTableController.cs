@@ -53,9 +53,9 @@ namespace FenleLin.ECUGuiCtrl.Grid
         /// </summary>
         private double CalculateGainCorrection()
         {
-            double realValue = m_parentGrid.GetRealtimeData()[StringLookup.GetString(-765998004)].usx();
-            double realValue2 = m_parentGrid.GetRealtimeData()[StringLookup.GetString(-765998197)].usx();
-            double realValue3 = m_parentGrid.GetRealtimeData()[StringLookup.GetString(-765997756)].usx();
+            double realValue = m_parentGrid.GetRealtimeData()[StringLookup.GetString(-765998004)].GetDisplayValue();
+            double realValue2 = m_parentGrid.GetRealtimeData()[StringLookup.GetString(-765998197)].GetDisplayValue();
+            double realValue3 = m_parentGrid.GetRealtimeData()[StringLookup.GetString(-765997756)].GetDisplayValue();
             if (realValue2 != 0.0 && realValue > 0.5 && 1.5 > realValue)
             {
                 return (realValue / realValue2 - 1.0 + realValue3 / 100.0) / 2.0;
@@ -131,8 +131,8 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 {
                     if (this.m_parentGrid.GetXAxisSetting() != null && this.m_parentGrid.GetYAxisSetting() != null && this.m_parentGrid.GetRealtimeData() != null)
                     {
-                        double realValue = this.m_parentGrid.GetRealtimeData()[this.m_parentGrid.GetXIndex()].usx();
-                        double realValue2 = this.m_parentGrid.GetRealtimeData()[this.m_parentGrid.GetYIndex()].usx();
+                        double realValue = this.m_parentGrid.GetRealtimeData()[this.m_parentGrid.GetXIndex()].GetDisplayValue();
+                        double realValue2 = this.m_parentGrid.GetRealtimeData()[this.m_parentGrid.GetYIndex()].GetDisplayValue();
                         foreach (ValueTableGrid.CellWeight item in this.m_parentGrid.GetInterpolationWeights(realValue, realValue2))
                         {
                             if (item.Weight != 0.0)
