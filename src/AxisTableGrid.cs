@@ -333,7 +333,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         int count = GetPointCount();
         ValueInputDialog dialog = new ValueInputDialog();
         // The neighbouring breakpoints limit the entered value. The first and last points fall
-        // back to the limits (utl/utm) of the realtime channel that drives the axis.
+        // back to the limits (GetMinDisplayValue/GetMaxDisplayValue) of the realtime channel that drives the axis.
         dialog.SetDisplayValue(axisTable[index]);
         if (index != 0)
         {

@@ -54,6 +54,21 @@ public class RealtimeTests
     }
 
     [Fact]
+    public void AxisOnAnUnknownChannelFallsBackToChannel61()
+    {
+        ECURealtimeDataHandler realtime = new ECURealtimeDataHandler();
+        realtime.LoadItemsFromXMLFile();
+        ECUSettingsHandler settings = new ECUSettingsHandler();
+        settings.RTDataHandler = realtime;
+        settings.LoadItemsFromXMLFile();
+
+        ECUSettingDynamicTable_AxisList axis = settings["AccEnrichment Table data"].DynamicTable.XAxis;
+        axis.AxisDataSource = 9999;
+
+        Assert.Equal(61, axis.AxisDataSource);
+    }
+
+    [Fact]
     public void Crc32MatchesTheStm32HardwareCrc()
     {
         // The STM32 CRC unit gives 0xDF8A8A2B for the word 0x12345678 from its reset value.

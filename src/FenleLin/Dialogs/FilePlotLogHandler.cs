@@ -52,7 +52,8 @@ namespace FenleLin.Dialogs
         private Dictionary<int, double> minValueCache = new Dictionary<int, double>();
         private Dictionary<int, double> maxValueCache = new Dictionary<int, double>();
 
-        string[] delimiterArray = new string[] { ";" };
+        // ";" separates the columns of the other logger's files, a tab those LogFileWriter writes.
+        string[] delimiterArray = new string[] { ";", "\t" };
         string[] dataGroup = new string[0];
 
         public FilePlotLogHandler(ECURealtimeDataHandler rtDataHandler_, string logFilePath_)
@@ -321,7 +322,7 @@ namespace FenleLin.Dialogs
                 Console.WriteLine(string.Format("CSV_READER: Open file duration: {0} ms", sw.ElapsedTime().TotalMilliseconds));
                 sw = new HighResTimer();
                 sw.Start();
-                string[] delimiterArray2 = new string[] { ";" };
+                string[] delimiterArray2 = new string[] { ";", "\t" };
                 var line = reader.ReadLine();
                 if (line == null)
                     return false;
@@ -389,7 +390,6 @@ namespace FenleLin.Dialogs
                 reader.Close();
                 sw.Sample();
                 Console.WriteLine(string.Format("CSV_READER: Load CSV data values: {0} ms", sw.ElapsedTime().TotalMilliseconds));
-                MessageBoxHelper.ShowMessage(string.Format("CSV_READER: Load CSV data values: {0} ms", sw.ElapsedTime().TotalMilliseconds), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
                 sw = new HighResTimer();
                 sw.Start();
                 //parse data "deserialize" if imperial (all data imported will be converted) (from Imperial to metric)

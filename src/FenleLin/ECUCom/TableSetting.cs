@@ -96,6 +96,36 @@ namespace FenleLin.ECUCom
         public void een(List<TableCellDelta> cells, int activePage, bool dontChangeLockedCells, bool markAsChanged) { this.ApplyChangeList(cells.ConvertAll<CellToChangeObject>(c => c), activePage, dontChangeLockedCells, markAsChanged); }
         public void setDynamicTableValuesByOffset(List<TableCellDelta> cells, int activePage, bool dontChangeLockedCells, bool markAsChanged) { this.een(cells, activePage, dontChangeLockedCells, markAsChanged); }
 
+        /// <summary>
+        /// The table cell nearest the current values of the X and Y axis channels.
+        /// </summary>
+        public List<TableCellDelta> getSelectedColumnHeaders() { return ToDeltas(this.GetCellClosestToCurrentValues()); }
+
+        /// <summary>
+        /// Cell changes from the clipboard text as a spreadsheet copies it: one table row (y) per
+        /// line, from firstRow up, and the cells of a line (x from 0) split by tabs. Each number
+        /// sets its cell, or with addToCells is added to it; text that is not a number leaves its
+        /// cell out.
+        /// </summary>
+        public List<TableCellDelta> pasteFromClipboard(bool addToCells, int firstRow)
+        {
+            List<TableCellDelta> cells = new List<TableCellDelta>();
+            string text = System.Windows.Forms.Clipboard.GetText();
+            string[] lines = text.Replace("\r\n", "\n").Split('\n');
+            for (int y = 0; y < lines.Length; y++)
+            {
+                string[] items = lines[y].Split('\t');
+                for (int x = 0; x < items.Length; x++)
+                {
+                    double value;
+                    if (!double.TryParse(items[x].Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out value))
+                        continue;
+                    cells.Add(addToCells ? new TableCellDelta(x, firstRow + y, 1.0, value) : new TableCellDelta(x, firstRow + y, value));
+                }
+            }
+            return cells;
+        }
+
         public bool eec(ref byte[] buffer, int offset) { return this.LoadFromByteArray(ref buffer, offset); }
         public bool eeg(ref byte[] buffer, int offset) { return this.SaveToByteArray(ref buffer, offset); }
         public void eeh(XmlWriter writer) { this.SerializeToXML(writer); }

@@ -24,10 +24,10 @@ namespace FenleLin.ECUGuiCtrl
         public bool HistoryLines { get; set; }
         public bool AllowTableLoadFromFile { get; set; }
         public AutoFormGenerator FormGenerator { get; set; }
-        public LinkedGridDynamicTable.GradientColors TableColor {get;set;}
-        public LinkedGridDynamicTable gridTableCtrl;
+        public ValueTableGrid.DefaultKind TableColor {get;set;}
+        public DynamicTableGrid gridTableCtrl;
         public LinkedGridDynamicZAxis gridZAxisCtrl;
-        FenleLinGraphEditControlNewDynamic graphCtrl;
+        TableGraphControl graphCtrl;
         FenleLin.Controls.surface3D Graph3dCtrl;
         
         public TableDisplayModes DisplayModes = TableDisplayModes.MODE_2D;
@@ -67,23 +67,23 @@ namespace FenleLin.ECUGuiCtrl
             grpBox.Text = "???";
             this.Controls.Add(grpBox);
 
-            gridTableCtrl = new CaltaVex.LinkedGridDynamicTable();
-            gridTableCtrl.DynamicTableSetting = DynamicTableSetting;
-            gridTableCtrl.RealtimeDataHandler = RealtimeDataHandler;
-            gridTableCtrl.TableColor = TableColor;
-            gridTableCtrl.DisplayLambda = DisplayLambda;
-            gridTableCtrl.DisplayEGT = DisplayEGT;
-            gridTableCtrl.HistoryLines = HistoryLines;
-            gridTableCtrl.SettingsHandler = SettingsHandler;
-            gridTableCtrl.FreezeFrameHandler = FreezeFrameHandler;
-            gridTableCtrl.AllowTableLoadFromFile = AllowTableLoadFromFile;
-            gridTableCtrl.TuneMarkerHandler = TuneMarkerHandler;
+            gridTableCtrl = new DynamicTableGrid();
+            gridTableCtrl.SetCurrentSetting(DynamicTableSetting);
+            gridTableCtrl.SetRealtimeData(RealtimeDataHandler);
+            gridTableCtrl.SetColorMode(TableColor);
+            gridTableCtrl.SetShowMainLabel(DisplayLambda);
+            gridTableCtrl.SetShowSecondaryLabel(DisplayEGT);
+            gridTableCtrl.SetHeatmapVisible(HistoryLines);
+            gridTableCtrl.SetSettingsHandler(SettingsHandler);
+            gridTableCtrl.SetChannelSource(FreezeFrameHandler);
+            gridTableCtrl.showImportMenu = AllowTableLoadFromFile;
+            gridTableCtrl.SetOverlay(TuneMarkerHandler);
             gridTableCtrl.Location = new System.Drawing.Point(0, 0);
             gridTableCtrl.Visible = true;
-            gridTableCtrl.AxisClickedUpdateEvent += TableAxisClicked;
-            gridTableCtrl.ZChangedEvent += ZDepthChangedFromMainTable;
-            gridTableCtrl.SelectionChangedEventForOtherControls += GridTableCtrl_SelectionChangedEventForOtherControls;
-            gridTableCtrl.ColorChangedForOtherControls += GridTableCtrl_ColorUpdateEventForOtherControls;
+            gridTableCtrl.AddSelectionStartedHandler(TableAxisClicked);
+            gridTableCtrl.AddTableIndexChangedHandler(ZDepthChangedFromMainTable);
+            gridTableCtrl.SelectionRangeChanged += GridTableCtrl_SelectionChangedEventForOtherControls;
+            gridTableCtrl.CellMarksChanged += GridTableCtrl_ColorUpdateEventForOtherControls;
             grpBox.Controls.Add(gridTableCtrl);
 
             gridZAxisCtrl = new CaltaVex.LinkedGridDynamicZAxis();
@@ -96,13 +96,13 @@ namespace FenleLin.ECUGuiCtrl
             gridZAxisCtrl.AxisClickedUpdateEvent += ZDepthChangedFromZTable;
             grpBox.Controls.Add(gridZAxisCtrl);
 
-            graphCtrl = new FenleLinGraphEditControlNewDynamic();
-            graphCtrl.RealtimeDataHandler = RealtimeDataHandler;
-            graphCtrl.linkedGrid = gridTableCtrl;
+            graphCtrl = new TableGraphControl();
+            graphCtrl.SetDataHandler(RealtimeDataHandler);
+            graphCtrl.SetActiveContext(gridTableCtrl);
             graphCtrl.Width = 400;
             graphCtrl.Height = 200;
             graphCtrl.Visible = false;
-            graphCtrl.DataText = DataText;
+            graphCtrl.SetCaption(DataText);
             graphCtrl.Name = this.Name;
             grpBox.Controls.Add(graphCtrl);
 
@@ -136,7 +136,7 @@ namespace FenleLin.ECUGuiCtrl
             // The Z axis grid is created before the main table; both must exist before the first
             // layout pass reads their sizes.
             gridZAxisCtrl.CreateTable();
-            gridTableCtrl.CreateTable();
+            gridTableCtrl.CommitSettings();
             // Needs Parent to be set, so CreateGUI only runs from Load. The control tracks its
             // parent's width less 20 px, and only a real width change triggers a relayout.
             this.Width = Parent.Width - 20;
@@ -149,10 +149,10 @@ namespace FenleLin.ECUGuiCtrl
                     UpdateGUI();
                 }
             };
-            gridTableCtrl.TableUpdatedEvent += (a, b) => {
+            gridTableCtrl.AddDataChangedHandler((a, b) => {
                 System.Diagnostics.Debug.WriteLine("gridCtrl.TableUpdatedEvent --> ");
                 UpdateGUI();
-            };
+            });
             gridZAxisCtrl.TableUpdatedEvent += (a, b) =>
             {
                 System.Diagnostics.Debug.WriteLine("gridZAxisCtrl.TableUpdatedEvent --> ");
@@ -177,14 +177,23 @@ namespace FenleLin.ECUGuiCtrl
         /// Selection and colour changes are forwarded in both directions between the grid and the
         /// 3D view; the null checks cover the case before the 3D view is created.
         /// </summary>
-        private void GridTableCtrl_SelectionChangedEventForOtherControls(object sender, ExchangeSelectionAreaEventArgs e)
+        private void GridTableCtrl_SelectionChangedEventForOtherControls(object sender, SelectionEventArgs e)
         {
-            if (Graph3dCtrl != null)  Graph3dCtrl.SetSelectionFromOtherControl(e.Area);
+            if (Graph3dCtrl != null)  Graph3dCtrl.SetSelectionFromOtherControl(ToSelectionArea(e.GetTarget()));
+        }
+
+        /// <summary>
+        /// The grid reports its selection as a CellRange of table columns (x) and rows (y); the 3D
+        /// view takes the same cells as an ExchangeSelectionArea.
+        /// </summary>
+        private static ExchangeSelectionArea ToSelectionArea(CellRange range)
+        {
+            return new ExchangeSelectionArea(range.GetStartColumn(), range.GetStartRow(), range.GetEndColumn(), range.GetEndRow());
         }
 
         private void Graph3dCtrl_SelectionChangedEventForOtherControls(object sender, ExchangeSelectionAreaEventArgs e)
         {
-            if (gridTableCtrl != null) gridTableCtrl.SetSelectionFromOtherControl(e.Area);
+            if (gridTableCtrl != null) gridTableCtrl.SetSelectedRangeFromValue(new CellRange(e.Area.LowX, e.Area.LowY, e.Area.HighX, e.Area.HighY));
         }
 
         private void GridTableCtrl_ColorUpdateEventForOtherControls(object sender, EventArgs e)
@@ -194,7 +203,7 @@ namespace FenleLin.ECUGuiCtrl
 
         private void Graph3dCtrl_ColorUpdateEventForOtherControls(object sender, EventArgs e)
         {
-            if (gridTableCtrl != null) gridTableCtrl.ColorUpdateFromOtherControl();
+            if (gridTableCtrl != null) gridTableCtrl.RefreshColors();
         }
 
         private void ModeButtonBoth_Click(object sender, EventArgs e)
@@ -254,7 +263,7 @@ namespace FenleLin.ECUGuiCtrl
             Graph3dCtrl.ActivePageEventForOtherControls += ZDepthChangedFrom3D;
             Graph3dCtrl.SelectionChangedEventForOtherControls += Graph3dCtrl_SelectionChangedEventForOtherControls;
             Graph3dCtrl.ColorChangedForOtherControls += Graph3dCtrl_ColorUpdateEventForOtherControls;
-            Graph3dCtrl.SetSelectionFromOtherControl(gridTableCtrl.lastSelection);
+            Graph3dCtrl.SetSelectionFromOtherControl(ToSelectionArea(gridTableCtrl.selectedRange));
             grpBox.Controls.Add(Graph3dCtrl);
             ret = true;
             return ret;
@@ -356,8 +365,8 @@ namespace FenleLin.ECUGuiCtrl
             int nextTopOffset = 0;
             if (DisplayModes.HasFlag(TableDisplayModes.MODE_2D))
             {
-                if (RealtimeDataHandler[gridTableCtrl.XAxisDataSourceIndex] != null) XAxisText = RealtimeDataHandler[gridTableCtrl.XAxisDataSourceIndex].Name + " (" + RealtimeDataHandler[gridTableCtrl.XAxisDataSourceIndex].Unit + ")";
-                if (RealtimeDataHandler[gridTableCtrl.YAxisDataSourceIndex] != null) YAxisText = RealtimeDataHandler[gridTableCtrl.YAxisDataSourceIndex].Name + " (" + RealtimeDataHandler[gridTableCtrl.YAxisDataSourceIndex].Unit + ")";
+                if (RealtimeDataHandler[gridTableCtrl.GetCurrentSetting().DynamicTable.XAxis.AxisDataSource] != null) XAxisText = RealtimeDataHandler[gridTableCtrl.GetCurrentSetting().DynamicTable.XAxis.AxisDataSource].Name + " (" + RealtimeDataHandler[gridTableCtrl.GetCurrentSetting().DynamicTable.XAxis.AxisDataSource].Unit + ")";
+                if (RealtimeDataHandler[gridTableCtrl.GetCurrentSetting().DynamicTable.YAxis.AxisDataSource] != null) YAxisText = RealtimeDataHandler[gridTableCtrl.GetCurrentSetting().DynamicTable.YAxis.AxisDataSource].Name + " (" + RealtimeDataHandler[gridTableCtrl.GetCurrentSetting().DynamicTable.YAxis.AxisDataSource].Unit + ")";
                 if (RealtimeDataHandler[DynamicTableSetting.DynamicTable.ZAxis.AxisDataSource] != null) ZAxisText = RealtimeDataHandler[DynamicTableSetting.DynamicTable.ZAxis.AxisDataSource].Name + " (" + RealtimeDataHandler[DynamicTableSetting.DynamicTable.ZAxis.AxisDataSource].Unit + ")";
                 gridTableCtrl.Top = 30;
                 gridTableCtrl.Left = 35;
@@ -380,8 +389,8 @@ namespace FenleLin.ECUGuiCtrl
                 gridZAxisCtrl.Left = gridTableCtrl.Right + 14;
                 // The fourth-axis page selector and its frame indication appear only when the
                 // table has a 4D axis.
-                gridZAxisCtrl.Visible = gridTableCtrl.Has4D;
-                grpBox.Draw4DIndication = gridTableCtrl.Has4D;
+                gridZAxisCtrl.Visible = gridTableCtrl.HasMultipleTables();
+                grpBox.Draw4DIndication = gridTableCtrl.HasMultipleTables();
                 // The group box draws its 4D indication from these rectangles, so they must be set
                 // after the grids have their final positions.
                 grpBox.ZAxisRect = new System.Drawing.Rectangle(gridZAxisCtrl.Left, gridZAxisCtrl.Top, gridZAxisCtrl.Width, gridZAxisCtrl.Height);
@@ -390,7 +399,7 @@ namespace FenleLin.ECUGuiCtrl
                 _HelpLabel = new HelpLabel();
                 _HelpLabel.Width = 15;
                 _HelpLabel.BackColor = System.Drawing.Color.Transparent;
-                if (gridTableCtrl.DynamicTableSetting.Name != "") HelpHandler.AddDynamicHelpToolTipToCtrl(_HelpLabel, gridTableCtrl.DynamicTableSetting.Name);
+                if (gridTableCtrl.GetCurrentSetting().Name != "") HelpHandler.AddDynamicHelpToolTipToCtrl(_HelpLabel, gridTableCtrl.GetCurrentSetting().Name);
                 _HelpLabel.Top = 12;
                 _HelpLabel.Left = 12;
                 _HelpLabel.Visible = _HelpLabel.Enabled;
@@ -416,12 +425,12 @@ namespace FenleLin.ECUGuiCtrl
                 }
                 // Axis captions are skipped for an axis of size 1, since that axis has no spread
                 // to label.
-                if (XAxisText != "" && gridTableCtrl.XAxisSize > 1)
+                if (XAxisText != "" && gridTableCtrl.GetRowCount() > 1)
                 {
                     int addX = 0;
                     // With a 4D table the X caption moves down 6 px, and its interpolation caption
                     // by 60 % of that (3 px).
-                    if (gridTableCtrl.Has4D) addX = 6;
+                    if (gridTableCtrl.HasMultipleTables()) addX = 6;
                     _XAxisLabel = new Label();
                     _XAxisLabel.Font = new System.Drawing.Font("Inconsolata-ExtraBold", 8);
                     _XAxisLabel.Text = XAxisText;
@@ -450,7 +459,7 @@ namespace FenleLin.ECUGuiCtrl
                 }
 
 
-                if (YAxisText != "" && gridTableCtrl.YAxisSize > 1)
+                if (YAxisText != "" && gridTableCtrl.GetColumnCount() > 1)
                 {
                     _YAxisLabel = new VerticalLabel();
                     _YAxisLabel.Font = new System.Drawing.Font("Inconsolata-ExtraBold", 8);
@@ -505,7 +514,7 @@ namespace FenleLin.ECUGuiCtrl
                         measureYSizeData = TextRenderer.MeasureText(_ZAxisLabel.Text, _ZAxisLabel.Font);
                     }
                     _ZAxisLabel.Height = measureYSizeData.Width + 26;
-                    _ZAxisLabel.Visible = gridTableCtrl.Has4D;
+                    _ZAxisLabel.Visible = gridTableCtrl.HasMultipleTables();
                     _ZAxisLabel.Top = gridZAxisCtrl.Top;
                     _ZAxisLabel.Left = gridZAxisCtrl.Right+5;
                     grpBox.Controls.Add(_ZAxisLabel);
@@ -522,7 +531,7 @@ namespace FenleLin.ECUGuiCtrl
                        
                         _ZAxisInterpolationModeLabel.Top = gridZAxisCtrl.Bottom + 1;
                         _ZAxisInterpolationModeLabel.Left = gridZAxisCtrl.Left- 5;
-                        _ZAxisInterpolationModeLabel.Visible = gridTableCtrl.Has4D;
+                        _ZAxisInterpolationModeLabel.Visible = gridTableCtrl.HasMultipleTables();
                         grpBox.Controls.Add(_ZAxisInterpolationModeLabel);
                     }
                     _4DTextLabel = new Label();
@@ -530,7 +539,7 @@ namespace FenleLin.ECUGuiCtrl
                     _4DTextLabel.BackColor = System.Drawing.Color.Transparent;
                     _4DTextLabel.Top = gridZAxisCtrl.Top - 14;
                     _4DTextLabel.Left = gridZAxisCtrl.Left - 2;
-                    _4DTextLabel.Visible = gridTableCtrl.Has4D;
+                    _4DTextLabel.Visible = gridTableCtrl.HasMultipleTables();
                     grpBox.Controls.Add(_4DTextLabel);
                 }
 
@@ -616,10 +625,10 @@ namespace FenleLin.ECUGuiCtrl
         {
             if (gridZAxisCtrl.LastAxisSelection_SelectionValid)
             {
-                gridTableCtrl.ActivePageIndex = gridZAxisCtrl.LastAxisSelection_SelectedIndex;
-                gridTableCtrl.UpdateTableDataFromSettingsHandler();
+                gridTableCtrl.SetSelectedTableIndex(gridZAxisCtrl.LastAxisSelection_SelectedIndex);
+                gridTableCtrl.RefreshTableSettings();
                 graphCtrl.Invalidate();
-                Graph3dCtrl?.SetActivePageFromOtherControl(gridTableCtrl.ActivePageIndex);
+                Graph3dCtrl?.SetActivePageFromOtherControl(gridTableCtrl.GetSelectedTableIndex());
             }
         }
 
@@ -629,10 +638,10 @@ namespace FenleLin.ECUGuiCtrl
         /// </summary>
         public void ZDepthChangedFromMainTable(object sender, EventArgs e)
         {
-            gridTableCtrl.UpdateTableDataFromSettingsHandler();
-            gridZAxisCtrl.SelectZIndex(gridTableCtrl.ActivePageIndex);
+            gridTableCtrl.RefreshTableSettings();
+            gridZAxisCtrl.SelectZIndex(gridTableCtrl.GetSelectedTableIndex());
             graphCtrl.Invalidate();
-            Graph3dCtrl?.SetActivePageFromOtherControl(gridTableCtrl.ActivePageIndex);
+            Graph3dCtrl?.SetActivePageFromOtherControl(gridTableCtrl.GetSelectedTableIndex());
 
         }
 
@@ -642,8 +651,8 @@ namespace FenleLin.ECUGuiCtrl
         /// </summary>
         public void ZDepthChangedFrom3D(object sender, EventArgs e)
         {
-            gridTableCtrl.ActivePageIndex = Graph3dCtrl.ActivePageIndex;
-            gridTableCtrl.UpdateTableDataFromSettingsHandler();
+            gridTableCtrl.SetSelectedTableIndex(Graph3dCtrl.ActivePageIndex);
+            gridTableCtrl.RefreshTableSettings();
             gridZAxisCtrl.SelectZIndex(Graph3dCtrl.ActivePageIndex);
             graphCtrl.Invalidate();
         }
@@ -656,9 +665,9 @@ namespace FenleLin.ECUGuiCtrl
         /// </summary>
         public void TableAxisClicked(object sender, EventArgs e)
         {
-            if (graphCtrl.Visible != gridTableCtrl.LastAxisSelection_SelectionValid)
+            if (graphCtrl.Visible != gridTableCtrl.pendingDrag)
             {
-                graphCtrl.Visible = gridTableCtrl.LastAxisSelection_SelectionValid;
+                graphCtrl.Visible = gridTableCtrl.pendingDrag;
                 System.Diagnostics.Debug.Write("TableAxisClicked --> ");
                 UpdateGUI();
             }
