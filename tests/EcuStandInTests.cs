@@ -14,9 +14,9 @@ using Xunit;
 [Collection("ECU_STANDIN_PORT")]
 public class EcuStandInTests
 {
-    private static EcuStandInServer StartEcu(string definitions)
+    private static EcuStandInServer StartEcu(string definitions, bool bootloader = false)
     {
-        EcuStandInServer server = new EcuStandInServer(definitions, 0);
+        EcuStandInServer server = new EcuStandInServer(definitions, 0, bootloader);
         server.Start();
         Environment.SetEnvironmentVariable("ECU_STANDIN_PORT", server.Port.ToString(CultureInfo.InvariantCulture));
         // EcuConnectionService takes only ports whose name starts with its (hidden) prefix.
@@ -165,6 +165,50 @@ public class EcuStandInTests
             Assert.Equal(EcuResult.OK, connection.ClearFaults(ECUConnection.EcuTarget.Pdm1));
             Assert.Equal(EcuResult.OK, connection.ReadStatus(ECUConnection.EcuTarget.Pdm1, ref status));
             Assert.Equal(0, status);
+            connection.Disconnect();
+        }
+        finally
+        {
+            StopEcu(server);
+        }
+    }
+
+    [Fact]
+    public void EcuFirmwareUpdateWritesTheImageAndTheEcuRestartsInIt()
+    {
+        // The switch into the bootloader is a hidden call (no result), so the ECU starts in it.
+        EcuStandInServer server = StartEcu(ECUSettingsHandler.GetDefinitionsFilePath(), true);
+        try
+        {
+            byte[] image = new byte[1300];
+            new Random(11).NextBytes(image);
+            // Intel HEX of the image at 0x0800C000: base 0x0800, 16-byte data records, end.
+            System.Text.StringBuilder hex = new System.Text.StringBuilder(":020000040800F2\n");
+            for (int offset = 0; offset < image.Length; offset += 16)
+            {
+                int count = Math.Min(16, image.Length - offset);
+                int address = 0xC000 + offset;
+                int sum = count + (address >> 8) + (address & 0xFF);
+                hex.Append(":" + count.ToString("X2") + address.ToString("X4") + "00");
+                for (int index = offset; index < offset + count; index++)
+                {
+                    hex.Append(image[index].ToString("X2"));
+                    sum += image[index];
+                }
+                hex.Append(((256 - (sum & 0xFF)) & 0xFF).ToString("X2") + "\n");
+            }
+            hex.Append(":00000001FF\n");
+            FirmwareFileLoader loader = new FirmwareFileLoader();
+            loader.fwFile.fwData1 = hex.ToString();
+            loader.fwFile.version = new Version(1, 164, 1);
+
+            Assert.Null(main.FirmwareUpdateGEN2.UpdateECU(loader, false, text => { }, (value, maximum) => { }));
+
+            // The ECU runs the written program: its version block carries the image's CRC.
+            ECUConnection connection = Connect();
+            ECUConnection.ECUVersionStruct version;
+            Assert.Equal(EcuResult.OK, connection.ECUGetVersion(ECUConnection.EcuTarget.Ecu, out version));
+            Assert.Equal(Crc32.Compute(image, image.Length), version.checksum);
             connection.Disconnect();
         }
         finally

@@ -63,7 +63,7 @@ namespace main
         /// and 5. Sectors 0 and 1 begin below the info page, so they are never erased by this
         /// dialog.
         /// </summary>
-        private List<uint> GetSectorEraseList(uint startAddr, uint endAddr)
+        internal static List<uint> GetSectorEraseList(uint startAddr, uint endAddr)
         {
             uint flashStartAddr = 0x08000000;
 
@@ -485,7 +485,7 @@ namespace main
         /// not change.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        private struct ECUFirmwareIdentData
+        internal struct ECUFirmwareIdentData
         {
             public uint firmwareCRC;
             public uint firmwareLength;

@@ -26,10 +26,13 @@ namespace EcuStandIn
 
         /// <param name="definitionsPath">The settings definitions file the program loads (Data/ECUDefinitions.xml).</param>
         /// <param name="port">TCP port on 127.0.0.1; 0 takes a free one (see Port).</param>
-        public EcuStandInServer(string definitionsPath, int port)
+        /// <param name="bootloader">The ECU starts in its bootloader (boot status 1).</param>
+        public EcuStandInServer(string definitionsPath, int port, bool bootloader = false)
         {
             StandInDefinitions definitions = StandInDefinitions.Load(definitionsPath);
             ecu = new StandInDevice(definitions, false, 0, 100001);
+            if (bootloader)
+                ecu.EnterBootloader();
             ecu.Pdm = new StandInDevice(definitions, true, 64, 200001);
             listener = new TcpListener(IPAddress.Loopback, port);
         }

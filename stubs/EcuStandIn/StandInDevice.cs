@@ -61,6 +61,12 @@ namespace EcuStandIn
                 flash[index] = 0xFF;
         }
 
+        /// <summary>Starts in the bootloader (boot status 1), as a unit whose update did not finish.</summary>
+        public void EnterBootloader()
+        {
+            bootStatus = 1;
+        }
+
         public byte Read(Session session, byte command, int address, int length, out byte[] data)
         {
             data = new byte[length];

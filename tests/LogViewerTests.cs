@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using FenleLin.Dialogs;
+using FenleLin.ECUCom;
+using FenleLin.Helpers;
+using Xunit;
+
+public class LogViewerTests
+{
+    private static ECURealtimeDataHandler LoadHandler()
+    {
+        XmlDocument document = new XmlDocument();
+        document.LoadXml(
+            "<Definitions><RealtimeItems>" +
+            "<Group id=\"1\" name=\"Engine\"/>" +
+            "<Item name=\"RPM\" index=\"0\" offset=\"0\" type=\"u16\" scale=\"1\" unit=\"rpm\" group=\"1\"/>" +
+            "<Item name=\"Coolant temp\" index=\"1\" offset=\"2\" type=\"s16\" scale=\"0.1\" unit=\"C\" group=\"1\"/>" +
+            "</RealtimeItems></Definitions>");
+        ECURealtimeDataHandler handler = new ECURealtimeDataHandler();
+        handler.LoadItemsFromXml(document.SelectSingleNode("//RealtimeItems"));
+        return handler;
+    }
+
+    [Fact]
+    public void LogWrittenWhileLoggingOpensInTheLogViewer()
+    {
+        ECURealtimeDataHandler handler = LoadHandler();
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
+        try
+        {
+            LogFileWriter writer = new LogFileWriter();
+            Assert.True(writer.CreateAndOpenLog(path, new List<int> { 0, 1 }, handler, null, 0.05));
+            // RPM 3000 and coolant -12.5, then RPM 3500 and coolant 90.
+            byte[] first = { 0xB8, 0x0B, 0x83, 0xFF };
+            handler.LoadValuesFromDataBuffer(ref first, 1.0);
+            writer.LogCurrent(handler);
+            byte[] second = { 0xAC, 0x0D, 0x84, 0x03 };
+            handler.LoadValuesFromDataBuffer(ref second, 2.0);
+            writer.LogCurrent(handler);
+            writer.StopLog();
+
+            FilePlotLogHandler log = new FilePlotLogHandler(handler, path);
+            Assert.True(log.LoadFile(false));
+            Assert.Equal(2, log.DataLength);
+            Assert.Equal("RPM", log.GetChName(0));
+            Assert.Equal(3000, log.GetDataValue(0, 0), 6);
+            Assert.Equal(-12.5, log.GetDataValue(1, 0), 6);
+            Assert.Equal(3500, log.GetDataValue(0, 1), 6);
+            Assert.Equal(90, log.GetDataValue(1, 1), 6);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+}
