@@ -12,7 +12,7 @@ public sealed partial class EcuSelectionDialog
     /// <param name="initialType">The type that should be selected in the tree as default</param>
     /// <param name="settingsHandler">used to find out if the type is GEN2 or GEN1</param>
     /// <returns>the type the user selected, 10 if nothing was selected or -1 if the user closed the window</returns>
-    public static int SelectSetting(List<SettingDescriptor> types, int initialType,
+    public static int SelectSetting(List<FenleLin.Helpers.OutputFunctionTextIndex> types, int initialType,
         ECUSettingsHandler settingsHandler)
     {
         // Groups come back sorted naturally, and the tree is built in that order.
@@ -26,22 +26,16 @@ public sealed partial class EcuSelectionDialog
 
             foreach (var currentType in types)
             {
-                if (currentType.GetName() != currentGroup)
+                if (currentType.Group != currentGroup)
                 {
                     continue;
                 }
 
                 // The Tag holds the setting index. It is later matched against initialType and
                 // read back as the result.
-                var child = new ChannelGroupNode(currentType.BuildDisplayText(),
-                    ParameterStore.GetInstance().GetValueByKey(currentType.GetIndex(), ParameterStore.ParameterCategory.Output));
-                child.Tag = currentType.GetIndex();
-                // Settings that do not apply to the current generation are still listed but
-                // dimmed.
-                if (!currentType.ShouldApply(settingsHandler.isGEN2))
-                {
-                    child.IsDimmed = true;
-                }
+                var child = new ChannelGroupNode(currentType.NameWithUserText,
+                    ParameterStore.GetInstance().GetValueByKey(currentType.Index, ParameterStore.ParameterCategory.Output));
+                child.Tag = currentType.Index;
                 // Settings with an empty group name go at the root. Their branch stays empty and
                 // is never added.
                 if (currentGroup == string.Empty)
@@ -111,7 +105,7 @@ public sealed partial class EcuSelectionDialog
     /// </summary>
     /// <param name="types">the types to categorize into groups</param>
     /// <returns>the sorted names of the different groups of the types</returns>
-    private static List<string> GetGroups(List<SettingDescriptor> types)
+    private static List<string> GetGroups(List<FenleLin.Helpers.OutputFunctionTextIndex> types)
     {
         // Keeps the first occurrence of each name. The Contains check is linear, so the cost grows
         // with the square of the number of types.
@@ -119,7 +113,7 @@ public sealed partial class EcuSelectionDialog
         List<string> currentGroups = new List<string>();
         foreach (var type in types)
         {
-            currentGroup = type.GetName();
+            currentGroup = type.Group;
             if (currentGroups.Contains(currentGroup))
             {
                 continue;

@@ -72,7 +72,7 @@ namespace main
 				CurrentCorrectionTableControl.InterpolateModeSettObj = settingsHandler["Trim Fuel Table InterpolateMode"];
 				CurrentCorrectionTableControl.RealtimeDataHandler = realtimeDataHandler;
 				CurrentCorrectionTableControl.FormGenerator = formGen;
-				CurrentCorrectionTableControl.TableColor = LinkedGrid.GradientColors.GreenYellowRed;
+				CurrentCorrectionTableControl.TableColor = ValueTableGrid.DefaultKind.Gradient;
 				CurrentCorrectionTableControl.SettingsHandler = settingsHandler;
 				CurrentCorrectionTableControl.FreezeFrameHandler = freezeFrameHandler;
 				// The trim table is tagged 100, so it is hidden whenever adaptation is disabled.
@@ -114,7 +114,7 @@ namespace main
 						// The trim is cleared only after it has been applied to the VE table, so
 						// learned values are not lost before they are copied. When offline, the
 						// trim is not cleared and stays in place.
-						LinkedGridDynamicTable.AddFuelAdaptationToVETable(settingsHandler, realtimeDataHandler, 0);
+						DynamicTableGrid.ApplyLinkedTableChanges(settingsHandler, realtimeDataHandler, 0);
 						if (ecuComOnline)
 						{
 							AddGeneralECUCommand(72, 0, 0);

@@ -106,7 +106,7 @@ namespace main
 
                 TrimIgnitionTable.RealtimeDataHandler = realtimeDataHandler;
                 TrimIgnitionTable.FormGenerator = formGen;
-                TrimIgnitionTable.TableColor = LinkedGrid.GradientColors.GreenYellowRed;
+                TrimIgnitionTable.TableColor = ValueTableGrid.DefaultKind.Gradient;
                 TrimIgnitionTable.SettingsHandler = settingsHandler;
                 TrimIgnitionTable.FreezeFrameHandler = freezeFrameHandler;
                 // This table is in item group 200, so it is shown only when Enable is 2 (trim

@@ -11,7 +11,7 @@ namespace FenleLin.Controls
     public class FenleLinGraphEditControl : UserControl
     {
         public ECUCom.ECURealtimeDataHandler RealtimeDataHandler { get; set; }
-        public CaltaVex.LinkedGrid linkedGrid { get; set; }
+        public ValueTableGrid linkedGrid { get; set; }
 
         private Font plotValueFont;
         private Font plotValueFontBold;
@@ -116,7 +116,7 @@ namespace FenleLin.Controls
         {
             // The x positions are recomputed from the opposite axis list here. This relies on
             // xLength and the axis range left over from the last paint.
-            ECUCom.ECUSetting axisConfig = linkedGrid.GetAxisSettingsOfOpositeAxis(linkedGrid.LastAxisSelection_Axis);
+            ECUCom.ECUSetting axisConfig = linkedGrid.GetOppositeAxisSetting(linkedGrid.highlightAxis);
             ECUCom.SettingListInt16 axisList = axisConfig.GetList();
 
             // The first marker whose 10x10 hit box contains the click wins. Where markers overlap,
@@ -266,22 +266,22 @@ namespace FenleLin.Controls
 
             // A table whose MinVal is exactly 0 always pins the graph floor at 0, whatever the
             // data holds.
-            if (linkedGrid.DataTableSettObj.MinVal == 0)
+            if (linkedGrid.GetTableSetting().MinVal == 0)
                 yMinValue = 0;
             else
-                yMinValue = getMin(minV, linkedGrid.DataTableSettObj.Scale);
+                yMinValue = getMin(minV, linkedGrid.GetTableSetting().Scale);
 
-            yMaxValue = getMax(maxV, linkedGrid.DataTableSettObj.Scale);
+            yMaxValue = getMax(maxV, linkedGrid.GetTableSetting().Scale);
 
 
 
             // The padded range is clamped to the setting's own MinVal and MaxVal, so the axis
             // never extends past the values the cell may hold.
-            if (linkedGrid.DataTableSettObj.MinVal > yMinValue)
-                yMinValue = linkedGrid.DataTableSettObj.MinVal;
+            if (linkedGrid.GetTableSetting().MinVal > yMinValue)
+                yMinValue = linkedGrid.GetTableSetting().MinVal;
             
-            if (yMaxValue > linkedGrid.DataTableSettObj.MaxVal)
-                yMaxValue = linkedGrid.DataTableSettObj.MaxVal;
+            if (yMaxValue > linkedGrid.GetTableSetting().MaxVal)
+                yMaxValue = linkedGrid.GetTableSetting().MaxVal;
         }
 
         #region Graph plotting
@@ -297,14 +297,14 @@ namespace FenleLin.Controls
             if (linkedGrid == null) 
                 return;
 
-            if (!linkedGrid.LastAxisSelection_SelectionValid)
+            if (!linkedGrid.hasSelectionHighlight)
                 return;
 
             e.Graphics.DrawString("Section graph view", plotValueFontBold, textBrush, graphRect.Left + 5, 0);
 
-            xLength = linkedGrid.GetLenghOfOpositeAxis(linkedGrid.LastAxisSelection_Axis);
-            int selectedRangeIndex = linkedGrid.GetSettingsIndexOfOpositeAxis(linkedGrid.LastAxisSelection_Axis);
-            ECUCom.ECUSetting axisConfig = linkedGrid.GetAxisSettingsOfOpositeAxis(linkedGrid.LastAxisSelection_Axis);
+            xLength = linkedGrid.GetOppositeAxisCount(linkedGrid.highlightAxis);
+            int selectedRangeIndex = linkedGrid.GetOppositeAxisIndex(linkedGrid.highlightAxis);
+            ECUCom.ECUSetting axisConfig = linkedGrid.GetOppositeAxisSetting(linkedGrid.highlightAxis);
             ECUCom.SettingListInt16 axisList = axisConfig.GetList();
 
             xMinValue = axisList[0];
@@ -344,7 +344,7 @@ namespace FenleLin.Controls
             int LineN = 6;
             int yAxisWidthMax = 1;
 
-            double scale = linkedGrid.DataTableSettObj.Scale;
+            double scale = linkedGrid.GetTableSetting().Scale;
 
             // This must run before the row labels and plots are drawn, because valueToPoint and
             // the labels both read yMinValue and yMaxValue.
@@ -393,7 +393,7 @@ namespace FenleLin.Controls
             e.Graphics.RotateTransform(+90);
 
             //Draw plots
-            if (linkedGrid.NonInterpolateMode)
+            if (linkedGrid.IsInterpolating())
             {
                 Point lastPt2 = new Point(0, 0);
 
@@ -471,22 +471,22 @@ namespace FenleLin.Controls
         private double GetValueForXPoint(int xPt)
         {
 
-            if (linkedGrid.DataTableSettObj.VariableType == ECUCom.ECUSetting.SettingType.Table)
+            if (linkedGrid.GetTableSetting().VariableType == ECUCom.ECUSetting.SettingType.Table)
             {
-                MapTable list = linkedGrid.DataTableSettObj.GetTable();
+                MapTable list = linkedGrid.GetTableSetting().GetTable();
 
-                if (linkedGrid.LastAxisSelection_Axis == Grid.AxisType.X_axis)
+                if (linkedGrid.highlightAxis == ECUGuiCtrl.Grid.Axis.X)
                 {
-                    return list[linkedGrid.LastAxisSelection_SelectedIndex, xPt];
+                    return list[linkedGrid.selectedIndex, xPt];
                 }
                 else
                 {
-                    return list[xPt, linkedGrid.LastAxisSelection_SelectedIndex];
+                    return list[xPt, linkedGrid.selectedIndex];
                 }
             }
             else
             {
-                ECUCom.SettingListInt16 list = linkedGrid.DataTableSettObj.GetList();
+                ECUCom.SettingListInt16 list = linkedGrid.GetTableSetting().GetList();
 
                 return list[xPt];
             }
@@ -499,29 +499,29 @@ namespace FenleLin.Controls
         /// </summary>
         private void SetValueForXPoint(int xPt, double value)
         {
-            if (linkedGrid.DataTableSettObj.VariableType == ECUCom.ECUSetting.SettingType.Table)
+            if (linkedGrid.GetTableSetting().VariableType == ECUCom.ECUSetting.SettingType.Table)
             {
-                MapTable list = linkedGrid.DataTableSettObj.GetTable();
+                MapTable list = linkedGrid.GetTableSetting().GetTable();
 
-                if (linkedGrid.LastAxisSelection_Axis == Grid.AxisType.X_axis)
+                if (linkedGrid.highlightAxis == ECUGuiCtrl.Grid.Axis.X)
                 {
-                    list[linkedGrid.LastAxisSelection_SelectedIndex, xPt] = value;
+                    list[linkedGrid.selectedIndex, xPt] = value;
                 }
                 else
                 {
-                    list[xPt, linkedGrid.LastAxisSelection_SelectedIndex] = value;
+                    list[xPt, linkedGrid.selectedIndex] = value;
                 }
             }
             else
             {
-                ECUCom.SettingListInt16 list = linkedGrid.DataTableSettObj.GetList();
+                ECUCom.SettingListInt16 list = linkedGrid.GetTableSetting().GetList();
 
                 list[xPt] = value;
             }
 
             // The event is raised after every write so that other views of the setting pick up the
             // new value.
-            linkedGrid.DataTableSettObj.SendLoadedEvent();
+            linkedGrid.GetTableSetting().SendLoadedEvent();
         }
 
         protected override void Dispose(bool disposing)

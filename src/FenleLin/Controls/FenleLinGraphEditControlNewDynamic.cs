@@ -76,7 +76,7 @@ namespace FenleLin.Controls
             set;
         }
 
-        public CaltaVex.LinkedGridDynamicTable linkedGrid
+        public DynamicTableGrid linkedGrid
         {
             get;
             set;
@@ -129,7 +129,7 @@ namespace FenleLin.Controls
             // The hit test uses xMin/xMax and yMin/yMax from the last paint, so it matches what is
             // on screen. The 10 px hit square is larger than the 7 px marker drawn. When markers
             // overlap, the lowest index wins because of the break.
-            var axisSetting = linkedGrid.GetAxisSettingsOfOpositeAxis(linkedGrid.LastAxisSelection_Axis);
+            var axisSetting = linkedGrid.GetAxisTable(linkedGrid.lastAxis);
             for (int i = 0; i < axisSetting.AxisCellCount; i++)
             {
                 var rpm = GetValueForXPoint(i);
@@ -276,7 +276,7 @@ namespace FenleLin.Controls
             var minVal = 10000.0;
             var maxVal = 0.0;
 
-            var axisSetting = linkedGrid.GetAxisSettingsOfOpositeAxis(linkedGrid.LastAxisSelection_Axis);
+            var axisSetting = linkedGrid.GetAxisTable(linkedGrid.lastAxis);
             for (int i = 0; i < axisSetting.AxisCellCount; i++)
             {
                 var val = GetValueForXPoint(i);
@@ -286,19 +286,19 @@ namespace FenleLin.Controls
 
             // A table minimum of exactly 0 pins the axis at 0. Otherwise the axis gets a rounded
             // margin below the lowest value.
-            if (linkedGrid.DynamicTableSetting.MinVal == 0)
+            if (linkedGrid.GetCurrentSetting().MinVal == 0)
                 yMinValue = 0;
             else
-                yMinValue = getMin(minVal, linkedGrid.DynamicTableSetting.Scale);
-            yMaxValue = getMax(maxVal, linkedGrid.DynamicTableSetting.Scale);
+                yMinValue = getMin(minVal, linkedGrid.GetCurrentSetting().Scale);
+            yMaxValue = getMax(maxVal, linkedGrid.GetCurrentSetting().Scale);
 
             // The padded range is clipped to the table's own limits, so a point can never be
             // dragged beyond them.
-            if (linkedGrid.DynamicTableSetting.MinVal > yMinValue)
-                yMinValue = linkedGrid.DynamicTableSetting.MinVal;
+            if (linkedGrid.GetCurrentSetting().MinVal > yMinValue)
+                yMinValue = linkedGrid.GetCurrentSetting().MinVal;
 
-            if (yMaxValue > linkedGrid.DynamicTableSetting.MaxVal)
-                yMaxValue = linkedGrid.DynamicTableSetting.MaxVal;
+            if (yMaxValue > linkedGrid.GetCurrentSetting().MaxVal)
+                yMaxValue = linkedGrid.GetCurrentSetting().MaxVal;
         }
 
         #endregion
@@ -314,12 +314,12 @@ namespace FenleLin.Controls
             // The empty frame is drawn before these checks, so the panel shows a box even with no
             // table or no valid selection.
             if (linkedGrid == null) return;
-            if (linkedGrid.LastAxisSelection_SelectionValid == false) return;
+            if (linkedGrid.pendingDrag == false) return;
             e.Graphics.DrawString("Section graph view", plotValueFontBold, textBrush, graphRect.Left + 5, 0);
 
 
-            int gridSettingsIndex = linkedGrid.GetSettingsIndexOfOpositeAxis(linkedGrid.LastAxisSelection_Axis);
-            var axisSetting = linkedGrid.GetAxisSettingsOfOpositeAxis(linkedGrid.LastAxisSelection_Axis);
+            int gridSettingsIndex = linkedGrid.GetOppositeIndex(linkedGrid.lastAxis);
+            var axisSetting = linkedGrid.GetAxisTable(linkedGrid.lastAxis);
 
             // The first and last axis cells define the two ends of the X range and map to Left and
             // Right.
@@ -398,7 +398,7 @@ namespace FenleLin.Controls
             // Vertical Markings
             var rows = 6;
             var mulWidth = 1;
-            var scale = linkedGrid.DynamicTableSetting.Scale;
+            var scale = linkedGrid.GetCurrentSetting().Scale;
             // The range is recalculated before the Y labels and both curves are drawn, so all
             // three share the same scale.
             SetMinMaxValues();
@@ -442,18 +442,18 @@ namespace FenleLin.Controls
             // Step mode follows the flag of the axis the curve runs along, which is opposite to
             // the selected row or column.
             bool stepMode = false;
-            if ((linkedGrid.LastAxisSelection_Axis == FenleLin.ECUGuiCtrl.Grid.AxisType.Y_axis) && (linkedGrid.DynamicTableSetting.DynamicTable.StepModeXAxis == true))
+            if ((linkedGrid.lastAxis == FenleLin.ECUGuiCtrl.Grid.Axis.Y) && (linkedGrid.GetCurrentSetting().DynamicTable.StepModeXAxis == true))
                 stepMode = true;
-            if ((linkedGrid.LastAxisSelection_Axis == FenleLin.ECUGuiCtrl.Grid.AxisType.X_axis) && (linkedGrid.DynamicTableSetting.DynamicTable.StepModeYAxis == true))
+            if ((linkedGrid.lastAxis == FenleLin.ECUGuiCtrl.Grid.Axis.X) && (linkedGrid.GetCurrentSetting().DynamicTable.StepModeYAxis == true))
                 stepMode = true;
 
             // The comparison curve is drawn first, so the main curve lies on top of it. A failure
             // there is only written to the debug output, so the main curve is still drawn.
-            if(linkedGrid.SettingsHandler.compareSettingsHandlerValid)
+            if(linkedGrid.GetSettingsHandler().compareSettingsHandlerValid)
             {
                 try
                 {
-                    var compareAxisSetting = linkedGrid.GetAxisCompareSettingsOfOpositeAxis(linkedGrid.LastAxisSelection_Axis);
+                    var compareAxisSetting = linkedGrid.GetComparisonAxisValues(linkedGrid.lastAxis);
                     DrawGraphLine(e, compareAxisSetting, stepMode, true);
                 }
                 catch(System.Exception e2)
@@ -565,13 +565,13 @@ namespace FenleLin.Controls
         /// </summary>
         private double GetValueForXPoint(int xPt)
         {
-            if (linkedGrid.LastAxisSelection_Axis == ECUGuiCtrl.Grid.AxisType.X_axis)
+            if (linkedGrid.lastAxis == ECUGuiCtrl.Grid.Axis.X)
             {
-                return linkedGrid.DynamicTableSetting.DynamicTable.TablePages[linkedGrid.ActivePageIndex][linkedGrid.LastAxisSelection_SelectedIndex, xPt];
+                return linkedGrid.GetCurrentSetting().DynamicTable.TablePages[linkedGrid.GetSelectedTableIndex()][linkedGrid.lastSelectedAxisIndex, xPt];
             }
             else
             {
-                return linkedGrid.DynamicTableSetting.DynamicTable.TablePages[linkedGrid.ActivePageIndex][xPt, linkedGrid.LastAxisSelection_SelectedIndex];
+                return linkedGrid.GetCurrentSetting().DynamicTable.TablePages[linkedGrid.GetSelectedTableIndex()][xPt, linkedGrid.lastSelectedAxisIndex];
             }
         }
 
@@ -581,29 +581,29 @@ namespace FenleLin.Controls
         /// </summary>
         private double GetCompareValueForXPoint(int xPt)
         {
-            if (linkedGrid.LastAxisSelection_Axis == ECUGuiCtrl.Grid.AxisType.X_axis)
+            if (linkedGrid.lastAxis == ECUGuiCtrl.Grid.Axis.X)
             {
-                return linkedGrid.SettingsHandler.compareSettingsHandler[linkedGrid.DynamicTableSetting.Name].DynamicTable.TablePages[linkedGrid.ActivePageIndex][linkedGrid.LastAxisSelection_SelectedIndex, xPt];
+                return linkedGrid.GetSettingsHandler().compareSettingsHandler[linkedGrid.GetCurrentSetting().Name].DynamicTable.TablePages[linkedGrid.GetSelectedTableIndex()][linkedGrid.lastSelectedAxisIndex, xPt];
             }
             else
             {
-                return linkedGrid.SettingsHandler.compareSettingsHandler[linkedGrid.DynamicTableSetting.Name].DynamicTable.TablePages[linkedGrid.ActivePageIndex][xPt, linkedGrid.LastAxisSelection_SelectedIndex];
+                return linkedGrid.GetSettingsHandler().compareSettingsHandler[linkedGrid.GetCurrentSetting().Name].DynamicTable.TablePages[linkedGrid.GetSelectedTableIndex()][xPt, linkedGrid.lastSelectedAxisIndex];
             }
         }
 
         private void SetValueForXPoint(int xPt, double value)
         {
-            if (linkedGrid.LastAxisSelection_Axis == ECUGuiCtrl.Grid.AxisType.X_axis)
+            if (linkedGrid.lastAxis == ECUGuiCtrl.Grid.Axis.X)
             {
-                linkedGrid.DynamicTableSetting.DynamicTable.TablePages[linkedGrid.ActivePageIndex][linkedGrid.LastAxisSelection_SelectedIndex, xPt] = value;
+                linkedGrid.GetCurrentSetting().DynamicTable.TablePages[linkedGrid.GetSelectedTableIndex()][linkedGrid.lastSelectedAxisIndex, xPt] = value;
             }
             else
             {
-                linkedGrid.DynamicTableSetting.DynamicTable.TablePages[linkedGrid.ActivePageIndex][xPt, linkedGrid.LastAxisSelection_SelectedIndex] = value;
+                linkedGrid.GetCurrentSetting().DynamicTable.TablePages[linkedGrid.GetSelectedTableIndex()][xPt, linkedGrid.lastSelectedAxisIndex] = value;
             }
             // The loaded event fires on every write, so while dragging it fires on every mouse
             // move.
-            linkedGrid.DynamicTableSetting.SendLoadedEvent();
+            linkedGrid.GetCurrentSetting().SendLoadedEvent();
         }
 
         #endregion

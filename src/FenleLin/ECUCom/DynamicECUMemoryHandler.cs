@@ -266,7 +266,7 @@ public class DynamicECUMemoryHandler
 	public bool CheckIfNewSizeFits(int newX, int newY, int newZ, string nameOfSettingToReplace)
 	{
 		BuildMemoryMap(nameOfSettingToReplace);
-		int lenght = CalibrationTable.ComputeSize(newX, newY);
+		int lenght = ECUSettingDynamicTable_TableData.GetSizeInECUMemoryForTableSize(newX, newY);
 		int axisDefMemSize = GetAxisDefMemSize(newX, newY, newZ);
 		int num = TryFindFreeSpot(axisDefMemSize);
 		if (num == -1)

@@ -129,5 +129,12 @@ namespace FenleLin.ECUCom
         public bool eec(ref byte[] buffer, int offset) { return this.LoadFromByteArray(ref buffer, offset); }
         public bool eeg(ref byte[] buffer, int offset) { return this.SaveToByteArray(ref buffer, offset); }
         public void eeh(XmlWriter writer) { this.SerializeToXML(writer); }
+
+        /// <summary>
+        /// Two table menu actions of DynamicTableGrid whose labels are hidden strings and whose
+        /// bodies stand nowhere in the tree: what they do cannot be told, so they refuse.
+        /// </summary>
+        public void eer() { throw new NotSupportedException("This table action is not in this build."); }
+        public void ees() { throw new NotSupportedException("This table action is not in this build."); }
     }
 }
