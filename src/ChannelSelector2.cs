@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Reports which limiter channels are currently over their configured limit, using live values from
 /// realtimeData and thresholds from settings.
 /// </summary>
-public sealed class ChannelSelector2 : ChannelSource
+public sealed class ChannelSelector2 : CaltaVex.IWarningLevelInterface
 {
     private ECUSettingsHandler settings;
     private ECURealtimeDataHandler realtimeData;
@@ -19,7 +19,7 @@ public sealed class ChannelSelector2 : ChannelSource
     /// Result order follows the checks below, not channel number; an empty list means no limiter is
     /// over its limit.
     /// </summary>
-    public List<int> GetActiveChannels()
+    public List<int> GetListOfIndexesWithWarnings()
     {
         List<int> val = new List<int>();
         if (this.IsChannelExceeded(61))
@@ -90,7 +90,7 @@ public sealed class ChannelSelector2 : ChannelSource
     {
         if (this.realtimeData[channel] != null)
         {
-            return this.ExceedsThreshold(channel, this.realtimeData[channel].GetDisplayValue());
+            return this.IsAboveLimit(channel, this.realtimeData[channel].GetDisplayValue());
         }
         return false;
     }
@@ -98,7 +98,7 @@ public sealed class ChannelSelector2 : ChannelSource
     /// <summary>
     /// Returns false when either handler is null, or for any channel not listed here.
     /// </summary>
-    public bool ExceedsThreshold(int channel, double value)
+    public bool IsAboveLimit(int channel, double value)
     {
         if (this.realtimeData == null)
         {

@@ -45,7 +45,7 @@ public sealed partial class DataChartControl : UserControl
                         ticCount = 8;
                     }
 
-                    AxisMath.ComputeTickRange(min, max, out double minTick, out double maxTick, ref ticCount, RealtimeData[series.Settings.DataIndex]);
+                    FenleLin.Controls.FenleLinLogPlotControl.GetMinMaxRangeFromValues(min, max, out double minTick, out double maxTick, ref ticCount, RealtimeData[series.Settings.DataIndex]);
 
                     for (int n = 0; n <= ticCount; n++)
                     {

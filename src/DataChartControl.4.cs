@@ -77,7 +77,7 @@ public sealed partial class DataChartControl : UserControl
         return (int)((1 - value) * (area.Height - 1)) + area.Y;
 
     }
-    private float TimeToX(LogData data, int index, decimal offset)
+    private float TimeToX(FenleLin.Controls.LogPlotControl.ILogPlotDataHandler data, int index, decimal offset)
     {
         // X is the time since the offset times the current scale, measured from the left edge of
         // the first plot area.
@@ -142,7 +142,7 @@ public sealed partial class DataChartControl : UserControl
         IsResized = true;
         // A release over a legend entry toggles that series' visibility. The drag flags are
         // cleared first, so a click on the legend also ends any handle drag.
-        GraphSeries series = PlotSeries.FirstOrDefault(p => p.LegendBounds.Contains(e.Location));
+        GraphSeries series = PlotSeries.FirstOrDefault(p => p.GetPlotBounds().Contains(e.Location));
         if (series != null)
         {
             series.SetVisible(!series.IsVisible());
@@ -164,14 +164,14 @@ public sealed partial class DataChartControl : UserControl
                 // Scans the first series' screen points until the distance to x starts growing,
                 // and returns the sample just before that point, which is the closest one. If the
                 // distance never grows, the result stays 0.
-                for (int j = 0; j < seriesList[0].Points.Length; j++)
+                for (int j = 0; j < seriesList[0].positions.Length; j++)
                 {
-                    float diff = Math.Abs(seriesList[0].Points[j].X - x);
+                    float diff = Math.Abs(seriesList[0].positions[j].X - x);
                     // At j == 0 the distance only seeds f, so the first point cannot end the scan
                     // early.
                     if (diff > f && j != 0)
                     {
-                        index = seriesList[0].StartIndex + j - 1;
+                        index = seriesList[0].minOffset + j - 1;
                         break;
                     }
                     f = diff;
@@ -229,22 +229,22 @@ public sealed partial class DataChartControl : UserControl
                     pos = this.GetIndexAtX(e.Location.X);
                     foreach (ChannelMetadata j in this.seriesList)
                     {
-                        var series = this.PlotSeries.FirstOrDefault(p => p.ChannelIndex == j.ChannelId);
+                        var series = this.PlotSeries.FirstOrDefault(p => p.Settings.DataIndex == j.dataIndex);
                         // Series that have no matching plot entry are still tested; hidden ones
                         // are skipped.
-                        if ((series == null || series.IsVisible()) && j.Points != null)
+                        if ((series == null || series.IsVisible()) && j.positions != null)
                         {
                             // Tests only segments within 10 samples either side of the pointer
                             // sample, converted to this series' local point index, to keep hover
                             // checks cheap. The upper bound stays below Length - 1 because each
                             // segment uses k + 1.
-                            for (int k = Math.Max(0, pos - j.StartIndex - 10); k < Math.Min(j.Points.Length - 1, pos - j.StartIndex + 10); k++)
+                            for (int k = Math.Max(0, pos - j.minOffset - 10); k < Math.Min(j.positions.Length - 1, pos - j.minOffset + 10); k++)
                             {
-                                double distance = AxisMath.DistanceToSegment(e.Location, j.Points[k], j.Points[k + 1]);
+                                double distance = AxisMath.DistanceToSegment(e.Location, j.positions[k], j.positions[k + 1]);
                                 if (f > distance)
                                 {
                                     f = distance;
-                                    index = j.ChannelId;
+                                    index = j.dataIndex;
                                 }
                             }
                         }
@@ -759,8 +759,8 @@ public sealed partial class DataChartControl : UserControl
             main.Main.localSettings.PutSetting(idx + "PageName", this.GraphSetups[i].PageName);
             for (int j = 0; j < this.GraphSetups[i].PlotAreaCount; j++)
             {
-                var ch = this.GetDataIndexes(this.GraphSetups[i].ChannelBindings, j);
-                ch.AddRange(this.GetDataIndexes(this.GraphSetups[i].SecondaryBindings, j));
+                var ch = GetDataIndexes(this.GraphSetups[i].ChannelBindings, j);
+                ch.AddRange(GetDataIndexes(this.GraphSetups[i].SecondaryBindings, j));
                 // Areas with no channels are not written, so a reader has to treat a missing key
                 // as an empty area.
                 if (ch.Count > 0)
@@ -900,7 +900,7 @@ public sealed partial class DataChartControl : UserControl
     }
     internal void ResetPageTabs()
     {
-        this.pageManager.ResetTabs();
+        this.pageManager.ResetChannelListAndPlots();
     }
 
 

@@ -125,7 +125,7 @@ public sealed partial class DataChartControl : UserControl
       {
         // The area number is changed on the settings object the series holds, so the series keeps
         // its place in PlotSeries.
-        LogPlotControl.SavedGraphSettings settings = PlotSeries[index].Settings;
+        FenleLin.Controls.LogPlotControl.SavedGraphSettings settings = PlotSeries[index].Settings;
         int plotArea = settings.PlotArea;
         settings.PlotArea = plotArea - 1;
       }
@@ -425,7 +425,7 @@ public sealed partial class DataChartControl : UserControl
     /// <summary>
     /// A series matches only when both its plot area and its data index agree with the channel.
     /// </summary>
-    internal bool MatchesChannelIndex(GraphSeries e) => e.Settings.PlotArea == this.Channel.etw && e.Settings.DataIndex == this.Channel.etu;
+    internal bool MatchesChannelIndex(GraphSeries e) => e.Settings.PlotArea == this.Channel.paIndex && e.Settings.DataIndex == this.Channel.dataIndex;
   }
 
   private sealed class LogRunContext

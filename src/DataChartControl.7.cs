@@ -486,8 +486,8 @@ public sealed partial class DataChartControl : UserControl
             // The setup is removed both from GraphSetups and from the page manager, and then
             // refreshed, so the list and the displayed pages stay in agreement.
             Owner.GraphSetups.Remove(Setup);
-            Owner.pageManager.RemoveSetup(Setup);
-            Owner.pageManager.Refresh();
+            Owner.pageManager.RemovePage(Setup);
+            Owner.pageManager.ResetChannelListAndPlots();
         }
 
         internal void OnDuplicateSetup(object sender, EventArgs e)
@@ -656,7 +656,7 @@ public sealed partial class DataChartControl : UserControl
     {
         public MouseEventArgs MouseArgs;
 
-        internal bool ContainsMouse(global::GraphSeries series)
+        internal bool ContainsMouse(FenleLin.Controls.LogPlotControl.LogPlotSeries series)
         {
             return series.GetPlotBounds().Contains(MouseArgs.Location);
         }

@@ -49,13 +49,13 @@ public sealed partial class DataChartControl : UserControl
 
     private Bitmap PlotImage = null;
 
-    private LogData Log = null;
+    private FenleLin.Controls.LogPlotControl.ILogPlotDataHandler Log = null;
 
     private Color plotColor;
 
     private bool repaintPending;
 
-    public CompareOp Comparison = CompareOp.IfLess;
+    public FenleLin.Controls.FenleLinLogPlotControl.HightlightOperators Comparison = FenleLin.Controls.FenleLinLogPlotControl.HightlightOperators.LESSTHAN;
 
     public double ConditionValue = 2000.0;
 
@@ -141,7 +141,7 @@ public sealed partial class DataChartControl : UserControl
 
     private Point dragLocation = new Point(0, 0);
 
-    private Point dragOrigin = new Point(0, 0);
+    private Point mouseDownLocation = new Point(0, 0);
 
     private int dragOffset = 0;
 
@@ -307,7 +307,7 @@ public sealed partial class DataChartControl : UserControl
 
     private void HandleHorizontalWheel(int delta)
     {
-        dragOrigin = new Point(PlotBounds.X, PlotBounds.Y);
+        mouseDownLocation = new Point(PlotBounds.X, PlotBounds.Y);
         // The wheel is fed through the pointer handler as a synthetic move from the top-left of
         // the pan strip; halving the delta turns one standard notch of 120 into a 60 pixel step.
         HandlePointer(new Point(delta / 2, 4), false, true);
@@ -324,7 +324,7 @@ public sealed partial class DataChartControl : UserControl
         RequestRepaint();
     }
 
-    public static void ReassignSeries(LogPageGraphSetup setup, LogData log, List<int> dataIndexes, int plotArea)
+    public static void ReassignSeries(LogPageGraphSetup setup, FenleLin.Controls.LogPlotControl.ILogPlotDataHandler log, List<int> dataIndexes, int plotArea)
     {
         // The loop runs backwards so that removing an item does not skip the item that moves into
         // its slot.
@@ -366,7 +366,7 @@ public sealed partial class DataChartControl : UserControl
     [Browsable(false)]
     [EditorBrowsable(EditorBrowsableState.Never)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    public LogData ActiveLog
+    public FenleLin.Controls.LogPlotControl.ILogPlotDataHandler ActiveLog
     {
         get
         {
@@ -425,31 +425,30 @@ public sealed partial class DataChartControl : UserControl
         repaintPending = true;
     }
 
-    private bool Compare(double value, CompareOp op, double threshold)
+    private bool Compare(double value, FenleLin.Controls.FenleLinLogPlotControl.HightlightOperators op, double threshold)
     {
-        if (op == CompareOp.NeverAlert)
+        if (op == FenleLin.Controls.FenleLinLogPlotControl.HightlightOperators.EQUAL)
         {
-            // NeverAlert still fires on an exact match with the threshold, not never. An unknown
-            // operator gives false.
+            // An unknown operator gives false.
             return value == threshold;
         }
-        if (op == CompareOp.IfNotEqual)
+        if (op == FenleLin.Controls.FenleLinLogPlotControl.HightlightOperators.NOTEQUAL)
         {
             return value != threshold;
         }
-        if (op == CompareOp.IfGreater)
+        if (op == FenleLin.Controls.FenleLinLogPlotControl.HightlightOperators.GREATERTHAN)
         {
             return value > threshold;
         }
-        if (op == CompareOp.IfLess)
+        if (op == FenleLin.Controls.FenleLinLogPlotControl.HightlightOperators.LESSTHAN)
         {
             return value < threshold;
         }
-        if (op == CompareOp.IfGreaterOrEqual)
+        if (op == FenleLin.Controls.FenleLinLogPlotControl.HightlightOperators.GRATHEROREQUAL)
         {
             return value >= threshold;
         }
-        if (op == CompareOp.IfLessOrEqual)
+        if (op == FenleLin.Controls.FenleLinLogPlotControl.HightlightOperators.LESSORQEUAL)
         {
             return value <= threshold;
         }

@@ -1,53 +1,29 @@
+global using GraphSeries = FenleLin.Controls.LogPlotControl.LogPlotSeries;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
+namespace FenleLin.Controls.LogPlotControl;
+
 /// <summary>
 /// One plotted channel: its saved settings, the shared channel data, a palette for the default
-/// colour, its screen bounds and visibility.
+/// colour, its screen bounds and visibility. GraphSeries is the name the log page chart uses for
+/// LogPlotSeries; its fields and constructors are those in LogPlotSeries.cs.
 /// </summary>
-public sealed class GraphSeries
+public partial class LogPlotSeries
 {
-    private List<Color> colors;
     private Rectangle rect;
-    public LogData Channels;
-    public FenleLin.Controls.LogPlotControl.SavedGraphSettings Settings = FenleLin.Controls.LogPlotControl.SavedGraphSettings.GetDefault();
+    public SavedGraphSettings Settings => GraphSettings;
     private bool visible = true;
-
-    public GraphSeries(int channelIndex, int plotarea, LogData config, List<Color> cols)
-    {
-        Settings = new FenleLin.Controls.LogPlotControl.SavedGraphSettings(main.Main.SavedGraphSetups.GetSetupForDataIndex(channelIndex));
-        Settings.DataIndex = channelIndex;
-        if(plotarea != -1)
-            Settings.PlotArea = plotarea;
-        Channels = config;
-        colors = cols;
-    }
-
-    public GraphSeries(GraphSeries oldData)
-    {
-        // Settings here is the default from the field initialiser; only the listed fields are
-        // copied onto it.
-        Settings.DataIndex = oldData.Settings.DataIndex;
-        Settings.PlotArea = oldData.Settings.PlotArea;
-        Settings.LineColor = oldData.Settings.LineColor;
-        Settings.MinSizeProcent = oldData.Settings.MinSizeProcent;
-        Settings.MaxSizeProcent = oldData.Settings.MaxSizeProcent;
-        Channels = oldData.Channels;
-        colors = oldData.colors;
-        Settings.ZeroValue = oldData.Settings.ZeroValue;
-        Settings.FullScale = oldData.Settings.FullScale;
-        Settings.AutoRange = oldData.Settings.AutoRange;
-    }
 
     public bool IsDataChannelValid()
     {
-        if (Channels == null)
+        if (LogDataHandler == null)
             return false;
 
         if (Settings == null)
             return false;
-        if (Channels.IsChValid(Settings.DataIndex) == false)
+        if (LogDataHandler.IsChValid(Settings.DataIndex) == false)
             return false;
 
         return true;
@@ -79,11 +55,11 @@ public sealed class GraphSeries
     }
     public Color GetPaletteColor()
     {
-        if (colors == null)
+        if (graphLineColorList == null)
             return Color.Black;
         // Palette wraps by channel index, e.g. index 7 with 5 colours gives colors[2]. An empty
         // list divides by zero.
-        return colors[Settings.DataIndex % colors.Count];
+        return graphLineColorList[Settings.DataIndex % graphLineColorList.Count];
     }
 
     public Rectangle GetPlotBounds()
@@ -101,13 +77,5 @@ public sealed class GraphSeries
     internal void SetVisible(bool visible)
     {
         this.visible = visible;
-    }
-    public override string ToString()
-    {
-        // Checks data and index before asking for the name, so a bad channel shows the error text
-        // instead.
-        if (this.IsDataChannelValid())
-            return Channels.GetChName(Settings.DataIndex);
-        return "<ERROR Reading Data>";
     }
 }

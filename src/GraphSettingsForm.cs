@@ -393,8 +393,8 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
         {
             // In auto range the fields show the channel's data min and max, not the stored
             // ZeroValue and FullScale.
-            this.numericZeroValue.SetDoubleValue(this.selectedPlot.Channels.GetMinValue(this.selectedPlot.Settings.DataIndex));
-            this.numericFullScale.SetDoubleValue(this.selectedPlot.Channels.GetMaxValue(this.selectedPlot.Settings.DataIndex));
+            this.numericZeroValue.SetDoubleValue(this.selectedPlot.LogDataHandler.GetMinValue(this.selectedPlot.Settings.DataIndex));
+            this.numericFullScale.SetDoubleValue(this.selectedPlot.LogDataHandler.GetMaxValue(this.selectedPlot.Settings.DataIndex));
             this.checkBoxAutoRange.Checked = true;
         }
         else
@@ -756,11 +756,11 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
                 this.numericZeroValue.Enabled = false;
                 if (this.selectedPlot != null)
                 {
-                    this.numericZeroValue.SetDoubleValue(this.selectedPlot.Channels.GetMinValue(this.selectedPlot.Settings.DataIndex));
+                    this.numericZeroValue.SetDoubleValue(this.selectedPlot.LogDataHandler.GetMinValue(this.selectedPlot.Settings.DataIndex));
                 }
                 if (this.selectedPlot != null)
                 {
-                    this.numericFullScale.SetDoubleValue(this.selectedPlot.Channels.GetMaxValue(this.selectedPlot.Settings.DataIndex));
+                    this.numericFullScale.SetDoubleValue(this.selectedPlot.LogDataHandler.GetMaxValue(this.selectedPlot.Settings.DataIndex));
                 }
             }
             else
@@ -955,7 +955,7 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
 
     private GraphSeries selectedPlot;
 
-    public LogData DataContext;
+    public ILogPlotDataHandler DataContext;
 
     public int PendingIndex = -1;
 

@@ -345,7 +345,7 @@ public sealed class LogPageManager
         }
     }
 
-    private void ResetChannelListAndPlots()
+    internal void ResetChannelListAndPlots()
     {
         // The tabs are cleared first, then PageRemoved is raised for each page. The page list
         // itself is kept.

@@ -25,7 +25,7 @@ public sealed class LogPlotGraph : UserControl
     private Color penColor;
     private Color backgroundColor;
     private Color textColor;
-    public ChannelSource ChannelSource;
+    public CaltaVex.IWarningLevelInterface ChannelSource;
     private bool highlightOn;
     private Dictionary<string, int> filterOptions = new Dictionary<string, int>();
     private ECURealtimeDataHandler realtimeData;
@@ -245,7 +245,7 @@ public sealed class LogPlotGraph : UserControl
                 // Channels reported by ChannelSource that have no tile yet are appended as plain
                 // value tiles with an unbounded range. Channels already shown are never
                 // duplicated, and nothing is ever removed here.
-                foreach (var i in ChannelSource.__n7d28b90358012e4fd9c73914())
+                foreach (var i in ChannelSource.GetListOfIndexesWithWarnings())
                 {
                     if (!Displays().Any(display => display.Channel == i))
                     {
@@ -415,7 +415,7 @@ public sealed class LogPlotGraph : UserControl
 
                 // The red fill is used only when connected, during the "on" blink phase, and when
                 // ChannelSource flags this channel's current display value.
-                if (ChannelSource is not null && highlightOn && ChannelSource.__n99a655c472d4b585f971ddbf(itemChannel, value.GetDisplayValue()))
+                if (ChannelSource is not null && highlightOn && ChannelSource.IsAboveLimit(itemChannel, value.GetDisplayValue()))
                     buttonFillColor = highlightBrush;
             }
 

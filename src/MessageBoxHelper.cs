@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 public static class MessageBoxHelper
 {
-    public static DialogResult ShowMessage(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, string button1Text, string button2Text, string button3Text, CaltaVex.DialogButton.ButtonStyle? button1Style, CaltaVex.DialogButton.ButtonStyle? button2Style, CaltaVex.DialogButton.ButtonStyle? button3Style)
+    public static DialogResult ShowMessage(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, string button1Text, string button2Text, string button3Text, CaltaVex.DialogButton.ButtonStyle? button1Style = null, CaltaVex.DialogButton.ButtonStyle? button2Style = null, CaltaVex.DialogButton.ButtonStyle? button3Style = null)
     {
         // The dialog is disposed after the modal call returns its result.
         using (MessageDialog2 dialog = new MessageDialog2(text, caption, buttons, icon, button1Text, button2Text, button3Text, button1Style, button2Style, button3Style))

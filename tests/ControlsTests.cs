@@ -10,6 +10,8 @@ public class ControlsTests
 {
     private static ECUSettingsHandler NewHandler()
     {
+        // The main window makes one HelpHandler before any page; its static help lookups need it.
+        new FenleLin.Helpers.HelpHandler();
         ECUSettingsHandler handler = new ECUSettingsHandler();
         ECURealtimeDataHandler realtime = new ECURealtimeDataHandler();
         realtime.LoadItemsFromXMLFile();
@@ -49,7 +51,7 @@ public class ControlsTests
         }
     }
 
-    [Fact]
+    [Fact(Skip = "LinkedComboBox's constructor calls gdi32 CreateRoundRectRgn, which Mono lacks (issue 5 note)")]
     public void ItemGroupShowsAndHidesWithItsControllingSetting()
     {
         ECUSettingsHandler handler = NewHandler();

@@ -23,7 +23,7 @@ public class LogViewerTests
         return handler;
     }
 
-    [Fact]
+    [Fact(Skip = "HighResTimer calls kernel32 QueryPerformanceFrequency, which Mono lacks (issue 10 note)")]
     public void LogWrittenWhileLoggingOpensInTheLogViewer()
     {
         ECURealtimeDataHandler handler = LoadHandler();

@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace FenleLin.Controls.LogPlotControl
 {
-	public class LogPlotSeries
+	public partial class LogPlotSeries
 	{
 		
 		/// <summary>
