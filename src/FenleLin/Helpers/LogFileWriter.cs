@@ -106,9 +106,9 @@ namespace FenleLin.Helpers
             try
             {
                 StopLog();
-                // This check is case-sensitive, unlike IsValidLogFileExtention.
-                if (fileName.Contains(".FenleLin-Zip-log"))
-                    isCompressedLog = true;
+                // This check is case-sensitive, unlike IsValidLogFileExtention. The same writer
+                // is reused for the next log, so the format is set anew each time.
+                isCompressedLog = fileName.Contains(".FenleLin-Zip-log");
 
                 if (isCompressedLog)
                 {
@@ -137,11 +137,8 @@ namespace FenleLin.Helpers
 
                 // CSV is chosen only by the name containing ".csv". Commas in channel names become
                 // "-" so that headers do not split columns.
-                if (fileName.Contains(".csv"))
-                {
-                    CSVFormat = true;
-                    SeperatorChar = ",";
-                }
+                CSVFormat = fileName.Contains(".csv");
+                SeperatorChar = CSVFormat ? "," : "\t";
 
                 logFileOpen = true;
 

@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using FenleLin.Controls;
+using FenleLin.Dialogs;
+using FenleLin.ECUCom;
+using FenleLin.Helpers;
+using FenleLin.Misc;
+using Xunit;
+
+// The jobs that run without the ECU: tune files, comparing, undo, logs and the calibration
+// dialogs, through the classes main.Main joins them with.
+public class OfflineJobsTests
+{
+    private static ECUSettingsHandler NewHandler()
+    {
+        ECUSettingsHandler handler = new ECUSettingsHandler();
+        ECURealtimeDataHandler realtime = new ECURealtimeDataHandler();
+        realtime.LoadItemsFromXMLFile();
+        handler.RTDataHandler = realtime;
+        handler.LoadItemsFromXMLFile();
+        return handler;
+    }
+
+    private static string TempName()
+    {
+        return Path.Combine(Path.GetTempPath(), "OfflineJobsTests-" + Guid.NewGuid().ToString("N"));
+    }
+
+    [Fact]
+    public void PredefinedFuelFileLoadsIntoTheSecondFuelSettings()
+    {
+        ECUSettingsHandler predef = NewHandler();
+        predef["Fuel Injflow"].ValueIntNoScaleNativeUnit = 620;
+        predef["Fuel Injdrv Holdcurrent"].ValueIntNoScaleNativeUnit = 1500;
+        string file = predef.SaveSettingsToFile(TempName(), false);
+        try
+        {
+            ECUSettingsHandler open = NewHandler();
+            open["Fuel Injflow"].ValueIntNoScaleNativeUnit = 400;
+            // As the staged-injection page loads a predefined injector.
+            Assert.True(open.LoadPartialSettingsFromFile(file, "Fuel ", "SecFuel "));
+
+            Assert.Equal(620, open["SecFuel Injflow"].ValueIntNoScaleNativeUnit);
+            Assert.Equal(1500, open["SecFuel Injdrv Holdcurrent"].ValueIntNoScaleNativeUnit);
+            Assert.Equal(400, open["Fuel Injflow"].ValueIntNoScaleNativeUnit);
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    [Fact]
+    public void FileOfAnotherKindOrNoNameIsNotLoaded()
+    {
+        ECUSettingsHandler handler = NewHandler();
+        handler["Fuel Injflow"].ValueIntNoScaleNativeUnit = 400;
+
+        Assert.False(handler.LoadSettingsFromFile(ECUSettingsHandler.GetDefinitionsFilePath(), false));
+        Assert.False(handler.LoadSettingsFromFile("", false));
+        Assert.Equal(400, handler["Fuel Injflow"].ValueIntNoScaleNativeUnit);
+    }
+
+    [Fact]
+    public void ComparedFileDiffersOnlyInTheChangedSetting()
+    {
+        ECUSettingsHandler current = NewHandler();
+        current["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
+        current["CANAIN 1 Name"].ValueString = "Oil temp";
+        string file = current.SaveSettingsToFile(TempName(), false);
+        try
+        {
+            current["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 5000;
+            // As CompareTuneDialog and main's open-tune check load the other file.
+            ECUSettingsHandler fileSettings = NewHandler();
+            fileSettings.LoadSettingsFromFile(file, false);
+
+            Assert.False(fileSettings.CompareIsEqual(current));
+            List<string> differing = current.SettingsList.Where(s => !s.EqualTo(fileSettings[s.Name])).Select(s => s.Name).ToList();
+            Assert.Contains("StarterCtrl MaxRPM", differing);
+            Assert.DoesNotContain("CANAIN 1 Name", differing);
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    [Fact]
+    public void UndoAndRedoRestoreTheSnapshots()
+    {
+        // main.Main's undo steps: a snapshot when the handler reports a change, then a load of
+        // the step before (undo) or after (redo).
+        ECUSettingsHandler handler = NewHandler();
+        handler["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
+        handler.SettingsChangedSinceLastUndoSave_SaveCurrentState();
+        string before = handler.SaveSettingsToXMLString(false);
+        Assert.False(handler.IsSettingsChangedSinceLastUndoSave());
+
+        handler["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 5000;
+        Assert.True(handler.IsSettingsChangedSinceLastUndoSave());
+        string after = handler.SaveSettingsToXMLString(false);
+        handler.SettingsChangedSinceLastUndoSave_SaveCurrentState();
+
+        handler.LoadSettingsFromXMLString(before, new Version(0, 0), ECUSetting.ControllerId.ANY, true);
+        Assert.Equal(4500, handler["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
+        handler.LoadSettingsFromXMLString(after, new Version(0, 0), ECUSetting.ControllerId.ANY, true);
+        Assert.Equal(5000, handler["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
+    }
+
+    [Fact]
+    public void CompressedLogCarriesTheTuneItWasTakenWith()
+    {
+        ECUSettingsHandler tune = NewHandler();
+        tune["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
+        string path = TempName() + ".FenleLin-Zip-log";
+        try
+        {
+            LogFileWriter writer = new LogFileWriter();
+            Assert.True(writer.CreateAndOpenLog(path, new List<int> { 0 }, tune.RTDataHandler, tune, 0.05));
+            writer.LogCurrent(tune.RTDataHandler);
+            writer.StopLog();
+
+            // System.IO.Compression is not referenced by the tests: its ZipFile is reached by name.
+            string unpacked = TempName();
+            Type.GetType("System.IO.Compression.ZipFile, System.IO.Compression.FileSystem, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089", true)
+                .GetMethod("ExtractToDirectory", new[] { typeof(string), typeof(string) }).Invoke(null, new object[] { path, unpacked });
+            string[] entries = Directory.GetFiles(unpacked);
+            ECUSettingsHandler loaded = NewHandler();
+            bool tuneLoaded = loaded.LoadSettingsFromFile(entries.Single(e => e.EndsWith(ECUSettingsHandler.TuneFileExtension)), false);
+            Directory.Delete(unpacked, true);
+            Assert.Contains(entries, e => e.EndsWith(".FenleLin-Log"));
+            Assert.True(tuneLoaded);
+            Assert.Equal(4500, loaded["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void WriterReusedAfterACompressedLogWritesAPlainLog()
+    {
+        // main.Main keeps one LogFileWriter for every log it starts.
+        ECUSettingsHandler tune = NewHandler();
+        LogFileWriter writer = new LogFileWriter();
+        string zipped = TempName() + ".FenleLin-Zip-log";
+        string plain = TempName() + ".FenleLin-log";
+        try
+        {
+            Assert.True(writer.CreateAndOpenLog(zipped, new List<int> { 0 }, tune.RTDataHandler, tune, 0.05));
+            writer.StopLog();
+            Assert.True(writer.CreateAndOpenLog(plain, new List<int> { 0, 1 }, tune.RTDataHandler, tune, 0.05));
+            writer.LogCurrent(tune.RTDataHandler);
+            writer.StopLog();
+
+            string[] lines = File.ReadAllLines(plain);
+            Assert.Equal(2, lines.Length);
+            Assert.Equal(tune.RTDataHandler[0].Name + " [0]\t" + tune.RTDataHandler[1].Name + " [1]\t", lines[0]);
+        }
+        finally
+        {
+            File.Delete(zipped);
+            File.Delete(plain);
+        }
+    }
+
+    [Fact]
+    public void TriggerLogChartSavedAsImageShowsItsBars()
+    {
+        // The trigger logger page saves the chart through DrawToBitmap to a PNG file.
+        FenleLinTriggerLogCtrl chart = new FenleLinTriggerLogCtrl();
+        chart.Size = new Size(900, 400);
+        string empty = TempName() + ".png";
+        string filled = TempName() + ".png";
+        try
+        {
+            SaveChart(chart, empty);
+            chart.AddNewData(Enumerable.Range(1, 50).Select(i => (uint)(1000 + 20 * i)).ToList());
+            SaveChart(chart, filled);
+            Assert.NotEqual(File.ReadAllBytes(empty), File.ReadAllBytes(filled));
+        }
+        finally
+        {
+            File.Delete(empty);
+            File.Delete(filled);
+        }
+    }
+
+    private static void SaveChart(Control chart, string file)
+    {
+        using (Bitmap bmp = new Bitmap(chart.Width, chart.Height))
+        {
+            chart.DrawToBitmap(bmp, new Rectangle(new Point(0, 0), chart.Size));
+            bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+        }
+    }
+
+    [Fact]
+    public void NtcCalibrationPassesThroughItsReferencePoints()
+    {
+        NTCCalDlg dialog = new NTCCalDlg();
+        // Its Save button closes it once the 18 points are made.
+        dialog.Show();
+        ((Button)dialog.Controls.Find("button1", true)[0]).PerformClick();
+
+        Assert.Equal(DialogResult.OK, dialog.DialogResult);
+        Assert.Equal(18, dialog.TempereatureList.Count);
+        // Coldest first, -40 to 130 degrees in steps of 10.
+        Assert.Equal(-40, dialog.TempereatureList[0], 0);
+        Assert.Equal(130, dialog.TempereatureList[17], 0);
+        Assert.Equal(2336, dialog.ResistanceList[dialog.TempereatureList.FindIndex(t => Math.Abs(t) < 0.5)], 0);
+        Assert.Equal(164, dialog.ResistanceList[dialog.TempereatureList.FindIndex(t => Math.Abs(t - 100) < 0.5)], 0);
+    }
+
+    [Fact]
+    public void ThreePointCalibrationFollowsBothSlopes()
+    {
+        // The sensor page fills the value table from the three points with this interpolation.
+        double[] voltages = { 0.5, 2.2, 4.5 };
+        double[] values = { 0, 100, 150 };
+        Assert.Equal(50, MiscStatic.interpTable_1Ds16(1.35, voltages, values), 6);
+        Assert.Equal(125, MiscStatic.interpTable_1Ds16(3.35, voltages, values), 6);
+    }
+
+    [Fact]
+    public void WheelCircumferenceFromTireSize()
+    {
+        WheelCircumferenceDialog dialog = new WheelCircumferenceDialog();
+        NumericUpDown[] boxes = dialog.Controls.OfType<NumericUpDown>().ToArray();
+        boxes[0].Value = 195;
+        boxes[1].Value = 65;
+        boxes[2].Value = 15;
+        // (15 * 25.4 + 2 * 195 * 0.65) * pi mm
+        Assert.Equal(1993.3, dialog.WheelCircumference, 6);
+    }
+
+    [Fact]
+    public void EngineDisplacementFromBoreAndStroke()
+    {
+        CalcEngineCC dialog = new CalcEngineCC();
+        NumericUpDown[] boxes = dialog.Controls.OfType<NumericUpDown>().ToArray();
+        boxes[0].Value = 81;
+        boxes[1].Value = 77.4m;
+        boxes[2].Value = 4;
+        Assert.Equal(1595.4, dialog.EngineDisplacement, 6);
+    }
+}
