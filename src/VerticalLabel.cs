@@ -16,7 +16,7 @@ using System.Windows.Forms;
 /// </summary>
 [ToolboxBitmap(typeof(VerticalLabel), "VerticalLabel.ico")]
 public sealed class VerticalLabel : Control {
-	private string _text;
+	private string _text = "";
 
 	private bool _transparentBackground = false;
 	private TextRenderingHint _renderingMode = TextRenderingHint.SystemDefault;
