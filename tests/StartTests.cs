@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+public class StartTests
+{
+    private static object Field(object owner, string name)
+    {
+        return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+    }
+
+    // Each page node's path in the tree and the page name it opens.
+    private static void AddPageNodes(TreeNodeCollection nodes, List<KeyValuePair<string, string>> pages)
+    {
+        foreach (TreeNode node in nodes)
+        {
+            if (node.Tag is string) pages.Add(new KeyValuePair<string, string>(node.FullPath, (string)node.Tag));
+            AddPageNodes(node.Nodes, pages);
+        }
+    }
+
+    // The start as Program runs it: the main window's Load builds the settings tree; then each page
+    // is opened as a click on its tree node opens it.
+    [Fact(Skip = "main.Main cannot be made under Mono: HighResTimer (kernel32 QueryPerformanceFrequency) and ECUConnection (hidden version strings) (issue 6 note)")]
+    public void MainWindowStartsAndOpensEveryPageOfItsSettingsTree()
+    {
+        List<string> failures = new List<string>();
+        string opening = "(start)";
+        ThreadExceptionEventHandler onError = (sender, e) => failures.Add(opening + ": " + e.Exception);
+        Application.ThreadException += onError;
+        // PredefLoader reads the predef folder beside the running executable, which here is the
+        // test runner: the program's folder is put there for the run.
+        string predefFolder = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "predef");
+        bool madePredefFolder = !Directory.Exists(predefFolder);
+        if (madePredefFolder)
+        {
+            Directory.CreateDirectory(predefFolder);
+            foreach (string file in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(main.Main).Assembly.Location), "predef")))
+                File.Copy(file, Path.Combine(predefFolder, Path.GetFileName(file)));
+        }
+        try
+        {
+            using (main.Main window = new main.Main())
+            {
+                window.Show();
+                Application.DoEvents();
+                List<KeyValuePair<string, string>> pages = new List<KeyValuePair<string, string>>();
+                AddPageNodes(((TreeView)Field(window, "treeView_ECUTuning")).Nodes, pages);
+                Assert.NotEmpty(pages);
+                MethodInfo openPage = typeof(main.Main).GetMethod("HandleTreeViewAfterSelect", BindingFlags.Instance | BindingFlags.NonPublic);
+                foreach (KeyValuePair<string, string> page in pages)
+                {
+                    opening = page.Key;
+                    try
+                    {
+                        openPage.Invoke(window, new object[] { page.Value });
+                        Application.DoEvents();
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        failures.Add(opening + ": " + e.InnerException);
+                    }
+                }
+            }
+        }
+        finally
+        {
+            Application.ThreadException -= onError;
+            if (madePredefFolder) Directory.Delete(predefFolder, true);
+        }
+        Assert.Empty(failures);
+    }
+}
