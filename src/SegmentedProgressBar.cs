@@ -85,23 +85,6 @@ public class SegmentedProgressBar : Control
         return maximum > minimum ? (double)(value - minimum) / (maximum - minimum) : 0.0;
     }
 
-    private static GraphicsPath RoundedRectangle(RectangleF r, int radius)
-    {
-        GraphicsPath path = new GraphicsPath();
-        float d = Math.Min(radius * 2, Math.Min(r.Width, r.Height));
-        if (d <= 0)
-        {
-            path.AddRectangle(r);
-            return path;
-        }
-        path.AddArc(r.X, r.Y, d, d, 180, 90);
-        path.AddArc(r.Right - d, r.Y, d, d, 270, 90);
-        path.AddArc(r.Right - d, r.Bottom - d, d, d, 0, 90);
-        path.AddArc(r.X, r.Bottom - d, d, d, 90, 90);
-        path.CloseFigure();
-        return path;
-    }
-
     protected override void OnPaint(PaintEventArgs e)
     {
         base.OnPaint(e);
@@ -112,7 +95,7 @@ public class SegmentedProgressBar : Control
         {
             return;
         }
-        using (GraphicsPath path = RoundedRectangle(track, cornerRadius))
+        using (GraphicsPath path = DialogShadowHelper.RoundedPath(track, cornerRadius))
         {
             using (SolidBrush back = new SolidBrush(backgroundColor))
             {

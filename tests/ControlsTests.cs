@@ -12,12 +12,7 @@ public class ControlsTests
     {
         // The main window makes one HelpHandler before any page; its static help lookups need it.
         new FenleLin.Helpers.HelpHandler();
-        ECUSettingsHandler handler = new ECUSettingsHandler();
-        ECURealtimeDataHandler realtime = new ECURealtimeDataHandler();
-        realtime.LoadItemsFromXMLFile();
-        handler.RTDataHandler = realtime;
-        handler.LoadItemsFromXMLFile();
-        return handler;
+        return SettingsTests.NewHandler();
     }
 
     // Enter in the box commits the typed value, as the user does it.

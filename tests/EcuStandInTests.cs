@@ -39,16 +39,6 @@ public class EcuStandInTests
         return connection;
     }
 
-    private static ECUSettingsHandler NewHandler()
-    {
-        ECUSettingsHandler handler = new ECUSettingsHandler();
-        ECURealtimeDataHandler realtime = new ECURealtimeDataHandler();
-        realtime.LoadItemsFromXMLFile();
-        handler.RTDataHandler = realtime;
-        handler.LoadItemsFromXMLFile();
-        return handler;
-    }
-
     [Fact(Skip = "ECUConnection cannot be made: its fields parse hidden strings as a Version (issue 8 note)")]
     public void ProgramReadsTheVersionsOfTheEcuAndItsPdm()
     {
@@ -78,7 +68,7 @@ public class EcuStandInTests
         try
         {
             ECUConnection connection = Connect();
-            ECUSettingsHandler sent = NewHandler();
+            ECUSettingsHandler sent = SettingsTests.NewHandler();
             sent["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
             sent["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit = -150;
             byte[] ecuImage = new byte[sent.ECUMemAreaSize];
@@ -89,7 +79,7 @@ public class EcuStandInTests
             Assert.Equal(ECUComResult.OK, connection.WriteSettings(ECUSetting.ControllerId.Pdm1, pdmImage));
 
             // Read without the page cache, so the values come from the device.
-            ECUSettingsHandler read = NewHandler();
+            ECUSettingsHandler read = SettingsTests.NewHandler();
             Assert.Equal(ECUComResult.OK, connection.ReadSettings(ECUSetting.ControllerId.MAINECU, ref read, false, null));
             Assert.Equal(ECUComResult.OK, connection.ReadSettings(ECUSetting.ControllerId.Pdm1, ref read, false, null));
             Assert.Equal(4500, read["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);

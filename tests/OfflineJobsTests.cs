@@ -15,16 +15,6 @@ using Xunit;
 // dialogs, through the classes main.Main joins them with.
 public class OfflineJobsTests
 {
-    private static ECUSettingsHandler NewHandler()
-    {
-        ECUSettingsHandler handler = new ECUSettingsHandler();
-        ECURealtimeDataHandler realtime = new ECURealtimeDataHandler();
-        realtime.LoadItemsFromXMLFile();
-        handler.RTDataHandler = realtime;
-        handler.LoadItemsFromXMLFile();
-        return handler;
-    }
-
     private static string TempName()
     {
         return Path.Combine(Path.GetTempPath(), "OfflineJobsTests-" + Guid.NewGuid().ToString("N"));
@@ -33,13 +23,13 @@ public class OfflineJobsTests
     [Fact]
     public void PredefinedFuelFileLoadsIntoTheSecondFuelSettings()
     {
-        ECUSettingsHandler predef = NewHandler();
+        ECUSettingsHandler predef = SettingsTests.NewHandler();
         predef["Fuel Injflow"].ValueIntNoScaleNativeUnit = 620;
         predef["Fuel Injdrv Holdcurrent"].ValueIntNoScaleNativeUnit = 1500;
         string file = predef.SaveSettingsToFile(TempName(), false);
         try
         {
-            ECUSettingsHandler open = NewHandler();
+            ECUSettingsHandler open = SettingsTests.NewHandler();
             open["Fuel Injflow"].ValueIntNoScaleNativeUnit = 400;
             // As the staged-injection page loads a predefined injector.
             Assert.True(open.LoadPartialSettingsFromFile(file, "Fuel ", "SecFuel "));
@@ -57,7 +47,7 @@ public class OfflineJobsTests
     [Fact]
     public void FileOfAnotherKindOrNoNameIsNotLoaded()
     {
-        ECUSettingsHandler handler = NewHandler();
+        ECUSettingsHandler handler = SettingsTests.NewHandler();
         handler["Fuel Injflow"].ValueIntNoScaleNativeUnit = 400;
 
         Assert.False(handler.LoadSettingsFromFile(ECUSettingsHandler.GetDefinitionsFilePath(), false));
@@ -68,7 +58,7 @@ public class OfflineJobsTests
     [Fact]
     public void ComparedFileDiffersOnlyInTheChangedSetting()
     {
-        ECUSettingsHandler current = NewHandler();
+        ECUSettingsHandler current = SettingsTests.NewHandler();
         current["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
         current["CANAIN 1 Name"].ValueString = "Oil temp";
         string file = current.SaveSettingsToFile(TempName(), false);
@@ -76,7 +66,7 @@ public class OfflineJobsTests
         {
             current["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 5000;
             // As CompareTuneDialog and main's open-tune check load the other file.
-            ECUSettingsHandler fileSettings = NewHandler();
+            ECUSettingsHandler fileSettings = SettingsTests.NewHandler();
             fileSettings.LoadSettingsFromFile(file, false);
 
             Assert.False(fileSettings.CompareIsEqual(current));
@@ -95,7 +85,7 @@ public class OfflineJobsTests
     {
         // main.Main's undo steps: a snapshot when the handler reports a change, then a load of
         // the step before (undo) or after (redo).
-        ECUSettingsHandler handler = NewHandler();
+        ECUSettingsHandler handler = SettingsTests.NewHandler();
         handler["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
         handler.SettingsChangedSinceLastUndoSave_SaveCurrentState();
         string before = handler.SaveSettingsToXMLString(false);
@@ -115,7 +105,7 @@ public class OfflineJobsTests
     [Fact]
     public void CompressedLogCarriesTheTuneItWasTakenWith()
     {
-        ECUSettingsHandler tune = NewHandler();
+        ECUSettingsHandler tune = SettingsTests.NewHandler();
         tune["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
         string path = TempName() + ".FenleLin-Zip-log";
         try
@@ -130,7 +120,7 @@ public class OfflineJobsTests
             Type.GetType("System.IO.Compression.ZipFile, System.IO.Compression.FileSystem, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089", true)
                 .GetMethod("ExtractToDirectory", new[] { typeof(string), typeof(string) }).Invoke(null, new object[] { path, unpacked });
             string[] entries = Directory.GetFiles(unpacked);
-            ECUSettingsHandler loaded = NewHandler();
+            ECUSettingsHandler loaded = SettingsTests.NewHandler();
             bool tuneLoaded = loaded.LoadSettingsFromFile(entries.Single(e => e.EndsWith(ECUSettingsHandler.TuneFileExtension)), false);
             Directory.Delete(unpacked, true);
             Assert.Contains(entries, e => e.EndsWith(".FenleLin-Log"));
@@ -147,7 +137,7 @@ public class OfflineJobsTests
     public void WriterReusedAfterACompressedLogWritesAPlainLog()
     {
         // main.Main keeps one LogFileWriter for every log it starts.
-        ECUSettingsHandler tune = NewHandler();
+        ECUSettingsHandler tune = SettingsTests.NewHandler();
         LogFileWriter writer = new LogFileWriter();
         string zipped = TempName() + ".FenleLin-Zip-log";
         string plain = TempName() + ".FenleLin-log";

@@ -6,8 +6,8 @@ using Xunit;
 public class SettingsTests
 {
     // A handler as the program makes one: the shipped definitions, and the live channels the
-    // dynamic tables' axes read their scales from.
-    private static ECUSettingsHandler NewHandler()
+    // dynamic tables' axes read their scales from. The other test classes make theirs here too.
+    internal static ECUSettingsHandler NewHandler()
     {
         ECUSettingsHandler handler = new ECUSettingsHandler();
         ECURealtimeDataHandler realtime = new ECURealtimeDataHandler();
