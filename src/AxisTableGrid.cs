@@ -49,7 +49,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     public void BindSetting(ECUSetting value)
     {
         setting = value;
-        setting.DynamicTable.ecs(new EventHandler(OnDynamicTableChanged));
+        setting.DynamicTable.RecreateTableEvent += new EventHandler(OnDynamicTableChanged);
     }
 
     public ValueStore GetReferenceTable()
@@ -82,22 +82,22 @@ public sealed class AxisTableGrid : SourceGrid.Grid
 
     public int GetCurrentIndex()
     {
-        return GetSetting().DynamicTable.ecy().GetChannelIndex();
+        return GetSetting().DynamicTable.ZAxis.AxisDataSource;
     }
 
     public void SetActiveIndex(int value)
     {
-        GetSetting().DynamicTable.ecy().SetChannelIndex(value);
+        GetSetting().DynamicTable.ZAxis.AxisDataSource = value;
     }
 
     public int GetPointCount()
     {
-        return GetSetting().DynamicTable.ecy().GetCount();
+        return GetSetting().DynamicTable.ZAxis.AxisCellCount;
     }
 
     public void SetPointCount(int value)
     {
-        GetSetting().DynamicTable.ecy().SetCount(value);
+        GetSetting().DynamicTable.ZAxis.AxisCellCount = value;
     }
 
     public ECURealtimeDataHandler GetRealtimeHandler()
@@ -191,7 +191,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         {
             return;
         }
-        GetSetting().DynamicTable.ecy().GetScaledValues();
+        GetSetting().DynamicTable.ZAxis.GetScaledValues();
         if (1 >= GetPointCount())
         {
             return;
@@ -203,13 +203,13 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         int num = axisController.PositionToIndex(base.Selection.ActivePosition);
         // The axis values and the per-point layers in edt() are removed at the same index, which
         // keeps the two lists the same length.
-        List<double> values = GetSetting().DynamicTable.ecy().GetScaledValues();
+        List<double> values = GetSetting().DynamicTable.ZAxis.GetList;
         values.RemoveAt(num);
         // The count is lowered before the shortened value list is written back, so SetScaledValues
         // sees a matching count.
         SetPointCount(GetPointCount() - 1);
-        GetSetting().DynamicTable.ecy().SetScaledValues(values);
-        GetSetting().DynamicTable.edt().RemoveAt(num);
+        GetSetting().DynamicTable.ZAxis.SetFromListInDisplayUnits(values);
+        GetSetting().DynamicTable.TablePages.RemoveAt(num);
         RefreshView();
         // After a delete the selection always moves to index 0 and listeners are told, because the
         // old index may no longer exist.
@@ -232,19 +232,19 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     {
         // This is a snapshot taken before the insert. Its Count bounds the neighbour indices used
         // for blending below.
-        List<double> list = ecuSetting.DynamicTable.ecy().GetScaledValues();
-        if (ecuSetting.DynamicTable.ecy().GetCount() >= ecuSetting.DynamicTable.ecv())
+        List<double> list = ecuSetting.DynamicTable.ZAxis.GetList;
+        if (ecuSetting.DynamicTable.ZAxis.AxisCellCount >= ecuSetting.DynamicTable.MaxZAxisSize)
         {
-            int maxCount = ecuSetting.DynamicTable.ecv();
+            int maxCount = ecuSetting.DynamicTable.MaxZAxisSize;
             MessageBoxHelper.ShowMessage(StringLookup.GetString(-766280227) + maxCount.ToString() + StringLookup.GetString(-766025016), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
             return false;
         }
-        if (!ecuSetting.ParentSettingsHandler.DynamicMemoryHandler.CheckIfNewSizeFits(ecuSetting.DynamicTable.ecw().GetCount(), ecuSetting.DynamicTable.ecx().GetCount(), ecuSetting.DynamicTable.ecy().GetCount() + 1, ecuSetting.Name))
+        if (!ecuSetting.ParentSettingsHandler.DynamicMemoryHandler.CheckIfNewSizeFits(ecuSetting.DynamicTable.XAxis.AxisCellCount, ecuSetting.DynamicTable.YAxis.AxisCellCount, ecuSetting.DynamicTable.ZAxis.AxisCellCount + 1, ecuSetting.Name))
         {
             MessageBoxHelper.ShowMessage(StringLookup.GetString(-766281438), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
             return false;
         }
-        List<double> list2 = ecuSetting.DynamicTable.ecy().GetScaledValues();
+        List<double> list2 = ecuSetting.DynamicTable.ZAxis.GetList;
         // An insert "after" a point is an insert before the next index.
         if (after)
         {
@@ -272,10 +272,10 @@ public sealed class AxisTableGrid : SourceGrid.Grid
             num = (list2[index - 1] + list2[index]) / 2.0;
         }
         list2.Insert(index, num);
-        ECUSettingDynamicTable_AxisList axisTable = ecuSetting.DynamicTable.ecy();
-        int count = axisTable.GetCount();
-        axisTable.SetCount(count + 1);
-        ecuSetting.DynamicTable.ecy().SetScaledValues(list2);
+        ECUSettingDynamicTable_AxisList axisTable = ecuSetting.DynamicTable.ZAxis;
+        int count = axisTable.AxisCellCount;
+        axisTable.AxisCellCount = count + 1;
+        ecuSetting.DynamicTable.ZAxis.SetFromListInDisplayUnits(list2);
         // Neighbour indices are clamped to the old list. At index 0 both resolve to 0, and when
         // appending both resolve to the last index, so the new layer is a copy of that one layer.
         int num3 = Math.Max(0, Math.Min(index - 1, list.Count - 1));
@@ -283,10 +283,10 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         // With a fraction of 0.5, MapRange gives the midpoint of the two neighbour cells. For
         // example, 8 and 12 give 10.
         double num5 = 0.5;
-        int num6 = ecuSetting.DynamicTable.ecw().GetCount();
-        int num7 = ecuSetting.DynamicTable.ecx().GetCount();
-        double[,] array = ecuSetting.DynamicTable.edt()[num3].pkn();
-        double[,] array2 = ecuSetting.DynamicTable.edt()[num4].pkn();
+        int num6 = ecuSetting.DynamicTable.XAxis.AxisCellCount;
+        int num7 = ecuSetting.DynamicTable.YAxis.AxisCellCount;
+        double[,] array = ecuSetting.DynamicTable.TablePages[num3].GetTableCopy;
+        double[,] array2 = ecuSetting.DynamicTable.TablePages[num4].GetTableCopy;
         double[,] array3 = new double[num6, num7];
         for (int i = 0; i < num7; i++)
         {
@@ -297,11 +297,11 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         }
         // The new layer goes in at the same index as the new axis value, so axis and layers stay
         // aligned.
-        ecuSetting.DynamicTable.edt().Insert(index, ecuSetting.DynamicTable.edu());
+        ecuSetting.DynamicTable.TablePages.Insert(index, ecuSetting.DynamicTable.GetNewClearTablePage);
         // The flag is cleared while the blended data is written and set again afterwards.
-        ecuSetting.DynamicTable.edt()[index].pkb = false;
-        ecuSetting.DynamicTable.edt()[index].pko(array3);
-        ecuSetting.DynamicTable.edt()[index].pkb = true;
+        ecuSetting.DynamicTable.TablePages[index].SendChangedEvents = false;
+        ecuSetting.DynamicTable.TablePages[index].SetTableDataAndSize(array3);
+        ecuSetting.DynamicTable.TablePages[index].SendChangedEvents = true;
         ecuSetting.SendChangedEvent();
         // A refit failure only shows a message. The row is already inserted, so true is still
         // returned.
@@ -328,7 +328,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     private void EditValue(object sender, EventArgs e)
     {
         int index = axisController.PositionToIndex(base.Selection.ActivePosition);
-        ECUSettingDynamicTable_AxisList axisTable = GetSetting().DynamicTable.ecy();
+        ECUSettingDynamicTable_AxisList axisTable = GetSetting().DynamicTable.ZAxis;
         int channelIndex = GetCurrentIndex();
         int count = GetPointCount();
         ValueInputDialog dialog = new ValueInputDialog();
@@ -356,7 +356,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
             axisTable[index] = dialog.GetResult();
             // A loaded event is raised here instead of a changed event, so dependent views reload
             // the table.
-            axisTable.GetEcuSetting().SendLoadedEvent();
+            axisTable.ParentSetting.SendLoadedEvent();
         }
     }
 
@@ -367,8 +367,8 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     private void SpreadValues(object sender, EventArgs e)
     {
         int num = 0;
-        GetSetting().DynamicTable.ecy().GetScaledValues();
-        List<double> list = GetSetting().DynamicTable.ecy().GetScaledValues();
+        GetSetting().DynamicTable.ZAxis.GetScaledValues();
+        List<double> list = GetSetting().DynamicTable.ZAxis.GetList;
         num = GetCurrentIndex();
         StepRangeDialog stepRangeDialog = new StepRangeDialog();
         stepRangeDialog.SetRange(GetRealtimeHandler()[num]);
@@ -383,7 +383,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                 double num2 = (double)i * (max - min) / (double)(list.Count - 1) + min;
                 list[i] = Math.Round(num2, GraphicsHelpers.GetDecimalPlaces(GetRealtimeHandler()[num].GetScaleFactor()));
             }
-            GetSetting().DynamicTable.ecy().SetScaledValues(list);
+            GetSetting().DynamicTable.ZAxis.SetFromListInDisplayUnits(list);
             RefreshView();
         }
     }
@@ -412,7 +412,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         for (; row < GetPointCount() - 1; row++)
         {
             pixel += base.Rows[row].Height;
-            if (value >= GetSetting().DynamicTable.ecy()[ReverseIndex(row + 1)])
+            if (value >= GetSetting().DynamicTable.ZAxis[ReverseIndex(row + 1)])
             {
                 break;
             }
@@ -427,20 +427,20 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         num2 += base.Rows[row + 1].Height / 2;
         double num3;
         // Equal neighbours would divide by zero, so the fraction is forced to 0.
-        if (GetSetting().DynamicTable.ecy()[ReverseIndex(row + 1)] == GetSetting().DynamicTable.ecy()[ReverseIndex(row)])
+        if (GetSetting().DynamicTable.ZAxis[ReverseIndex(row + 1)] == GetSetting().DynamicTable.ZAxis[ReverseIndex(row)])
         {
             num3 = 0.0;
         }
         else
         {
-            num3 = (GetSetting().DynamicTable.ecy()[ReverseIndex(row + 1)] - value) / (GetSetting().DynamicTable.ecy()[ReverseIndex(row + 1)] - GetSetting().DynamicTable.ecy()[ReverseIndex(row)]);
+            num3 = (GetSetting().DynamicTable.ZAxis[ReverseIndex(row + 1)] - value) / (GetSetting().DynamicTable.ZAxis[ReverseIndex(row + 1)] - GetSetting().DynamicTable.ZAxis[ReverseIndex(row)]);
         }
         // Values outside the axis range are clamped to the lowest or highest breakpoint.
-        if (GetSetting().DynamicTable.ecy()[0] >= value)
+        if (GetSetting().DynamicTable.ZAxis[0] >= value)
         {
             num3 = 0.0;
         }
-        else if (value >= GetSetting().DynamicTable.ecy()[GetPointCount() - 1])
+        else if (value >= GetSetting().DynamicTable.ZAxis[GetPointCount() - 1])
         {
             num3 = 1.0;
         }
@@ -521,7 +521,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     {
         base.Width = 200;
         base.Height = 200;
-        int num = GetSetting().DynamicTable.ecy().GetCount();
+        int num = GetSetting().DynamicTable.ZAxis.AxisCellCount;
         int num2 = (base.ColumnsCount = 1);
         base.BorderStyle = BorderStyle.FixedSingle;
         base.EnableSort = false;
@@ -555,7 +555,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                 base.Columns[j].Width = ScaleManager.ScaleInt(50);
             }
         }
-        valueEditor = new NumericRangeEditorRTHandlerLinked(GetRealtimeHandler(), GetSetting().DynamicTable.ecy().GetRealtimeChannel().Index);
+        valueEditor = new NumericRangeEditorRTHandlerLinked(GetRealtimeHandler(), GetSetting().DynamicTable.ZAxis.LinkedRealtimeDataItem.Index);
         valueEditor.EditableMode = EditableMode.None;
         CellEventController obj = new CellEventController();
         obj.FocusOnRightClick = true;
@@ -577,15 +577,15 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                 // The selected index is not used here. Picking a new channel asks for a new range
                 // and spreads all points over it.
                 this.axisController.PositionToIndex(this.Selection.ActivePosition);
-                List<double> list = this.GetSetting().DynamicTable.ecy().GetScaledValues();
+                List<double> list = this.GetSetting().DynamicTable.ZAxis.GetList;
                 int index = this.GetCurrentIndex();
                 // The channels of all three axes are passed to the picker, presumably so it can
                 // exclude or mark channels already in use.
                 List<int> list2 = new List<int>
                 {
-                    this.GetSetting().DynamicTable.ecw().GetChannelIndex(),
-                    this.GetSetting().DynamicTable.ecx().GetChannelIndex(),
-                    this.GetSetting().DynamicTable.ecy().GetChannelIndex()
+                    this.GetSetting().DynamicTable.XAxis.AxisDataSource,
+                    this.GetSetting().DynamicTable.YAxis.AxisDataSource,
+                    this.GetSetting().DynamicTable.ZAxis.AxisDataSource
                 };
                 bool flag = false;
                 if (this.GetSetting().Name == StringLookup.GetString(-766057830) || this.GetSetting().Name == StringLookup.GetString(-766057462))
@@ -623,7 +623,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                         double temp = (double)i * (max - min) / (double)(list.Count - 1) + min;
                         list[i] = Math.Round(temp, GraphicsHelpers.GetDecimalPlaces(this.GetRealtimeHandler()[num3].GetScaleFactor()));
                     }
-                    this.GetSetting().DynamicTable.ecy().SetScaledValues(list);
+                    this.GetSetting().DynamicTable.ZAxis.SetFromListInDisplayUnits(list);
                     this.RefreshView();
                 }
             }));
@@ -647,7 +647,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         // Index Count-1 maps to row 0 and index 0 to the bottom row, which is why the axis shows
         // in reverse.
         axisController.SetLowHighIndexPosition(new Position(GetPointCount() - 1, 0), new Position(0, 0));
-        axisController.Link(GetSetting().DynamicTable.ecy());
+        axisController.Link(GetSetting().DynamicTable.ZAxis);
         for (int k = 0; k < GetPointCount(); k++)
         {
             RowHeader obj2 = new RowHeader(0.0);

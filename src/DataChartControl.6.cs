@@ -65,7 +65,7 @@ public sealed partial class DataChartControl : UserControl
       channelname = StringLookup.GetString(-765985703);
     // The table is filled only when its axis is bound to channel 260, the same channel used for
     // the x values above.
-    if (EcuSettings[channelname].DynamicTable.ecw().tep() != 260)
+    if (EcuSettings[channelname].DynamicTable.XAxis.AxisDataSource != 260)
     {
       MessageBoxHelper.ShowMessage(StringLookup.GetString(-765985668), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty);
     }
@@ -73,10 +73,10 @@ public sealed partial class DataChartControl : UserControl
     {
       // Each axis breakpoint is looked up in the logged x/y pairs, and the result is written to
       // column 0 of the first table in edt().
-      for (key = 0; key < EcuSettings[channelname].DynamicTable.ecw().ten(); ++key)
+      for (key = 0; key < EcuSettings[channelname].DynamicTable.XAxis.AxisCellCount; ++key)
       {
-        double num1 = GraphicsHelpers.InterpolateTable(EcuSettings[channelname].DynamicTable.ecw()[key], inputData.ToArray(), inputData2.ToArray());
-        EcuSettings[channelname].DynamicTable.edt()[0][key, 0] = num1;
+        double num1 = GraphicsHelpers.InterpolateTable(EcuSettings[channelname].DynamicTable.XAxis[key], inputData.ToArray(), inputData2.ToArray());
+        EcuSettings[channelname].DynamicTable.TablePages[0][key, 0] = num1;
       }
       // Raised once, after every cell has been written, not after each cell.
       EcuSettings[channelname].SendLoadedEvent();

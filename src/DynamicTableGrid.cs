@@ -144,8 +144,8 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
     {
         // The table count can shrink, for example when extra tables are removed, so the stored
         // index is clamped to the last table.
-        if (selectedTableIndex >= GetCurrentSetting().DynamicTable.ecy().GetCount())
-            selectedTableIndex = GetCurrentSetting().DynamicTable.ecy().GetCount() - 1;
+        if (selectedTableIndex >= GetCurrentSetting().DynamicTable.ZAxis.AxisCellCount)
+            selectedTableIndex = GetCurrentSetting().DynamicTable.ZAxis.AxisCellCount - 1;
         return selectedTableIndex;
     }
 
@@ -161,7 +161,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     public bool HasMultipleTables()
     {
-        return GetCurrentSetting().DynamicTable.ecy().GetCount() > 1;
+        return GetCurrentSetting().DynamicTable.ZAxis.AxisCellCount > 1;
     }
 
     public void SetSettingsHandler(ECUSettingsHandler newHandler)
@@ -215,22 +215,22 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     public int GetRowSelection()
     {
-        return GetCurrentSetting().DynamicTable.ecw().GetChannelIndex();
+        return GetCurrentSetting().DynamicTable.XAxis.AxisDataSource;
     }
 
     public void SetRowSelection(int channel)
     {
-        GetCurrentSetting().DynamicTable.ecw().SetChannelIndex(channel);
+        GetCurrentSetting().DynamicTable.XAxis.AxisDataSource = channel;
     }
 
     public int GetColumnSelection()
     {
-        return GetCurrentSetting().DynamicTable.ecx().GetChannelIndex();
+        return GetCurrentSetting().DynamicTable.YAxis.AxisDataSource;
     }
 
     public void SetColumnSelection(int channel)
     {
-        GetCurrentSetting().DynamicTable.ecx().SetChannelIndex(channel);
+        GetCurrentSetting().DynamicTable.YAxis.AxisDataSource = channel;
     }
 
     public int GetMaxRowCount()
@@ -245,22 +245,22 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     public int GetRowCount()
     {
-        return GetCurrentSetting().DynamicTable.ecw().GetCount();
+        return GetCurrentSetting().DynamicTable.XAxis.AxisCellCount;
     }
 
     public void SetRowCount(int count)
     {
-        GetCurrentSetting().DynamicTable.ecw().SetCount(count);
+        GetCurrentSetting().DynamicTable.XAxis.AxisCellCount = count;
     }
 
     public int GetColumnCount()
     {
-        return GetCurrentSetting().DynamicTable.ecx().GetCount();
+        return GetCurrentSetting().DynamicTable.YAxis.AxisCellCount;
     }
 
     public void SetColumnCount(int count)
     {
-        GetCurrentSetting().DynamicTable.ecx().SetCount(count);
+        GetCurrentSetting().DynamicTable.YAxis.AxisCellCount = count;
     }
 
     public bool AllowStructuralEdits()
@@ -457,25 +457,25 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         double[,] source = new double[oldX.Count, oldY.Count];
         // Every table in the stack is resampled, not only the one shown, so all of them stay
         // aligned with the shared axes.
-        for (int t = 0; t < dynamicTable.edt().Count; t++)
+        for (int t = 0; t < dynamicTable.TablePages.Count; t++)
         {
             for (int x = 0; x < oldX.Count; x++)
             {
                 for (int y = 0; y < oldY.Count; y++)
-                    source[x, y] = dynamicTable.edt()[t][x, y];
+                    source[x, y] = dynamicTable.TablePages[t][x, y];
             }
 
             for (int x = 0; x < GetRowCount(); x++)
             {
                 for (int y = 0; y < GetColumnCount(); y++)
-                    resampled[x, y] = GraphicsHelpers.InterpolateBilinear(dynamicTable.ecw()[x], dynamicTable.ecx()[y], oldX.ToArray(), oldY.ToArray(), source);
+                    resampled[x, y] = GraphicsHelpers.InterpolateBilinear(dynamicTable.XAxis[x], dynamicTable.YAxis[y], oldX.ToArray(), oldY.ToArray(), source);
             }
 
             // Notification is switched off so that Assign does not fire a change event before the
             // whole stack is consistent.
-            dynamicTable.edt()[t].autoNotify = false;
-            dynamicTable.edt()[t].Assign(resampled);
-            dynamicTable.edt()[t].autoNotify = true;
+            dynamicTable.TablePages[t].SendChangedEvents = false;
+            dynamicTable.TablePages[t].SetTableDataAndSize(resampled);
+            dynamicTable.TablePages[t].SendChangedEvents = true;
         }
 
         // The memory layout is refitted only when the dimensions change. A pure change of values
@@ -511,8 +511,8 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         List<double> values;
         int index;
         int count;
-        List<double> oldX = GetCurrentSetting().DynamicTable.ecw().GetScaledValues();
-        List<double> oldY = GetCurrentSetting().DynamicTable.ecx().GetScaledValues();
+        List<double> oldX = GetCurrentSetting().DynamicTable.XAxis.GetList;
+        List<double> oldY = GetCurrentSetting().DynamicTable.YAxis.GetList;
 
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
         {
@@ -522,13 +522,13 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 return;
 
             index = xAxisController.PositionToIndex(Selection.ActivePosition);
-            values = GetCurrentSetting().DynamicTable.ecw().GetScaledValues();
+            values = GetCurrentSetting().DynamicTable.XAxis.GetList;
             // The axis values are read before the count changes. After SetRowCount,
             // SetScaledValues writes the shortened list.
             values.RemoveAt(index);
             count = GetRowCount();
             SetRowCount(count - 1);
-            GetCurrentSetting().DynamicTable.ecw().SetScaledValues(values);
+            GetCurrentSetting().DynamicTable.XAxis.SetFromListInDisplayUnits(values);
         }
         else
         {
@@ -538,11 +538,11 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 return;
 
             index = yAxisController.PositionToIndex(Selection.ActivePosition);
-            values = GetCurrentSetting().DynamicTable.ecx().GetScaledValues();
+            values = GetCurrentSetting().DynamicTable.YAxis.GetList;
             values.RemoveAt(index);
             count = GetColumnCount();
             SetColumnCount(count - 1);
-            GetCurrentSetting().DynamicTable.ecx().SetScaledValues(values);
+            GetCurrentSetting().DynamicTable.YAxis.SetFromListInDisplayUnits(values);
         }
 
         // The old axes captured at the start let ResampleTables map the existing data onto the new
@@ -562,8 +562,8 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         OnCancelAxisDrag(null, null);
 
         List<double> values;
-        List<double> oldX = GetCurrentSetting().DynamicTable.ecw().GetScaledValues();
-        List<double> oldY = GetCurrentSetting().DynamicTable.ecx().GetScaledValues();
+        List<double> oldX = GetCurrentSetting().DynamicTable.XAxis.GetList;
+        List<double> oldY = GetCurrentSetting().DynamicTable.YAxis.GetList;
 
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
         {
@@ -572,11 +572,11 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             if (!xAxisController.IsValidAxisPosition(Selection.ActivePosition))
                 return;
 
-            values = GetCurrentSetting().DynamicTable.ecw().GetScaledValues();
+            values = GetCurrentSetting().DynamicTable.XAxis.GetList;
             // Only the first breakpoint is kept, so the axis becomes a single value.
             values.RemoveRange(1, values.Count - 1);
             SetRowCount(1);
-            GetCurrentSetting().DynamicTable.ecw().SetScaledValues(values);
+            GetCurrentSetting().DynamicTable.XAxis.SetFromListInDisplayUnits(values);
         }
         else
         {
@@ -585,10 +585,10 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             if (!yAxisController.IsValidAxisPosition(Selection.ActivePosition))
                 return;
 
-            values = GetCurrentSetting().DynamicTable.ecx().GetScaledValues();
+            values = GetCurrentSetting().DynamicTable.YAxis.GetList;
             values.RemoveRange(1, values.Count - 1);
             SetColumnCount(1);
-            GetCurrentSetting().DynamicTable.ecx().SetScaledValues(values);
+            GetCurrentSetting().DynamicTable.YAxis.SetFromListInDisplayUnits(values);
         }
 
         ResampleTables(oldX, oldY);
@@ -611,8 +611,8 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         int index;
         double newValue = 0d;
         double maxValue = 0d;
-        List<double> oldX = GetCurrentSetting().DynamicTable.ecw().GetScaledValues();
-        List<double> oldY = GetCurrentSetting().DynamicTable.ecx().GetScaledValues();
+        List<double> oldX = GetCurrentSetting().DynamicTable.XAxis.GetList;
+        List<double> oldY = GetCurrentSetting().DynamicTable.YAxis.GetList;
 
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
         {
@@ -624,7 +624,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             }
             // Before growing the axis, this checks that the table still fits the ECU's dynamic
             // memory with one more breakpoint.
-            if (!GetSettingsHandler().DynamicMemoryHandler.CheckIfNewSizeFits(GetRowCount() + 1, GetColumnCount(), GetCurrentSetting().DynamicTable.ecy().GetCount(), GetCurrentSetting().Name))
+            if (!GetSettingsHandler().DynamicMemoryHandler.CheckIfNewSizeFits(GetRowCount() + 1, GetColumnCount(), GetCurrentSetting().DynamicTable.ZAxis.AxisCellCount, GetCurrentSetting().Name))
             {
                 MessageBoxHelper.ShowMessage(StringLookup.GetString(-766281438), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
                 return;
@@ -640,7 +640,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             {
                 index = 0;
             }
-            values = GetCurrentSetting().DynamicTable.ecw().GetScaledValues();
+            values = GetCurrentSetting().DynamicTable.XAxis.GetList;
             maxValue = GetRealtimeData()[GetRowSelection()].GetMaxDisplayValue();
         }
         else
@@ -651,7 +651,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 MessageBoxHelper.ShowMessage(StringLookup.GetString(-766282533) + maxCount.ToString() + StringLookup.GetString(-766025016), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
                 return;
             }
-            if (!GetSettingsHandler().DynamicMemoryHandler.CheckIfNewSizeFits(GetRowCount(), GetColumnCount() + 1, GetCurrentSetting().DynamicTable.ecy().GetCount(), GetCurrentSetting().Name))
+            if (!GetSettingsHandler().DynamicMemoryHandler.CheckIfNewSizeFits(GetRowCount(), GetColumnCount() + 1, GetCurrentSetting().DynamicTable.ZAxis.AxisCellCount, GetCurrentSetting().Name))
             {
                 MessageBoxHelper.ShowMessage(StringLookup.GetString(-766281438), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
                 return;
@@ -667,7 +667,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             {
                 index = 0;
             }
-            values = GetCurrentSetting().DynamicTable.ecx().GetScaledValues();
+            values = GetCurrentSetting().DynamicTable.YAxis.GetList;
             maxValue = GetRealtimeData()[GetColumnSelection()].GetMaxDisplayValue();
         }
 
@@ -705,13 +705,13 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         {
             int count = GetRowCount();
             SetRowCount(count + 1);
-            GetCurrentSetting().DynamicTable.ecw().SetScaledValues(values);
+            GetCurrentSetting().DynamicTable.XAxis.SetFromListInDisplayUnits(values);
         }
         else
         {
             int count = GetColumnCount();
             SetColumnCount(count + 1);
-            GetCurrentSetting().DynamicTable.ecx().SetScaledValues(values);
+            GetCurrentSetting().DynamicTable.YAxis.SetFromListInDisplayUnits(values);
         }
 
         ResampleTables(oldX, oldY);
@@ -734,10 +734,10 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void ApplyAxesFrom(Axis axes, ECUSetting source)
     {
-        List<double> oldX = GetCurrentSetting().DynamicTable.ecw().GetScaledValues();
-        List<double> oldY = GetCurrentSetting().DynamicTable.ecx().GetScaledValues();
+        List<double> oldX = GetCurrentSetting().DynamicTable.XAxis.GetList;
+        List<double> oldY = GetCurrentSetting().DynamicTable.YAxis.GetList;
 
-        if ((axes & Axis.X) == Axis.X && GetRowSelection() != source.DynamicTable.ecw().GetChannelIndex() || (axes & Axis.Y) == Axis.Y && GetColumnSelection() != source.DynamicTable.ecx().GetChannelIndex())
+        if ((axes & Axis.X) == Axis.X && GetRowSelection() != source.DynamicTable.XAxis.AxisDataSource || (axes & Axis.Y) == Axis.Y && GetColumnSelection() != source.DynamicTable.YAxis.AxisDataSource)
         {
             if (MessageBoxHelper.ShowMessage(StringLookup.GetString(-766281275), string.Empty, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, string.Empty, string.Empty, string.Empty, null, null, null) == DialogResult.Cancel)
                 return;
@@ -749,17 +749,17 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
         if ((axes & Axis.X) == Axis.X)
         {
-            SetRowCount(source.DynamicTable.ecw().GetCount());
-            List<double> values = source.DynamicTable.ecw().GetScaledValues();
-            SetRowSelection(source.DynamicTable.ecw().GetChannelIndex());
-            GetCurrentSetting().DynamicTable.ecw().SetScaledValues(values);
+            SetRowCount(source.DynamicTable.XAxis.AxisCellCount);
+            List<double> values = source.DynamicTable.XAxis.GetList;
+            SetRowSelection(source.DynamicTable.XAxis.AxisDataSource);
+            GetCurrentSetting().DynamicTable.XAxis.SetFromListInDisplayUnits(values);
         }
         if ((axes & Axis.Y) == Axis.Y)
         {
-            SetColumnCount(source.DynamicTable.ecx().GetCount());
-            List<double> values = source.DynamicTable.ecx().GetScaledValues();
-            SetColumnSelection(source.DynamicTable.ecx().GetChannelIndex());
-            GetCurrentSetting().DynamicTable.ecx().SetScaledValues(values);
+            SetColumnCount(source.DynamicTable.YAxis.AxisCellCount);
+            List<double> values = source.DynamicTable.YAxis.GetList;
+            SetColumnSelection(source.DynamicTable.YAxis.AxisDataSource);
+            GetCurrentSetting().DynamicTable.YAxis.SetFromListInDisplayUnits(values);
         }
 
         ResampleTables(oldX, oldY);
@@ -774,9 +774,9 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         else
             currentIndex = GetColumnSelection();
 
-        List<int> usedChannels = new List<int>() { GetCurrentSetting().DynamicTable.ecw().GetChannelIndex(), GetCurrentSetting().DynamicTable.ecx().GetChannelIndex() };
+        List<int> usedChannels = new List<int>() { GetCurrentSetting().DynamicTable.XAxis.AxisDataSource, GetCurrentSetting().DynamicTable.YAxis.AxisDataSource };
         if (HasMultipleTables())
-            usedChannels.Add(GetCurrentSetting().DynamicTable.ecy().GetChannelIndex());
+            usedChannels.Add(GetCurrentSetting().DynamicTable.ZAxis.AxisDataSource);
 
         bool restricted = false;
         if (GetCurrentSetting().Name == StringLookup.GetString(-766057830) || GetCurrentSetting().Name == StringLookup.GetString(-766057462))
@@ -838,7 +838,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             if (!xAxisController.IsValidAxisPosition(Selection.ActivePosition))
                 return;
             index = xAxisController.PositionToIndex(Selection.ActivePosition);
-            axisValues = GetCurrentSetting().DynamicTable.ecw();
+            axisValues = GetCurrentSetting().DynamicTable.XAxis;
             channel = GetRowSelection();
             count = GetRowCount();
         }
@@ -847,7 +847,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             if (!yAxisController.IsValidAxisPosition(Selection.ActivePosition))
                 return;
             index = yAxisController.PositionToIndex(Selection.ActivePosition);
-            axisValues = GetCurrentSetting().DynamicTable.ecx();
+            axisValues = GetCurrentSetting().DynamicTable.YAxis;
             channel = GetColumnSelection();
             count = GetColumnCount();
         }
@@ -875,7 +875,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (DialogShadowHelper.ShowShadowedDialog(dialog, null, 15, 0.5, 2, null, true) == DialogResult.OK)
         {
             axisValues[index] = dialog.GetResult();
-            axisValues.GetEcuSetting().SendLoadedEvent();
+            axisValues.ParentSetting.SendLoadedEvent();
         }
     }
 
@@ -890,18 +890,18 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         double startValue = 0d;
         int maxSteps;
         double endValue = 0d;
-        List<double> oldX = GetCurrentSetting().DynamicTable.ecw().GetScaledValues();
-        List<double> oldY = GetCurrentSetting().DynamicTable.ecx().GetScaledValues();
+        List<double> oldX = GetCurrentSetting().DynamicTable.XAxis.GetList;
+        List<double> oldY = GetCurrentSetting().DynamicTable.YAxis.GetList;
 
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
         {
-            values = GetCurrentSetting().DynamicTable.ecw().GetScaledValues();
+            values = GetCurrentSetting().DynamicTable.XAxis.GetList;
             maxSteps = GetMaxRowCount();
             channel = GetRowSelection();
         }
         else
         {
-            values = GetCurrentSetting().DynamicTable.ecx().GetScaledValues();
+            values = GetCurrentSetting().DynamicTable.YAxis.GetList;
             maxSteps = GetMaxColumnCount();
             channel = GetColumnSelection();
         }
@@ -956,12 +956,12 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
         {
             SetRowCount(values.Count);
-            GetCurrentSetting().DynamicTable.ecw().SetScaledValues(values);
+            GetCurrentSetting().DynamicTable.XAxis.SetFromListInDisplayUnits(values);
         }
         else
         {
             SetColumnCount(values.Count);
-            GetCurrentSetting().DynamicTable.ecx().SetScaledValues(values);
+            GetCurrentSetting().DynamicTable.YAxis.SetFromListInDisplayUnits(values);
         }
 
         ResampleTables(oldX, oldY);
@@ -1026,7 +1026,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         ECUSetting target = handler[targetPrefix + tableSuffix];
         ECUSetting source = handler[sourcePrefix + tableSuffix];
 
-        target.DynamicTable.edt()[tableIndex].autoNotify = false;
+        target.DynamicTable.TablePages[tableIndex].SendChangedEvents = false;
 
         int xCount = handler[sourcePrefix + StringLookup.GetString(-766281030)].ValueIntNoScaleNativeUnit;
         int yCount = handler[sourcePrefix + StringLookup.GetString(-766280888)].ValueIntNoScaleNativeUnit;
@@ -1038,24 +1038,24 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         double[,] corrections = new double[xCount, yCount];
         for (int x = 0; x < xCount; x++)
         {
-            xAxis[x] = handler[sourcePrefix + StringLookup.GetString(-766280838)].GetList().qpu(x) * realtime[xChannel].GetScaleFactor();
+            xAxis[x] = handler[sourcePrefix + StringLookup.GetString(-766280838)].GetList().ValueIntNoScaleNativeUnit(x) * realtime[xChannel].GetScaleFactor();
             // Raw axis values are scaled by the channel factor, then converted to display units,
             // so they match the target axes.
             xAxis[x] = realtime[xChannel].GetConverter().ECUValueToDisplayValue(xAxis[x], 0.001);
             for (int y = 0; y < yCount; y++)
             {
-                yAxis[y] = handler[sourcePrefix + StringLookup.GetString(-766280952)].GetList().qpu(y) * realtime[yChannel].GetScaleFactor();
+                yAxis[y] = handler[sourcePrefix + StringLookup.GetString(-766280952)].GetList().ValueIntNoScaleNativeUnit(y) * realtime[yChannel].GetScaleFactor();
                 yAxis[y] = realtime[yChannel].GetConverter().ECUValueToDisplayValue(yAxis[y], 0.001);
                 corrections[x, y] = source.GetTable()[x, y];
             }
         }
 
-        for (int row = 0; row < target.DynamicTable.ecw().GetCount(); row++)
+        for (int row = 0; row < target.DynamicTable.XAxis.AxisCellCount; row++)
         {
-            for (int column = 0; column < target.DynamicTable.ecx().GetCount(); column++)
+            for (int column = 0; column < target.DynamicTable.YAxis.AxisCellCount; column++)
             {
-                double xValue = target.DynamicTable.ecw()[row];
-                double yValue = target.DynamicTable.ecx()[column];
+                double xValue = target.DynamicTable.XAxis[row];
+                double yValue = target.DynamicTable.YAxis[column];
                 bool outside = false;
                 // Only the first six breakpoints of each correction axis count as the covered
                 // range. Cells outside that range are skipped only when the named setting equals
@@ -1069,7 +1069,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 double correction = GraphicsHelpers.InterpolateBilinear(xValue, yValue, xAxis, yAxis, corrections);
                 if (correction != 0d && !outside)
                 {
-                    ECUSettingDynamicTable_TableData table = target.DynamicTable.edt()[tableIndex];
+                    ECUSettingDynamicTable_TableData table = target.DynamicTable.TablePages[tableIndex];
                     // The correction is a percentage. Example: a cell of 50 with a 4 correction
                     // becomes 52.
                     table[row, column] = table[row, column] + table[row, column] * correction * 0.01;
@@ -1077,7 +1077,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             }
         }
 
-        target.DynamicTable.edt()[tableIndex].autoNotify = true;
+        target.DynamicTable.TablePages[tableIndex].SendChangedEvents = true;
 
         // The corrections are cleared after they are applied, so running this again does not apply
         // them twice.
@@ -1123,12 +1123,12 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             return;
         }
 
-        ECUSettingDynamicTable_TableData table = setting.DynamicTable.edt()[tableIndex];
-        ECUSettingDynamicTable_AxisList xAxis = setting.DynamicTable.ecw();
-        ECUSettingDynamicTable_AxisList yAxis = setting.DynamicTable.ecx();
+        ECUSettingDynamicTable_TableData table = setting.DynamicTable.TablePages[tableIndex];
+        ECUSettingDynamicTable_AxisList xAxis = setting.DynamicTable.XAxis;
+        ECUSettingDynamicTable_AxisList yAxis = setting.DynamicTable.YAxis;
         double smoothing = 0.35;
 
-        table.autoNotify = false;
+        table.SendChangedEvents = false;
         for (int y = 0; y < height; y++)
         {
             // Alternating even and odd passes means each cell is moved towards neighbours that
@@ -1147,7 +1147,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                         value += delta * smoothing;
                         // A shadow value of -1 marks a locked cell. Locked cells keep their value
                         // even though they still act as neighbours.
-                        if (table.shadow[x + startX, y + startY] != -1d)
+                        if (table.ExtraDataTable1[x + startX, y + startY] != -1d)
                             table[x + startX, y + startY] = value;
                     }
                 }
@@ -1165,13 +1165,13 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                         double value = table[x + startX, y + startY];
                         double delta = GraphicsHelpers.MapRange(yAxis[y + startY], yAxis[y + startY - 1], table[x + startX, y + startY - 1], yAxis[y + startY + 1], table[x + startX, y + startY + 1]) - value;
                         value += delta * smoothing;
-                        if (table.shadow[x + startX, y + startY] != -1d)
+                        if (table.ExtraDataTable1[x + startX, y + startY] != -1d)
                             table[x + startX, y + startY] = value;
                     }
                 }
             }
         }
-        table.autoNotify = true;
+        table.SendChangedEvents = true;
         setting.SendLoadedEvent();
     }
 
@@ -1194,7 +1194,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
         if (axis == Axis.X)
         {
-            axisValues = GetCurrentSetting().DynamicTable.ecw();
+            axisValues = GetCurrentSetting().DynamicTable.XAxis;
             start = range.Start.Column - 1;
             length = range.ColumnsCount;
             crossStart = InvertRow(range.Start.Row) - range.RowsCount + 1;
@@ -1202,7 +1202,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         }
         else
         {
-            axisValues = GetCurrentSetting().DynamicTable.ecx();
+            axisValues = GetCurrentSetting().DynamicTable.YAxis;
             start = InvertRow(range.Start.Row) - range.RowsCount + 1;
             length = range.RowsCount;
             crossStart = range.Start.Column - 1;
@@ -1213,8 +1213,8 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (2 >= length)
             return;
 
-        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
-        table.autoNotify = false;
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.TablePages[GetSelectedTableIndex()];
+        table.SendChangedEvents = false;
         for (int i = 0; i < crossCount; i++)
         {
             int cross = i + crossStart;
@@ -1244,7 +1244,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                     table[cross, index] = value;
             }
         }
-        table.autoNotify = true;
+        table.SendChangedEvents = true;
         GetCurrentSetting().SendLoadedEvent();
     }
 
@@ -1265,7 +1265,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         int column = ToTableColumn(range.Start.Column);
         int row = InvertRow(range.Start.Row);
 
-        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.TablePages[GetSelectedTableIndex()];
         ValueInputDialog dialog = new ValueInputDialog();
         dialog.SetDisplayValue(table[column, row]);
         // The min and max values go into the opposite limit setters, as elsewhere in this class.
@@ -1275,13 +1275,13 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             return;
 
         PositionCollection positions = Selection.GetSelectionRegion().GetCellsPositions();
-        table.autoNotify = false;
+        table.SendChangedEvents = false;
         foreach (Position position in positions)
         {
             Position tablePosition = ToTablePosition(position);
             table[tablePosition.Column, tablePosition.Row] = dialog.GetResult();
         }
-        table.autoNotify = true;
+        table.SendChangedEvents = true;
         GetCurrentSetting().SendLoadedEvent();
     }
 
@@ -1314,8 +1314,8 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         {
             PositionCollection positions = Selection.GetSelectionRegion().GetCellsPositions();
             double amount = dialog.GetResult();
-            ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
-            table.autoNotify = false;
+            ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.TablePages[GetSelectedTableIndex()];
+            table.SendChangedEvents = false;
             foreach (Position position in positions)
             {
                 Position tablePosition = ToTablePosition(position);
@@ -1326,7 +1326,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                     value += amount * value * 0.01;
                 table[tablePosition.Column, tablePosition.Row] = GraphicsHelpers.ClampDouble(value, GetCurrentSetting().MinVal, GetCurrentSetting().MaxVal);
             }
-            table.autoNotify = true;
+            table.SendChangedEvents = true;
             GetCurrentSetting().SendLoadedEvent();
         }
     }
@@ -1343,7 +1343,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void SetCellsLocked(bool locked)
     {
-        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.TablePages[GetSelectedTableIndex()];
         foreach (Position position in Selection.GetSelectionRegion().GetCellsPositions())
         {
             Position tablePosition = ToTablePosition(position);
@@ -1351,7 +1351,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 continue;
             // The shadow value -1 means locked and 0 means normal. A value of 1 marks a cell,
             // which lock and unlock overwrite.
-            table.shadow[tablePosition.Column, tablePosition.Row] = locked ? -1d : 0d;
+            table.ExtraDataTable1[tablePosition.Column, tablePosition.Row] = locked ? -1d : 0d;
         }
         RefreshCellColors(true);
         CellMarksChanged?.Invoke(this, new EventArgs());
@@ -1359,11 +1359,11 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private bool SelectionHasLockedCells()
     {
-        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.TablePages[GetSelectedTableIndex()];
         foreach (Position position in Selection.GetSelectionRegion().GetCellsPositions())
         {
             Position tablePosition = ToTablePosition(position);
-            if (!IsInsideTable(tablePosition) || table.shadow[tablePosition.Column, tablePosition.Row] != -1d)
+            if (!IsInsideTable(tablePosition) || table.ExtraDataTable1[tablePosition.Column, tablePosition.Row] != -1d)
                 continue;
             return true;
         }
@@ -1378,7 +1378,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         {
             for (int column = 0; column < GetRowCount(); column++)
             {
-                if (GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()].shadow[column, row] == 1d)
+                if (GetCurrentSetting().DynamicTable.TablePages[GetSelectedTableIndex()].ExtraDataTable1[column, row] == 1d)
                     return true;
             }
         }
@@ -1430,8 +1430,8 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
         double value = (double)context.Value;
         PositionCollection positions = Selection.GetSelectionRegion().GetCellsPositions();
-        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
-        table.autoNotify = false;
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.TablePages[GetSelectedTableIndex()];
+        table.SendChangedEvents = false;
         foreach (Position position in positions)
         {
             // The edited cell already has the typed value, so it is skipped unless the command is
@@ -1453,7 +1453,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 }
             }
         }
-        table.autoNotify = true;
+        table.SendChangedEvents = true;
         GetCurrentSetting().SendLoadedEvent();
     }
 
@@ -1475,14 +1475,14 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void OnXAxisStepMode(object sender, EventArgs e)
     {
-        GetCurrentSetting().DynamicTable.ede(true);
+        GetCurrentSetting().DynamicTable.StepModeXAxis = true;
         RaiseDataChanged();
     }
 
     private void OnXAxisLinearMode(object sender, EventArgs e)
     {
         GetCurrentSetting().DynamicTable.edc(false);
-        GetCurrentSetting().DynamicTable.ede(false);
+        GetCurrentSetting().DynamicTable.StepModeXAxis = false;
         RaiseDataChanged();
     }
 
@@ -1494,7 +1494,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void OnYAxisStepMode(object sender, EventArgs e)
     {
-        GetCurrentSetting().DynamicTable.edi(true);
+        GetCurrentSetting().DynamicTable.StepModeYAxis = true;
         RaiseDataChanged();
     }
 
@@ -1507,7 +1507,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
     private void OnTableLinearMode(object sender, EventArgs e)
     {
         GetCurrentSetting().DynamicTable.edk(false);
-        GetCurrentSetting().DynamicTable.edm(false);
+        GetCurrentSetting().DynamicTable.StepModeZAxis = false;
         RaiseDataChanged();
     }
 
@@ -1529,21 +1529,21 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void OnRemoveExtraTables(object sender, EventArgs e)
     {
-        List<ECUSettingDynamicTable_TableData> tables = GetCurrentSetting().DynamicTable.edt();
+        List<ECUSettingDynamicTable_TableData> tables = GetCurrentSetting().DynamicTable.TablePages;
         // Only the first table is kept, and the stack count drops to one.
-        tables.RemoveRange(1, GetCurrentSetting().DynamicTable.edt().Count - 1);
-        GetCurrentSetting().DynamicTable.ecy().SetCount(1);
-        GetCurrentSetting().DynamicTable.ecu();
+        tables.RemoveRange(1, GetCurrentSetting().DynamicTable.TablePages.Count - 1);
+        GetCurrentSetting().DynamicTable.ZAxis.AxisCellCount = 1;
+        GetCurrentSetting().DynamicTable.SendRecreateTablesEvent();
     }
 
     private void OnAddSecondTable(object sender, EventArgs e)
     {
         // The new second table gets channel 246 and stack values 0 and 85.
-        GetCurrentSetting().DynamicTable.ecy().SetChannelIndex(246);
+        GetCurrentSetting().DynamicTable.ZAxis.AxisDataSource = 246;
         AxisTableGrid.InsertTableRow(0, true, GetCurrentSetting());
-        GetCurrentSetting().DynamicTable.ecy()[0] = 0d;
-        GetCurrentSetting().DynamicTable.ecy()[1] = 85d;
-        GetCurrentSetting().DynamicTable.ecu();
+        GetCurrentSetting().DynamicTable.ZAxis[0] = 0d;
+        GetCurrentSetting().DynamicTable.ZAxis[1] = 85d;
+        GetCurrentSetting().DynamicTable.SendRecreateTablesEvent();
     }
 
     private int GetXPixel(double value)
@@ -1585,7 +1585,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (Columns.Count != GetRowCount() + offset)
             return 0;
 
-        ECUSettingDynamicTable_AxisList xValues = GetCurrentSetting().DynamicTable.ecw();
+        ECUSettingDynamicTable_AxisList xValues = GetCurrentSetting().DynamicTable.XAxis;
         int index = 0;
         for (; index < GetRowCount() - 1; index++)
         {
@@ -1624,7 +1624,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             else
                 ratio = 0d;
         }
-        else if (GetCurrentSetting().DynamicTable.edd())
+        else if (GetCurrentSetting().DynamicTable.StepModeXAxis)
         {
             ratio = 0d;
         }
@@ -1650,7 +1650,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private bool FindXCell(double value, out int first, out int second, out double fraction)
     {
-        ECUSettingDynamicTable_AxisList values = GetCurrentSetting().DynamicTable.ecw();
+        ECUSettingDynamicTable_AxisList values = GetCurrentSetting().DynamicTable.XAxis;
         if (GetRowCount() == 1)
         {
             second = 1;
@@ -1686,7 +1686,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
         if (GetCurrentSetting().DynamicTable.edb())
             ratio = ratio > 0.5 ? 1d : 0d;
-        else if (GetCurrentSetting().DynamicTable.edd())
+        else if (GetCurrentSetting().DynamicTable.StepModeXAxis)
             ratio = 0d;
 
         // Grid columns are offset by one for the Y header column, so table index i is column i +
@@ -1699,7 +1699,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private bool FindYCell(double value, out int first, out int second, out double fraction)
     {
-        ECUSettingDynamicTable_AxisList values = GetCurrentSetting().DynamicTable.ecx();
+        ECUSettingDynamicTable_AxisList values = GetCurrentSetting().DynamicTable.YAxis;
         if (GetColumnCount() == 1)
         {
             second = 0;
@@ -1740,7 +1740,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
         if (GetCurrentSetting().DynamicTable.edf())
             ratio = ratio > 0.5 ? 1d : 0d;
-        else if (GetCurrentSetting().DynamicTable.edh())
+        else if (GetCurrentSetting().DynamicTable.StepModeYAxis)
             ratio = 0d;
 
         first = index;
@@ -1788,7 +1788,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (Rows.Count != GetColumnCount() + 1)
             return 0;
 
-        ECUSettingDynamicTable_AxisList yValues = GetCurrentSetting().DynamicTable.ecx();
+        ECUSettingDynamicTable_AxisList yValues = GetCurrentSetting().DynamicTable.YAxis;
         int index = 0;
         // Grid rows run top to bottom while axis values run upward, so each index goes through
         // InvertRow. The loop stops at the first row whose lower neighbour is at or below the
@@ -1824,7 +1824,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             else
                 ratio = 0d;
         }
-        else if (GetCurrentSetting().DynamicTable.edh())
+        else if (GetCurrentSetting().DynamicTable.StepModeYAxis)
         {
             ratio = 0d;
         }
@@ -2189,9 +2189,9 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         }
 
         tableEditor = new NumericRangeEditorSettingsLinked(GetCurrentSetting());
-        xAxisEditor = new NumericRangeEditorRTHandlerLinked(GetRealtimeData(), GetCurrentSetting().DynamicTable.ecw().GetRealtimeChannel().Index);
+        xAxisEditor = new NumericRangeEditorRTHandlerLinked(GetRealtimeData(), GetCurrentSetting().DynamicTable.XAxis.LinkedRealtimeDataItem.Index);
         xAxisEditor.EditableMode = EditableMode.None;
-        yAxisEditor = new NumericRangeEditorRTHandlerLinked(GetRealtimeData(), GetCurrentSetting().DynamicTable.ecx().GetRealtimeChannel().Index);
+        yAxisEditor = new NumericRangeEditorRTHandlerLinked(GetRealtimeData(), GetCurrentSetting().DynamicTable.YAxis.LinkedRealtimeDataItem.Index);
         yAxisEditor.EditableMode = EditableMode.None;
 
         NumericInputController numericController = new NumericInputController();
@@ -2272,7 +2272,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         {
             yAxisController = new DynamicAxisController(this, Axis.Y, false);
             yAxisController.SetLowHighIndexPosition(new Position(GetColumnCount() - 1, 0), new Position(0, 0));
-            yAxisController.Link(GetCurrentSetting().DynamicTable.ecx());
+            yAxisController.Link(GetCurrentSetting().DynamicTable.YAxis);
             for (int row = 0; row < GetColumnCount(); row++)
             {
                 SourceGrid.Cells.RowHeader header = new SourceGrid.Cells.RowHeader(0d);
@@ -2305,7 +2305,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         {
             xAxisController = new DynamicAxisController(this, Axis.X, false);
             xAxisController.SetLowHighIndexPosition(new Position(GetColumnCount(), columnOffset), new Position(GetColumnCount(), GetRowCount() + columnOffset));
-            xAxisController.Link(GetCurrentSetting().DynamicTable.ecw());
+            xAxisController.Link(GetCurrentSetting().DynamicTable.XAxis);
             for (int column = 0; column < GetRowCount(); column++)
             {
                 SourceGrid.Cells.ColumnHeader header = new SourceGrid.Cells.ColumnHeader(0d);
@@ -2357,13 +2357,13 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         {
             menu.Items.Add(new ToolStripMenuItem(StringLookup.GetString(-765996514), ImageResources.GetBitmap6(), new EventHandler((p, q) =>
             {
-                ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+                ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.TablePages[GetSelectedTableIndex()];
                 for (int row = 0; row < GetColumnCount(); row++)
                 {
                     for (int column = 0; column < GetRowCount(); column++)
                     {
-                        if (table.shadow[column, row] == 1d)
-                            table.shadow[column, row] = 0d;
+                        if (table.ExtraDataTable1[column, row] == 1d)
+                            table.ExtraDataTable1[column, row] = 0d;
                     }
                 }
                 CellMarksChanged?.Invoke(this, new EventArgs());
@@ -2437,14 +2437,14 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
         TableSetting dynamicTable = GetCurrentSetting().DynamicTable;
         ToolStripMenuItem modesMenu = new ToolStripMenuItem(StringLookup.GetString(-766281645), ImageResources.GetBitmap83());
-        ToolStripMenuItem xModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766053561), dynamicTable.edb() || dynamicTable.edd() ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
-        ToolStripMenuItem yModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766280529), dynamicTable.edf() || dynamicTable.edh() ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
-        ToolStripMenuItem tableModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766280516), dynamicTable.edj() || dynamicTable.edl() ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
+        ToolStripMenuItem xModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766053561), dynamicTable.edb() || dynamicTable.StepModeXAxis ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
+        ToolStripMenuItem yModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766280529), dynamicTable.edf() || dynamicTable.StepModeYAxis ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
+        ToolStripMenuItem tableModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766280516), dynamicTable.edj() || dynamicTable.StepModeZAxis ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
 
         if (HasXAxisHeader())
         {
             ToolStripMenuItem linearItem = new ToolStripMenuItem(StringLookup.GetString(-766281614), ImageResources.GetBitmap48(), new EventHandler(this.OnXAxisLinearMode));
-            linearItem.Checked = !dynamicTable.edb() && !dynamicTable.edd();
+            linearItem.Checked = !dynamicTable.edb() && !dynamicTable.StepModeXAxis;
             xModeMenu.DropDownItems.Add(linearItem);
 
             ToolStripMenuItem nearestItem = new ToolStripMenuItem(StringLookup.GetString(-766281707), ImageResources.GetBitmap83(), new EventHandler((p, q) =>
@@ -2456,7 +2456,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             xModeMenu.DropDownItems.Add(nearestItem);
 
             ToolStripMenuItem stepItem = new ToolStripMenuItem(StringLookup.GetString(-766280375), ImageResources.GetBitmap83(), new EventHandler(this.OnXAxisStepMode));
-            stepItem.Checked = dynamicTable.edd();
+            stepItem.Checked = dynamicTable.StepModeXAxis;
             xModeMenu.DropDownItems.Add(stepItem);
 
             modesMenu.DropDownItems.Add(xModeMenu);
@@ -2467,10 +2467,10 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             ToolStripMenuItem linearItem = new ToolStripMenuItem(StringLookup.GetString(-766281614), ImageResources.GetBitmap48(), new EventHandler((p, q) =>
             {
                 GetCurrentSetting().DynamicTable.edg(false);
-                GetCurrentSetting().DynamicTable.edi(false);
+                GetCurrentSetting().DynamicTable.StepModeYAxis = false;
                 RaiseDataChanged();
             }));
-            linearItem.Checked = !dynamicTable.edf() && !dynamicTable.edh();
+            linearItem.Checked = !dynamicTable.edf() && !dynamicTable.StepModeYAxis;
             yModeMenu.DropDownItems.Add(linearItem);
 
             ToolStripMenuItem nearestItem = new ToolStripMenuItem(StringLookup.GetString(-766281707), ImageResources.GetBitmap83(), new EventHandler(this.OnYAxisNearestMode));
@@ -2478,7 +2478,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             yModeMenu.DropDownItems.Add(nearestItem);
 
             ToolStripMenuItem stepItem = new ToolStripMenuItem(StringLookup.GetString(-766280375), ImageResources.GetBitmap83(), new EventHandler(this.OnYAxisStepMode));
-            stepItem.Checked = dynamicTable.edh();
+            stepItem.Checked = dynamicTable.StepModeYAxis;
             yModeMenu.DropDownItems.Add(stepItem);
 
             modesMenu.DropDownItems.Add(yModeMenu);
@@ -2487,7 +2487,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (HasMultipleTables())
         {
             ToolStripMenuItem linearItem = new ToolStripMenuItem(StringLookup.GetString(-766281614), ImageResources.GetBitmap48(), new EventHandler(this.OnTableLinearMode));
-            linearItem.Checked = !dynamicTable.edj() && !dynamicTable.edl();
+            linearItem.Checked = !dynamicTable.edj() && !dynamicTable.StepModeZAxis;
             tableModeMenu.DropDownItems.Add(linearItem);
 
             ToolStripMenuItem nearestItem = new ToolStripMenuItem(StringLookup.GetString(-766281707), ImageResources.GetBitmap83(), new EventHandler(this.OnTableNearestMode));
@@ -2496,10 +2496,10 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
             ToolStripMenuItem stepItem = new ToolStripMenuItem(StringLookup.GetString(-766280375), ImageResources.GetBitmap83(), new EventHandler((p, q) =>
             {
-                GetCurrentSetting().DynamicTable.edm(true);
+                GetCurrentSetting().DynamicTable.StepModeZAxis = true;
                 RaiseDataChanged();
             }));
-            stepItem.Checked = dynamicTable.edl();
+            stepItem.Checked = dynamicTable.StepModeZAxis;
             tableModeMenu.DropDownItems.Add(stepItem);
 
             modesMenu.DropDownItems.Add(tableModeMenu);
@@ -2613,7 +2613,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         min = 1e+06;
         max = -1e+06;
         double sum = 0d;
-        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.TablePages[GetSelectedTableIndex()];
         for (int row = 0; row < GetColumnCount(); row++)
         {
             for (int column = 0; column < GetRowCount(); column++)
@@ -2662,7 +2662,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             lastSum = sum;
         }
 
-        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.edt()[GetSelectedTableIndex()];
+        ECUSettingDynamicTable_TableData table = GetCurrentSetting().DynamicTable.TablePages[GetSelectedTableIndex()];
         for (int row = 0; row < GetColumnCount(); row++)
         {
             for (int column = 0; column < GetRowCount(); column++)
@@ -2671,19 +2671,19 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
                 if (this[position] != null)
                 {
                     Color color;
-                    if (table.shadow[column, row] == -1d)
+                    if (table.ExtraDataTable1[column, row] == -1d)
                         color = Color.LightGray;
-                    else if (table.shadow[column, row] == 1d)
+                    else if (table.ExtraDataTable1[column, row] == 1d)
                         color = Color.LightSkyBlue;
                     else
                         color = colorRamp.GetColorAt(table[column, row]);
 
                     // Comparison colouring applies only where the reference table has this cell
                     // and this table index.
-                    if (GetSettingsHandler().compareSettingsHandlerValid && compareTable.ecw().GetCount() > column && compareTable.ecx().GetCount() > row && compareTable.ecy().GetCount() > GetSelectedTableIndex())
+                    if (GetSettingsHandler().compareSettingsHandlerValid && compareTable.XAxis.AxisCellCount > column && compareTable.YAxis.AxisCellCount > row && compareTable.ZAxis.AxisCellCount > GetSelectedTableIndex())
                     {
                         double current = table[column, row];
-                        double compare = compareTable.edt()[GetSelectedTableIndex()][column, row];
+                        double compare = compareTable.TablePages[GetSelectedTableIndex()][column, row];
                         if (current != compare)
                             color = Color.Yellow;
                     }
@@ -2874,8 +2874,8 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
     public ECUSettingDynamicTable_AxisList GetAxisValues(TableSetting table, Axis axis)
     {
         if (axis == Axis.X)
-            return table.ecw();
-        return table.ecx();
+            return table.XAxis;
+        return table.YAxis;
     }
 
     public ECUSettingDynamicTable_AxisList GetAxisTable(Axis axis)
@@ -3001,7 +3001,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void OnNextTable(object sender, EventArgs e)
     {
-        if (GetCurrentSetting().DynamicTable.ecy().GetCount() > GetSelectedTableIndex() + 1)
+        if (GetCurrentSetting().DynamicTable.ZAxis.AxisCellCount > GetSelectedTableIndex() + 1)
         {
             int index = GetSelectedTableIndex();
             SetSelectedTableIndex(index + 1);

@@ -249,15 +249,15 @@ public sealed class ECUAutoTune
     private void OnTimerTick(object sender, EventArgs e)
     {
         (sender as Timer).Enabled = false;
-        int xChannel = VEGrid.DynamicTableSetting.DynamicTable.ecw().tep();
-        int yChannel = VEGrid.DynamicTableSetting.DynamicTable.ecx().tep();
+        int xChannel = VEGrid.DynamicTableSetting.DynamicTable.XAxis.AxisDataSource;
+        int yChannel = VEGrid.DynamicTableSetting.DynamicTable.YAxis.AxisDataSource;
         int correctionChannel = GetRealtimeDataHandler()[StringLookup.GetString(-766085868)].Index;
         // All three logged channels must exist; otherwise nothing is changed and a message is
         // shown.
         if (SampleSeries.ContainsKey(xChannel) && SampleSeries.ContainsKey(yChannel) && SampleSeries.ContainsKey(correctionChannel))
         {
-            List<double> xAxis = VEGrid.DynamicTableSetting.DynamicTable.ecw().GetScaledValues();
-            List<double> yAxis = VEGrid.DynamicTableSetting.DynamicTable.ecx().GetScaledValues();
+            List<double> xAxis = VEGrid.DynamicTableSetting.DynamicTable.XAxis.GetList;
+            List<double> yAxis = VEGrid.DynamicTableSetting.DynamicTable.YAxis.GetList;
             double[,] correctionSum = new double[xAxis.Count, yAxis.Count];
             double[,] weightSum = new double[xAxis.Count, yAxis.Count];
             // The loop indexes the y and correction series with the x index, so all three series
@@ -283,24 +283,24 @@ public sealed class ECUAutoTune
                 {
                     // A negative mark locks a cell. A cell is changed only when it is not locked
                     // and its mean correction is nonzero.
-                    if (correctionSum[l, m] != 0.0 && VEGrid.DynamicTableSetting.DynamicTable.edt()[VEGrid.gridTableCtrl.GetSelectedTableIndex()].pka[l, m] >= 0.0)
+                    if (correctionSum[l, m] != 0.0 && VEGrid.DynamicTableSetting.DynamicTable.TablePages[VEGrid.gridTableCtrl.GetSelectedTableIndex()].ExtraDataTable1[l, m] >= 0.0)
                     {
                         // The correction is a percentage. For example, a mean of 5 on a value of
                         // 20 gives 1.05 * 20 = 21, and -5 gives 19.
-                        newValues[l, m] = (1.0 + correctionSum[l, m] * 0.01) * VEGrid.DynamicTableSetting.DynamicTable.edt()[VEGrid.gridTableCtrl.GetSelectedTableIndex()][l, m];
+                        newValues[l, m] = (1.0 + correctionSum[l, m] * 0.01) * VEGrid.DynamicTableSetting.DynamicTable.TablePages[VEGrid.gridTableCtrl.GetSelectedTableIndex()][l, m];
                         // A mark of 1.0 flags the cell as changed. It stays non-negative, so the
                         // cell can be corrected again later.
-                        VEGrid.DynamicTableSetting.DynamicTable.edt()[VEGrid.gridTableCtrl.GetSelectedTableIndex()].pka[l, m] = 1.0;
+                        VEGrid.DynamicTableSetting.DynamicTable.TablePages[VEGrid.gridTableCtrl.GetSelectedTableIndex()].ExtraDataTable1[l, m] = 1.0;
                     }
                     else
                     {
-                        newValues[l, m] = VEGrid.DynamicTableSetting.DynamicTable.edt()[VEGrid.gridTableCtrl.GetSelectedTableIndex()][l, m];
+                        newValues[l, m] = VEGrid.DynamicTableSetting.DynamicTable.TablePages[VEGrid.gridTableCtrl.GetSelectedTableIndex()][l, m];
                     }
                 }
             }
             // The new values are written in one call, then the loaded event and tableChanged
             // listeners are raised, so they see the updated table.
-            VEGrid.DynamicTableSetting.DynamicTable.edt()[VEGrid.gridTableCtrl.GetSelectedTableIndex()].pko(newValues);
+            VEGrid.DynamicTableSetting.DynamicTable.TablePages[VEGrid.gridTableCtrl.GetSelectedTableIndex()].SetTableDataAndSize(newValues);
             VEGrid.DynamicTableSetting.SendLoadedEvent();
             this.tableChanged?.Invoke(this, EventArgs.Empty);
         }

@@ -233,14 +233,14 @@ public sealed class SettingsTableLoader
         TableSetting dynamicTable = GetSettingsHandler()[target_setting + StringLookup.GetString(-766055342)].DynamicTable;
         // There is a single output, so all table values go into row 0 as one grid of column_count
         // by row_count.
-        dynamicTable.GetOutputHeader().SetSize(1);
-        dynamicTable.GetColumnHeader().SetSize(column_count);
-        dynamicTable.GetRowHeader().SetSize(row_count);
-        dynamicTable.GetColumnHeader().SetRealtimeIndex(column_rt_index);
-        dynamicTable.GetRowHeader().SetRealtimeIndex(row_rt_index);
-        dynamicTable.GetColumnHeader().SetValues(list, column_count);
-        dynamicTable.GetRowHeader().SetValues(list2, row_count);
-        dynamicTable.GetRows()[0].SetValues(table.GetDisplayValues(column_count, row_count));
+        dynamicTable.ZAxis.AxisCellCount = 1;
+        dynamicTable.XAxis.AxisCellCount = column_count;
+        dynamicTable.YAxis.AxisCellCount = row_count;
+        dynamicTable.XAxis.AxisDataSource = column_rt_index;
+        dynamicTable.YAxis.AxisDataSource = row_rt_index;
+        dynamicTable.XAxis.SetFromOldECUSettingsList(list, column_count);
+        dynamicTable.YAxis.SetFromOldECUSettingsList(list2, row_count);
+        dynamicTable.TablePages[0].SetTableDataAndSize(table.GetDisplayValues(column_count, row_count));
     }
 
     /// <summary>
@@ -262,16 +262,16 @@ public sealed class SettingsTableLoader
         EcuTable list = settings_handler[column_axis_name].GetList();
         EcuTable list2 = settings_handler[source_list_name].GetList();
         TableSetting dynamicTable = target_settings_handler[target_setting + StringLookup.GetString(-766055342)].DynamicTable;
-        dynamicTable.GetOutputHeader().SetSize(1);
-        dynamicTable.GetColumnHeader().SetSize(column_count);
+        dynamicTable.ZAxis.AxisCellCount = 1;
+        dynamicTable.XAxis.AxisCellCount = column_count;
         // A one-row table still needs a row header of size 1. Its realtime index is fixed at 61,
         // whatever column channel is chosen.
-        dynamicTable.GetRowHeader().SetSize(1);
-        dynamicTable.GetColumnHeader().SetRealtimeIndex(column_rt_index);
-        dynamicTable.GetRowHeader().SetRealtimeIndex(61);
-        dynamicTable.GetColumnHeader().SetValues(list, column_count);
+        dynamicTable.YAxis.AxisCellCount = 1;
+        dynamicTable.XAxis.AxisDataSource = column_rt_index;
+        dynamicTable.YAxis.AxisDataSource = 61;
+        dynamicTable.XAxis.SetFromOldECUSettingsList(list, column_count);
         // The flat value list is laid out as column_count by 1, one value per column. column_count
         // should match the size just given to the column header.
-        dynamicTable.GetRows()[0].SetValues(list2.ToGrid(column_count, 1));
+        dynamicTable.TablePages[0].SetTableDataAndSize(list2.get2DArrayCopy(column_count, 1));
     }
 }

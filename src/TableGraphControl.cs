@@ -137,7 +137,7 @@ public sealed class TableGraphControl : UserControl
 
     protected override void OnMouseDown(MouseEventArgs e)
     {
-        for (int i = 0; i < GetActiveContext().GetAxisTable(GetActiveContext().lastAxis).GetCount(); i++)
+        for (int i = 0; i < GetActiveContext().GetAxisTable(GetActiveContext().lastAxis).AxisCellCount; i++)
         {
             double value = GetValue(i);
             Point point = ToScreenPoint(GetActiveContext().GetAxisTable(GetActiveContext().lastAxis)[i], value);
@@ -269,7 +269,7 @@ public sealed class TableGraphControl : UserControl
         double num = 10000.0;
         double num2 = 0.0;
         FenleLin.ECUCom.ECUSettingDynamicTable_AxisList axisValues = GetActiveContext().GetAxisTable(GetActiveContext().lastAxis);
-        for (int i = 0; i < axisValues.GetCount(); i++)
+        for (int i = 0; i < axisValues.AxisCellCount; i++)
         {
             double a = GetValue(i);
             num = Math.Min(num, a);
@@ -318,15 +318,15 @@ public sealed class TableGraphControl : UserControl
         // The first and last axis entries give the horizontal range, which assumes the axis table
         // is in ascending order and has at least one entry.
         xMin = axisValues[0];
-        xMax = axisValues[axisValues.GetCount() - 1];
+        xMax = axisValues[axisValues.AxisCellCount - 1];
         // First pass only measures: if any tick label is wider than half the gap between its
         // neighbours, every label is drawn rotated and smaller so that all labels match.
         bool flag = false;
-        for (int i = 0; i < axisValues.GetCount(); i++)
+        for (int i = 0; i < axisValues.AxisCellCount; i++)
         {
             double num2 = axisValues[i];
             int num3 = (int)GraphicsHelpers.MapRange(num2, xMin, plotArea.Left, xMax, plotArea.Right);
-            if (i != 0 && i != axisValues.GetCount() - 1)
+            if (i != 0 && i != axisValues.AxisCellCount - 1)
             {
                 e.Graphics.DrawLine(gridPen, num3, plotArea.Top, num3, plotArea.Bottom);
                 e.Graphics.DrawLine(Pens.Black, num3, plotArea.Top, num3, plotArea.Top + 5);
@@ -341,7 +341,7 @@ public sealed class TableGraphControl : UserControl
             // The last label has no right neighbour, so a point 100 pixels past the plot edge
             // stands in, giving it extra room.
             int num5 = plotArea.Right + 100;
-            if (i != axisValues.GetCount() - 1)
+            if (i != axisValues.AxisCellCount - 1)
             {
                 num5 = (int)GraphicsHelpers.MapRange(axisValues[i + 1], xMin, plotArea.Left, xMax, plotArea.Right);
             }
@@ -351,7 +351,7 @@ public sealed class TableGraphControl : UserControl
                 flag = true;
             }
         }
-        for (int j = 0; j < axisValues.GetCount(); j++)
+        for (int j = 0; j < axisValues.AxisCellCount; j++)
         {
             double num6 = axisValues[j];
             int num7 = (int)GraphicsHelpers.MapRange(num6, xMin, plotArea.Left, xMax, plotArea.Right);
@@ -413,12 +413,12 @@ public sealed class TableGraphControl : UserControl
         bool stepped = false;
         if (GetActiveContext().lastAxis == Axis.Y)
         {
-            if (GetActiveContext().GetCurrentSetting().DynamicTable.IsYAxisStepped() || GetActiveContext().GetCurrentSetting().DynamicTable.IsYAxisSwitched())
+            if (GetActiveContext().GetCurrentSetting().DynamicTable.StepModeYAxis || GetActiveContext().GetCurrentSetting().DynamicTable.edf())
             {
                 stepped = true;
             }
         }
-        else if (GetActiveContext().lastAxis == Axis.X && (GetActiveContext().GetCurrentSetting().DynamicTable.IsXAxisStepped() || GetActiveContext().GetCurrentSetting().DynamicTable.IsXAxisSwitched()))
+        else if (GetActiveContext().lastAxis == Axis.X && (GetActiveContext().GetCurrentSetting().DynamicTable.StepModeXAxis || GetActiveContext().GetCurrentSetting().DynamicTable.edb()))
         {
             stepped = true;
         }
@@ -458,7 +458,7 @@ public sealed class TableGraphControl : UserControl
         if (stepped)
         {
             Point point = new Point(0, 0);
-            for (int i = 0; i < axisValues.GetCount(); i++)
+            for (int i = 0; i < axisValues.AxisCellCount; i++)
             {
                 double value = GetValue(i);
                 if (isComparison)
@@ -469,7 +469,7 @@ public sealed class TableGraphControl : UserControl
                 Point point3 = ((i != 0) ? new Point(point.X, point2.Y) : new Point(plotArea.Left, point2.Y));
                 // The midpoint uses the next axis position at the current value, so only its X is
                 // used and the run stays level.
-                Point point4 = ((i == axisValues.GetCount() - 1) ? new Point(plotArea.Right, point2.Y) : new Point((point2.X + ToScreenPoint(axisValues[i + 1], value).X) / 2, point2.Y));
+                Point point4 = ((i == axisValues.AxisCellCount - 1) ? new Point(plotArea.Right, point2.Y) : new Point((point2.X + ToScreenPoint(axisValues[i + 1], value).X) / 2, point2.Y));
                 e.Graphics.DrawLine(pen, point3, point4);
                 if (i != 0)
                 {
@@ -491,7 +491,7 @@ public sealed class TableGraphControl : UserControl
             return;
         }
         Point previous = default(Point);
-        for (int j = 0; j < axisValues.GetCount(); j++)
+        for (int j = 0; j < axisValues.AxisCellCount; j++)
         {
             double value2 = GetValue(j);
             if (isComparison)
@@ -523,11 +523,11 @@ public sealed class TableGraphControl : UserControl
         // columns; for Y the roles swap. GetCompareValue and SetValue must use the same indexing.
         if (GetActiveContext().lastAxis == Axis.X)
         {
-            result = GetActiveContext().GetCurrentSetting().DynamicTable.GetTables()[GetActiveContext().GetSelectedTableIndex()][GetActiveContext().lastSelectedAxisIndex, index];
+            result = GetActiveContext().GetCurrentSetting().DynamicTable.TablePages[GetActiveContext().GetSelectedTableIndex()][GetActiveContext().lastSelectedAxisIndex, index];
         }
         else
         {
-            result = GetActiveContext().GetCurrentSetting().DynamicTable.GetTables()[GetActiveContext().GetSelectedTableIndex()][index, GetActiveContext().lastSelectedAxisIndex];
+            result = GetActiveContext().GetCurrentSetting().DynamicTable.TablePages[GetActiveContext().GetSelectedTableIndex()][index, GetActiveContext().lastSelectedAxisIndex];
         }
         return result;
     }
@@ -538,20 +538,20 @@ public sealed class TableGraphControl : UserControl
         {
             // Looks up the setting of the same name in the comparison set, so that set must
             // contain a setting with this name.
-            return GetActiveContext().GetSettingsHandler().compareSettingsHandler[GetActiveContext().GetCurrentSetting().Name].DynamicTable.GetTables()[GetActiveContext().GetSelectedTableIndex()][GetActiveContext().lastSelectedAxisIndex, index];
+            return GetActiveContext().GetSettingsHandler().compareSettingsHandler[GetActiveContext().GetCurrentSetting().Name].DynamicTable.TablePages[GetActiveContext().GetSelectedTableIndex()][GetActiveContext().lastSelectedAxisIndex, index];
         }
-        return GetActiveContext().GetSettingsHandler().compareSettingsHandler[GetActiveContext().GetCurrentSetting().Name].DynamicTable.GetTables()[GetActiveContext().GetSelectedTableIndex()][index, GetActiveContext().lastSelectedAxisIndex];
+        return GetActiveContext().GetSettingsHandler().compareSettingsHandler[GetActiveContext().GetCurrentSetting().Name].DynamicTable.TablePages[GetActiveContext().GetSelectedTableIndex()][index, GetActiveContext().lastSelectedAxisIndex];
     }
 
     private void SetValue(int index, double value)
     {
         if (GetActiveContext().lastAxis == Axis.X)
         {
-            GetActiveContext().GetCurrentSetting().DynamicTable.GetTables()[GetActiveContext().GetSelectedTableIndex()][GetActiveContext().lastSelectedAxisIndex, index] = value;
+            GetActiveContext().GetCurrentSetting().DynamicTable.TablePages[GetActiveContext().GetSelectedTableIndex()][GetActiveContext().lastSelectedAxisIndex, index] = value;
         }
         else
         {
-            GetActiveContext().GetCurrentSetting().DynamicTable.GetTables()[GetActiveContext().GetSelectedTableIndex()][index, GetActiveContext().lastSelectedAxisIndex] = value;
+            GetActiveContext().GetCurrentSetting().DynamicTable.TablePages[GetActiveContext().GetSelectedTableIndex()][index, GetActiveContext().lastSelectedAxisIndex] = value;
         }
         GetActiveContext().GetCurrentSetting().SendLoadedEvent();
     }

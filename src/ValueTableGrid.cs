@@ -326,13 +326,13 @@ public sealed class ValueTableGrid : SourceGrid.Grid
     {
         if (GetXAxisSetting() == null)
             return 1;
-        return GetXAxisSetting().GetList().GetLength();
+        return GetXAxisSetting().GetList().Size;
     }
     public int GetYAxisCount()
     {
         if (GetYAxisSetting() == null)
             return 1;
-        return GetYAxisSetting().GetList().GetLength();
+        return GetYAxisSetting().GetList().Size;
     }
     /// <summary>
     /// Without a count setting, the whole axis storage is in use.
@@ -707,32 +707,32 @@ public sealed class ValueTableGrid : SourceGrid.Grid
         int x;
         // Snapshot of the axes before the deletion, needed by SetDataArrays to read the old
         // layout.
-        List<double> valuesTobeShownX = GetXAxisSetting().GetList().GetValues(GetColumnCount());
+        List<double> valuesTobeShownX = GetXAxisSetting().GetList().createNewList(GetColumnCount());
         List<double> valuesTobeShownY = null;
         if (GetYAxisSetting() != null)
-            valuesTobeShownY = GetYAxisSetting().GetList().GetValues(GetRowCount());
+            valuesTobeShownY = GetYAxisSetting().GetList().createNewList(GetRowCount());
 
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
         {
             if (1 >= GetColumnCount())
                 return;
             x = m_cRowHeadersController.PositionToIndex(Selection.ActivePosition);
-            indexValues = GetXAxisSetting().GetList().GetValues(GetColumnCount());
+            indexValues = GetXAxisSetting().GetList().createNewList(GetColumnCount());
             indexValues.RemoveAt(x);
             // The count shrinks before the shortened list is written, so the list length and the
             // count agree when SetValues runs.
             SetColumnCount(GetColumnCount() - 1);
-            GetXAxisSetting().GetList().SetValues(indexValues);
+            GetXAxisSetting().GetList().setFromList(indexValues);
         }
         else
         {
             if (1 >= GetRowCount())
                 return;
             x = m_cColHeadersController.PositionToIndex(Selection.ActivePosition);
-            indexValues = GetYAxisSetting().GetList().GetValues(GetRowCount());
+            indexValues = GetYAxisSetting().GetList().createNewList(GetRowCount());
             indexValues.RemoveAt(x);
             SetRowCount(GetRowCount() - 1);
-            GetYAxisSetting().GetList().SetValues(indexValues);
+            GetYAxisSetting().GetList().setFromList(indexValues);
         }
         SetDataArrays(valuesTobeShownX, valuesTobeShownY);
         RefreshTable();
@@ -752,10 +752,10 @@ public sealed class ValueTableGrid : SourceGrid.Grid
         List<double> indexAxis;
         int pos;
         double newValue = 0;
-        List<double> valueAxisX = GetXAxisSetting().GetList().GetValues(GetColumnCount());
+        List<double> valueAxisX = GetXAxisSetting().GetList().createNewList(GetColumnCount());
         List<double> valueAxisY = null;
         if (GetYAxisSetting() != null)
-            valueAxisY = GetYAxisSetting().GetList().GetValues(GetRowCount());
+            valueAxisY = GetYAxisSetting().GetList().createNewList(GetRowCount());
 
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
         {
@@ -770,7 +770,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
                 pos = m_cRowHeadersController.PositionToIndex(Selection.ActivePosition);
             else
                 pos = 0;
-            indexAxis = GetXAxisSetting().GetList().GetValues(GetColumnCount());
+            indexAxis = GetXAxisSetting().GetList().createNewList(GetColumnCount());
         }
         else
         {
@@ -785,7 +785,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
                 pos = m_cColHeadersController.PositionToIndex(Selection.ActivePosition);
             else
                 pos = 0;
-            indexAxis = GetYAxisSetting().GetList().GetValues(GetRowCount());
+            indexAxis = GetYAxisSetting().GetList().createNewList(GetRowCount());
         }
 
         if (bDirectionSwitch == true) pos += 1;
@@ -813,12 +813,12 @@ public sealed class ValueTableGrid : SourceGrid.Grid
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
         {
             SetColumnCount(GetColumnCount() + 1);
-            GetXAxisSetting().GetList().SetValues(indexAxis);
+            GetXAxisSetting().GetList().setFromList(indexAxis);
         }
         else
         {
             SetRowCount(GetRowCount() + 1);
-            GetYAxisSetting().GetList().SetValues(indexAxis);
+            GetYAxisSetting().GetList().setFromList(indexAxis);
         }
         SetDataArrays(valueAxisX, valueAxisY);
         RefreshTable();
@@ -879,17 +879,17 @@ public sealed class ValueTableGrid : SourceGrid.Grid
         List<double> valuesX = null;
         List<double> valuesY = null;
         if (GetXAxisSetting() != null)
-            valuesX = GetXAxisSetting().GetList().GetValues(GetColumnCount());
+            valuesX = GetXAxisSetting().GetList().createNewList(GetColumnCount());
         if (GetYAxisSetting() != null)
-            valuesY = GetYAxisSetting().GetList().GetValues(GetRowCount());
+            valuesY = GetYAxisSetting().GetList().createNewList(GetRowCount());
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
         {
-            indexAxis = GetXAxisSetting().GetList().GetValues(GetColumnCount());
+            indexAxis = GetXAxisSetting().GetList().createNewList(GetColumnCount());
             channel = GetXIndex();
         }
         else
         {
-            indexAxis = GetYAxisSetting().GetList().GetValues(GetRowCount());
+            indexAxis = GetYAxisSetting().GetList().createNewList(GetRowCount());
             channel = GetYIndex();
         }
         rangeDialog = new StepRangeDialog();
@@ -912,9 +912,9 @@ public sealed class ValueTableGrid : SourceGrid.Grid
             indexAxis[i] = Math.Round(value, GraphicsHelpers.GetDecimalPlaces(GetRealtimeData()[channel].GetResolution()));
         }
         if (GetAxisAt(Selection.ActivePosition) == Axis.X)
-            GetXAxisSetting().GetList().SetValues(indexAxis);
+            GetXAxisSetting().GetList().setFromList(indexAxis);
         else
-            GetYAxisSetting().GetList().SetValues(indexAxis);
+            GetYAxisSetting().GetList().setFromList(indexAxis);
         SetDataArrays(valuesX, valuesY);
         RefreshTable();
     }
@@ -1160,8 +1160,8 @@ public sealed class ValueTableGrid : SourceGrid.Grid
     public List<CellWeight> GetInterpolationWeights(double x, double y)
     {
         int row, column;
-        List<double> xValues = GetXAxisSetting().GetList().GetValues(GetColumnCount());
-        List<double> yValues = GetYAxisSetting().GetList().GetValues(GetRowCount());
+        List<double> xValues = GetXAxisSetting().GetList().createNewList(GetColumnCount());
+        List<double> yValues = GetYAxisSetting().GetList().createNewList(GetRowCount());
         List<CellWeight> weights = new List<CellWeight>();
         // Clamps the point to the axis span so the fractions stay within 0..1 and no weight goes
         // negative.
@@ -2260,12 +2260,12 @@ public sealed class ValueTableGrid : SourceGrid.Grid
                 int channel = 0;
                 if (GetAxisAt(Selection.ActivePosition) == Axis.X)
                 {
-                    indexAxis = GetXAxisSetting().GetList().GetValues(GetColumnCount());
+                    indexAxis = GetXAxisSetting().GetList().createNewList(GetColumnCount());
                     channel = GetXIndex();
                 }
                 else
                 {
-                    indexAxis = GetYAxisSetting().GetList().GetValues(GetRowCount());
+                    indexAxis = GetYAxisSetting().GetList().createNewList(GetRowCount());
                     channel = GetYIndex();
                 }
                 // The current X and Y channels are passed to the picker. Cancelling or choosing
@@ -2307,9 +2307,9 @@ public sealed class ValueTableGrid : SourceGrid.Grid
                     indexAxis[i] = Math.Round(value, GraphicsHelpers.GetDecimalPlaces(GetRealtimeData()[newChannel].GetResolution()));
                 }
                 if (GetAxisAt(Selection.ActivePosition) == Axis.X)
-                    GetXAxisSetting().GetList().SetValues(indexAxis);
+                    GetXAxisSetting().GetList().setFromList(indexAxis);
                 else
-                    GetYAxisSetting().GetList().SetValues(indexAxis);
+                    GetYAxisSetting().GetList().setFromList(indexAxis);
                 RefreshTable();
             })));
         }

@@ -48,7 +48,7 @@ public class SettingsTests
         ECUSettingsHandler sent = NewHandler();
         sent["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
         sent["CANAIN 1 Name"].ValueString = "Oil temp";
-        sent["DBW FPS Backup MainTable Mainpt"].GetList().SetScaledValue(3, 77);
+        sent["DBW FPS Backup MainTable Mainpt"].GetList().SetValueNativeUnit(3, 77);
         sent["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit = -150;
         byte[] ecuImage = new byte[sent.ECUMemAreaSize];
         byte[] pdmImage = new byte[sent.PDMMemAreaSize];
@@ -61,7 +61,7 @@ public class SettingsTests
 
         Assert.Equal(4500, read["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
         Assert.Equal("Oil temp", read["CANAIN 1 Name"].ValueString);
-        Assert.Equal(77, read["DBW FPS Backup MainTable Mainpt"].GetList().GetScaledValue(3));
+        Assert.Equal(77, read["DBW FPS Backup MainTable Mainpt"].GetList().ValueNativeUnit(3));
         Assert.Equal(-150, read["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit);
     }
 }

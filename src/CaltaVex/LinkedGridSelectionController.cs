@@ -386,7 +386,7 @@ namespace CaltaVex
 
                 // Automatic notification is switched off while cells are written one at a time; a
                 // single SendLoadedEvent after the loop reports the whole paste.
-                tableControl.GetCurrentSetting().DynamicTable.GetConfigurationTables()[tableControl.GetSelectedTableIndex()].autoNotify = false;
+                tableControl.GetCurrentSetting().DynamicTable.TablePages[tableControl.GetSelectedTableIndex()].SendChangedEvents = false;
 
                 for (int rowCounter = 0; rowCounter < rowArray.Length; rowCounter++)
                 {
@@ -418,14 +418,14 @@ namespace CaltaVex
                         // written, so out-of-range clipboard data never reaches the table.
                         value = GraphicsHelpers.ClampDouble(value, tableControl.GetCurrentSetting().MinVal, tableControl.GetCurrentSetting().MaxVal);
 
-                        var arrayX = tableControl.GetCurrentSetting().DynamicTable.GetConfigurationTables()[tableControl.GetSelectedTableIndex()];
+                        var arrayX = tableControl.GetCurrentSetting().DynamicTable.TablePages[tableControl.GetSelectedTableIndex()];
 
                         // A paste starting in column 0 shifts the first clipboard column onto the
                         // header column, which has no array slot, so that value is dropped.
                         if (columnPos < 0)
                             continue;
 
-                        if (rowPos >= 0 && arrayX.GetRows() > columnPos && arrayX.GetColumns() > rowPos)
+                        if (rowPos >= 0 && arrayX.XSize > columnPos && arrayX.YSize > rowPos)
                         {
                             // The array is indexed column first: the grid column becomes the first
                             // index and the flipped grid row the second, which is why columnPos is
@@ -435,7 +435,7 @@ namespace CaltaVex
                     }
                 }
 
-                tableControl.GetCurrentSetting().DynamicTable.GetConfigurationTables()[tableControl.GetSelectedTableIndex()].autoNotify = false;
+                tableControl.GetCurrentSetting().DynamicTable.TablePages[tableControl.GetSelectedTableIndex()].SendChangedEvents = false;
                 tableControl.GetCurrentSetting().SendLoadedEvent();
 
 

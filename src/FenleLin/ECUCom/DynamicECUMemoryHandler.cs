@@ -77,15 +77,15 @@ public class DynamicECUMemoryHandler
 				if (!setting.DynamicTable.IsNotLoaded())
 				{
 					MemoryMapEntry item = new MemoryMapEntry();
-					item.Start = setting.DynamicTable.GetZAxisAddr();
-					item.Size = setting.DynamicTable.GetDefMemSize();
+					item.Start = setting.DynamicTable.AxisPageMemAddr;
+					item.Size = setting.DynamicTable.AxisDefSizeInECUMemory;
 					item.Name = setting.Name + StringLookup.GetString(-766085823);
 					result.Add(item);
-					for (int i = 0; i < setting.DynamicTable.GetZAxis().Count; i++)
+					for (int i = 0; i < setting.DynamicTable.TablePages.Count; i++)
 					{
 						MemoryMapEntry axisItem = new MemoryMapEntry();
-						axisItem.Start = setting.DynamicTable.GetZAxis()[i].GetDepth();
-						axisItem.Size = setting.DynamicTable.GetZAxis()[i].GetSize();
+						axisItem.Start = setting.DynamicTable.TablePages[i].DynamicMemoryAddress;
+						axisItem.Size = setting.DynamicTable.TablePages[i].SizeInECUMemory;
 						axisItem.Name = setting.Name + StringLookup.GetString(-766085795) + i;
 						result.Add(axisItem);
 					}
@@ -195,10 +195,10 @@ public class DynamicECUMemoryHandler
 				{
 					if (!setting.DynamicTable.IsNotLoaded())
 					{
-						num += FillMemArea(setting.DynamicTable.GetZAxisAddr(), setting.DynamicTable.GetDefMemSize());
-						for (int i = 0; i < setting.DynamicTable.GetZAxis().Count; i++)
+						num += FillMemArea(setting.DynamicTable.AxisPageMemAddr, setting.DynamicTable.AxisDefSizeInECUMemory);
+						for (int i = 0; i < setting.DynamicTable.TablePages.Count; i++)
 						{
-							num += FillMemArea(setting.DynamicTable.GetZAxis()[i].GetDepth(), setting.DynamicTable.GetZAxis()[i].GetSize());
+							num += FillMemArea(setting.DynamicTable.TablePages[i].DynamicMemoryAddress, setting.DynamicTable.TablePages[i].SizeInECUMemory);
 						}
 					}
 				}
@@ -325,8 +325,8 @@ public class DynamicECUMemoryHandler
 					continue;
 				}
 
-				int defMemSize = eCUSetting.DynamicTable.GetDefMemSize();
-				int num2 = eCUSetting.DynamicTable.GetZAxisAddr();
+				int defMemSize = eCUSetting.DynamicTable.AxisDefSizeInECUMemory;
+				int num2 = eCUSetting.DynamicTable.AxisPageMemAddr;
 				if (!CheckIfMemAreaIsFree(num2, defMemSize) || forceCompleteOrganisation)
 				{
 					num2 = TryFindFreeSpot(defMemSize);
@@ -336,14 +336,14 @@ public class DynamicECUMemoryHandler
 					}
 
 					// Updates the setting itself, not just the map.
-					eCUSetting.DynamicTable.SetZAxisAddr(num2);
+					eCUSetting.DynamicTable.AxisPageMemAddr = num2;
 				}
 
 				MarkMemoryAsUsedInTempBuffer(num2, defMemSize);
-				for (int pos = 0; pos < eCUSetting.DynamicTable.GetZAxis().Count; pos++)
+				for (int pos = 0; pos < eCUSetting.DynamicTable.TablePages.Count; pos++)
 				{
-					int num = eCUSetting.DynamicTable.GetZAxis()[pos].GetDepth();
-					int size = eCUSetting.DynamicTable.GetZAxis()[pos].GetSize();
+					int num = eCUSetting.DynamicTable.TablePages[pos].DynamicMemoryAddress;
+					int size = eCUSetting.DynamicTable.TablePages[pos].SizeInECUMemory;
 					if (!CheckIfMemAreaIsFree(num, size) || forceCompleteOrganisation)
 					{
 						num = TryFindFreeSpot(size);
@@ -352,7 +352,7 @@ public class DynamicECUMemoryHandler
 							return false;
 						}
 
-						eCUSetting.DynamicTable.GetZAxis()[pos].SetDepth(num);
+						eCUSetting.DynamicTable.TablePages[pos].DynamicMemoryAddress = num;
 					}
 
 					MarkMemoryAsUsedInTempBuffer(num, size);
@@ -426,11 +426,11 @@ public class DynamicECUMemoryHandler
 	/// </summary>
 	public bool RefitTableAfterResize(TableSetting table)
 	{
-		BuildMemoryMap(table.GetSetting().Name);
+		BuildMemoryMap(table.ParentSetting.Name);
 		int i;
 		int pos;
 		int pos2;
-		int defMemSize = table.GetDefMemSize();
+		int defMemSize = table.AxisDefSizeInECUMemory;
 		pos2 = TryFindFreeSpot(defMemSize);
 		if (pos2 == -1)
 		{
@@ -438,10 +438,10 @@ public class DynamicECUMemoryHandler
 		}
 
 		MarkMemoryAsUsedInTempBuffer(pos2, defMemSize);
-		table.SetZAxisAddr(pos2);
-		int fullMemSize = table.GetZAxis()[0].GetSize();
+		table.AxisPageMemAddr = pos2;
+		int fullMemSize = table.TablePages[0].SizeInECUMemory;
 		// The layer count comes from GetZAxisSize, not from the current GetZAxis().Count.
-		for (i = 0; i < table.GetZAxisSize().GetSizeElements(); i++)
+		for (i = 0; i < table.ZAxis.AxisCellCount; i++)
 		{
 			pos = TryFindFreeSpot(fullMemSize);
 			if (pos == -1)
@@ -450,7 +450,7 @@ public class DynamicECUMemoryHandler
 			}
 
 			MarkMemoryAsUsedInTempBuffer(pos, fullMemSize);
-			table.GetZAxis()[i].SetDepth(pos);
+			table.TablePages[i].DynamicMemoryAddress = pos;
 		}
 
 		return true;

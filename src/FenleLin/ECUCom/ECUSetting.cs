@@ -87,7 +87,7 @@ namespace FenleLin.ECUCom
 
                 case SettingType.DynamicTable:
                     this._ValueObject = new TableSetting(this);
-                    this.SetECUMemSize((ushort)TableSetting.ecp);
+                    this.SetECUMemSize((ushort)TableSetting.MemSizeForDefinition);
                     break;
 
                 case SettingType.UserScript:
@@ -848,7 +848,7 @@ namespace FenleLin.ECUCom
                 case SettingType.List:
                     EcuTable vlist = null;
                     GetListReference(ref vlist);
-                    vlist.ReadFromBytes(ref buffer, ECUMemAddress);
+                    vlist.LoadFromByteArray(ref buffer, ECUMemAddress);
                     break;
                 case SettingType.Table:
                     MapTable vtable = null;
@@ -856,7 +856,7 @@ namespace FenleLin.ECUCom
                     vtable.LoadFromBytes(ref buffer, ECUMemAddress);
                     break;
                 case SettingType.DynamicTable:
-                    success = DynamicTable.eec(ref buffer, (int)ECUMemAddress);
+                    success = DynamicTable.LoadFromByteArray(ref buffer, (int)ECUMemAddress);
                     break;
                 case SettingType.UserScript:
                     success = UserScript.LoadFromBuffer(ref buffer, (int)ECUMemAddress);
@@ -917,7 +917,7 @@ namespace FenleLin.ECUCom
                 case SettingType.List:
                     EcuTable vlist = null;
                     GetListReference(ref vlist);
-                    vlist.WriteToBytes(ref buffer, (int)ECUMemAddress);
+                    vlist.SaveToByteArray(ref buffer, (int)ECUMemAddress);
                     break;
                 case SettingType.Table:
                     MapTable vtable = null;
@@ -925,7 +925,7 @@ namespace FenleLin.ECUCom
                     vtable.SaveToBytes(ref buffer, ECUMemAddress);
                     break;
                 case SettingType.DynamicTable:
-                    DynamicTable.eeg(ref buffer, (int)ECUMemAddress);
+                    DynamicTable.SaveToByteArray(ref buffer, (int)ECUMemAddress);
                     break;
                 case SettingType.UserScript:
                     UserScript.WriteToBuffer(ref buffer, (int)ECUMemAddress);
@@ -945,7 +945,7 @@ namespace FenleLin.ECUCom
 
             if (this.VariableType == SettingType.DynamicTable)
             {
-                DynamicTable.eeh(writer);
+                DynamicTable.SerializeToXML(writer);
                 return;
             }
 
@@ -991,15 +991,15 @@ namespace FenleLin.ECUCom
                 {
                     EcuTable vList = this.GetList();
                     stringBuilder.Clear();
-                    for (int i = 0; i < vList.GetLength(); i++)
+                    for (int i = 0; i < vList.Size; i++)
                     {
                         // With NoSaveScale, raw integers are written, and Scale and DefaultScale
                         // are ignored.
-                        if (NoSaveScale) stringBuilder.Append(Convert.ToString(vList.GetRawValue(i)));
-                        else stringBuilder.Append(Convert.ToString(vList.GetScaledValue(i) / (this.Scale / this.DefaultScale), CultureInfo.InvariantCulture));
+                        if (NoSaveScale) stringBuilder.Append(Convert.ToString(vList.ValueIntNoScaleNativeUnit(i)));
+                        else stringBuilder.Append(Convert.ToString(vList.ValueNativeUnit(i) / (this.Scale / this.DefaultScale), CultureInfo.InvariantCulture));
                         // There is no trailing comma after the last entry. An empty list is
                         // written as an empty string.
-                        if (i != vList.GetLength() - 1) { stringBuilder.Append(','); }
+                        if (i != vList.Size - 1) { stringBuilder.Append(','); }
                     }
                     s = stringBuilder.ToString();
                 }
@@ -1074,7 +1074,7 @@ namespace FenleLin.ECUCom
                     // the file are ignored. When the file has fewer entries, the later list items
                     // keep their current values.
                     string[] valArray = settingValueString.Split(new string[] { StringLookup.GetString(-766034436), StringLookup.GetString(-765997539), StringLookup.GetString(-766004847), "\r\n", "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
-                    ushort num = (ushort)Math.Min((ushort)valArray.Length, (ushort)this.GetList().GetLength());
+                    ushort num = (ushort)Math.Min((ushort)valArray.Length, (ushort)this.GetList().Size);
                     EcuTable vList = null;
                     this.GetListReference(ref vList);
                     for (ushort i = 0; i < num; i += 1)
@@ -1084,13 +1084,13 @@ namespace FenleLin.ECUCom
                             this.ValueIntNoScaleNativeUnit = (Int32.Parse(valArray[(int)i]));
                             // The raw integer from the file is multiplied by Scale, because
                             // SetScaledValue takes a scaled value.
-                            vList.SetScaledValue(i, Int32.Parse(valArray[(int)i]) * this.Scale);
+                            vList.SetValueNativeUnit(i, Int32.Parse(valArray[(int)i]) * this.Scale);
                         }
                         else
                         {
                             double newValue = Double.Parse(valArray[(int)i], CultureInfo.InvariantCulture) * (this.Scale / this.DefaultScale);
                             this.ValueDoubleNativeUnit = newValue;
-                            vList.SetScaledValue(i, newValue);
+                            vList.SetValueNativeUnit(i, newValue);
                         }
                     }
                 }
@@ -1167,7 +1167,7 @@ namespace FenleLin.ECUCom
             {
                 EcuTable list1 = this.GetList();
                 EcuTable list2 = compareSetting.GetList();
-                for (int x = 0; x < list1.GetLength(); x++)
+                for (int x = 0; x < list1.Size; x++)
                 {
                     if (list1[x] != list2[x])
                     {
@@ -1181,30 +1181,30 @@ namespace FenleLin.ECUCom
             }
             else if (this.VariableType == SettingType.DynamicTable)
             {
-                if (DynamicTable.ecw().ten() != compareSetting.DynamicTable.ecw().ten()) return false;
-                if (DynamicTable.ecx().ten() != compareSetting.DynamicTable.ecx().ten()) return false;
-                if (DynamicTable.ecy().ten() != compareSetting.DynamicTable.ecy().ten()) return false;
+                if (DynamicTable.XAxis.AxisCellCount != compareSetting.DynamicTable.XAxis.AxisCellCount) return false;
+                if (DynamicTable.YAxis.AxisCellCount != compareSetting.DynamicTable.YAxis.AxisCellCount) return false;
+                if (DynamicTable.ZAxis.AxisCellCount != compareSetting.DynamicTable.ZAxis.AxisCellCount) return false;
 
-                if (DynamicTable.ecw().tep() != compareSetting.DynamicTable.ecw().tep()) return false;
-                if (DynamicTable.ecx().tep() != compareSetting.DynamicTable.ecx().tep()) return false;
-                if (DynamicTable.ecy().tep() != compareSetting.DynamicTable.ecy().tep()) return false;
+                if (DynamicTable.XAxis.AxisDataSource != compareSetting.DynamicTable.XAxis.AxisDataSource) return false;
+                if (DynamicTable.YAxis.AxisDataSource != compareSetting.DynamicTable.YAxis.AxisDataSource) return false;
+                if (DynamicTable.ZAxis.AxisDataSource != compareSetting.DynamicTable.ZAxis.AxisDataSource) return false;
 
 
-                if (!DynamicTable.ecw().tew().SequenceEqual(compareSetting.DynamicTable.ecw().tew())) return false;
-                if (!DynamicTable.ecx().tew().SequenceEqual(compareSetting.DynamicTable.ecx().tew())) return false;
-                if (!DynamicTable.ecy().tew().SequenceEqual(compareSetting.DynamicTable.ecy().tew())) return false;
+                if (!DynamicTable.XAxis.GetListECUUnits.SequenceEqual(compareSetting.DynamicTable.XAxis.GetListECUUnits)) return false;
+                if (!DynamicTable.YAxis.GetListECUUnits.SequenceEqual(compareSetting.DynamicTable.YAxis.GetListECUUnits)) return false;
+                if (!DynamicTable.ZAxis.GetListECUUnits.SequenceEqual(compareSetting.DynamicTable.ZAxis.GetListECUUnits)) return false;
 
                 // Axis sizes and axis values are compared first. Because they are equal at this
                 // point, the loops below stay within both sets of table data.
-                for (int z = 0; z < DynamicTable.ecy().ten(); z++)
+                for (int z = 0; z < DynamicTable.ZAxis.AxisCellCount; z++)
                 {
-                    int valX = DynamicTable.ecw().ten();
-                    int valY = DynamicTable.ecx().ten();
+                    int valX = DynamicTable.XAxis.AxisCellCount;
+                    int valY = DynamicTable.YAxis.AxisCellCount;
                     for (int x = 0; x < valX; x++)
                     {
                         for (int y = 0; y < valY; y++)
                         {
-                            if (DynamicTable.edt()[z][x, y] != compareSetting.DynamicTable.edt()[z][x, y]) return false;
+                            if (DynamicTable.TablePages[z][x, y] != compareSetting.DynamicTable.TablePages[z][x, y]) return false;
                         }
                     }
                 }

@@ -168,27 +168,8 @@ namespace FenleLin.ECUCom
             }
         }
 
-        // The names the callers of TableSetting use for this axis.
-        public int GetCount() { return AxisCellCount; }
-        public int ten() { return AxisCellCount; }
-        public void teo(int count) { AxisCellCount = count; }
-        public int GetSizeElements() { return AxisCellCount; }
-        public int GetChannelIndex() { return AxisDataSource; }
-        public int tep() { return AxisDataSource; }
-        public void SetChannelIndex(int index) { AxisDataSource = index; }
+        // Called as a statement by AxisTableGrid, where the property GetList cannot stand.
         public List<double> GetScaledValues() { return GetList; }
-        public List<short> tew() { return GetListECUUnits; }
-        public void SetSize(int count) { AxisCellCount = count; }
-        public void SetCount(int count) { AxisCellCount = count; }
-        public void SetNewWidth(int count) { AxisCellCount = count; }
-        public void SetMin(double channelIndex) { AxisDataSource = (int)channelIndex; }
-        public void SetAligment(List<double> values) { SetFromListInDisplayUnits(values); }
-        public int GetChannel() { return AxisDataSource; }
-        public ECUSetting GetEcuSetting() { return ParentSetting; }
-        public void SetScaledValues(List<double> values) { SetFromListInDisplayUnits(values); }
-        public ECURealtimeDataItem GetRealtimeChannel() { return LinkedRealtimeDataItem; }
-        public void SetRealtimeIndex(int index) { AxisDataSource = index; }
-        public void SetValues(EcuTable list, int count) { SetFromOldECUSettingsList(list, count); }
 
         public void SetFromOldECUSettingsList(SettingListInt16 oldList, int count)
         {

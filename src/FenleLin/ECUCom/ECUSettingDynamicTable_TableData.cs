@@ -52,22 +52,6 @@ namespace FenleLin.ECUCom
         public int YSize { get { return TableDataNative.GetLength(1); } }
 
         public int DynamicMemoryAddress { get; set; }
-        // The names the callers of TableSetting use for a page.
-        public int GetDepth() { return DynamicMemoryAddress; }
-        public void SetDepth(int addr) { DynamicMemoryAddress = addr; }
-        public int GetSize() { return SizeInECUMemory; }
-        public double[,] pkn() { return GetTableCopy; }
-        public void pko(double[,] newTableData) { SetTableDataAndSize(newTableData); }
-        public bool pkb { get { return SendChangedEvents; } set { SendChangedEvents = value; } }
-        public void SetValues(double[,] newTableData) { SetTableDataAndSize(newTableData); }
-        public void Assign(double[,] newTableData) { SetTableDataAndSize(newTableData); }
-        public void SetDataBrickAlign(double[,] newTableData) { SetTableDataAndSize(newTableData); }
-        public int GetRows() { return XSize; }
-        public int GetColumns() { return YSize; }
-        public bool autoNotify { get { return SendChangedEvents; } set { SendChangedEvents = value; } }
-        // Per-cell markers: -1 locked, 1 changed by autotune.
-        public double[,] pka { get { return ExtraDataTable1; } }
-        public double[,] shadow { get { return ExtraDataTable1; } }
         /// <summary>
         /// Returns display-unit values, not the stored controller-unit values.
         /// </summary>

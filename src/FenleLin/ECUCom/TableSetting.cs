@@ -1,52 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.Xml;
 
 namespace FenleLin.ECUCom
 {
     /// <summary>
-    /// The value of a DynamicTable setting: ECUSettingDynamicTable under the names its callers use.
-    /// X, Y and Z are ecw(), ecx() and ecy(); the pages (one per Z cell) are edt().
+    /// The value of a DynamicTable setting: ECUSettingDynamicTable with the members its callers
+    /// add to it (nearest-cell modes, cell-change lists, clipboard paste).
     /// </summary>
     public class TableSetting : ECUSettingDynamicTable
     {
         public TableSetting(ECUSetting parentSetting) : base(parentSetting) { }
 
-        public static int ecp { get { return MemSizeForDefinition; } }
-
-        public ECUSetting GetSetting() { return this.ParentSetting; }
-
-        public ECUSettingDynamicTable_AxisList ecw() { return this.XAxis; }
-        public ECUSettingDynamicTable_AxisList ecx() { return this.YAxis; }
-        public ECUSettingDynamicTable_AxisList ecy() { return this.ZAxis; }
-        public ECUSettingDynamicTable_AxisList GetZAxisSize() { return this.ZAxis; }
-        public int ecv() { return this.MaxZAxisSize; }
-
-        public ECUSettingDynamicTable_AxisList GetColumnHeader() { return this.XAxis; }
-        public ECUSettingDynamicTable_AxisList GetRowHeader() { return this.YAxis; }
-        public ECUSettingDynamicTable_AxisList GetOutputHeader() { return this.ZAxis; }
-        public List<ECUSettingDynamicTable_TableData> GetRows() { return this.TablePages; }
-
-        public ECUSettingDynamicTable_AxisList DataBrickHelper { get { return this.XAxis; } }
-        public ECUSettingDynamicTable_AxisList DataBrickHelperY { get { return this.YAxis; } }
-        public ECUSettingDynamicTable_AxisList DataBrickHelperZ { get { return this.ZAxis; } }
-        public ECUSettingDynamicTable_AxisList GetColumnAxis() { return this.XAxis; }
-        public ECUSettingDynamicTable_AxisList GetRowAxis() { return this.YAxis; }
-        public ECUSettingDynamicTable_AxisList GetSelectorAxis() { return this.ZAxis; }
-        public int GetChannelIndex() { return this.ZAxis.AxisDataSource; }
-        public void SetChannelIndex(int index) { this.ZAxis.AxisDataSource = index; }
-
-        public List<ECUSettingDynamicTable_TableData> edt() { return this.TablePages; }
-        public List<ECUSettingDynamicTable_TableData> GetTables() { return this.TablePages; }
-        public List<ECUSettingDynamicTable_TableData> getDynamicTable() { return this.TablePages; }
-        public List<ECUSettingDynamicTable_TableData> GetConfigurationTables() { return this.TablePages; }
-        public List<ECUSettingDynamicTable_TableData> DynamicTables { get { return this.TablePages; } }
-        public List<ECUSettingDynamicTable_TableData> GetZAxis() { return this.TablePages; }
-        public ECUSettingDynamicTable_TableData edu() { return this.GetNewClearTablePage; }
-
-        public int GetZAxisAddr() { return this.AxisPageMemAddr; }
-        public void SetZAxisAddr(int addr) { this.AxisPageMemAddr = addr; }
-        public int GetDefMemSize() { return this.AxisDefSizeInECUMemory; }
         public bool IsNotLoaded() { return this.ZAxis.AxisCellCount == 0 || this.TablePages.Count == 0; }
 
         // Interpolation modes, bits of tableSettingsBits: step (0x01 X, 0x02 Y, 0x04 Z, as in
@@ -55,24 +19,11 @@ namespace FenleLin.ECUCom
         private void SetModeBit(int mask, bool value) { if (value) { this.tableSettingsBits |= mask; } else { this.tableSettingsBits &= ~mask; } }
         public bool edb() { return GetModeBit(0x08); }
         public void edc(bool value) { SetModeBit(0x08, value); }
-        public bool edd() { return this.StepModeXAxis; }
-        public void ede(bool value) { this.StepModeXAxis = value; }
         public bool edf() { return GetModeBit(0x10); }
         public void edg(bool value) { SetModeBit(0x10, value); }
-        public bool edh() { return this.StepModeYAxis; }
-        public void edi(bool value) { this.StepModeYAxis = value; }
         public bool edj() { return GetModeBit(0x20); }
         public void edk(bool value) { SetModeBit(0x20, value); }
-        public bool edl() { return this.StepModeZAxis; }
-        public void edm(bool value) { this.StepModeZAxis = value; }
-        public bool IsXAxisStepped() { return this.StepModeXAxis; }
-        public bool IsYAxisStepped() { return this.StepModeYAxis; }
-        public bool IsXAxisSwitched() { return edb(); }
-        public bool IsYAxisSwitched() { return edf(); }
 
-        public void ecs(EventHandler handler) { this.RecreateTableEvent += handler; }
-        public void AddChangedHandler(EventHandler handler) { this.RecreateTableEvent += handler; }
-        public void ecu() { this.SendRecreateTablesEvent(); }
         public bool RefitTable() { return this.ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.RefitTableAfterResize(this); }
 
         /// <summary>
@@ -94,7 +45,6 @@ namespace FenleLin.ECUCom
 
         public List<TableCellDelta> eej(bool liveAutotune, int maxCorrLevel) { return ToDeltas(this.AutotuneAutoTuneCurrentVE(liveAutotune, maxCorrLevel)); }
         public void een(List<TableCellDelta> cells, int activePage, bool dontChangeLockedCells, bool markAsChanged) { this.ApplyChangeList(cells.ConvertAll<CellToChangeObject>(c => c), activePage, dontChangeLockedCells, markAsChanged); }
-        public void setDynamicTableValuesByOffset(List<TableCellDelta> cells, int activePage, bool dontChangeLockedCells, bool markAsChanged) { this.een(cells, activePage, dontChangeLockedCells, markAsChanged); }
 
         /// <summary>
         /// The table cell nearest the current values of the X and Y axis channels.
@@ -126,9 +76,6 @@ namespace FenleLin.ECUCom
             return cells;
         }
 
-        public bool eec(ref byte[] buffer, int offset) { return this.LoadFromByteArray(ref buffer, offset); }
-        public bool eeg(ref byte[] buffer, int offset) { return this.SaveToByteArray(ref buffer, offset); }
-        public void eeh(XmlWriter writer) { this.SerializeToXML(writer); }
 
         /// <summary>
         /// Two table menu actions of DynamicTableGrid whose labels are hidden strings and whose

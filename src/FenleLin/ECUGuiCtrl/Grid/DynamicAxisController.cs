@@ -75,11 +75,11 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 {
                     // The step is ten times the linked realtime channel's scale, so a channel with
                     // scale 0.1 jogs by 1.0, or by 5.0 with Shift.
-                    delta = _getRealtimeHandler()[m_axisSetting.GetChannelIndex()].GetScaleFactor() * 10.0;
+                    delta = _getRealtimeHandler()[m_axisSetting.AxisDataSource].GetScaleFactor() * 10.0;
                 }
                 else
                 {
-                    delta = - _getRealtimeHandler()[m_axisSetting.GetChannelIndex()].GetScaleFactor() * 10.0;
+                    delta = - _getRealtimeHandler()[m_axisSetting.AxisDataSource].GetScaleFactor() * 10.0;
                 }
 
                 // Handle shift key
@@ -200,8 +200,8 @@ namespace FenleLin.ECUGuiCtrl.Grid
 
             // SettingLoaded and ScaleChanged share one handler so a reload or a scale change both
             // refresh the axis cells.
-            m_axisSetting.GetEcuSetting().SettingLoaded += _onSettingsLoaded;
-            m_axisSetting.GetEcuSetting().ScaleChanged += _onSettingsLoaded;
+            m_axisSetting.ParentSetting.SettingLoaded += _onSettingsLoaded;
+            m_axisSetting.ParentSetting.ScaleChanged += _onSettingsLoaded;
         }
 
         /// <summary>
@@ -210,8 +210,8 @@ namespace FenleLin.ECUGuiCtrl.Grid
         /// </summary>
         public void UnLink()
         {
-            m_axisSetting.GetEcuSetting().SettingLoaded -= _onSettingsLoaded;
-            m_axisSetting.GetEcuSetting().ScaleChanged -= _onSettingsLoaded;
+            m_axisSetting.ParentSetting.SettingLoaded -= _onSettingsLoaded;
+            m_axisSetting.ParentSetting.ScaleChanged -= _onSettingsLoaded;
         }
 
         private void _settingsControllerOnUpdate(object sender, EventArgs e)

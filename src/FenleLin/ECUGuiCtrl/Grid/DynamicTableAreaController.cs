@@ -42,8 +42,8 @@ namespace FenleLin.ECUGuiCtrl.Grid
         {
             _tableSetting = setting;
 
-            _tableSetting.GetSetting().SettingLoaded += _onSettingsLoaded;
-            _tableSetting.GetSetting().ScaleChanged += _onSettingsLoaded;
+            _tableSetting.ParentSetting.SettingLoaded += _onSettingsLoaded;
+            _tableSetting.ParentSetting.ScaleChanged += _onSettingsLoaded;
         }
 
         /// <summary>
@@ -51,8 +51,8 @@ namespace FenleLin.ECUGuiCtrl.Grid
         /// </summary>
         public void UnLink()
         {
-            _tableSetting.GetSetting().SettingLoaded -= _onSettingsLoaded;
-            _tableSetting.GetSetting().ScaleChanged -= _onSettingsLoaded;
+            _tableSetting.ParentSetting.SettingLoaded -= _onSettingsLoaded;
+            _tableSetting.ParentSetting.ScaleChanged -= _onSettingsLoaded;
         }
 
         private int _getTableIndex()
@@ -116,7 +116,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
             System.Collections.Generic.List<TableSetting.TableCellDelta> valueOffsets;
 
             // Paste new values over selection
-            if (e.Control && e.KeyCode == System.Windows.Forms.Keys.T && _tableSetting.GetSetting().Name == "Track_Log" && keyEnded)
+            if (e.Control && e.KeyCode == System.Windows.Forms.Keys.T && _tableSetting.ParentSetting.Name == "Track_Log" && keyEnded)
             {
                 // Prevent processing
                 e.SuppressKeyPress = true;
@@ -124,7 +124,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 // Get clipboard values
                 valueOffsets = _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.pasteFromClipboard(false, 0);
 
-                _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.setDynamicTableValuesByOffset(valueOffsets, _getTableIndex(), true, true);
+                _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.een(valueOffsets, _getTableIndex(), true, true);
 
                 keyEnded = false;
             }
@@ -137,8 +137,8 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 // Base step is ten times the setting scale; for "Injector_Phase_1" without Ctrl it
                 // is halved first, and Ctrl then scales it by 0.1 for the other settings. For
                 // example, scale 0.1 gives a step of 1.0, 0.1 with Ctrl and 5.0 with Shift.
-                delta = _tableSetting.GetSetting().Scale * 10.0;
-                if (_tableSetting.GetSetting().Name == "Injector_Phase_1")
+                delta = _tableSetting.ParentSetting.Scale * 10.0;
+                if (_tableSetting.ParentSetting.Name == "Injector_Phase_1")
                 {
                     if(e.Control == false)
                     {
@@ -174,7 +174,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 }
 
 
-                _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.setDynamicTableValuesByOffset(oldValues, _getTableIndex(), true, false);
+                _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.een(oldValues, _getTableIndex(), true, false);
             }
             // Handle going down on table headers
             else if (e.KeyCode == System.Windows.Forms.Keys.Space)
@@ -305,7 +305,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
                                 // cells, and each one is written at its shifted position. The
                                 // source cells keep their values, so the vacated edge is not
                                 // cleared.
-                                newVal = this._readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.getDynamicTable()[_getTableIndex()][adjustpos.Column, adjustpos.Row];
+                                newVal = this._readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.TablePages[_getTableIndex()][adjustpos.Column, adjustpos.Row];
 
                                 // Get the new cell position
                                 Position newcellPos = adjustPosition(new Position(cellPos.Row + rowOffSet, cellPos.Column + columnOffSet));
@@ -314,7 +314,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
                                 valueOffsets.Add(new TableSetting.TableCellDelta(newcellPos.Column, newcellPos.Row, newVal));
                             }
 
-                            this._readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.setDynamicTableValuesByOffset(valueOffsets, _getTableIndex(), true, false);
+                            this._readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.een(valueOffsets, _getTableIndex(), true, false);
 
                             // Set new selection
                             Range newRange = new Range(range.Start.Row + rowOffSet, range.Start.Column + columnOffSet, range.End.Row + rowOffSet, range.End.Column + columnOffSet);
@@ -379,9 +379,9 @@ namespace FenleLin.ECUGuiCtrl.Grid
                     // Only cells that hold a double differing from the stored value are written,
                     // which limits value-changed events during a refresh. Grid rows map to table
                     // columns here: x is the table's first index.
-                    if ((_readOnlyDataGridHandler[IndexToPosition(new Position(y, x))] != null) && (_readOnlyDataGridHandler[IndexToPosition(new Position(y, x))].Value != null) && _readOnlyDataGridHandler[IndexToPosition(new Position(y, x))].Value.GetType() == typeof(Double) && ((double)_readOnlyDataGridHandler[IndexToPosition(new Position(y, x))].Value) != _tableSetting.getDynamicTable()[_getTableIndex()][x, y])
+                    if ((_readOnlyDataGridHandler[IndexToPosition(new Position(y, x))] != null) && (_readOnlyDataGridHandler[IndexToPosition(new Position(y, x))].Value != null) && _readOnlyDataGridHandler[IndexToPosition(new Position(y, x))].Value.GetType() == typeof(Double) && ((double)_readOnlyDataGridHandler[IndexToPosition(new Position(y, x))].Value) != _tableSetting.TablePages[_getTableIndex()][x, y])
                     {
-                        _readOnlyDataGridHandler[IndexToPosition(new Position(y, x))].Value = _tableSetting.getDynamicTable()[_getTableIndex()][x, y];
+                        _readOnlyDataGridHandler[IndexToPosition(new Position(y, x))].Value = _tableSetting.TablePages[_getTableIndex()][x, y];
                     }
                 }
             }
@@ -441,9 +441,9 @@ namespace FenleLin.ECUGuiCtrl.Grid
             Position pos = adjustPosition(sender.Position);
             // Writing only on a real change keeps the write-back from echoing while the table
             // refreshes itself.
-            if (_tableSetting.getDynamicTable()[_getTableIndex()][pos.Column, pos.Row] != (double)sender.Value)
+            if (_tableSetting.TablePages[_getTableIndex()][pos.Column, pos.Row] != (double)sender.Value)
             {
-                _tableSetting.getDynamicTable()[_getTableIndex()][pos.Column, pos.Row] = (double)sender.Value;
+                _tableSetting.TablePages[_getTableIndex()][pos.Column, pos.Row] = (double)sender.Value;
             }
         }
 
