@@ -240,4 +240,106 @@ public class OfflineJobsTests
         boxes[2].Value = 4;
         Assert.Equal(1595.4, dialog.EngineDisplacement, 6);
     }
+
+    [Fact]
+    public void RescaledPageAxisIsSpreadEvenlyOverTheEnteredRange()
+    {
+        ECUSettingsHandler handler = SettingsTests.NewHandler();
+        ECUSetting table = handler["AccEnrichment Table data"];
+        table.DynamicTable.ZAxis.AxisCellCount = 5;
+        CaltaVex.LinkedGridDynamicZAxis grid = new CaltaVex.LinkedGridDynamicZAxis();
+        grid.DynamicTableSetting = table;
+        grid.RealtimeDataHandler = handler.RTDataHandler;
+        grid.SettingsHandler = handler;
+        grid.CreateTable();
+        double channelMin = double.NaN, channelMax = double.NaN;
+        // The axis menu's "Rescale axis..." opens the dialog modally; the timer fills it in and confirms.
+        Timer fill = new Timer { Interval = 50 };
+        fill.Tick += (sender, e) =>
+        {
+            main.RescaleAxisDlg dialog = Application.OpenForms.OfType<main.RescaleAxisDlg>().FirstOrDefault();
+            if (dialog == null || !dialog.Visible)
+                return;
+            fill.Stop();
+            CaltaVex.NumericTextBox min = (CaltaVex.NumericTextBox)dialog.Controls.Find("numericTextBox_minVal", true)[0];
+            CaltaVex.NumericTextBox max = (CaltaVex.NumericTextBox)dialog.Controls.Find("numericTextBox_maxVal", true)[0];
+            channelMin = min.DoubleValue;
+            channelMax = max.DoubleValue;
+            min.DoubleValue = 20;
+            max.DoubleValue = 100;
+            ((Button)dialog.Controls.Find("buttonOK", true)[0]).PerformClick();
+        };
+        fill.Start();
+        typeof(CaltaVex.LinkedGridDynamicZAxis).GetMethod("axisMenu_Rescale", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(grid, new object[] { null, EventArgs.Empty });
+
+        EcuParameter channel = handler.RTDataHandler[grid.ZAxisDataSourceIndex];
+        Assert.Equal(channel.MinValue, channelMin, 6);
+        Assert.Equal(channel.MaxValue, channelMax, 6);
+        Assert.Equal(new[] { 20.0, 40, 60, 80, 100 }, table.DynamicTable.ZAxis.GetList.Select(v => Math.Round(v, 6)));
+    }
+
+    [Fact]
+    public void HelpTextEditedOnASettingIsSavedAndLoadsBack()
+    {
+        HelpHandler help = new HelpHandler();
+        string settingName = "OfflineJobsTests " + Guid.NewGuid().ToString("N");
+        string sweFile = TempName() + ".xml";
+        string engFile = TempName() + ".xml";
+        bool devBuild = main.Main.IsDevBuild;
+        main.Main.IsDevBuild = true;
+        try
+        {
+            Label label = new Label();
+            HelpHandler.AddDynamicHelpToolTipToCtrl(label, settingName);
+            Assert.Equal(Color.Gray, label.ForeColor);
+
+            // Ctrl+click on the setting's label opens the editor; the timer types both texts and confirms.
+            Timer fill = new Timer { Interval = 50 };
+            fill.Tick += (sender, e) =>
+            {
+                EditHelpDlg dialog = Application.OpenForms.OfType<EditHelpDlg>().FirstOrDefault();
+                if (dialog == null || !dialog.Visible)
+                    return;
+                fill.Stop();
+                TextBox[] texts = dialog.Controls.OfType<TextBox>().ToArray();
+                texts[0].Text = "Varvtal d\u00e4r startmotorn sl\u00e4pps";
+                texts[1].Text = "Engine speed where the starter is released";
+                dialog.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            };
+            fill.Start();
+            KeyMessageFilter.KeyTable[Keys.ControlKey] = true;
+            typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(label, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0) });
+            Assert.Equal(Color.DeepSkyBlue, label.ForeColor);
+
+            // As main.Main saves both languages on closing, and the texts are read back in.
+            help.SaveToXML_Swe(sweFile);
+            help.SaveToXML_Eng(engFile);
+            help.LoadFromXML_Eng(sweFile);
+            help.LoadFromXML_Swe(engFile);
+            EditHelpDlg reopened = null;
+            fill = new Timer { Interval = 50 };
+            fill.Tick += (sender, e) =>
+            {
+                reopened = Application.OpenForms.OfType<EditHelpDlg>().FirstOrDefault();
+                if (reopened == null || !reopened.Visible)
+                    return;
+                fill.Stop();
+                reopened.Controls.OfType<Button>().First(b => b.Text == "Cancel").PerformClick();
+            };
+            fill.Start();
+            KeyMessageFilter.KeyTable[Keys.ControlKey] = true;
+            typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(label, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0) });
+            // The files were loaded crosswise, so the languages have changed places.
+            Assert.Equal("Engine speed where the starter is released", reopened.helpTextSwe);
+            Assert.Equal("Varvtal d\u00e4r startmotorn sl\u00e4pps", reopened.helpTextEng);
+        }
+        finally
+        {
+            main.Main.IsDevBuild = devBuild;
+            File.Delete(sweFile);
+            File.Delete(engFile);
+        }
+    }
 }
