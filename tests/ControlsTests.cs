@@ -46,7 +46,9 @@ public class ControlsTests
         }
     }
 
-    [Fact(Skip = "LinkedComboBox's constructor calls gdi32 CreateRoundRectRgn, which Mono lacks (issue 5 note)")]
+    // The controlling setting's own load event drives the group, as on main.Main's pages; its combo box is left
+    // out here because LinkedComboBox's constructor calls gdi32 CreateRoundRectRgn, which Mono lacks (issue 5 note).
+    [Fact]
     public void ItemGroupShowsAndHidesWithItsControllingSetting()
     {
         ECUSettingsHandler handler = NewHandler();
@@ -55,11 +57,6 @@ public class ControlsTests
         {
             AutoFormGenerator formGen = new AutoFormGenerator(page) { FirstShown = true };
             formGen.AddGroupBox("Starter");
-            LinkedComboBox modeCombo = new LinkedComboBox();
-            modeCombo.AddOption("Manual starter control", 0);
-            modeCombo.AddOption("Auto engine start button", 1);
-            modeCombo.Link(mode);
-            formGen.AddOneLineItem(modeCombo, "Control mode");
             LinkedNumericTextBox timeoutText = new LinkedNumericTextBox();
             timeoutText.Link(handler["StarterCtrl Timeout"]);
             formGen.AddOneLineItem(timeoutText, "Duration", "sec", 1);
@@ -71,16 +68,13 @@ public class ControlsTests
                 formGen.ArangeControls();
             };
             mode.SettingLoaded += update;
-            modeCombo.SelectedIndexChanged += update;
 
             mode.ValueIntNoScaleNativeUnit = 0;
             mode.SendLoadedEvent();
-            Assert.Equal(0, modeCombo.GetCurrentlySelectedIndex());
             Assert.False(formGen.GetHideGrpVisability(1));
 
             mode.ValueIntNoScaleNativeUnit = 1;
             mode.SendLoadedEvent();
-            Assert.Equal(1, modeCombo.GetCurrentlySelectedIndex());
             Assert.True(formGen.GetHideGrpVisability(1));
         }
     }
