@@ -23,7 +23,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
 
     private ECUSetting setting;
 
-    private ValueStore referenceTable;
+    private ECUFreezeFrameDataHandler referenceTable;
 
     private ECUSettingsHandler settingsHandler;
 
@@ -52,12 +52,12 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         setting.DynamicTable.RecreateTableEvent += new EventHandler(OnDynamicTableChanged);
     }
 
-    public ValueStore GetReferenceTable()
+    public ECUFreezeFrameDataHandler GetReferenceTable()
     {
         return referenceTable;
     }
 
-    public void SetReferenceTable(ValueStore value)
+    public void SetReferenceTable(ECUFreezeFrameDataHandler value)
     {
         if (value == null)
         {

@@ -293,7 +293,7 @@ public sealed partial class DataChartControl : UserControl
                 // writes only its own slot.
                 Parallel.For(0, PlotBounds.Width, renderJob.FillDataPointIndex);
 
-                foreach (GraphSeries item in PlotSeries)
+                foreach (LogPlotSeries item in PlotSeries)
                 {
                     int i = item.Settings.DataIndex;
 

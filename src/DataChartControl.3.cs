@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Linq;
 using System.Windows.Forms;
+using FenleLin.Controls.LogPlotControl;
 
 public sealed partial class DataChartControl : UserControl
 {
@@ -19,7 +20,7 @@ public sealed partial class DataChartControl : UserControl
             Pen p;
             Brush b;
 
-            foreach (GraphSeries series in PlotSeries)
+            foreach (LogPlotSeries series in PlotSeries)
             {
                 if (series.Settings.PlotArea >= GetPlotAreaCount())
                 {
@@ -125,7 +126,7 @@ public sealed partial class DataChartControl : UserControl
 
             if (HighlightChannel != -1)
             {
-                foreach (GraphSeries series in PlotSeries.Where(s => s.Settings.DataIndex == HighlightChannel && s.IsVisible()))
+                foreach (LogPlotSeries series in PlotSeries.Where(s => s.Settings.DataIndex == HighlightChannel && s.IsVisible()))
                 {
                     if (series == null)
                     {
@@ -341,7 +342,7 @@ public sealed partial class DataChartControl : UserControl
                     g.InterpolationMode = InterpolationMode.NearestNeighbor;
                     g.PixelOffsetMode = PixelOffsetMode.None;
 
-                    foreach (GraphSeries series in PlotSeries.Where(s => s.Settings.PlotArea == layer))
+                    foreach (LogPlotSeries series in PlotSeries.Where(s => s.Settings.PlotArea == layer))
                     {
                         if (series.Settings.PlotArea >= GetPlotAreaCount())
                         {
@@ -484,7 +485,7 @@ public sealed partial class DataChartControl : UserControl
             seriesList.Clear();
             seriesList.Capacity = PlotSeries.Count;
 
-            foreach (GraphSeries series in PlotSeries)
+            foreach (LogPlotSeries series in PlotSeries)
             {
                 if (series.Settings.PlotArea < GetPlotAreaCount() && plotW >= 5)
                 {
@@ -581,7 +582,7 @@ public sealed partial class DataChartControl : UserControl
                         g.InterpolationMode = InterpolationMode.NearestNeighbor;
                         g.PixelOffsetMode = PixelOffsetMode.None;
 
-                        foreach (GraphSeries series in PlotSeries.Where(s => s.Settings.PlotArea == layer))
+                        foreach (LogPlotSeries series in PlotSeries.Where(s => s.Settings.PlotArea == layer))
                         {
                             int dataIndex = series.Settings.DataIndex;
 
@@ -710,7 +711,7 @@ public sealed partial class DataChartControl : UserControl
                 }
             }
 
-            foreach (GraphSeries series in PlotSeries)
+            foreach (LogPlotSeries series in PlotSeries)
             {
                 int dataIndex = series.Settings.DataIndex;
 

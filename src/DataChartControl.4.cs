@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using FenleLin.Dialogs;
 using System.Threading;
+using FenleLin.Controls.LogPlotControl;
 
 public sealed partial class DataChartControl : UserControl
 {
@@ -44,7 +45,7 @@ public sealed partial class DataChartControl : UserControl
         // time. For example, 0.25 of a 400 s log finds the sample at 100 s.
         return Log.FindDataPtFromTime(Log.GetAccumulatedTime(Log.DataLength - 1) * (decimal)fraction);
     }
-    private void GetChannelRange(GraphSeries series, out double min, out double max)
+    private void GetChannelRange(LogPlotSeries series, out double min, out double max)
     {
         min = Log.GetMinValue(series.Settings.DataIndex);
         max = Log.GetMaxValue(series.Settings.DataIndex);
@@ -65,7 +66,7 @@ public sealed partial class DataChartControl : UserControl
             max = series.Settings.FullScale;
         }
     }
-    private float ValueToY(GraphSeries series, Rectangle area, double value)
+    private float ValueToY(LogPlotSeries series, Rectangle area, double value)
     {
         // MinSizeProcent and MaxSizeProcent squeeze the normalised value into a band of the area.
         // For example, 20 and 80 map 0.5 to 0.5 and 1.0 to 0.8; the result is clamped to 0..1, and
@@ -142,7 +143,7 @@ public sealed partial class DataChartControl : UserControl
         IsResized = true;
         // A release over a legend entry toggles that series' visibility. The drag flags are
         // cleared first, so a click on the legend also ends any handle drag.
-        GraphSeries series = PlotSeries.FirstOrDefault(p => p.GetPlotBounds().Contains(e.Location));
+        LogPlotSeries series = PlotSeries.FirstOrDefault(p => p.GetPlotBounds().Contains(e.Location));
         if (series != null)
         {
             series.SetVisible(!series.IsVisible());

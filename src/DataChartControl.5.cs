@@ -513,7 +513,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
             // new group. Labels and AreaDataIndexes are appended together, so their positions stay
             // aligned.
             List<int> indexes = new List<int>();
-            foreach (GraphSeries series in PlotSeries)
+            foreach (LogPlotSeries series in PlotSeries)
             {
                 if (series.Settings.PlotArea == deletedPlotArea)
                 {
@@ -531,7 +531,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         // list, so only the reload happens.
         foreach (int tagData in GetPageDataIndexes(e))
         {
-            PlotSeries.Add(new GraphSeries(tagData, deletedPlotArea, Log, ColorPalette));
+            PlotSeries.Add(new LogPlotSeries(tagData, deletedPlotArea, Log, ColorPalette));
         }
         LoadData();
     }
@@ -608,22 +608,22 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
     {
         GraphSettingsForm val2 = new GraphSettingsForm();
         // The dialog edits copies of the series, so cancelling leaves PlotSeries unchanged.
-        List<GraphSeries> list = new List<GraphSeries>();
-        foreach (GraphSeries item in PlotSeries)
+        List<LogPlotSeries> list = new List<LogPlotSeries>();
+        foreach (LogPlotSeries item in PlotSeries)
         {
-            list.Add(new GraphSeries(item));
+            list.Add(new LogPlotSeries(item));
         }
-        List<GraphSeries> list2 = list;
+        List<LogPlotSeries> list2 = list;
         // Sort positions are assigned only when no series has one yet. They are numbered 0, 1, 2
         // and so on within each plot area, in the current order; for example, areas 0,0,1 get
         // positions 0,1,0.
-        if (list2.All((GraphSeries vc) => vc.Settings.SortIndex == -1))
+        if (list2.All((LogPlotSeries vc) => vc.Settings.SortIndex == -1))
         {
-            IGrouping<int, GraphSeries>[] source = list.GroupBy((GraphSeries vc) => vc.Settings.PlotArea).ToArray();
-            foreach (IGrouping<int, GraphSeries> item2 in source)
+            IGrouping<int, LogPlotSeries>[] source = list.GroupBy((LogPlotSeries vc) => vc.Settings.PlotArea).ToArray();
+            foreach (IGrouping<int, LogPlotSeries> item2 in source)
             {
                 int num = 0;
-                foreach (GraphSeries item3 in item2)
+                foreach (LogPlotSeries item3 in item2)
                 {
                     item3.Settings.SortIndex = num;
                     num++;
@@ -639,8 +639,8 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         {
             // OrderBy is a stable sort, so series with equal positions, such as the first series
             // in each area, keep their relative order.
-            PlotSeries = list.OrderBy((GraphSeries v) => v.Settings.SortIndex).ToList();
-            foreach (GraphSeries item4 in PlotSeries)
+            PlotSeries = list.OrderBy((LogPlotSeries v) => v.Settings.SortIndex).ToList();
+            foreach (LogPlotSeries item4 in PlotSeries)
             {
                 main.Main.SavedGraphSetups.PutSetup(item4.Settings);
             }
@@ -667,7 +667,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                 // For realtime logs, the active page's channel list is rebuilt from the current
                 // series, so the page keeps what was just chosen.
                 GetPageSetup().RawChannels.Clear();
-                foreach (GraphSeries obj in PlotSeries)
+                foreach (LogPlotSeries obj in PlotSeries)
                 {
                     GetPageSetup().RawChannels.Add(new LogPlotSeriesDTO(obj.Settings.DataIndex, obj.Settings.PlotArea));
                 }

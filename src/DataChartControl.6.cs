@@ -12,6 +12,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using FenleLin.Controls.LogPlotControl;
 
 #nullable disable
 public sealed partial class DataChartControl : UserControl
@@ -316,7 +317,7 @@ public sealed partial class DataChartControl : UserControl
   /// <summary>
   /// A series counts as selected only when it shows the highlighted channel and is also visible.
   /// </summary>
-  private bool IsSelectedGraph(GraphSeries e) => e.Settings.DataIndex == this.HighlightChannel && e.IsVisible();
+  private bool IsSelectedGraph(LogPlotSeries e) => e.Settings.DataIndex == this.HighlightChannel && e.IsVisible();
 
   private void OnGraphChangedAsync(object e, EventArgs p)
   {
@@ -365,7 +366,7 @@ public sealed partial class DataChartControl : UserControl
   {
     public int TargetPlotArea;
 
-    internal bool MatchesTargetPlotArea(GraphSeries e) => e.Settings.PlotArea == this.TargetPlotArea;
+    internal bool MatchesTargetPlotArea(LogPlotSeries e) => e.Settings.PlotArea == this.TargetPlotArea;
   }
 
   private sealed class SetupIdMatcher
@@ -385,9 +386,9 @@ public sealed partial class DataChartControl : UserControl
   private sealed class LogLayerIterator
   {
     public int FilterPlotArea;
-    public Func<GraphSeries, bool> PlotAreaPredicate;
+    public Func<LogPlotSeries, bool> PlotAreaPredicate;
 
-    internal bool MatchesPlotAreaPredicate(GraphSeries e) => e.Settings.PlotArea == this.FilterPlotArea;
+    internal bool MatchesPlotAreaPredicate(LogPlotSeries e) => e.Settings.PlotArea == this.FilterPlotArea;
   }
 
   [Serializable]
@@ -398,17 +399,17 @@ public sealed partial class DataChartControl : UserControl
     public static Func<LogPageGraphSetup, bool> SetupPredicate;
     public static Func<LogPageGraphSetup, int> SetupIdSelector;
     public static Func<LogPageGraphSetup, int> SetupOrderSelector;
-    public static Func<GraphSeries, bool> GraphPredicate;
-    public static Func<GraphSeries, int> GraphPlotAreaSelector;
-    public static Func<GraphSeries, int> GraphSortSelector;
+    public static Func<LogPlotSeries, bool> GraphPredicate;
+    public static Func<LogPlotSeries, int> GraphPlotAreaSelector;
+    public static Func<LogPlotSeries, int> GraphSortSelector;
 
     internal int GetRectTop(Rectangle e) => e.Y;
 
     internal int GetSetupId(LogPageGraphSetup e) => e.Id;
 
-    internal int GetPlotArea(GraphSeries e) => e.Settings.PlotArea;
+    internal int GetPlotArea(LogPlotSeries e) => e.Settings.PlotArea;
 
-    internal int GetSortIndex(GraphSeries e) => e.Settings.SortIndex;
+    internal int GetSortIndex(LogPlotSeries e) => e.Settings.SortIndex;
   }
 
   private sealed class ShareAllocator
@@ -425,7 +426,7 @@ public sealed partial class DataChartControl : UserControl
     /// <summary>
     /// A series matches only when both its plot area and its data index agree with the channel.
     /// </summary>
-    internal bool MatchesChannelIndex(GraphSeries e) => e.Settings.PlotArea == this.Channel.paIndex && e.Settings.DataIndex == this.Channel.dataIndex;
+    internal bool MatchesChannelIndex(LogPlotSeries e) => e.Settings.PlotArea == this.Channel.paIndex && e.Settings.DataIndex == this.Channel.dataIndex;
   }
 
   private sealed class LogRunContext
@@ -451,17 +452,17 @@ public sealed partial class DataChartControl : UserControl
 
   private sealed class GraphRangeFilter
   {
-    public DataChartControl.GraphSeriesList.GraphSeries RangeInfo;
+    public DataChartControl.GraphSeriesList.LogPlotSeries RangeInfo;
     public DataChartControl.GraphSeriesFilter TargetInfo;
 
-    internal bool MatchesRange(GraphSeries e) => e.Settings.DataIndex == this.RangeInfo.PageId && e.Settings.PlotArea == this.TargetInfo.SetupContext.Index;
+    internal bool MatchesRange(LogPlotSeries e) => e.Settings.DataIndex == this.RangeInfo.PageId && e.Settings.PlotArea == this.TargetInfo.SetupContext.Index;
   }
 
   private sealed class ClickState
   {
     public Point Point;
 
-    internal bool ContainsPoint(GraphSeries e) => e.GetPlotBounds().Contains(this.Point);
+    internal bool ContainsPoint(LogPlotSeries e) => e.GetPlotBounds().Contains(this.Point);
   }
 
   private sealed class ChannelEventHandlers
@@ -489,9 +490,9 @@ public sealed partial class DataChartControl : UserControl
   private sealed class LayerIterator
   {
     public int TargetPlotArea;
-    public Func<GraphSeries, bool> Predicate;
+    public Func<LogPlotSeries, bool> Predicate;
 
-    internal bool MatchesPlotAreaIndex(GraphSeries e) => e.Settings.PlotArea == this.TargetPlotArea;
+    internal bool MatchesPlotAreaIndex(LogPlotSeries e) => e.Settings.PlotArea == this.TargetPlotArea;
   }
 
   [StructLayout(LayoutKind.Auto)]

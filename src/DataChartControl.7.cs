@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using FenleLin.Dialogs;
+using FenleLin.Controls.LogPlotControl;
 
 public sealed partial class DataChartControl : UserControl
 {
@@ -498,16 +499,16 @@ public sealed partial class DataChartControl : UserControl
 
     private sealed class GraphSeriesList
     {
-        public List<GraphSeries> Series = new List<GraphSeries>();
+        public List<LogPlotSeries> Series = new List<LogPlotSeries>();
 
-        public GraphSeries GetSeries(int index)
+        public LogPlotSeries GetSeries(int index)
         {
             return Series[index];
         }
 
         public void AddSeries(string name, string unit, int column, int row, Color color, int pageId)
         {
-            GraphSeries series = new GraphSeries();
+            LogPlotSeries series = new LogPlotSeries();
             series.Name = name;
             series.Unit = unit;
             series.Column = column;
@@ -522,7 +523,7 @@ public sealed partial class DataChartControl : UserControl
             // This starts at 1, so an empty list or rows at or below 1 still give a layout at
             // least one row tall. MaxColumn below follows the same rule.
             int maxRow = 1;
-            foreach (GraphSeries series in Series)
+            foreach (LogPlotSeries series in Series)
             {
                 if (series.Row > maxRow)
                 {
@@ -535,7 +536,7 @@ public sealed partial class DataChartControl : UserControl
         public int MaxColumn()
         {
             int maxColumn = 1;
-            foreach (GraphSeries series in Series)
+            foreach (LogPlotSeries series in Series)
             {
                 if (series.Column > maxColumn)
                 {
@@ -545,7 +546,7 @@ public sealed partial class DataChartControl : UserControl
             return maxColumn;
         }
 
-        public sealed class GraphSeries
+        public sealed class LogPlotSeries
         {
             public string Name;
             public string Unit;
@@ -667,9 +668,9 @@ public sealed partial class DataChartControl : UserControl
         public GraphSeriesList SeriesList;
         public int VisibleLimit;
         public LegendLayoutContext SetupContext;
-        public Func<GraphSeriesList.GraphSeries, bool> Filter;
+        public Func<GraphSeriesList.LogPlotSeries, bool> Filter;
 
-        internal bool MatchesSeries(GraphSeriesList.GraphSeries series)
+        internal bool MatchesSeries(GraphSeriesList.LogPlotSeries series)
         {
             // Only series whose PageId equals the highlighted channel are considered.
             if (series.PageId != SetupContext.Owner.HighlightChannel)

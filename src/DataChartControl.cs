@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using FenleLin.Dialogs;
 using FenleLin.ECUCom;
+using FenleLin.Controls.LogPlotControl;
 
 public sealed partial class DataChartControl : UserControl
 {
@@ -17,9 +18,9 @@ public sealed partial class DataChartControl : UserControl
 
     private bool modified = false;
 
-    public ValueStore Surface = null;
+    public ECUFreezeFrameDataHandler Surface = null;
 
-    public FuelTableTuner DataApi = null;
+    public ECUAutoTune DataApi = null;
 
     public ECUSettingsHandler EcuSettings = null;
 
@@ -278,7 +279,7 @@ public sealed partial class DataChartControl : UserControl
     [Browsable(false)]
     [EditorBrowsable(EditorBrowsableState.Never)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    public List<GraphSeries> PlotSeries
+    public List<LogPlotSeries> PlotSeries
     {
         get
         {
@@ -341,19 +342,19 @@ public sealed partial class DataChartControl : UserControl
             // being dropped, so the plot area keeps its channel list.
             if (log.IsChValid(dataIndex))
             {
-                setup.ChannelBindings.Add(new GraphSeries(dataIndex, plotArea, log, ColorPalette));
+                setup.ChannelBindings.Add(new LogPlotSeries(dataIndex, plotArea, log, ColorPalette));
             }
             else
             {
-                setup.SecondaryBindings.Add(new GraphSeries(dataIndex, plotArea, log, ColorPalette));
+                setup.SecondaryBindings.Add(new LogPlotSeries(dataIndex, plotArea, log, ColorPalette));
             }
         }
     }
 
-    public static List<int> GetDataIndexes(List<GraphSeries> series, int plotArea)
+    public static List<int> GetDataIndexes(List<LogPlotSeries> series, int plotArea)
     {
         List<int> result = new List<int>();
-        foreach (GraphSeries item in series)
+        foreach (LogPlotSeries item in series)
         {
             if (item.Settings.PlotArea == plotArea)
             {
@@ -621,7 +622,7 @@ public sealed partial class DataChartControl : UserControl
         int area;
         for (area = 0; area < GetPlotAreaCount(); area++)
         {
-            seriesCounts[area] = PlotSeries.Count((GraphSeries c) => c.Settings.PlotArea == area);
+            seriesCounts[area] = PlotSeries.Count((LogPlotSeries c) => c.Settings.PlotArea == area);
             totalSeries += seriesCounts[area];
         }
         int[] heights = new int[GetPlotAreaCount()];

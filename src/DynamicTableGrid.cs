@@ -26,7 +26,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
     private NumericRangeEditor xAxisEditor;
     private NumericRangeEditor yAxisEditor;
 
-    private ValueStore channelSource;
+    private ECUFreezeFrameDataHandler channelSource;
     private ECUTUneMarkerHandler overlay;
     private ECUSetting setting;
     public int selectedTableIndex;
@@ -96,12 +96,12 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         SetColorMode(ValueTableGrid.DefaultKind.Gradient);
     }
 
-    public ValueStore GetChannelSource()
+    public ECUFreezeFrameDataHandler GetChannelSource()
     {
         return this.channelSource;
     }
 
-    public void SetChannelSource(ValueStore source)
+    public void SetChannelSource(ECUFreezeFrameDataHandler source)
     {
         if (source == null)
             return;

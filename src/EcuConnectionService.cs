@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using static FenleLin.ECUCom.ECUConnection;
 using FTD2XX_NET;
+using FenleLin.ECUCom;
 
 /// <summary>
 /// USB serial link to the controller; only the first port whose name matches the lookup prefix is
@@ -80,7 +81,7 @@ public sealed class EcuConnectionService : ConnectionBase
     /// open it, then apply baud, frame, timeouts and buffering. Each failing step returns at once
     /// without closing a port it already opened.
     /// </summary>
-    public override EcuResult Do(ItemDescriptor deviceInfo)
+    public override ECUComResult Do(ItemDescriptor deviceInfo)
     {
         uint numPorts = 0;
         status = SerialDriver.DriverStatus.OK;
@@ -90,19 +91,19 @@ public sealed class EcuConnectionService : ConnectionBase
         status = device.NumOpenPorts(ref numPorts);
         if (status != SerialDriver.DriverStatus.OK)
         {
-            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+            return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
         if (numPorts == 0)
         {
-            return EcuResult.ERROR_CONNECT_NOTARGET;
+            return ECUComResult.ERROR_CONNECT_NOTARGET;
         }
 
         SerialDriver.PortInfo[] portList = new SerialDriver.PortInfo[numPorts];
         status = device.OpenPortList(portList);
         if (status != SerialDriver.DriverStatus.OK)
         {
-            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+            return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
         int fenleLinPortIndex = -1;
@@ -123,13 +124,13 @@ public sealed class EcuConnectionService : ConnectionBase
 
         if (fenleLinPortIndex == -1)
         {
-            return EcuResult.ERROR_CONNECT_NOTARGET;
+            return ECUComResult.ERROR_CONNECT_NOTARGET;
         }
 
         status = device.OpenSetPort(portList[fenleLinPortIndex].PortName);
         if (status != SerialDriver.DriverStatus.OK)
         {
-            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+            return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
         // Speed, 8-bit frame and 300 ms read/write timeouts must match the controller side; a read
@@ -137,25 +138,25 @@ public sealed class EcuConnectionService : ConnectionBase
         status = device.SetBaudRate(921600);
         if (status != SerialDriver.DriverStatus.OK)
         {
-            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+            return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
         status = device.SetFrame(8, 0, 0);
         if (status != SerialDriver.DriverStatus.OK)
         {
-            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+            return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
         status = device.SetTimeouts(300, 300);
         if (status != SerialDriver.DriverStatus.OK)
         {
-            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+            return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
         status = device.UseBuffering(4);
         if (status != SerialDriver.DriverStatus.OK)
         {
-            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+            return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
         try
@@ -170,18 +171,18 @@ public sealed class EcuConnectionService : ConnectionBase
             SetPortName(StringLookup.GetString(-765989106));
         }
 
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
-    public override EcuResult HoExStatusClear()
+    public override ECUComResult HoExStatusClear()
     {
         if (!IsOpened())
         {
-            return EcuResult.ERROR_PORTNOTOPEN;
+            return ECUComResult.ERROR_PORTNOTOPEN;
         }
 
         device.Close();
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
     public override bool IsOpened()
@@ -190,87 +191,87 @@ public sealed class EcuConnectionService : ConnectionBase
         return result;
     }
 
-    public override EcuResult WaitForCommand(uint timeout)
+    public override ECUComResult WaitForCommand(uint timeout)
     {
         this.status = device.SetTimeouts(timeout, timeout);
         if (status != SerialDriver.DriverStatus.OK)
         {
-            return EcuResult.ERROR_CONNECT_DRIVERERROR;
+            return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
-    private EcuResult Receive(byte[] inBuffer, uint bytesToRead, ref uint bytesRead)
+    private ECUComResult Receive(byte[] inBuffer, uint bytesToRead, ref uint bytesRead)
     {
         if (device == null || !this.IsOpened())
         {
-            return EcuResult.ERROR_PORTNOTOPEN;
+            return ECUComResult.ERROR_PORTNOTOPEN;
         }
 
         // The buffer must hold at least bytesToRead bytes; bytesRead can still come back smaller
         // than requested while the status stays OK.
         if (inBuffer == null || inBuffer.Length < (long)((ulong)bytesToRead))
         {
-            return EcuResult.ERROR_INVALIDCOMMAND;
+            return ECUComResult.ERROR_INVALIDCOMMAND;
         }
 
         status = this.device.Read(inBuffer, bytesToRead, ref bytesRead);
         if (status != SerialDriver.DriverStatus.OK)
         {
-            return EcuResult.ERROR_READ_ERROR;
+            return ECUComResult.ERROR_READ_ERROR;
         }
 
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
-    private EcuResult Transmit(byte[] outBuffer, uint bytesToWrite, ref uint bytesWritten)
+    private ECUComResult Transmit(byte[] outBuffer, uint bytesToWrite, ref uint bytesWritten)
     {
         if (device == null || !this.IsOpened())
         {
-            return EcuResult.ERROR_PORTNOTOPEN;
+            return ECUComResult.ERROR_PORTNOTOPEN;
         }
 
         if (outBuffer == null || outBuffer.Length < (long)((ulong)bytesToWrite))
         {
-            return EcuResult.ERROR_WRITE_COMMANDERROR;
+            return ECUComResult.ERROR_WRITE_COMMANDERROR;
         }
 
         status = device.Write(outBuffer, (int)bytesToWrite, ref bytesWritten);
         if (status != SerialDriver.DriverStatus.OK)
         {
-            return EcuResult.ERROR_WRITE_DATAERROR;
+            return ECUComResult.ERROR_WRITE_DATAERROR;
         }
 
         // A short write is reported as a timeout, because the driver returns OK when the write
         // timeout cuts the transfer.
         if (bytesToWrite != bytesWritten)
         {
-            return EcuResult.ERROR_TIMEOUT;
+            return ECUComResult.ERROR_TIMEOUT;
         }
 
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
     /// <summary>
     /// Sends the command and then reads the reply; on a write failure nothing is read, and
     /// receivedBytes must be checked by the caller for a short reply.
     /// </summary>
-    public override EcuResult HoExSendAndReceivePackets(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes)
+    public override ECUComResult HoExSendAndReceivePackets(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes)
     {
         uint bytesWritten = 0;
-        EcuResult ecuComStatus = this.Transmit(transmit, transmitBytes, ref bytesWritten);
-        if (ecuComStatus != EcuResult.OK)
+        ECUComResult ecuComStatus = this.Transmit(transmit, transmitBytes, ref bytesWritten);
+        if (ecuComStatus != ECUComResult.OK)
         {
             return ecuComStatus;
         }
 
-        EcuResult ecuComStatus2 = this.Receive(receive, receiveBytes, ref receivedBytes);
-        if (ecuComStatus2 != EcuResult.OK)
+        ECUComResult ecuComStatus2 = this.Receive(receive, receiveBytes, ref receivedBytes);
+        if (ecuComStatus2 != ECUComResult.OK)
         {
             return ecuComStatus2;
         }
 
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 }

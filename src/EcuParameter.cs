@@ -1,4 +1,3 @@
-global using ECURealtimeDataItem = EcuParameter;
 using FenleLin.ECUCom;
 using FenleLin.Helpers;
 using System;

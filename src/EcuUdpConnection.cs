@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using static FenleLin.ECUCom.ECUConnection;
 using ManagedNativeWifi;
+using FenleLin.ECUCom;
 
 public sealed class EcuUdpConnection : ConnectionBase
 {
@@ -546,7 +547,7 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// exchange is bounded by responseTimeoutMs + maxRetries * retryIntervalMs, which is 500 + 5 *
     /// 100 = 1000 ms with the defaults.
     /// </summary>
-    private EcuResult Exchange(byte[] txData, int txLength, out byte[] rxData, out int rxLength)
+    private ECUComResult Exchange(byte[] txData, int txLength, out byte[] rxData, out int rxLength)
     {
         rxData = null;
         rxLength = 0;
@@ -570,12 +571,12 @@ public sealed class EcuUdpConnection : ConnectionBase
             // each window is short.
             if (stopwatch.ElapsedMilliseconds > this.responseTimeoutMs + this.maxRetries * this.retryIntervalMs)
             {
-                return EcuResult.ERROR_TIMEOUT;
+                return ECUComResult.ERROR_TIMEOUT;
             }
 
             if (!this.SendAll(packets))
             {
-                return EcuResult.ERROR_WRITE_DATAERROR;
+                return ECUComResult.ERROR_WRITE_DATAERROR;
             }
 
             Stopwatch batchTimer = Stopwatch.StartNew();
@@ -644,23 +645,23 @@ public sealed class EcuUdpConnection : ConnectionBase
 
         if (!done)
         {
-            return EcuResult.ERROR_TIMEOUT;
+            return ECUComResult.ERROR_TIMEOUT;
         }
 
         rxData = context.data;
         rxLength = context.dataLength;
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
     /// <summary>
     /// The Wi-Fi network is joined first, outside the lock; the socket is set up only when that
     /// succeeds.
     /// </summary>
-    public override EcuResult Do(ItemDescriptor target)
+    public override ECUComResult Do(ItemDescriptor target)
     {
         DetailedLogEntry entry;
-        EcuResult result = this.ValidateTarget(target, out entry);
-        if (result != EcuResult.OK)
+        ECUComResult result = this.ValidateTarget(target, out entry);
+        if (result != ECUComResult.OK)
         {
             return result;
         }
@@ -684,29 +685,29 @@ public sealed class EcuUdpConnection : ConnectionBase
                 this.nextMessageId = 0;
                 this.ResetCounters();
                 main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(string.Format(StringLookup.GetString(-766085123), StringLookup.GetString(-766085141), 11000));
-                return EcuResult.OK;
+                return ECUComResult.OK;
             }
             catch (SocketException ex)
             {
                 this.ReleaseSocket();
                 main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(string.Format(StringLookup.GetString(-766085220), ex.SocketErrorCode));
-                return EcuResult.ERROR_CONNECT_NOTARGET;
+                return ECUComResult.ERROR_CONNECT_NOTARGET;
             }
             catch (Exception ex)
             {
                 this.ReleaseSocket();
                 main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766085192) + ex.Message);
-                return EcuResult.ERROR_CONNECT_DRIVERERROR;
+                return ECUComResult.ERROR_CONNECT_DRIVERERROR;
             }
         }
     }
 
-    public override EcuResult HoExStatusClear()
+    public override ECUComResult HoExStatusClear()
     {
         lock (this.syncLock)
         {
             this.ReleaseSocket();
-            return EcuResult.OK;
+            return ECUComResult.OK;
         }
     }
 
@@ -750,41 +751,41 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// <summary>
     /// The value is cast to int, so it also changes the overall deadline used in Exchange.
     /// </summary>
-    public override EcuResult WaitForCommand(uint value)
+    public override ECUComResult WaitForCommand(uint value)
     {
         this.responseTimeoutMs = (int)value;
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
     /// <summary>
     /// Requests must be 1 to 5000 bytes. A reply longer than rxMaxLength is cut to fit, and
     /// rxLength reports the copied length, not the received one.
     /// </summary>
-    public override EcuResult HoExSendAndReceivePackets(byte[] txData, uint txLength, byte[] rxData, uint rxMaxLength, ref uint rxLength)
+    public override ECUComResult HoExSendAndReceivePackets(byte[] txData, uint txLength, byte[] rxData, uint rxMaxLength, ref uint rxLength)
     {
         rxLength = 0u;
         if (txData == null || txLength == 0)
         {
-            return EcuResult.ERROR_INVALIDCOMMAND;
+            return ECUComResult.ERROR_INVALIDCOMMAND;
         }
 
         if (rxData == null || rxMaxLength == 0)
         {
-            return EcuResult.ERROR_INVALIDCOMMAND;
+            return ECUComResult.ERROR_INVALIDCOMMAND;
         }
 
         if (txLength > 5000)
         {
-            return EcuResult.ERROR_INVALIDCOMMAND;
+            return ECUComResult.ERROR_INVALIDCOMMAND;
         }
 
-        EcuResult result;
+        ECUComResult result;
         lock (this.syncLock)
         {
             // Checked under the lock, so Disconnect cannot close the socket during an exchange.
             if (!this.isOpen || this.udpClient == null)
             {
-                result = EcuResult.ERROR_PORTNOTOPEN;
+                result = ECUComResult.ERROR_PORTNOTOPEN;
             }
             else
             {
@@ -792,8 +793,8 @@ public sealed class EcuUdpConnection : ConnectionBase
                 {
                     byte[] rxData2;
                     int rxLength2;
-                    EcuResult returnCode2 = this.Exchange(txData, (int)txLength, out rxData2, out rxLength2);
-                    if (returnCode2 != EcuResult.OK)
+                    ECUComResult returnCode2 = this.Exchange(txData, (int)txLength, out rxData2, out rxLength2);
+                    if (returnCode2 != ECUComResult.OK)
                     {
                         result = returnCode2;
                     }
@@ -802,24 +803,24 @@ public sealed class EcuUdpConnection : ConnectionBase
                         int num = Math.Min(rxLength2, (int)rxMaxLength);
                         Array.Copy(rxData2, 0, rxData, 0, num);
                         rxLength = (uint)num;
-                        result = EcuResult.OK;
+                        result = ECUComResult.OK;
                     }
                 }
                 catch (SocketException ex) when (ex.SocketErrorCode == SocketError.TimedOut)
                 {
-                    result = EcuResult.ERROR_TIMEOUT;
+                    result = ECUComResult.ERROR_TIMEOUT;
                 }
                 catch (SocketException)
                 {
-                    result = EcuResult.ERROR_READ_ERROR;
+                    result = ECUComResult.ERROR_READ_ERROR;
                 }
                 catch (ObjectDisposedException)
                 {
-                    result = EcuResult.ERROR_PORTNOTOPEN;
+                    result = ECUComResult.ERROR_PORTNOTOPEN;
                 }
                 catch (Exception)
                 {
-                    result = EcuResult.ERROR_READ_ERROR;
+                    result = ECUComResult.ERROR_READ_ERROR;
                 }
             }
         }
@@ -880,13 +881,13 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// Only a DetailedLogEntry can be a target. A network that is not found or not enabled gives
     /// ERROR_CONNECT_NOTARGET, and a cancel gives ERROR_USERCANCELED.
     /// </summary>
-    protected EcuResult ValidateTarget(ItemDescriptor target, out DetailedLogEntry entry)
+    protected ECUComResult ValidateTarget(ItemDescriptor target, out DetailedLogEntry entry)
     {
         entry = null;
         DetailedLogEntry network = target as DetailedLogEntry;
         if (network == null)
         {
-            return EcuResult.ERROR_CONNECT_NOTARGET;
+            return ECUComResult.ERROR_CONNECT_NOTARGET;
         }
 
         entry = network;
@@ -894,21 +895,21 @@ public sealed class EcuUdpConnection : ConnectionBase
         OptionEntry response = connector.ConnectToNetwork(network.GetNetworkName());
         if (response.GetKind() == ParameterKind.NotFound)
         {
-            return EcuResult.ERROR_CONNECT_NOTARGET;
+            return ECUComResult.ERROR_CONNECT_NOTARGET;
         }
 
         main.Main.UpdateConnectionStatusMessage.ShowStatusMessage(StringLookup.GetString(-766084927) + response.GetDescription());
         if (response.GetKind() == ParameterKind.UserCanceled)
         {
-            return EcuResult.ERROR_USERCANCELED;
+            return ECUComResult.ERROR_USERCANCELED;
         }
 
         if (!response.IsEnabled())
         {
-            return EcuResult.ERROR_CONNECT_NOTARGET;
+            return ECUComResult.ERROR_CONNECT_NOTARGET;
         }
 
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
     private enum ReceiveOutcome

@@ -25,12 +25,12 @@ internal static class EncryptedResourceLoader
 internal sealed class ScriptRunner
 {
 	/// <summary>
-	/// Runs nothing; the callers that read a result read it as an EcuResult, so the answer is
+	/// Runs nothing; the callers that read a result read it as an ECUComResult, so the answer is
 	/// ERROR_NORESULT.
 	/// </summary>
 	internal object Run(Stream resource, string entry, object[] args)
 	{
-		return EcuResult.ERROR_NORESULT;
+		return ECUComResult.ERROR_NORESULT;
 	}
 
 	/// <summary>

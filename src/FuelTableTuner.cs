@@ -1,4 +1,3 @@
-global using FuelTableTuner = FenleLin.ECUCom.ECUAutoTune;
 using FenleLin.ECUCom;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-global using GraphSeries = FenleLin.Controls.LogPlotControl.LogPlotSeries;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -7,8 +6,8 @@ namespace FenleLin.Controls.LogPlotControl;
 
 /// <summary>
 /// One plotted channel: its saved settings, the shared channel data, a palette for the default
-/// colour, its screen bounds and visibility. GraphSeries is the name the log page chart uses for
-/// LogPlotSeries; its fields and constructors are those in LogPlotSeries.cs.
+/// colour, its screen bounds and visibility: the part of LogPlotSeries that the log page chart
+/// uses; its fields and constructors are those in LogPlotSeries.cs.
 /// </summary>
 public partial class LogPlotSeries
 {

@@ -9,9 +9,9 @@ using FenleLin.Controls.LogPlotControl;
 #pragma warning disable 649
 
 /// <summary>
-/// Dialog that edits the GraphSeries entries in Plots in place. The list view shows a bold header
+/// Dialog that edits the LogPlotSeries entries in Plots in place. The list view shows a bold header
 /// row per plot area, tagged with the area index as an int, followed by that area's series, tagged
-/// with the GraphSeries.
+/// with the LogPlotSeries.
 /// </summary>
 public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
 {
@@ -47,7 +47,7 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
         // series rather than kept.
         var index = this.listViewProperties.Items.Cast<ListViewItem>().FirstOrDefault((ListViewItem item) =>
         {
-            var series = item.Tag as GraphSeries;
+            var series = item.Tag as LogPlotSeries;
             return series != null && series == this.selectedPlot;
         }).Index;
         if (args.KeyCode == Keys.Delete)
@@ -64,7 +64,7 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
                 index = this.listViewProperties.Items.Count - 1;
             }
             // The row now at this index may be a plot area header, which is not selected.
-            if (!(this.listViewProperties.Items[index].Tag is GraphSeries))
+            if (!(this.listViewProperties.Items[index].Tag is LogPlotSeries))
             {
                 return;
             }
@@ -148,7 +148,7 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
     private void OnFormLoad(object sender, EventArgs args)
     {
         this.RefreshList();
-        var item = this.listViewProperties.Items.Cast<ListViewItem>().FirstOrDefault((ListViewItem listItem) => listItem.Tag is GraphSeries);
+        var item = this.listViewProperties.Items.Cast<ListViewItem>().FirstOrDefault((ListViewItem listItem) => listItem.Tag is LogPlotSeries);
         if (item == null)
         {
             return;
@@ -190,9 +190,9 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
     /// </summary>
     private void SwapSortIndex(ListViewItem sourceItem, ListViewItem targetItem)
     {
-        GraphSeries target;
-        var source = sourceItem.Tag as GraphSeries;
-        if (source != null && (target = targetItem.Tag as GraphSeries) != null && source.Settings.PlotArea == target.Settings.PlotArea)
+        LogPlotSeries target;
+        var source = sourceItem.Tag as LogPlotSeries;
+        if (source != null && (target = targetItem.Tag as LogPlotSeries) != null && source.Settings.PlotArea == target.Settings.PlotArea)
         {
             var sourceSettings = source.Settings;
             var targetSettings = target.Settings;
@@ -207,14 +207,14 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
     /// Compacts the sort indices of one area to 0..n-1 and keeps their relative order. For example,
     /// -1, 2, 5 becomes 0, 1, 2.
     /// </summary>
-    private void RenumberSortIndices(List<GraphSeries> plots, int plotArea)
+    private void RenumberSortIndices(List<LogPlotSeries> plots, int plotArea)
     {
         var list =
-            plots.Where(delegate (GraphSeries series)
+            plots.Where(delegate (LogPlotSeries series)
             {
                 var result = series.Settings.PlotArea == plotArea;
                 return result;
-            }).OrderBy((GraphSeries series) =>
+            }).OrderBy((LogPlotSeries series) =>
             {
                 var sortIndex = series.Settings.SortIndex;
                 return sortIndex;
@@ -242,11 +242,11 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
             listViewItem.Font = new Font(listViewItem.Font.FontFamily, 10f, FontStyle.Bold);
             this.listViewProperties.Items.Add(listViewItem);
             using (var enumerator =
-                    this.Plots.Where(delegate (GraphSeries series)
+                    this.Plots.Where(delegate (LogPlotSeries series)
                     {
                         var result = series.Settings.PlotArea == j;
                         return result;
-                    }).OrderBy((GraphSeries series) =>
+                    }).OrderBy((LogPlotSeries series) =>
                     {
                         var sortIndex = series.Settings.SortIndex;
                         return sortIndex;
@@ -286,7 +286,7 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
     private void MoveToPlotArea(ListViewItem item, int plotArea, bool toTop)
     {
         var tag = item.Tag;
-        if (tag is GraphSeries series)
+        if (tag is LogPlotSeries series)
         {
             if (plotArea < 0)
             {
@@ -295,11 +295,11 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
             series.Settings.PlotArea = plotArea;
             // The series itself already counts in this maximum, so with existing indices 0 and 1,
             // or with only itself at 1, num becomes 1 and the series gets 2.
-            var num = this.Plots.Where((GraphSeries other) =>
+            var num = this.Plots.Where((LogPlotSeries other) =>
             {
                 var result = other.Settings.PlotArea == plotArea;
                 return result;
-            }).Select((GraphSeries other) =>
+            }).Select((LogPlotSeries other) =>
             {
                 int? sortIndex = other.Settings.SortIndex;
                 return sortIndex;
@@ -326,7 +326,7 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
             if (listViewItem != null)
             {
                 var tag = listViewItem.Tag;
-                if (tag is GraphSeries series)
+                if (tag is LogPlotSeries series)
                 {
                     this.selectedPlot = series;
                 }
@@ -470,7 +470,7 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
         // Keeps each series' settings as they were before the channel dialog, so their sort
         // indices can be put back afterward. The match is by DataIndex, and the first match wins
         // when indices repeat.
-        var list = new List<SavedGraphSettings>(this.Plots.Select((GraphSeries series) => series.Settings));
+        var list = new List<SavedGraphSettings>(this.Plots.Select((LogPlotSeries series) => series.Settings));
         FenleLin.Dialogs.SelectLogChannelsDialog.ShowChannelDialog(this.Plots, -1, this.DataContext, this.PlotColors);
         try
         {
@@ -951,9 +951,9 @@ public sealed class GraphSettingsForm : FenleLin.Dialogs.FenleLinDialogBase
         base.ResumeLayout(false);
     }
 
-    public List<GraphSeries> Plots = new List<GraphSeries>();
+    public List<LogPlotSeries> Plots = new List<LogPlotSeries>();
 
-    private GraphSeries selectedPlot;
+    private LogPlotSeries selectedPlot;
 
     public ILogPlotDataHandler DataContext;
 

@@ -17,7 +17,7 @@ public sealed class TableGraph : UserControl
 
 		private bool realtimeActive;
 
-		private ValueStore logSource;
+		private ECUFreezeFrameDataHandler logSource;
 
 		public ECURealtimeDataHandler Channels;
 
@@ -140,12 +140,12 @@ public sealed class TableGraph : UserControl
 			GetRealtimeHandler().DisconnectedEvent += disconnected;
 		}
 
-		public ValueStore GetLogSource()
+		public ECUFreezeFrameDataHandler GetLogSource()
 		{
 			return logSource;
 		}
 
-		public void BindLogSource(ValueStore source)
+		public void BindLogSource(ECUFreezeFrameDataHandler source)
 		{
 			logSource = source;
 			EventHandler eventHandler = OnLogValueChanged;

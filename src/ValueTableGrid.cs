@@ -53,7 +53,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
     private NumericRangeEditor m_numericRangeEditor;
     private NumericRangeEditor m_numericRangeEditorRow;
     private NumericRangeEditor m_numericRangeEditorCol;
-    private ValueStore m_cursorOverlay;
+    private ECUFreezeFrameDataHandler m_cursorOverlay;
     private ECUSetting m_cControllerSettingbase;
     private ECUSetting m_cControllerSettingX;
     private ECUSetting m_cControllerSettingY;
@@ -115,11 +115,11 @@ public sealed class ValueTableGrid : SourceGrid.Grid
         SetViewMode(DefaultKind.Gradient);
     }
 
-    public ValueStore GetCursorOverlay()
+    public ECUFreezeFrameDataHandler GetCursorOverlay()
     {
         return m_cursorOverlay;
     }
-    public void SetCursorOverlay(ValueStore overlay)
+    public void SetCursorOverlay(ECUFreezeFrameDataHandler overlay)
     {
         if (overlay == null)
             return;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using FenleLin.ECUCom;
 
 public sealed class DelayedSelectorEditor : EditorBase
 {
@@ -631,12 +632,12 @@ public sealed class UsbConnection : ConnectionBase
 
     #region connection API
 
-    public override EcuResult Do(ItemDescriptor item)
+    public override ECUComResult Do(ItemDescriptor item)
     {
         // Any previously opened device is released first so only one handle stays open; the result
         // of that disconnect is ignored.
         HoExStatusClear();	//close before open
-        EcuResult result;
+        ECUComResult result;
         try
         {
             device = MadWizard.WinUSBNet.USBDevice.GetSingleDevice(StringLookup.GetString(-766084896));
@@ -644,29 +645,29 @@ public sealed class UsbConnection : ConnectionBase
             {
                 string serial = ReadSerialNumber(device);
                 SetSerialNumber(serial);
-                result = EcuResult.OK;
+                result = ECUComResult.OK;
             }
             else
             {
-                result = EcuResult.ERROR_CONNECT_NOTARGET;
+                result = ECUComResult.ERROR_CONNECT_NOTARGET;
             }
         }
         catch (System.Exception)
         {
             // The field is cleared so IsOpen reports false after a failed open.
             device = null;
-            result = EcuResult.ERROR_CONNECT_NOTARGET;
+            result = ECUComResult.ERROR_CONNECT_NOTARGET;
         }
 
         return result;
     }
-    public override EcuResult HoExStatusClear()
+    public override ECUComResult HoExStatusClear()
     {
         if (device != null)
         {
-            device.Dispose(); device = null; return EcuResult.OK;
+            device.Dispose(); device = null; return ECUComResult.OK;
         }
-        return EcuResult.ERROR_PORTNOTOPEN;
+        return ECUComResult.ERROR_PORTNOTOPEN;
     }
     public override bool IsOpened()
     {
@@ -675,16 +676,16 @@ public sealed class UsbConnection : ConnectionBase
     /// <summary>
     /// The timeout argument is ignored and success is always reported.
     /// </summary>
-    public override EcuResult WaitForCommand(uint timeout)
+    public override ECUComResult WaitForCommand(uint timeout)
     {
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
-    public EcuResult ReadBytes(byte[] buffer, uint count, ref uint bytesRead)
+    public ECUComResult ReadBytes(byte[] buffer, uint count, ref uint bytesRead)
     {
-        if (!IsOpened()) { return EcuResult.ERROR_PORTNOTOPEN; }
+        if (!IsOpened()) { return ECUComResult.ERROR_PORTNOTOPEN; }
         // The buffer must hold at least count bytes; the same check guards WriteBytes.
-        if (buffer == null || buffer.Length < count) { return EcuResult.ERROR_WRITE_COMMANDERROR; }
+        if (buffer == null || buffer.Length < count) { return ECUComResult.ERROR_WRITE_COMMANDERROR; }
 
         try
         {
@@ -696,9 +697,9 @@ public sealed class UsbConnection : ConnectionBase
         {
             string message = StringLookup.GetString(-766084950) + ex.ToString();
             System.Console.WriteLine(message);
-            return EcuResult.ERROR_WRITE_DATAERROR;
+            return ECUComResult.ERROR_WRITE_DATAERROR;
         }
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
     private string FormatBytes(byte[] buffer, uint count)
@@ -712,10 +713,10 @@ public sealed class UsbConnection : ConnectionBase
         return text;
     }
 
-    public EcuResult WriteBytes(byte[] buffer, uint count, ref uint bytesWritten)
+    public ECUComResult WriteBytes(byte[] buffer, uint count, ref uint bytesWritten)
     {
-        if (!IsOpened()) { return EcuResult.ERROR_PORTNOTOPEN; }
-        if (buffer == null || buffer.Length < count) { return EcuResult.ERROR_WRITE_COMMANDERROR; }
+        if (!IsOpened()) { return ECUComResult.ERROR_PORTNOTOPEN; }
+        if (buffer == null || buffer.Length < count) { return ECUComResult.ERROR_WRITE_COMMANDERROR; }
 
         try
         {
@@ -725,25 +726,25 @@ public sealed class UsbConnection : ConnectionBase
         {
             string message = StringLookup.GetString(-766084950) + ex.ToString();
             System.Console.WriteLine(message);
-            return EcuResult.ERROR_WRITE_DATAERROR;
+            return ECUComResult.ERROR_WRITE_DATAERROR;
         }
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
 
-    public override EcuResult HoExSendAndReceivePackets(byte[] writeBuffer, uint writeCount, byte[] readBuffer, uint readCount, ref uint bytesRead)
+    public override ECUComResult HoExSendAndReceivePackets(byte[] writeBuffer, uint writeCount, byte[] readBuffer, uint readCount, ref uint bytesRead)
     {
         uint bytesWritten = 0;
-        EcuResult writeResult = WriteBytes(writeBuffer, writeCount, ref bytesWritten);
+        ECUComResult writeResult = WriteBytes(writeBuffer, writeCount, ref bytesWritten);
         // The read runs only after a successful write, and the first failing step's result is
         // returned.
         if ((int)(writeResult) != 0)
         { return writeResult; }
 
-        EcuResult readResult = ReadBytes(readBuffer, readCount, ref bytesRead);
+        ECUComResult readResult = ReadBytes(readBuffer, readCount, ref bytesRead);
         if ((int)(readResult) != 0)
         { return readResult; }
 
-        return EcuResult.OK;
+        return ECUComResult.OK;
     }
     #endregion
 }

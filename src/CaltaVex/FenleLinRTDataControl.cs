@@ -275,7 +275,7 @@ namespace CaltaVex
                     Brush textUseBrush = textBrush;
                     if (connected)
                     {
-                        ECURealtimeDataItem urItem = rtDataHandler[chIndex];
+                        EcuParameter urItem = rtDataHandler[chIndex];
                         dataString = urItem.ToStringFiltered();
                         // Only the value turns red, and only on the "on" half of the blink while
                         // connected. The name always uses textBrush.
@@ -511,7 +511,7 @@ namespace CaltaVex
 
         public int getChFromName(String strName)
         {
-            ECURealtimeDataItem item = rtDataHandler.GetItemFromName(strName);
+            EcuParameter item = rtDataHandler.GetItemFromName(strName);
             if(item != null)
             {
                 return item.Index;

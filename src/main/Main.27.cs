@@ -249,7 +249,7 @@ namespace main
                 // redrawn.
                 int SelRTIDOffset = settingsHandler[$"{condPrefix} ID"].ValueIntNoScaleNativeUnit;
 
-                ECURealtimeDataItem Item = realtimeDataHandler[SelRTIDOffset];
+                EcuParameter Item = realtimeDataHandler[SelRTIDOffset];
 
                 // Without a matching realtime item there is no unit or range to apply, so the
                 // compare value keeps its current scaling.

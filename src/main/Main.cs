@@ -519,7 +519,7 @@ namespace main
             // Data filter settings:
             List<int> dataFilterIndexList = new List<int>();
             List<int> dataFilterList = new List<int>();
-            foreach (ECURealtimeDataItem item in realtimeDataHandler.RealtimeDataItemsList)
+            foreach (EcuParameter item in realtimeDataHandler.RealtimeDataItemsList)
             {
                 // Only items with a filter length above 1 are stored. A length of 1 or less counts
                 // as unfiltered, so it is omitted here.

@@ -159,7 +159,7 @@ namespace main
                 }
                 for (int i = 0; i < 8; ++i)
                 {
-                    ECURealtimeDataItem tmp = realtimeDataHandler["TracMod AIN" + (i + 1).ToString() + " {x}"];
+                    EcuParameter tmp = realtimeDataHandler["TracMod AIN" + (i + 1).ToString() + " {x}"];
                     ECUSetting ECUSettingName = settingsHandler["TracMod AIN " + (i + 1).ToString() + " Name"];
                     ECUSetting ECUSettingUnit = settingsHandler["TracMod AIN " + (i + 1).ToString() + " Unit"];
                     ECUSetting ECUSettingClass = settingsHandler["TracMod AIN " + (i + 1).ToString() + " Class"];
@@ -172,7 +172,7 @@ namespace main
                 }
                 for (int i = 0; i < 4; ++i)
                 {
-                    ECURealtimeDataItem tmp = realtimeDataHandler["E-throttle Mod AIN" + (i + 1).ToString() + " {x}"];
+                    EcuParameter tmp = realtimeDataHandler["E-throttle Mod AIN" + (i + 1).ToString() + " {x}"];
                     ECUSetting ECUSettingName = settingsHandler["EThrottleModAIN " + (i + 1).ToString() + " Name"];
                     ECUSetting ECUSettingUnit = settingsHandler["EThrottleModAIN " + (i + 1).ToString() + " Unit"];
                     ECUSetting ECUSettingClass = settingsHandler["EThrottleModAIN " + (i + 1).ToString() + " Class"];
@@ -185,7 +185,7 @@ namespace main
                 }
                 for (int i = 0; i < 4; ++i)
                 {
-                    ECURealtimeDataItem tmp = realtimeDataHandler["TracMod Temp" + (i + 1).ToString() + " {x}"];
+                    EcuParameter tmp = realtimeDataHandler["TracMod Temp" + (i + 1).ToString() + " {x}"];
                     ECUSetting ECUSettingName = settingsHandler["TracMod Temp " + (i + 1).ToString() + " Name"];
                     ECUSetting ECUSettingUnit = settingsHandler["TracMod Temp " + (i + 1).ToString() + " Unit"];
                     ECUSetting ECUSettingClass = settingsHandler["TracMod Temp " + (i + 1).ToString() + " Class"];

@@ -11,7 +11,7 @@ namespace main
 {
 	public class RescaleAxisDlg : FenleLinDialogBase
 	{
-		private ECURealtimeDataItem _rtDataItem;
+		private EcuParameter _rtDataItem;
 		private double _minValue;
 		private double _maxValue;
 		private int _cellCount;
@@ -29,7 +29,7 @@ namespace main
         private bool _minSetByUser = false;
         private bool _maxSetByUser = false;
 
-		public ECURealtimeDataItem RtDataItem
+		public EcuParameter RtDataItem
 		{
 			set
 			{

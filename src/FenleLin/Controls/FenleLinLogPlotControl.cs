@@ -1361,7 +1361,7 @@ namespace FenleLin.Controls
         /// Chooses the axis range and grid line count for a channel. The values are scaled by tens
         /// into ±2, rounded outward to even tenths and scaled back.
         /// </summary>
-        public static void GetMinMaxRangeFromValues(double minValue, double maxValue, out double minRange, out double maxRange, ref int lineCount, ECURealtimeDataItem rtItem)
+        public static void GetMinMaxRangeFromValues(double minValue, double maxValue, out double minRange, out double maxRange, ref int lineCount, EcuParameter rtItem)
         {
             double multiplicationFac = 1;
             // Range 0 to 7500 gives a factor of 0.001, values 0 to 7.5 become 0.75, and after
@@ -1411,7 +1411,7 @@ namespace FenleLin.Controls
         /// Score of the labels: non-zero digits over zeros, lower being better. No zeros gives
         /// 10000, and a label of exactly "1.000" lowers the score by 1.
         /// </summary>
-        private static double CalcZeroRatio(double minRange, double maxRange, int lineCount, ECURealtimeDataItem rtItem)
+        private static double CalcZeroRatio(double minRange, double maxRange, int lineCount, EcuParameter rtItem)
         {
             double zeroCount = 0;
             double digitExt0Count = 0;

@@ -7,11 +7,11 @@ namespace FenleLin.ECUCom
 	/// </summary>
 	public interface ECUComInterfaceBase
 	{
-		ECUComStatus OpenPort();
-		ECUComStatus ClosePort();
+		ECUComResult OpenPort();
+		ECUComResult ClosePort();
 		bool IsOpen();
-		ECUComStatus SetTimeouts(uint ReadTimeout, uint WriteTimeout);
-		ECUComStatus Read(byte[] dataBuffer, UInt32 numBytesToRead, ref UInt32 numBytesRead);
-		ECUComStatus Write(byte[] dataBuffer, UInt32 numBytesToWrite, ref UInt32 numBytesWritten);
+		ECUComResult SetTimeouts(uint ReadTimeout, uint WriteTimeout);
+		ECUComResult Read(byte[] dataBuffer, UInt32 numBytesToRead, ref UInt32 numBytesRead);
+		ECUComResult Write(byte[] dataBuffer, UInt32 numBytesToWrite, ref UInt32 numBytesWritten);
 	}
 }

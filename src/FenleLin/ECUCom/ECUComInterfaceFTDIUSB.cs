@@ -57,7 +57,7 @@ namespace FenleLin.ECUCom
 		/// Opens connection
 		/// </summary>
 		/// <returns>OK = 0</returns>
-		public ECUComStatus OpenPort()
+		public ECUComResult OpenPort()
 		{
 			UInt32 ulDevCount = 0;
 			_eStatus = FTD2XX_NET.FTDI.FT_STATUS.FT_OK;
@@ -68,21 +68,21 @@ namespace FenleLin.ECUCom
 
 			_eStatus = _stPPortIFace.GetNumberOfDevices(ref ulDevCount);
 			if (_eStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
-				return ECUComStatus.ERROR_CONNECT_DRIVERERROR;
+				return ECUComResult.ERROR_CONNECT_DRIVERERROR;
 
 			// No devices at all is reported as no target rather than a driver error.
 			if (ulDevCount == 0)
-				return ECUComStatus.ERROR_CONNECT_NOTARGET;
+				return ECUComResult.ERROR_CONNECT_NOTARGET;
 
 			FTD2XX_NET.FTDI.FT_DEVICE_INFO_NODE[] sDevInfo = new FTD2XX_NET.FTDI.FT_DEVICE_INFO_NODE[ulDevCount];
 			_eStatus = _stPPortIFace.GetDeviceList(sDevInfo);
 			if (_eStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
-				return ECUComStatus.ERROR_CONNECT_DRIVERERROR;
+				return ECUComResult.ERROR_CONNECT_DRIVERERROR;
 
 			// Find first device
 			int ulFoundTargetIdx = -1;
 			if (sDevInfo == null)
-				return ECUComStatus.ERROR_CONNECT_NOTARGET;
+				return ECUComResult.ERROR_CONNECT_NOTARGET;
 			// Takes the first matching device; others with the same prefix are ignored.
 			for (int ulDevitr = 0; ulDevitr < ulDevCount; ++ulDevitr)
 			{
@@ -95,46 +95,46 @@ namespace FenleLin.ECUCom
 
 			// Devices are present but none has the target prefix.
 			if (ulFoundTargetIdx == -1)
-				return ECUComStatus.ERROR_CONNECT_NOTARGET;
+				return ECUComResult.ERROR_CONNECT_NOTARGET;
 
 			//Open the device
 			_eStatus = _stPPortIFace.OpenBySerialNumber(sDevInfo[ulFoundTargetIdx].SerialNumber);
 			if (_eStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
-				return ECUComStatus.ERROR_CONNECT_DRIVERERROR;
+				return ECUComResult.ERROR_CONNECT_DRIVERERROR;
 
 			//Set baud rate on dongle
 			_eStatus = _stPPortIFace.SetBaudRate(921600);
 			if (_eStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
-				return ECUComStatus.ERROR_CONNECT_DRIVERERROR;
+				return ECUComResult.ERROR_CONNECT_DRIVERERROR;
 
 			//Set data characteristics: 8 data bits, 1 stop bit, no parity
 			_eStatus = _stPPortIFace.SetDataCharacteristics(FTD2XX_NET.FTDI.FT_DATA_BITS.FT_BITS_8, FTD2XX_NET.FTDI.FT_STOP_BITS.FT_STOP_BITS_1, FTD2XX_NET.FTDI.FT_PARITY.FT_PARITY_NONE);
 			if (_eStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
-				return ECUComStatus.ERROR_CONNECT_DRIVERERROR;
+				return ECUComResult.ERROR_CONNECT_DRIVERERROR;
 
 			//Set default timeouts for device
 			_eStatus = _stPPortIFace.SetTimeouts(300, 300);
 			if (_eStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
-				return ECUComStatus.ERROR_CONNECT_DRIVERERROR;
+				return ECUComResult.ERROR_CONNECT_DRIVERERROR;
 
 			//Set latency
 			_eStatus = _stPPortIFace.SetLatency(4);
 			if (_eStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
-				return ECUComStatus.ERROR_CONNECT_DRIVERERROR;
+				return ECUComResult.ERROR_CONNECT_DRIVERERROR;
 
-			return ECUComStatus.OK;
+			return ECUComResult.OK;
 		}
 
-		public ECUComStatus ClosePort()
+		public ECUComResult ClosePort()
 		{
 			if (this.IsOpen())
 			{
 				// The close status is not checked; OK is returned whenever the port was open.
 				_stPPortIFace.Close();
-				return ECUComStatus.OK;
+				return ECUComResult.OK;
 			}
 
-			return ECUComStatus.ERROR_PORTNOTOPEN;
+			return ECUComResult.ERROR_PORTNOTOPEN;
 		}
 
 		public bool IsOpen()
@@ -144,40 +144,40 @@ namespace FenleLin.ECUCom
 		/// <summary>
 		/// Lets callers change the 300 ms timeouts set at open.
 		/// </summary>
-		public ECUComStatus SetTimeouts(uint ReadTimeout,uint WriteTimeout)
+		public ECUComResult SetTimeouts(uint ReadTimeout,uint WriteTimeout)
 		{
 			_eStatus = _stPPortIFace.SetTimeouts(ReadTimeout,  WriteTimeout);
 			if (_eStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
-				return ECUComStatus.ERROR_CONNECT_DRIVERERROR;
+				return ECUComResult.ERROR_CONNECT_DRIVERERROR;
 
-			return ECUComStatus.OK;
+			return ECUComResult.OK;
 		}
-		public ECUComStatus Read(byte[] dataBuffer, UInt32 numBytesToRead, ref UInt32 numBytesRead)
+		public ECUComResult Read(byte[] dataBuffer, UInt32 numBytesToRead, ref UInt32 numBytesRead)
 		{
 			//Tell dongle to read the requested number of bytes
 			_eStatus = _stPPortIFace.Read(dataBuffer, numBytesToRead, ref numBytesRead);
 			if (_eStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
-				return ECUComStatus.ERROR_READ_ERROR;
+				return ECUComResult.ERROR_READ_ERROR;
 
 			// Fewer bytes than requested means the read timeout ran out.
 			if (numBytesToRead != numBytesRead)
-				return ECUComStatus.ERROR_READ_TIMEOUT;
+				return ECUComResult.ERROR_READ_TIMEOUT;
 			
-			return ECUComStatus.OK;
+			return ECUComResult.OK;
 		}
 
-		public ECUComStatus Write(byte[] dataBuffer, UInt32 numBytesToWrite, ref UInt32 numBytesWritten)
+		public ECUComResult Write(byte[] dataBuffer, UInt32 numBytesToWrite, ref UInt32 numBytesWritten)
 		{
 			//Tell dongle to write the amount of bytes
 			_eStatus = _stPPortIFace.Write(dataBuffer, (int)numBytesToWrite, ref numBytesWritten);
 			if (_eStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
-				return ECUComStatus.ERROR_WRITE_DATAERROR;
+				return ECUComResult.ERROR_WRITE_DATAERROR;
 
 			// A partial write is reported as a timeout.
 			if (numBytesToWrite != numBytesWritten)
-				return ECUComStatus.ERROR_WRITE_TIMEOUT;
+				return ECUComResult.ERROR_WRITE_TIMEOUT;
 
-			return ECUComStatus.OK;
+			return ECUComResult.OK;
 		}
 	}
 }

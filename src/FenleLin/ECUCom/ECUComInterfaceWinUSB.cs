@@ -37,7 +37,7 @@ namespace FenleLin.ECUCom
 		/// Opens connection
 		/// </summary>
 		/// <returns>OK = 0</returns>
-		public ECUComStatus OpenPort()
+		public ECUComResult OpenPort()
 		{
 			ClosePort();
 
@@ -47,19 +47,19 @@ namespace FenleLin.ECUCom
 				_USBDevice = USBDevice.GetSingleDevice("{702a9f29-eb51-449d-87ce-629a489ca4e3}");
 				
 				if (_USBDevice == null)
-					return ECUComStatus.ERROR_CONNECT_NOTARGET;
+					return ECUComResult.ERROR_CONNECT_NOTARGET;
 				else
-					return ECUComStatus.OK;
+					return ECUComResult.OK;
 			}
 			catch (Exception e)
 			{
                 // Clears the field so IsOpen reports closed after a failed open.
                 _USBDevice = null;
-				return ECUComStatus.ERROR_CONNECT_NOTARGET;
+				return ECUComResult.ERROR_CONNECT_NOTARGET;
 			}
 		}
 
-		public ECUComStatus ClosePort()
+		public ECUComResult ClosePort()
 		{
 			if (_USBDevice != null)
 			{
@@ -67,10 +67,10 @@ namespace FenleLin.ECUCom
                 // Cleared after dispose so a second close returns ERROR_PORTNOTOPEN.
                 _USBDevice = null;
 
-				return (ECUComStatus.OK);
+				return (ECUComResult.OK);
 			}
 
-			return ECUComStatus.ERROR_PORTNOTOPEN;
+			return ECUComResult.ERROR_PORTNOTOPEN;
 		}
 
 		public bool IsOpen()
@@ -80,11 +80,11 @@ namespace FenleLin.ECUCom
 		/// <summary>
 		/// No timeouts are applied to the WinUSB pipes; this only satisfies the common interface.
 		/// </summary>
-		public ECUComStatus SetTimeouts(uint ReadTimeout,uint WriteTimeout)
+		public ECUComResult SetTimeouts(uint ReadTimeout,uint WriteTimeout)
 		{
-			return ECUComStatus.OK;
+			return ECUComResult.OK;
 		}
-		public ECUComStatus Read(byte[] dataBuffer, UInt32 numBytesToRead, ref UInt32 numBytesRead)
+		public ECUComResult Read(byte[] dataBuffer, UInt32 numBytesToRead, ref UInt32 numBytesRead)
 		{
             try
 			{
@@ -99,9 +99,9 @@ namespace FenleLin.ECUCom
                 string Exception = "Driver error w/ exception: " + e.ToString();
                 Console.WriteLine(Exception);
                 // Read failures return the write error code.
-                return ECUComStatus.ERROR_WRITE_DATAERROR;
+                return ECUComResult.ERROR_WRITE_DATAERROR;
 			}
-            return ECUComStatus.OK;
+            return ECUComResult.OK;
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace FenleLin.ECUCom
             return Readout;
         }
 
-        public ECUComStatus Write(byte[] dataBuffer, UInt32 numBytesToWrite, ref UInt32 numBytesWritten)
+        public ECUComResult Write(byte[] dataBuffer, UInt32 numBytesToWrite, ref UInt32 numBytesWritten)
 		{
             try
             {
@@ -132,9 +132,9 @@ namespace FenleLin.ECUCom
             {
                 string Exception = "Driver error w/ exception: " + e.ToString();
                 Console.WriteLine(Exception);
-                return ECUComStatus.ERROR_WRITE_DATAERROR;
+                return ECUComResult.ERROR_WRITE_DATAERROR;
             }
-            return ECUComStatus.OK;
+            return ECUComResult.OK;
         }
 	}
 }

@@ -1,5 +1,3 @@
-global using EcuResult = FenleLin.ECUCom.ECUComResult;
-global using ECUComStatus = FenleLin.ECUCom.ECUComResult;
 
 namespace FenleLin.ECUCom
 {

@@ -99,13 +99,13 @@ namespace FenleLin.ECUCom
         /// <summary>
         /// Opens the first ECU found, on the FTDI serial link or on WinUSB.
         /// </summary>
-        public EcuResult OpenECUPort(ECUGeneration generation)
+        public ECUComResult OpenECUPort(ECUGeneration generation)
         {
             List<ItemDescriptor> devices = EcuConnectionService.ListDevicesAsync(null, CancellationToken.None).Result;
             devices.AddRange(UsbConnection.GetDeviceListAsync(null, CancellationToken.None).Result);
             if (devices.Count == 0)
             {
-                return EcuResult.ERROR_CONNECT_NOTARGET;
+                return ECUComResult.ERROR_CONNECT_NOTARGET;
             }
             return SelectDriver(devices[0]);
         }
@@ -113,13 +113,13 @@ namespace FenleLin.ECUCom
         /// <summary>
         /// Reads the version block of the ECU or a PDM.
         /// </summary>
-        public EcuResult ECUGetVersion(EcuTarget target, out ECUVersionStruct version)
+        public ECUComResult ECUGetVersion(EcuTarget target, out ECUVersionStruct version)
         {
             version = default(ECUVersionStruct);
             int size = Marshal.SizeOf<ECUVersionStruct>();
             byte[] data = new byte[GetTransferSize(target)];
-            EcuResult result = ExchangeData(target, VersionCommand, 0, (ushort)size, data);
-            if (result != EcuResult.OK)
+            ECUComResult result = ExchangeData(target, VersionCommand, 0, (ushort)size, data);
+            if (result != ECUComResult.OK)
             {
                 return result;
             }
@@ -139,39 +139,39 @@ namespace FenleLin.ECUCom
             return connection.GetCommType();
         }
 
-        public static string GetErrorMessage(EcuResult result)
+        public static string GetErrorMessage(ECUComResult result)
         {
             switch (result)
             {
                 default:
                     return StringLookup.GetString(-766009605);
-                case EcuResult.ERROR_INVALIDCOMMAND:
+                case ECUComResult.ERROR_INVALIDCOMMAND:
                     return StringLookup.GetString(-766084780);
-                case EcuResult.ERROR_CONNECT_DRIVERERROR:
+                case ECUComResult.ERROR_CONNECT_DRIVERERROR:
                     return StringLookup.GetString(-766084761);
-                case EcuResult.ERROR_CONNECT_NOTARGET:
+                case ECUComResult.ERROR_CONNECT_NOTARGET:
                     return StringLookup.GetString(-766084854);
-                case EcuResult.ERROR_ECULOCK:
+                case ECUComResult.ERROR_ECULOCK:
                     return StringLookup.GetString(-766084835);
-                case EcuResult.ERROR_NORESULT:
+                case ECUComResult.ERROR_NORESULT:
                     return StringLookup.GetString(-766084832);
-                case EcuResult.ERROR_PORTNOTOPEN:
+                case ECUComResult.ERROR_PORTNOTOPEN:
                     return StringLookup.GetString(-766084813);
-                case EcuResult.ERROR_CRCMISSMATCH:
+                case ECUComResult.ERROR_CRCMISSMATCH:
                     return StringLookup.GetString(-766084666);
-                case EcuResult.ERROR_READ_ERROR:
+                case ECUComResult.ERROR_READ_ERROR:
                     return StringLookup.GetString(-766084631);
-                case EcuResult.ERROR_TARGET_ERRORRESPONSE:
+                case ECUComResult.ERROR_TARGET_ERRORRESPONSE:
                     return StringLookup.GetString(-766084612);
-                case EcuResult.ERROR_TIMEOUT:
+                case ECUComResult.ERROR_TIMEOUT:
                     return StringLookup.GetString(-766084721);
-                case EcuResult.ERROR_WRITE_COMMANDERROR:
+                case ECUComResult.ERROR_WRITE_COMMANDERROR:
                     return StringLookup.GetString(-766084718);
-                case EcuResult.ERROR_WRITE_DATAERROR:
+                case ECUComResult.ERROR_WRITE_DATAERROR:
                     return StringLookup.GetString(-766084699);
-                case EcuResult.OK:
+                case ECUComResult.OK:
                     return StringLookup.GetString(-766084536);
-                case EcuResult.ERROR_USERCANCELED:
+                case ECUComResult.ERROR_USERCANCELED:
                     return StringLookup.GetString(-766009605);
             }
         }
@@ -203,7 +203,7 @@ namespace FenleLin.ECUCom
             return string.Empty;
         }
 
-        public EcuResult SelectDriver(ItemDescriptor item)
+        public ECUComResult SelectDriver(ItemDescriptor item)
         {
             ConnectionBase driver = RendererFactory.CreateRenderer(item);
             if (!(connection == null) && connection.GetType() == driver.GetType())
@@ -232,7 +232,7 @@ namespace FenleLin.ECUCom
             }
         }
 
-        public EcuResult ExchangeData(EcuTarget target, byte command, uint address, ushort length, byte[] data)
+        public ECUComResult ExchangeData(EcuTarget target, byte command, uint address, ushort length, byte[] data)
         {
             if (target.IsPdm())
             {
@@ -241,41 +241,41 @@ namespace FenleLin.ECUCom
             return ReadMemory(command, address, length, data);
         }
 
-        public EcuResult ReadMemory(byte command, uint address, ushort length, byte[] data)
+        public ECUComResult ReadMemory(byte command, uint address, ushort length, byte[] data)
         {
             uint received = 0u;
             if (!connection.IsOpened())
             {
-                return EcuResult.ERROR_PORTNOTOPEN;
+                return ECUComResult.ERROR_PORTNOTOPEN;
             }
             byte[] header = BuildHeader(EcuTarget.Ecu, 0, command, address, length);
             int responseLength = length + 1 + 4;
             byte[] response = new byte[responseLength];
-            EcuResult result = connection.HoExSendAndReceivePackets(header, (uint)header.Length, response, (uint)responseLength, ref received);
-            if (result != EcuResult.OK)
+            ECUComResult result = connection.HoExSendAndReceivePackets(header, (uint)header.Length, response, (uint)responseLength, ref received);
+            if (result != ECUComResult.OK)
             {
                 return result;
             }
             if (received == 0)
             {
-                return EcuResult.ERROR_TIMEOUT;
+                return ECUComResult.ERROR_TIMEOUT;
             }
             if (received == 1 || response[0] != 0x80)
             {
                 Console.WriteLine(StringLookup.GetString(-766084543) + response[0]);
                 LastTargetError = response[0];
-                return EcuResult.ERROR_TARGET_ERRORRESPONSE;
+                return ECUComResult.ERROR_TARGET_ERRORRESPONSE;
             }
             if (BitConverter.ToUInt32(response, responseLength - 4) != Crc32.Compute(response, responseLength - 4))
             {
                 Console.WriteLine(StringLookup.GetString(-766084525));
-                return EcuResult.ERROR_CRCMISSMATCH;
+                return ECUComResult.ERROR_CRCMISSMATCH;
             }
             Array.Copy(response, 1, data, 0, length);
-            return EcuResult.OK;
+            return ECUComResult.OK;
         }
 
-        public EcuResult WriteDataBlock(byte command, uint address, ushort length, byte[] data, uint deviceId)
+        public ECUComResult WriteDataBlock(byte command, uint address, ushort length, byte[] data, uint deviceId)
         {
             byte[] header = BuildHeader(EcuTarget.Pdm1, 1, command, address, length);
             byte[] packet = new byte[header.Length + length + 4];
@@ -285,37 +285,37 @@ namespace FenleLin.ECUCom
             return TransmitCommand(47, deviceId & 0xFFFFu, (ushort)packet.Length, packet);
         }
 
-        public EcuResult ReadDataBlock(byte command, uint address, ushort length, byte[] data, uint deviceId)
+        public ECUComResult ReadDataBlock(byte command, uint address, ushort length, byte[] data, uint deviceId)
         {
             byte[] header = BuildHeader(EcuTarget.Pdm1, 0, command, address, length);
-            if (TransmitCommand(47, deviceId & 0xFFFFu, (ushort)header.Length, header) != EcuResult.OK)
+            if (TransmitCommand(47, deviceId & 0xFFFFu, (ushort)header.Length, header) != ECUComResult.OK)
             {
                 Console.WriteLine(StringLookup.GetString(-766084505));
-                return EcuResult.ERROR_READ_ERROR;
+                return ECUComResult.ERROR_READ_ERROR;
             }
             int responseLength = (length + 1 + 4);
             byte[] response = new byte[responseLength];
-            if (ReadMemory(47, 0, (ushort)responseLength, response) != EcuResult.OK)
+            if (ReadMemory(47, 0, (ushort)responseLength, response) != ECUComResult.OK)
             {
                 Console.WriteLine(StringLookup.GetString(-766084608));
-                return EcuResult.ERROR_READ_ERROR;
+                return ECUComResult.ERROR_READ_ERROR;
             }
             if (response[0] != 0x80)
             {
                 Console.WriteLine(StringLookup.GetString(-766084543) + response[0]);
                 LastTargetError = response[0];
-                return EcuResult.ERROR_TARGET_ERRORRESPONSE;
+                return ECUComResult.ERROR_TARGET_ERRORRESPONSE;
             }
             if (BitConverter.ToUInt32(response, responseLength - 4) != Crc32.Compute(response, responseLength - 4))
             {
                 Console.WriteLine(StringLookup.GetString(-766084525));
-                return EcuResult.ERROR_CRCMISSMATCH;
+                return ECUComResult.ERROR_CRCMISSMATCH;
             }
             Array.Copy(response, 1, data, 0, length);
-            return EcuResult.OK;
+            return ECUComResult.OK;
         }
 
-        public EcuResult SendCommand(ECUSetting.ControllerId area, byte command, uint address, ushort length, byte[] data)
+        public ECUComResult SendCommand(ECUSetting.ControllerId area, byte command, uint address, ushort length, byte[] data)
         {
             EcuTarget target = EcuTarget.Ecu;
             if (area == ECUSetting.ControllerId.Pdm1)
@@ -329,7 +329,7 @@ namespace FenleLin.ECUCom
             return SendCommand(target, command, address, length, data);
         }
 
-        public EcuResult SendCommand(EcuTarget target, byte command, uint address, ushort length, byte[] data)
+        public ECUComResult SendCommand(EcuTarget target, byte command, uint address, ushort length, byte[] data)
         {
             if (target.IsPdm())
             {
@@ -338,7 +338,7 @@ namespace FenleLin.ECUCom
             return TransmitCommand(command, address, length, data);
         }
 
-        public EcuResult TransmitCommand(byte command, uint address, ushort length, byte[] data)
+        public ECUComResult TransmitCommand(byte command, uint address, ushort length, byte[] data)
         {
             byte[] header;
             byte[] commandHeader;
@@ -350,7 +350,7 @@ namespace FenleLin.ECUCom
             if (!connection.IsOpened())
             {
                 Console.WriteLine(StringLookup.GetString(-766084591));
-                return EcuResult.ERROR_PORTNOTOPEN;
+                return ECUComResult.ERROR_PORTNOTOPEN;
             }
             if (GetConnectionState() == ConnectionKind.Gen2)
             {
@@ -362,8 +362,8 @@ namespace FenleLin.ECUCom
                 AppUtilities.WriteLittleEndian(Crc32.Compute(data, length), packet, length + header.Length);
                 responseLength = 1;
                 response = new byte[responseLength];
-                EcuResult result = connection.HoExSendAndReceivePackets(packet, (uint)packetLength, response, (uint)responseLength, ref received);
-                if (result != EcuResult.OK)
+                ECUComResult result = connection.HoExSendAndReceivePackets(packet, (uint)packetLength, response, (uint)responseLength, ref received);
+                if (result != ECUComResult.OK)
                 {
                     return result;
                 }
@@ -371,15 +371,15 @@ namespace FenleLin.ECUCom
                 {
                     Console.WriteLine(StringLookup.GetString(-766084571) + response[0]);
                     LastTargetError = response[0];
-                    return EcuResult.ERROR_TARGET_ERRORRESPONSE;
+                    return ECUComResult.ERROR_TARGET_ERRORRESPONSE;
                 }
                 return result;
             }
             commandHeader = BuildHeader(EcuTarget.Ecu, 1, command, address, length);
             responseLength = 1;
             response = new byte[responseLength];
-            EcuResult sendResult = connection.HoExSendAndReceivePackets(commandHeader, (uint)commandHeader.Length, response, (uint)responseLength, ref received);
-            if (sendResult != EcuResult.OK)
+            ECUComResult sendResult = connection.HoExSendAndReceivePackets(commandHeader, (uint)commandHeader.Length, response, (uint)responseLength, ref received);
+            if (sendResult != ECUComResult.OK)
             {
                 return sendResult;
             }
@@ -387,14 +387,14 @@ namespace FenleLin.ECUCom
             {
                 Console.WriteLine(StringLookup.GetString(-766084401) + response[0]);
                 LastTargetError = response[0];
-                return EcuResult.ERROR_TARGET_ERRORRESPONSE;
+                return ECUComResult.ERROR_TARGET_ERRORRESPONSE;
             }
             packetLength = length + 4;
             byte[] payload = new byte[packetLength];
             Array.Copy(data, payload, length);
             AppUtilities.WriteLittleEndian(Crc32.Compute(payload, length), payload, length);
             sendResult = connection.HoExSendAndReceivePackets(payload, (uint)packetLength, response, (uint)responseLength, ref received);
-            if (sendResult != EcuResult.OK)
+            if (sendResult != ECUComResult.OK)
             {
                 Console.WriteLine(StringLookup.GetString(-766084505));
                 return sendResult;
@@ -403,7 +403,7 @@ namespace FenleLin.ECUCom
             {
                 Console.WriteLine(StringLookup.GetString(-766084571) + response[0]);
                 LastTargetError = response[0];
-                return EcuResult.ERROR_TARGET_ERRORRESPONSE;
+                return ECUComResult.ERROR_TARGET_ERRORRESPONSE;
             }
             return sendResult;
         }
@@ -447,7 +447,7 @@ namespace FenleLin.ECUCom
             return packetBytes;
         }
 
-        public EcuResult ReadSettings(ECUSetting.ControllerId area, ref ECUSettingsHandler settings, bool useCache, Action<int> progress)
+        public ECUComResult ReadSettings(ECUSetting.ControllerId area, ref ECUSettingsHandler settings, bool useCache, Action<int> progress)
         {
             byte[] chunk = null;
             bool aborted = false;
@@ -464,7 +464,7 @@ namespace FenleLin.ECUCom
             state.PageChecksums = new uint[pageCount];
             chunk = new byte[pageCount * 4];
             int page;
-            if (useCache && ExchangeData(EcuTarget.FromSettingArea(area), 55, (uint)size, (ushort)chunk.Length, chunk) == EcuResult.OK)
+            if (useCache && ExchangeData(EcuTarget.FromSettingArea(area), 55, (uint)size, (ushort)chunk.Length, chunk) == ECUComResult.OK)
             {
                 for (page = 0; page < pageCount; page++)
                 {
@@ -491,8 +491,8 @@ namespace FenleLin.ECUCom
                 {
                     chunk = new byte[GetPacketSize(EcuTarget.FromSettingArea(area))];
                     chunkLength = Math.Min(size - state.BytesRead, chunk.Length);
-                    EcuResult result = ExchangeData(EcuTarget.FromSettingArea(area), 5, (uint)state.BytesRead, (ushort)chunkLength, chunk);
-                    if (result != EcuResult.OK)
+                    ECUComResult result = ExchangeData(EcuTarget.FromSettingArea(area), 5, (uint)state.BytesRead, (ushort)chunkLength, chunk);
+                    if (result != ECUComResult.OK)
                     {
                         if (LastTargetError == 48)
                         {
@@ -511,7 +511,7 @@ namespace FenleLin.ECUCom
             StoreSettingsCache(area, buffer);
             UpdateCache(buffer);
             settings.LoadSettingsFromDataBuffer(area, buffer);
-            return EcuResult.OK;
+            return ECUComResult.OK;
         }
 
         private void UpdateCache(byte[] data)
@@ -609,7 +609,7 @@ namespace FenleLin.ECUCom
             return 524288;
         }
 
-        public EcuResult WriteSettings(ECUSetting.ControllerId area, byte[] data)
+        public ECUComResult WriteSettings(ECUSetting.ControllerId area, byte[] data)
         {
             int length = data.Length;
             int offset = 0;
@@ -641,8 +641,8 @@ namespace FenleLin.ECUCom
                 {
                     Array.Copy(data, offset, buffer, 0, chunkLength);
                     Console.WriteLine(StringLookup.GetString(-766084468) + offset.ToString() + StringLookup.GetString(-766084451) + chunkLength.ToString() + StringLookup.GetString(-766084437));
-                    EcuResult result = SendCommand(area, 5, (uint)offset, (ushort)chunkLength, buffer);
-                    if (result != EcuResult.OK)
+                    ECUComResult result = SendCommand(area, 5, (uint)offset, (ushort)chunkLength, buffer);
+                    if (result != ECUComResult.OK)
                     {
                         return result;
                     }
@@ -651,10 +651,10 @@ namespace FenleLin.ECUCom
             }
             StoreSettingsCache(area, data);
             UpdateCache(data);
-            return EcuResult.OK;
+            return ECUComResult.OK;
         }
 
-        public EcuResult ReadFullRealtimeData(ref ECURealtimeDataHandler handler, double timestamp)
+        public ECUComResult ReadFullRealtimeData(ref ECURealtimeDataHandler handler, double timestamp)
         {
             ushort size = ((GetConnectionState() == ConnectionKind.Gen1) ? handler.ECUMemAreaSizeGEN1 : handler.ECUMemAreaSizeGEN2);
             ushort offset = 0;
@@ -664,13 +664,13 @@ namespace FenleLin.ECUCom
             while (offset != size)
             {
                 ushort chunkLength = Math.Min((ushort)(size - offset), (ushort)chunk.Length);
-                EcuResult result = ReadMemory(16, offset, chunkLength, chunk);
+                ECUComResult result = ReadMemory(16, offset, chunkLength, chunk);
                 if (LastTargetError == 48)
                 {
                     LastTargetError = 0;
                     break;
                 }
-                if (result != EcuResult.OK)
+                if (result != ECUComResult.OK)
                 {
                     return result;
                 }
@@ -679,18 +679,18 @@ namespace FenleLin.ECUCom
             }
             handler.LoadValuesFromDataBuffer(ref buffer, timestamp);
             handler.DoFullECURead = false;
-            return EcuResult.OK;
+            return ECUComResult.OK;
         }
 
-        public EcuResult ReadRealtimeData(ref ECURealtimeDataHandler handler, double timestamp)
+        public ECUComResult ReadRealtimeData(ref ECURealtimeDataHandler handler, double timestamp)
         {
             if (handler.DoFullECURead)
             {
                 return ReadFullRealtimeData(ref handler, timestamp);
             }
             byte[] chunk = new byte[GetTransferSize(EcuTarget.Ecu)];
-            EcuResult result = ReadMemory(19, 0, 2, chunk);
-            if (result != EcuResult.OK)
+            ECUComResult result = ReadMemory(19, 0, 2, chunk);
+            if (result != ECUComResult.OK)
             {
                 return result;
             }
@@ -710,7 +710,7 @@ namespace FenleLin.ECUCom
                     LastTargetError = 0;
                     break;
                 }
-                if (result != EcuResult.OK)
+                if (result != ECUComResult.OK)
                 {
                     return result;
                 }
@@ -718,10 +718,10 @@ namespace FenleLin.ECUCom
                 offset += chunkLength;
             }
             handler.LoadValuesFromDifferentrialDataBuffer(ref buffer, timestamp);
-            return EcuResult.OK;
+            return ECUComResult.OK;
         }
 
-        public EcuResult ReadBlocks(EcuTarget target, int command, int startAddress, int length, ref byte[] data, int blockSize)
+        public ECUComResult ReadBlocks(EcuTarget target, int command, int startAddress, int length, ref byte[] data, int blockSize)
         {
             ushort total = (ushort)length;
             ushort offset = 0;
@@ -730,45 +730,45 @@ namespace FenleLin.ECUCom
             while (offset != total)
             {
                 ushort chunkLength = Math.Min((ushort)(total - offset), (ushort)blockSize);
-                EcuResult result = ExchangeData(target, (byte)command, (uint)(offset + startAddress), chunkLength, chunk);
-                if (result != EcuResult.OK)
+                ECUComResult result = ExchangeData(target, (byte)command, (uint)(offset + startAddress), chunkLength, chunk);
+                if (result != ECUComResult.OK)
                 {
                     return result;
                 }
                 Array.Copy(chunk, 0, data, offset, chunkLength);
                 offset = (ushort)(offset + chunkLength);
             }
-            return EcuResult.OK;
+            return ECUComResult.OK;
         }
 
-        public EcuResult ReadBlocks(EcuTarget target, int command, int startAddress, int length, ref byte[] data)
+        public ECUComResult ReadBlocks(EcuTarget target, int command, int startAddress, int length, ref byte[] data)
         {
             return ReadBlocks(target, command, startAddress, length, ref data, GetTransferSize(target));
         }
 
-        public EcuResult InvokeExtension(EcuTarget target)
+        public ECUComResult InvokeExtension(EcuTarget target)
         {
             object[] array = new object[2];
             array[0] = this;
             array[1] = target;
-            return (EcuResult)EncryptedResourceLoader.GetSession().Run(EncryptedResourceLoader.GetResourceStream(), "", array);
+            return (ECUComResult)EncryptedResourceLoader.GetSession().Run(EncryptedResourceLoader.GetResourceStream(), "", array);
         }
 
-        public EcuResult ClearFaults(EcuTarget target)
+        public ECUComResult ClearFaults(EcuTarget target)
         {
             byte[] data = new byte[1];
             data[0] = 0;
             connection.WaitForCommand(1000u);
-            EcuResult result = SendCommand(target, 23, 0, 1, data);
+            ECUComResult result = SendCommand(target, 23, 0, 1, data);
             WaitShort();
             return result;
         }
 
-        public EcuResult ReadStatus(EcuTarget target, ref int status)
+        public ECUComResult ReadStatus(EcuTarget target, ref int status)
         {
             byte[] response = new byte[10];
-            EcuResult result = ExchangeData(target, 22, 0, 1, response);
-            if (result != EcuResult.OK)
+            ECUComResult result = ExchangeData(target, 22, 0, 1, response);
+            if (result != ECUComResult.OK)
             {
                 return result;
             }
@@ -776,7 +776,7 @@ namespace FenleLin.ECUCom
             return result;
         }
 
-        public EcuResult SetMode(EcuTarget target, uint mode)
+        public ECUComResult SetMode(EcuTarget target, uint mode)
         {
             if (mode > 255u)
             {
@@ -784,11 +784,11 @@ namespace FenleLin.ECUCom
             }
             byte[] data = new byte[1];
             data[0] = (byte)mode;
-            EcuResult result = SendCommand(target, 21, 0, 1, data);
+            ECUComResult result = SendCommand(target, 21, 0, 1, data);
             return result;
         }
 
-        public EcuResult SetFlag(EcuTarget target, uint flag)
+        public ECUComResult SetFlag(EcuTarget target, uint flag)
         {
             if (flag > 16u)
             {
@@ -797,12 +797,12 @@ namespace FenleLin.ECUCom
             byte[] data = new byte[1];
             data[0] = (byte)flag;
             WaitLong();
-            EcuResult result = SendCommand(target, 24, 0, 1, data);
+            ECUComResult result = SendCommand(target, 24, 0, 1, data);
             WaitShort();
             return result;
         }
 
-        public EcuResult ReadIndexedData(EcuTarget target, uint address, uint length, ref byte[] data)
+        public ECUComResult ReadIndexedData(EcuTarget target, uint address, uint length, ref byte[] data)
         {
             if (length > 512u)
             {
@@ -814,7 +814,7 @@ namespace FenleLin.ECUCom
             return SendCommand(target, command, lowAddress, (ushort)length, data);
         }
 
-        public EcuResult WriteData(ECUSetting.ControllerId area, ushort address, ushort firstValue, ushort secondValue)
+        public ECUComResult WriteData(ECUSetting.ControllerId area, ushort address, ushort firstValue, ushort secondValue)
         {
             byte[] data = new byte[4];
             AppUtilities.WriteLittleEndian(firstValue, data, 0);
@@ -822,47 +822,47 @@ namespace FenleLin.ECUCom
             return WriteData(area, address, data);
         }
 
-        public EcuResult WriteData(ECUSetting.ControllerId area, ushort address, byte[] data)
+        public ECUComResult WriteData(ECUSetting.ControllerId area, ushort address, byte[] data)
         {
             if (data == null)
             {
-                return EcuResult.ERROR_INVALIDCOMMAND;
+                return ECUComResult.ERROR_INVALIDCOMMAND;
             }
             if (data.Length > GetTransferSize(EcuTarget.FromSettingArea(area)))
             {
-                return EcuResult.ERROR_INVALIDCOMMAND;
+                return ECUComResult.ERROR_INVALIDCOMMAND;
             }
             return SendCommand(area, 6, address, (ushort)data.Length, data);
         }
 
-        public EcuResult Restart()
+        public ECUComResult Restart()
         {
             object[] array = new object[1];
             array[0] = this;
-            return (EcuResult)EncryptedResourceLoader.GetSession().Run(EncryptedResourceLoader.GetResourceStream(), "", array);
+            return (ECUComResult)EncryptedResourceLoader.GetSession().Run(EncryptedResourceLoader.GetResourceStream(), "", array);
         }
 
-        public EcuResult SendText(string text)
+        public ECUComResult SendText(string text)
         {
             object[] array = new object[2];
             array[0] = this;
             array[1] = text;
-            return (EcuResult)EncryptedResourceLoader.GetSession().Run(EncryptedResourceLoader.GetResourceStream(), "qY0XTo(2?i", array);
+            return (ECUComResult)EncryptedResourceLoader.GetSession().Run(EncryptedResourceLoader.GetResourceStream(), "qY0XTo(2?i", array);
         }
 
-        public EcuResult ReadIdentity(out string identity)
+        public ECUComResult ReadIdentity(out string identity)
         {
             byte[] buffer = new byte[4096];
-            EcuResult result = ReadMemory(58, 0, 64, buffer);
+            ECUComResult result = ReadMemory(58, 0, 64, buffer);
             identity = Encoding.UTF8.GetString(buffer, 0, 64);
             identity = identity.Trim(new char[1]);
             return result;
         }
 
-        public EcuResult ReadDataPages(int page, out byte[] data, EcuDataLoader.EcuGeneration generation = EcuDataLoader.EcuGeneration.Gen1)
+        public ECUComResult ReadDataPages(int page, out byte[] data, EcuDataLoader.EcuGeneration generation = EcuDataLoader.EcuGeneration.Gen1)
         {
             data = new byte[4096];
-            EcuResult result = EcuResult.OK;
+            ECUComResult result = ECUComResult.OK;
             if (generation == EcuDataLoader.EcuGeneration.Gen1)
             {
                 result = ReadMemory(53, (ushort)page, 526, data);
@@ -873,7 +873,7 @@ namespace FenleLin.ECUCom
                 {
                     byte[] block = new byte[256];
                     result = ReadMemory(53, (ushort)(page * 16 + i), 256, block);
-                    if (result != EcuResult.OK)
+                    if (result != ECUComResult.OK)
                     {
                         break;
                     }
@@ -883,16 +883,16 @@ namespace FenleLin.ECUCom
             return result;
         }
 
-        public EcuResult ReadRegion(uint address, int length, out byte[] data)
+        public ECUComResult ReadRegion(uint address, int length, out byte[] data)
         {
             byte[] buffer = new byte[length + 31];
-            EcuResult result = ReadMemory(11, address, (ushort)(length + 31), buffer);
+            ECUComResult result = ReadMemory(11, address, (ushort)(length + 31), buffer);
             data = new byte[buffer.Length - 31];
             Array.Copy(buffer, 31, data, 0, data.Length);
             return result;
         }
 
-        public EcuResult QueryVersion(EcuTarget target, out ECUVersionStruct version, bool extended)
+        public ECUComResult QueryVersion(EcuTarget target, out ECUVersionStruct version, bool extended)
         {
             version = default(ECUVersionStruct);
             object[] array = new object[4];
@@ -904,7 +904,7 @@ namespace FenleLin.ECUCom
             Stream resource = EncryptedResourceLoader.GetResourceStream();
             try
             {
-                return (EcuResult)runner.Run(resource, "qY0XTo(2?i", array);
+                return (ECUComResult)runner.Run(resource, "qY0XTo(2?i", array);
             }
             finally
             {

@@ -1,4 +1,3 @@
-global using ValueStore = FenleLin.ECUCom.ECUFreezeFrameDataHandler;
 using System;
 using System.Collections.Generic;
 

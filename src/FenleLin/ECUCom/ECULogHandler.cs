@@ -459,7 +459,7 @@ namespace FenleLin.ECUCom
 
             private short[] lastKnownData; //current for item
             double[] scaleLUT; //ecu value to real value scale LUT, per item
-            ECURealtimeDataItem[] rtItemLUT; //Value converters, per item
+            EcuParameter[] rtItemLUT; //Value converters, per item
 
             public int existingCount = 0;
             public int skippedCount = 0;
@@ -475,7 +475,7 @@ namespace FenleLin.ECUCom
                 // from one batch to the next.
                 lastKnownData = new short[EcuFileInfo.ecuLogStruct.usedLogItems];
                 scaleLUT = new double[EcuFileInfo.ecuLogStruct.usedLogItems];
-                rtItemLUT = new ECURealtimeDataItem[EcuFileInfo.ecuLogStruct.usedLogItems];
+                rtItemLUT = new EcuParameter[EcuFileInfo.ecuLogStruct.usedLogItems];
 
                 //Precalc
                 for (int i = 0; i < EcuFileInfo.ecuLogStruct.usedLogItems; i++)

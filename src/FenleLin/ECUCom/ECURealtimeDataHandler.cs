@@ -48,8 +48,8 @@ namespace FenleLin.ECUCom
             SORTED = ChannelGroupKind.GroupSortByChannelName
         }
 
-        private readonly SortedDictionary<int, ECURealtimeDataItem> itemsByIndex = new SortedDictionary<int, ECURealtimeDataItem>();
-        private readonly Dictionary<string, ECURealtimeDataItem> itemsByName = new Dictionary<string, ECURealtimeDataItem>();
+        private readonly SortedDictionary<int, EcuParameter> itemsByIndex = new SortedDictionary<int, EcuParameter>();
+        private readonly Dictionary<string, EcuParameter> itemsByName = new Dictionary<string, EcuParameter>();
         private readonly Dictionary<int, ECUSetting.ControllerId> itemController = new Dictionary<int, ECUSetting.ControllerId>();
         private readonly List<int> groupOrder = new List<int>();
         private readonly Dictionary<int, string> groupNames = new Dictionary<int, string>();
@@ -65,7 +65,7 @@ namespace FenleLin.ECUCom
         /// <summary>
         /// All channels in definition order.
         /// </summary>
-        public List<ECURealtimeDataItem> RealtimeDataItemsList = new List<ECURealtimeDataItem>();
+        public List<EcuParameter> RealtimeDataItemsList = new List<EcuParameter>();
 
         public int highestIndex = -1;
 
@@ -99,11 +99,11 @@ namespace FenleLin.ECUCom
         public event EventHandler DisconnectedEvent;
         public event EventHandler ItemAvailabilityUpdateEvent;
 
-        public ECURealtimeDataItem this[string name]
+        public EcuParameter this[string name]
         {
             get
             {
-                ECURealtimeDataItem item;
+                EcuParameter item;
                 if (!itemsByName.TryGetValue(name, out item))
                 {
                     throw new KeyNotFoundException("Realtime item not defined: " + name);
@@ -112,20 +112,20 @@ namespace FenleLin.ECUCom
             }
         }
 
-        public ECURealtimeDataItem this[int index]
+        public EcuParameter this[int index]
         {
             get
             {
                 // An unknown channel gives null: the axis and display code test for it.
-                ECURealtimeDataItem item;
+                EcuParameter item;
                 itemsByIndex.TryGetValue(index, out item);
                 return item;
             }
         }
 
-        public ECURealtimeDataItem GetItemFromName(string name)
+        public EcuParameter GetItemFromName(string name)
         {
-            ECURealtimeDataItem item;
+            EcuParameter item;
             itemsByName.TryGetValue(name, out item);
             return item;
         }
@@ -181,7 +181,7 @@ namespace FenleLin.ECUCom
                 string name = ReadString(node, "name", string.Empty);
                 int index = ReadInt(node, "index", highestIndex + 1);
                 int offset = ReadInt(node, "offset", 0);
-                ECURealtimeDataItem item = new ECURealtimeDataItem(
+                EcuParameter item = new EcuParameter(
                     ReadString(node, "type", TableMemoryHandler.CurveDataType_u16),
                     (ushort)index,
                     name,
@@ -257,7 +257,7 @@ namespace FenleLin.ECUCom
                 lastImage = new byte[buffer.Length];
             }
             Array.Copy(buffer, lastImage, buffer.Length);
-            foreach (ECURealtimeDataItem item in RealtimeDataItemsList)
+            foreach (EcuParameter item in RealtimeDataItemsList)
             {
                 item.ShiftHistory();
                 item.ReadFromBuffer(ref buffer, item.GetOffset(), item.GetScaleFactor());
@@ -358,7 +358,7 @@ namespace FenleLin.ECUCom
             {
                 return new List<int>();
             }
-            IEnumerable<ECURealtimeDataItem> items = RealtimeDataItemsList.Where(item => item.Group == group && (includeHidden || item.IsEnabled()));
+            IEnumerable<EcuParameter> items = RealtimeDataItemsList.Where(item => item.Group == group && (includeHidden || item.IsEnabled()));
             switch (kind)
             {
                 case ChannelGroupKind.GroupSortByChannelName:
@@ -387,7 +387,7 @@ namespace FenleLin.ECUCom
         /// </summary>
         public void SetVisibilityForEcuType(ECUSettingsHandler settingsHandler)
         {
-            foreach (ECURealtimeDataItem item in RealtimeDataItemsList)
+            foreach (EcuParameter item in RealtimeDataItemsList)
             {
                 item.SetIsPresent(item.GetEcuType().HasFlag(settingsHandler.ECUType));
             }
@@ -415,7 +415,7 @@ namespace FenleLin.ECUCom
 
         public void SendDisconnectedEvent()
         {
-            foreach (ECURealtimeDataItem item in RealtimeDataItemsList)
+            foreach (EcuParameter item in RealtimeDataItemsList)
             {
                 item.MarkInvalid();
             }

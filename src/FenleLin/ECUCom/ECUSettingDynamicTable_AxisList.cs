@@ -24,7 +24,7 @@ namespace FenleLin.ECUCom
         /// scale change alters displayed values without touching this array.
         /// </summary>
         private double[] AxisDataNative = new double[1]; //same unit as in ECU, can be scaled
-        private ECURealtimeDataItem LastLinkedRealtimeDataItem;
+        private EcuParameter LastLinkedRealtimeDataItem;
         private EventHandler RTItemScaleUpdateEvent;
         private bool StepMode = false;
 
@@ -94,7 +94,7 @@ namespace FenleLin.ECUCom
             ParentSetting.SendScaleChangedEvent();
         }
 
-        public ECURealtimeDataItem LinkedRealtimeDataItem
+        public EcuParameter LinkedRealtimeDataItem
         {
             // Looked up on every access, so changing AxisDataSource switches the channel used for
             // all later conversions.
