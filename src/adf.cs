@@ -533,9 +533,9 @@ internal sealed class BytecodeCompiler
         // with the same bits share one.
         int bits = FloatBits(value);
         for (int index = 0; index < constants.Count; index++) { if (FloatBits(constants[index]) == bits) { return (byte)(index); } }
-        // Constant indexes are emitted as one byte, so the pool holds at most 256 entries, indexes
-        // 0 to 255.
-        if (constants.Count >= 256) { throw new ParseException(ErrorCode.TooManyConstants, StringLookup.GetString(-766294097) + 256.ToString() + StringLookup.GetString(-766025061), line, column); }
+        // The image header counts the constants in one byte, so the pool holds at most 255
+        // entries, indexes 0 to 254.
+        if (constants.Count >= 255) { throw new ParseException(ErrorCode.TooManyConstants, StringLookup.GetString(-766294097) + 255.ToString() + StringLookup.GetString(-766025061), line, column); }
         constants.Add(value); return (byte)(constants.Count - 1);
     }
 

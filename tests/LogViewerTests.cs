@@ -9,24 +9,10 @@ using Xunit;
 
 public class LogViewerTests
 {
-    private static ECURealtimeDataHandler LoadHandler()
-    {
-        XmlDocument document = new XmlDocument();
-        document.LoadXml(
-            "<Definitions><RealtimeItems>" +
-            "<Group id=\"1\" name=\"Engine\"/>" +
-            "<Item name=\"RPM\" index=\"0\" offset=\"0\" type=\"u16\" scale=\"1\" unit=\"rpm\" group=\"1\"/>" +
-            "<Item name=\"Coolant temp\" index=\"1\" offset=\"2\" type=\"s16\" scale=\"0.1\" unit=\"C\" group=\"1\"/>" +
-            "</RealtimeItems></Definitions>");
-        ECURealtimeDataHandler handler = new ECURealtimeDataHandler();
-        handler.LoadItemsFromXml(document.SelectSingleNode("//RealtimeItems"));
-        return handler;
-    }
-
     [Fact(Skip = "HighResTimer calls kernel32 QueryPerformanceFrequency, which Mono lacks (issue 10 note)")]
     public void LogWrittenWhileLoggingOpensInTheLogViewer()
     {
-        ECURealtimeDataHandler handler = LoadHandler();
+        ECURealtimeDataHandler handler = RealtimeTests.LoadHandler("");
         string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
         try
         {

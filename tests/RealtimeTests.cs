@@ -5,7 +5,10 @@ using Xunit;
 
 public class RealtimeTests
 {
-    private static ECURealtimeDataHandler LoadHandler()
+    private const string InjectorDuty = "<Item name=\"Injector duty\" index=\"2\" offset=\"4\" type=\"wu16\" scale=\"1\" unit=\"\" group=\"1\"/>";
+
+    /// <summary>A realtime handler with RPM and coolant temperature, and the channels given after them.</summary>
+    internal static ECURealtimeDataHandler LoadHandler(string moreItems)
     {
         XmlDocument document = new XmlDocument();
         document.LoadXml(
@@ -13,7 +16,7 @@ public class RealtimeTests
             "<Group id=\"1\" name=\"Engine\"/>" +
             "<Item name=\"RPM\" index=\"0\" offset=\"0\" type=\"u16\" scale=\"1\" unit=\"rpm\" group=\"1\"/>" +
             "<Item name=\"Coolant temp\" index=\"1\" offset=\"2\" type=\"s16\" scale=\"0.1\" unit=\"C\" group=\"1\"/>" +
-            "<Item name=\"Injector duty\" index=\"2\" offset=\"4\" type=\"wu16\" scale=\"1\" unit=\"\" group=\"1\"/>" +
+            moreItems +
             "</RealtimeItems></Definitions>");
         ECURealtimeDataHandler handler = new ECURealtimeDataHandler();
         handler.LoadItemsFromXml(document.SelectSingleNode("//RealtimeItems"));
@@ -23,7 +26,7 @@ public class RealtimeTests
     [Fact]
     public void RealtimeImageDecodesToTheChannelValues()
     {
-        ECURealtimeDataHandler handler = LoadHandler();
+        ECURealtimeDataHandler handler = LoadHandler(InjectorDuty);
         Assert.Equal(6, handler.ECUMemAreaSizeGEN1);
 
         // RPM 3000, coolant -12.5 (raw -125), duty 0x8005 (top bit: tenfold, 50).
@@ -38,7 +41,7 @@ public class RealtimeTests
     [Fact]
     public void DifferentialImageChangesOnlyTheWordsItNames()
     {
-        ECURealtimeDataHandler handler = LoadHandler();
+        ECURealtimeDataHandler handler = LoadHandler(InjectorDuty);
         byte[] changes = { 0x00, 0x00, 0xAC, 0x0D };
         handler.LoadValuesFromDifferentrialDataBuffer(ref changes, 1.0);
         Assert.True(handler.DoFullECURead);

@@ -7,18 +7,18 @@ using Xunit;
 public class ScriptEditorTests
 {
     // Keywords of the script language are hidden strings; the tests ask the program for them.
-    private static string Keyword(int id)
+    internal static string Keyword(int id)
     {
         MethodInfo getString = typeof(LintRunner).Assembly.GetType("StringLookup").GetMethod("GetString", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null, new[] { typeof(int) }, null);
         return (string)getString.Invoke(null, new object[] { id });
     }
 
-    private static string Local => Keyword(-766032249);
-    private static string If => Keyword(-766032139);
-    private static string Then => Keyword(-766032038);
-    private static string Else => Keyword(-766032349);
-    private static string End => Keyword(-766032181);
-    private static string Return => Keyword(-766032051);
+    internal static string Local => Keyword(-766032249);
+    internal static string If => Keyword(-766032139);
+    internal static string Then => Keyword(-766032038);
+    internal static string Else => Keyword(-766032349);
+    internal static string End => Keyword(-766032181);
+    internal static string Return => Keyword(-766032051);
 
     private static byte[] Code(byte[] image)
     {

@@ -390,23 +390,24 @@ namespace CaltaVex
             ValueInputDialog dlg = new ValueInputDialog();
             dlg.SetDisplayValue(axisToEdit[index]);
             // An edit is bounded by the neighbouring values, so the axis stays in order. The first
-            // and last cells are bounded by the channel's own min and max.
+            // and last cells are bounded by the channel's own min and max. ValueInputDialog takes
+            // the lower bound as its max limit and the upper bound as its min limit.
             if (index != 0)
             {
-                dlg.SetMinLimit(axisToEdit[index - 1]);
+                dlg.SetMaxLimit(axisToEdit[index - 1]);
             }
             else
             {
-                dlg.SetMinLimit(RealtimeDataHandler[dataIndex].MinValue);
+                dlg.SetMaxLimit(RealtimeDataHandler[dataIndex].MinValue);
             }
 
             if (index != numCells - 1)
             {
-                dlg.SetMaxLimit(axisToEdit[index + 1]);
+                dlg.SetMinLimit(axisToEdit[index + 1]);
             }
             else
             {
-                dlg.SetMaxLimit(RealtimeDataHandler[dataIndex].MaxValue);
+                dlg.SetMinLimit(RealtimeDataHandler[dataIndex].MaxValue);
             }
             if (dlg.ShowDialog() == DialogResult.OK)
             {

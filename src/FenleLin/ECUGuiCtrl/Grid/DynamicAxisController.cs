@@ -38,7 +38,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
         }
 
         /// <summary>
-        /// Only the two known grid types expose realtime data; any other parent gives null, and the
+        /// Only the known grid types expose realtime data; any other parent gives null, and the
         /// jog handler would then throw when it indexes the result.
         /// </summary>
         private ECURealtimeDataHandler _getRealtimeHandler()
@@ -51,6 +51,10 @@ namespace FenleLin.ECUGuiCtrl.Grid
             else if (_parentGrid.GetType() == typeof(AxisTableGrid))
             {
                 return ((AxisTableGrid)_parentGrid).GetRealtimeHandler();
+            }
+            else if (_parentGrid.GetType() == typeof(CaltaVex.LinkedGridDynamicZAxis))
+            {
+                return ((CaltaVex.LinkedGridDynamicZAxis)_parentGrid).RealtimeDataHandler;
             }
 
             return null;
@@ -260,6 +264,11 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 {
                     max = linkedListGridHandler.GetPointCount();
                 }
+            }
+
+            if (_parentGrid.GetType() == typeof(CaltaVex.LinkedGridDynamicZAxis) && _axisType == Axis.Dynamic)
+            {
+                max = ((CaltaVex.LinkedGridDynamicZAxis)_parentGrid).ZAxisSize;
             }
 
             // max stays 0 for any other grid or axis combination, so nothing is refreshed.

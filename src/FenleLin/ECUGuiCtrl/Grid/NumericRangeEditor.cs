@@ -66,11 +66,11 @@ namespace FenleLin.ECUGuiCtrl.Grid
             {
                 string text = e.Value as string;
                 text = text.Replace(',', '.');
-                // Text holding "#" is a command, not a new value: the number is stored for the
+                // Text holding "*" is a command, not a new value: the number is stored for the
                 // caller and the cell keeps its current value.
-                if (text.Contains("#"))
+                if (text.Contains("*"))
                 {
-                    text = text.Replace("#", string.Empty);
+                    text = text.Replace("*", string.Empty);
                     if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double res))
                     {
                         this.SpecialCMDMultilpy = true;
@@ -97,7 +97,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
         protected override void OnConvertingValueToDisplayString(DevAge.ComponentModel.ConvertingObjectEventArgs e)
         {
             base.OnConvertingValueToDisplayString(e);
-            // Caches the raw value so a "#" command can restore it without parsing the rounded
+            // Caches the raw value so a "*" command can restore it without parsing the rounded
             // display text.
             m_interncalValue = System.Convert.ToDouble(e.Value);
             e.Value = GraphicsHelpers.FormatWithDecimals(DisplayDecimals, m_interncalValue);
