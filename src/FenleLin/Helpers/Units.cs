@@ -3,11 +3,26 @@ namespace FenleLin.Helpers
     /// <summary>
     /// The program's choice of metric or imperial display, and the unit names shown for it. The ECU
     /// always works in metric; the value converters (ValueConverterSI) convert when ImperialUnits is
-    /// set.
+    /// set, and the choice is handed on to UnitSettings, which the other converters read.
     /// </summary>
     public static class Units
     {
-        public static bool ImperialUnits = false;
+        private static bool imperialUnits;
+
+        public static bool ImperialUnits
+        {
+            get { return imperialUnits; }
+            set
+            {
+                imperialUnits = value;
+                UnitSettings.TemperatureUnit = value ? UnitSettings.UnitsTemperature.FARENHEIT : UnitSettings.UnitsTemperature.CELCIUS;
+                UnitSettings.PressureUnit = value ? UnitSettings.UnitsPressure.PSI : UnitSettings.UnitsPressure.KPA;
+                UnitSettings.SpeedUnit = value ? UnitSettings.UnitsSpeed.MPH : UnitSettings.UnitsSpeed.KMH;
+                UnitSettings.VolumeUnit = value ? UnitSettings.UnitsVolume.GAL : UnitSettings.UnitsVolume.L_CC;
+                UnitSettings.DistanceUnit = value ? UnitSettings.UnitsDistance.MILE_FEET : UnitSettings.UnitsDistance.METER;
+                UnitSettings.ConsumptionUnit = value ? UnitSettings.UnitsConsumption.MPG : UnitSettings.UnitsConsumption.L100KM;
+            }
+        }
 
         public static string TemperatureUnit()
         {
