@@ -60,7 +60,7 @@ public class ControlsRulesTests
     }
 
     // main.Main cannot be made under Mono (HighResTimer, ECUConnection); its pages only read its settingsHandler.
-    private static main.Main MainWindowShell(ECUSettingsHandler handler)
+    internal static main.Main MainWindowShell(ECUSettingsHandler handler)
     {
         main.Main shell = (main.Main)FormatterServices.GetUninitializedObject(typeof(main.Main));
         GC.SuppressFinalize(shell);

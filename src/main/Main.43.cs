@@ -717,7 +717,7 @@ namespace main
 
         private void AddAINSensorPage(CaltaVex.AutoFormGenerator formGen, int sensorNr, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes inputType, string settBaseName, string descName, ECUSetting dinDependancySetting, int rawValueRTIndex)
         {
-            AddAINSensorPage(formGen, sensorNr, inputType, settBaseName, descName, dinDependancySetting, rawValueRTIndex);
+            AddAINSensorPage(formGen, null, sensorNr, inputType, settBaseName, descName, dinDependancySetting, rawValueRTIndex, 0);
         }
     }
 }

@@ -770,9 +770,15 @@ namespace FenleLin.ECUCom
             this.undoStateXml = this.GetValuesXml();
         }
 
+        /// <summary>
+        /// A change reported here counts as saved: the caller takes its undo step of it.
+        /// </summary>
         public bool IsSettingsChangedSinceLastUndoSave()
         {
-            return this.GetValuesXml() != this.undoStateXml;
+            string valuesXml = this.GetValuesXml();
+            if (valuesXml == this.undoStateXml) return false;
+            this.undoStateXml = valuesXml;
+            return true;
         }
 
         /// <summary>
