@@ -468,9 +468,9 @@ public sealed class CurveEditor : UserControl
         if (GetTableSource().GetTableSetting().VariableType == FenleLin.ECUCom.ECUSetting.SettingType.Table)
         {
             var table = GetTableSource().GetTableSetting().GetTable();
-            if (GetTableSource().highlightAxis == Axis.Y)
+            if (GetTableSource().highlightAxis == Axis.X)
             {
-                // The table is indexed as [selectedIndex, point] when the Y axis is highlighted,
+                // The table is indexed as [selectedIndex, point] when the X axis is highlighted,
                 // and as [point, selectedIndex] otherwise.
                 result = table[GetTableSource().selectedIndex, e];
             }
@@ -497,7 +497,7 @@ public sealed class CurveEditor : UserControl
         if (GetTableSource().GetTableSetting().VariableType == FenleLin.ECUCom.ECUSetting.SettingType.Table)
         {
             var table = GetTableSource().GetTableSetting().GetTable();
-            if (GetTableSource().highlightAxis == Axis.Y)
+            if (GetTableSource().highlightAxis == Axis.X)
             {
                 table[GetTableSource().selectedIndex, e] = p;
             }

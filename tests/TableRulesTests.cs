@@ -70,7 +70,7 @@ public class TableRulesTests
     /// Answers the program's modal dialogs as the user would: the topmost open dialog is handed to
     /// answer with the number of times it was answered before; every answer is listed.
     /// </summary>
-    private sealed class DialogAnswerer : IDisposable
+    internal sealed class DialogAnswerer : IDisposable
     {
         private readonly Timer timer = new Timer { Interval = 50 };
         private readonly List<Form> busy = new List<Form>();
