@@ -97,7 +97,7 @@ public class UnitsAndCalibrationTests
             // 10 psi is 68.9 kPa, kept in the channel's whole kPa; the range is the channel's, in psi.
             Assert.Equal(69, compare.ValueDoubleNativeUnit, 6);
             Assert.Equal(10, compare.ValueDouble, 6);
-            Assert.Equal(9505, compare.MaxVal, 6);
+            Assert.Equal(4752, compare.MaxVal, 6);
             Units.ImperialUnits = false;
             Assert.Equal(69, compare.ValueDouble, 6);
         }

@@ -4,6 +4,8 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using FenleLin;
+using FenleLin.Controls;
+using FenleLin.Controls.LogPlotControl;
 using FenleLin.ECUCom;
 using FenleLin.Helpers;
 using TelveFen;
@@ -57,6 +59,56 @@ namespace main
 
             InitMemLogging();
             AddSettingsPages();
+
+            logPanelTotalHeightAdjustment = logPanelTotalHeightAdjustmentUsed = logPanelTotalHeightAdjustmentUsedLast = localSettings.GetSetting("Mainform/Logpanelsize", 0);
+            DoLogPanelHeightAdjustment(logPanelTotalHeightAdjustmentUsed);
+
+            // The graph setups come first: each channel put back on the live log takes its stored setup.
+            SavedGraphSetups = SavedGraphSetupHandler.Deserialize(localSettings.GetSetting("Logger/GraphSetup", ""));
+            realtimeLogCtrl.PlotAreaCount = localSettings.GetSetting("LiveLogger/PlotAreaCount", realtimeLogCtrl.PlotAreaCount);
+            realtimeLogCtrl.StepSize = localSettings.GetSetting("LiveLogger/StepSize", realtimeLogCtrl.StepSize);
+            realtimeLogCtrl.DarkBackColor = localSettings.GetSetting("LiveLogger/DarkBackColor", realtimeLogCtrl.DarkBackColor);
+            realtimeLogCtrl.DisplayOverview = localSettings.GetSetting("LiveLogger/DisplayOverview", realtimeLogCtrl.DisplayOverview);
+            realtimeLogCtrl.DisplayGridLines = localSettings.GetSetting("LiveLogger/DisplayGridLines", realtimeLogCtrl.DisplayGridLines);
+            for (int plotNr = 0; plotNr < realtimeLogCtrl.PlotAreaCount; plotNr++)
+                FenleLinLogPlotControl.SetChannelListForPlotAreaNr(realtimeLogCtrl.PlotChannels, realtimeLogCtrl.LogDataHandler,
+                    localSettings.GetSetting("LiveLogger/Items-" + plotNr, FenleLinLogPlotControl.GetChannelListForPlotAreaNr(realtimeLogCtrl.PlotChannels, plotNr)), plotNr);
+
+            // Presets without channels store no name or items, so their index is skipped.
+            int logPresetCount = localSettings.GetSetting("LiveLogPresets/Count", 0);
+            for (int i = 0; i < logPresetCount; i++)
+            {
+                List<int> items = localSettings.GetSetting("LiveLogPresets/Items-" + i, new List<int>());
+                if (items.Count != 0)
+                {
+                    realtimeLogCtrl.ChannelSetupNames.Add(localSettings.GetSetting("LiveLogPresets/Name-" + i, ""));
+                    realtimeLogCtrl.ChannelSetupCH.Add(items);
+                }
+            }
+
+            RealtimeDataPlotLogHandler memoryLogHandler = (RealtimeDataPlotLogHandler)realtimeLogCtrl.LogDataHandler;
+            memoryLogHandler.MemoryLogDurationMinuites = localSettings.GetSetting("LiveLogger/LogDuration", memoryLogHandler.MemoryLogDurationMinuites);
+
+            // Entry i of the key list belongs to entry i of the tag list.
+            List<string> shortCutTagList = localSettings.GetSetting("Shortcuts/Tags", new List<string>());
+            List<string> shortCutKeyList = localSettings.GetSetting("Shortcuts/Keys", new List<string>());
+            for (int i = 0; i < shortCutTagList.Count; i++)
+                settingsPageFKeysShortCutList.Add(KeyFromString(shortCutKeyList[i]), shortCutTagList[i]);
+            settingsPageTabShortCutList = localSettings.GetSetting("ShortcutPage/Tags", settingsPageTabShortCutList);
+            UpdateTreeViewNames();
+
+            fenleLinDataViewControl1.RtDataHandler = realtimeDataHandler;
+            fenleLinDataViewControl1.ConnectRtEvent();
+            fenleLinDataViewControl1.expandedGroups = localSettings.GetSetting("DataView/ExpandedGroups", fenleLinDataViewControl1.expandedGroups);
+
+            // Entry i of the filter list is the filter length of the item whose index is entry i of the index list.
+            List<int> dataFilterIndexList = localSettings.GetSetting("DataFilter/IndexList", new List<int>());
+            List<int> dataFilterList = localSettings.GetSetting("DataFilter/FilterList", new List<int>());
+            for (int i = 0; i < dataFilterIndexList.Count; i++)
+                realtimeDataHandler[dataFilterIndexList[i]].FilterLength = dataFilterList[i];
+
+            ECUTypeCombo.SelectedIndex = localSettings.GetSetting("Mainform/ECUType", ECUTypeCombo.SelectedIndex);
+            ECUFeaturesCombo.SelectedIndex = localSettings.GetSetting("Mainform/ECUFeatures", ECUFeaturesCombo.SelectedIndex);
 
             int tabIndex = localSettings.GetSetting("Mainform/ActiceTab", 0);
             if (tabIndex >= 0 && tabIndex < fenleLinTabControl1.TabCount)

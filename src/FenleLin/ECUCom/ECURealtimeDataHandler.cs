@@ -181,14 +181,19 @@ namespace FenleLin.ECUCom
                 string name = ReadString(node, "name", string.Empty);
                 int index = ReadInt(node, "index", highestIndex + 1);
                 int offset = ReadInt(node, "offset", 0);
+                string type = ReadString(node, "type", TableMemoryHandler.CurveDataType_u16);
+                double scale = ReadDouble(node, "scale", 1);
+                // Without min and max, the limits are the raw range of the type times the scale.
+                ECUSetting.SettingType range = type == TableMemoryHandler.CurveDataType_s16 ? ECUSetting.SettingType.Int16 : type == TableMemoryHandler.CurveDataType_Square ? ECUSetting.SettingType.Byte
+                    : type == TableMemoryHandler.CurveDataType_u32 ? ECUSetting.SettingType.UInt32 : type == TableMemoryHandler.CurveDataType_s32 ? ECUSetting.SettingType.Int32 : ECUSetting.SettingType.UInt16;
                 EcuParameter item = new EcuParameter(
-                    ReadString(node, "type", TableMemoryHandler.CurveDataType_u16),
+                    type,
                     (ushort)index,
                     name,
                     ReadString(node, "unit", string.Empty),
-                    ReadDouble(node, "min", 0),
-                    ReadDouble(node, "max", 65535),
-                    ReadDouble(node, "scale", 1),
+                    ReadDouble(node, "min", ECUSetting.GetMinValueFromSettingType(range) * scale),
+                    ReadDouble(node, "max", ECUSetting.GetMaxValueFromSettingType(range) * scale),
+                    scale,
                     (ushort)ReadInt(node, "resolution", 0),
                     offset,
                     ReadString(node, "hidden", "false").ToLowerInvariant() == "true",
