@@ -107,8 +107,9 @@ public sealed class LinkedNumericTextBox : NumericTextBox
     {
         // Reformats the text from the parsed value before it is written to the setting.
         SetDoubleValue(GetDoubleValue());
-        BackColor = System.Drawing.Color.White;
         Setting.ValueDouble = GetDoubleValue();
+        // White after the write: a value stored rounded comes back as new text, which marks it yellow.
+        BackColor = System.Drawing.Color.White;
     }
 
     protected override void OnValidating(System.ComponentModel.CancelEventArgs e)

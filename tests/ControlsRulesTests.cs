@@ -277,6 +277,13 @@ public class ControlsRulesTests
         typeof(Control).GetMethod("OnValidated", Hidden).Invoke(box, new object[] { EventArgs.Empty });
         Assert.Equal(3000, compare.ValueIntNoScaleNativeUnit);
         Assert.Equal(Color.White, box.BackColor);
+
+        // A value stored rounded to the setting's steps shows as saved, not as a pending edit.
+        box.Focus();
+        box.Text = "2500.4";
+        PressEnter(box);
+        Assert.Equal(2500, compare.ValueIntNoScaleNativeUnit);
+        Assert.Equal(Color.White, box.BackColor);
     }
 
     [Fact]
