@@ -595,8 +595,8 @@ namespace FenleLin.Helpers
             // replacement texts contains "GPO PinFunc", so a later Replace cannot match text that
             // an earlier one produced.
             displayName = displayName.Replace("GPO PinFunc AUX", "GPO out");
-            displayName = displayName.Replace("GPO PinFunc IGN", "INJ out");
-            displayName = displayName.Replace("GPO PinFunc INJ", "IGN out");
+            displayName = displayName.Replace("GPO PinFunc IGN", "IGN out");
+            displayName = displayName.Replace("GPO PinFunc INJ", "INJ out");
 
             return displayName;
         }

@@ -163,9 +163,9 @@ namespace FenleLin.Helpers
                 for (int i = 0; i < Parent.allOutputPinsSettingsList.Count; i++)
                 {
                     int currentOutputFunction = Parent.allOutputPinsSettingsList[i].ValueIntNoScaleNativeUnit;
-                    // Functions 71..81 count as secondary injector outputs; the first match is
+                    // Functions 71..82 count as secondary injector outputs; the first match is
                     // enough.
-                    if (currentOutputFunction >= 71 && 82 > currentOutputFunction)
+                    if (currentOutputFunction >= 71 && 83 > currentOutputFunction)
                     {
                         noSecondaryFound = true;
                         break;
