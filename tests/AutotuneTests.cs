@@ -83,21 +83,6 @@ public class AutotuneTests
         realtime.LoadValuesFromDataBuffer(ref image, 0);
     }
 
-    /// <summary>The table editor on a shown form, as main.Main's CreateLinkTableHelper makes it.</summary>
-    private static LinkedTableControllerDynamicTable OpenEditor(Form form, ECUSettingsHandler handler, ECUSetting setting)
-    {
-        new FenleLin.Helpers.HelpHandler();
-        LinkedTableControllerDynamicTable editor = new LinkedTableControllerDynamicTable();
-        editor.DynamicTableSetting = setting;
-        editor.RealtimeDataHandler = handler.RTDataHandler;
-        editor.SettingsHandler = handler;
-        editor.FreezeFrameHandler = new ECUFreezeFrameDataHandler();
-        form.Controls.Add(editor);
-        form.Show();
-        Application.DoEvents();
-        return editor;
-    }
-
     [Fact]
     public void TKeyScalesTheNearestCellByTheLambdaErrorPlusItsCorrectionWithinThirtyPercent()
     {
@@ -195,7 +180,7 @@ public class AutotuneTests
         using (Timer timer = new Timer())
         {
             ECUAutoTune tuner = new ECUAutoTune();
-            tuner.VEGrid = OpenEditor(form, handler, ve);
+            tuner.VEGrid = TableRulesTests.OpenEditor(form, handler, ve);
             tuner.SetRealtimeDataHandler(realtime);
             int changed = 0;
             tuner.AddTableChangedHandler((s, e) => changed++);
@@ -257,11 +242,7 @@ public class AutotuneTests
             logCtrl.FollowLatestData = false;
 
             // "Begin selection" over sample 1, "End selection" over sample 4, then "Autotune VE".
-            Action<int> hover = x => Call(logCtrl, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, 60, 0));
-            hover(5 + 4 * 1);
-            Call(logCtrl, "StartSelectionMenuItem_Click", null, EventArgs.Empty);
-            hover(5 + 4 * 4);
-            Call(logCtrl, "EndSelectionMenuItem_Click", null, EventArgs.Empty);
+            LogPlotTests.SelectSamples(logCtrl, 1, 4);
             Call(logCtrl, "AutoTuneSelMenuClick", null, EventArgs.Empty);
 
             // Rows 1 to 3 (the end row left out) of every logged channel; the earlier samples are gone.

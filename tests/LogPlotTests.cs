@@ -52,6 +52,16 @@ public class LogPlotTests
         return logCtrl;
     }
 
+    /// <summary>"Begin selection" with the pointer over one sample, "End selection" over another (4 px a sample).</summary>
+    internal static void SelectSamples(FenleLinLogPlotControl logCtrl, int first, int last)
+    {
+        Action<int> hover = x => Call(logCtrl, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, 60, 0));
+        hover(5 + 4 * first);
+        Call(logCtrl, "StartSelectionMenuItem_Click", null, EventArgs.Empty);
+        hover(5 + 4 * last);
+        Call(logCtrl, "EndSelectionMenuItem_Click", null, EventArgs.Empty);
+    }
+
     private static object Call(object target, string method, params object[] args)
     {
         return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
@@ -333,11 +343,7 @@ public class LogPlotTests
             logCtrl.FollowLatestData = false;
 
             // Hover over sample 1, "Begin selection"; over sample 4, "End selection".
-            Action<int> hover = x => Call(logCtrl, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, 60, 0));
-            hover(5 + 4 * 1);
-            Call(logCtrl, "StartSelectionMenuItem_Click", null, EventArgs.Empty);
-            hover(5 + 4 * 4);
-            Call(logCtrl, "EndSelectionMenuItem_Click", null, EventArgs.Empty);
+            SelectSamples(logCtrl, 1, 4);
             Call(logCtrl, "TrqMgmMenuClick", null, EventArgs.Empty);
 
             // Rows 1 to 3 (the end row is left out) give the pairs (0.4, 110), (0.8, 120), (1.2, 130);

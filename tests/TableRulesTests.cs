@@ -44,7 +44,7 @@ public class TableRulesTests
     }
 
     /// <summary>The table editor on a shown form, as main.Main's CreateLinkTableHelper makes it.</summary>
-    private static LinkedTableControllerDynamicTable OpenEditor(Form form, ECUSettingsHandler handler, ECUSetting setting)
+    internal static LinkedTableControllerDynamicTable OpenEditor(Form form, ECUSettingsHandler handler, ECUSetting setting)
     {
         new FenleLin.Helpers.HelpHandler();
         LinkedTableControllerDynamicTable editor = new LinkedTableControllerDynamicTable();
