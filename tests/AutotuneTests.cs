@@ -14,18 +14,10 @@ using Xunit;
 /// <summary>
 /// The corrections the VE table's tuning jobs rest on: the table-side autotune (the T key and live
 /// autotune of the table views), the auto tuner's pass over logged corrections, the log plot's
-/// "Autotune VE" on a selection, "Apply correction to VE-table" (the fuel adaptation trim added to
-/// the VE table) and the smoothing the table views call.
+/// "Autotune VE" on a selection, and the smoothing the table views call.
 /// </summary>
 public class AutotuneTests
 {
-    private static string Hidden(int id)
-    {
-        return (string)typeof(LintRunner).Assembly.GetType("StringLookup")
-            .GetMethod("GetString", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null, new[] { typeof(int) }, null)
-            .Invoke(null, new object[] { id });
-    }
-
     private static object Call(object target, string method, params object[] args)
     {
         return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
@@ -171,7 +163,7 @@ public class AutotuneTests
         // The channel the tuner reads the logged corrections from (its name is hidden: here the
         // placeholder), in percent.
         XmlDocument channel = new XmlDocument();
-        channel.LoadXml("<RealtimeItems><Item name=\"" + Hidden(-766085868) + "\" index=\"700\" offset=\"1400\" type=\"s16\" scale=\"1\" unit=\"%\" group=\"2\"/></RealtimeItems>");
+        channel.LoadXml("<RealtimeItems><Item name=\"" + HiddenStringsTests.HiddenString(-766085868) + "\" index=\"700\" offset=\"1400\" type=\"s16\" scale=\"1\" unit=\"%\" group=\"2\"/></RealtimeItems>");
         realtime.LoadItemsFromXml(channel.DocumentElement);
         ECUSetting ve = Ve(handler, new double[] { 1000, 2000, 3000 }, new double[] { 20, 40, 60 }, 100);
         ve.DynamicTable.TablePages[0].ExtraDataTable1[2, 0] = -1;

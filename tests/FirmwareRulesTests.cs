@@ -17,13 +17,6 @@ using Xunit;
 [Collection("ECU_STANDIN_PORT")]
 public class FirmwareRulesTests
 {
-    private static string HiddenString(int id)
-    {
-        return (string)typeof(LintRunner).Assembly.GetType("StringLookup")
-            .GetMethod("GetString", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null, new[] { typeof(int) }, null)
-            .Invoke(null, new object[] { id });
-    }
-
     // One Intel HEX record with its checksum.
     private static string Record(int type, int address, params byte[] data)
     {
@@ -328,7 +321,7 @@ public class FirmwareRulesTests
             Assert.Equal(ECUComResult.ERROR_CONNECT_NOTARGET, link.Do(null));
             Assert.False(link.IsOpened());
 
-            string name = HiddenString(-766085398) + "-1";
+            string name = HiddenStringsTests.HiddenString(-766085398) + "-1";
             Environment.SetEnvironmentVariable("ECU_STANDIN_SERIAL", name);
             Assert.Equal(ECUComResult.OK, link.Do(null));
             Assert.Equal(name, link.GetCommPartnerInfo());

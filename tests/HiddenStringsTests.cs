@@ -5,7 +5,8 @@ using Xunit;
 
 public class HiddenStringsTests
 {
-    private static string HiddenString(int id)
+    /// <summary>The program's own answer for a hidden string (here its placeholder).</summary>
+    internal static string HiddenString(int id)
     {
         return (string)typeof(ConfirmDialog).Assembly.GetType("StringLookup")
             .GetMethod("GetString", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null, new[] { typeof(int) }, null)

@@ -9,8 +9,7 @@ public class ScriptEditorTests
     // Keywords of the script language are hidden strings; the tests ask the program for them.
     internal static string Keyword(int id)
     {
-        MethodInfo getString = typeof(LintRunner).Assembly.GetType("StringLookup").GetMethod("GetString", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null, new[] { typeof(int) }, null);
-        return (string)getString.Invoke(null, new object[] { id });
+        return HiddenStringsTests.HiddenString(id);
     }
 
     internal static string Local => Keyword(-766032249);
