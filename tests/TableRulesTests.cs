@@ -29,7 +29,7 @@ public class TableRulesTests
     }
 
     /// <summary>Fills the table's axes and first page; cell(x, y) gives each value.</summary>
-    private static void Fill(ECUSetting setting, double[] x, double[] y, Func<int, int, double> cell)
+    internal static void Fill(ECUSetting setting, double[] x, double[] y, Func<int, int, double> cell)
     {
         TableSetting table = setting.DynamicTable;
         table.XAxis.AxisCellCount = x.Length;
