@@ -14,13 +14,13 @@ namespace main
     public class FirmwareUpdatePDM : FenleLinDialogBase
     {
         private readonly Main _mainForm;
-        private DialogButton button_DLFirmware;
-        private ProgressBar progressBar1;
-        private TextBox textBox_prog;
-        private DialogButton button_Close;
-        private FenleLinGradientLabel fenleLinGradientLabel2;
+        protected DialogButton button_DLFirmware;
+        protected ProgressBar progressBar1;
+        protected TextBox textBox_prog;
+        protected DialogButton button_Close;
+        protected FenleLinGradientLabel fenleLinGradientLabel2;
         private FenleLinGroupBox fenleLinGroupBox2;
-        private FirmwareFileLoader fwLoader;
+        protected FirmwareFileLoader fwLoader;
         private readonly IContainer components = null;
 
         public FirmwareUpdatePDM(Main mainForm)
@@ -98,7 +98,7 @@ namespace main
             return eraseList;
         }
 
-        private void AddProgressText(string txt)
+        protected void AddProgressText(string txt)
         {
             // The multiline TextBox needs CRLF line breaks to display each line separately.
             textBox_prog.Text += txt.Replace("\n", "\r\n");
@@ -109,7 +109,7 @@ namespace main
             Update();
         }
 
-        private void SetFailure(string text)
+        protected void SetFailure(string text)
         {
             // Every step that fails calls this and then returns, leaving the module in whatever
             // state that step reached.
@@ -118,7 +118,7 @@ namespace main
             button_Close.Enabled = true;
         }
 
-        private void button_Download_Click(object sender, EventArgs e)
+        protected virtual void button_Download_Click(object sender, EventArgs e)
         {
             var FlashInfoPageAddr = (uint)0x8008000;
             var FlashMainProgramStartAddr = (uint)0x800C000;
