@@ -58,7 +58,7 @@ namespace main
             logFileTest = new LogFileWriter();
 
             InitMemLogging();
-            AddSettingsPages();
+            AddAllSettingsPages();
 
             logPanelTotalHeightAdjustment = logPanelTotalHeightAdjustmentUsed = logPanelTotalHeightAdjustmentUsedLast = localSettings.GetSetting("Mainform/Logpanelsize", 0);
             DoLogPanelHeightAdjustment(logPanelTotalHeightAdjustmentUsed);
