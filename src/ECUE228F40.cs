@@ -505,8 +505,8 @@ try{
 this.SetFormatVersion(new Version(string.Concat(baseText,StringLookup.GetString(-766025016),revisionText)));
 this.SetBaseVersion(new Version(baseText));
 }catch{
-this.SetFormatVersion(new Version(StringLookup.GetString(-766055163)));
-this.SetBaseVersion(new Version(StringLookup.GetString(-766084774)));
+this.SetFormatVersion(StringLookup.GetVersion(-766055163));
+this.SetBaseVersion(StringLookup.GetVersion(-766084774));
 }
 return;
 }

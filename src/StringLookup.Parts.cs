@@ -1,7 +1,8 @@
 // Stand-in for the missing pieces that only StringLookup's decoder uses (EntropySource,
 // Sequences.MixingSequence, ItemIterator, IterableCollection, StringLookup.ProbeFlags). The encrypted
 // string resource is not shipped, so StringLookup never reaches them: these are declarations that let
-// it compile, not working ones, and they decode nothing.
+// it compile, not working ones, and they decode nothing. GetVersion reads a hidden string that the code
+// parses as a version: the placeholder is no version, so it answers 0.0 then.
 using System;
 
 internal static partial class StringLookup
@@ -12,6 +13,12 @@ internal static partial class StringLookup
 		Reflection = 1,
 		ManagedCaller = 2,
 		UnknownCaller = 4
+	}
+
+	internal static Version GetVersion(int id)
+	{
+		Version version;
+		return Version.TryParse(StringLookup.GetString(id), out version) ? version : new Version(0, 0);
 	}
 }
 

@@ -39,7 +39,7 @@ public class EcuStandInTests
         return connection;
     }
 
-    [Fact(Skip = "ECUConnection cannot be made: its fields parse hidden strings as a Version (issue 8 note)")]
+    [Fact]
     public void ProgramReadsTheVersionsOfTheEcuAndItsPdm()
     {
         EcuStandInServer server = StartEcu(ECUSettingsHandler.GetDefinitionsFilePath());
@@ -61,7 +61,7 @@ public class EcuStandInTests
         }
     }
 
-    [Fact(Skip = "ECUConnection cannot be made: its fields parse hidden strings as a Version (issue 8 note)")]
+    [Fact]
     public void SettingsWrittenToTheEcuAndPdmReadBack()
     {
         EcuStandInServer server = StartEcu(ECUSettingsHandler.GetDefinitionsFilePath());
@@ -78,10 +78,20 @@ public class EcuStandInTests
             Assert.Equal(ECUComResult.OK, connection.WriteSettings(ECUSetting.ControllerId.MAINECU, ecuImage));
             Assert.Equal(ECUComResult.OK, connection.WriteSettings(ECUSetting.ControllerId.Pdm1, pdmImage));
 
-            // Read without the page cache, so the values come from the device.
+            // Read without the page cache, so the values come from the device. A table the image
+            // does not hold is reported as a status message, which main.Main listens for.
             ECUSettingsHandler read = SettingsTests.NewHandler();
-            Assert.Equal(ECUComResult.OK, connection.ReadSettings(ECUSetting.ControllerId.MAINECU, ref read, false, null));
-            Assert.Equal(ECUComResult.OK, connection.ReadSettings(ECUSetting.ControllerId.Pdm1, ref read, false, null));
+            main.Main.AddConnectionStatusMessageDelegate ignore = message => { };
+            main.Main.UpdateConnectionStatusMessage.OnNewStatusMessage += ignore;
+            try
+            {
+                Assert.Equal(ECUComResult.OK, connection.ReadSettings(ECUSetting.ControllerId.MAINECU, ref read, false, null));
+                Assert.Equal(ECUComResult.OK, connection.ReadSettings(ECUSetting.ControllerId.Pdm1, ref read, false, null));
+            }
+            finally
+            {
+                main.Main.UpdateConnectionStatusMessage.OnNewStatusMessage -= ignore;
+            }
             Assert.Equal(4500, read["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
             Assert.Equal(-150, read["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit);
             connection.Disconnect();
@@ -92,7 +102,7 @@ public class EcuStandInTests
         }
     }
 
-    [Fact(Skip = "ECUConnection cannot be made: its fields parse hidden strings as a Version (issue 8 note)")]
+    [Fact]
     public void RealtimeFramesReachTheRealtimeDataHandler()
     {
         string definitions = Path.Combine(Path.GetTempPath(), "EcuStandInTests-" + Guid.NewGuid().ToString("N") + ".xml");
@@ -127,7 +137,7 @@ public class EcuStandInTests
         }
     }
 
-    [Fact(Skip = "ECUConnection cannot be made: its fields parse hidden strings as a Version (issue 8 note)")]
+    [Fact]
     public void PdmFirmwareWrittenAfterEraseStartsAfterTheRestart()
     {
         EcuStandInServer server = StartEcu(ECUSettingsHandler.GetDefinitionsFilePath());
@@ -164,7 +174,7 @@ public class EcuStandInTests
         }
     }
 
-    [Fact(Skip = "ECUConnection cannot be made: its fields parse hidden strings as a Version (issue 8 note)")]
+    [Fact]
     public void EcuFirmwareUpdateWritesTheImageAndTheEcuRestartsInIt()
     {
         // The switch into the bootloader is a hidden call (no result), so the ECU starts in it.
@@ -208,7 +218,7 @@ public class EcuStandInTests
         }
     }
 
-    [Fact(Skip = "ECUConnection cannot be made: its fields parse hidden strings as a Version (issue 8 note)")]
+    [Fact]
     public void NoDeviceGivesNoTarget()
     {
         TcpListener closed = new TcpListener(IPAddress.Loopback, 0);

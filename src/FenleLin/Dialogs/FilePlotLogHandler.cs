@@ -311,7 +311,7 @@ namespace FenleLin.Dialogs
                             // Newer firmware named in the archive means values are already metric.
                             // The imperial conversion is then turned off whatever the caller
                             // passed.
-                            if (ECUSettingsHandler.GetFirmwareVFromFile(new StreamReader(file.Open())) >= Version.Parse(StringLookup.GetString(-766005057))) {
+                            if (ECUSettingsHandler.GetFirmwareVFromFile(new StreamReader(file.Open())) >= StringLookup.GetVersion(-766005057)) {
                                 legacyImperalLog = false;
                             }
                             break;
@@ -1160,7 +1160,7 @@ namespace FenleLin.Dialogs
                     {
                         if (file.FullName.EndsWith(StringLookup.GetString(-766005107), StringComparison.OrdinalIgnoreCase) || file.FullName.EndsWith(StringLookup.GetString(-766005103), StringComparison.OrdinalIgnoreCase))
                         {
-                            if (ECUSettingsHandler.GetFirmwareVFromFile(new StreamReader(file.Open())) >= Version.Parse(StringLookup.GetString(-766005057)))
+                            if (ECUSettingsHandler.GetFirmwareVFromFile(new StreamReader(file.Open())) >= StringLookup.GetVersion(-766005057))
                             {
                                 legacyImperalLog = false;
                             }

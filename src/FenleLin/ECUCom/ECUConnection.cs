@@ -31,8 +31,8 @@ namespace FenleLin.ECUCom
         public Dictionary<ECUSetting.ControllerId, bool> SettingsCacheValid = new Dictionary<ECUSetting.ControllerId, bool>();
         private List<CacheEntry> cache = new List<CacheEntry>();
         private PasswordDialog passwordDialog = new PasswordDialog();
-        private Version firmwareVersion = new Version(StringLookup.GetString(-766084774));
-        private Version protocolVersion = new Version(StringLookup.GetString(-766084774));
+        private Version firmwareVersion = StringLookup.GetVersion(-766084774);
+        private Version protocolVersion = StringLookup.GetVersion(-766084774);
 
         [Serializable]
         private sealed class CacheEntry
@@ -596,13 +596,13 @@ namespace FenleLin.ECUCom
         {
             if (GetConnectionState() == ConnectionKind.Gen1)
             {
-                Version limitVersion = new Version(StringLookup.GetString(-766084368));
+                Version limitVersion = StringLookup.GetVersion(-766084368);
                 if (limitVersion >= protocolVersion)
                 {
                     return 62180;
                 }
             }
-            if (GetConnectionState() == ConnectionKind.Gen1 && new Version(StringLookup.GetString(-766016056)) >= protocolVersion)
+            if (GetConnectionState() == ConnectionKind.Gen1 && StringLookup.GetVersion(-766016056) >= protocolVersion)
             {
                 return 64136;
             }
@@ -1116,7 +1116,7 @@ namespace FenleLin.ECUCom
             {
                 if (bootloaderStatusValidKey != 2002081143u)
                 {
-                    return new Version(StringLookup.GetString(-765986688));
+                    return StringLookup.GetVersion(-765986688);
                 }
                 return new Version(bootloaderVersion, bootloaderBuild);
             }
