@@ -1073,7 +1073,7 @@ namespace FenleLin.ECUCom
                     // Only the first min(entries, list length) values are used. Extra entries in
                     // the file are ignored. When the file has fewer entries, the later list items
                     // keep their current values.
-                    string[] valArray = settingValueString.Split(new string[] { StringLookup.GetString(-766034436), StringLookup.GetString(-765997539), StringLookup.GetString(-766004847), "\r\n", "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+                    string[] valArray = settingValueString.Split(new string[] { StringLookup.GetString(-766034436), StringLookup.GetString(-765997539), StringLookup.GetString(-766004847), ",", "\r\n", "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
                     ushort num = (ushort)Math.Min((ushort)valArray.Length, (ushort)this.GetList().Size);
                     EcuTable vList = null;
                     this.GetListReference(ref vList);
@@ -1109,7 +1109,7 @@ namespace FenleLin.ECUCom
                     vTable.NotifyOnChange = false;
                     for (ushort j = 0; j < tableArray.Length; j = (ushort)(j + 1))
                     {
-                        string[] lineArray = tableArray[(int)j].Split(new string[] { StringLookup.GetString(-766034436), StringLookup.GetString(-765997539), StringLookup.GetString(-766004847) }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] lineArray = tableArray[(int)j].Split(new string[] { StringLookup.GetString(-766034436), StringLookup.GetString(-765997539), StringLookup.GetString(-766004847), "," }, StringSplitOptions.RemoveEmptyEntries);
 
                         for (ushort i2 = 0; i2 < lineArray.Length; i2 = (ushort)(i2 + 1))
                         {
