@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using CaltaVex;
@@ -46,36 +49,44 @@ public class ControlsTests
         }
     }
 
-    // The controlling setting's own load event drives the group, as on main.Main's pages; its combo box is left
-    // out here because LinkedComboBox's constructor calls gdi32 CreateRoundRectRgn, which Mono lacks (issue 5 note).
+    // main.Main's starter page, shown as main.Main shows a page picked in its tree: the mode's combo box
+    // (clipped to its region) hides the Duration row for manual control, on a load and on the user's pick.
     [Fact]
-    public void ItemGroupShowsAndHidesWithItsControllingSetting()
+    public void StarterPageShowsTheDurationOnlyForAutoStart()
     {
+        const BindingFlags hidden = BindingFlags.Instance | BindingFlags.NonPublic;
         ECUSettingsHandler handler = NewHandler();
         ECUSetting mode = handler["StarterCtrl Mode"];
-        using (Panel page = new Panel())
+        main.Main shell = ControlsRulesTests.MainWindowShell(handler);
+        List<SettingsPanelPage> pages = new List<SettingsPanelPage>();
+        typeof(main.Main).GetField("settingsPanelList", hidden).SetValue(shell, pages);
+        shell.allOutputPinsSettingsList = new List<ECUSetting>();
+        typeof(main.Main).GetMethod("AddSettingsPage_StarterCtrlSettings", hidden).Invoke(shell, new object[] { new TreeNode("Outputs") });
+        SettingsPanelPage page = pages.Single();
+        using (Form window = new Form { Size = new Size(900, 700) })
         {
-            AutoFormGenerator formGen = new AutoFormGenerator(page) { FirstShown = true };
-            formGen.AddGroupBox("Starter");
-            LinkedNumericTextBox timeoutText = new LinkedNumericTextBox();
-            timeoutText.Link(handler["StarterCtrl Timeout"]);
-            formGen.AddOneLineItem(timeoutText, "Duration", "sec", 1);
-            EventHandler update = (s, e) =>
-            {
-                formGen.HideItemGroup(1);
-                if (mode.ValueIntNoScaleNativeUnit != 0)
-                    formGen.ShowItemGroup(1);
-                formGen.ArangeControls();
-            };
-            mode.SettingLoaded += update;
+            page.SendCreatePageEvent();
+            page.Visible = true;
+            page.FormGenerator.FirstShown = true;
+            page.FormGenerator.ArangeControls();
+            window.Controls.Add(page);
+            window.Show();
+            Application.DoEvents();
+            Func<Control, IEnumerable<Control>> all = null;
+            all = parent => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(all(c)));
+            LinkedComboBox modeCombo = all(page).OfType<LinkedComboBox>().Single(c => c.Setting == mode);
+            Assert.True(modeCombo.Visible);
+            using (Graphics graphics = modeCombo.CreateGraphics())
+                Assert.Equal((RectangleF)modeCombo.ClientRectangle, modeCombo.Region.GetBounds(graphics));
 
             mode.ValueIntNoScaleNativeUnit = 0;
             mode.SendLoadedEvent();
-            Assert.False(formGen.GetHideGrpVisability(1));
+            Assert.False(page.FormGenerator.GetHideGrpVisability(1));
 
-            mode.ValueIntNoScaleNativeUnit = 1;
-            mode.SendLoadedEvent();
-            Assert.True(formGen.GetHideGrpVisability(1));
+            modeCombo.SelectByIndex(1);
+            typeof(Control).GetMethod("OnClick", hidden).Invoke(typeof(LinkedComboBox).GetField("listBox", hidden).GetValue(modeCombo), new object[] { EventArgs.Empty });
+            Assert.Equal(1, mode.ValueIntNoScaleNativeUnit);
+            Assert.True(page.FormGenerator.GetHideGrpVisability(1));
         }
     }
 }

@@ -17,8 +17,7 @@ public class DialogRulesTests
 {
     private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    // The accelerometer and power management pages hold LinkedComboBoxes, which Mono cannot make
-    // (gdi32), so those pages are never built here. Their buttons' Click handlers are main.Main's
+    // The accelerometer and power management pages are not built here. Their buttons' Click handlers are main.Main's
     // own code in compiler-made closures over main.Main: the one that opens the given dialog is
     // taken and joined to a shell of main.Main.
     private static EventHandler PageButtonHandler(main.Main shell, string pageMethod, Type dialog)

@@ -9,7 +9,7 @@ using Xunit;
 
 public class LogViewerTests
 {
-    [Fact(Skip = "HighResTimer calls kernel32 QueryPerformanceFrequency, which Mono lacks (issue 10 note)")]
+    [Fact]
     public void LogWrittenWhileLoggingOpensInTheLogViewer()
     {
         ECURealtimeDataHandler handler = RealtimeTests.LoadHandler("");
