@@ -25,7 +25,7 @@ public class StartTests
 
     // The start as Program runs it: the main window's Load builds the settings tree; then each page
     // is opened as a click on its tree node opens it.
-    [Fact(Skip = "main.Main cannot be made under Mono: HighResTimer (kernel32 QueryPerformanceFrequency) and ECUConnection (hidden version strings) (issue 6 note)")]
+    [Fact]
     public void MainWindowStartsAndOpensEveryPageOfItsSettingsTree()
     {
         List<string> failures = new List<string>();
