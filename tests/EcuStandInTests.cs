@@ -14,7 +14,7 @@ using Xunit;
 [Collection("ECU_STANDIN_PORT")]
 public class EcuStandInTests
 {
-    private static EcuStandInServer StartEcu(string definitions, bool bootloader = false)
+    internal static EcuStandInServer StartEcu(string definitions, bool bootloader = false)
     {
         EcuStandInServer server = new EcuStandInServer(definitions, 0, bootloader);
         server.Start();
@@ -25,7 +25,7 @@ public class EcuStandInTests
         return server;
     }
 
-    private static void StopEcu(EcuStandInServer server)
+    internal static void StopEcu(EcuStandInServer server)
     {
         server.Stop();
         Environment.SetEnvironmentVariable("ECU_STANDIN_PORT", null);

@@ -23,6 +23,24 @@ public class StartTests
         }
     }
 
+    // The main window as main.Program makes it, shown: its Load builds the settings tree.
+    // PredefLoader reads the predef folder beside the running executable, which here is the
+    // test runner: the program's folder is put there for the run.
+    internal static main.Main OpenMainWindow()
+    {
+        string predefFolder = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "predef");
+        if (!Directory.Exists(predefFolder))
+        {
+            Directory.CreateDirectory(predefFolder);
+            foreach (string file in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(main.Main).Assembly.Location), "predef")))
+                File.Copy(file, Path.Combine(predefFolder, Path.GetFileName(file)));
+        }
+        main.Main window = new main.Main();
+        window.Show();
+        Application.DoEvents();
+        return window;
+    }
+
     // The start as Program runs it: the main window's Load builds the settings tree; then each page
     // is opened as a click on its tree node opens it.
     [Fact]
@@ -32,22 +50,10 @@ public class StartTests
         string opening = "(start)";
         ThreadExceptionEventHandler onError = (sender, e) => failures.Add(opening + ": " + e.Exception);
         Application.ThreadException += onError;
-        // PredefLoader reads the predef folder beside the running executable, which here is the
-        // test runner: the program's folder is put there for the run.
-        string predefFolder = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "predef");
-        bool madePredefFolder = !Directory.Exists(predefFolder);
-        if (madePredefFolder)
-        {
-            Directory.CreateDirectory(predefFolder);
-            foreach (string file in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(main.Main).Assembly.Location), "predef")))
-                File.Copy(file, Path.Combine(predefFolder, Path.GetFileName(file)));
-        }
         try
         {
-            using (main.Main window = new main.Main())
+            using (main.Main window = OpenMainWindow())
             {
-                window.Show();
-                Application.DoEvents();
                 List<KeyValuePair<string, string>> pages = new List<KeyValuePair<string, string>>();
                 AddPageNodes(((TreeView)Field(window, "treeView_ECUTuning")).Nodes, pages);
                 Assert.NotEmpty(pages);
@@ -70,7 +76,6 @@ public class StartTests
         finally
         {
             Application.ThreadException -= onError;
-            if (madePredefFolder) Directory.Delete(predefFolder, true);
         }
         Assert.Empty(failures);
     }
