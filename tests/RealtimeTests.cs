@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Xml;
 using FenleLin.ECUCom;
 using Xunit;
@@ -69,6 +70,22 @@ public class RealtimeTests
         axis.AxisDataSource = 9999;
 
         Assert.Equal(61, axis.AxisDataSource);
+    }
+
+    [Fact]
+    public void MainWindowNamesAllTwentyFourInternalOutputChannelsWhenATuneHasLoaded()
+    {
+        // main.Main gives the live channels "Internal out 1..24 {x}" the names of GPO 11..22 and
+        // 29..40 after every load (a tune opened, an undo, the ECU's settings read on connecting).
+        ECUSettingsHandler settings = SettingsTests.NewHandler();
+        settings["GPO 40 TextName"].ValueString = "Fan 2";
+        main.Main shell = ControlsRulesTests.MainWindowShell(settings);
+        shell.realtimeDataHandler = settings.RTDataHandler;
+        typeof(main.Main).GetMethod("InternalOutputsHandleRTNames", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(shell, null);
+
+        settings.SendLoadingCompletedEvent();
+
+        Assert.Equal("Fan 2", settings.RTDataHandler["Internal out 24 {x}"].UserName);
     }
 
     [Fact]
