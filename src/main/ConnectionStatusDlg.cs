@@ -73,9 +73,12 @@ namespace main
                 }
             }
 
-            if (_comTimeList != null && _comTimeList.Count > 0)
+            // The worker appends to the list without a lock while this reads it: only the entries
+            // already counted are copied (ToArray counts twice and fails when one is added between).
+            int count = _comTimeList == null ? 0 : _comTimeList.Count;
+            if (count > 0)
             {
-                double[] times = _comTimeList.ToArray();
+                double[] times = _comTimeList.GetRange(0, count).ToArray();
                 comTimeLabel.Text = string.Format("Communication cycle: last {0:0} µs, average {1:0} µs, max {2:0} µs",
                     times[times.Length - 1], times.Average(), times.Max());
             }
