@@ -14,6 +14,8 @@ namespace main
 {
     public partial class Main : Form
     {
+        private bool settingsChangedSinceECUWrite;
+
         /// <summary>
         /// Loads what the window works on: the local settings, the setting and realtime
         /// definitions, sensors and predefined files, the settings tree, and the timers that drive
@@ -139,6 +141,14 @@ namespace main
             ECUComTimer.Elapsed += ECUCOMWorker;
             ECUComTimer.Enabled = true;
 
+            // While connected, changed settings are written to the ECU (AutoWriteSettingsToECU).
+            foreach (ECUSetting setting in settingsHandler.SettingsList)
+                setting.SettingChanged += (changed, args) => { if (!settingsHandler.IsLoading) settingsChangedSinceECUWrite = true; };
+            autoWriteTimer2 = new System.Timers.Timer(1000);
+            autoWriteTimer2.SynchronizingObject = this;
+            autoWriteTimer2.Elapsed += AutoWriteSettingsToECU;
+            autoWriteTimer2.Enabled = true;
+
             settingsLoadingComplete = true;
             SplashScreen.RequestClose();
         }
@@ -154,6 +164,17 @@ namespace main
         /// </summary>
         private void SetAutoConnect(bool connect)
         {
+            // With nothing to connect to, the worker waits without a word on every tick
+            // (ERROR_CONNECT_NOTARGET); the click that asked for the connection gets the
+            // connection's own message for it once.
+            if (connect)
+            {
+                ECUConnection probe = new ECUConnection();
+                ECUComResult res = probe.OpenECUPort(ECUConnection.ECUGeneration.ALL);
+                probe.Disconnect();
+                if (res == ECUComResult.ERROR_CONNECT_NOTARGET)
+                    MessageBox.Show(ECUConnection.GetErrorMessage(res), "Connect", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
             ecuComEnable = connect;
             ButtonConnect.Visible = !connect;
             ButtonDisconnect.Visible = connect;
@@ -206,6 +227,8 @@ namespace main
             settingsHandler.PostLoadSettingsCorrections();
             ClearUndoBuffer();
             SendLoadedEvents();
+            // The ECU holds these settings now: the auto-write writes what is changed from here on.
+            settingsChangedSinceECUWrite = false;
             ECUConnectedLoadingDone = true;
             SetDisplayConnectionStatus(DisplayConStatus.CONNECTED);
         }
@@ -224,10 +247,24 @@ namespace main
                 settingsHandler.SaveSettingsToDataBuffer(ECUSetting.ControllerId.Pdm1, ref ecuWriteBuffer_PDM);
             }
 
-            SetDisplayConnectionStatus(DisplayConStatus.BUSY);
+            if (waitForResult)
+                SetDisplayConnectionStatus(DisplayConStatus.BUSY);
             ECUComResult res = settCommandWriteHandler.WriteCommand(waitForResult);
             if (waitForResult)
                 SetDisplayConnectionStatus(res == ECUComResult.OK ? DisplayConStatus.WRITECOMPLETE : DisplayConStatus.ERROR);
+        }
+
+        /// <summary>
+        /// Tick of the auto-write timer: once the connected ECU's settings are read, settings
+        /// changed since then are written (WriteSettings sends only the blocks that differ from
+        /// what the ECU holds).
+        /// </summary>
+        private void AutoWriteSettingsToECU(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            if (!ecuComOnline || !ECUConnectedLoadingDone || !settingsChangedSinceECUWrite || settCommandWriteHandler.GetWritePending())
+                return;
+            settingsChangedSinceECUWrite = false;
+            WriteSettingsToECU(false);
         }
 
         /// <summary>
