@@ -53,7 +53,7 @@ public class RealtimeViewTests
     }
 
     // The data view's lines as last painted: name and value.
-    private static List<string> Lines(FenleLinDataViewControl view)
+    internal static List<string> Lines(FenleLinDataViewControl view)
     {
         Paint(view).Dispose();
         IList items = (IList)typeof(FenleLinDataViewControl).GetField("itemsToDraw", Hidden).GetValue(view);
