@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -56,7 +57,7 @@ public class StartTests
             {
                 List<KeyValuePair<string, string>> pages = new List<KeyValuePair<string, string>>();
                 AddPageNodes(((TreeView)Field(window, "treeView_ECUTuning")).Nodes, pages);
-                Assert.NotEmpty(pages);
+                Assert.Contains(pages, page => page.Key.StartsWith("Tuning\\"));
                 MethodInfo openPage = typeof(main.Main).GetMethod("HandleTreeViewAfterSelect", BindingFlags.Instance | BindingFlags.NonPublic);
                 foreach (KeyValuePair<string, string> page in pages)
                 {
@@ -71,6 +72,18 @@ public class StartTests
                         failures.Add(opening + ": " + e.InnerException);
                     }
                 }
+                // The last page opened is shown in the page area, which is sized as the start page was.
+                Panel pageArea = (Panel)Field(window, "panelSettingsContainer");
+                Assert.Contains(pageArea.Controls.Cast<Control>(), page => page.Visible && page.Name == pages[pages.Count - 1].Value && page.Controls.Count > 0);
+                Assert.True(pageArea.Width > 400);
+                // The tabs beside the tree (Shortcuts) and under it (Logger, Real Time, Shortcuts).
+                foreach (string tabs in new[] { "fenleLinTabControlLeftBar", "fenleLinTabControl1" })
+                    foreach (TabPage tab in ((TabControl)Field(window, tabs)).TabPages)
+                    {
+                        opening = tab.Text;
+                        ((TabControl)tab.Parent).SelectedTab = tab;
+                        Application.DoEvents();
+                    }
             }
         }
         finally
