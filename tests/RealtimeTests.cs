@@ -75,10 +75,10 @@ public class RealtimeTests
     [Fact]
     public void MainWindowNamesAllTwentyFourInternalOutputChannelsWhenATuneHasLoaded()
     {
-        // main.Main gives the live channels "Internal out 1..24 {x}" the names of GPO 11..22 and
-        // 29..40 after every load (a tune opened, an undo, the ECU's settings read on connecting).
+        // main.Main gives the live channels "Internal out 1..24 {x}" the descriptions typed on the
+        // output pages of GPO 11..22 and 29..40 ("GPO N Textname") after every load (a tune opened, an undo, the ECU's settings read on connecting).
         ECUSettingsHandler settings = SettingsTests.NewHandler();
-        settings["GPO 40 TextName"].ValueString = "Fan 2";
+        settings["GPO 40 Textname"].ValueString = "Fan 2";
         main.Main shell = ControlsRulesTests.MainWindowShell(settings);
         shell.realtimeDataHandler = settings.RTDataHandler;
         typeof(main.Main).GetMethod("InternalOutputsHandleRTNames", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(shell, null);

@@ -551,9 +551,9 @@ namespace main
 			for (int x = 0; x < 12; x++)
 			{
 				int sIndex = x + 11;
-				setArr.Add(settingsHandler["GPO " + sIndex + " TextName"]);
+				setArr.Add(settingsHandler["GPO " + sIndex + " Textname"]);
 				sIndex = x + 29;
-				setArr.Add(settingsHandler["GPO " + sIndex + " TextName"]);
+				setArr.Add(settingsHandler["GPO " + sIndex + " Textname"]);
 			}
 			EventHandler ev = (sender, e) => {
 				// Skipped during loading, because LoadingCompleted triggers one full pass
@@ -564,10 +564,10 @@ namespace main
 					{
 						int textIndex = x + 11;
 						int chIndex = x + 1;
-						realtimeDataHandler["Internal out " + chIndex + " {x}"].UserName = settingsHandler["GPO " + textIndex + " TextName"].ValueString;
+						realtimeDataHandler["Internal out " + chIndex + " {x}"].UserName = settingsHandler["GPO " + textIndex + " Textname"].ValueString;
 						textIndex = x + 29;
 						chIndex = x + 13;
-						realtimeDataHandler["Internal out " + chIndex + " {x}"].UserName = settingsHandler["GPO " + textIndex + " TextName"].ValueString;
+						realtimeDataHandler["Internal out " + chIndex + " {x}"].UserName = settingsHandler["GPO " + textIndex + " Textname"].ValueString;
 
 					}
 					// Lets realtime item lists pick up the new user names.
