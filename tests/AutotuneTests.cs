@@ -23,13 +23,13 @@ public class AutotuneTests
         return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
     }
 
-    /// <summary>The VE table over RPM [0] and MAP [1], every cell of every page at value.</summary>
+    /// <summary>The VE table over RPM and MAP, every cell of every page at value.</summary>
     private static ECUSetting Ve(ECUSettingsHandler handler, double[] rpm, double[] map, double value, int pages = 1)
     {
         ECUSetting ve = handler["VE Table 1 data"];
         TableSetting table = ve.DynamicTable;
-        table.XAxis.AxisDataSource = 0;
-        table.YAxis.AxisDataSource = 1;
+        table.XAxis.AxisDataSource = handler.RTDataHandler["RPM"].Index;
+        table.YAxis.AxisDataSource = handler.RTDataHandler["MAP"].Index;
         table.XAxis.AxisCellCount = rpm.Length;
         table.YAxis.AxisCellCount = map.Length;
         table.XAxis.SetFromListInDisplayUnits(rpm.ToList());
@@ -163,7 +163,7 @@ public class AutotuneTests
         // The channel the tuner reads the logged corrections from (its name is hidden: here the
         // placeholder), in percent.
         XmlDocument channel = new XmlDocument();
-        channel.LoadXml("<RealtimeItems><Item name=\"" + HiddenStringsTests.HiddenString(-766085868) + "\" index=\"700\" offset=\"1400\" type=\"s16\" scale=\"1\" unit=\"%\" group=\"2\"/></RealtimeItems>");
+        channel.LoadXml("<RealtimeItems><Item name=\"" + HiddenStringsTests.HiddenString(-766085868) + "\" index=\"1000\" offset=\"2000\" type=\"s16\" scale=\"1\" unit=\"%\" group=\"2\"/></RealtimeItems>");
         realtime.LoadItemsFromXml(channel.DocumentElement);
         ECUSetting ve = Ve(handler, new double[] { 1000, 2000, 3000 }, new double[] { 20, 40, 60 }, 100);
         ve.DynamicTable.TablePages[0].ExtraDataTable1[2, 0] = -1;
@@ -176,7 +176,7 @@ public class AutotuneTests
             tuner.SetRealtimeDataHandler(realtime);
             int changed = 0;
             tuner.AddTableChangedHandler((s, e) => changed++);
-            // Samples of RPM [0], MAP [1] and the correction [700].
+            // Samples of RPM, MAP and the correction [1000].
             double[][] samples =
             {
                 new double[] { 1100, 22, 4 }, new double[] { 900, 18, 8 },  // near (1000, 20), and past it
@@ -185,8 +185,8 @@ public class AutotuneTests
                 new double[] { 3000, 20, 10 },                              // the locked cell
                 new double[] { 2000, 50, 5 },                               // half way between two cells: both
             };
-            tuner.SampleSeries[0] = samples.Select(v => v[0]).ToList();
-            tuner.SampleSeries[1] = samples.Select(v => v[1]).ToList();
+            tuner.SampleSeries[realtime["RPM"].Index] = samples.Select(v => v[0]).ToList();
+            tuner.SampleSeries[realtime["MAP"].Index] = samples.Select(v => v[1]).ToList();
 
             // Without the correction channel in the log, the user is told and nothing changes.
             timer.Enabled = true;
@@ -198,7 +198,7 @@ public class AutotuneTests
 
             // With it, each cell a sample lies near (weight above 0.4) is changed by the mean of
             // those samples' corrections, as a percentage, and marked; locked cells are kept.
-            tuner.SampleSeries[700] = samples.Select(v => v[2]).ToList();
+            tuner.SampleSeries[1000] = samples.Select(v => v[2]).ToList();
             timer.Enabled = true;
             Call(tuner, "OnTimerTick", timer, EventArgs.Empty);
             Assert.False(timer.Enabled);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Xml;
 using FenleLin.ECUCom;
@@ -86,6 +87,22 @@ public class RealtimeTests
         settings.SendLoadingCompletedEvent();
 
         Assert.Equal("Fan 2", settings.RTDataHandler["Internal out 24 {x}"].UserName);
+    }
+
+    [Fact]
+    public void PinFunctionNamesTheOutputStateChannelOfThatPin()
+    {
+        // main.Main gives each pin's output-state channel (409 for AUX 1, Main.outputStateRTNumberAndNameDictonary)
+        // the name of the function chosen on the pin.
+        using (main.Main window = StartTests.OpenMainWindow())
+        {
+            FenleLin.Helpers.OutputFunctionTextIndex function = window.OutputFunctionsHandler.OutputPinFunctionsList(FenleLin.Helpers.OutputFunctions.OutputPinClass.LOCALGPO, window.settingsHandler).Single(f => f.Index == 115);
+            window.settingsHandler["GPO PinFunc AUX 1"].ValueIntNoScaleNativeUnit = function.Index;
+            typeof(main.Main).GetMethod("UpdateOutputStateRTValueNames", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null);
+
+            EcuParameter named = window.realtimeDataHandler.RealtimeDataItemsList.Single(item => item.UserName == function.Name);
+            Assert.Equal("AUX 1 output {x}", named.NameFromXML);
+        }
     }
 
     [Fact]

@@ -274,7 +274,7 @@ public class TableRulesTests
     {
         ECUSettingsHandler handler = SettingsTests.NewHandler();
         ECUSetting ve = handler["VE Table 1 data"];
-        Fill(ve, new double[] { 8000, 16000, 24000, 32000 }, new double[] { 20, 40 }, (x, y) => 8 * x + 100 * y);
+        Fill(ve, new double[] { 16000, 32000, 48000, 64000 }, new double[] { 20, 40 }, (x, y) => 8 * x + 100 * y);
         TableSetting table = ve.DynamicTable;
         double channelMax = handler.RTDataHandler[table.XAxis.AxisDataSource].GetMaxDisplayValue();
         using (Form form = new Form { Width = 1200, Height = 900 })
@@ -282,11 +282,11 @@ public class TableRulesTests
             DynamicTableGrid grid = OpenEditor(form, handler, ve).gridTableCtrl;
             Position header = grid.GetDisplayPosition(new Position(-1, 1));
 
-            // Insert on the header of 16000 adds a point after it, half way to the next one; the new
+            // Insert on the header of 32000 adds a point after it, half way to the next one; the new
             // column is interpolated from its neighbours and the others keep their values.
             grid.Selection.Focus(header, true);
             KeyDown(grid, Keys.Insert);
-            Assert.Equal(new[] { 8000.0, 16000, 20000, 24000, 32000 }, table.XAxis.GetList);
+            Assert.Equal(new[] { 16000.0, 32000, 40000, 48000, 64000 }, table.XAxis.GetList);
             Assert.Equal(new[] { 0.0, 8, 12, 16, 24 }, Row(ve, 0));
             Assert.Equal(new[] { 100.0, 108, 112, 116, 124 }, Row(ve, 1));
 
@@ -294,8 +294,8 @@ public class TableRulesTests
             // the new column copies the last one.
             grid.Selection.Focus(grid.GetDisplayPosition(new Position(-1, 4)), true);
             KeyDown(grid, Keys.Insert);
-            Assert.Equal(32767.0, channelMax);
-            Assert.Equal(new[] { 8000.0, 16000, 20000, 24000, 32000, channelMax }, table.XAxis.GetList);
+            Assert.Equal(65535.0, channelMax);
+            Assert.Equal(new[] { 16000.0, 32000, 40000, 48000, 64000, channelMax }, table.XAxis.GetList);
             Assert.Equal(new[] { 0.0, 8, 12, 16, 24, 24 }, Row(ve, 0));
             Assert.Equal(6, grid.ColumnsCount - 1);
         }

@@ -20,12 +20,12 @@ namespace FenleLin.ECUCom
         /// </summary>
         public enum RTDataItems
         {
-            RPM = 0,
-            MAP = 1,
-            MAINTABLE_CLT = 2,
+            RPM = 61,
+            MAP = 20,
+            MAINTABLE_CLT = 18,
             MAINTABLE_IAT = 3,
             MAINTABLE_TPS_SLOPE = 4,
-            RUNTIME = 5,
+            RUNTIME = 69,
             CLOSEDB1_TARGET = 6,
             FPEDALPOSMAX = 7,
             ALPLMOD_TIME = 8
