@@ -37,6 +37,13 @@ namespace EcuStandIn
             listener = new TcpListener(IPAddress.Loopback, port);
         }
 
+        /// <summary>The PDM goes to its bootloader (boot status 1), as a PDM whose update did not finish.</summary>
+        public void EnterPdmBootloader()
+        {
+            lock (ecu)
+                ecu.Pdm.EnterBootloader();
+        }
+
         public void Start()
         {
             listener.Start();

@@ -1,5 +1,5 @@
 // Stand-in for the ECU device: the console program that runs it.
-//   mono stubs/EcuStandIn/bin/Debug/net48/EcuStandIn.exe --port 5555 [--definitions src/Data/ECUDefinitions.xml] [--bootloader]
+//   mono stubs/EcuStandIn/bin/Debug/net48/EcuStandIn.exe --port 5555 [--definitions src/Data/ECUDefinitions.xml] [--bootloader] [--pdm-bootloader]
 // The program reaches it through the FTDI driver replacement with ECU_STANDIN_PORT set to the
 // same port (README, "ECU stand-in"). Runs until the process is ended (Ctrl+C).
 using System;
@@ -16,8 +16,8 @@ namespace EcuStandIn
             int port = 5555;
             string definitions = null;
             bool bootloader = Array.IndexOf(args, "--bootloader") >= 0;
-            if (bootloader)
-                args = Array.FindAll(args, arg => arg != "--bootloader");
+            bool pdmBootloader = Array.IndexOf(args, "--pdm-bootloader") >= 0;
+            args = Array.FindAll(args, arg => arg != "--bootloader" && arg != "--pdm-bootloader");
             for (int index = 0; index + 1 < args.Length; index += 2)
             {
                 if (args[index] == "--port")
@@ -36,6 +36,8 @@ namespace EcuStandIn
                     definitions = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ECUDefinitions.xml");
             }
             EcuStandInServer server = new EcuStandInServer(definitions, port, bootloader);
+            if (pdmBootloader)
+                server.EnterPdmBootloader();
             server.Start();
             Console.WriteLine("ECU stand-in listening on 127.0.0.1:" + server.Port + " (definitions " + definitions + ")");
             Thread.Sleep(Timeout.Infinite);
@@ -44,7 +46,7 @@ namespace EcuStandIn
 
         private static int Usage()
         {
-            Console.Error.WriteLine("usage: EcuStandIn.exe [--port N] [--definitions path/to/ECUDefinitions.xml] [--bootloader]");
+            Console.Error.WriteLine("usage: EcuStandIn.exe [--port N] [--definitions path/to/ECUDefinitions.xml] [--bootloader] [--pdm-bootloader]");
             return 2;
         }
     }

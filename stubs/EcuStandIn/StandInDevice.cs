@@ -1,7 +1,8 @@
 // Stand-in for the ECU device: one controller, the ECU or a PDM behind it. It holds a settings
 // image, a realtime image (the ECU's, with a small engine simulation moving the channels), a
-// boot status, and a 1 MiB flash the bootloader commands erase and write (the written firmware
-// stays in memory). Read/Accept/Write answer one command each: 0x80 (done) or a refusal code.
+// trigger log (the ECU's, while its "TriggerLogger Mode" setting is 1), a boot status, and a
+// 1 MiB flash the bootloader commands erase and write (the written firmware stays in memory).
+// Read/Accept/Write answer one command each: 0x80 (done) or a refusal code.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -33,6 +34,9 @@ namespace EcuStandIn
         private static readonly int[] SectorSizes = { 0x4000, 0x4000, 0x4000, 0x4000, 0x10000, 0x20000, 0x20000, 0x20000, 0x20000, 0x20000, 0x20000, 0x20000 };
         private const int InfoPage = 0x8000;
         private const int ProgramStart = 0xC000;
+        // Trigger log: the last 32 tooth intervals of a 36-1 wheel, one 32-bit word each: time in
+        // microseconds in bits 0-23, flags above (0x01 had cam sync, 0x02 in sync).
+        private const int TriggerLogWords = 32;
 
         private readonly bool isPdm;
         private readonly StandInDefinitions definitions;
@@ -44,6 +48,9 @@ namespace EcuStandIn
         private readonly List<byte> upload = new List<byte>();
         private byte bootStatus;
         private byte mode;
+        private readonly int triggerModeAddress = -1;
+        private readonly byte[] triggerLog = new byte[TriggerLogWords * 4];
+        private int tooth;
 
         public readonly uint Serial;
         public readonly ushort DeviceId;
@@ -59,6 +66,9 @@ namespace EcuStandIn
             realtime = new byte[isPdm ? 0 : definitions.RealtimeSize];
             for (int index = 0; index < flash.Length; index++)
                 flash[index] = 0xFF;
+            StandInDefinitions.SettingPlace triggerMode = definitions.Settings.Find(place => place.Name == "TriggerLogger Mode" && !place.OnPdm);
+            if (!isPdm && triggerMode != null)
+                triggerModeAddress = triggerMode.Address;
         }
 
         /// <summary>Starts in the bootloader (boot status 1), as a unit whose update did not finish.</summary>
@@ -115,7 +125,9 @@ namespace EcuStandIn
                     Array.Copy(session.PdmReply, data, Math.Min(session.PdmReply.Length, length));
                     session.PdmReply = null;
                     return Ack;
-                case 11: case 48: case 49: case 50: case 51: case 52: case 53: case 54: case 56: case 57:
+                case 49:
+                    return CopyOut(triggerLog, address, data);
+                case 11: case 48: case 50: case 51: case 52: case 53: case 54: case 56: case 57:
                     // Log region, log pages, memory card and capture buffers: nothing recorded.
                     return Ack;
                 default:
@@ -363,20 +375,25 @@ namespace EcuStandIn
 
         /// <summary>
         /// A small engine: load swings between idle and 4800 rpm over 20 s, the coolant warms up.
-        /// Channels are found by the words of their names; the rest stay 0 (the data-pack sizes too).
+        /// Channels are found by the words of their names; the rest stay 0 (the data-pack sizes too,
+        /// but the trigger log's while it runs).
         /// </summary>
         private void Simulate()
         {
             double t = clock.Elapsed.TotalSeconds;
             double load = 0.5 - 0.5 * Math.Cos(2 * Math.PI * t / 20);
+            double rpm = 850 + 4000 * load + 15 * Math.Sin(7 * t);
+            bool triggerLogging = triggerModeAddress >= 0 && settings[triggerModeAddress] == 1;
+            if (triggerLogging)
+                LogTriggers(rpm);
             foreach (StandInDefinitions.Channel channel in definitions.Channels)
             {
                 HashSet<string> words = new HashSet<string>(channel.Name.ToLowerInvariant().Split(new[] { ' ', '_', '-', '.', '(', ')' }, StringSplitOptions.RemoveEmptyEntries));
                 double value;
                 if (words.Contains("datapack"))
-                    value = 0;
+                    value = triggerLogging && words.Contains("triggerlogger") ? triggerLog.Length : 0;
                 else if (words.Contains("rpm"))
-                    value = 850 + 4000 * load + 15 * Math.Sin(7 * t);
+                    value = rpm;
                 else if (words.Contains("map") || words.Contains("boost"))
                     value = 30 + 90 * load;
                 else if (words.Contains("tps") || words.Contains("throttle"))
@@ -396,6 +413,16 @@ namespace EcuStandIn
                 else
                     continue;
                 Store(channel, value);
+            }
+        }
+
+        /// <summary>The next teeth at this speed; the gap of the missing tooth takes two teeth's time.</summary>
+        private void LogTriggers(double rpm)
+        {
+            for (int word = 0; word < TriggerLogWords; word++, tooth = (tooth + 1) % 35)
+            {
+                uint time = (uint)Math.Round(60e6 / (rpm * 36) * (tooth == 34 ? 2 : 1));
+                Array.Copy(BitConverter.GetBytes((time & 0xFFFFFFu) | (0x03u << 24)), 0, triggerLog, word * 4, 4);
             }
         }
 
