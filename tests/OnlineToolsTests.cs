@@ -109,13 +109,28 @@ public class OnlineToolsTests
         return messages;
     }
 
-    // The window connected as its Connect button connects it. Waits for the link's connected state
-    // (the com worker's): the window's own "Connected" needs OnECUConnected to end, which the
-    // missing "Internal out 13 {x}" channel stops for now.
+    private static bool SplashShown()
+    {
+        try
+        {
+            return Application.OpenForms.OfType<SplashScreen>().Any();
+        }
+        catch (InvalidOperationException)
+        {
+            return true;
+        }
+    }
+
+    // The window connected as its Connect button connects it: the ECU's settings read, "Connected".
+    // First the start's splash screen ends its fade-out: it runs a message loop of its own thread,
+    // and Mono's X11 driver, not safe for two, loses the process when the connect repaints the
+    // window meanwhile.
     private static void Connect(main.Main window)
     {
+        Assert.True(WaitFor(() => !SplashShown(), 10));
         Field<Button>(window, "ButtonConnect").PerformClick();
-        Assert.True(WaitFor(() => Field<bool>(window, "ecuComOnline"), 20));
+        Assert.True(WaitFor(() => window.ECUConnectedLoadingDone, 20));
+        Assert.Equal("Connected", Field<Control>(window, "ECUStatusGradient").Text);
     }
 
     private static void Disconnect(main.Main window)
