@@ -9,15 +9,17 @@ using Xunit;
 
 public class LogViewerTests
 {
+    // A compressed log, the save dialog's first choice.
     [Fact]
     public void LogWrittenWhileLoggingOpensInTheLogViewer()
     {
         ECURealtimeDataHandler handler = RealtimeTests.LoadHandler("");
-        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".FenleLin-Zip-log");
         try
         {
             LogFileWriter writer = new LogFileWriter();
-            Assert.True(writer.CreateAndOpenLog(path, new List<int> { 0, 1 }, handler, null, 0.05));
+            // A compressed log carries the tune it was taken with.
+            Assert.True(writer.CreateAndOpenLog(path, new List<int> { 0, 1 }, handler, SettingsTests.NewHandler(), 0.05));
             // RPM 3000 and coolant -12.5, then RPM 3500 and coolant 90.
             byte[] first = { 0xB8, 0x0B, 0x83, 0xFF };
             handler.LoadValuesFromDataBuffer(ref first, 1.0);

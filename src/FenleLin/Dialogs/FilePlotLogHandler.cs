@@ -128,7 +128,7 @@ namespace FenleLin.Dialogs
                 // is appended as text.
                 if (isCompressed)
                 {
-                    if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)))
+                    if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)) || Path.GetExtension(logFilePath).ToLower().Contains(".fenlelin-zip-log"))
                     {
                         using (var archive = ZipFile.Open(logFilePath, ZipArchiveMode.Update))
                         {
@@ -208,7 +208,7 @@ namespace FenleLin.Dialogs
         /// </summary>
         public bool ExtractEmbeddedTuneFile(out string tuneFilePath)
         {
-            if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)))
+            if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)) || Path.GetExtension(logFilePath).ToLower().Contains(".fenlelin-zip-log"))
             {
                 using (var archive = ZipFile.OpenRead(logFilePath))
                 {
@@ -244,13 +244,13 @@ namespace FenleLin.Dialogs
         public bool IsCompressed() {
             if (compressedStateFetched)
                 return isCompressed;
-            if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)))
+            if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)) || Path.GetExtension(logFilePath).ToLower().Contains(".fenlelin-zip-log"))
             {
                 using (var zip = ZipFile.OpenRead(logFilePath))
                 {
                     foreach (ZipArchiveEntry currentFile in zip.Entries)
                     {
-                        if (currentFile.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase) || currentFile.FullName.EndsWith(StringLookup.GetString(-766005009), StringComparison.OrdinalIgnoreCase) || currentFile.FullName.EndsWith(StringLookup.GetString(-766005196), StringComparison.OrdinalIgnoreCase))
+                        if (currentFile.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase) || currentFile.FullName.EndsWith(".FenleLin-Log", StringComparison.OrdinalIgnoreCase) || currentFile.FullName.EndsWith(StringLookup.GetString(-766005009), StringComparison.OrdinalIgnoreCase) || currentFile.FullName.EndsWith(StringLookup.GetString(-766005196), StringComparison.OrdinalIgnoreCase))
                         {
                             compressedStateFetched = true;
                             isCompressed = true;
@@ -279,13 +279,13 @@ namespace FenleLin.Dialogs
             try
             {
                 sw.Start();
-                if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)))
+                if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)) || Path.GetExtension(logFilePath).ToLower().Contains(".fenlelin-zip-log"))
                 {
                     archive = ZipFile.OpenRead(logFilePath);
                     var files = archive.Entries;
                     foreach (ZipArchiveEntry file in files)
                     {
-                        if (file.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase))
+                        if (file.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase) || file.FullName.EndsWith(".FenleLin-Log", StringComparison.OrdinalIgnoreCase))
                         {
                             reader = new StreamReader(file.Open());
                             break;
@@ -1114,14 +1114,14 @@ namespace FenleLin.Dialogs
             try
             {
                 sw.Start();
-                if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)))
+                if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)) || Path.GetExtension(logFilePath).ToLower().Contains(".fenlelin-zip-log"))
                 {
                     archive = ZipFile.OpenRead(logFilePath);
                     // The first matching entry wins: a text entry sets text mode, and a table
                     // entry sets compressed mode.
                     foreach (ZipArchiveEntry file in archive.Entries)
                     {
-                        if (file.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase))
+                        if (file.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase) || file.FullName.EndsWith(".FenleLin-Log", StringComparison.OrdinalIgnoreCase))
                         {
                             progress.Maximum = file.Length;
                             reader = new StreamReader(file.Open());
