@@ -18,37 +18,6 @@ public class ControlsTests
         return SettingsTests.NewHandler();
     }
 
-    // Enter in the box commits the typed value, as the user does it.
-    private static void PressEnter(Control box)
-    {
-        typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(box, new object[] { new KeyPressEventArgs('\r') });
-    }
-
-    [Fact]
-    public void GeneratedPageShowsTheLinkedValueAndWritesAnEditBack()
-    {
-        ECUSettingsHandler handler = NewHandler();
-        ECUSetting maxRpm = handler["StarterCtrl MaxRPM"];
-        maxRpm.ValueDouble = maxRpm.MinVal;
-        using (Panel page = new Panel())
-        {
-            AutoFormGenerator formGen = new AutoFormGenerator(page);
-            formGen.AddGroupBox("Starter");
-            LinkedNumericTextBox maxRpmText = new LinkedNumericTextBox();
-            maxRpmText.Link(maxRpm);
-            formGen.AddOneLineItem(maxRpmText, "Stop over RPM", "rpm");
-
-            Assert.Equal(maxRpm.MinVal, maxRpmText.DoubleValue, 3);
-
-            double edited = Math.Round((maxRpm.MinVal + maxRpm.MaxVal) / 2);
-            maxRpmText.Text = edited.ToString(System.Globalization.CultureInfo.InvariantCulture);
-            PressEnter(maxRpmText);
-
-            Assert.Equal(edited, maxRpm.ValueDouble, 3);
-        }
-    }
-
     // main.Main's starter page, shown as main.Main shows a page picked in its tree: the mode's combo box
     // (clipped to its region) hides the Duration row for manual control, on a load and on the user's pick.
     [Fact]

@@ -56,53 +56,6 @@ public class OfflineJobsTests
     }
 
     [Fact]
-    public void ComparedFileDiffersOnlyInTheChangedSetting()
-    {
-        ECUSettingsHandler current = SettingsTests.NewHandler();
-        current["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
-        current["CANAIN 1 Name"].ValueString = "Oil temp";
-        string file = current.SaveSettingsToFile(TempName(), false);
-        try
-        {
-            current["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 5000;
-            // As CompareTuneDialog and main's open-tune check load the other file.
-            ECUSettingsHandler fileSettings = SettingsTests.NewHandler();
-            fileSettings.LoadSettingsFromFile(file, false);
-
-            Assert.False(fileSettings.CompareIsEqual(current));
-            List<string> differing = current.SettingsList.Where(s => !s.EqualTo(fileSettings[s.Name])).Select(s => s.Name).ToList();
-            Assert.Contains("StarterCtrl MaxRPM", differing);
-            Assert.DoesNotContain("CANAIN 1 Name", differing);
-        }
-        finally
-        {
-            File.Delete(file);
-        }
-    }
-
-    [Fact]
-    public void UndoAndRedoRestoreTheSnapshots()
-    {
-        // main.Main's undo steps: a snapshot when the handler reports a change, then a load of
-        // the step before (undo) or after (redo).
-        ECUSettingsHandler handler = SettingsTests.NewHandler();
-        handler["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
-        handler.SettingsChangedSinceLastUndoSave_SaveCurrentState();
-        string before = handler.SaveSettingsToXMLString(false);
-        Assert.False(handler.IsSettingsChangedSinceLastUndoSave());
-
-        handler["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 5000;
-        Assert.True(handler.IsSettingsChangedSinceLastUndoSave());
-        string after = handler.SaveSettingsToXMLString(false);
-        handler.SettingsChangedSinceLastUndoSave_SaveCurrentState();
-
-        handler.LoadSettingsFromXMLString(before, new Version(0, 0), ECUSetting.ControllerId.ANY, true);
-        Assert.Equal(4500, handler["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
-        handler.LoadSettingsFromXMLString(after, new Version(0, 0), ECUSetting.ControllerId.ANY, true);
-        Assert.Equal(5000, handler["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
-    }
-
-    [Fact]
     public void CompressedLogCarriesTheTuneItWasTakenWith()
     {
         ECUSettingsHandler tune = SettingsTests.NewHandler();

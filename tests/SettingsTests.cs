@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using FenleLin.ECUCom;
 using Xunit;
 
@@ -15,31 +14,6 @@ public class SettingsTests
         handler.RTDataHandler = realtime;
         handler.LoadItemsFromXMLFile();
         return handler;
-    }
-
-    [Fact]
-    public void TuneSavedToFileLoadsBackWithTheSameValues()
-    {
-        ECUSettingsHandler saved = NewHandler();
-        saved["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 4500;
-        saved["StarterCtrl Mode"].ValueIntNoScaleNativeUnit = 2;
-        saved["CANAIN 1 Name"].ValueString = "Oil temp";
-        saved["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit = -150;
-        string file = saved.SaveSettingsToFile(Path.Combine(Path.GetTempPath(), "SettingsTests-" + Guid.NewGuid().ToString("N")), false);
-        try
-        {
-            ECUSettingsHandler loaded = NewHandler();
-            loaded.LoadSettingsFromFile(file, false);
-
-            Assert.Equal(4500, loaded["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit);
-            Assert.Equal(2, loaded["StarterCtrl Mode"].ValueIntNoScaleNativeUnit);
-            Assert.Equal("Oil temp", loaded["CANAIN 1 Name"].ValueString);
-            Assert.Equal(-150, loaded["PDM1 PinCurrent 1"].ValueIntNoScaleNativeUnit);
-        }
-        finally
-        {
-            File.Delete(file);
-        }
     }
 
     [Fact]

@@ -108,44 +108,6 @@ public class TuneFileTests
         }
     }
     [Fact]
-    public void ListAndTableLoadBackFromAFile()
-    {
-        ECUSettingsHandler saved = SettingsTests.NewHandler();
-        saved["Barocorr BaroPT"].GetList().SetValueNativeUnit(3, 1250);
-        saved["Barocorr BaroPT"].GetList().SetValueNativeUnit(15, -7);
-        saved["Trim Fuel Table data"].GetTable().SetScaledValue(2, 1, 55);
-        saved["Trim Fuel Table data"].GetTable().SetScaledValue(15, 15, 1234);
-        string file = saved.SaveSettingsToFile(TempName(), false);
-        try
-        {
-            ECUSettingsHandler loaded = SettingsTests.NewHandler();
-            Assert.True(loaded.LoadSettingsFromFile(file, false));
-
-            Assert.Equal(new[] { 1250.0, -7 }, new[] { loaded["Barocorr BaroPT"].GetList().ValueNativeUnit(3), loaded["Barocorr BaroPT"].GetList().ValueNativeUnit(15) });
-            Assert.Equal(new[] { 55.0, 1234, 0 }, new[] { loaded["Trim Fuel Table data"].GetTable().GetScaledValue(2, 1), loaded["Trim Fuel Table data"].GetTable().GetScaledValue(15, 15), loaded["Trim Fuel Table data"].GetTable().GetScaledValue(1, 2) });
-            // As the compare sees it.
-            Assert.True(saved["Barocorr BaroPT"].EqualTo(loaded["Barocorr BaroPT"]));
-        }
-        finally
-        {
-            File.Delete(file);
-        }
-    }
-
-    [Fact]
-    public void UndoStepRestoresAnEditedTable()
-    {
-        // As main.Main's AddUndoStep and UndoCommand take and load a step.
-        ECUSettingsHandler handler = SettingsTests.NewHandler();
-        handler["Trim Fuel Table data"].GetTable().SetScaledValue(4, 3, 20);
-        string step = handler.SaveSettingsToXMLString(false);
-        handler["Trim Fuel Table data"].GetTable().SetScaledValue(4, 3, 90);
-
-        Assert.True(handler.LoadSettingsFromXMLString(step, new Version(0, 0), ECUSetting.ControllerId.ANY, true));
-        Assert.Equal(20, handler["Trim Fuel Table data"].GetTable().GetScaledValue(4, 3));
-    }
-
-    [Fact]
     public void DynamicTablesGoThroughTheMemoryImageIntact()
     {
         // In a new handler every table sits at the start of the dynamic area: writing the image

@@ -459,7 +459,8 @@ namespace main
                     if (result == DialogResult.OK)
                     {
 
-                        settingsHandler.LoadSettingsFromFile(fileToOpen, true);
+                        ActiveSaveFileValid = settingsHandler.LoadSettingsFromFile(fileToOpen, true);
+                        ActiveSaveFile = fileToOpen;
                         // The undo history is reset right after loading, so undo cannot step back
                         // into the previous tune.
                         ClearUndoBuffer();
@@ -506,7 +507,8 @@ namespace main
                     }
                     if (!skipLoadingSelectedSetting)
                     {
-                        settingsHandler.LoadSettingsFromFile(fileToOpen, false);
+                        ActiveSaveFileValid = settingsHandler.LoadSettingsFromFile(fileToOpen, false);
+                        ActiveSaveFile = fileToOpen;
                         ClearUndoBuffer();
 
                         if (Version.Parse("1.109") > xmlVersion) //Detected a file with the V1 format - Convert it on the fly
@@ -663,7 +665,8 @@ namespace main
                 // An empty file name is ignored even when the dialog returns OK.
                 if (saveDialog.FileName != string.Empty)
                 {
-                    settingsHandler.SaveSettingsToFile(saveDialog.FileName, true);
+                    ActiveSaveFile = settingsHandler.SaveSettingsToFile(saveDialog.FileName, true);
+                    ActiveSaveFileValid = true;
                 }
             }
         }

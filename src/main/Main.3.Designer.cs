@@ -660,6 +660,7 @@ namespace main
 			// 
 			this.ECUFeaturesCombo.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F);
 			this.ECUFeaturesCombo.FormattingEnabled = true;
+			this.ECUFeaturesCombo.Items.AddRange(new object[] { "FenleLin Default Features", "NHRA Compliant Features" });
 			this.ECUFeaturesCombo.Location = new System.Drawing.Point(100, 138);
 			this.ECUFeaturesCombo.Name = "ECUFeaturesCombo";
 			this.ECUFeaturesCombo.Size = new System.Drawing.Size(141, 23);
@@ -710,6 +711,7 @@ namespace main
 			// 
 			this.ECUTypeCombo.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F);
 			this.ECUTypeCombo.FormattingEnabled = true;
+			this.ECUTypeCombo.Items.AddRange(new object[] { "V1", "PRO", "STREET", "RACE", "SPORT", "MINI", "GEN2 RACE" });
 			this.ECUTypeCombo.Location = new System.Drawing.Point(100, 111);
 			this.ECUTypeCombo.Name = "ECUTypeCombo";
 			this.ECUTypeCombo.Size = new System.Drawing.Size(141, 23);

@@ -55,7 +55,7 @@ namespace FenleLin.Dialogs
             {
                 ECUSetting fileSetting = fileSettings[setting.Name];
                 if (!setting.EqualTo(fileSetting))
-                    differenceList.Items.Add(new ListViewItem(new string[] { setting.Name, setting.ValueString, fileSetting.ValueString }));
+                    differenceList.Items.Add(new ListViewItem(new string[] { setting.Name, setting.ToString(), fileSetting.ToString() }));
             }
             differenceList.EndUpdate();
 

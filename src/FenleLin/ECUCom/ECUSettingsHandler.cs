@@ -418,8 +418,14 @@ namespace FenleLin.ECUCom
             return false;
         }
 
+        /// <summary>
+        /// A file that this build does not read as a tune (another kind, or encrypted) is no tune
+        /// of an old format either: it counts as of the program's own version, so that opening it
+        /// runs no old-format conversion over the open tune.
+        /// </summary>
         public static Version GetSoftwareVFromFile(string fileName)
         {
+            if (isEncryptedFile(fileName)) return AppUtilities.GetMajorMinorVersion();
             using (StreamReader reader = new StreamReader(fileName))
             {
                 return GetVersionAttribute(reader, "SoftwareVersion");
