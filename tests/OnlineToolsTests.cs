@@ -178,7 +178,8 @@ public class OnlineToolsTests
 
                 // One column per realtime channel, "name [index]", then a row per frame.
                 string[] lines = File.ReadAllLines(log);
-                Assert.StartsWith("RPM [0]\t", lines[0]);
+                int rpmColumn = Array.IndexOf(lines[0].Split('\t'), "RPM [61]");
+                Assert.True(rpmColumn >= 0, lines[0]);
                 Assert.True(lines.Length > 5, lines.Length + " lines");
 
                 // The window's own "open log" button opens the log plot on the file.
@@ -189,9 +190,9 @@ public class OnlineToolsTests
                 Assert.Equal(lines.Length - 1, shown.DataLength);
                 for (int row = 0; row < shown.DataLength; row++)
                 {
-                    double rpm = double.Parse(lines[row + 1].Split('\t')[0], System.Globalization.CultureInfo.InvariantCulture);
+                    double rpm = double.Parse(lines[row + 1].Split('\t')[rpmColumn], System.Globalization.CultureInfo.InvariantCulture);
                     Assert.InRange(rpm, 830, 4870);
-                    Assert.Equal(rpm, shown.GetDataValue(0, row), 3);
+                    Assert.Equal(rpm, shown.GetDataValue(rpmColumn, row), 3);
                 }
                 view.Close();
                 Disconnect(window);
