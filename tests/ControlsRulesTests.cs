@@ -59,7 +59,7 @@ public class ControlsRulesTests
         return window;
     }
 
-    // main.Main cannot be made under Mono (HighResTimer, ECUConnection); its pages only read its settingsHandler.
+    // A main.Main not constructed (no window opened): its pages only read its settingsHandler.
     internal static main.Main MainWindowShell(ECUSettingsHandler handler)
     {
         main.Main shell = (main.Main)FormatterServices.GetUninitializedObject(typeof(main.Main));

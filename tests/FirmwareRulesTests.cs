@@ -12,7 +12,7 @@ using FenleLin.ECUCom;
 using Xunit;
 
 // Firmware files, their Intel HEX program, the update's checks before the ECU link, and the
-// transport links that can be made without an ECUConnection (blocker 3). The serial link reads
+// transport links that can be made without an ECUConnection. The serial link reads
 // ECU_STANDIN_PORT/ECU_STANDIN_SERIAL, so this class shares that collection.
 [Collection("ECU_STANDIN_PORT")]
 public class FirmwareRulesTests

@@ -7,8 +7,8 @@ using FenleLin.ECUCom;
 using Xunit;
 
 // The power-distribution module's parts that run without an ECU link: its own settings image, its
-// version record, the PDM firmware update's checks before it connects (blocker 3) and the PDM page
-// names main.Main gives (its pages' combo boxes cannot be built, blocker 2).
+// version record, the PDM firmware update's checks before it connects and the PDM page
+// names main.Main gives.
 public class PdmTests
 {
     private const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -117,7 +117,7 @@ public class PdmTests
                 Button close = (Button)typeof(main.FirmwareUpdatePDM).GetField("button_Close", Hidden).GetValue(dialog);
                 Assert.StartsWith("Update firmware to version 1.150.3\r\n", progress.Text);
 
-                // Reaching the link would throw (blocker 3): the refusal comes first, with one error box.
+                // The refusal comes before the link, with one error box.
                 Assert.Equal(1, ClosingMessageBoxes(() => begin.PerformClick()));
 
                 string reason = program.Contains(":02800000") ? "FlashMainProgramStartAddr != hexLoader.startAddr" : "Failed to load .hex file";

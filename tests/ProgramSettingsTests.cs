@@ -25,7 +25,7 @@ public class ProgramSettingsTests
         return Path.Combine(Path.GetTempPath(), "ProgramSettingsTests-" + Guid.NewGuid().ToString("N"));
     }
 
-    // main.Main cannot be made under Mono (HighResTimer, ECUConnection): its own methods run on a
+    // main.Main's own methods run on a
     // shell (ControlsRulesTests.MainWindowShell) holding only the fields they use.
     private static void SetField(object owner, string name, object value)
     {

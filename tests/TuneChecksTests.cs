@@ -16,7 +16,7 @@ public class TuneChecksTests
 
     private static readonly Type HelperType = typeof(main.Main).Assembly.GetType("FenleLin.Helpers.TuneProblemsHelper");
 
-    // main.Main cannot be made under Mono: a shell with the pin lists, catalogues and function
+    // A shell with the pin lists, catalogues and function
     // name map main.Main fills at start (AddSettingsPages, then the loaded tune's
     // UpdateOutputStateRTValueNames).
     private static main.Main TuneShell(ECUSettingsHandler handler)
