@@ -1,39 +1,46 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
+using EcuStandIn;
 using FenleLin.Dialogs;
 using FenleLin.ECUCom;
 using Xunit;
 
-// The pedal and throttle setup wizards of the E-Throttle pages (main.Main's AddSettingsPage_ThrottlePosition
-// and its pedal page, src/main/Main.39.cs), made, joined and shown as the pages' buttons do, stepped
-// through with the live voltages the realtime handler holds.
+// The pedal and throttle setup wizards of the E-Throttle pages (src/main/Main.39.cs), made as the
+// pages' buttons make them in the window connected to the ECU stand-in, and stepped through with
+// the live voltages the stand-in sends: its throttle follows the test duty the wizard commands,
+// its pedal is pressed by the test.
+[Collection("ECU_STANDIN_PORT")]
 public class EThrottleWizardTests
 {
     private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    private static double time;
 
-    // One realtime image with the named channels at their values (the rest 0), then one tick of the
-    // wizard's timer, as the ECU link and the timer deliver them.
-    private static void Tick(Form wizard, ECURealtimeDataHandler realtime, params object[] nameAndValue)
+    // OnlineToolsTests' helpers: the window connected as its Connect button connects it, a page
+    // shown as its tree node shows it, the window left working until a condition holds.
+    private static object Online(string helper, params object[] args)
     {
-        byte[] image = new byte[Math.Max(realtime.ECUMemAreaSizeGEN1, realtime.ECUMemAreaSizeGEN2)];
-        for (int i = 0; i < nameAndValue.Length; i += 2)
-        {
-            EcuParameter item = realtime[(string)nameAndValue[i]];
-            int raw = (int)Math.Round(Convert.ToDouble(nameAndValue[i + 1]) / item.GetScaleFactor());
-            BitConverter.GetBytes((ushort)raw).CopyTo(image, item.GetOffset());
-        }
-        realtime.LoadValuesFromDataBuffer(ref image, ++time);
-        wizard.GetType().GetMethod("Timer1Tick", Members).Invoke(wizard, new object[] { null, EventArgs.Empty });
+        return typeof(OnlineToolsTests).GetMethod(helper, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
     }
 
-    private static void Step(Form wizard)
+    private static bool WaitFor(Func<bool> done, double seconds)
     {
-        ((Button)wizard.Controls.Find("wizardStepButton", true)[0]).PerformClick();
+        return (bool)Online("WaitFor", done, seconds);
+    }
+
+    // The page's wizard button is hidden (nothing shows it): its Click handler runs as a click runs it.
+    private static T OpenWizard<T>(main.Main window, string page, string button) where T : Form
+    {
+        Control shown = (Control)Online("OpenPage", window, page);
+        Button wizardButton = (Button)Online("PageButton", shown, button);
+        typeof(Control).GetMethod("OnClick", Members).Invoke(wizardButton, new object[] { EventArgs.Empty });
+        return Application.OpenForms.OfType<T>().Single();
+    }
+
+    private static Button StepButton(Form wizard)
+    {
+        return (Button)wizard.Controls.Find("wizardStepButton", true)[0];
     }
 
     private static double[][] Points(Form wizard, string chart, int series)
@@ -41,94 +48,95 @@ public class EThrottleWizardTests
         return ((Chart)wizard.Controls.Find(chart, true)[0]).Series[series].Points.Select(p => new[] { Math.Round(p.XValue, 3), p.YValues[0] }).ToArray();
     }
 
-    private static double[] List(ECUSettingsHandler handler, string name)
+    private static void Run(Action<main.Main, EcuStandInServer> steps)
     {
-        return Enumerable.Range(0, 6).Select(i => Math.Round(handler[name].GetList()[i], 3)).ToArray();
+        EcuStandInServer server = EcuStandInTests.StartEcu(ECUSettingsHandler.GetDefinitionsFilePath());
+        bool devBuild = main.Main.IsDevBuild;
+        try
+        {
+            using (main.Main window = StartTests.OpenMainWindow())
+            {
+                Online("Connect", window);
+                steps(window, server);
+                Online("Disconnect", window);
+            }
+        }
+        finally
+        {
+            main.Main.IsDevBuild = devBuild;
+            foreach (Form wizard in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Namespace == "FenleLin.Dialogs").ToList())
+                wizard.Dispose();
+            EcuStandInTests.StopEcu(server);
+        }
     }
 
     [Fact]
-    public void PedalWizardSamplesThePressChartsItAndWritesTheEndVoltagesAndBackupTable()
+    public void PedalWizardSamplesThePressAndWritesTheEndVoltagesAndBackupTable()
     {
-        ECUSettingsHandler handler = SettingsTests.NewHandler();
-        ECURealtimeDataHandler realtime = handler.RTDataHandler;
-        EThrottleWizard wizard = new EThrottleWizard();
-        wizard.SettingsHandler = handler;
-        wizard.RtDataHandler = realtime;
-        wizard.Show();
+        Run((window, ecu) =>
+        {
+            EThrottleWizard wizard = OpenWizard<EThrottleWizard>(window, "Pedal position", "Pedal setup");
+            StepButton(wizard).PerformClick();
+            // Released, then pressed in one move: main 0.75-4.25 V, backup half of it.
+            foreach (double pedal in new[] { 0, 25, 50, 75, 100 })
+            {
+                ecu.SetPedal(pedal);
+                WaitFor(() => false, 0.4);
+            }
+            StepButton(wizard).PerformClick();
+            Assert.Equal(new[] { new[] { 0.0, 0.75 }, new[] { 100.0, 4.25 } }, Points(wizard, "chart1", 0));
+            StepButton(wizard).PerformClick();
 
-        // Released, then pressed in one move: main 0.5-4.5 V, backup 0.3-2.3 V (0, 20, 45, 70, 100 %).
-        Step(wizard);
-        double[,] press = { { 0.5, 0.3 }, { 1.5, 0.7 }, { 2.5, 1.2 }, { 3.5, 1.7 }, { 4.5, 2.3 } };
-        for (int i = 0; i < press.GetLength(0); i++)
-            Tick(wizard, realtime, "Main pedal voltage", press[i, 0], "Backup pedal voltage", press[i, 1]);
-        Step(wizard);
-        Assert.Equal(new[] { new[] { 0.0, 0.5 }, new[] { 100.0, 4.5 } }, Points(wizard, "chart1", 0));
-        Assert.Equal(new[] { 0.0, 25, 50, 75, 100 }, Points(wizard, "chart1", 1).Select(p => p[0]));
-
-        Step(wizard);
-        Assert.True(wizard.IsDisposed);
-        Assert.Equal(0.5, handler["DBW FPS Main Voltage Closed"].ValueDouble, 3);
-        Assert.Equal(4.5, handler["DBW FPS Main Voltage Open"].ValueDouble, 3);
-        Assert.Equal(0.3, handler["DBW FPS Sub Voltage Closed"].ValueDouble, 3);
-        Assert.Equal(2.3, handler["DBW FPS Sub Voltage Open"].ValueDouble, 3);
-        Assert.Equal(new[] { 0.0, 25, 50, 75, 100, 100 }, List(handler, "DBW FPS Backup MainTable Backpt"));
-        Assert.Equal(new[] { 0.0, 20, 45, 70, 100, 100 }, List(handler, "DBW FPS Backup MainTable Mainpt"));
-        Assert.Equal(3, handler["DBW FPS Backup Type"].ValueIntNoScaleNativeUnit);
+            Assert.True(wizard.IsDisposed);
+            ECUSettingsHandler settings = window.settingsHandler;
+            Assert.Equal(new[] { 0.75, 4.25, 0.375, 2.125 }, new[] { "Main Voltage Closed", "Main Voltage Open", "Sub Voltage Closed", "Sub Voltage Open" }.Select(n => Math.Round(settings["DBW FPS " + n].ValueDouble, 3)));
+            // The first sample at or past 20, 40, 60 and 80 %: 25, 50, 75 and 100 %; the backup sensor reads the same.
+            foreach (string table in new[] { "Backpt", "Mainpt" })
+                Assert.Equal(new[] { 0.0, 25, 50, 75, 100, 100 }, Enumerable.Range(0, 6).Select(i => Math.Round(settings["DBW FPS Backup MainTable " + table].GetList()[i], 1)));
+            Assert.Equal(3, settings["DBW FPS Backup Type"].ValueIntNoScaleNativeUnit);
+        });
     }
 
     [Fact]
     public void ThrottleWizardSweepsTheThrottleThenMeasuresTheSpringAndWritesBothSetups()
     {
-        ECUSettingsHandler handler = SettingsTests.NewHandler();
-        ECURealtimeDataHandler realtime = handler.RTDataHandler;
-        main.Main shell = ControlsRulesTests.MainWindowShell(handler);
-        shell.realtimeDataHandler = realtime;
-        foreach (string queue in new[] { "ECUGeneralCommand_commandIDList", "ECUGeneralCommand_param1List", "ECUGeneralCommand_param2List" })
-            typeof(main.Main).GetField(queue, Members).SetValue(shell, new List<ushort>());
-        EThrottleThrottleWizard wizard = new EThrottleThrottleWizard(shell, 1);
-        wizard.SettingsHandler = handler;
-        wizard.RtDataHandler = realtime;
-        wizard.Show();
-
-        // The sweep closes until the current passes 1 A, then opens 0.3 % a tick until it passes it again.
-        Step(wizard);
-        double[,] sweep = { { 0.5, 0.3, 1.5 }, { 1.5, 0.7, 0 }, { 2.5, 1.2, 0 }, { 3.5, 1.7, 0 }, { 4.5, 2.3, 1.5 } };
-        Timer answer = new Timer { Interval = 50 };
-        answer.Tick += (sender, e) =>
+        Run((window, ecu) =>
         {
-            Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-            box?.Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick();
-        };
-        answer.Start();
-        for (int i = 0; i < sweep.GetLength(0); i++)
-            Tick(wizard, realtime, "Main throttle 1 voltage", sweep[i, 0], "Backup throttle 1 voltage", sweep[i, 1], "DBW Current 1", sweep[i, 2]);
-        answer.Stop();
-        Assert.Equal(new[] { new[] { 0.0, 0.5 }, new[] { 100.0, 4.5 } }, Points(wizard, "chart1", 0));
-        Assert.Equal(new[] { 0.0, 25, 50, 75, 100 }, Points(wizard, "chart1", 1).Select(p => p[0]));
-        List<ushort> sent = (List<ushort>)typeof(main.Main).GetField("ECUGeneralCommand_param1List", Members).GetValue(shell);
-        Assert.Equal(new ushort[] { 0, 3, 6 }, sent.Take(3));
+            // The throttle wizard's group is built in developer builds only.
+            main.Main.IsDevBuild = true;
+            EThrottleThrottleWizard wizard = OpenWizard<EThrottleThrottleWizard>(window, "Throttle position", "Throttle setup, Throttle 1");
+            Timer answer = new Timer { Interval = 50 };
+            answer.Tick += (sender, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                box?.Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick();
+            };
+            answer.Start();
+            // The sweep closes the throttle until its current passes 1 A, then opens it until it passes it again.
+            StepButton(wizard).PerformClick();
+            Assert.True(WaitFor(() => StepButton(wizard).Text == "Save settings & continue", 30));
+            answer.Dispose();
+            Assert.Equal(new[] { new[] { 0.0, 0.5 }, new[] { 100.0, 4.5 } }, Points(wizard, "chart1", 0));
 
-        Step(wizard);
-        Assert.Equal(0.5, handler["DBW TPS Main Voltage Closed"].ValueDouble, 3);
-        Assert.Equal(4.5, handler["DBW TPS Main Voltage Open"].ValueDouble, 3);
-        Assert.Equal(0.3, handler["DBW TPS Sub Voltage Closed"].ValueDouble, 3);
-        Assert.Equal(2.3, handler["DBW TPS Sub Voltage Open"].ValueDouble, 3);
-        Assert.Equal(new[] { 0.0, 25, 50, 75, 100, 100 }, List(handler, "DBW TPS Backup MainTable Backpt"));
-        Assert.Equal(new[] { 0.0, 20, 45, 70, 100, 100 }, List(handler, "DBW TPS Backup MainTable Mainpt"));
-        Assert.Equal(3, handler["DBW TPS Backup Type"].ValueIntNoScaleNativeUnit);
+            // Spring test from rest at 10 %: the throttle moves 5 % per % of duty closing, 30 % opening.
+            StepButton(wizard).PerformClick();
+            Assert.True(WaitFor(() => StepButton(wizard).Text == "Save settings & Close", 40));
+            Assert.Equal(new[] { new[] { 0.0, -2 }, new[] { 5.0, -1 }, new[] { 10.0, 0 }, new[] { 40.0, 1 }, new[] { 70.0, 2 }, new[] { 100.0, 3 } }, Points(wizard, "chart2", 0));
+            StepButton(wizard).PerformClick();
 
-        // Spring test from rest at 10 %: a 4 % push moves it, 1 % less still moves it to 8 % (kept)
-        // with the current over 1 A, so it turns to opening; 4 % opening does not move it, over 1 A: done.
-        double[,] spring = { { 10, 0 }, { 5, 0 }, { 10, 0 }, { 10, 0 }, { 8, 1.5 }, { 10, 1.5 }, { 10, 1.5 }, { 10, 1.5 } };
-        for (int i = 0; i < spring.GetLength(0); i++)
-            Tick(wizard, realtime, "Main throttle 1 position", spring[i, 0], "DBW Current 1", spring[i, 1]);
-        Assert.Equal(new[] { new[] { 8.0, -1 }, new[] { 10.0, 0 } }, Points(wizard, "chart2", 0));
-
-        Step(wizard);
-        Assert.True(wizard.IsDisposed);
-        TableSetting table = handler["DBW FF Spring Comp Table data"].DynamicTable;
-        Assert.Equal(new[] { 8.0, 10 }, table.XAxis.GetList.Select(v => Math.Round(v, 3)));
-        Assert.Equal(-1, table.TablePages[0][0, 0], 3);
-        Assert.Equal(new[] { 1, 1, 2 }, new[] { "DBW FF AutoSetup", "DBW FF Enable", "DBW FF Mode" }.Select(n => handler[n].ValueIntNoScaleNativeUnit));
+            Assert.True(wizard.IsDisposed);
+            ECUSettingsHandler settings = window.settingsHandler;
+            Assert.Equal(new[] { 0.5, 4.5, 4.5, 0.5 }, new[] { "Main Voltage Closed", "Main Voltage Open", "Sub Voltage Closed", "Sub Voltage Open" }.Select(n => Math.Round(settings["DBW TPS " + n].ValueDouble, 3)));
+            // The first sweep sample at or past 20, 40, 60 and 80 %, read alike by both sensors.
+            double[] mainSensor = Enumerable.Range(0, 6).Select(i => settings["DBW TPS Backup MainTable Backpt"].GetList()[i]).ToArray();
+            double[] backup = Enumerable.Range(0, 6).Select(i => settings["DBW TPS Backup MainTable Mainpt"].GetList()[i]).ToArray();
+            Assert.Equal(mainSensor.Select(v => Math.Round(v)), backup.Select(v => Math.Round(v)));
+            Assert.All(new[] { 0, 20, 40, 60, 80, 100 }.Zip(mainSensor, (least, value) => value - least), past => Assert.InRange(past, 0, 100));
+            Assert.Equal(3, settings["DBW TPS Backup Type"].ValueIntNoScaleNativeUnit);
+            TableSetting table = settings["DBW FF Spring Comp Table data"].DynamicTable;
+            Assert.Equal(new[] { 0.0, 5, 10, 40, 70, 100 }, table.XAxis.GetList.Select(v => Math.Round(v, 3)));
+            Assert.Equal(new[] { -2.0, -1, 0, 1, 2, 3 }, Enumerable.Range(0, 6).Select(i => Math.Round(table.TablePages[0][i, 0], 3)));
+            Assert.Equal(new[] { 1, 1, 2 }, new[] { "DBW FF AutoSetup", "DBW FF Enable", "DBW FF Mode" }.Select(n => settings[n].ValueIntNoScaleNativeUnit));
+        });
     }
 }

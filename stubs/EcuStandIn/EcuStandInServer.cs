@@ -44,6 +44,13 @@ namespace EcuStandIn
                 ecu.Pdm.EnterBootloader();
         }
 
+        /// <summary>The accelerator pedal pressed this far (0-100 %), as a person presses it.</summary>
+        public void SetPedal(double percent)
+        {
+            lock (ecu)
+                ecu.PedalPercent = percent;
+        }
+
         public void Start()
         {
             listener.Start();

@@ -1,5 +1,6 @@
 // Stand-in for the ECU device: one controller, the ECU or a PDM behind it. It holds a settings
-// image, a realtime image (the ECU's, with a small engine simulation moving the channels), a
+// image, a realtime image (the ECU's, with a small engine simulation moving the channels, and
+// throttle bodies that follow the program's throttle test commands and a pedal someone presses), a
 // trigger log (the ECU's, while its "TriggerLogger Mode" setting is 1), a boot status, and a
 // 1 MiB flash the bootloader commands erase and write (the written firmware stays in memory).
 // Read/Accept/Write answer one command each: 0x80 (done) or a refusal code.
@@ -51,6 +52,10 @@ namespace EcuStandIn
         private readonly int triggerModeAddress = -1;
         private readonly byte[] triggerLog = new byte[TriggerLogWords * 4];
         private int tooth;
+        // Throttle bodies 1 and 2: the test duty (%) general commands 5109/5110 last set.
+        private readonly double[] throttleDuty = new double[2];
+        /// <summary>How far the accelerator pedal is pressed (0-100 %).</summary>
+        public double PedalPercent;
 
         public readonly uint Serial;
         public readonly ushort DeviceId;
@@ -259,6 +264,8 @@ namespace EcuStandIn
                 bootStatus = 1;
             else if (id == 11)
                 Restart();
+            else if ((id == 5109 || id == 5110) && data.Length >= 2)
+                throttleDuty[id - 5109] = BitConverter.ToInt16(data, 0) / 10.0;
         }
 
         private byte Erase(int sector)
@@ -414,6 +421,32 @@ namespace EcuStandIn
                     continue;
                 Store(channel, value);
             }
+            SimulateThrottlesAndPedal();
+        }
+
+        /// <summary>
+        /// A throttle body rests at 10 % on its springs and moves with the test duty: closed at -2 %,
+        /// wide open at +3 %. Its motor draws 0.05 A per % of duty, and 0.25 A more per % pushed past
+        /// an end stop. Main sensor 0.5-4.5 V from closed to open, backup sensor 4.5-0.5 V. The
+        /// pedal's main sensor reads 0.75-4.25 V from released to pressed, its backup half of that.
+        /// </summary>
+        private void SimulateThrottlesAndPedal()
+        {
+            for (int number = 1; number <= 2; number++)
+            {
+                double duty = throttleDuty[number - 1];
+                double position = Math.Max(0, Math.Min(100, 10 + duty * (duty > 0 ? 90 / 3.0 : 10 / 2.0)));
+                double pastStop = Math.Max(0, Math.Max(duty - 3, -2 - duty));
+                Store("Main throttle " + number + " position", position);
+                Store("Backup throttle " + number + " position", position);
+                Store("Main throttle " + number + " voltage", 0.5 + 0.04 * position);
+                Store("Backup throttle " + number + " voltage", 4.5 - 0.04 * position);
+                Store("DBW Current " + number, 0.05 * Math.Abs(duty) + 0.25 * pastStop);
+            }
+            Store("Main pedal position", PedalPercent);
+            Store("Backup pedal position", PedalPercent);
+            Store("Main pedal voltage", 0.75 + 0.035 * PedalPercent);
+            Store("Backup pedal voltage", (0.75 + 0.035 * PedalPercent) / 2);
         }
 
         /// <summary>The next teeth at this speed; the gap of the missing tooth takes two teeth's time.</summary>
@@ -424,6 +457,13 @@ namespace EcuStandIn
                 uint time = (uint)Math.Round(60e6 / (rpm * 36) * (tooth == 34 ? 2 : 1));
                 Array.Copy(BitConverter.GetBytes((time & 0xFFFFFFu) | (0x03u << 24)), 0, triggerLog, word * 4, 4);
             }
+        }
+
+        private void Store(string name, double value)
+        {
+            StandInDefinitions.Channel channel = definitions.Channels.Find(item => item.Name == name);
+            if (channel != null)
+                Store(channel, value);
         }
 
         private void Store(StandInDefinitions.Channel channel, double value)
