@@ -17,23 +17,12 @@ public class EThrottleWizardTests
 {
     private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    // OnlineToolsTests' helpers: the window connected as its Connect button connects it, a page
-    // shown as its tree node shows it, the window left working until a condition holds.
-    private static object Online(string helper, params object[] args)
-    {
-        return typeof(OnlineToolsTests).GetMethod(helper, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
-    }
-
-    private static bool WaitFor(Func<bool> done, double seconds)
-    {
-        return (bool)Online("WaitFor", done, seconds);
-    }
 
     // The page's wizard button is hidden (nothing shows it): its Click handler runs as a click runs it.
     private static T OpenWizard<T>(main.Main window, string page, string button) where T : Form
     {
-        Control shown = (Control)Online("OpenPage", window, page);
-        Button wizardButton = (Button)Online("PageButton", shown, button);
+        Control shown = OnlineToolsTests.OpenPage(window, page);
+        Button wizardButton = OnlineToolsTests.PageButton(shown, button);
         typeof(Control).GetMethod("OnClick", Members).Invoke(wizardButton, new object[] { EventArgs.Empty });
         return Application.OpenForms.OfType<T>().Single();
     }
@@ -56,9 +45,9 @@ public class EThrottleWizardTests
         {
             using (main.Main window = StartTests.OpenMainWindow())
             {
-                Online("Connect", window);
+                OnlineToolsTests.Connect(window);
                 steps(window, server);
-                Online("Disconnect", window);
+                OnlineToolsTests.Disconnect(window);
             }
         }
         finally
@@ -81,7 +70,7 @@ public class EThrottleWizardTests
             foreach (double pedal in new[] { 0, 25, 50, 75, 100 })
             {
                 ecu.SetPedal(pedal);
-                WaitFor(() => false, 0.4);
+                OnlineToolsTests.WaitFor(() => false, 0.4);
             }
             StepButton(wizard).PerformClick();
             Assert.Equal(new[] { new[] { 0.0, 0.75 }, new[] { 100.0, 4.25 } }, Points(wizard, "chart1", 0));
@@ -114,13 +103,13 @@ public class EThrottleWizardTests
             answer.Start();
             // The sweep closes the throttle until its current passes 1 A, then opens it until it passes it again.
             StepButton(wizard).PerformClick();
-            Assert.True(WaitFor(() => StepButton(wizard).Text == "Save settings & continue", 30));
+            Assert.True(OnlineToolsTests.WaitFor(() => StepButton(wizard).Text == "Save settings & continue", 30));
             answer.Dispose();
             Assert.Equal(new[] { new[] { 0.0, 0.5 }, new[] { 100.0, 4.5 } }, Points(wizard, "chart1", 0));
 
             // Spring test from rest at 10 %: the throttle moves 5 % per % of duty closing, 30 % opening.
             StepButton(wizard).PerformClick();
-            Assert.True(WaitFor(() => StepButton(wizard).Text == "Save settings & Close", 40));
+            Assert.True(OnlineToolsTests.WaitFor(() => StepButton(wizard).Text == "Save settings & Close", 40));
             Assert.Equal(new[] { new[] { 0.0, -2 }, new[] { 5.0, -1 }, new[] { 10.0, 0 }, new[] { 40.0, 1 }, new[] { 70.0, 2 }, new[] { 100.0, 3 } }, Points(wizard, "chart2", 0));
             StepButton(wizard).PerformClick();
 

@@ -39,7 +39,7 @@ public class OnlineToolsTests
     }
 
     // Lets the window work (its timers, the com worker's calls) until done() or the time is up.
-    private static bool WaitFor(Func<bool> done, double seconds)
+    internal static bool WaitFor(Func<bool> done, double seconds)
     {
         Stopwatch clock = Stopwatch.StartNew();
         while (!done())
@@ -125,7 +125,7 @@ public class OnlineToolsTests
     // First the start's splash screen ends its fade-out: it runs a message loop of its own thread,
     // and Mono's X11 driver, not safe for two, loses the process when the connect repaints the
     // window meanwhile.
-    private static void Connect(main.Main window)
+    internal static void Connect(main.Main window)
     {
         Assert.True(WaitFor(() => !SplashShown(), 10));
         Field<Button>(window, "ButtonConnect").PerformClick();
@@ -133,7 +133,7 @@ public class OnlineToolsTests
         Assert.Equal("Connected", Field<Control>(window, "ECUStatusGradient").Text);
     }
 
-    private static void Disconnect(main.Main window)
+    internal static void Disconnect(main.Main window)
     {
         Field<Button>(window, "ButtonDisconnect").PerformClick();
         Assert.True(WaitFor(() => !Field<bool>(window, "ecuComOnline"), 10));
@@ -141,7 +141,7 @@ public class OnlineToolsTests
 
     // The page shown as a click on its tree node shows it (the node's AfterSelect handler; selecting
     // the node scrolls the tree, which waits forever on Xvfb).
-    private static Control OpenPage(main.Main window, string page)
+    internal static Control OpenPage(main.Main window, string page)
     {
         typeof(main.Main).GetMethod("HandleTreeViewAfterSelect", Members).Invoke(window, new object[] { page });
         Application.DoEvents();
@@ -155,7 +155,7 @@ public class OnlineToolsTests
         return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
     }
 
-    private static Button PageButton(Control page, string text)
+    internal static Button PageButton(Control page, string text)
     {
         return Descendants(page).OfType<Button>().Single(button => button.Text == text);
     }
