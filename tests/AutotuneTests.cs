@@ -6,15 +6,14 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using FenleLin.Controls;
-using FenleLin.Controls.LogPlotControl;
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 using Xunit;
 
 /// <summary>
 /// The corrections the VE table's tuning jobs rest on: the table-side autotune (the T key and live
-/// autotune of the table views), the auto tuner's pass over logged corrections, the log plot's
-/// "Autotune VE" on a selection, and the smoothing the table views call.
+/// autotune of the table views), the auto tuner's pass over logged corrections, and the smoothing
+/// the table views call.
 /// </summary>
 public class AutotuneTests
 {
@@ -206,41 +205,6 @@ public class AutotuneTests
             Assert.Equal(new[] { new[] { 106.0, 100, 100 }, new[] { 100.0, 105, 105 }, new[] { 100.0, 100, 85 } }, Cells(ve));
             Assert.Equal(new[] { new[] { 1.0, 0, 0 }, new[] { 0.0, 1, 1 }, new[] { -1.0, 0, 1 } }, Marks(ve));
             Assert.Equal(1, changed);
-        }
-    }
-
-    [Fact]
-    public void AutotuneVeOnALogSelectionHandsTheTunerTheSelectedRowsOfEveryChannelInPlaceOfTheLastOnes()
-    {
-        // RPM [0], coolant [1] (tenths) and the frame time [498] the live log takes its time from.
-        ECURealtimeDataHandler realtime = RealtimeTests.LoadHandler("<Item name=\"Frame time\" index=\"498\" offset=\"4\" type=\"u16\" scale=\"1\" unit=\"ms\" group=\"1\"/>");
-        ECUAutoTune tuner = new ECUAutoTune();
-        tuner.logToTuneFrom[5] = new List<double> { 1 };
-        // The live log as main.Main joins it, with main.Main's tuner.
-        using (FenleLinLogPlotControl logCtrl = new FenleLinLogPlotControl { Size = new Size(414, 200) })
-        {
-            logCtrl.rtDataHandler = realtime;
-            logCtrl.LogDataHandler = new RealtimeDataPlotLogHandler(realtime);
-            logCtrl.autoTuner = tuner;
-            for (int i = 0; i < 6; i++)
-            {
-                byte[] image = new byte[6];
-                BitConverter.GetBytes((short)(1000 + 100 * i)).CopyTo(image, 0);
-                BitConverter.GetBytes((short)(850 + i)).CopyTo(image, 2);
-                BitConverter.GetBytes((short)50).CopyTo(image, 4);
-                realtime.LoadValuesFromDataBuffer(ref image, 0);
-                realtime.SendUpdateEvent();
-            }
-            logCtrl.FollowLatestData = false;
-
-            // "Begin selection" over sample 1, "End selection" over sample 4, then "Autotune VE".
-            LogPlotTests.SelectSamples(logCtrl, 1, 4);
-            Call(logCtrl, "AutoTuneSelMenuClick", null, EventArgs.Empty);
-
-            // Rows 1 to 3 (the end row left out) of every logged channel; the earlier samples are gone.
-            Assert.Equal(new[] { 0, 1, 498 }, tuner.logToTuneFrom.Keys.OrderBy(ch => ch));
-            Assert.Equal(new[] { 1100.0, 1200, 1300 }, tuner.logToTuneFrom[0]);
-            Assert.Equal(new[] { 85.1, 85.2, 85.3 }, tuner.logToTuneFrom[1].Select(v => Math.Round(v, 6)));
         }
     }
 

@@ -69,7 +69,7 @@ public class DialogRulesTests
         return messages;
     }
 
-    private static string MessageText(Form box)
+    internal static string MessageText(Form box)
     {
         FieldInfo text = box.GetType().GetFields(Members).FirstOrDefault(f => f.FieldType == typeof(string) && f.Name.Contains("text"));
         return text == null ? box.Text : (string)text.GetValue(box);

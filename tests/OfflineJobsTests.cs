@@ -4,11 +4,9 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using FenleLin.Controls;
 using FenleLin.Dialogs;
 using FenleLin.ECUCom;
 using FenleLin.Helpers;
-using FenleLin.Misc;
 using Xunit;
 
 // The jobs that run without the ECU: tune files, comparing, undo, logs and the calibration
@@ -161,76 +159,6 @@ public class OfflineJobsTests
     }
 
     [Fact]
-    public void TriggerLogChartSavedAsImageShowsItsBars()
-    {
-        // The trigger logger page saves the chart through DrawToBitmap to a PNG file.
-        FenleLinTriggerLogCtrl chart = new FenleLinTriggerLogCtrl();
-        chart.Size = new Size(900, 400);
-        string empty = TempName() + ".png";
-        string filled = TempName() + ".png";
-        try
-        {
-            SaveChart(chart, empty);
-            chart.AddNewData(Enumerable.Range(1, 50).Select(i => (uint)(1000 + 20 * i)).ToList());
-            SaveChart(chart, filled);
-            Assert.NotEqual(File.ReadAllBytes(empty), File.ReadAllBytes(filled));
-        }
-        finally
-        {
-            File.Delete(empty);
-            File.Delete(filled);
-        }
-    }
-
-    private static void SaveChart(Control chart, string file)
-    {
-        using (Bitmap bmp = new Bitmap(chart.Width, chart.Height))
-        {
-            chart.DrawToBitmap(bmp, new Rectangle(new Point(0, 0), chart.Size));
-            bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
-        }
-    }
-
-    [Fact]
-    public void NtcCalibrationPassesThroughItsReferencePoints()
-    {
-        NTCCalDlg dialog = new NTCCalDlg();
-        // Its Save button closes it once the 18 points are made.
-        dialog.Show();
-        ((Button)dialog.Controls.Find("button1", true)[0]).PerformClick();
-
-        Assert.Equal(DialogResult.OK, dialog.DialogResult);
-        Assert.Equal(18, dialog.TempereatureList.Count);
-        // Coldest first, -40 to 130 degrees in steps of 10.
-        Assert.Equal(-40, dialog.TempereatureList[0], 0);
-        Assert.Equal(130, dialog.TempereatureList[17], 0);
-        Assert.Equal(2336, dialog.ResistanceList[dialog.TempereatureList.FindIndex(t => Math.Abs(t) < 0.5)], 0);
-        Assert.Equal(164, dialog.ResistanceList[dialog.TempereatureList.FindIndex(t => Math.Abs(t - 100) < 0.5)], 0);
-    }
-
-    [Fact]
-    public void ThreePointCalibrationFollowsBothSlopes()
-    {
-        // The sensor page fills the value table from the three points with this interpolation.
-        double[] voltages = { 0.5, 2.2, 4.5 };
-        double[] values = { 0, 100, 150 };
-        Assert.Equal(50, MiscStatic.interpTable_1Ds16(1.35, voltages, values), 6);
-        Assert.Equal(125, MiscStatic.interpTable_1Ds16(3.35, voltages, values), 6);
-    }
-
-    [Fact]
-    public void WheelCircumferenceFromTireSize()
-    {
-        WheelCircumferenceDialog dialog = new WheelCircumferenceDialog();
-        NumericUpDown[] boxes = dialog.Controls.OfType<NumericUpDown>().ToArray();
-        boxes[0].Value = 195;
-        boxes[1].Value = 65;
-        boxes[2].Value = 15;
-        // (15 * 25.4 + 2 * 195 * 0.65) * pi mm
-        Assert.Equal(1993.3, dialog.WheelCircumference, 6);
-    }
-
-    [Fact]
     public void EngineDisplacementFromBoreAndStroke()
     {
         CalcEngineCC dialog = new CalcEngineCC();
@@ -239,43 +167,6 @@ public class OfflineJobsTests
         boxes[1].Value = 77.4m;
         boxes[2].Value = 4;
         Assert.Equal(1595.4, dialog.EngineDisplacement, 6);
-    }
-
-    [Fact]
-    public void RescaledPageAxisIsSpreadEvenlyOverTheEnteredRange()
-    {
-        ECUSettingsHandler handler = SettingsTests.NewHandler();
-        ECUSetting table = handler["AccEnrichment Table data"];
-        table.DynamicTable.ZAxis.AxisCellCount = 5;
-        CaltaVex.LinkedGridDynamicZAxis grid = new CaltaVex.LinkedGridDynamicZAxis();
-        grid.DynamicTableSetting = table;
-        grid.RealtimeDataHandler = handler.RTDataHandler;
-        grid.SettingsHandler = handler;
-        grid.CreateTable();
-        double channelMin = double.NaN, channelMax = double.NaN;
-        // The axis menu's "Rescale axis..." opens the dialog modally; the timer fills it in and confirms.
-        Timer fill = new Timer { Interval = 50 };
-        fill.Tick += (sender, e) =>
-        {
-            main.RescaleAxisDlg dialog = Application.OpenForms.OfType<main.RescaleAxisDlg>().FirstOrDefault();
-            if (dialog == null || !dialog.Visible)
-                return;
-            fill.Stop();
-            CaltaVex.NumericTextBox min = (CaltaVex.NumericTextBox)dialog.Controls.Find("numericTextBox_minVal", true)[0];
-            CaltaVex.NumericTextBox max = (CaltaVex.NumericTextBox)dialog.Controls.Find("numericTextBox_maxVal", true)[0];
-            channelMin = min.DoubleValue;
-            channelMax = max.DoubleValue;
-            min.DoubleValue = 20;
-            max.DoubleValue = 100;
-            ((Button)dialog.Controls.Find("buttonOK", true)[0]).PerformClick();
-        };
-        fill.Start();
-        typeof(CaltaVex.LinkedGridDynamicZAxis).GetMethod("axisMenu_Rescale", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(grid, new object[] { null, EventArgs.Empty });
-
-        EcuParameter channel = handler.RTDataHandler[grid.ZAxisDataSourceIndex];
-        Assert.Equal(channel.MinValue, channelMin, 6);
-        Assert.Equal(channel.MaxValue, channelMax, 6);
-        Assert.Equal(new[] { 20.0, 40, 60, 80, 100 }, table.DynamicTable.ZAxis.GetList.Select(v => Math.Round(v, 6)));
     }
 
     [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -36,6 +37,12 @@ public class StartTests
             foreach (string file in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(main.Main).Assembly.Location), "predef")))
                 File.Copy(file, Path.Combine(predefFolder, Path.GetFileName(file)));
         }
+        // main.Main shows a splash screen on a thread of its own while it loads, and Mono's X11 code
+        // now and then crashes (in XFilterEvent) while two threads drive it: here the splash counts
+        // as shown already, so ShowSplash returns at once and RequestClose lets it go.
+        SplashScreen splash = (SplashScreen)FormatterServices.GetUninitializedObject(typeof(SplashScreen));
+        GC.SuppressFinalize(splash);
+        typeof(SplashScreen).GetField("frmSplash", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, splash);
         main.Main window = new main.Main();
         window.Show();
         Application.DoEvents();

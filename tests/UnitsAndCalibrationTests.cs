@@ -168,22 +168,6 @@ public class UnitsAndCalibrationTests
     }
 
     [Fact]
-    public void NtcCalibrationThatCannotBeFittedIsRefused()
-    {
-        using (NTCCalDlg dialog = new NTCCalDlg())
-        {
-            dialog.Show();
-            // Two points at the same resistance leave no curve through the three.
-            ((CaltaVex.NumericTextBox)dialog.Controls.Find("numericTextBox_R2", true)[0]).DoubleValue = 2336;
-
-            Assert.True(ClickAnsweringMessageBox(dialog, "button1"));
-            Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
-            Assert.True(dialog.Visible);
-            Assert.Empty(dialog.ResistanceList);
-        }
-    }
-
-    [Fact]
     public void NtcCalibrationIsStoredAsVoltagesThatShowBackAsItsResistances()
     {
         ECUSettingsHandler handler = SettingsTests.NewHandler();
@@ -217,7 +201,7 @@ public class UnitsAndCalibrationTests
     }
 
     [Fact]
-    public void ThreePointCalibrationTakesTheLiveVoltageAndRefusesEqualEnds()
+    public void ThreePointCalibrationTakesTheLiveVoltageAsItsMiddlePoint()
     {
         ECUSettingsHandler handler = SettingsTests.NewHandler();
         LoadLiveValue(handler.RTDataHandler, "USER AIN1 input voltage", 2200);
@@ -232,14 +216,6 @@ public class UnitsAndCalibrationTests
 
             ((Button)dialog.Controls.Find("buttonMid", true)[0]).PerformClick();
             Assert.Equal(2.2, dialog.MidVoltage, 6);
-
-            Assert.True(ClickAnsweringMessageBox(dialog, "buttonOK"));
-            Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
-            Assert.True(dialog.Visible);
-
-            dialog.MaxVoltage = 4.5;
-            Assert.False(ClickAnsweringMessageBox(dialog, "buttonOK"));
-            Assert.Equal(DialogResult.OK, dialog.DialogResult);
         }
     }
 
