@@ -184,13 +184,14 @@ public class OfflineToolsTests
         EcuParameter correction = realtime[HiddenStringsTests.HiddenString(-766085868)];
         string path = Path.Combine(Path.GetTempPath(), "OfflineToolsTests-" + Guid.NewGuid().ToString("N") + ".FenleLin-log");
         LogFileWriter writer = new LogFileWriter();
-        Assert.True(writer.CreateAndOpenLog(path, new List<int> { 0, 1, 2, correction.Index }, realtime, window.settingsHandler, 0.05));
+        // The log's columns: RPM, MAP, coolant and the correction.
+        Assert.True(writer.CreateAndOpenLog(path, new List<int> { realtime["RPM"].Index, realtime["MAP"].Index, realtime["Coolant temp"].Index, correction.Index }, realtime, window.settingsHandler, 0.05));
         foreach (int rpm in rpms)
         {
             byte[] image = new byte[realtime.ECUMemAreaSizeGEN1];
-            BitConverter.GetBytes((ushort)rpm).CopyTo(image, 0);
-            BitConverter.GetBytes((ushort)(rpm / 10)).CopyTo(image, 2);
-            BitConverter.GetBytes((short)-125).CopyTo(image, 4);
+            BitConverter.GetBytes((ushort)rpm).CopyTo(image, realtime["RPM"].GetOffset());
+            BitConverter.GetBytes((ushort)(rpm / 10)).CopyTo(image, realtime["MAP"].GetOffset());
+            BitConverter.GetBytes((short)-125).CopyTo(image, realtime["Coolant temp"].GetOffset());
             BitConverter.GetBytes((ushort)5).CopyTo(image, correction.GetOffset());
             realtime.LoadValuesFromDataBuffer(ref image, 1.0);
             writer.LogCurrent(realtime);
@@ -234,9 +235,11 @@ public class OfflineToolsTests
                 {
                     FenleLinLogPlotControl plot = Field<FenleLinLogPlotControl>(log, "fenleLinLogPlotControl1");
                     Assert.Equal(3, plot.LogDataHandler.DataLength);
-                    Assert.Equal(new[] { 1000.0, 2000, 3000 }, Enumerable.Range(0, 3).Select(r => plot.LogDataHandler.GetDataValue(0, r)));
-                    Assert.Equal(new[] { 10.0, 20, 30 }, Enumerable.Range(0, 3).Select(r => Math.Round(plot.LogDataHandler.GetDataValue(1, r), 6)));
-                    Assert.Equal(-12.5, plot.LogDataHandler.GetDataValue(2, 0), 6);
+                    ECURealtimeDataHandler realtime = window.realtimeDataHandler;
+                    int rpm = realtime["RPM"].Index, map = realtime["MAP"].Index;
+                    Assert.Equal(new[] { 1000.0, 2000, 3000 }, Enumerable.Range(0, 3).Select(r => plot.LogDataHandler.GetDataValue(rpm, r)));
+                    Assert.Equal(new[] { 10.0, 20, 30 }, Enumerable.Range(0, 3).Select(r => Math.Round(plot.LogDataHandler.GetDataValue(map, r), 6)));
+                    Assert.Equal(-12.5, plot.LogDataHandler.GetDataValue(realtime["Coolant temp"].Index, 0), 6);
 
                     // "Select channels..." on the first plot area: RPM and MAP ticked and confirmed.
                     using (new TableRulesTests.DialogAnswerer((dialog, times) =>
@@ -247,7 +250,7 @@ public class OfflineToolsTests
                         dialog.Controls.OfType<Button>().Single(b => b.Name == "OKButton").PerformClick();
                     }))
                         Call(plot, "DisplayAddDialog", null, EventArgs.Empty);
-                    Assert.Equal(new[] { 0, 1 }, FenleLinLogPlotControl.GetChannelListForPlotAreaNr(plot.PlotChannels, 0).OrderBy(c => c));
+                    Assert.Equal(new[] { map, rpm }, FenleLinLogPlotControl.GetChannelListForPlotAreaNr(plot.PlotChannels, 0).OrderBy(c => c));
                     log.Close();
                 }
                 Assert.Empty(messages);
@@ -298,9 +301,10 @@ public class OfflineToolsTests
                 }
                 // Every logged channel's selected rows (the end row left out) go to the tuner, in
                 // place of what it held.
-                int correction = window.realtimeDataHandler[HiddenStringsTests.HiddenString(-766085868)].Index;
-                Assert.Equal(new[] { 0, 1, 2, correction }, window.autoTune.logToTuneFrom.Keys.OrderBy(c => c));
-                Assert.Equal(new[] { 2000.0, 3000, 4000 }, window.autoTune.logToTuneFrom[0]);
+                ECURealtimeDataHandler realtime = window.realtimeDataHandler;
+                int correction = realtime[HiddenStringsTests.HiddenString(-766085868)].Index;
+                Assert.Equal(new[] { realtime["RPM"].Index, realtime["MAP"].Index, realtime["Coolant temp"].Index, correction }.OrderBy(c => c), window.autoTune.logToTuneFrom.Keys.OrderBy(c => c));
+                Assert.Equal(new[] { 2000.0, 3000, 4000 }, window.autoTune.logToTuneFrom[realtime["RPM"].Index]);
                 Assert.Equal(new[] { 5.0, 5, 5 }, window.autoTune.logToTuneFrom[correction]);
                 // The tuning pass itself is hidden code that the stand-in does not run: no result,
                 // no message, and the table and its marks stay.

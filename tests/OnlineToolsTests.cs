@@ -192,7 +192,7 @@ public class OnlineToolsTests
                 {
                     double rpm = double.Parse(lines[row + 1].Split('\t')[rpmColumn], System.Globalization.CultureInfo.InvariantCulture);
                     Assert.InRange(rpm, 830, 4870);
-                    Assert.Equal(rpm, shown.GetDataValue(rpmColumn, row), 3);
+                    Assert.Equal(rpm, shown.GetDataValue(window.realtimeDataHandler["RPM"].Index, row), 3);
                 }
                 view.Close();
                 Disconnect(window);

@@ -92,6 +92,8 @@ namespace EcuStandIn
                 {
                     return;
                 }
+                // Set before Stop can close it: a closed client has no socket left to set.
+                client.NoDelay = true;
                 lock (clients)
                     clients.Add(client);
                 new Thread(() => Serve(client)) { IsBackground = true }.Start();
@@ -104,7 +106,6 @@ namespace EcuStandIn
             byte[] header = new byte[10];
             try
             {
-                client.NoDelay = true;
                 NetworkStream stream = client.GetStream();
                 while (ReadExactly(stream, header) && Answer(stream, session, header))
                 {
