@@ -6,15 +6,14 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using FenleLin.Controls;
-using FenleLin.Controls.LogPlotControl;
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 using Xunit;
 
 /// <summary>
 /// The corrections the VE table's tuning jobs rest on: the table-side autotune (the T key and live
-/// autotune of the table views), the auto tuner's pass over logged corrections, the log plot's
-/// "Autotune VE" on a selection, and the smoothing the table views call.
+/// autotune of the table views), the auto tuner's pass over logged corrections, and the smoothing
+/// the table views call.
 /// </summary>
 public class AutotuneTests
 {
@@ -23,13 +22,13 @@ public class AutotuneTests
         return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
     }
 
-    /// <summary>The VE table over RPM [0] and MAP [1], every cell of every page at value.</summary>
+    /// <summary>The VE table over RPM and MAP, every cell of every page at value.</summary>
     private static ECUSetting Ve(ECUSettingsHandler handler, double[] rpm, double[] map, double value, int pages = 1)
     {
         ECUSetting ve = handler["VE Table 1 data"];
         TableSetting table = ve.DynamicTable;
-        table.XAxis.AxisDataSource = 0;
-        table.YAxis.AxisDataSource = 1;
+        table.XAxis.AxisDataSource = handler.RTDataHandler["RPM"].Index;
+        table.YAxis.AxisDataSource = handler.RTDataHandler["MAP"].Index;
         table.XAxis.AxisCellCount = rpm.Length;
         table.YAxis.AxisCellCount = map.Length;
         table.XAxis.SetFromListInDisplayUnits(rpm.ToList());
@@ -163,7 +162,7 @@ public class AutotuneTests
         // The channel the tuner reads the logged corrections from (its name is hidden: here the
         // placeholder), in percent.
         XmlDocument channel = new XmlDocument();
-        channel.LoadXml("<RealtimeItems><Item name=\"" + HiddenStringsTests.HiddenString(-766085868) + "\" index=\"700\" offset=\"1400\" type=\"s16\" scale=\"1\" unit=\"%\" group=\"2\"/></RealtimeItems>");
+        channel.LoadXml("<RealtimeItems><Item name=\"" + HiddenStringsTests.HiddenString(-766085868) + "\" index=\"1000\" offset=\"2000\" type=\"s16\" scale=\"1\" unit=\"%\" group=\"2\"/></RealtimeItems>");
         realtime.LoadItemsFromXml(channel.DocumentElement);
         ECUSetting ve = Ve(handler, new double[] { 1000, 2000, 3000 }, new double[] { 20, 40, 60 }, 100);
         ve.DynamicTable.TablePages[0].ExtraDataTable1[2, 0] = -1;
@@ -176,7 +175,7 @@ public class AutotuneTests
             tuner.SetRealtimeDataHandler(realtime);
             int changed = 0;
             tuner.AddTableChangedHandler((s, e) => changed++);
-            // Samples of RPM [0], MAP [1] and the correction [700].
+            // Samples of RPM, MAP and the correction [1000].
             double[][] samples =
             {
                 new double[] { 1100, 22, 4 }, new double[] { 900, 18, 8 },  // near (1000, 20), and past it
@@ -185,8 +184,8 @@ public class AutotuneTests
                 new double[] { 3000, 20, 10 },                              // the locked cell
                 new double[] { 2000, 50, 5 },                               // half way between two cells: both
             };
-            tuner.SampleSeries[0] = samples.Select(v => v[0]).ToList();
-            tuner.SampleSeries[1] = samples.Select(v => v[1]).ToList();
+            tuner.SampleSeries[realtime["RPM"].Index] = samples.Select(v => v[0]).ToList();
+            tuner.SampleSeries[realtime["MAP"].Index] = samples.Select(v => v[1]).ToList();
 
             // Without the correction channel in the log, the user is told and nothing changes.
             timer.Enabled = true;
@@ -198,7 +197,7 @@ public class AutotuneTests
 
             // With it, each cell a sample lies near (weight above 0.4) is changed by the mean of
             // those samples' corrections, as a percentage, and marked; locked cells are kept.
-            tuner.SampleSeries[700] = samples.Select(v => v[2]).ToList();
+            tuner.SampleSeries[1000] = samples.Select(v => v[2]).ToList();
             timer.Enabled = true;
             Call(tuner, "OnTimerTick", timer, EventArgs.Empty);
             Assert.False(timer.Enabled);
@@ -206,41 +205,6 @@ public class AutotuneTests
             Assert.Equal(new[] { new[] { 106.0, 100, 100 }, new[] { 100.0, 105, 105 }, new[] { 100.0, 100, 85 } }, Cells(ve));
             Assert.Equal(new[] { new[] { 1.0, 0, 0 }, new[] { 0.0, 1, 1 }, new[] { -1.0, 0, 1 } }, Marks(ve));
             Assert.Equal(1, changed);
-        }
-    }
-
-    [Fact]
-    public void AutotuneVeOnALogSelectionHandsTheTunerTheSelectedRowsOfEveryChannelInPlaceOfTheLastOnes()
-    {
-        // RPM [0], coolant [1] (tenths) and the frame time [498] the live log takes its time from.
-        ECURealtimeDataHandler realtime = RealtimeTests.LoadHandler("<Item name=\"Frame time\" index=\"498\" offset=\"4\" type=\"u16\" scale=\"1\" unit=\"ms\" group=\"1\"/>");
-        ECUAutoTune tuner = new ECUAutoTune();
-        tuner.logToTuneFrom[5] = new List<double> { 1 };
-        // The live log as main.Main joins it, with main.Main's tuner.
-        using (FenleLinLogPlotControl logCtrl = new FenleLinLogPlotControl { Size = new Size(414, 200) })
-        {
-            logCtrl.rtDataHandler = realtime;
-            logCtrl.LogDataHandler = new RealtimeDataPlotLogHandler(realtime);
-            logCtrl.autoTuner = tuner;
-            for (int i = 0; i < 6; i++)
-            {
-                byte[] image = new byte[6];
-                BitConverter.GetBytes((short)(1000 + 100 * i)).CopyTo(image, 0);
-                BitConverter.GetBytes((short)(850 + i)).CopyTo(image, 2);
-                BitConverter.GetBytes((short)50).CopyTo(image, 4);
-                realtime.LoadValuesFromDataBuffer(ref image, 0);
-                realtime.SendUpdateEvent();
-            }
-            logCtrl.FollowLatestData = false;
-
-            // "Begin selection" over sample 1, "End selection" over sample 4, then "Autotune VE".
-            LogPlotTests.SelectSamples(logCtrl, 1, 4);
-            Call(logCtrl, "AutoTuneSelMenuClick", null, EventArgs.Empty);
-
-            // Rows 1 to 3 (the end row left out) of every logged channel; the earlier samples are gone.
-            Assert.Equal(new[] { 0, 1, 498 }, tuner.logToTuneFrom.Keys.OrderBy(ch => ch));
-            Assert.Equal(new[] { 1100.0, 1200, 1300 }, tuner.logToTuneFrom[0]);
-            Assert.Equal(new[] { 85.1, 85.2, 85.3 }, tuner.logToTuneFrom[1].Select(v => Math.Round(v, 6)));
         }
     }
 

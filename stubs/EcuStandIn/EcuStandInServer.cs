@@ -37,6 +37,20 @@ namespace EcuStandIn
             listener = new TcpListener(IPAddress.Loopback, port);
         }
 
+        /// <summary>The PDM goes to its bootloader (boot status 1), as a PDM whose update did not finish.</summary>
+        public void EnterPdmBootloader()
+        {
+            lock (ecu)
+                ecu.Pdm.EnterBootloader();
+        }
+
+        /// <summary>The accelerator pedal pressed this far (0-100 %), as a person presses it.</summary>
+        public void SetPedal(double percent)
+        {
+            lock (ecu)
+                ecu.PedalPercent = percent;
+        }
+
         public void Start()
         {
             listener.Start();
@@ -78,6 +92,8 @@ namespace EcuStandIn
                 {
                     return;
                 }
+                // Set before Stop can close it: a closed client has no socket left to set.
+                client.NoDelay = true;
                 lock (clients)
                     clients.Add(client);
                 new Thread(() => Serve(client)) { IsBackground = true }.Start();
@@ -90,7 +106,6 @@ namespace EcuStandIn
             byte[] header = new byte[10];
             try
             {
-                client.NoDelay = true;
                 NetworkStream stream = client.GetStream();
                 while (ReadExactly(stream, header) && Answer(stream, session, header))
                 {
