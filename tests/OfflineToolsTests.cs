@@ -22,24 +22,6 @@ public class OfflineToolsTests
 {
     private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-    private static object Call(object target, string method, params object[] args)
-    {
-        Type type = target.GetType();
-        MethodInfo info = null;
-        for (; info == null && type != null; type = type.BaseType)
-            info = type.GetMethod(method, Any | BindingFlags.DeclaredOnly);
-        return info.Invoke(target, args);
-    }
-
-    private static T Field<T>(object target, string name)
-    {
-        Type type = target.GetType();
-        FieldInfo info = null;
-        for (; info == null && type != null; type = type.BaseType)
-            info = type.GetField(name, Any | BindingFlags.DeclaredOnly);
-        return (T)info.GetValue(target);
-    }
-
     private static IEnumerable<T> All<T>(Control root)
     {
         foreach (Control c in root.Controls)
@@ -52,9 +34,9 @@ public class OfflineToolsTests
     // Opens a page as a click on its tree node does; returns the page shown.
     private static SettingsPanelPage OpenPage(main.Main window, string name)
     {
-        Call(window, "HandleTreeViewAfterSelect", name);
+        TableChartTests.Invoke(window, "HandleTreeViewAfterSelect", name);
         Application.DoEvents();
-        return Field<SettingsPanelPage>(window, "currentSettingsPage");
+        return TableChartTests.Field<SettingsPanelPage>(window, "currentSettingsPage");
     }
 
     private static void Key(Control control, string method, EventArgs e)
@@ -65,7 +47,7 @@ public class OfflineToolsTests
     // The tuning pages (the leaves of the "Tuning" node).
     private static List<string> TuningPages(main.Main window)
     {
-        TreeNode tuning = Field<TreeView>(window, "treeView_ECUTuning").Nodes.Cast<TreeNode>().Single(n => n.Text == "Tuning");
+        TreeNode tuning = TableChartTests.Field<TreeView>(window, "treeView_ECUTuning").Nodes.Cast<TreeNode>().Single(n => n.Text == "Tuning");
         return tuning.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Count == 0 ? new[] { n } : n.Nodes.Cast<TreeNode>()).Select(n => (string)n.Tag).ToList();
     }
 
@@ -116,7 +98,7 @@ public class OfflineToolsTests
                 Application.DoEvents();
                 FenleLin.Controls.surface3D surface = editor.grpBox.Controls.OfType<FenleLin.Controls.surface3D>().Single();
                 Assert.True(surface.Visible);
-                Field<FenleLin.Controls.surface3D.SurfaceDataClass>(surface, "surfaceData").timerUpdate3d.Stop();
+                TableChartTests.Field<FenleLin.Controls.surface3D.SurfaceDataClass>(surface, "surfaceData").timerUpdate3d.Stop();
             }
             Assert.Equal(tables.Length, pages.Count);
         }
@@ -131,7 +113,7 @@ public class OfflineToolsTests
             TableRulesTests.Fill(ve, new double[] { 1000, 2000, 3000 }, new double[] { 20, 100 }, (x, y) => 50);
             LinkedTableControllerDynamicTable editor = OpenEditor(window, "Fuel table");
             // The table's "add second table" menu entry makes the page axis (0 and 85).
-            Call(editor.gridTableCtrl, "OnAddSecondTable", null, EventArgs.Empty);
+            TableChartTests.Invoke(editor.gridTableCtrl, "OnAddSecondTable", null, EventArgs.Empty);
             Application.DoEvents();
             Assert.True(editor.gridZAxisCtrl.Visible);
             EcuParameter channel = window.realtimeDataHandler[editor.gridZAxisCtrl.ZAxisDataSourceIndex];
@@ -159,7 +141,7 @@ public class OfflineToolsTests
                 max.DoubleValue = times == 0 ? 40 : 80;
                 ((Button)dialog.Controls.Find("buttonOK", true)[0]).PerformClick();
             }))
-                Call(editor.gridZAxisCtrl, "axisMenu_Rescale", null, EventArgs.Empty);
+                TableChartTests.Invoke(editor.gridZAxisCtrl, "axisMenu_Rescale", null, EventArgs.Empty);
 
             Assert.Equal(new[] { channel.MinValue, channel.MaxValue }, new[] { shownMin, shownMax });
             Assert.Equal(new[] { "The higher value must be larger than the lower." }, messages);
@@ -171,9 +153,9 @@ public class OfflineToolsTests
     // name typed into its file name box, then its Open/Save button.
     private static void AnswerFileDialog(Form dialog, string path)
     {
-        FileDialog owner = Field<FileDialog>(dialog, "owner");
-        Field<ComboBox>(owner, "fileNameComboBox").Text = path;
-        Field<Button>(owner, "openSaveButton").PerformClick();
+        FileDialog owner = TableChartTests.Field<FileDialog>(dialog, "owner");
+        TableChartTests.Field<ComboBox>(owner, "fileNameComboBox").Text = path;
+        TableChartTests.Field<Button>(owner, "openSaveButton").PerformClick();
     }
 
     // A log the program's LogFileWriter writes of RPM [0], MAP [1] (a tenth of the RPM), coolant
@@ -215,7 +197,7 @@ public class OfflineToolsTests
             }
         }))
         {
-            Call(window, "Button3Click", null, EventArgs.Empty);
+            TableChartTests.Invoke(window, "Button3Click", null, EventArgs.Empty);
             for (int i = 0; i < 20; i++)
                 Application.DoEvents();
         }
@@ -233,7 +215,7 @@ public class OfflineToolsTests
             {
                 using (LogViewDlg log = OpenLog(window, path, messages))
                 {
-                    FenleLinLogPlotControl plot = Field<FenleLinLogPlotControl>(log, "fenleLinLogPlotControl1");
+                    FenleLinLogPlotControl plot = TableChartTests.Field<FenleLinLogPlotControl>(log, "fenleLinLogPlotControl1");
                     Assert.Equal(3, plot.LogDataHandler.DataLength);
                     ECURealtimeDataHandler realtime = window.realtimeDataHandler;
                     int rpm = realtime["RPM"].Index, map = realtime["MAP"].Index;
@@ -249,7 +231,7 @@ public class OfflineToolsTests
                             channel.Checked = channel.Text == "RPM" || channel.Text == "MAP";
                         dialog.Controls.OfType<Button>().Single(b => b.Name == "OKButton").PerformClick();
                     }))
-                        Call(plot, "DisplayAddDialog", null, EventArgs.Empty);
+                        TableChartTests.Invoke(plot, "DisplayAddDialog", null, EventArgs.Empty);
                     Assert.Equal(new[] { map, rpm }, FenleLinLogPlotControl.GetChannelListForPlotAreaNr(plot.PlotChannels, 0).OrderBy(c => c));
                     log.Close();
                 }
@@ -286,16 +268,16 @@ public class OfflineToolsTests
                 using (LogViewDlg log = OpenLog(window, path, messages))
                 using (new TableRulesTests.DialogAnswerer((dialog, times) => { messages.Add(DialogRulesTests.MessageText(dialog)); dialog.Close(); }))
                 {
-                    FenleLinLogPlotControl plot = Field<FenleLinLogPlotControl>(log, "fenleLinLogPlotControl1");
+                    FenleLinLogPlotControl plot = TableChartTests.Field<FenleLinLogPlotControl>(log, "fenleLinLogPlotControl1");
                     // "Begin selection" with the pointer over row 1, "End selection" over row 4, then "Autotune VE".
-                    Rectangle area = Field<Rectangle>(plot, "hitTestArea");
+                    Rectangle area = TableChartTests.Field<Rectangle>(plot, "hitTestArea");
                     foreach (int row in new[] { 1, 4 })
                     {
-                        int x = area.X + (int)((row - Field<int>(plot, "firstPt")) * plot.StepSize);
-                        Call(plot, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, area.Y + 10, 0));
-                        Call(plot, row == 1 ? "StartSelectionMenuItem_Click" : "EndSelectionMenuItem_Click", null, EventArgs.Empty);
+                        int x = area.X + (int)((row - TableChartTests.Field<int>(plot, "firstPt")) * plot.StepSize);
+                        TableChartTests.Invoke(plot, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, area.Y + 10, 0));
+                        TableChartTests.Invoke(plot, row == 1 ? "StartSelectionMenuItem_Click" : "EndSelectionMenuItem_Click", null, EventArgs.Empty);
                     }
-                    Call(plot, "AutoTuneSelMenuClick", null, EventArgs.Empty);
+                    TableChartTests.Invoke(plot, "AutoTuneSelMenuClick", null, EventArgs.Empty);
                     Application.DoEvents();
                     log.Close();
                 }
@@ -327,8 +309,8 @@ public class OfflineToolsTests
         {
             Hashtable windows = (Hashtable)typeof(Form).Assembly.GetType("System.Windows.Forms.Hwnd").GetField("windows", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             Control popup = windows.Keys.Cast<IntPtr>().Select(Control.FromHandle).First(c => c != null && c.GetType().Name == "PopUpWindow" && c.Visible);
-            Menu menu = Field<Menu>(popup, "menu");
-            Call(Field<object>(menu, "tracker"), "Deactivate");
+            Menu menu = TableChartTests.Field<Menu>(popup, "menu");
+            TableChartTests.Invoke(TableChartTests.Field<object>(menu, "tracker"), "Deactivate");
             menu.MenuItems.Cast<MenuItem>().Single(item => item.Text == text).PerformClick();
         };
         using (new System.Threading.Timer(state => owner.BeginInvoke(pick), null, 300, System.Threading.Timeout.Infinite))
@@ -343,7 +325,7 @@ public class OfflineToolsTests
             SettingsPanelPage page = OpenPage(window, "Trigger logger");
             Func<string, Button> button = text => All<Button>(page).Single(b => b.Text == text);
             FenleLinTriggerLogCtrl chart = All<FenleLinTriggerLogCtrl>(page).Single();
-            Func<List<uint>> shown = () => (List<uint>)Call(chart, "GetResultList");
+            Func<List<uint>> shown = () => (List<uint>)TableChartTests.Invoke(chart, "GetResultList");
             string log = Path.Combine(Path.GetTempPath(), "OfflineToolsTests-" + Guid.NewGuid().ToString("N") + ".FenleLin-triggerlog");
             string image = Path.ChangeExtension(log, ".png");
             try
@@ -353,7 +335,7 @@ public class OfflineToolsTests
                 // A packet of times between trigger signals, as the realtime loop reads it from the ECU.
                 uint[] times = Enumerable.Range(0, 50).Select(i => (uint)(1000 + 20 * i)).ToArray();
                 typeof(main.Main).GetField("triggerLoggerResultData", Any).SetValue(window, times.SelectMany(BitConverter.GetBytes).ToArray());
-                Field<EventHandler>(window, "TriggerLoggerDataEvent")(window, EventArgs.Empty);
+                TableChartTests.Field<EventHandler>(window, "TriggerLoggerDataEvent")(window, EventArgs.Empty);
                 Assert.Equal(times, shown());
 
                 // "Save to file" writes one time a line; "Clear" empties the chart and "Open file" reads the file back.
@@ -368,7 +350,7 @@ public class OfflineToolsTests
 
                 // The chart's right-click menu saves it as a PNG image.
                 using (new TableRulesTests.DialogAnswerer((dialog, n) => AnswerFileDialog(dialog, image)))
-                    ClickMenuItem(chart, "Save as image...", () => Call(chart, "OnMouseClick", new MouseEventArgs(MouseButtons.Right, 1, 100, 100, 0)));
+                    ClickMenuItem(chart, "Save as image...", () => TableChartTests.Invoke(chart, "OnMouseClick", new MouseEventArgs(MouseButtons.Right, 1, 100, 100, 0)));
                 using (Bitmap saved = new Bitmap(image))
                 {
                     Assert.Equal(chart.Size, saved.Size);
@@ -435,7 +417,7 @@ public class OfflineToolsTests
             SettingsPanelPage page = OpenPage(window, "AIN 5 (0-5V)");
             LinkedComboBox sensorClass = All<LinkedComboBox>(page).Single(c => c.Setting != null && c.Setting.Name == "USERAIN 5 Class");
             sensorClass.SelectByIndex(1);
-            Call(sensorClass, "OnListClick", null, EventArgs.Empty);
+            TableChartTests.Invoke(sensorClass, "OnListClick", null, EventArgs.Empty);
             ClickAnswering(page, "3 point calibration", (dialog, times) =>
             {
                 if (!(dialog is ThreePointAINCalibDlg))
@@ -489,7 +471,7 @@ public class OfflineToolsTests
     // The text of a message the program shows (its own MessageDialog2 or a message box).
     private static string Message(Form dialog)
     {
-        return dialog is MessageDialog2 ? Field<Label>(dialog, "messageLabel").Text : DialogRulesTests.MessageText(dialog);
+        return dialog is MessageDialog2 ? TableChartTests.Field<Label>(dialog, "messageLabel").Text : DialogRulesTests.MessageText(dialog);
     }
 
     [Fact]
@@ -559,8 +541,8 @@ public class OfflineToolsTests
                 show(topic + "#iat");
                 HelpBrowserForm help = Application.OpenForms.OfType<HelpBrowserForm>().Single();
                 Assert.True(help.Visible);
-                Assert.Equal(new Uri(file).AbsoluteUri + "#iat", Field<string>(help, "currentUrl"));
-                Assert.True(Field<WebBrowser>(help, "fallbackBrowser").Visible);
+                Assert.Equal(new Uri(file).AbsoluteUri + "#iat", TableChartTests.Field<string>(help, "currentUrl"));
+                Assert.True(TableChartTests.Field<WebBrowser>(help, "fallbackBrowser").Visible);
                 Assert.Single(messages);
             }
             finally

@@ -21,7 +21,7 @@ public class TableChartTests
 {
     private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-    private static object Invoke(object target, string method, params object[] args)
+    internal static object Invoke(object target, string method, params object[] args)
     {
         Type type = target.GetType();
         MethodInfo info = null;
@@ -30,7 +30,7 @@ public class TableChartTests
         return info.Invoke(target, args);
     }
 
-    private static T Field<T>(object target, string name)
+    internal static T Field<T>(object target, string name)
     {
         Type type = target.GetType();
         FieldInfo info = null;
