@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -70,7 +71,7 @@ public class EThrottleWizardTests
             foreach (double pedal in new[] { 0, 25, 50, 75, 100 })
             {
                 ecu.SetPedal(pedal);
-                OnlineToolsTests.WaitFor(() => false, 0.4);
+                Assert.True(OnlineToolsTests.WaitFor(() => TableChartTests.Field<List<double>>(wizard, "MainSampleBuffer").Any(volts => Math.Abs(volts - (0.75 + 0.035 * pedal)) < 0.01), 10));
             }
             StepButton(wizard).PerformClick();
             Assert.Equal(new[] { new[] { 0.0, 0.75 }, new[] { 100.0, 4.25 } }, Points(wizard, "chart1", 0));

@@ -213,7 +213,7 @@ public class OnlineToolsTests
         try
         {
             // The ECU logs its trigger while its "TriggerLogger Mode" is 1. The page's Start sets it
-            // in the window; a live edit does not reach the ECU yet, so the ECU is set so first.
+            // in the window, but connecting reads the ECU's settings over it, so the ECU is set so first.
             ECUSettingsHandler tune = SettingsTests.NewHandler();
             tune["TriggerLogger Mode"].ValueIntNoScaleNativeUnit = 1;
             byte[] image = new byte[tune.ECUMemAreaSize];

@@ -26,17 +26,22 @@ public class StartTests
     }
 
     // The main window as main.Program makes it, shown: its Load builds the settings tree.
-    // PredefLoader reads the predef folder beside the running executable, which here is the
-    // test runner: the program's folder is put there for the run.
+    // PredefLoader reads the predef folder beside the running executable, and a first start
+    // copies the local settings file from there; here that is the test runner: the program's
+    // folder and file are put there for the run.
     internal static main.Main OpenMainWindow()
     {
-        string predefFolder = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "predef");
+        string runnerFolder = Path.GetDirectoryName(Application.ExecutablePath);
+        string programFolder = Path.GetDirectoryName(typeof(main.Main).Assembly.Location);
+        string predefFolder = Path.Combine(runnerFolder, "predef");
         if (!Directory.Exists(predefFolder))
         {
             Directory.CreateDirectory(predefFolder);
-            foreach (string file in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(main.Main).Assembly.Location), "predef")))
+            foreach (string file in Directory.GetFiles(Path.Combine(programFolder, "predef")))
                 File.Copy(file, Path.Combine(predefFolder, Path.GetFileName(file)));
         }
+        if (!File.Exists(Path.Combine(runnerFolder, "settings.xml")))
+            File.Copy(Path.Combine(programFolder, "settings.xml"), Path.Combine(runnerFolder, "settings.xml"));
         // main.Main shows a splash screen on a thread of its own while it loads, and Mono's X11 code
         // now and then crashes (in XFilterEvent) while two threads drive it: here the splash counts
         // as shown already, so ShowSplash returns at once and RequestClose lets it go.

@@ -725,7 +725,8 @@ namespace FenleLin.ECUCom
         {
             ushort total = (ushort)length;
             ushort offset = 0;
-            data = new byte[total];
+            // Filled before it is handed on: the window's handlers read the caller's field meanwhile.
+            byte[] buffer = new byte[total];
             byte[] chunk = new byte[GetTransferSize(target)];
             while (offset != total)
             {
@@ -733,11 +734,13 @@ namespace FenleLin.ECUCom
                 ECUComResult result = ExchangeData(target, (byte)command, (uint)(offset + startAddress), chunkLength, chunk);
                 if (result != ECUComResult.OK)
                 {
+                    data = buffer;
                     return result;
                 }
-                Array.Copy(chunk, 0, data, offset, chunkLength);
+                Array.Copy(chunk, 0, buffer, offset, chunkLength);
                 offset = (ushort)(offset + chunkLength);
             }
+            data = buffer;
             return ECUComResult.OK;
         }
 
