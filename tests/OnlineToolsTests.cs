@@ -22,17 +22,6 @@ public class OnlineToolsTests
 {
     private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    private static T Field<T>(object owner, string name)
-    {
-        for (Type type = owner.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, Members | BindingFlags.DeclaredOnly);
-            if (field != null)
-                return (T)field.GetValue(owner);
-        }
-        throw new MissingFieldException(owner.GetType().Name, name);
-    }
-
     private static string TempName(string extension)
     {
         return Path.Combine(Path.GetTempPath(), "OnlineToolsTests-" + Guid.NewGuid().ToString("N") + extension);
@@ -78,9 +67,9 @@ public class OnlineToolsTests
             Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && isFileDialog(f));
             if (form == null || nextFile == files.Length)
                 return;
-            FileDialog dialog = Field<FileDialog>(form, "owner");
-            Field<ComboBox>(dialog, "fileNameComboBox").Text = files[nextFile++];
-            Field<Button>(dialog, "openSaveButton").PerformClick();
+            FileDialog dialog = TableChartTests.Field<FileDialog>(form, "owner");
+            TableChartTests.Field<ComboBox>(dialog, "fileNameComboBox").Text = files[nextFile++];
+            TableChartTests.Field<Button>(dialog, "openSaveButton").PerformClick();
         };
         System.Windows.Forms.Timer dialogs = new System.Windows.Forms.Timer { Interval = 50 };
         Form answered = null;
@@ -128,15 +117,15 @@ public class OnlineToolsTests
     internal static void Connect(main.Main window)
     {
         Assert.True(WaitFor(() => !SplashShown(), 10));
-        Field<Button>(window, "ButtonConnect").PerformClick();
+        TableChartTests.Field<Button>(window, "ButtonConnect").PerformClick();
         Assert.True(WaitFor(() => window.ECUConnectedLoadingDone, 20));
-        Assert.Equal("Connected", Field<Control>(window, "ECUStatusGradient").Text);
+        Assert.Equal("Connected", TableChartTests.Field<Control>(window, "ECUStatusGradient").Text);
     }
 
     internal static void Disconnect(main.Main window)
     {
-        Field<Button>(window, "ButtonDisconnect").PerformClick();
-        Assert.True(WaitFor(() => !Field<bool>(window, "ecuComOnline"), 10));
+        TableChartTests.Field<Button>(window, "ButtonDisconnect").PerformClick();
+        Assert.True(WaitFor(() => !TableChartTests.Field<bool>(window, "ecuComOnline"), 10));
     }
 
     // The page shown as a click on its tree node shows it (the node's AfterSelect handler; selecting
@@ -145,7 +134,7 @@ public class OnlineToolsTests
     {
         typeof(main.Main).GetMethod("HandleTreeViewAfterSelect", Members).Invoke(window, new object[] { page });
         Application.DoEvents();
-        Control shown = Field<Panel>(window, "panelSettingsContainer").Controls.Cast<Control>().Single(control => control.Visible);
+        Control shown = TableChartTests.Field<Panel>(window, "panelSettingsContainer").Controls.Cast<Control>().Single(control => control.Visible);
         Assert.Equal(page, shown.Name);
         return shown;
     }
@@ -170,11 +159,11 @@ public class OnlineToolsTests
             using (main.Main window = StartTests.OpenMainWindow())
             {
                 Connect(window);
-                Assert.Empty(Answering(() => Field<Button>(window, "buttonStartLog").PerformClick(), new[] { log }));
-                Assert.True(Field<Button>(window, "buttonStopLog").Visible);
+                Assert.Empty(Answering(() => TableChartTests.Field<Button>(window, "buttonStartLog").PerformClick(), new[] { log }));
+                Assert.True(TableChartTests.Field<Button>(window, "buttonStopLog").Visible);
                 WaitFor(() => false, 1.5);
-                Field<Button>(window, "buttonStopLog").PerformClick();
-                Assert.True(Field<Button>(window, "buttonStartLog").Visible);
+                TableChartTests.Field<Button>(window, "buttonStopLog").PerformClick();
+                Assert.True(TableChartTests.Field<Button>(window, "buttonStartLog").Visible);
 
                 // One column per realtime channel, "name [index]", then a row per frame.
                 string[] lines = File.ReadAllLines(log);
@@ -183,10 +172,10 @@ public class OnlineToolsTests
                 Assert.True(lines.Length > 5, lines.Length + " lines");
 
                 // The window's own "open log" button opens the log plot on the file.
-                Assert.Empty(Answering(() => Field<Button>(window, "button3").PerformClick(), new[] { log }));
+                Assert.Empty(Answering(() => TableChartTests.Field<Button>(window, "button3").PerformClick(), new[] { log }));
                 LogViewDlg view = Application.OpenForms.OfType<LogViewDlg>().Single();
                 Application.DoEvents();
-                FilePlotLogHandler shown = (FilePlotLogHandler)Field<FenleLinLogPlotControl>(view, "fenleLinLogPlotControl1").LogDataHandler;
+                FilePlotLogHandler shown = (FilePlotLogHandler)TableChartTests.Field<FenleLinLogPlotControl>(view, "fenleLinLogPlotControl1").LogDataHandler;
                 Assert.Equal(lines.Length - 1, shown.DataLength);
                 for (int row = 0; row < shown.DataLength; row++)
                 {
@@ -229,9 +218,9 @@ public class OnlineToolsTests
                 FenleLinTriggerLogCtrl chart = Descendants(page).OfType<FenleLinTriggerLogCtrl>().Single();
                 PageButton(page, "Start").PerformClick();
                 Connect(window);
-                Assert.True(WaitFor(() => Field<List<uint>>(chart, "ResultDataList").Count >= 64, 10));
+                Assert.True(WaitFor(() => TableChartTests.Field<List<uint>>(chart, "ResultDataList").Count >= 64, 10));
                 PageButton(page, "Stop").PerformClick();
-                List<uint> drawn = Field<List<uint>>(chart, "ResultDataList").ToList();
+                List<uint> drawn = TableChartTests.Field<List<uint>>(chart, "ResultDataList").ToList();
 
                 // 36-1 wheel between idle and 4865 rpm: 340..2000 us a tooth, twice that at the gap;
                 // in sync, with cam sync: drawn as green bars.
@@ -281,9 +270,9 @@ public class OnlineToolsTests
         string progress = null;
         Assert.Empty(Answering(click, new[] { file }, dialog =>
         {
-            Field<Button>(dialog, "button_DLFirmware").PerformClick();
-            progress = Field<TextBox>(dialog, "textBox_prog").Text;
-            Field<Button>(dialog, "button_Close").PerformClick();
+            TableChartTests.Field<Button>(dialog, "button_DLFirmware").PerformClick();
+            progress = TableChartTests.Field<TextBox>(dialog, "textBox_prog").Text;
+            TableChartTests.Field<Button>(dialog, "button_Close").PerformClick();
         }));
         return progress;
     }
