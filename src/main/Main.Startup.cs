@@ -29,10 +29,12 @@ namespace main
             // The measurement system is read once at start; a change takes effect after a restart.
             Units.ImperialUnits = localSettings.GetSetting("Mainform/MeasurementSystem", 0) != 0;
             // The help texts Main_FormClosed writes beside the executable, one file per language.
-            if (File.Exists(Path.GetDirectoryName(Application.ExecutablePath) + @"\helpDef.swe.xml"))
-                helpHandler.LoadFromXML_Swe(Path.GetDirectoryName(Application.ExecutablePath) + @"\helpDef.swe.xml");
-            if (File.Exists(Path.GetDirectoryName(Application.ExecutablePath) + @"\helpDef.eng.xml"))
-                helpHandler.LoadFromXML_Eng(Path.GetDirectoryName(Application.ExecutablePath) + @"\helpDef.eng.xml");
+            string helpSwe = Path.GetDirectoryName(Application.ExecutablePath) + @"\helpDef.swe.xml";
+            string helpEng = Path.GetDirectoryName(Application.ExecutablePath) + @"\helpDef.eng.xml";
+            if (File.Exists(helpSwe))
+                helpHandler.LoadFromXML_Swe(helpSwe);
+            if (File.Exists(helpEng))
+                helpHandler.LoadFromXML_Eng(helpEng);
             SetHelpLanguage(localSettings.GetSetting("Help/Language", "eng"));
             UpdateSpeedIndex = localSettings.GetSetting("Mainform/UpdateSpeed", UpdateSpeedIndex);
             ForcePerformanceMode = localSettings.GetSetting("Mainform/ForcePerformanceMode", ForcePerformanceMode);

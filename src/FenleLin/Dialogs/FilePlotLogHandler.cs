@@ -128,7 +128,7 @@ namespace FenleLin.Dialogs
                 // is appended as text.
                 if (isCompressed)
                 {
-                    if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)) || Path.GetExtension(logFilePath).ToLower().Contains(".fenlelin-zip-log"))
+                    if (IsZipLog())
                     {
                         using (var archive = ZipFile.Open(logFilePath, ZipArchiveMode.Update))
                         {
@@ -208,7 +208,7 @@ namespace FenleLin.Dialogs
         /// </summary>
         public bool ExtractEmbeddedTuneFile(out string tuneFilePath)
         {
-            if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)) || Path.GetExtension(logFilePath).ToLower().Contains(".fenlelin-zip-log"))
+            if (IsZipLog())
             {
                 using (var archive = ZipFile.OpenRead(logFilePath))
                 {
@@ -237,6 +237,19 @@ namespace FenleLin.Dialogs
             return false;
         }
 
+        // The compressed log and its text entry go under hidden names, or under the names that
+        // the program's own log writer gives them.
+        private bool IsZipLog()
+        {
+            string extension = Path.GetExtension(logFilePath).ToLower();
+            return extension.Contains(StringLookup.GetString(-766005150)) || extension.Contains(".fenlelin-zip-log");
+        }
+
+        private static bool IsLogEntry(ZipArchiveEntry entry)
+        {
+            return entry.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase) || entry.FullName.EndsWith(".FenleLin-Log", StringComparison.OrdinalIgnoreCase);
+        }
+
         /// <summary>
         /// The result is cached after the first call, including false, so later changes to the file
         /// are not seen. A non-archive extension is never compressed.
@@ -244,13 +257,13 @@ namespace FenleLin.Dialogs
         public bool IsCompressed() {
             if (compressedStateFetched)
                 return isCompressed;
-            if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)) || Path.GetExtension(logFilePath).ToLower().Contains(".fenlelin-zip-log"))
+            if (IsZipLog())
             {
                 using (var zip = ZipFile.OpenRead(logFilePath))
                 {
                     foreach (ZipArchiveEntry currentFile in zip.Entries)
                     {
-                        if (currentFile.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase) || currentFile.FullName.EndsWith(".FenleLin-Log", StringComparison.OrdinalIgnoreCase) || currentFile.FullName.EndsWith(StringLookup.GetString(-766005009), StringComparison.OrdinalIgnoreCase) || currentFile.FullName.EndsWith(StringLookup.GetString(-766005196), StringComparison.OrdinalIgnoreCase))
+                        if (IsLogEntry(currentFile) || currentFile.FullName.EndsWith(StringLookup.GetString(-766005009), StringComparison.OrdinalIgnoreCase) || currentFile.FullName.EndsWith(StringLookup.GetString(-766005196), StringComparison.OrdinalIgnoreCase))
                         {
                             compressedStateFetched = true;
                             isCompressed = true;
@@ -279,13 +292,13 @@ namespace FenleLin.Dialogs
             try
             {
                 sw.Start();
-                if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)) || Path.GetExtension(logFilePath).ToLower().Contains(".fenlelin-zip-log"))
+                if (IsZipLog())
                 {
                     archive = ZipFile.OpenRead(logFilePath);
                     var files = archive.Entries;
                     foreach (ZipArchiveEntry file in files)
                     {
-                        if (file.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase) || file.FullName.EndsWith(".FenleLin-Log", StringComparison.OrdinalIgnoreCase))
+                        if (IsLogEntry(file))
                         {
                             reader = new StreamReader(file.Open());
                             break;
@@ -1114,14 +1127,14 @@ namespace FenleLin.Dialogs
             try
             {
                 sw.Start();
-                if (Path.GetExtension(logFilePath).ToLower().Contains(StringLookup.GetString(-766005150)) || Path.GetExtension(logFilePath).ToLower().Contains(".fenlelin-zip-log"))
+                if (IsZipLog())
                 {
                     archive = ZipFile.OpenRead(logFilePath);
                     // The first matching entry wins: a text entry sets text mode, and a table
                     // entry sets compressed mode.
                     foreach (ZipArchiveEntry file in archive.Entries)
                     {
-                        if (file.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase) || file.FullName.EndsWith(".FenleLin-Log", StringComparison.OrdinalIgnoreCase))
+                        if (IsLogEntry(file))
                         {
                             progress.Maximum = file.Length;
                             reader = new StreamReader(file.Open());
