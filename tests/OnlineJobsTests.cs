@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Net;
@@ -30,18 +29,6 @@ public class OnlineJobsTests
         return owner.GetType().GetMethod(method, Members).Invoke(owner, args);
     }
 
-    // Runs the window's messages until the condition holds (the link runs on its timer thread).
-    private static bool Until(Func<bool> condition, int milliseconds = 15000)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!condition() && watch.ElapsedMilliseconds < milliseconds)
-        {
-            Application.DoEvents();
-            System.Threading.Thread.Sleep(10);
-        }
-        return condition();
-    }
-
     private static void Click(main.Main window, string button)
     {
         Field<Button>(window, button).PerformClick();
@@ -51,12 +38,11 @@ public class OnlineJobsTests
     private static void Connect(main.Main window)
     {
         Call(window, "ClearConnectionStatusList");
-        Click(window, "ButtonConnect");
-        Assert.True(Until(() => window.ECUConnectedLoadingDone && window.ECUStatusGradient.Text == "Connected"));
+        OnlineToolsTests.Connect(window);
     }
 
     // A stand-in holding the program's default settings (as a unit holds a tune), changed by set.
-    private static EcuStandInServer StartEcuWithTune(Action<ECUSettingsHandler> set)
+    internal static EcuStandInServer StartEcuWithTune(Action<ECUSettingsHandler> set)
     {
         EcuStandInServer server = EcuStandInTests.StartEcu(ECUSettingsHandler.GetDefinitionsFilePath());
         ECUSettingsHandler tune = SettingsTests.NewHandler();
@@ -70,28 +56,17 @@ public class OnlineJobsTests
         return server;
     }
 
-    // The main window as the program opens it, once its splash screen has closed: the splash runs
-    // its own message loop on another thread, and Mono's X11 driver can hand that thread an
-    // event the window's thread waits for.
-    private static main.Main OpenWindow()
-    {
-        main.Main window = StartTests.OpenMainWindow();
-        Until(() => !Application.OpenForms.OfType<SplashScreen>().Any(), 3000);
-        Until(() => false, 300);
-        return window;
-    }
-
     private static void Online(Action<ECUSettingsHandler> tune, Action<main.Main> job)
     {
         EcuStandInServer server = StartEcuWithTune(tune);
         try
         {
-            using (main.Main window = OpenWindow())
+            using (main.Main window = StartTests.OpenMainWindow())
             {
                 Connect(window);
                 job(window);
                 Click(window, "ButtonDisconnect");
-                Assert.True(Until(() => !window.settingsHandler.IsOnline));
+                Assert.True(OnlineToolsTests.WaitFor(() => !window.settingsHandler.IsOnline, 15));
                 Assert.Equal("Not connected", window.ECUStatusGradient.Text);
             }
         }
@@ -104,21 +79,7 @@ public class OnlineJobsTests
     // The page's own box for the setting, the page opened as a click on its tree node opens it.
     private static LinkedNumericTextBox OpenPageBox(main.Main window, string page, string setting)
     {
-        Call(window, "HandleTreeViewAfterSelect", page);
-        Control panel = Field<Control>(window, "panelSettingsContainer");
-        Func<LinkedNumericTextBox> box = () => Descendants(panel).OfType<LinkedNumericTextBox>().SingleOrDefault(b => b.Setting.Name == setting);
-        Assert.True(Until(() => box() != null, 3000));
-        return box();
-    }
-
-    private static IEnumerable<Control> Descendants(Control parent)
-    {
-        foreach (Control child in parent.Controls)
-        {
-            yield return child;
-            foreach (Control grandChild in Descendants(child))
-                yield return grandChild;
-        }
+        return OnlineToolsTests.Descendants(OnlineToolsTests.OpenPage(window, page)).OfType<LinkedNumericTextBox>().Single(b => b.Setting.Name == setting);
     }
 
     private static List<string> StatusMessages()
@@ -149,7 +110,7 @@ public class OnlineJobsTests
             // The "Status..." label opens the link's messages while the link runs.
             Call(window, "StatusLabelClick", window, EventArgs.Empty);
             main.ConnectionStatusDlg status = Application.OpenForms.OfType<main.ConnectionStatusDlg>().Single();
-            Assert.True(Until(() => status.Controls.OfType<ListBox>().Single().Items.Cast<string>().Any(m => m.EndsWith("ECU Connected.")), 3000));
+            Assert.True(OnlineToolsTests.WaitFor(() => status.Controls.OfType<ListBox>().Single().Items.Cast<string>().Any(m => m.EndsWith("ECU Connected.")), 3));
             status.Close();
         });
     }
@@ -162,10 +123,10 @@ public class OnlineJobsTests
             LinkedNumericTextBox box = OpenPageBox(window, "Starter motor control", "StarterCtrl MaxRPM");
             box.Text = "5100";
             Call(box, "OnKeyPress", new KeyPressEventArgs('\r'));
-            Assert.True(Until(() => StatusMessages().Any(m => m.Contains("ECU write completed")), 5000));
+            Assert.True(OnlineToolsTests.WaitFor(() => StatusMessages().Any(m => m.Contains("ECU write completed")), 5));
 
             Click(window, "ButtonDisconnect");
-            Assert.True(Until(() => !window.settingsHandler.IsOnline));
+            Assert.True(OnlineToolsTests.WaitFor(() => !window.settingsHandler.IsOnline, 15));
             window.settingsHandler["StarterCtrl MaxRPM"].ValueIntNoScaleNativeUnit = 3000;
             Connect(window);
             Assert.Equal("5100", box.Text);
@@ -182,7 +143,7 @@ public class OnlineJobsTests
             Func<string> rpm = () => RealtimeViewTests.Lines(view).First(line => line.StartsWith("RPM="));
             string first = rpm();
             Assert.EndsWith(" rpm", first);
-            Assert.True(Until(() => rpm() != first, 3000));
+            Assert.True(OnlineToolsTests.WaitFor(() => rpm() != first, 3));
             view.Controls.OfType<TextBox>().Single().Text = "";
         });
     }
@@ -198,7 +159,7 @@ public class OnlineJobsTests
         Environment.SetEnvironmentVariable("ECU_STANDIN_SERIAL", "sd25676ea-StandIn");
         try
         {
-            using (main.Main window = OpenWindow())
+            using (main.Main window = StartTests.OpenMainWindow())
             {
                 List<string> messages = new List<string>();
                 Timer closeBox = new Timer { Interval = 50 };
@@ -216,7 +177,7 @@ public class OnlineJobsTests
                 Assert.Equal(new[] { ECUConnection.GetErrorMessage(ECUComResult.ERROR_CONNECT_NOTARGET) }, messages);
 
                 // The worker keeps looking without a word; the user can still stop it.
-                Until(() => false, 500);
+                OnlineToolsTests.WaitFor(() => false, 0.5);
                 Assert.False(window.settingsHandler.IsOnline);
                 Click(window, "ButtonDisconnect");
                 Assert.True(Field<Button>(window, "ButtonConnect").Visible);

@@ -98,25 +98,9 @@ public class OnlineToolsTests
         return messages;
     }
 
-    private static bool SplashShown()
-    {
-        try
-        {
-            return Application.OpenForms.OfType<SplashScreen>().Any();
-        }
-        catch (InvalidOperationException)
-        {
-            return true;
-        }
-    }
-
     // The window connected as its Connect button connects it: the ECU's settings read, "Connected".
-    // First the start's splash screen ends its fade-out: it runs a message loop of its own thread,
-    // and Mono's X11 driver, not safe for two, loses the process when the connect repaints the
-    // window meanwhile.
     internal static void Connect(main.Main window)
     {
-        Assert.True(WaitFor(() => !SplashShown(), 10));
         TableChartTests.Field<Button>(window, "ButtonConnect").PerformClick();
         Assert.True(WaitFor(() => window.ECUConnectedLoadingDone, 20));
         Assert.Equal("Connected", TableChartTests.Field<Control>(window, "ECUStatusGradient").Text);
@@ -139,7 +123,7 @@ public class OnlineToolsTests
         return shown;
     }
 
-    private static IEnumerable<Control> Descendants(Control control)
+    internal static IEnumerable<Control> Descendants(Control control)
     {
         return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
     }
@@ -197,21 +181,12 @@ public class OnlineToolsTests
     [Fact]
     public void TriggerLogReadFromTheEcuIsDrawnAndSavedToAFile()
     {
-        EcuStandInServer server = EcuStandInTests.StartEcu(ECUSettingsHandler.GetDefinitionsFilePath());
+        // The ECU logs its trigger while its "TriggerLogger Mode" is 1. The page's Start sets it
+        // in the window, but connecting reads the ECU's settings over it, so the ECU is set so first.
+        EcuStandInServer server = OnlineJobsTests.StartEcuWithTune(tune => tune["TriggerLogger Mode"].ValueIntNoScaleNativeUnit = 1);
         string saved = TempName(".FenleLin-triggerlog");
         try
         {
-            // The ECU logs its trigger while its "TriggerLogger Mode" is 1. The page's Start sets it
-            // in the window, but connecting reads the ECU's settings over it, so the ECU is set so first.
-            ECUSettingsHandler tune = SettingsTests.NewHandler();
-            tune["TriggerLogger Mode"].ValueIntNoScaleNativeUnit = 1;
-            byte[] image = new byte[tune.ECUMemAreaSize];
-            tune.SaveSettingsToDataBuffer(ECUSetting.ControllerId.MAINECU, image);
-            ECUConnection link = new ECUConnection();
-            Assert.Equal(ECUComResult.OK, link.OpenECUPort(ECUConnection.ECUGeneration.ALL));
-            Assert.Equal(ECUComResult.OK, link.WriteSettings(ECUSetting.ControllerId.MAINECU, image));
-            link.Disconnect();
-
             using (main.Main window = StartTests.OpenMainWindow())
             {
                 Control page = OpenPage(window, "Trigger logger");
