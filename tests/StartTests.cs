@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows.Forms;
+using CaltaVex;
+using FenleLin.ECUGuiCtrl;
 using Xunit;
 
 public class StartTests
@@ -103,5 +106,33 @@ public class StartTests
             Application.ThreadException -= onError;
         }
         Assert.Empty(failures);
+    }
+
+    // AIN 5 with its Class chosen as "User-defined input" shows its input settings, error detection
+    // and calibration groups on the page, also after AIN 6 and back: each group is where the page
+    // puts it (groups hidden at the page's first layout while it had no window of its own stayed
+    // under Mono's foster window, off the page).
+    [Fact]
+    public void AnalogInputPageShowsItsCalibrationGroupsForAUserDefinedInput()
+    {
+        using (main.Main window = OpenMainWindow())
+        {
+            Action<Control> groupsShown = page =>
+            {
+                foreach (string name in new[] { "Input Settings", "Error detection", "Sensor calibration table" })
+                {
+                    GroupBox group = page.Controls.OfType<GroupBox>().Single(g => g.Text == name);
+                    Assert.True(group.Visible);
+                    Assert.Equal(page.PointToScreen(group.Location), group.PointToScreen(Point.Empty));
+                }
+            };
+            Control ain5 = OnlineToolsTests.OpenPage(window, "AIN 5 (0-5V)");
+            LinkedComboBox sensorClass = OnlineToolsTests.Descendants(ain5).OfType<LinkedComboBox>().Single(c => c.Setting != null && c.Setting.Name == "USERAIN 5 Class");
+            sensorClass.SelectByIndex(1);
+            TableChartTests.Invoke(sensorClass, "OnListClick", null, EventArgs.Empty);
+            groupsShown(ain5);
+            OnlineToolsTests.OpenPage(window, "AIN 6 (0-5V)");
+            groupsShown(OnlineToolsTests.OpenPage(window, "AIN 5 (0-5V)"));
+        }
     }
 }

@@ -566,13 +566,13 @@ namespace main
 						System.Diagnostics.Debug.WriteLine("Help NOT available, defaulting: " + helpID.ToString());
 					}
 
+					panelSettingsContainer.Controls.Add(pageToShow);
 					if (pageToShow.FormGenerator != null)
 					{
 						//Enforce a column update.
 						pageToShow.FormGenerator.FirstShown = true;
 						pageToShow.FormGenerator.ArangeControls();
 					}
-					panelSettingsContainer.Controls.Add(pageToShow);
 
 					//Keep a handle on the current settings panel page
 					currentSettingsPage = pageToShow;
