@@ -459,6 +459,7 @@ namespace main
                     if (result == DialogResult.OK)
                     {
 
+                        TreeView1_AutoEndUpdateSet();
                         ActiveSaveFileValid = settingsHandler.LoadSettingsFromFile(fileToOpen, true);
                         ActiveSaveFile = fileToOpen;
                         // The undo history is reset right after loading, so undo cannot step back

@@ -19,6 +19,7 @@ namespace main
 
 		void HWVersionUpdate(bool fromComboBoxSelectionChange)
 		{
+			TreeView1_AutoEndUpdateSet();
 			if (fromComboBoxSelectionChange)
 			{
 				// Combo index order must match the DefaultChoice mapping below: 0 V1, 1 PRO, 2

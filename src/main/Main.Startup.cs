@@ -280,6 +280,7 @@ namespace main
         /// </summary>
         private void SendLoadedEvents()
         {
+            TreeView1_AutoEndUpdateSet();
             settingsHandler.SendLoadedEventForAllUpdatedSettings();
             settingsHandler.SendLoadingCompletedEvent();
         }
