@@ -135,4 +135,45 @@ public class StartTests
             groupsShown(OnlineToolsTests.OpenPage(window, "AIN 5 (0-5V)"));
         }
     }
+
+    // With the focus still in a number box just typed into, Ctrl+Z gives the box and the tune the
+    // value from before the edit, which stays when the box is left; Ctrl+R brings the edit back. The
+    // keys reach the box as Mono delivers them: the main window sees them first (KeyPreview), then
+    // Mono's TextBox runs its own undo of the typing unless the window marked them handled.
+    [Fact]
+    public void CtrlZInANumberBoxJustEditedGivesBackTheOldValueAndCtrlRTheEdit()
+    {
+        using (main.Main window = OpenMainWindow())
+        {
+            Control page = OnlineToolsTests.OpenPage(window, "Rev limit");
+            LinkedNumericTextBox box = OnlineToolsTests.Descendants(page).OfType<LinkedNumericTextBox>().Single(b => b.Setting.Name == "Revlimit RPM");
+            // Mono's state of the Ctrl key, held down while Z or R goes down.
+            object keyboard = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            byte[] keys = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(keyboard);
+            Action<int, int> send = (message, key) => TableChartTests.Invoke(box, "WndProc", Message.Create(box.Handle, message, (IntPtr)key, IntPtr.Zero));
+            Action<string> type = number =>
+            {
+                box.Focus();
+                box.SelectAll();
+                foreach (char c in number + "\r")
+                    send(0x102, c); // WM_CHAR
+            };
+            Action<Keys> ctrl = key =>
+            {
+                keys[(int)Keys.ControlKey] = 0x80;
+                try { send(0x100, (int)key); } // WM_KEYDOWN
+                finally { keys[(int)Keys.ControlKey] = 0; }
+            };
+            type("6300");
+            TableChartTests.Invoke(window, "Timer_Tick_UndoSaveTimer", null, EventArgs.Empty); // the undo timer's tick between the edits
+            type("7000");
+            ctrl(Keys.Z);
+            Assert.Equal("6300", box.Text);
+            TableChartTests.Invoke(box, "OnValidated", EventArgs.Empty); // the box is left
+            Assert.Equal(6300, box.Setting.ValueDouble);
+            ctrl(Keys.R);
+            Assert.Equal("7000", box.Text);
+            Assert.Equal(7000, box.Setting.ValueDouble);
+        }
+    }
 }

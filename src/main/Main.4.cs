@@ -756,11 +756,13 @@ namespace main
 			if (e.Control && e.KeyCode == Keys.Z)
 			{
 				UndoCommand();
+				e.Handled = true;
 			}
 
 			if (e.Control && e.KeyCode == Keys.R)
 			{
 				RedoCommand();
+				e.Handled = true;
 			}
 
 			if (e.Control && e.KeyCode == Keys.Space)
