@@ -49,7 +49,7 @@ public class NumericTextBox : TextBox {
             // The three extra keys are accepted only in non-hex text; once the text is hex they
             // fall through to the hex-letter check below.
             if ((!key.Equals(StringLookup.GetString(-766025016)) && !key.Equals(StringLookup.GetString(-765997539)) &&
-                !key.Equals(StringLookup.GetString(-765988582))) || isHex) {
+                !key.Equals(StringLookup.GetString(-765988582)) && key != "." && key != "," && key != "-") || isHex) {
 
                 if (!((key.Equals(StringLookup.GetString(-766279951)) || key.Equals(StringLookup.GetString(-766280055)) || key.Equals(StringLookup.GetString(-766280063)) ||
                    key.Equals(StringLookup.GetString(-765996919)) || key.Equals(StringLookup.GetString(-766280039)) || key.Equals(StringLookup.GetString(-766280047)) ||
@@ -92,9 +92,12 @@ public class NumericTextBox : TextBox {
             }
         }
 
-        // If hex parsing fails, the stripped string reaches int.Parse and throws; plain text that
-        // is not an integer throws here too.
-        return int.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+        // Text that is no integer (also hex text that failed above) reads as 0, as in GetDoubleValue.
+        int result;
+        if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
+            return result;
+
+        return 0;
     }
 
     public void SetIntValue(int d) {
@@ -137,13 +140,13 @@ public class NumericTextBox : TextBox {
         // Precision is compared for exact equality, so only these four values pick a fixed format;
         // any other value, including the default 0, falls to the hex or plain branch.
         if (getScalarValue() == 0.1)
-            Text = string.Format(CultureInfo.InvariantCulture, StringLookup.GetString(-766099453), d);
+            Text = FormatAsNumber(StringLookup.GetString(-766099453), d);
         else if (getScalarValue() == 0.01)
-            Text = string.Format(CultureInfo.InvariantCulture, StringLookup.GetString(-766099439), d);
+            Text = FormatAsNumber(StringLookup.GetString(-766099439), d);
         else if (getScalarValue() == 0.001)
-            Text = string.Format(CultureInfo.InvariantCulture, StringLookup.GetString(-766099424), d);
+            Text = FormatAsNumber(StringLookup.GetString(-766099424), d);
         else if (getScalarValue() == 0.0001)
-            Text = string.Format(CultureInfo.InvariantCulture, StringLookup.GetString(-766099408), d);
+            Text = FormatAsNumber(StringLookup.GetString(-766099408), d);
         else {
             if (IsHexMode()) {
                 // The fraction is dropped before the value is written in hex.
@@ -153,6 +156,16 @@ public class NumericTextBox : TextBox {
             else
                 Text = Convert.ToString(d, CultureInfo.InvariantCulture);
         }
+    }
+
+    // A format that gives no number (a hidden one read as its placeholder) writes the value as the
+    // plain branch of SetDoubleValue does.
+    private static string FormatAsNumber(string format, double d) {
+        string text = string.Format(CultureInfo.InvariantCulture, format, d);
+        double parsed;
+        if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out parsed))
+            return text;
+        return Convert.ToString(d, CultureInfo.InvariantCulture);
     }
 
     private double precision = 0;

@@ -286,6 +286,54 @@ public class ControlsRulesTests
         Assert.Equal(Color.White, box.BackColor);
     }
 
+    // Keys typed as the keyboard delivers them: a key the box lets through is added to its text.
+    private static void Type(TextBox box, string keys)
+    {
+        foreach (char key in keys)
+        {
+            KeyPressEventArgs press = new KeyPressEventArgs(key);
+            typeof(Control).GetMethod("OnKeyPress", Hidden).Invoke(box, new object[] { press });
+            if (!press.Handled)
+                box.Text += key;
+        }
+    }
+
+    [Fact]
+    public void NumberBoxTakesATypedDecimalPointCommaAndMinusSignButNoLetter()
+    {
+        foreach (Tuple<string, double> typed in new[] { Tuple.Create("3.5", 3.5), Tuple.Create("0,5", 0.5), Tuple.Create("-12", -12.0), Tuple.Create("1a2", 12.0) })
+        {
+            NumericTextBox box = new NumericTextBox();
+            Type(box, typed.Item1);
+            Assert.Equal(typed.Item2, box.DoubleValue);
+        }
+    }
+
+    [Fact]
+    public void NumberBoxWritesAValueWithAPrecisionAsANumber()
+    {
+        foreach (double precision in new[] { 0.1, 0.01, 0.001, 0.0001 })
+        {
+            NumericTextBox box = new NumericTextBox { DisplayScale = precision };
+            box.DoubleValue = -3.5;
+            Assert.Equal(-3.5, box.DoubleValue);
+        }
+    }
+
+    [Fact]
+    public void NumberBoxReadsTextThatIsNoIntegerAsZero()
+    {
+        // The first text StepRangeDialog's designer gives its boxes, a decimal and a word.
+        NumericTextBox box = new NumericTextBox();
+        foreach (string text in new[] { HiddenStringsTests.HiddenString(-766023756), "2.5", "rpm" })
+        {
+            box.Text = text;
+            Assert.Equal(0, box.IntValue);
+        }
+        box.Text = "-7";
+        Assert.Equal(-7, box.IntValue);
+    }
+
     [Fact]
     public void TextLongerThanTheSettingHoldsIsRefusedAndKeepsTheFocus()
     {
