@@ -310,11 +310,14 @@ public sealed class ECUAutoTune
     }
 
     /// <summary>
-    /// Tunes the table from logToTuneFrom (the same run as RestoreState).
+    /// Tunes the table from logToTuneFrom: a one-shot timer runs the correction pass, which
+    /// switches it off.
     /// </summary>
     public void ExecuteAutotune()
     {
-        RestoreState();
+        Timer timer = new Timer();
+        timer.Tick += OnTimerTick;
+        timer.Enabled = true;
     }
 
     public void RestoreState()

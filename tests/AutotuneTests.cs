@@ -1,19 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using FenleLin.Controls;
+using FenleLin.Dialogs;
 using FenleLin.ECUCom;
 using FenleLin.ECUGuiCtrl;
 using Xunit;
 
 /// <summary>
 /// The corrections the VE table's tuning jobs rest on: the table-side autotune (the T key and live
-/// autotune of the table views), the auto tuner's pass over logged corrections, and the smoothing
-/// the table views call.
+/// autotune of the table views), the auto tuner's pass over logged corrections (and the log
+/// window's "Autotune VE" that starts it), and the smoothing the table views call.
 /// </summary>
 public class AutotuneTests
 {
@@ -205,6 +207,48 @@ public class AutotuneTests
             Assert.Equal(new[] { new[] { 106.0, 100, 100 }, new[] { 100.0, 105, 105 }, new[] { 100.0, 100, 85 } }, Cells(ve));
             Assert.Equal(new[] { new[] { 1.0, 0, 0 }, new[] { 0.0, 1, 1 }, new[] { -1.0, 0, 1 } }, Marks(ve));
             Assert.Equal(1, changed);
+        }
+    }
+
+    [Fact]
+    public void AutotuneVeOnALogSelectionChangesTheCellsItsRowsHitByTheirMeanCorrection()
+    {
+        using (main.Main window = StartTests.OpenMainWindow())
+        {
+            ECUSetting ve = Ve(window.settingsHandler, new double[] { 1000, 3000, 5000 }, new double[] { 20, 100 }, 100);
+            // The fuel table page gives the tuner its table.
+            Assert.Same(OfflineToolsTests.OpenEditor(window, "Fuel table"), window.autoTune.VEGrid);
+            // Rows of 1000 to 6000 rpm, a hundredth of that in kPa, and a correction of 5 %.
+            string path = OfflineToolsTests.WriteLog(window, 1000, 2000, 3000, 4000, 5000, 6000);
+            List<string> messages = new List<string>();
+            try
+            {
+                using (LogViewDlg log = OfflineToolsTests.OpenLog(window, path, messages))
+                using (new TableRulesTests.DialogAnswerer((dialog, times) => { messages.Add(DialogRulesTests.MessageText(dialog)); dialog.Close(); }))
+                {
+                    FenleLinLogPlotControl plot = TableChartTests.Field<FenleLinLogPlotControl>(log, "fenleLinLogPlotControl1");
+                    // "Begin selection" with the pointer over row 1, "End selection" over row 4, then "Autotune VE".
+                    Rectangle area = TableChartTests.Field<Rectangle>(plot, "hitTestArea");
+                    foreach (int row in new[] { 1, 4 })
+                    {
+                        int x = area.X + (int)((row - TableChartTests.Field<int>(plot, "firstPt")) * plot.StepSize);
+                        TableChartTests.Invoke(plot, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, area.Y + 10, 0));
+                        TableChartTests.Invoke(plot, row == 1 ? "StartSelectionMenuItem_Click" : "EndSelectionMenuItem_Click", null, EventArgs.Empty);
+                    }
+                    TableChartTests.Invoke(plot, "AutoTuneSelMenuClick", null, EventArgs.Empty);
+                    Assert.True(OnlineToolsTests.WaitFor(() => Marks(ve).Any(x => x.Contains(1.0)), 5));
+                    log.Close();
+                }
+                // Rows 1 to 3 (the end row left out): 2000 rpm at 20 kPa lies half way between
+                // the first two cells at 20 kPa, 3000 rpm at 30 kPa near the second; 4000 rpm at
+                // 40 kPa near none. Those two cells take the rows' mean correction, the rest stay.
+                Assert.Empty(messages);
+                Assert.Equal(new[] { new[] { 105.0, 100 }, new[] { 105.0, 100 }, new[] { 100.0, 100 } }, Cells(ve));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
     }
 

@@ -43,4 +43,41 @@ public class LogViewerTests
             File.Delete(path);
         }
     }
+
+    // A compressed log the program writes, opened with main.Main's "open log" button while no ECU is
+    // connected: the tune it carries is extracted and opened in the window, with no message.
+    [Fact]
+    public void CompressedLogOpensInTheLogWindowWithItsEmbeddedTune()
+    {
+        using (main.Main window = StartTests.OpenMainWindow())
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".FenleLin-Zip-log");
+            List<string> messages = new List<string>();
+            main.Main.ActiveSaveFileValid = false;
+            try
+            {
+                LogFileWriter writer = new LogFileWriter();
+                Assert.True(writer.CreateAndOpenLog(path, new List<int> { 0, 1 }, window.realtimeDataHandler, window.settingsHandler, 0.05));
+                writer.LogCurrent(window.realtimeDataHandler);
+                writer.LogCurrent(window.realtimeDataHandler);
+                writer.StopLog();
+
+                using (LogViewDlg log = OfflineToolsTests.OpenLog(window, path, messages))
+                {
+                    Assert.Equal(2, TableChartTests.Field<FenleLin.Controls.FenleLinLogPlotControl>(log, "fenleLinLogPlotControl1").LogDataHandler.DataLength);
+                    log.Close();
+                }
+                Assert.Empty(messages);
+                Assert.True(main.Main.ActiveSaveFileValid);
+                Assert.StartsWith("Embedded Tune ", Path.GetFileName(main.Main.ActiveSaveFile));
+            }
+            finally
+            {
+                File.Delete(path);
+                if (main.Main.ActiveSaveFileValid)
+                    File.Delete(main.Main.ActiveSaveFile);
+                main.Main.ActiveSaveFileValid = false;
+            }
+        }
+    }
 }

@@ -16,8 +16,8 @@ using SourceGrid;
 using Xunit;
 
 // The offline jobs of main.Main's own buttons, pages and menus, on files the program writes:
-// the tuning tables and their 3D view, the page axis rescale, a log in the log window and autotune
-// from it, the trigger log's files, the calibration dialogs and the help.
+// the tuning tables and their 3D view, the page axis rescale, a log in the log window, the trigger
+// log's files, the calibration dialogs and the help.
 public class OfflineToolsTests
 {
     private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
@@ -52,7 +52,7 @@ public class OfflineToolsTests
     }
 
     // The page opened and its table editor (the first one shown).
-    private static LinkedTableControllerDynamicTable OpenEditor(main.Main window, string page)
+    internal static LinkedTableControllerDynamicTable OpenEditor(main.Main window, string page)
     {
         return All<LinkedTableControllerDynamicTable>(OpenPage(window, page)).First(e => e.Visible);
     }
@@ -160,7 +160,7 @@ public class OfflineToolsTests
 
     // A log the program's LogFileWriter writes of RPM [0], MAP [1] (a tenth of the RPM), coolant
     // [2] (-12.5) and the tuner's correction channel (5), one row per RPM value given.
-    private static string WriteLog(main.Main window, params int[] rpms)
+    internal static string WriteLog(main.Main window, params int[] rpms)
     {
         ECURealtimeDataHandler realtime = window.realtimeDataHandler;
         EcuParameter correction = realtime[HiddenStringsTests.HiddenString(-766085868)];
@@ -184,7 +184,7 @@ public class OfflineToolsTests
 
     // main.Main's "open log" button with the file chosen in its dialog; the log window it opens, or
     // the messages shown when none.
-    private static LogViewDlg OpenLog(main.Main window, string path, List<string> messages)
+    internal static LogViewDlg OpenLog(main.Main window, string path, List<string> messages)
     {
         using (new TableRulesTests.DialogAnswerer((dialog, times) =>
         {
@@ -247,56 +247,6 @@ public class OfflineToolsTests
                 File.Delete(path);
                 if (tune != null)
                     File.Delete(tune);
-            }
-        }
-    }
-
-    [Fact]
-    public void AutotuneOnALogSelectionHandsMainsTunerTheSelectedRowsAndTheUnrunTunerLeavesTheVeTable()
-    {
-        using (main.Main window = StartTests.OpenMainWindow())
-        {
-            ECUSetting ve = window.settingsHandler["VE Table 1 data"];
-            TableRulesTests.Fill(ve, new double[] { 1000, 3000, 5000 }, new double[] { 20, 100 }, (x, y) => 50);
-            // The fuel table page gives the tuner its table.
-            Assert.Same(OpenEditor(window, "Fuel table"), window.autoTune.VEGrid);
-            string path = WriteLog(window, 1000, 2000, 3000, 4000, 5000, 6000);
-            window.autoTune.logToTuneFrom[5] = new List<double> { 1 };
-            List<string> messages = new List<string>();
-            try
-            {
-                using (LogViewDlg log = OpenLog(window, path, messages))
-                using (new TableRulesTests.DialogAnswerer((dialog, times) => { messages.Add(DialogRulesTests.MessageText(dialog)); dialog.Close(); }))
-                {
-                    FenleLinLogPlotControl plot = TableChartTests.Field<FenleLinLogPlotControl>(log, "fenleLinLogPlotControl1");
-                    // "Begin selection" with the pointer over row 1, "End selection" over row 4, then "Autotune VE".
-                    Rectangle area = TableChartTests.Field<Rectangle>(plot, "hitTestArea");
-                    foreach (int row in new[] { 1, 4 })
-                    {
-                        int x = area.X + (int)((row - TableChartTests.Field<int>(plot, "firstPt")) * plot.StepSize);
-                        TableChartTests.Invoke(plot, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, area.Y + 10, 0));
-                        TableChartTests.Invoke(plot, row == 1 ? "StartSelectionMenuItem_Click" : "EndSelectionMenuItem_Click", null, EventArgs.Empty);
-                    }
-                    TableChartTests.Invoke(plot, "AutoTuneSelMenuClick", null, EventArgs.Empty);
-                    Application.DoEvents();
-                    log.Close();
-                }
-                // Every logged channel's selected rows (the end row left out) go to the tuner, in
-                // place of what it held.
-                ECURealtimeDataHandler realtime = window.realtimeDataHandler;
-                int correction = realtime[HiddenStringsTests.HiddenString(-766085868)].Index;
-                Assert.Equal(new[] { realtime["RPM"].Index, realtime["MAP"].Index, realtime["Coolant temp"].Index, correction }.OrderBy(c => c), window.autoTune.logToTuneFrom.Keys.OrderBy(c => c));
-                Assert.Equal(new[] { 2000.0, 3000, 4000 }, window.autoTune.logToTuneFrom[realtime["RPM"].Index]);
-                Assert.Equal(new[] { 5.0, 5, 5 }, window.autoTune.logToTuneFrom[correction]);
-                // The tuning pass itself is hidden code that the stand-in does not run: no result,
-                // no message, and the table and its marks stay.
-                Assert.Empty(messages);
-                Assert.All(ve.DynamicTable.TablePages[0].GetTableCopy.Cast<double>(), cell => Assert.Equal(50, cell, 3));
-                Assert.All(ve.DynamicTable.TablePages[0].ExtraDataTable1.Cast<double>(), mark => Assert.Equal(0, mark));
-            }
-            finally
-            {
-                File.Delete(path);
             }
         }
     }

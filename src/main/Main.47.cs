@@ -303,10 +303,12 @@ namespace main
             ctrl1.DisplayLambda = true;
             ctrl1.AutoFocusTable = true;
 
-            // The auto tuner works on the main VE table controller and uses this form as its
-            // parent.
+            // The auto tuner works on the main VE table controller and the main handlers, and uses
+            // this form as its parent.
             autoTune.parentForm = this;
             autoTune.VEGrid = ctrl1;
+            autoTune.SetRealtimeDataHandler(realtimeDataHandler);
+            autoTune.SetSettingsHandler(settingsHandler);
 
             frm.AddTableController(
                 ctrl1,

@@ -215,7 +215,7 @@ namespace FenleLin.Dialogs
                     foreach (var entry in archive.Entries)
                     {
                         // Check if the file is the embedded tune file
-                        if (entry.FullName.EndsWith(StringLookup.GetString(-766004486), StringComparison.OrdinalIgnoreCase))
+                        if (IsTuneEntry(entry))
                         {
                             // Define the absolute path for safety
                             string extractPath = Path.GetFullPath(Path.Combine(Path.GetTempPath(), entry.FullName));
@@ -237,8 +237,8 @@ namespace FenleLin.Dialogs
             return false;
         }
 
-        // The compressed log and its text entry go under hidden names, or under the names that
-        // the program's own log writer gives them.
+        // The compressed log, its text entry and its embedded tune go under hidden names, or under
+        // the names that the program's own log writer gives them.
         private bool IsZipLog()
         {
             string extension = Path.GetExtension(logFilePath).ToLower();
@@ -248,6 +248,11 @@ namespace FenleLin.Dialogs
         private static bool IsLogEntry(ZipArchiveEntry entry)
         {
             return entry.FullName.EndsWith(StringLookup.GetString(-766005240), StringComparison.OrdinalIgnoreCase) || entry.FullName.EndsWith(".FenleLin-Log", StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static bool IsTuneEntry(ZipArchiveEntry entry)
+        {
+            return entry.FullName.EndsWith(StringLookup.GetString(-766004486), StringComparison.OrdinalIgnoreCase) || entry.FullName.EndsWith(ECUSettingsHandler.TuneFileExtension, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
