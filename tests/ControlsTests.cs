@@ -18,32 +18,38 @@ public class ControlsTests
         return SettingsTests.NewHandler();
     }
 
-    // main.Main's starter page, shown as main.Main shows a page picked in its tree: the mode's combo box
-    // (clipped to its region) hides the Duration row for manual control, on a load and on the user's pick.
-    [Fact]
-    public void StarterPageShowsTheDurationOnlyForAutoStart()
+    private const BindingFlags hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+
+    // main.Main's starter page in the window, shown as main.Main shows a page picked in its tree.
+    private static SettingsPanelPage ShowStarterPage(ECUSettingsHandler handler, Form window)
     {
-        const BindingFlags hidden = BindingFlags.Instance | BindingFlags.NonPublic;
-        ECUSettingsHandler handler = NewHandler();
-        ECUSetting mode = handler["StarterCtrl Mode"];
         main.Main shell = ControlsRulesTests.MainWindowShell(handler);
         List<SettingsPanelPage> pages = new List<SettingsPanelPage>();
         typeof(main.Main).GetField("settingsPanelList", hidden).SetValue(shell, pages);
         shell.allOutputPinsSettingsList = new List<ECUSetting>();
         typeof(main.Main).GetMethod("AddSettingsPage_StarterCtrlSettings", hidden).Invoke(shell, new object[] { new TreeNode("Outputs") });
         SettingsPanelPage page = pages.Single();
+        page.SendCreatePageEvent();
+        page.Visible = true;
+        page.FormGenerator.FirstShown = true;
+        page.FormGenerator.ArangeControls();
+        window.Controls.Add(page);
+        window.Show();
+        Application.DoEvents();
+        return page;
+    }
+
+    // The starter page's mode combo box (clipped to its region) hides the Duration row for manual
+    // control, on a load and on the user's pick.
+    [Fact]
+    public void StarterPageShowsTheDurationOnlyForAutoStart()
+    {
+        ECUSettingsHandler handler = NewHandler();
+        ECUSetting mode = handler["StarterCtrl Mode"];
         using (Form window = new Form { Size = new Size(900, 700) })
         {
-            page.SendCreatePageEvent();
-            page.Visible = true;
-            page.FormGenerator.FirstShown = true;
-            page.FormGenerator.ArangeControls();
-            window.Controls.Add(page);
-            window.Show();
-            Application.DoEvents();
-            Func<Control, IEnumerable<Control>> all = null;
-            all = parent => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(all(c)));
-            LinkedComboBox modeCombo = all(page).OfType<LinkedComboBox>().Single(c => c.Setting == mode);
+            SettingsPanelPage page = ShowStarterPage(handler, window);
+            LinkedComboBox modeCombo = OnlineToolsTests.Descendants(page).OfType<LinkedComboBox>().Single(c => c.Setting == mode);
             Assert.True(modeCombo.Visible);
             using (Graphics graphics = modeCombo.CreateGraphics())
                 Assert.Equal((RectangleF)modeCombo.ClientRectangle, modeCombo.Region.GetBounds(graphics));
@@ -56,6 +62,19 @@ public class ControlsTests
             typeof(Control).GetMethod("OnClick", hidden).Invoke(typeof(LinkedComboBox).GetField("listBox", hidden).GetValue(modeCombo), new object[] { EventArgs.Empty });
             Assert.Equal(1, mode.ValueIntNoScaleNativeUnit);
             Assert.True(page.FormGenerator.GetHideGrpVisability(1));
+        }
+    }
+
+    // A row's own button (the page's "Test starter") is laid out at least as wide as its text.
+    [Fact]
+    public void StarterPageShowsItsTestButtonAtItsTextsWidth()
+    {
+        using (Form window = new Form { Size = new Size(900, 700) })
+        {
+            SettingsPanelPage page = ShowStarterPage(NewHandler(), window);
+            Button test = OnlineToolsTests.PageButton(page, "Test starter");
+            Assert.True(test.Visible);
+            Assert.InRange(test.Width, TextRenderer.MeasureText(test.Text, test.Font).Width, page.Width);
         }
     }
 }

@@ -479,6 +479,13 @@ namespace CaltaVex
                     if (setGui.GroupNr != grpNr)
                         continue;
 
+                    // Every head button of the group is laid out at EqualButtonLength, grown here
+                    // to the widest one's own size.
+                    SettingGUIOneLineControl oneLine = setGui as SettingGUIOneLineControl;
+                    FormGenButton button = oneLine != null ? oneLine.HeadControl as FormGenButton : null;
+                    if (button != null)
+                        curGrp.EqualButtonLength = Math.Max(curGrp.EqualButtonLength, button.CalculatedSize.Width);
+
                     if (!setGui.Hide)
                     {
                         visibleItemCnt++;

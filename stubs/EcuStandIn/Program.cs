@@ -1,7 +1,8 @@
 // Stand-in for the ECU device: the console program that runs it.
 //   mono stubs/EcuStandIn/bin/Debug/net48/EcuStandIn.exe --port 5555 [--definitions src/Data/ECUDefinitions.xml] [--bootloader] [--pdm-bootloader]
 // The program reaches it through the FTDI driver replacement with ECU_STANDIN_PORT set to the
-// same port (README, "ECU stand-in"). Runs until the process is ended (Ctrl+C).
+// same port (README, "ECU stand-in"). Each line typed on its console is the pedal position in
+// percent (as EcuStandInServer.SetPedal). Runs until the process is ended (Ctrl+C).
 using System;
 using System.Globalization;
 using System.IO;
@@ -40,6 +41,11 @@ namespace EcuStandIn
                 server.EnterPdmBootloader();
             server.Start();
             Console.WriteLine("ECU stand-in listening on 127.0.0.1:" + server.Port + " (definitions " + definitions + ")");
+            string line;
+            double percent;
+            while ((line = Console.ReadLine()) != null)
+                if (double.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out percent))
+                    server.SetPedal(percent);
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }
