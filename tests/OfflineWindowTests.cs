@@ -171,7 +171,7 @@ public class OfflineWindowTests
     }
 
     [Fact]
-    public void CtrlZUndoesTheChangesAfterATuneIsOpenedAndCtrlRRedoesThem()
+    public void CtrlZAndCtrlRStepBackAndForthAfterEveryPageIsBuiltAndATuneOpened()
     {
         string file = TempTune();
         try
@@ -179,18 +179,31 @@ public class OfflineWindowTests
             using (main.Main window = StartTests.OpenMainWindow())
             {
                 ECUSettingsHandler tune = window.settingsHandler;
+                // The tables placed in the table memory, as a tune once opened or read from the ECU has
+                // them (a fresh tune's wait at 0 until an open places them: that makes one more step).
+                tune.PostLoadSettingsCorrections();
                 tune.SaveSettingsToFile(file, false);
-                Answering(() => Click(window, "ButtonOpenFileClick"), FileName(file));
+                window.CreateAllSettingsPages();
+                // The open replaces unsaved edits: it asks first.
+                SetValueListAndTable(tune, 1998, 1000, 5);
+                Answering(() => Click(window, "ButtonOpenFileClick"), FileName(file), Press("Yes"));
+                // The undo timer ticks after the open and after each edit and key, as it does within a second.
+                window.Timer_Tick_UndoSaveTimer(null, EventArgs.Empty);
                 double[] opened = ValueListAndTable(tune);
                 SetValueListAndTable(tune, 2500, 1250, 55);
+                window.Timer_Tick_UndoSaveTimer(null, EventArgs.Empty);
+                SetValueListAndTable(tune, 1998, 1000, 5);
+                window.Timer_Tick_UndoSaveTimer(null, EventArgs.Empty);
 
-                Invoke(window, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.Z));
-                Assert.Equal(opened, ValueListAndTable(tune));
+                List<double[]> steps = new List<double[]>();
+                foreach (Keys key in new[] { Keys.Z, Keys.Z, Keys.Z, Keys.R, Keys.R })
+                {
+                    Invoke(window, "OnKeyDown", new KeyEventArgs(Keys.Control | key));
+                    window.Timer_Tick_UndoSaveTimer(null, EventArgs.Empty);
+                    steps.Add(ValueListAndTable(tune));
+                }
                 // Undo stops at the tune as it was opened.
-                Invoke(window, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.Z));
-                Assert.Equal(opened, ValueListAndTable(tune));
-                Invoke(window, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.R));
-                Assert.Equal(new[] { 2500.0, 1250, 55 }, ValueListAndTable(tune));
+                Assert.Equal(new[] { new[] { 2500.0, 1250, 55 }, opened, opened, new[] { 2500.0, 1250, 55 }, new[] { 1998.0, 1000, 5 } }, steps);
             }
         }
         finally
@@ -200,35 +213,41 @@ public class OfflineWindowTests
         }
     }
 
+    // Runs Compare against the file and closes its window; returns the rows it listed.
+    private static string[] Differences(main.Main window, string file)
+    {
+        Answering(() => Click(window, "ButtonCompareTunesClick"), FileName(file));
+        Application.DoEvents();
+        FenleLin.Dialogs.CompareTuneDialog dialog = Application.OpenForms.OfType<FenleLin.Dialogs.CompareTuneDialog>().Single();
+        // The table editors show the file's values beside the tune's while the window is open.
+        Assert.True(window.settingsHandler.compareSettingsHandlerValid);
+        string[] rows = dialog.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>().Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text))).ToArray();
+        dialog.Close();
+        Assert.False(window.settingsHandler.compareSettingsHandlerValid);
+        return rows;
+    }
+
     [Fact]
-    public void CompareListsTheSettingsChangedSinceTheFileWithBothValues()
+    public void CompareAfterEveryPageIsVisitedListsOnlyTheSettingsEditedSinceTheFile()
     {
         string file = TempTune();
         try
         {
             using (main.Main window = StartTests.OpenMainWindow())
             {
-                // A page, once made, sets the first choice of each of its lists into a setting that
-                // holds none of them (LinkedComboBox.Link); the compare makes every page, so here
-                // they are made before the tune is saved.
-                window.CreateAllSettingsPages();
                 ECUSettingsHandler tune = window.settingsHandler;
-                SetValueListAndTable(tune, 2500, 1250, 55);
                 tune.SaveSettingsToFile(file, false);
+                // Every page, as a click on its tree node opens it: a page made changes no setting.
+                foreach (SettingsPanelPage page in ((List<SettingsPanelPage>)typeof(main.Main).GetField("settingsPanelList", Members).GetValue(window)).ToArray())
+                {
+                    typeof(main.Main).GetMethod("HandleTreeViewAfterSelect", Members).Invoke(window, new object[] { page.Name });
+                    Application.DoEvents();
+                }
+                Assert.Empty(Differences(window, file));
+
                 SetValueListAndTable(tune, 1998, 1000, 5);
-
-                Answering(() => Click(window, "ButtonCompareTunesClick"), FileName(file));
-                Application.DoEvents();
-                FenleLin.Dialogs.CompareTuneDialog dialog = Application.OpenForms.OfType<FenleLin.Dialogs.CompareTuneDialog>().Single();
-                ListView differences = dialog.Controls.OfType<ListView>().Single();
-
                 // Tables are not compared (ECUSetting.EqualTo).
-                Assert.Equal(new[] { "Barocorr BaroPT|< list >|< list >", "StarterCtrl MaxRPM|1998|2500" },
-                    differences.Items.Cast<ListViewItem>().Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text))));
-                // The table editors show the file's values beside the tune's while the window is open.
-                Assert.True(tune.compareSettingsHandlerValid);
-                dialog.Close();
-                Assert.False(tune.compareSettingsHandlerValid);
+                Assert.Equal(new[] { "Barocorr BaroPT|< list >|< list >", "StarterCtrl MaxRPM|1998|0" }, Differences(window, file));
             }
         }
         finally

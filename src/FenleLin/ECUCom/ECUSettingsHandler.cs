@@ -9,9 +9,9 @@ using System.Xml;
 namespace FenleLin.ECUCom
 {
     /// <summary>
-    /// Holds every ECUSetting by name. The definitions (type, address, size, scale, limits) come
-    /// from Data/ECUDefinitions.xml; values come from tune files, XML strings and the memory
-    /// images of the ECU and its PDMs.
+    /// Holds every ECUSetting by name, found whatever its case. The definitions (type, address,
+    /// size, scale, limits) come from Data/ECUDefinitions.xml; values come from tune files, XML
+    /// strings and the memory images of the ECU and its PDMs.
     /// </summary>
     public class ECUSettingsHandler
     {
@@ -74,7 +74,7 @@ namespace FenleLin.ECUCom
         public static string EcuFWVersion = string.Empty;
 
         public List<ECUSetting> SettingsList = new List<ECUSetting>();
-        private Dictionary<string, ECUSetting> settingsByName = new Dictionary<string, ECUSetting>();
+        private Dictionary<string, ECUSetting> settingsByName = new Dictionary<string, ECUSetting>(StringComparer.OrdinalIgnoreCase);
 
         public ECURealtimeDataHandler RTDataHandler { get; set; }
 
