@@ -52,6 +52,10 @@ public class StartTests
         GC.SuppressFinalize(splash);
         typeof(SplashScreen).GetField("frmSplash", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, splash);
         main.Main window = new main.Main();
+        // The window's undo timer is never stopped (the program ends with its window): once a test's
+        // window is gone, its ticks skip the snapshot as before the load, or every window a test run
+        // has made would serialize its tune each second and starve the later tests' message loops.
+        window.Disposed += (sender, e) => typeof(main.Main).GetField("settingsLoadingComplete", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window, false);
         window.Show();
         Application.DoEvents();
         return window;
