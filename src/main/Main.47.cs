@@ -546,6 +546,11 @@ namespace main
             }
             else
             {
+                // Mono fills an owner-drawn label white first; Windows leaves it in the tree's own BackColor.
+                SolidBrush backgroundBrush = new SolidBrush(e.Node.TreeView.BackColor);
+                e.Graphics.FillRectangle(backgroundBrush, e.Bounds);
+                backgroundBrush.Dispose();
+
                 TextRenderer.DrawText(e.Graphics, e.Node.Text, f, e.Bounds, c, TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
             }
         }

@@ -657,6 +657,9 @@ namespace FenleLin.Dialogs
         {
             if (GUILoading)
                 return;
+            // Mono's Form close validates every child: only a box the user changed marks the notes changed.
+            if (sender is TextBox box && !box.Modified)
+                return;
 
             fileDataLogHandler.savedNotes.Notes = textBoxNotes.Text;
 
