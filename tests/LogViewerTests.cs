@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using System.Xml;
 using FenleLin.Dialogs;
 using FenleLin.ECUCom;
@@ -77,6 +79,31 @@ public class LogViewerTests
                 if (main.Main.ActiveSaveFileValid)
                     File.Delete(main.Main.ActiveSaveFile);
                 main.Main.ActiveSaveFileValid = false;
+            }
+        }
+    }
+
+    // A tune file opened as a log by mistake is refused, and closing the viewer leaves it as it was
+    // (Mono's close validates every box, which marked the notes changed and appended them to the file).
+    [Fact]
+    public void RefusedTuneFileIsLeftUnchangedByTheLogViewer()
+    {
+        using (main.Main window = StartTests.OpenMainWindow())
+        {
+            string tune = window.settingsHandler.SaveSettingsToFile(Path.Combine(Path.GetTempPath(), "LogViewerTests-" + Guid.NewGuid().ToString("N")), false);
+            List<string> messages = new List<string>();
+            try
+            {
+                byte[] before = File.ReadAllBytes(tune);
+                Assert.Null(OfflineToolsTests.OpenLog(window, tune, messages));
+                Assert.StartsWith("Failed to load logfile!", Assert.Single(messages));
+                for (int i = 0; i < 100 && Application.OpenForms.OfType<LogViewDlg>().Any(); i++)
+                    Application.DoEvents();
+                Assert.Equal(before, File.ReadAllBytes(tune));
+            }
+            finally
+            {
+                File.Delete(tune);
             }
         }
     }

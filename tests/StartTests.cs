@@ -180,4 +180,25 @@ public class StartTests
             Assert.Equal(7000, box.Setting.ValueDouble);
         }
     }
+
+    // An unselected page node of the settings tree is drawn with its white text on the tree's own
+    // BackColor, though Mono fills every owner-drawn label white before it raises DrawNode.
+    [Fact]
+    public void SettingsTreeDrawsAnUnselectedLabelOnTheTreesOwnBackColor()
+    {
+        using (main.Main window = OpenMainWindow())
+        using (Bitmap bitmap = new Bitmap(300, 40))
+        using (Graphics graphics = Graphics.FromImage(bitmap))
+        {
+            TreeView tree = (TreeView)Field(window, "treeView_ECUTuning");
+            TreeNode node = tree.Nodes[0];
+            while (!(node.Tag is string)) node = node.Nodes[0]; // the first page node, drawn white
+            Rectangle bounds = new Rectangle(0, 0, 300, tree.ItemHeight);
+            graphics.Clear(Color.White); // as Mono fills the label
+            TableChartTests.Invoke(window, "treeView_DrawNodeOptimized", tree, new DrawTreeNodeEventArgs(graphics, node, bounds, 0));
+            Assert.NotEqual(Color.White.ToArgb(), tree.BackColor.ToArgb());
+            Assert.Equal(tree.BackColor.ToArgb(), bitmap.GetPixel(bounds.Right - 1, bounds.Bottom - 1).ToArgb());
+            Assert.Contains(Enumerable.Range(0, bounds.Width * bounds.Height), p => bitmap.GetPixel(p % bounds.Width, p / bounds.Width).ToArgb() != tree.BackColor.ToArgb());
+        }
+    }
 }
