@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Windows.Forms;
 using System.Xml;
 using FenleLin.Dialogs;
 using FenleLin.ECUCom;
@@ -97,8 +95,6 @@ public class LogViewerTests
                 byte[] before = File.ReadAllBytes(tune);
                 Assert.Null(OfflineToolsTests.OpenLog(window, tune, messages));
                 Assert.StartsWith("Failed to load logfile!", Assert.Single(messages));
-                for (int i = 0; i < 100 && Application.OpenForms.OfType<LogViewDlg>().Any(); i++)
-                    Application.DoEvents();
                 Assert.Equal(before, File.ReadAllBytes(tune));
             }
             finally
