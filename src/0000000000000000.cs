@@ -151,6 +151,7 @@ public sealed class CurveEditor : UserControl
                     continue;
                 }
                 dragIndex = i;
+                lockVerticalRange = true;
                 // Keeps the offset from the handle's top-left corner to the cursor so the handle
                 // does not jump when grabbed.
                 dragOffset = new Point(rectangle.Location.X - e.Location.X, rectangle.Location.Y - e.Location.Y);
@@ -167,6 +168,7 @@ public sealed class CurveEditor : UserControl
         if ( -1 != dragIndex)
         {
             dragIndex = -1;
+            lockVerticalRange = false;
             Invalidate();
         }
 
