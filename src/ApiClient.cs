@@ -156,7 +156,7 @@ public sealed class ApiClient : IDisposable
         {
             return new EcuIdentity { Result = StringLookup.GetString(-766118787), Message = StringLookup.GetString(-766295680) };
         }
-        catch (Exception ex)
+        catch (Exception ex) when (!(ex is OperationCanceledException && cancellationToken.IsCancellationRequested))
         {
             return new EcuIdentity { Result = StringLookup.GetString(-766118833), Message = ex.Message };
         }
