@@ -34,7 +34,11 @@ public sealed class FormGenButton : FlatRoundButton {
         // A fixed width is applied at once and makes UpdateSize leave Width and CalculatedSize
         // alone; pass -1 to go back to sizing by content.
         _menuWidth = value;
-        Width = _menuWidth;
+        if (_menuWidth == -1) {
+            UpdateSize();
+        } else {
+            Width = _menuWidth;
+        }
     }
 
     public int GetPadding() { return _menuHeight; }
