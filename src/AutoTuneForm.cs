@@ -224,6 +224,7 @@ public sealed class AutoTuneForm : FenleLin.Dialogs.FenleLinDialogBase
         if (this.step == 4)
         {
             this.advancing = false;
+            this.ResetSetpoint();
             this.step = 0;
             this.UpdateStatus();
             return;
@@ -254,11 +255,12 @@ public sealed class AutoTuneForm : FenleLin.Dialogs.FenleLinDialogBase
                 array[k, 0] = this.hystTiming[k];
             }
             dynamicTable.DynamicTables[0].SetDataBrickAlign(array);
-            // If the refit fails, only a message is shown. The flags below are still written and
-            // the form still closes.
+            // If the refit fails, a message is shown and the flags below are not written, so the
+            // form stays open for another attempt.
             if (!this.GetSettings().DynamicMemoryHandler.RefitTableAfterResize(dynamicTable))
             {
                 MessageBoxHelper.ShowMessage("Error: Tried to write advancing hysteresis, but failed! Try again.", "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, "", "", "", null, null, null);
+                return;
             }
             dynamicTable.RefitTable();
             this.GetSettings()["Setting[58]"].ValueIntNoScaleNativeUnit = 1;
@@ -430,7 +432,7 @@ public sealed class AutoTuneForm : FenleLin.Dialogs.FenleLinDialogBase
                 {
                     this.xSamples.Add(this.GetRealtimeData()[this.xChannel].GetScaledRawValue());
                     this.ySamples.Add(this.GetRealtimeData()[this.yChannel].GetScaledRawValue());
-                    this.timingSamples.Add(this.timingOffset);
+                    this.timingSamples.Add(this.sweepDone ? this.maxTiming : this.timingOffset);
                 }
                 else
                 {
