@@ -113,6 +113,7 @@ public class BorderlessForm : FenleLin.Dialogs.FenleLinDialogBase
 		// grabbed.
 		titleLabel.MouseDown += Header_MouseDown;
 		headerPanel.Controls.Add(titleLabel);
+		base.Controls.Add(headerPanel);
 	}
 
 	protected override void OnLoad(EventArgs e)
