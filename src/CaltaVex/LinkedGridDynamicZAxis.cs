@@ -158,6 +158,7 @@ namespace CaltaVex
             CreateAndLinkGrid();
             // Cells must exist and be linked before the controller can push axis values into them.
             zAxisController.UpdateValuesFromSettingsController();
+            this.Visible = true;
             SendTableUpdatedEvent();
         }
         public event EventHandler TableUpdatedEvent;
@@ -372,7 +373,7 @@ namespace CaltaVex
                 // The axis is spread evenly from min to max. For example, min 0, max 100 and 5
                 // cells give 0, 25, 50, 75, 100. Each value is then rounded to the decimals of the
                 // channel's scale.
-                double temp = (pos * (max - min) / (axisToModify.Count - 1) + min);
+                double temp = ((axisToModify.Count > 1 ? pos * (max - min) / (axisToModify.Count - 1) : 0) + min);
                 axisToModify[pos] = System.Math.Round(temp, MiscStatic.GetDecimalsFromScale(RealtimeDataHandler[retVal].Scale));
             }
             DynamicTableSetting.DynamicTable.ZAxis.SetFromListInDisplayUnits(axisToModify);
@@ -440,7 +441,7 @@ namespace CaltaVex
             for (int pos = 0; pos < axisToModify.Count; pos++)
             {
                 // Same even spread as when the source is changed, but with the current channel.
-                double temp = (pos * (max - min) / (axisToModify.Count - 1) + min);
+                double temp = ((axisToModify.Count > 1 ? pos * (max - min) / (axisToModify.Count - 1) : 0) + min);
                 axisToModify[pos] = System.Math.Round(temp, MiscStatic.GetDecimalsFromScale(RealtimeDataHandler[dataindex].Scale));
             }
             DynamicTableSetting.DynamicTable.ZAxis.SetFromListInDisplayUnits(axisToModify);
