@@ -295,6 +295,8 @@ namespace CaltaVex
                 {
                     this.thirdControl.Visible = false;
                 }
+                foreach (HelpLabel extraHelpLabel in ExtraCtrlListHelpLabels.Values)
+                    extraHelpLabel.Visible = false;
                 foreach (Control extraCtrl in ExtraCtrlList)
                 {
                     extraCtrl.Visible = false;
@@ -390,8 +392,8 @@ namespace CaltaVex
                         int topoffset = offset + ScaleManager.ScaleInt(8);
                         // Combo extras get their own help marker, keyed by setting name, so
                         // re-layout reuses it instead of adding duplicates. It copies
-                        // helpDesclabel's height and top, so it needs the main help marker to
-                        // exist, and two combos with the same setting name share one marker.
+                        // helpDesclabel's height and top when that marker exists, and two
+                        // combos with the same setting name share one marker.
                         if (comboBox.Setting != null)
                         {
                             helpdecriptionlabel = new HelpLabel() { Width = ScaleManager.ScaleInt(15) };
@@ -405,9 +407,9 @@ namespace CaltaVex
                             {
                                 helpdecriptionlabel = ExtraCtrlListHelpLabels[comboBox.Setting.Name];
                             }
-                            helpdecriptionlabel.Height = helpDesclabel.Height;
+                            helpdecriptionlabel.Height = helpDesclabel != null ? helpDesclabel.Height : ctrl.Height - ScaleManager.ScaleInt(2);
                             helpdecriptionlabel.Left = widthctrl + leftoffset;
-                            helpdecriptionlabel.Top = helpDesclabel.Top;
+                            helpdecriptionlabel.Top = helpDesclabel != null ? helpDesclabel.Top : YPos;
                             // The offset grows to make room for the marker ahead of the combo. For
                             // example, at scale 1 it is 15 + 18 = 33 instead of 10.
                             offset = helpdecriptionlabel.Width + topoffset;
