@@ -576,16 +576,26 @@ namespace Calvato.Collections
 						else if (t.GetInterface(StringLookup.GetString(-766021277), true) != null)
 						{
 							#region Dictionary
-							// Entries go into the dictionary the new object already holds; this
-							// path never assigns one. It must exist whenever the source has
-							// entries. A key already present in it makes Add throw. Keys are
-							// shared, not cloned.
+							// Entries go into the dictionary the new object already holds; if it
+							// holds none and the member is writable, a new one of the source's
+							// type is created and assigned. A key already present in it makes
+							// Add throw. Keys are shared, not cloned.
 							System.Collections.IDictionary newCollection = 
 								(System.Collections.IDictionary) GetValueFor(mi, newObj);
 						
 							//if it has entries
 							if(((System.Collections.IDictionary) enumerable).Count > 0)
 							{
+								//build a new dictionary if none exists already
+								if(newCollection == null)
+								{
+									if(!canWrite || enumerable.GetType().GetConstructor(BindingFlags.NonPublic|
+										BindingFlags.Instance |	BindingFlags.Public, null, new Type[] {}, null) == null)
+										continue;
+									newCollection = (System.Collections.IDictionary) System.Activator.CreateInstance(enumerable.GetType(), true);
+									SetValueFor(mi, newObj, newCollection);
+								}
+
 								//for every item in the enumeration
 								foreach(System.Collections.DictionaryEntry de in enumerable)
 								{
