@@ -288,17 +288,17 @@ public sealed class ChannelListControl : UserControl {
         var newGnd = new List<ListRow>();
         bool lastGroupToFix = false;
         for (int i = 0; i < rows.Count; i++) {
-            // A collapsed group or the search heading hides nothing after it; an expanded group
+            // An expanded group or the search heading hides nothing after it; a collapsed group
             // sets lastGroupToFix so the channel rows that follow are dropped until the next group
             // row.
             if ((rows[i].IsGroup == true && collapsedGroups.Contains(rows[i].Index)) || (rows[i].IsGroup == true && rows[i].IsMatch)) {                    
                 if (!rows[i].IsMatch)
                     rows[i].Text = StringLookup.GetString(-765988041) + rows[i].Text;
-                lastGroupToFix = false;
+                lastGroupToFix = !rows[i].IsMatch;
 
             } else if (rows[i].IsGroup == true) {
                 rows[i].Text = StringLookup.GetString(-765987904) + rows[i].Text;
-                lastGroupToFix = true;
+                lastGroupToFix = false;
             }
 
             // Group rows always survive; channel rows survive only under a non-hiding group or
