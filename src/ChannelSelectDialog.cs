@@ -131,7 +131,7 @@ public sealed class ChannelSelectDialog : FenleLin.Dialogs.FenleLinDialogBase
         // locks it.
         if (GetOriginalIndex() == GetSelectedIndex())
         {
-            aftercoolerCheckBox.Checked = false;
+            aftercoolerCheckBox.Checked = GetApplyToAll();
             aftercoolerCheckBox.Enabled = true;
         }
         else
