@@ -92,8 +92,8 @@ public sealed class SelectLogChannelsDialog : FenleLinDialogBase
         filterDelayTimer.Tick += FilterDelayTimer_Tick;
         SearchTextBox.TextChanged += SearchTextBox_TextChanged;
 
-        // Escape inside the search box only clears the text. Handled and SuppressKeyPress stop it
-        // from reaching the form's KeyDown, where Escape cancels the dialog.
+        // Escape inside the search box only clears the text. The form's KeyDown, where Escape
+        // cancels the dialog, ignores Escape while the search box has focus.
         SearchTextBox.KeyDown += (e1, p) =>
         {
             if (p.KeyCode != Keys.Escape)
@@ -881,7 +881,7 @@ public sealed class SelectLogChannelsDialog : FenleLinDialogBase
         Text = "Add Data Field";
         KeyDown += (_, p) =>
         {
-            if (p.KeyCode == Keys.Escape)
+            if (p.KeyCode == Keys.Escape && !SearchTextBox.Focused)
             {
                 p.Handled = true;
                 DialogResult = DialogResult.Cancel;
