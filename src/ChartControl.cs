@@ -355,12 +355,14 @@ public sealed class ChartControl : UserControl {
                 PointF[] points = new PointF[count];
 
                 for (int j = 0; j < count; j++) {
-                    float x = rect.Left + j * rect.Width / (count - 1);
+                    float x = rect.Left + j * rect.Width / Math.Max(1, count - 1);
 
                     points[j] = new PointF(x, ValueToY(data.GetSample(first + j, i), rect));
                 }
 
-                g.DrawLines(channelPens[i], points);
+                if (points.Length > 1) {
+                    g.DrawLines(channelPens[i], points);
+                }
             }
         }
 
