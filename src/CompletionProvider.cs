@@ -31,6 +31,8 @@ public sealed class CompletionProvider
     private bool _isMemberListActive;
     private bool _memberListIsLocalsOnly;
     private string _lastCallTipText;
+    // Command names offered as commands, with no other entry of the same name, in the last root list
+    private HashSet<string> _offeredCommandNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
     public CompletionProvider(Scintilla scintilla, TokenCounter tokenCounter)
     {
@@ -336,6 +338,7 @@ public sealed class CompletionProvider
         }
 
         // Commands replace keyword entries of the same name
+        HashSet<string> offeredCommands = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         foreach (string command in _commandList)
         {
             string commandName = StripIconType(command);
@@ -346,6 +349,11 @@ public sealed class CompletionProvider
                 candidates.RemoveAll(entry =>
                     StripIconType(entry).Equals(commandName, StringComparison.OrdinalIgnoreCase) &&
                     entry.Contains(StringLookup.GetString(-766035343) + "0"));
+                if (!candidates.Any(entry =>
+                    StripIconType(entry).Equals(commandName, StringComparison.OrdinalIgnoreCase)))
+                {
+                    offeredCommands.Add(commandName);
+                }
                 // Commands whose names the document defines are left out, so the document's own
                 // definition shows instead.
                 candidates.Add(command);
@@ -376,6 +384,7 @@ public sealed class CompletionProvider
 
         _isMemberListActive = false;
         _memberListIsLocalsOnly = false;
+        _offeredCommandNames = offeredCommands;
 
         // Passing zero as the length makes Scintilla find the typed word itself, while the prefix
         // filtering here has already been done.
@@ -451,7 +460,8 @@ public sealed class CompletionProvider
         CatalogItem item;
         // A template is used only for a command picked from the root list; member picks never
         // expand.
-        if (!_isMemberListActive && _commandMetadata.TryGetValue(selectedText, out item))
+        if (!_isMemberListActive && _offeredCommandNames.Contains(selectedText) &&
+            _commandMetadata.TryGetValue(selectedText, out item))
         {
             int start = _autocompleteStartPosition;
             // This removes the chosen entry, which Scintilla has already inserted, plus the typed
