@@ -10,19 +10,22 @@ public sealed class ConfigInfo
 
 	/// <summary>
 	/// Returns true only if a revision element was read; title and description are optional. A
-	/// non-numeric revision makes int.Parse throw, and the reader is never closed.
+	/// non-numeric revision makes int.Parse throw; the reader is closed in either case.
 	/// </summary>
 	public bool ReadXml(string path)
 	{
 		bool result = false;
 		Source = path;
-		System.Xml.XmlTextReader xmlTextReader = new System.Xml.XmlTextReader(path);
+		using (System.Xml.XmlTextReader xmlTextReader = new System.Xml.XmlTextReader(path))
+		{
 		// A null resolver stops external entities and DTDs from being fetched.
 		xmlTextReader.XmlResolver = null;
-		while (xmlTextReader.Read())
+		xmlTextReader.Read();
+		while (!xmlTextReader.EOF)
 		{
 			if (xmlTextReader.NodeType != System.Xml.XmlNodeType.Element)
 			{
+				xmlTextReader.Read();
 				continue;
 			}
 			if (xmlTextReader.Name.Equals(StringLookup.GetString(-766191380), System.StringComparison.OrdinalIgnoreCase))
@@ -38,6 +41,11 @@ public sealed class ConfigInfo
 			{
 				Title = xmlTextReader.ReadElementString();
 			}
+			else
+			{
+				xmlTextReader.Read();
+			}
+		}
 		}
 		return result;
 	}
