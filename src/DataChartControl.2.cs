@@ -280,6 +280,8 @@ public sealed partial class DataChartControl : UserControl
                 var renderJob = new BitmapRenderJob();
                 BitmapDirty = false;
                 renderJob.LogHandler = Log as FilePlotLogHandler;
+                if (PlotImage != null)
+                    PlotImage.Dispose();
                 PlotImage = new Bitmap(PlotBounds.Width, PlotBounds.Height);
                 Graphics gf = Graphics.FromImage(PlotImage);
                 gf.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
@@ -337,6 +339,7 @@ public sealed partial class DataChartControl : UserControl
 
                     gf.DrawLine(Pens.DarkGray, (int)pos, PlotBounds.Top + 1, (int)pos, PlotBounds.Bottom - 2);
                 }
+                gf.Dispose();
             }
             e.Graphics.DrawImage(PlotImage, PlotBounds);
         }
