@@ -164,7 +164,7 @@ public sealed partial class DataChartControl : UserControl
                 float f = 0;
                 // Scans the first series' screen points until the distance to x starts growing,
                 // and returns the sample just before that point, which is the closest one. If the
-                // distance never grows, the result stays 0.
+                // distance never grows, the result is the last point.
                 for (int j = 0; j < seriesList[0].positions.Length; j++)
                 {
                     float diff = Math.Abs(seriesList[0].positions[j].X - x);
@@ -176,6 +176,7 @@ public sealed partial class DataChartControl : UserControl
                         break;
                     }
                     f = diff;
+                    index = seriesList[0].minOffset + j;
                 }
             }
         }
@@ -882,9 +883,9 @@ public sealed partial class DataChartControl : UserControl
     }
     private void OnTabAdded(object sender, TabPage page)
     {
-        // A tab without an int tag gets an id one above the current highest. Max throws when there
-        // are no pages.
-        int id = (page.Tag as int?) ?? this.GraphSetups.Select(s => s.Id).Max() + 1;
+        // A tab without an int tag gets an id one above the current highest, or 1 when there are
+        // no pages.
+        int id = (page.Tag as int?) ?? this.GraphSetups.Select(s => s.Id).DefaultIfEmpty().Max() + 1;
 
         var i = new LogPageGraphSetup(page.Text, id);
         this.GraphSetups.Add(i);
