@@ -12,9 +12,9 @@ public sealed class DistanceValueConverter3 : FenleLin.Helpers.IValueConverter
     {
         if (UnitSettings.CurrentUnits == UnitSettings.UnitsDistance.MILE_FEET || forceConversion)
         {
-            // Display to stored multiplies by miles per kilometre, so 100 becomes 62.1371192
+            // Display to stored divides by miles per kilometre, so 100 becomes about 160.9344
             // before rounding; forceConversion applies it even in kilometre mode.
-            return Math.Round(value * MilesPerKilometer, GraphicsHelpers.GetDecimalPlaces(resolution));
+            return Math.Round(value / MilesPerKilometer, GraphicsHelpers.GetDecimalPlaces(resolution));
         }
 
         return Math.Round(value, GraphicsHelpers.GetDecimalPlaces(resolution));
@@ -24,9 +24,9 @@ public sealed class DistanceValueConverter3 : FenleLin.Helpers.IValueConverter
     {
         if (UnitSettings.CurrentUnits == UnitSettings.UnitsDistance.MILE_FEET)
         {
-            // Inverse direction divides, so 62.1371192 goes back to 100, rounded to the places of
+            // Inverse direction multiplies, so about 160.9344 goes back to 100, rounded to the places of
             // the resolution.
-            return Math.Round(value / MilesPerKilometer, GraphicsHelpers.GetDecimalPlaces(resolution * GetDisplayDecimalAdjustment()));
+            return Math.Round(value * MilesPerKilometer, GraphicsHelpers.GetDecimalPlaces(resolution * GetDisplayDecimalAdjustment()));
         }
 
         return Math.Round(value, GraphicsHelpers.GetDecimalPlaces(resolution * GetDisplayDecimalAdjustment()));
