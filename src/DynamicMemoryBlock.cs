@@ -273,9 +273,9 @@ public sealed class DynamicMemoryBlock
 
         System.Array.Copy(headerBytes, 0, buffer, position, headerBytes.Length);
 
-        // A strict greater-than check: a part ending exactly at the end of dynamic memory fails
-        // here, although ValidateHeader accepts it on load.
-        if (GetEcuSetting().ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize > (GetPrimaryOffset() + GetPrimaryLength()))
+        // A part ending exactly at the end of dynamic memory is accepted here, as ValidateHeader
+        // accepts it on load.
+        if (GetEcuSetting().ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize >= (GetPrimaryOffset() + GetPrimaryLength()))
             System.Array.Copy(primaryData, 0, buffer, GetEcuSetting().ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr + GetPrimaryOffset(), GetPrimaryLength());
         else
         {
@@ -283,7 +283,7 @@ public sealed class DynamicMemoryBlock
             return false;
         }
 
-        if (GetEcuSetting().ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize > (GetSecondaryOffset() + GetSecondaryLength()))
+        if (GetEcuSetting().ParentSettingsHandler.DynamicMemoryHandler.TotalDynamicMemorySize >= (GetSecondaryOffset() + GetSecondaryLength()))
             System.Array.Copy(secondaryData, 0, buffer, GetEcuSetting().ParentSettingsHandler.DynamicMemoryHandler.DynamicMemoryStartAddr + GetSecondaryOffset(), GetSecondaryLength());
         else
         {
@@ -376,7 +376,7 @@ public sealed class DynamicMemoryBlock
                 if (name == StringLookup.GetString(-766098157))
                 {
                     // ReadElementContentAsString already moves the reader past the element, so the
-                    // Read call below can skip one node.
+                    // Read call below is not made for it.
                     string text = reader.ReadElementContentAsString();
                     if (!string.IsNullOrEmpty(text))
                     {
@@ -386,6 +386,7 @@ public sealed class DynamicMemoryBlock
                             .Replace(StringLookup.GetString(-766034436), string.Empty);
                         primaryData = Convert.FromBase64String(text);
                     }
+                    continue;
                 }
                 else if (name == StringLookup.GetString(-766098142))
                 {
@@ -396,6 +397,7 @@ public sealed class DynamicMemoryBlock
                             .Replace(StringLookup.GetString(-766034436), string.Empty);
                         secondaryData = Convert.FromBase64String(text2);
                     }
+                    continue;
                 }
             }
             else if (reader.NodeType == XmlNodeType.EndElement && reader.Name == StringLookup.GetString(-766098819))
