@@ -397,6 +397,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         xAxisController?.UpdateValuesFromSettingsController();
         yAxisController?.UpdateValuesFromSettingsController();
         tableAreaController?.UpdateTableFromSettingsController();
+        Visible = true;
         colorTimer.Enabled = true;
         RaiseDataChanged();
     }
