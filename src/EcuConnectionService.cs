@@ -111,9 +111,9 @@ public sealed class EcuConnectionService : ConnectionBase
         {
             for (int i = 0; i < numPorts; i++)
             {
-                // Unlike ListDevicesAsync, PortName is not null-checked here, so a named entry is
-                // required before the prefix test.
-                if (portList[i] != null && portList[i].PortName.ToString().StartsWith(StringLookup.GetString(-766085398)))
+                // As in ListDevicesAsync, each entry and its PortName are checked before the
+                // prefix test.
+                if (portList[i] != null && portList[i].PortName != null && portList[i].PortName.ToString().StartsWith(StringLookup.GetString(-766085398)))
                 {
                     fenleLinPortIndex = i;
 
