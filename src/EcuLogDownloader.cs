@@ -241,7 +241,7 @@ public sealed class EcuLogDownloader : IDisposable
         {
             if (!fetchingPrimary)
             {
-                FetchPrimaryAsync(token);
+                await FetchPrimaryAsync(token);
                 refreshed = true;
             }
         }
@@ -404,12 +404,12 @@ public sealed class EcuLogDownloader : IDisposable
             // scan completes.
             void Collect(ItemDescriptor item)
             {
-                found.Add(item);
+                lock (found) found.Add(item);
                 RaiseEntryAdded(item);
             }
-            // Progress<T> invokes Collect through the context that was current when it was
-            // created, not necessarily the scanning thread.
-            var progress = new Progress<ItemDescriptor>(Collect);
+            // Collect runs on the reporting thread before Report returns, so every unit is in
+            // the list when the scan completes.
+            var progress = new InlineProgress(Collect);
             await EcuUdpConnection.ScanNetworksAsync(progress, token);
             // The result is dropped if scanning was disabled mid-scan, so a late result cannot
             // undo ClearSecondary.
@@ -586,6 +586,12 @@ public sealed class EcuLogDownloader : IDisposable
     /// Reads the token source when the task runs. Start creates it before queuing this.
     /// </summary>
     Task StartPollLoop() => PollLoopAsync(cancellation.Token);
+    private sealed class InlineProgress : Progress<ItemDescriptor>
+    {
+        readonly Action<ItemDescriptor> report;
+        public InlineProgress(Action<ItemDescriptor> report) { this.report = report; }
+        protected override void OnReport(ItemDescriptor value) => report(value);
+    }
     string PrimaryKey(ItemDescriptor item) => DescribeEntry(item);
     string SecondaryKey(ItemDescriptor item) => DescribeEntry(item);
 
