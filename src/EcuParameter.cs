@@ -578,6 +578,7 @@ public sealed class EcuParameter
         }
 
         _decimalDisplayValues.Clear();
+        m_decimalDisplayValuesAsBits = false;
         string[] subStrings = decimalDisplayValues.Split(new char[] { ';' });
         for (int i = 0; i < subStrings.Length; i++)
         {
