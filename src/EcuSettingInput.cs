@@ -78,8 +78,8 @@ public sealed class LinkedNumericTextBox : NumericTextBox
 
     public bool IsValid()
     {
-        // Returns the inverse of the range check, so true means the value is out of range.
-        return !ValidateConvertData();
+        // Returns the range check, so true means the value is in range.
+        return ValidateConvertData();
     }
 
     private bool ValidateConvertData()
