@@ -843,7 +843,7 @@ public sealed class EcuUdpConnection : ConnectionBase
         HashSet<string> seen = new HashSet<string>();
         try
         {
-            await NativeWifi.ScanNetworksAsync(ScanMode.OnlySpecified, null, null, TimeSpan.FromSeconds(5.0), cancellationToken);
+            await NativeWifi.ScanNetworksAsync(ScanMode.All, null, null, TimeSpan.FromSeconds(5.0), cancellationToken);
         }
         catch (OperationCanceledException)
         {
