@@ -55,11 +55,14 @@ internal sealed class FallbackDeriveBytes : DeriveBytes
 				standardUnavailable = true;
 			}
 		}
-		// The fallback builds a fresh gg on every call, so its output starts again from the
-		// beginning of the derivation.
+		// The fallback builds its gg once and keeps it, so later calls continue the
+		// derivation instead of starting again.
 		if (result == null)
 		{
-			inner = new gg(password, salt, iterations);
+			if (!(inner is gg))
+			{
+				inner = new gg(password, salt, iterations);
+			}
 			result = inner.GetBytes(count);
 		}
 		return result;
