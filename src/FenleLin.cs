@@ -804,6 +804,7 @@ public sealed class GridForm : Form
 		AutoScaleDimensions = new SizeF(6f, 13f);
 		AutoScaleMode = AutoScaleMode.Font;
 		base.ClientSize = new Size(798, 463);
+		base.Controls.Add(settingSelector);
 		base.Controls.Add(groupBox);
 		base.Name = StringLookup.GetString(-766053515);
 		Text = StringLookup.GetString(-766053515);
