@@ -213,9 +213,9 @@ namespace FenleLin.Controls
             #region Init variables
             // The label strings are read before the outer box is drawn. That order means the empty
             // dial face is painted before the null check below returns.
-            string value = RealtimeDataHandler[ItemIndex].ToString();
-            string name = RealtimeDataHandler[ItemIndex].Name;
-            string unit = RealtimeDataHandler[ItemIndex].Unit;
+            string value = RealtimeDataHandler[ItemIndex]?.ToString();
+            string name = RealtimeDataHandler[ItemIndex]?.Name;
+            string unit = RealtimeDataHandler[ItemIndex]?.Unit;
 
             // Only a scale other than 1 is shown, so unscaled gauges keep a plain unit.
             if(MarkerScale != 1)
