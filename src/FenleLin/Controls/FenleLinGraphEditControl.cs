@@ -116,6 +116,12 @@ namespace FenleLin.Controls
         {
             // The x positions are recomputed from the opposite axis list here. This relies on
             // xLength and the axis range left over from the last paint.
+            if (linkedGrid == null)
+            {
+                base.OnMouseDown(e);
+                return;
+            }
+
             ECUCom.ECUSetting axisConfig = linkedGrid.GetOppositeAxisSetting(linkedGrid.highlightAxis);
             ECUCom.SettingListInt16 axisList = axisConfig.GetList();
 
@@ -131,6 +137,7 @@ namespace FenleLin.Controls
                 if (rect.Contains(e.Location))
                 {
                     selectedIndex = i;
+                    holdMinMaxUpdate = true;
                     // The offset is stored from the marker rectangle's corner to the cursor. It
                     // keeps the point from jumping to the cursor when a drag starts off-centre.
                     selectOffset = new Point(rect.Location.X - e.Location.X,
@@ -148,6 +155,7 @@ namespace FenleLin.Controls
             if (selectedIndex != -1)
             {
                 selectedIndex = -1;
+                holdMinMaxUpdate = false;
                 this.Invalidate();
             }
             base.OnMouseUp(e);
