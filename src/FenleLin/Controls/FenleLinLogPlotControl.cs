@@ -177,8 +177,8 @@ namespace FenleLin.Controls
         {
             if (!drawComplete)
                 return;
-            // Cleared here and set again only at the end of a paint that had data, so calls in
-            // between are dropped.
+            // Cleared here and set again only at the end of a paint, so calls in between are
+            // dropped.
             drawComplete = false;
             InvalidateLocalControl();
         }
@@ -471,6 +471,7 @@ namespace FenleLin.Controls
 
                 noDataFont.Dispose();
                 noText.Dispose();
+                drawComplete = true;
             }
             else
             {
@@ -1274,8 +1275,7 @@ namespace FenleLin.Controls
                 backContrastPen.Dispose();
                 redrawTimerBackground.Dispose();
                 tA.Sample();
-                // Set only when a paint with data reaches its end; the early returns above leave
-                // it false.
+                // Set when a paint reaches its end; the early returns above leave it false.
                 drawComplete = true;
             }
         }
@@ -1772,6 +1772,7 @@ namespace FenleLin.Controls
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
+            if (logDataHandler == null) return;
 
             if (e.Button == MouseButtons.Left)
             {
@@ -2032,16 +2033,19 @@ namespace FenleLin.Controls
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            // These keys step the freeze-frame value by 1, or 5 with Shift; freezeFrameHandler
-            // must be set or this throws.
+            // These keys step the freeze-frame value by 1, or 5 with Shift; without a
+            // freezeFrameHandler they do nothing.
             if (e.KeyCode == Keys.Q || e.KeyCode == Keys.W || e.KeyCode == Keys.PageUp || e.KeyCode == Keys.PageDown || e.KeyCode == Keys.Add || e.KeyCode == Keys.Subtract || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.Oemplus)
             {
                 e.SuppressKeyPress = true;
                 double delta = 1;
                 if (!(e.KeyCode == Keys.W || e.KeyCode == Keys.PageUp || e.KeyCode == Keys.Add || e.KeyCode == Keys.Oemplus)) delta = -delta;
                 if (e.Shift) delta *= 5;
-                freezeFrameHandler.ChangeRequestValue = delta;
-                freezeFrameHandler.SendChangeRequestEvent();
+                if (freezeFrameHandler != null)
+                {
+                    freezeFrameHandler.ChangeRequestValue = delta;
+                    freezeFrameHandler.SendChangeRequestEvent();
+                }
             }
             base.OnKeyDown(e);
         }
@@ -2710,7 +2714,7 @@ namespace FenleLin.Controls
 
 
             // End index is excluded, as with the statistics.
-            for (int i = selectionStartIndex; i < selectionEndIndex; i++)
+            for (int i = selectionStartIndex; i < Math.Min(selectionEndIndex, logDataHandler.DataLength); i++)
             {
 
                 if (logDataHandler.IsChValid(260))
@@ -2762,7 +2766,7 @@ namespace FenleLin.Controls
             foreach (int ch in chList)
             {
                 List<double> logVeList = new List<double>();
-                for (int nr = selectionStartIndex; nr < selectionEndIndex; nr++)
+                for (int nr = selectionStartIndex; nr < Math.Min(selectionEndIndex, logDataHandler.DataLength); nr++)
                 {
                     logVeList.Add(logDataHandler.GetDataValue(ch, nr));
                 }
@@ -2957,6 +2961,16 @@ namespace FenleLin.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                mouseDragTimer.Dispose();
+                highlightValueTimer.Dispose();
+                redrawTimer.Dispose();
+                plotValueFont2.Dispose();
+                plotValueFont.Dispose();
+                plotNameFont.Dispose();
+                timeSlipFont.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
