@@ -235,7 +235,8 @@ namespace FenleLin.Controls
 					else
 					{
 						int sampleIndex;
-						GetDataIndex(i, out sampleIndex);
+						if (!GetDataIndex(i, out sampleIndex))
+							continue;
 						Rectangle stackRect = new Rectangle((int)stackX - stackWidth / 2, graphRect.Height - (int)stackHeight + graphRect.Top, stackWidth, (int)stackHeight);
 
 						Brush stackBrush = getStackBrush(GetSampleBits(i), highlightIndex == sampleIndex || referenceIndex == sampleIndex);
