@@ -15,9 +15,12 @@ namespace FenleLin.Controls.LogPlotControl
         public int PlotArea;
 
         /// <summary>
-        /// XmlSerializer needs a parameterless constructor to read this type back; only this
-        /// two-argument one is declared.
+        /// XmlSerializer needs a parameterless constructor to read this type back.
         /// </summary>
+        public LogPlotSeriesDTO()
+        {
+        }
+
         public LogPlotSeriesDTO(int dataIndex, int plotArea)
         {
             DataIndex = dataIndex;
