@@ -76,8 +76,7 @@ namespace FenleLin.Dialogs
 		private double BackupOpenVoltage;
 		
 		/// <summary>
-		/// Any ThrottleNr other than 1 selects throttle 2. That branch does not set
-		/// rtName_ThrottlePos, which the feed-forward test reads.
+		/// Any ThrottleNr other than 1 selects throttle 2.
 		/// </summary>
 		public EThrottleThrottleWizard(main.Main mainForm_, int ThrottleNr)
 		{
@@ -105,6 +104,7 @@ namespace FenleLin.Dialogs
 				rtName_MainVoltage = "Main throttle 2 voltage";
 				rtName_BackupVoltage = "Backup throttle 2 voltage";
 				rtName_DBWCurrent = "DBW Current 2";
+				rtName_ThrottlePos = "Main throttle 2 position";
 
 				setName_MainClosed = "DBW TPS 2 Main Voltage Closed";
 				setName_MainOpen = "DBW TPS 2 Main Voltage Open";
@@ -240,8 +240,17 @@ namespace FenleLin.Dialogs
 				
 				WizardStep = 4;
 				SetTextForWizardStep();
-				// Setting FFTestMode starts the feed-forward test on the next timer tick; no
-				// buffer is cleared here, so a second run adds to the samples of an earlier one.
+				// Setting FFTestMode starts the feed-forward test on the next timer tick; the
+				// buffers and test state are reset here so each run starts from a fresh seed.
+				FFTestMode_PosSampleBuffer.Clear();
+				FFTestMode_DutySampleBuffer.Clear();
+				FFTestMode_Done = false;
+				FFTestMode_Close = false;
+				FFTestMode_TimeoutCntr = 0;
+				FFTestMode_Duty = 0;
+				FFTestMode_Direction = -1;
+				FFTestMode_StepSize = 4;
+				FFTestMode_PeakCurrent = 0;
 				FFTestMode = true;
 			}
 			else if(WizardStep == 4) {
@@ -301,10 +310,10 @@ namespace FenleLin.Dialogs
 			BackupClosedVoltage = BackupSampleBuffer.First();
 			BackupOpenVoltage = BackupSampleBuffer.Last();
 
-			// Finds the first duty sample whose main voltage equals the open reading exactly; this
-			// duty is used to hold the throttle open while the user checks it.
+			// Finds the first positive duty sample whose main voltage equals the open reading exactly;
+			// this duty is used to hold the throttle open while the user checks it.
 			for(int i = 0; i < BackupSampleBuffer.Count; i++) {
-				if(MainOpenVoltage == MainSampleBuffer[i]) {
+				if(MainOpenVoltage == MainSampleBuffer[i] && DutySampleBuffer[i] > 0) {
 					maxSweepDuty = DutySampleBuffer[i];
 					break;
 				}
