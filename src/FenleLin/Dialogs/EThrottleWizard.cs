@@ -123,7 +123,13 @@ namespace FenleLin.Dialogs
             else if (WizardStep == 1)
             {
                 DoValueSamle = false;
-                // Throws if no timer tick ran between the two clicks and the buffers are empty.
+                // If no timer tick ran between the two clicks the buffers are empty, so start over.
+                if (MainSampleBuffer.Count == 0 || BackupSampleBuffer.Count == 0)
+                {
+                    WizardStep = 0;
+                    SetTextForWizardStep();
+                    return;
+                }
                 MainClosedVoltage = MainSampleBuffer.First();
                 MainOpenVoltage = MainSampleBuffer.Last();
                 BackupClosedVoltage = BackupSampleBuffer.First();
