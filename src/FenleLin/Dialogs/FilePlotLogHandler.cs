@@ -1307,8 +1307,11 @@ namespace FenleLin.Dialogs
                                 float.TryParse(valueLine[k], NumberStyles.Float, CultureInfo.InvariantCulture, out parsed);
                                 row[k] = parsed;
                             }
-                            valueArray.Add(row);
-                            counter++;
+                            if (!EvaluateDataLine(dataValue))
+                            {
+                                valueArray.Add(row);
+                                counter++;
+                            }
                         }
                         catch (Exception) { }
 
@@ -1324,9 +1327,6 @@ namespace FenleLin.Dialogs
                     }
                     reader.Close();
 
-                    // The column range uses dataNamesString.Count, which equals the header length
-                    // here, so every min/max slot gets its own task.
-                    Parallel.For(0, dataNamesString.Count, UpdateValueArrayCompressedList);
                     if (legacyImperalLog)
                     {
                         foreach (int channel in dataNames)
@@ -1343,6 +1343,9 @@ namespace FenleLin.Dialogs
                             }
                         }
                     }
+                    // The column range uses dataNamesString.Count, which equals the header length
+                    // here, so every min/max slot gets its own task.
+                    Parallel.For(0, dataNamesString.Count, UpdateValueArrayCompressedList);
                 }
 
                 sw.Sample();
