@@ -348,9 +348,9 @@ namespace FenleLin.ECUCom
                         break;
 
                     case SettingType.UInt32:
-                        // No clamp is applied here. A negative int makes Convert.ToUInt32 throw
-                        // OverflowException, and nothing in this setter catches it.
-                        this._ValueObject = Convert.ToUInt32(value);
+                        // No clamp is applied here. A negative int wraps to the matching uint,
+                        // mirroring the getter. For example, -1 is stored as 0xFFFFFFFF.
+                        this._ValueObject = unchecked((uint)value);
                         break;
 
                     case SettingType.Int32:
