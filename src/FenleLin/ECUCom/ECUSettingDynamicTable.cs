@@ -805,10 +805,10 @@ namespace FenleLin.ECUCom
                 xPrc = (xVal - xList[xValIndex]) / (xPrc);
             }
 
-            // Example: xPrc 0.25 and yPrc 0.5 give weights 0.375, 0.375, 0.125 and 0.125.
+            // Example: xPrc 0.25 and yPrc 0.5 give weights 0.375, 0.125, 0.375 and 0.125.
             cellsToChange.Add(new ECUSettingDynamicTable.CellToChangeObject(xValIndex, yValIndex, (1.0 - yPrc) * (1.0 - xPrc), 0));
-            cellsToChange.Add(new ECUSettingDynamicTable.CellToChangeObject(xValIndex + 1, yValIndex, (yPrc) * (1.0 - xPrc), 0));
-            cellsToChange.Add(new ECUSettingDynamicTable.CellToChangeObject(xValIndex, yValIndex + 1, (xPrc) * (1.0 - yPrc), 0));
+            cellsToChange.Add(new ECUSettingDynamicTable.CellToChangeObject(xValIndex + 1, yValIndex, (xPrc) * (1.0 - yPrc), 0));
+            cellsToChange.Add(new ECUSettingDynamicTable.CellToChangeObject(xValIndex, yValIndex + 1, (yPrc) * (1.0 - xPrc), 0));
             cellsToChange.Add(new ECUSettingDynamicTable.CellToChangeObject(xValIndex + 1, yValIndex + 1, (yPrc) * (xPrc), 0));
 
             return cellsToChange;
