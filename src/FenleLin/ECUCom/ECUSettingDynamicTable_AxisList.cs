@@ -231,12 +231,13 @@ namespace FenleLin.ECUCom
             string[] splitChars = { " ", ",", "\t", "\n", "\r\n" };
             string[] rows = settingValueString.Split(splitChars, StringSplitOptions.RemoveEmptyEntries);
 
-            // Reads at most maxValuesToRead values; if the text holds fewer, the array shrinks to
-            // that count while AxisCellCount stays as set.
+            // Reads at most maxValuesToRead values; if the text holds fewer, the array keeps at
+            // least AxisCellCount entries.
             int valuesToRead = Math.Min(maxValuesToRead, rows.Length);
+            int arrayLength = Math.Max(valuesToRead, axisCellCount);
 
-            if (valuesToRead != AxisDataNative.Length)
-                AxisDataNative = new double[valuesToRead];
+            if (arrayLength != AxisDataNative.Length)
+                AxisDataNative = new double[arrayLength];
 
             for (int x = 0; x < valuesToRead; x++)
             {
