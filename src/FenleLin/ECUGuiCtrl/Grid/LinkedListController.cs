@@ -47,7 +47,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
         public override void OnKeyDown(SourceGrid.CellContext sender, System.Windows.Forms.KeyEventArgs e)
         {
             // Check we're interested in this event
-            if ((e.KeyCode == System.Windows.Forms.Keys.Q) || (e.KeyCode == System.Windows.Forms.Keys.W) || (e.KeyCode == System.Windows.Forms.Keys.Prior) || (e.KeyCode == System.Windows.Forms.Keys.Next) || (e.KeyCode == System.Windows.Forms.Keys.Add) || (e.KeyCode == System.Windows.Forms.Keys.Subtract) || (e.KeyCode == System.Windows.Forms.Keys.OemMinus) || (e.KeyCode == Keys.Oemplus))
+            if (m_axisSetting != null && ((e.KeyCode == System.Windows.Forms.Keys.Q) || (e.KeyCode == System.Windows.Forms.Keys.W) || (e.KeyCode == System.Windows.Forms.Keys.Prior) || (e.KeyCode == System.Windows.Forms.Keys.Next) || (e.KeyCode == System.Windows.Forms.Keys.Add) || (e.KeyCode == System.Windows.Forms.Keys.Subtract) || (e.KeyCode == System.Windows.Forms.Keys.OemMinus) || (e.KeyCode == Keys.Oemplus)))
             {
                 // Prevent processing
                 e.SuppressKeyPress = true;
