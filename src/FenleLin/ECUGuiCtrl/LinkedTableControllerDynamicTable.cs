@@ -296,6 +296,16 @@ namespace FenleLin.ECUGuiCtrl
             return false;
         }
 
+        private void RemoveAndDisposeLabel<T>(ref T label, bool ownsFont) where T : Control
+        {
+            if (label == null) return;
+            grpBox.Controls.Remove(label);
+            System.Drawing.Font font = ownsFont ? label.Font : null;
+            label.Dispose();
+            if (font != null) font.Dispose();
+            label = null;
+        }
+
         /// <summary>
         /// Focus goes to the 3D view only in 3D-only mode; in every other mode it goes to the line
         /// graph. Nothing is focused unless AutoFocusTable is set.
@@ -321,15 +331,15 @@ namespace FenleLin.ECUGuiCtrl
         /// </summary>
         internal void UpdateGUI()
         {
-            grpBox.Controls.Remove(_DataLabel);
-            grpBox.Controls.Remove(_XAxisLabel);
-            grpBox.Controls.Remove(_YAxisLabel);
-            grpBox.Controls.Remove(_ZAxisLabel);
-            grpBox.Controls.Remove(_HelpLabel);
-            grpBox.Controls.Remove(_4DTextLabel);
-            grpBox.Controls.Remove(_YAxisInterpolationLabel);
-            grpBox.Controls.Remove(_XAxisInterpolationModeLabel);
-            grpBox.Controls.Remove(_ZAxisInterpolationModeLabel);
+            RemoveAndDisposeLabel(ref _DataLabel, true);
+            RemoveAndDisposeLabel(ref _XAxisLabel, true);
+            RemoveAndDisposeLabel(ref _YAxisLabel, true);
+            RemoveAndDisposeLabel(ref _ZAxisLabel, true);
+            RemoveAndDisposeLabel(ref _HelpLabel, false);
+            RemoveAndDisposeLabel(ref _4DTextLabel, false);
+            RemoveAndDisposeLabel(ref _YAxisInterpolationLabel, true);
+            RemoveAndDisposeLabel(ref _XAxisInterpolationModeLabel, true);
+            RemoveAndDisposeLabel(ref _ZAxisInterpolationModeLabel, true);
             grpBox.Text = this.Name;
 
             // The three mode buttons sit right-aligned in a row 35 px apart; the bold one marks
