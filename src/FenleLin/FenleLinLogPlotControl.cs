@@ -1005,8 +1005,11 @@ namespace FenleLin
 
 				// W/PageUp/plus request +1 and Q/PageDown/minus request -1, or ±5 with Shift. This
 				// needs freezeFrameHandler to be set.
-				freezeFrameHandler.ChangeRequestValue = setChangeValue;
-				freezeFrameHandler.SendChangeRequestEvent();
+				if (freezeFrameHandler != null)
+				{
+					freezeFrameHandler.ChangeRequestValue = setChangeValue;
+					freezeFrameHandler.SendChangeRequestEvent();
+				}
 			}
 
 			base.OnKeyDown(e);
