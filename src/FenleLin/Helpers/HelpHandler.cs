@@ -62,14 +62,18 @@ namespace FenleLin.Helpers
             var reader = new XmlTextReader(fileName);
             string[] text = new string[32000];
             int countLines = 0;
-                while (reader.Read())
+            bool advanced = false;
+            using (reader)
+                while (advanced || reader.Read())
                 {
+                    advanced = false;
                     if (reader.NodeType == XmlNodeType.Element)
                     {
                         if (reader.Name.Equals("HelpDef", StringComparison.OrdinalIgnoreCase))
                         {
                             string helpName = reader.GetAttribute("name");
                             string helpContent = reader.ReadElementString();
+                            advanced = true;
                             helpContent = helpContent.Trim();
                             _HelpDict.Add(helpName, helpContent);
                             if (WriteExtHelpFile)
