@@ -36,8 +36,12 @@ namespace FenleLin.Helpers
         {
             // The caller's list is kept by reference, so later changes to it change which channels
             // each frame expects.
+            List<int> previousList = chListToLog;
             chListToLog = _chListToLog;
-            return StartLog(dataHandler);
+            if (StartLog(dataHandler))
+                return true;
+            chListToLog = previousList;
+            return false;
         }
 
         /// <summary>
@@ -46,8 +50,12 @@ namespace FenleLin.Helpers
         /// <returns>true if succeeded and false when canceled</returns>
         public bool StartLogAllRTData(ECURealtimeDataHandler dataHandler)
         {
+            List<int> previousList = chListToLog;
             chListToLog = dataHandler.GetAllItemsIndexList();
-            return StartLog(dataHandler);
+            if (StartLog(dataHandler))
+                return true;
+            chListToLog = previousList;
+            return false;
         }
 
         /// <summary>
