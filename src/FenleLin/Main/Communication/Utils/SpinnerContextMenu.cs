@@ -178,7 +178,8 @@ public sealed class SpinnerContextMenu : ContextMenuStrip
 			ToolStripMenuItem item = CreateItem(entry);
 			itemsByKey[key] = item;
 			// Detailed entries go just above the status item so it stays last. Other entries go
-			// just above the separator so they stay in the top group. With no anchor, or an anchor
+			// just above the separator so they stay in the top group; with no separator they go
+			// just below the primary entries already shown. With no status anchor, or an anchor
 			// no longer in Items (IndexOf returns -1), the item is appended.
 			if (entry is DetailedLogEntry)
 			{
@@ -191,7 +192,7 @@ public sealed class SpinnerContextMenu : ContextMenuStrip
 			}
 			else
 			{
-				int separatorIndex = ((separator != null) ? base.Items.IndexOf(separator) : base.Items.Count);
+				int separatorIndex = ((separator != null) ? base.Items.IndexOf(separator) : Math.Min(itemsByKey.Keys.Count((string k) => k.StartsWith(StringLookup.GetString(-766021259))) - 1, base.Items.Count));
 				if (separatorIndex < 0)
 				{
 					separatorIndex = base.Items.Count;
