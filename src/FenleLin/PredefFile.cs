@@ -13,6 +13,7 @@ namespace FenleLin
 		public bool LoadFromXMLFile(string filePath)
 		{
 			bool predefFileIndexFound = false;
+			bool nodeAlreadyRead = false;
 
 			this.FilePath = filePath;
 
@@ -20,8 +21,9 @@ namespace FenleLin
 			{
 				// Null resolver stops the reader from fetching external DTDs or entities.
 				xmlReader.XmlResolver = null;
-				while (xmlReader.Read())
+				while (nodeAlreadyRead || xmlReader.Read())
 				{
+					nodeAlreadyRead = false;
 					if (xmlReader.NodeType == XmlNodeType.Element)
 					{
 						if (xmlReader.Name.Equals("PredefFileIndex", StringComparison.OrdinalIgnoreCase))
@@ -30,14 +32,17 @@ namespace FenleLin
 							// leaving FilePath already set.
 							this.Index = Int32.Parse(xmlReader.ReadElementString());
 							predefFileIndexFound = true;
+							nodeAlreadyRead = true;
 						}
 						else if (xmlReader.Name.Equals("PredefFileClass", StringComparison.OrdinalIgnoreCase))
 						{
 							this.Class = xmlReader.ReadElementString();
+							nodeAlreadyRead = true;
 						}
 						else if (xmlReader.Name.Equals("PredefFileName", StringComparison.OrdinalIgnoreCase))
 						{
 							this.Name = xmlReader.ReadElementString();
+							nodeAlreadyRead = true;
 						}
 					}
 				}
