@@ -25,7 +25,7 @@ namespace FenleLin
 
             foreach (PredefFile pdf in preDefFiles)
             {
-                if (pdf.Class.Equals(strClass, StringComparison.OrdinalIgnoreCase))
+                if (String.Equals(pdf.Class, strClass, StringComparison.OrdinalIgnoreCase))
                 {
                     subList.Add(pdf);
                 }
@@ -40,7 +40,7 @@ namespace FenleLin
         {
             foreach (PredefFile pdf in preDefFiles)
             {
-                if (pdf.Class.Equals(strClass, StringComparison.OrdinalIgnoreCase))
+                if (String.Equals(pdf.Class, strClass, StringComparison.OrdinalIgnoreCase))
                 {
                     if (pdf.Index == Index)
                     {
@@ -54,9 +54,9 @@ namespace FenleLin
         public void AddPredefToCombo(ref LinkedComboBox combo, String strClass)
         {
             List<PredefFile> predefs = GetListForClass(strClass);
-            // Sorts by name using the culture-aware CompareTo. The combo keeps each file's index
+            // Sorts by name using a culture-aware comparison. The combo keeps each file's index
             // as its value, so the display order does not affect selection.
-            predefs.Sort(delegate(PredefFile p1, PredefFile p2) { return p1.Name.CompareTo(p2.Name); });
+            predefs.Sort(delegate(PredefFile p1, PredefFile p2) { return String.Compare(p1.Name, p2.Name); });
             foreach(PredefFile pdf in predefs)
             {
                 combo.AddOption(pdf.Name, pdf.Index);
