@@ -103,7 +103,7 @@ namespace FenleLin
 
         public bool IsChValid(int chNr)
         {
-            if (chNr < rtDataHandler.highestIndex)
+            if (chNr <= rtDataHandler.highestIndex)
                 return true;
             else
                 return false;
