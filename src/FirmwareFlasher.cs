@@ -566,7 +566,7 @@ internal sealed class FirmwareFlasher : FirmwareUploadForm
 			string text2 = "1.162.27042";
 			// These checks compare full build versions (version2/newBuildVersion) rather than the
 			// short app versions.
-			if (version2 >= Version.Parse("1.162.27995") && newBuildVersion >= Version.Parse(text2) && Version.Parse(text2) > version2)
+			if (Version.Parse("1.162.27995") >= version2 && newBuildVersion >= Version.Parse(text2) && Version.Parse(text2) > version2)
 			{
 				LogMessage(StringLookup.GetString(-766016060));
 				mySettings["IGN LIMITER BASE ADV LIMIT"].ValueIntNoScaleNativeUnit = 0;
