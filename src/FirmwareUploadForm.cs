@@ -495,10 +495,6 @@ public class FirmwareUploadForm : FenleLin.Dialogs.FenleLinDialogBase
             // runs.
             Cancellation?.Dispose();
             Cancellation = null;
-            if (CloseOnFinish)
-            {
-                Close();
-            }
         }
         return hasError;
     }
