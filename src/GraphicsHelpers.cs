@@ -344,13 +344,13 @@ public static class GraphicsHelpers
 
             if (outputs[(idx + 1)] >= outputs[idx])
             {
-                // Output step is truncated to int before scaling, so fractional output steps are
-                // lost. Example: outputs 10 and 12.7 use a step of 2.
-                retval = (outputs[idx] + range * ((int)(outputs[(idx + 1)] - outputs[idx])) / 1024.0d);
+                // Output step is scaled by the fraction, keeping fractional output steps.
+                // Example: outputs 10 and 12.7 use a step of 2.7.
+                retval = (outputs[idx] + range * ((outputs[(idx + 1)] - outputs[idx])) / 1024.0d);
             }
             else
             {
-                retval = (outputs[idx] - range * ((int)(outputs[idx] - outputs[(idx + 1)])) / 1024.0d);
+                retval = (outputs[idx] - range * ((outputs[idx] - outputs[(idx + 1)])) / 1024.0d);
             }
         }
         else
@@ -401,11 +401,11 @@ public static class GraphicsHelpers
 
             if (outputs[((length - 1) - (idx + 1))] >= outputs[(length - 1) - idx])
             {
-                retval = (outputs[(length - 1) - idx] + range * ((int)(outputs[((length - 1) - (idx + 1))] - outputs[(length - 1) - idx])) / 1024.0d);
+                retval = (outputs[(length - 1) - idx] + range * ((outputs[((length - 1) - (idx + 1))] - outputs[(length - 1) - idx])) / 1024.0d);
             }
             else
             {
-                retval = (outputs[(length - 1) - idx] - range * ((int)(outputs[(length - 1) - idx] - outputs[((length - 1) - (idx + 1))])) / 1024.0d);
+                retval = (outputs[(length - 1) - idx] - range * ((outputs[(length - 1) - idx] - outputs[((length - 1) - (idx + 1))])) / 1024.0d);
             }
         }
 
