@@ -157,7 +157,7 @@ public sealed class LookupTables
 			/// </summary>
 			public static int[] Map1 = new int[] { Id59, Id200, Id55, Id52, Id48, Id47, Id46, Id45, Id54, Id53, Id41, Id40, Id1, Id2, Id3, Id4, Id6, Id7, Id10, Id16, Id11, Id17, Id18, Id12, Id21, Id22, Id23, Id24, Id26, Id28, Id29, Id33, Id35, Id36, Id61, Id31, Id43, Id44 };
 			public static int[] Map2 = new int[] { Id59, Id200, Id55, Id52, Id48, Id47, Id46, Id45, Id54, Id53, Id41, Id40, Id1, Id2, Id3, Id4, Id6, Id7, Id10, Id16, Id11, Id17, Id18, Id12, Id21, Id22, Id23, Id24, Id26, Id28, Id29, Id33, Id35, Id36, Id61, Id31, Id43, Id44 };
-			public static int[] Map3 = new int[] { Id59, Id53, Id41, Id40, Id1, Id2, Id3, Id4, Id6, Id7, Id10, Id16, Id11, Id17, Id18, Id12, Id21, Id22, Id23, Id26, Id28, Id29, Id29, Id33, Id35, Id36, Id43, Id44 };
+			public static int[] Map3 = new int[] { Id59, Id53, Id41, Id40, Id1, Id2, Id3, Id4, Id6, Id7, Id10, Id16, Id11, Id17, Id18, Id12, Id21, Id22, Id23, Id24, Id26, Id28, Id29, Id33, Id35, Id36, Id43, Id44 };
 			public static int[] Map4 = new int[] { Id59, Id200, Id55, Id52, Id48, Id47, Id46, Id45, Id54, Id53, Id41, Id40, Id1, Id2, Id3, Id4, Id6, Id7, Id10, Id16, Id11, Id17, Id18, Id12, Id21, Id22, Id23, Id24, Id26, Id28, Id29, Id33, Id35, Id36, Id61, Id31, Id43, Id44 };
 			public static int[] Map5 = new int[] { Id59, Id200, Id55, Id52, Id48, Id47, Id46, Id45, Id54, Id53, Id41, Id40, Id1, Id2, Id3, Id4, Id6, Id7, Id10, Id16, Id11, Id17, Id18, Id12, Id21, Id22, Id23, Id24, Id26, Id28, Id29, Id33, Id35, Id36, Id61, Id31, Id43, Id44 };
 			/// <summary>
@@ -183,7 +183,7 @@ public sealed class LookupTables
 			public static int[] Map4 = new int[] { Id46, Id43, Id45, Id44, Id7, Id4, Id3, Id17, Id18, Id12, Id21, Id23, Id24, Id26, Id28, Id29, Id33, Id35, Id2, Id36, Id61 };
 			public static int[] Map5 = new int[] { Id43, Id44, Id53, Id40, Id1, Id7, Id4, Id17, Id18, Id2, Id23, Id29, Id36, Id61 };
 			public static int[] Map6 = new int[] { Id59, Id48, Id47, Id46, Id44, Id54, Id53, Id4, Id3, Id17, Id18, Id7, Id12, Id40, Id1, Id21, Id22, Id23, Id24, Id26, Id28, Id29, Id32, Id33, Id35, Id38, Id2, Id36, Id61, Id31, Id43 };
-			public static int[] Map7 = new int[] { Id59, Id55, Id49, Id48, Id47, Id46, Id45, Id52, Id44, Id54, Id53, Id41, Id40, Id1, Id21, Id22, Id23, Id16, Id24, Id11, Id28, Id29, Id4, Id18, Id33, Id12, Id35, Id13, Id31, Id43, Id44, Id49 };
+			public static int[] Map7 = new int[] { Id59, Id55, Id49, Id48, Id47, Id46, Id45, Id52, Id54, Id53, Id41, Id40, Id1, Id21, Id22, Id23, Id16, Id24, Id11, Id28, Id29, Id4, Id18, Id33, Id12, Id35, Id13, Id31, Id43, Id44 };
 			/// <summary>
 			/// These are short lists, down to single ids, for modes that read only a few signals.
 			/// </summary>
