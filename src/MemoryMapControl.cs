@@ -195,7 +195,7 @@ public sealed class MemoryMapControl : Control
             for (int r = firstRow; r <= lastRow; r++)
             {
                 int left = (r == firstRow) ? startX : 0;
-                int right = (r == lastRow) ? endX : width;
+                int right = (r == endRow) ? endX : width;
                 // Every segment is at least 1px wide, so tiny entries stay visible and can be
                 // hit-tested. It also covers an entry that ends exactly on a row boundary, where
                 // endX is 0.
