@@ -512,13 +512,34 @@ public sealed class OverlayScrollBar : UserControl
 	}
 
 	/// <summary>
-	/// Only components is disposed; the timer and hooked event handlers are not released here.
+	/// Disposes components and the timer, and unhooks the named handlers from the target and its
+	/// parent.
 	/// </summary>
 	protected override void Dispose(bool disposing)
 	{
 		if (disposing && components != null)
 		{
 			components.Dispose();
+		}
+		if (disposing)
+		{
+			refreshTimer.Stop();
+			refreshTimer.Dispose();
+			if (target != null)
+			{
+				target.SizeChanged -= OnTargetSizeChanged;
+				if (target is TreeView treeView)
+				{
+					treeView.AfterCollapse -= OnTreeViewAfterCollapse;
+				}
+				if (target.Parent != null)
+				{
+					target.Parent.SizeChanged -= OnParentSizeChanged;
+					target.Parent.HandleCreated -= OnParentHandleCreated;
+					target.Parent.Resize -= OnParentResize;
+				}
+				target = null;
+			}
 		}
 		base.Dispose(disposing);
 	}
