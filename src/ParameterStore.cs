@@ -225,8 +225,10 @@ public sealed class ParameterStore
 			xmlTextReader.XmlResolver = null;
 			try
 			{
-				while (xmlTextReader.Read())
+				bool positioned = false;
+				while (positioned || xmlTextReader.Read())
 				{
+					positioned = false;
 					if (xmlTextReader.NodeType == XmlNodeType.Element && !(xmlTextReader.Name != "item"))
 					{
 						string name = xmlTextReader.GetAttribute("name");
@@ -263,9 +265,10 @@ public sealed class ParameterStore
 							}
 						}
 						// This reads the element content and moves the reader past the end tag, so
-						// the next Read() continues with the following item. A later item with the
-						// same key overwrites the label of the earlier one.
+						// the loop examines the node it now sits on before reading further. A later
+						// item with the same key overwrites the label of the earlier one.
 						entry.SetLabel(NormalizeText(xmlTextReader.ReadElementContentAsString()));
+						positioned = true;
 					}
 				}
 			}
