@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// Static state is shared between the worker thread and the splash thread; only the timer tick
-/// touches controls, apart from the progress-bar setters below.
+/// touches controls.
 /// </summary>
 public sealed class ProgressSplash : FenleLin.Dialogs.FenleLinDialogBase
 {
@@ -15,6 +15,7 @@ public sealed class ProgressSplash : FenleLin.Dialogs.FenleLinDialogBase
     private static ProgressSplash instance;
     private static string stepText;
     private static string progressText;
+    private static Tuple<int, int> progressState;
     private IContainer components;
     private Timer refreshTimer;
     private Label stepLabel;
@@ -60,9 +61,8 @@ public sealed class ProgressSplash : FenleLin.Dialogs.FenleLinDialogBase
 
     public static void SetStep(int cur, int max)
     {
-        // Text shows max + 1 before cur, e.g. SetStep(2, 4) gives "Progress (5/2)".
-        max++;
-        stepText = "Progress (" + max + "/" + cur + ")";
+        // Text shows cur before max, e.g. SetStep(2, 4) gives "Progress (2/4)".
+        stepText = "Progress (" + cur + "/" + max + ")";
     }
 
     public static void SetProgress(int sec)
@@ -71,17 +71,15 @@ public sealed class ProgressSplash : FenleLin.Dialogs.FenleLinDialogBase
     }
 
     /// <summary>
-    /// Example: value 25, maximum 200 gives "ETA 12.5%". These setters write the bar from the
-    /// calling thread once instance is set.
+    /// Example: value 25, maximum 200 gives "ETA 12.5%". These setters hand the bar state to the
+    /// timer tick once instance is set.
     /// </summary>
     public static void SetProgress(int value, int maximum)
     {
         double percent = value / (double)maximum;
         progressText = "ETA " + percent.ToString("P1", System.Globalization.CultureInfo.InvariantCulture);
         if (instance == null) return;
-        if (instance.progressBar.Maximum != maximum)
-            instance.progressBar.Maximum = maximum;
-        instance.progressBar.Value = value;
+        progressState = Tuple.Create(value, maximum);
     }
 
     public static void SetProgress(int value, int maximum, string text)
@@ -89,9 +87,7 @@ public sealed class ProgressSplash : FenleLin.Dialogs.FenleLinDialogBase
         double percent = value / (double)maximum;
         progressText = text + " ETA " + percent.ToString("P1", System.Globalization.CultureInfo.InvariantCulture);
         if (instance == null) return;
-        if (instance.progressBar.Maximum != maximum)
-            instance.progressBar.Maximum = maximum;
-        instance.progressBar.Value = value;
+        progressState = Tuple.Create(value, maximum);
     }
 
     public static void SetProgress(string text)
@@ -108,9 +104,18 @@ public sealed class ProgressSplash : FenleLin.Dialogs.FenleLinDialogBase
         if (stepLabel.Text != stepText)
             stepLabel.Text = stepText;
         progressBar.DisplayText = progressText;
+        Tuple<int, int> state = progressState;
+        if (state != null)
+        {
+            if (progressBar.Maximum != state.Item2)
+                progressBar.Maximum = state.Item2;
+            if (progressBar.Value != state.Item1)
+                progressBar.Value = state.Item1;
+        }
         if (closeRequested)
         {
             // State is cleared before Close so a later Show can start a new splash.
+            progressState = null;
             uiThread = null;
             instance = null;
             closeRequested = false;
