@@ -489,14 +489,17 @@ public sealed class ScriptMemory
 
         // Reads child elements until this element's end tag. Two elements with the same name leave
         // only the last one's value.
-        while (read.Read())
+        bool advance = true;
+        while (!advance || read.Read())
         {
+            advance = true;
             if (read.NodeType == XmlNodeType.Element)
             {
                 string name = read.Name;
                 if (name == StringLookup.GetString(-766098157))
                 {
                     string sBase64 = read.ReadElementContentAsString();
+                    advance = false;
                     if (!string.IsNullOrEmpty(sBase64))
                     {
                         //remove the line breaks written around the base64 text
@@ -508,6 +511,7 @@ public sealed class ScriptMemory
                 else if (name == StringLookup.GetString(-766098142))
                 {
                     string sBase64 = read.ReadElementContentAsString();
+                    advance = false;
                     if (!string.IsNullOrEmpty(sBase64))
                     {
                         //remove the line breaks written around the base64 text
