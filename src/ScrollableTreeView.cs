@@ -21,9 +21,9 @@ public sealed class ScrollableTreeView : TreeView
 		set
 		{
 			horizontalScrollEnabled = value;
-			// Style bits are read only when the handle is created, so the designer recreates the
-			// handle to show the change. At run time only a repaint is requested.
-			if (DesignMode)
+			// Style bits are read only when the handle is created, so the designer or an existing
+			// handle is recreated to show the change. Otherwise only a repaint is requested.
+			if (DesignMode || IsHandleCreated)
 			{
 				RecreateHandle();
 				return;
