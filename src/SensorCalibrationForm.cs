@@ -124,9 +124,15 @@ public sealed class SensorCalibrationForm : FenleLin.Dialogs.FenleLinDialogBase
 		if (_stage == 1)
 		{
 			_collectData = false;
+			if (_knockValues.Count == 0 || _throttleValues.Count == 0)
+			{
+				_stage = 0;
+				UpdateLabelText();
+				return;
+			}
 			// Minimum and maximum come from the first and last samples, not from a scan of the
 			// list, so they hold only when the pull rises steadily; with no samples recorded,
-			// First() throws.
+			// the dialog returns to stage 0.
 			_minKnock = _knockValues.First();
 			_maxKnock = _knockValues.Last();
 			_minThrottle = _throttleValues.First();
@@ -144,7 +150,7 @@ public sealed class SensorCalibrationForm : FenleLin.Dialogs.FenleLinDialogBase
 				chart1.Series[1].Points.AddXY(x, y);
 			}
 			// Both spreads must be at least 0.4; otherwise the run lands in stage 3, and that
-			// stage can still write the results.
+			// stage returns to stage 0 for a new pull.
 			if (0.4 > Math.Abs(_minKnock - _maxKnock) || 0.4 > Math.Abs(_minThrottle - _maxThrottle))
 			{
 				_stage = 3;
@@ -157,7 +163,13 @@ public sealed class SensorCalibrationForm : FenleLin.Dialogs.FenleLinDialogBase
 			UpdateLabelText();
 			return;
 		}
-		if (_stage == 2 || _stage == 3)
+		if (_stage == 3)
+		{
+			_stage = 0;
+			UpdateLabelText();
+			return;
+		}
+		if (_stage == 2)
 		{
 			GetSettingsHandler()["engine-knock-level-low"].ValueDouble = _minKnock;
 			GetSettingsHandler()["engine-knock-level-low"].SendLoadedEvent();
