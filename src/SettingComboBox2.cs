@@ -548,6 +548,10 @@ public class LinkedComboBox : System.Windows.Forms.UserControl {
         lastMousePosition = e.Location;
         // hoverIndex is at least 0 here only through the branches above; the tooltip shows the
         // item's description above its row, and is hidden when there is none.
+        if (hoverIndex < 0 || hoverIndex >= listBox.Items.Count) {
+            HoverTooltip.Hide();
+            return;
+        }
         DropdownItem item = listBox.Items[hoverIndex] as DropdownItem;
         if (!string.IsNullOrEmpty(item.GetDescription())) {
             HoverTooltip.ShowText(listBox, new System.Drawing.Point(listBox.Width / 2, listBox.GetItemRectangle(hoverIndex).Y - ScaleManager.ScaleInt(20)), item.GetText(), item.GetDescription(), null);
@@ -614,9 +618,13 @@ public class LinkedComboBox : System.Windows.Forms.UserControl {
                 CancelDropdown();
                 return;
             }
-            // Enter takes the hovered row; with hoverIndex -1 the selection is cleared before
-            // committing.
+            // Enter takes the hovered row; with hoverIndex -1 the dropdown is cancelled and the
+            // current value is kept.
             if (e.KeyCode == System.Windows.Forms.Keys.Return) {
+                if (hoverIndex == -1) {
+                    CancelDropdown();
+                    return;
+                }
                 listBox.SelectedIndex = hoverIndex;
                 CommitDropdown();
             }
@@ -631,8 +639,8 @@ public class LinkedComboBox : System.Windows.Forms.UserControl {
         }
         if (e.KeyCode == System.Windows.Forms.Keys.Return) {
             // Enter after keyboard navigation (mouseActive false) keeps the keyboard selection;
-            // otherwise the hovered row is chosen.
-            if (mouseActive) {
+            // otherwise the hovered row, if any, is chosen.
+            if (mouseActive && hoverIndex != -1) {
                 listBox.SelectedIndex = hoverIndex;
             }
             CommitDropdown();
