@@ -630,15 +630,15 @@ public sealed class SettingsDisplayControl : UserControl
 		// These fields are null on the first call and after any branch that did not recreate them.
 		// Remove is given whatever the field holds, so it covers both the previous label and a
 		// label from an earlier layout.
-		this.ContentPanel.Controls.Remove(this.titleLabel);
-		this.ContentPanel.Controls.Remove(this.rowAxisLabel);
-		this.ContentPanel.Controls.Remove(this.columnAxisLabel);
-		this.ContentPanel.Controls.Remove(this.selectorAxisLabel);
-		this.ContentPanel.Controls.Remove(this.helpLabel);
-		this.ContentPanel.Controls.Remove(this.selectorCaptionLabel);
-		this.ContentPanel.Controls.Remove(this.columnApplyLabel);
-		this.ContentPanel.Controls.Remove(this.rowApplyLabel);
-		this.ContentPanel.Controls.Remove(this.selectorApplyLabel);
+		this.RemoveCaption(this.titleLabel, true);
+		this.RemoveCaption(this.rowAxisLabel, true);
+		this.RemoveCaption(this.columnAxisLabel, true);
+		this.RemoveCaption(this.selectorAxisLabel, true);
+		this.RemoveCaption(this.helpLabel, false);
+		this.RemoveCaption(this.selectorCaptionLabel, false);
+		this.RemoveCaption(this.columnApplyLabel, true);
+		this.RemoveCaption(this.rowApplyLabel, true);
+		this.RemoveCaption(this.selectorApplyLabel, true);
 
 		this.ContentPanel.Text = this.Name;
 
@@ -1141,11 +1141,44 @@ public sealed class SettingsDisplayControl : UserControl
 		}
 	}
 
+	private void RemoveCaption(Control label, bool ownsFont)
+	{
+		if (label == null)
+		{
+			return;
+		}
+
+		Font font = label.Font;
+		this.ContentPanel.Controls.Remove(label);
+		label.Dispose();
+
+		if (ownsFont)
+		{
+			font.Dispose();
+		}
+	}
+
 	protected override void Dispose(bool disposing)
 	{
 		if (disposing && this.components != null)
 		{
 			this.components.Dispose();
+		}
+
+		if (disposing)
+		{
+			this.resizeTimer.Stop();
+			this.resizeTimer.Dispose();
+
+			if (this.RealtimeData != null)
+			{
+				this.RealtimeData.ItemAvailabilityUpdateEvent -= new EventHandler(this.OnItemAvailabilityChanged);
+			}
+
+			if (this.projectControl != null)
+			{
+				this.projectControl.SizeChanged -= new EventHandler(this.OnProjectSizeChanged);
+			}
 		}
 
 		base.Dispose(disposing);
