@@ -702,7 +702,7 @@ public sealed partial class SettingsForm2 : Form
         builder.SubModeSelector.AddItem(StringLookup.GetString(-766424992), 3, (ParameterSlot)null);
         builder.SubModeSelector.AddItem(StringLookup.GetString(-766473251), 15, (ParameterSlot)null);
         builder.SubModeSelector.AddItem(StringLookup.GetString(-766425691), 27, (ParameterSlot)null);
-        builder.SubModeSelector.AddItem(StringLookup.GetString(-766473248), 15, (ParameterSlot)null);
+        builder.SubModeSelector.AddItem(StringLookup.GetString(-766473248), 23, (ParameterSlot)null);
         builder.SubModeSelector.AddItem(StringLookup.GetString(-766473334), 4, (ParameterSlot)null);
         builder.SubModeSelector.AddItem(StringLookup.GetString(-766343844), 53, new Version(StringLookup.GetString(-766302084)));
         builder.SubModeSelector.AddItem(StringLookup.GetString(-766411830), 52, new Version(StringLookup.GetString(-766344852)));
