@@ -200,8 +200,9 @@ public sealed partial class SettingsForm2 : Form
 
         /// <summary>
         /// Steps the rate of the selected row through 20 -&gt; 10, 50 -&gt; 20, 100 -&gt; 50, 250
-        /// -&gt; 100, 0 -&gt; 250 and otherwise back to 0; each step is taken only while the lower
-        /// value is still under the maximum the update interval allows.
+        /// -&gt; 100, 0 -&gt; 250 and otherwise back to 0; each step is taken only while the sample
+        /// period that the update interval gives (1000 / interval) is still under the new value
+        /// (under 200 for 0 -&gt; 250).
         /// </summary>
         internal void CycleStepValue(object e, EventArgs p)
         {
@@ -382,6 +383,10 @@ public sealed partial class SettingsForm2 : Form
         /// </summary>
         internal void RaiseRowEvent(object e, EventArgs p)
         {
+            if (Context.owner.logger.Issues.Count <= Index - 1)
+            {
+                return;
+            }
             EventHandler eventHandler = Context.owner.logger.Issues[Index - 1].action;
             if (eventHandler == null)
             {
