@@ -108,7 +108,7 @@ public sealed partial class SettingsForm2 : Form
                 handler.OptionalSetting.BindSetting(Owner.SettingsHandler[string.Concat(Prefix, string.Format("InjOlAdvCh{0}", Index))]);
                 handler.Builder.CreateOneLineControl(handler.OptionalSetting, "InjAngleTgt\nInjPosAdv\nInjOlAdv", string.Empty, 1, new Control[0]);
                 EcuSettingInput olPulseInput = new EcuSettingInput();
-                olPulseInput.Bind(Owner.SettingsHandler[string.Concat(Prefix, string.Format("InjOlAdvCh{0}", Index))]);
+                olPulseInput.Bind(Owner.SettingsHandler[string.Concat(Prefix, string.Format("InjOlAdvPulseCh{0}", Index))]);
                 handler.Builder.CreateOneLineControl(olPulseInput, "InjPulse", string.Empty, 2001, new Control[0]);
                 EcuSettingInput olAngleInput = new EcuSettingInput();
                 olAngleInput.nhs(true);
@@ -127,7 +127,7 @@ public sealed partial class SettingsForm2 : Form
                 handler.FourthCombo.BindSetting(Owner.SettingsHandler[string.Concat(Prefix, string.Format("InjOlAdvChC{0}", Index))]);
                 handler.Builder.CreateOneLineControl(handler.FourthCombo, "InjAngleTgt\nInjPosAdv\nInjOlAdv", string.Empty, 1, new Control[0]);
                 EcuSettingInput olPulseInputC = new EcuSettingInput();
-                olPulseInputC.Bind(Owner.SettingsHandler[string.Concat(Prefix, string.Format("InjOlAdvChC{0}", Index))]);
+                olPulseInputC.Bind(Owner.SettingsHandler[string.Concat(Prefix, string.Format("InjOlAdvPulseChC{0}", Index))]);
                 handler.Builder.CreateOneLineControl(olPulseInputC, "InjPulse", string.Empty, 2002, new Control[0]);
                 EcuSettingInput olAngleInputC = new EcuSettingInput();
                 olAngleInputC.nhs(true);
