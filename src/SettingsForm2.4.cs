@@ -44,6 +44,7 @@ public sealed partial class SettingsForm2 : Form
 		imageList.Images.Add(StringLookup.GetString(-766032242), ImageResources.GetBitmap45());
 		imageList.Images.Add(StringLookup.GetString(-766495355), ImageResources.GetBitmap31());
 		imageList.Images.Add(StringLookup.GetString(-766495329), ImageResources.GetBitmap81());
+		this.navigationTree.ImageList = imageList;
 		// The detail control becomes the first root node; selecting Nodes[0] relies on it being
 		// added before BuildTree or any other root.
 		this.rootNode = this.AddTreeNode(this.detailControl, this.navigationTree.Nodes);
