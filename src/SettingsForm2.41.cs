@@ -179,9 +179,8 @@ public sealed partial class SettingsForm2 : Form
 		public SettingsForm2 Owner;
 
 		/// <summary>
-		/// Builds the mode page. The rules handler is driven by a setting that is looked up
-		/// separately rather than taken from ModePanel's own binding, by ModePanel selections and
-		/// by the end of loading.
+		/// Builds the mode page. The rules handler is driven by the setting bound to ModePanel,
+		/// by ModePanel selections and by the end of loading.
 		/// </summary>
 		internal void BuildPageThree(object sender, EventArgs e)
 		{
@@ -231,7 +230,7 @@ public sealed partial class SettingsForm2 : Form
 			rules.Layout.AddTableControl(thirdTable, StringLookup.GetString(-766305312), StringLookup.GetString(-766305497), StringLookup.GetString(-766098938), StringLookup.GetString(-766098914), 1);
 
 			EventHandler handler = new EventHandler(rules.OnApplyModeRules);
-			Owner.SettingsHandler[StringLookup.GetString(-766016156)].SettingLoaded += handler;
+			rules.ModePanel.GetSetting().SettingLoaded += handler;
 			rules.ModePanel.AddSelectionCommitted(handler);
 			Owner.SettingsHandler.LoadingCompleted += handler;
 			handler(Owner, EventArgs.Empty);
