@@ -495,7 +495,7 @@ public sealed partial class SettingsForm2 : Form
 			context.ThirdSelector.AddItem(StringLookup.GetString(-766160180), 0, (ParameterSlot)null);
 			context.ThirdSelector.AddItem(StringLookup.GetString(-766299448), 1, (ParameterSlot)null);
 			context.ThirdSelector.BindSetting(this.Host.SettingsHandler[StringLookup.GetString(-766319513)]);
-			context.Outputs.CreateOneLineControl(context.ThirdSelector, StringLookup.GetString(-766319527), string.Empty, 10, new Control[0]);
+			context.Outputs.AddOneLineControl(context.ThirdSelector, StringLookup.GetString(-766319527), string.Empty, new Control[0]);
 			SettingsDisplayControl display2 = this.Host.CreateSettingBinding(StringLookup.GetString(-766319597), context.Outputs);
 			context.Outputs.AddTableControl(display2, StringLookup.GetString(-766319527), StringLookup.GetString(-766000775), StringLookup.GetString(-766088011), StringLookup.GetString(-766310559), 201);
 			EventHandler by = new EventHandler(context.OnLoaded);
