@@ -16,7 +16,7 @@ public sealed partial class SettingsForm2 : System.Windows.Forms.Form {
             return !panel.valueEditor.IsEditing();
         }
         EcuSettingInput input = active as EcuSettingInput;
-        if (input != null && input.IsValid()) {
+        if (input != null && !input.IsValid()) {
             return false;
         }
         return true;
