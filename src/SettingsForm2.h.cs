@@ -145,7 +145,7 @@ public sealed partial class SettingsForm2 : Form
             }
             else if (Owner.Owner.SettingsHandler[StringLookup.GetString(-766120687)].ValueIntNoScaleNativeUnit == LookupTables.SignalIds.Id44)
             {
-                count = 5;
+                count = 6;
                 texts[0] = StringLookup.GetString(-766354353);
                 texts[1] = StringLookup.GetString(-766354060);
                 texts[2] = StringLookup.GetString(-766354010);
