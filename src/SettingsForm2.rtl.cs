@@ -336,7 +336,7 @@ public sealed partial class SettingsForm2 : System.Windows.Forms.Form
         }
         handler.Builder.AddGroup(StringLookup.GetString(-766350252), false, false);
         handler.EngineTypeSelector = new SettingComboBox2();
-        FillTableRows(handler.EngineTypeSelector, ActuatorTable.OperandKind.Output);
+        FillTableRows(handler.EngineTypeSelector, kind);
         handler.EngineTypeSelector.BindSetting(SettingsHandler[handler.KeyPrefix + StringLookup.GetString(-766417900)]);
         handler.Builder.CreateOneLineControl(handler.EngineTypeSelector, StringLookup.GetString(-766301285), System.String.Empty, (40));
         handler.ApplySelector = new SettingComboBox2();
