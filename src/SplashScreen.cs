@@ -104,13 +104,17 @@ public sealed class SplashScreen : FenleLin.Dialogs.FenleLinDialogBase
     {
         if (frmSplash == null) return;
 
-        frmSplash.Title = info;
-        frmSplash.progressBar.DisplayText = info;
+        SplashScreen form = frmSplash;
+        form.Invoke((MethodInvoker)delegate
+        {
+            form.Title = info;
+            form.progressBar.DisplayText = info;
 
-        // The bar only advances after SetProgressValue has set a maximum, so statuses sent before
-        // that leave the value unchanged.
-        if(frmSplash.Loaded)
-            frmSplash.progressBar.Value++;
+            // The bar only advances after SetProgressValue has set a maximum, so statuses sent before
+            // that leave the value unchanged.
+            if(form.Loaded)
+                form.progressBar.Value++;
+        });
     }
 
     private void Splash_Paint(object sender, PaintEventArgs e)
@@ -151,8 +155,12 @@ public sealed class SplashScreen : FenleLin.Dialogs.FenleLinDialogBase
     {
         if (frmSplash == null) return;
 
-        frmSplash.progressBar.Maximum = e;
-        frmSplash.Loaded = true;
+        SplashScreen form = frmSplash;
+        form.Invoke((MethodInvoker)delegate
+        {
+            form.progressBar.Maximum = e;
+            form.Loaded = true;
+        });
     }
 
     private void lblText_Click(object sender, EventArgs e)
