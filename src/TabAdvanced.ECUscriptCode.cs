@@ -49,11 +49,11 @@ public sealed class OutlineParser {
                     var start = openBlocks.Pop();
                     nestingLevel--;
 
-                    // A symbol is closed by this end only if it was recorded at the popped scope's
-                    // depth on or after its opening line and is still open; the -1 slot marks "no
-                    // end line yet".
+                    // A symbol is closed by this end only if it was recorded one level inside the
+                    // popped scope's depth on or after its opening line and is still open; the -1
+                    // slot marks "no end line yet".
                     foreach (var symbol in _symbols) {
-                        if (symbol.GetGroup() == start.Depth &&
+                        if (symbol.GetGroup() == start.Depth + 1 &&
                             symbol.GetCode() >= start.Line &&
                             symbol.GetSlot() == -1) {
                             symbol.SetSlot(i);
