@@ -192,9 +192,9 @@ public sealed partial class TableArchive {
                 System.Buffer.BlockCopy(array2, 0, array, 0, array.Length);
                 binaryWriter.Write(array, 0, array.Length);
                 progress.Value = j;
-                // GetInvocationList throws if no write listener was added, so at least one must be
-                // subscribed before saving.
-                System.Delegate[] invocationList = writeProgress.GetInvocationList();
+                // With no write listener added, the invocation list is empty.
+                System.EventHandler writeHandlers = writeProgress;
+                System.Delegate[] invocationList = writeHandlers != null ? writeHandlers.GetInvocationList() : new System.Delegate[0];
                 for (int l = 0; l < System.Linq.Enumerable.Count(invocationList); l++)
                 {
                     ((System.EventHandler)invocationList[l]).BeginInvoke(progress, System.EventArgs.Empty, OnProgressInvoked, null);
@@ -262,8 +262,9 @@ public sealed partial class TableArchive {
                 rows.Add(row);
 
                 progress.Value = j;
-                // As in saving, this throws if no read listener was added.
-                System.Delegate[] invocationList = readProgress.GetInvocationList();
+                // As in saving, the invocation list is empty if no read listener was added.
+                System.EventHandler readHandlers = readProgress;
+                System.Delegate[] invocationList = readHandlers != null ? readHandlers.GetInvocationList() : new System.Delegate[0];
                 for (int l = 0; l < System.Linq.Enumerable.Count(invocationList); l++)
                 {
                     ((System.EventHandler)invocationList[l]).BeginInvoke(progress, System.EventArgs.Empty, OnProgressInvoked, null);
