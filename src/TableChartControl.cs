@@ -1258,16 +1258,8 @@ public sealed class TableChartControl : UserControl, IChartHost
             return;
         }
 
-        // The menu state is ignored: each change flips the flag. This stays in sync only while
-        // CheckOnClick and the flag agree.
-        if (state.followCursor)
-        {
-            state.followCursor = false;
-        }
-        else if (!state.followCursor)
-        {
-            state.followCursor = true;
-        }
+        // The flag takes the menu's checked state on each change.
+        state.followCursor = this.quickSelectMenuItem.Checked;
 
         chart.RefreshChart();
     }
@@ -2941,7 +2933,7 @@ public sealed class TableChartControl : UserControl, IChartHost
                 bool result = chart.Focus();
             };
 
-            state.refreshTimer = new Timer();
+            state.refreshTimer = new Timer(this.components);
             state.refreshTimer.Interval = 80;
             this.state.refreshTimer.Tick += (timerSender, args) =>
             {
