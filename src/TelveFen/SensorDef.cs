@@ -155,6 +155,8 @@ namespace TelveFen
                // External resources such as DTDs referenced by the file are not resolved.
                reader.XmlResolver = null;
 
+               try
+               {
                while (reader.Read())
                {
                     if (reader.NodeType == XmlNodeType.Element)
@@ -172,7 +174,7 @@ namespace TelveFen
                               // Input list
                               //
 
-                              ReadListFromString(reader.ReadElementString(),
+                              ReadListFromString(reader.ReadString(),
                                                   ref _InputList);
                          }
 
@@ -180,7 +182,7 @@ namespace TelveFen
                          {
                               // Output list
                               //
-                              ReadListFromString(reader.ReadElementString(),
+                              ReadListFromString(reader.ReadString(),
                                                   ref _OutputList);
                          }
 
@@ -188,69 +190,74 @@ namespace TelveFen
                          {
                               // Set resistance sensor mode
                               //
-                              _ResistanceSensor = reader.ReadElementString().Equals("true", System.StringComparison.OrdinalIgnoreCase);
+                              _ResistanceSensor = reader.ReadString().Equals("true", System.StringComparison.OrdinalIgnoreCase);
                          }
 
                          else if (reader.Name.Equals("SensorClass", System.StringComparison.OrdinalIgnoreCase))
                          {
                               // Name of sensor class (12 chars)
-                              _SensorClass = LimitStringLength(reader.ReadElementString(), 12);
+                              _SensorClass = LimitStringLength(reader.ReadString(), 12);
                          }
 
                          else if (reader.Name.Equals("UnitName", System.StringComparison.OrdinalIgnoreCase))
                          {
                               // Unit name (12 chars)
-                              _UnitName = LimitStringLength(reader.ReadElementString(), 12);
+                              _UnitName = LimitStringLength(reader.ReadString(), 12);
                          }
 
                          else if (reader.Name.Equals("SensorName", System.StringComparison.OrdinalIgnoreCase))
                          {
                               // Name of sensor
-                              _SensorName = LimitStringLength(reader.ReadElementString(), 128);
+                              _SensorName = LimitStringLength(reader.ReadString(), 128);
                          }
 
                          else if (reader.Name.Equals("FailDetectCapable", System.StringComparison.OrdinalIgnoreCase))
                          {
                               // Detects open/shortcircuit wire
-                              _FailDetectCapable = reader.ReadElementString().Equals("true", System.StringComparison.OrdinalIgnoreCase);
+                              _FailDetectCapable = reader.ReadString().Equals("true", System.StringComparison.OrdinalIgnoreCase);
                          }
 
                          else if (reader.Name.Equals("FailLowThreshold", System.StringComparison.OrdinalIgnoreCase))
                          {
                               // Lower failure threshold (resistance or volt)
-                              _LowFailValue = double.Parse(reader.ReadElementString(), System.Globalization.CultureInfo.InvariantCulture);
+                              _LowFailValue = double.Parse(reader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                          }
 
                          else if (reader.Name.Equals("FailHighThreshold", System.StringComparison.OrdinalIgnoreCase))
                          {
                               // Higher failure threshold (resistance or volt)
-                              _HighFailValue = double.Parse(reader.ReadElementString(), System.Globalization.CultureInfo.InvariantCulture);
+                              _HighFailValue = double.Parse(reader.ReadString(), System.Globalization.CultureInfo.InvariantCulture);
                          }
 
 
                          else if (reader.Name.Equals("SensorIndex", System.StringComparison.OrdinalIgnoreCase))
                          {
                               // Sensor index
-                              _SensorIndex = int.Parse(reader.ReadElementString());
+                              _SensorIndex = int.Parse(reader.ReadString());
                          }
 
 
                          else if (reader.Name.Equals("SensorConverter", System.StringComparison.OrdinalIgnoreCase))
                          {
                               // Sensor convert
-                              _SensorConverter = int.Parse(reader.ReadElementString());
+                              _SensorConverter = int.Parse(reader.ReadString());
                          }
 
                          else if (reader.Name.Equals("ShortName", System.StringComparison.OrdinalIgnoreCase))
                          {
                               // Short name (24 chars)
-                              _ShortName = LimitStringLength(reader.ReadElementString(),24);
+                              _ShortName = LimitStringLength(reader.ReadString(),24);
                          }
 
                     }
 
                }
                
+               }
+               finally
+               {
+                    reader.Close();
+               }
                return docStarted;
           }
      };
