@@ -80,7 +80,7 @@ public static class TranslationExporter
                     rawKey = string.Empty;
                 // Tags are stripped before decoding here, so encoded angle brackets stay in the
                 // key as literal text.
-                string key = WebUtility.HtmlDecode(StripTags(rawKey)).Trim();
+                string key = CollapseWhitespace(WebUtility.HtmlDecode(StripTags(rawKey))).Trim();
                 // Entries whose key is empty after trimming are dropped and never reach the
                 // output.
                 if (key.Length != 0)
