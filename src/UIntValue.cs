@@ -72,11 +72,11 @@ internal sealed class UIntValue : SerializableValue
 		{
 			// Convert.ToByte throws for values above 255, so this path accepts only 0 through 255.
 			case ValueKind.Int64: WriteValue(Convert.ToByte(((LongNode)other).GetValue())); break;
-			case ValueKind.UInt64: WriteValue(((UInt64Node)other).GetValue()); break;
+			case ValueKind.UInt64: WriteValue((uint)((UInt64Node)other).GetValue()); break;
 			case ValueKind.SByte: WriteValue((uint)((SByteNode)other).GetValue()); break;
 			case ValueKind.Boolean: WriteValue((uint)((BooleanNode)other).GetValue()); break;
 			case ValueKind.Single: WriteValue((uint)((SingleNode)other).GetValue()); break;
-			case ValueKind.Double: WriteValue(((DoubleNode)other).GetValue()); break;
+			case ValueKind.Double: WriteValue((uint)((DoubleNode)other).GetValue()); break;
 			case ValueKind.UInt: WriteValue(((UIntValue)other).ReadValue()); break;
 			case ValueKind.UInt16: WriteValue((uint)((UInt16Node)other).GetValue()); break;
 			case ValueKind.UInt32: WriteValue((uint)((UInt32Node)other).GetValue()); break;
