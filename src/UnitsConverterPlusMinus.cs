@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 
 public sealed class UnitsConverterPlusMinus
 {  
@@ -18,7 +19,7 @@ public sealed class UnitsConverterPlusMinus
         text = text.Replace("mph", UnitTypes.Mph.GetUnit());
         text = text.Replace("knots", UnitTypes.Knots.GetUnit());
         text = text.Replace("km", UnitTypes.Kilometer.GetUnit());
-        text = text.Replace("mi", UnitTypes.Mile.GetUnit());
+        text = Regex.Replace(text, @"(?<!\p{L})mi(?!\p{L})", m => UnitTypes.Mile.GetUnit(), RegexOptions.CultureInvariant);
         text = text.Replace("gal", UnitTypes.Gallon.GetUnit());
         return text;
     }
