@@ -547,6 +547,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
         }
         GetTableSetting().SendLoadedEvent();
         m_reGridTimer.Enabled = true;
+        this.Visible = true;
         RaiseChanged();
     }
 
@@ -1239,7 +1240,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
                     LinkedListController listController = m_cCellController as LinkedListController;
                     // List cells hold display values. When a converter is set, the value is
                     // converted back before it is stored.
-                    m_cControllerSettingbase.GetList()[position.Column - 1] = listController.ValueConverter.ToRealValue(value);
+                    m_cControllerSettingbase.GetList()[listController.PositionToIndex(position)] = listController.ValueConverter.ToRealValue(value);
                 }
                 changed++;
             }
@@ -1368,11 +1369,10 @@ public sealed class ValueTableGrid : SourceGrid.Grid
             return 0;
         int index;
         int position = 0;
-        // A Y-only curve has no separate X header row, so its row count must equal the axis count.
-        // Other kinds have one extra bottom row for the X headers.
+        // Every kind, including a Y-only curve, has one extra bottom row for the X headers.
         if (m_eTableKind == TableKind.YOnly)
         {
-            if (Rows.Count != GetRowCount())
+            if (Rows.Count != GetRowCount() + 1)
                 return 0;
         }
         else if (Rows.Count != GetRowCount() + 1)
@@ -1747,7 +1747,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
             if (m_eTableKind == TableKind.XOnly)
             {
                 listController = new LinkedListController(this, Axis.X, false);
-                listController.SetLowHighIndexPosition(new Position(0, 1), new Position(0, GetColumnCount() - 1));
+                listController.SetLowHighIndexPosition(new Position(0, 1), new Position(0, GetColumnCount()));
             }
             else
             {
