@@ -7,30 +7,30 @@ internal static class VolatileAccessor
 	private static volatile int writeSink;
 
 	/// <summary>
-	/// Each read goes through a volatile field and is written back to another, so the access
+	/// Each value read is written to a volatile field and then to another, so the access
 	/// happens as written and is not removed.
 	/// </summary>
 	public static void ReadByte(ref byte value)
 	{
-		value = (byte)readSource;
+		readSource = value;
 		writeSink = value;
 	}
 
 	public static void ReadInt(ref int value)
 	{
-		value = readSource;
+		readSource = value;
 		writeSink = value;
 	}
 
 	public static void ReadLong(ref long value)
 	{
-		value = readSource;
+		readSource = (int)value;
 		writeSink = (int)value;
 	}
 
 	public static void ReadChar(ref char value)
 	{
-		value = (char)readSource;
+		readSource = value;
 		writeSink = value;
 	}
 
