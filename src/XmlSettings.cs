@@ -70,8 +70,11 @@ public sealed class XmlSettings
             // return their defaults.
             Document.Load(FilePath);
         }
-        catch
+        catch (Exception ex)
         {
+            // A file that exists but cannot be read is not overwritten by the empty document.
+            if (File.Exists(FilePath) && !(ex is XmlException))
+                IsReadOnly = true;
             // If the input file does not exist or does not contain valid xml, set the root node.
             // This results in all values requested from this class to just return the default value tagged.
             // When done, the internal settings document is saved to this file, thus file prepared to be used.
@@ -418,10 +421,12 @@ public sealed class XmlSettings
     {
         try
         {
-            // The old content is cleared first; if the load then fails the document is left empty
-            // and nothing is saved.
+            // The file is read into a separate document first; if that load fails the current
+            // content is kept and nothing is saved.
+            XmlDocument loaded = new XmlDocument();
+            loaded.Load(path);
             Document.RemoveAll();
-            Document.Load(path);
+            Document.LoadXml(loaded.OuterXml);
             // The imported settings are saved to this instance's own file, not back to the source
             // path.
             Document.Save(FilePath);
