@@ -112,6 +112,7 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
         this.richTextBox.Font = this.Font;
         // Re-rendering on resize reapplies the colours and underlines after the box rewraps.
         this.Resize += new System.EventHandler(this.OnResizeHandler);
+        this.RenderMarkup();
         base.OnCreateControl();
     }
     /// <summary>
@@ -156,7 +157,7 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
     private void RenderMarkup()
     {
         // Rendering before the control is created is a no-op; the markup is kept and rendered
-        // later only if a later property change, resize or colour change triggers it.
+        // once the control is created.
         if (this.richTextBox == null)
         {
             return;
@@ -265,7 +266,8 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
             if (context.Dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 // The range takes the selection position at the time the dialog closes; the event
-                // later reports the selection current at click time, not this one.
+                // later reports the text selected at that time.
+                context.Label = this.richTextBox.SelectedText;
                 this.userHighlights.Add(new LinkedTextControl.HighlightRange(this.richTextBox.SelectionStart, this.richTextBox.SelectionLength, new System.Action(context.RaiseLinkClicked)));
                 this.RenderMarkup();
             }
@@ -287,6 +289,7 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
     {
         public TextInputDialog Dialog;
         public LinkedTextControl Owner;
+        public string Label;
         internal void RaiseLinkClicked()
         {
             // Copying the delegate to a local avoids a race with a concurrent unsubscribe between
@@ -294,7 +297,7 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
             System.EventHandler<LinkedTextControl.TextLinkEventArgs> eventHandler = this.Owner.linkClickedHandler;
             if (eventHandler != null)
             {
-                eventHandler(this.Owner, new LinkedTextControl.TextLinkEventArgs(this.Dialog.GetText(), this.Owner.richTextBox.SelectedText));
+                eventHandler(this.Owner, new LinkedTextControl.TextLinkEventArgs(this.Dialog.GetText(), this.Label));
             }
         }
     }
