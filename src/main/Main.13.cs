@@ -20,6 +20,9 @@ namespace main
             // This is subscribed when the page is registered, not when it is created, so the
             // realtime value names are refreshed even if the page is never opened.
             settingsHandler.LoadingCompleted += (a, b) => UpdateOutputStateRTValueNames();
+            // The realtime handlers are subscribed on the first build only and always update the
+            // value labels of the latest build.
+            List<Label> currentValueLabels = null;
             SettingsPage.CreatePageEvent += (a, b) =>
             {
                 // The entire page is built inside CreatePageEvent, and every handler below
@@ -604,19 +607,21 @@ namespace main
                 settingsHandler["PDM1 PinFunction 20"].SettingChanged += auxPinUpdateHandler;
 
                 //Refresh on values
-                realtimeDataHandler.DisconnectedEvent += (s, e) =>
+                bool firstBuild = currentValueLabels == null;
+                currentValueLabels = valueLabelList;
+                if (firstBuild) realtimeDataHandler.DisconnectedEvent += (s, e) =>
                 {
                     // On disconnect, every live value shows "---" in white until the next update.
-                    foreach (Label label in valueLabelList)
+                    foreach (Label label in currentValueLabels)
                     {
                         label.Text = "---";
                         label.ForeColor = Color.White;
                     }
                 };
 
-                realtimeDataHandler.UpdateEvent += (e, t) =>
+                if (firstBuild) realtimeDataHandler.UpdateEvent += (e, t) =>
                 {
-                    foreach (Label label in valueLabelList)
+                    foreach (Label label in currentValueLabels)
                     {
                         // Only labels whose Tag is an int are refreshed. The live value comes from
                         // realtimeDataHandler on every update.
