@@ -193,7 +193,7 @@ namespace main
 							secondVarID = rtSelectCtrlSecondVar.SelectedIndex;
 
 						double hysteresis = 0;
-						if (condNr < 3)
+						if (condGroupNr - 1 < 3)
 						{
 							hysteresis = HysteresisValueEdit.DoubleValue;
 						}
@@ -205,7 +205,7 @@ namespace main
 							OperatorCombo.SelectedIndex,
 							CompareValueEdit.DoubleValue,
 							hysteresis,
-							gpoNr * 3 + condNr,
+							gpoNr * 3 + condGroupNr - 1,
 							secondVarID
 							);
 
