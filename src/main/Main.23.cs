@@ -422,12 +422,11 @@ namespace main {
                         formGen.HideItemGroup(50 + i);  // Delay counter settings
                     }
                     int Gearnum = getGearCount();
-                    // Nothing is shown unless the delayed counter is enabled. When it is, 51 and
-                    // 52 are always shown, plus 53 up to Gearnum - 1. For example, with Gearnum 5
-                    // the delays for shifts 1->2 through 4->5 are shown. With Gearnum 3 or less
-                    // the loop body never runs, so all delay rows stay hidden even when the
-                    // counter is enabled.
-                    for (int i = 3; i < Gearnum; i++) {
+                    // Nothing is shown unless the delayed counter is enabled. When it is and
+                    // Gearnum is 2 or more, 51 and 52 are always shown, plus 53 up to 50 +
+                    // Gearnum - 1. For example, with Gearnum 5 the delays for shifts 1->2
+                    // through 4->5 are shown, and with Gearnum 3 those for 1->2 and 2->3.
+                    for (int i = 1; i < Gearnum; i++) {
                         if (DelayedGearCounterEnable.Setting.ValueIntNoScaleNativeUnit == 1) {
                             formGen.ShowItemGroup(51);  // Delay counter settings
                             formGen.ShowItemGroup(52);  // Delay counter settings
