@@ -46,7 +46,7 @@ namespace main
                 Wastegate2Combo.AddOption("Enabled, on when rpm > 2000", 2);
                 Wastegate2Combo.AddOption("Test Mode, Set Duty %", 3);
                 Wastegate2Combo.AddOption("Test Mode, Set Target Position %", 4);
-                Wastegate2Combo.Link(settingsHandler["EWastegate Enable 1"]);
+                Wastegate2Combo.Link(settingsHandler["EWastegate Enable 2"]);
                 formGen.AddOneLineItem(Wastegate2Combo, "Wastegate 2 Enable", "");
 
                 formGen.AddGroupBox("Test duty/position");
