@@ -443,7 +443,7 @@ namespace main
                 LinkedComboBox Input12VSupply3FunctionCombo = new LinkedComboBox();
                 Input12VSupply3FunctionCombo.AddOption("Not used", 0);
                 Input12VSupply3FunctionCombo.AddOption("Constant 12V Supply", 1);
-                Input12VSupply3FunctionCombo.Link(settingsHandler["12V2 Function"]);
+                Input12VSupply3FunctionCombo.Link(settingsHandler["12V3 Function"]);
                 AutoFormGen.AddOneLineItem(Input12VSupply3FunctionCombo, "12V 3 Supply Function");
 
 
