@@ -386,7 +386,8 @@ namespace main
                 else
                 {
                     Result res = Result.ERROR_COMMANDERR;
-                    if (settCommandReadHandler.GetReadRequest())
+                    bool readDone = settCommandReadHandler.GetReadRequest();
+                    if (readDone)
                     {
                         watch_ECURealtimeDataRead.Start();
                         res = ecuCon.ReadSettings(ECUSetting.ControllerId.MAINECU, ref settingsHandlerTemp, true, null);
@@ -460,14 +461,15 @@ namespace main
                         }
                     }
                     watch_ECURealtimeDataRead.Sample();
-                    // Any failed settings operation drops the connection. Both handlers always get
-                    // the same result.
+                    // Any failed settings operation drops the connection. A pending write is only
+                    // given a result when the write itself ran this tick.
                     if (res != Result.OK)
                     {
                         conStatus = ECUConStatusEnum.NOCONNECTION;
                     }
                     settCommandReadHandler.SetResult(res);
-                    settCommandWriteHandler.SetResult(res);
+                    if (!readDone)
+                        settCommandWriteHandler.SetResult(res);
                 }
             }
 
