@@ -709,14 +709,15 @@ namespace main
 
 			if (e.KeyCode == Keys.P)
 			{
-				if (this.ActiveControl.GetType() != typeof(LinkedTextBox) && this.ActiveControl.GetType() != typeof(TextBox))
+				bool typingInTextBox = this.ActiveControl != null && (this.ActiveControl.GetType() == typeof(LinkedTextBox) || this.ActiveControl.GetType() == typeof(TextBox));
+				if (!typingInTextBox)
 				{
 					Debug.WriteLine(this.ActiveControl);
 				}
 
-				// P toggles pause of the live log only while the first tab is shown; following the
-				// latest data is switched off while paused.
-				if (fenleLinTabControl1.SelectedIndex == 0)
+				// P toggles pause of the live log only while the first tab is shown and no text box
+				// has focus; following the latest data is switched off while paused.
+				if (fenleLinTabControl1.SelectedIndex == 0 && !typingInTextBox)
 				{
 					if (!realtimeLogCtrl.DisablePauseButton)
 					{
