@@ -81,14 +81,15 @@ namespace main
                 for (int i = 0; i < tuneProblemsHelper.ErrorList.Count; i++) {
                     int row = i + 1;
 
-                    // The Resolve and Help cells are built only when a row is first created. Later
-                    // ticks update only the Type and Description text of existing rows.
+                    // The Help cell is built only when a row is first created. The Resolve cell is
+                    // rebuilt whenever its text no longer matches the problem in that row.
                     if (row >= tuneProblemsGrid.RowsCount) {
                         tuneProblemsGrid.Rows.Insert(row);
                         tuneProblemsGrid[row, 0] = new SourceGrid.Cells.Cell();
                         tuneProblemsGrid[row, 1] = new SourceGrid.Cells.Cell();
+                    }
 
-
+                    if (tuneProblemsGrid[row, 2] == null || !Equals(tuneProblemsGrid[row, 2].Value ?? "", tuneProblemsHelper.ErrorList[i].ResolveText)) {
                         if (tuneProblemsHelper.ErrorList[i].ResolveText != "") {
                             tuneProblemsGrid[row, 2] = new SourceGrid.Cells.Button(tuneProblemsHelper.ErrorList[i].ResolveText);
                             var c = new SourceGrid.Cells.Controllers.CustomEvents();
@@ -101,9 +102,9 @@ namespace main
                         } else {
                             tuneProblemsGrid[row, 2] = new SourceGrid.Cells.Cell();
                         }
+                    }
 
-
-
+                    if (tuneProblemsGrid[row, 3] == null) {
                         tuneProblemsGrid[row, 3] = new SourceGrid.Cells.Button("Help");
                         var helpButton = new SourceGrid.Cells.Controllers.CustomEvents();
                         helpButton.Click += (a, b) => {
