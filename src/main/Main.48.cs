@@ -76,7 +76,11 @@ namespace main
                 if (mainwin != null && mainwin.InvokeRequired)
                     mainwin.BeginInvoke(new AddConnectionStatusMessageDelegate(ThreadSafeStatusMessage), new object[] { strMessage });
                 else
-                    OnNewStatusMessage(strMessage);
+                {
+                    AddConnectionStatusMessageDelegate handler = OnNewStatusMessage;
+                    if (handler != null)
+                        handler(strMessage);
+                }
             }
         }
         
