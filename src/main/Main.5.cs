@@ -88,6 +88,7 @@ namespace main
 			imageList.Images.Add("in", FenleLin.Properties.Resources.Import_16);
 			imageList.Images.Add("out", FenleLin.Properties.Resources.Export_16);
 			imageList.Images.Add("diag", FenleLin.Properties.Resources.Sonometer_16);
+			treeView_ECUTuning.ImageList = imageList;
 
 			TreeNode treeNodeMain = AddSettingsPage(settingsPanelPage_Main,treeView_ECUTuning.Nodes);
 			treeNodeMain.ImageKey = "main";
