@@ -223,10 +223,9 @@ namespace main
                         if (rtSelectCtrlSecondVar != null)
                             SelectedIndexOp1 = rtSelectCtrlSecondVar.SelectedIndex;
 
-                        // Only conditions A to C have a hysteresis box. The condNr < 3 test
-                        // matches the one that created HysteresisValueEdit, so it is non-null
-                        // here; D and E pass 0.
-                        if (condNr < 3)
+                        // Only conditions A to C have a hysteresis box, so HysteresisValueEdit
+                        // is non-null only for them; D and E pass 0.
+                        if (HysteresisValueEdit != null)
                         {
                             Hysteresis = HysteresisValueEdit.DoubleValue;
                         }
@@ -236,7 +235,7 @@ namespace main
                         // (condNr 3 and 4) this overlaps the next output's A and B slots, e.g.
                         // output 1 condition D gives 6, the same as output 2 condition A.
                         bool expressionResult = GPOutput_EvalCH(rtSelectCtrl.SelectedIndex, OperatorCombo.SelectedIndex, 
-                            CompareValueEdit.DoubleValue, Hysteresis, gpoNr * 3 + condNr, SelectedIndexOp1);
+                            CompareValueEdit.DoubleValue, Hysteresis, gpoNr * 3 + groupBaseNr - 1, SelectedIndexOp1);
                         // The label is only rewritten when the result changes. This keeps realtime
                         // updates from repainting it every tick. oldValue starts false, matching
                         // the initial "[Inactive]" text.
