@@ -182,7 +182,7 @@ namespace main
                 if (ecuComOnline)
                 {
                     if (!IsDevBuild)
-                        updateSlaveButton.Enabled = false;
+                        updateFrontwingBootloaderButton.Enabled = false;
                     AddGeneralECUCommand(0x1A0C, 0, 0);
                 }
             };
