@@ -211,10 +211,13 @@ namespace main
 
                     testBtn.Click += (sender, e) =>
                     {
-                        // Each click opens AIN RESULTS.txt again in the working directory, which
-                        // overwrites any earlier results. The click also flips the timer's Enabled
-                        // state.
-                        ainTestResultFile = new StreamWriter("AIN RESULTS.txt");
+                        // A click that starts the test opens AIN RESULTS.txt again in the working
+                        // directory, which overwrites any earlier results. A click that stops it
+                        // closes the file. The click also flips the timer's Enabled state.
+                        if (ainTestTimer.Enabled)
+                            ainTestResultFile.Close();
+                        else
+                            ainTestResultFile = new StreamWriter("AIN RESULTS.txt");
                         ainTestTimer.Enabled = !ainTestTimer.Enabled;
                         ainTestStage = 0;
                     };
