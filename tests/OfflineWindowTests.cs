@@ -271,6 +271,23 @@ public class OfflineWindowTests
     }
 
     [Fact]
+    public void ThirdSupplysFunctionChosenOnTheEcuSupplyPageLeavesTheSecondSupplys()
+    {
+        using (main.Main window = StartTests.OpenMainWindow())
+        {
+            ECUSettingsHandler tune = window.settingsHandler;
+            Control page = OnlineToolsTests.OpenPage(window, "ECU Supply");
+            // The third supply's box offers "Not used" and "Constant 12V Supply" (1); the second's three.
+            LinkedComboBox supply3 = All(page).OfType<LinkedComboBox>().Single(c => c.Items.Count == 2);
+            supply3.SelectByIndex(1);
+            Invoke(typeof(LinkedComboBox).GetField("listBox", Members).GetValue(supply3), "OnClick", EventArgs.Empty);
+
+            Assert.Equal(1, tune["12V3 Function"].ValueIntNoScaleNativeUnit);
+            Assert.Equal(0, tune["12V2 Function"].ValueIntNoScaleNativeUnit);
+        }
+    }
+
+    [Fact]
     public void ValueListAndTableEditedOnTheIgnitionPageAreInTheSavedTune()
     {
         string file = TempTune();
