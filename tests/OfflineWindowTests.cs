@@ -288,6 +288,24 @@ public class OfflineWindowTests
     }
 
     [Fact]
+    public void DelayedGearCounterWithThreeGearsShowsTheDelaysOfBothShifts()
+    {
+        using (main.Main window = StartTests.OpenMainWindow())
+        {
+            ECUSettingsHandler tune = window.settingsHandler;
+            // A shift counter gearbox of three gears, with the delayed gear counter on.
+            tune["VSS gear enable"].ValueIntNoScaleNativeUnit = 4;
+            tune["Dragtrans Gearcount"].ValueIntNoScaleNativeUnit = 3;
+            tune["GearCounter DelayEnable"].ValueIntNoScaleNativeUnit = 1;
+            Control page = OnlineToolsTests.OpenPage(window, "Speed/Gear ");
+
+            Func<string, bool> shown = setting => All(page).OfType<LinkedNumericTextBox>().Single(b => b.Setting == tune[setting]).Visible;
+            Assert.Equal(new[] { true, true, true, true, false, false }, new[] { "GearCounter UpDelay 1", "GearCounter DownDelay 1",
+                "GearCounter UpDelay 2", "GearCounter DownDelay 2", "GearCounter UpDelay 3", "GearCounter DownDelay 3" }.Select(shown));
+        }
+    }
+
+    [Fact]
     public void ValueListAndTableEditedOnTheIgnitionPageAreInTheSavedTune()
     {
         string file = TempTune();
