@@ -213,6 +213,18 @@ public class OfflineWindowTests
         }
     }
 
+    [Fact]
+    public void PTypedIntoATextBoxLeavesTheLiveLogRunning()
+    {
+        using (main.Main window = StartTests.OpenMainWindow())
+        {
+            FenleLin.Controls.FenleLinLogPlotControl log = (FenleLin.Controls.FenleLinLogPlotControl)typeof(main.Main).GetField("realtimeLogCtrl", Members).GetValue(window);
+            window.ActiveControl = All(OnlineToolsTests.OpenPage(window, "User Output 1")).OfType<LinkedTextBox>().First();
+            Invoke(window, "OnKeyDown", new KeyEventArgs(Keys.P));
+            Assert.False(((FenleLin.Controls.LogPlotControl.RealtimeDataPlotLogHandler)log.LogDataHandler).pause_);
+        }
+    }
+
     // Runs Compare against the file and closes its window; returns the rows it listed.
     private static string[] Differences(main.Main window, string file)
     {
