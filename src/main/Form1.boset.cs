@@ -597,7 +597,7 @@ namespace main
                     formGen.ArangeControls();
                 };
 
-                settingsHandler["O2Sensor Type"].SettingLoaded += AccVisUpdateEv;
+                settingsHandler["AccEnrichment Enable"].SettingLoaded += AccVisUpdateEv;
                 AccEnableCombo.SelectedIndexChanged += AccVisUpdateEv;
                 // Reapplies visibility once a settings load finishes, since updates during loading
                 // are skipped.
