@@ -321,7 +321,8 @@ public sealed partial class TableArchive {
                 System.Buffer.BlockCopy(array2, 0, array, 0, array.Length);
                 ((System.IO.Stream)lZ4EncoderStream).Write(array, 0, array.Length);
                 progress.Value = j;
-                System.Delegate[] invocationList = writeProgress.GetInvocationList();
+                System.EventHandler writeHandlers = writeProgress;
+                System.Delegate[] invocationList = writeHandlers != null ? writeHandlers.GetInvocationList() : new System.Delegate[0];
                 for (int l = 0; l < System.Linq.Enumerable.Count(invocationList); l++)
                 {
                     ((System.EventHandler)invocationList[l]).BeginInvoke(progress, System.EventArgs.Empty, OnProgressInvoked, null);
@@ -389,7 +390,8 @@ public sealed partial class TableArchive {
                 System.Buffer.BlockCopy(array2, 0, array, 0, array.Length);
                 await ((System.IO.Stream)encoderStream).WriteAsync(array, 0, array.Length);
                 progress.Value = j;
-                System.Delegate[] invocationList = writeProgress.GetInvocationList();
+                System.EventHandler writeHandlers = writeProgress;
+                System.Delegate[] invocationList = writeHandlers != null ? writeHandlers.GetInvocationList() : new System.Delegate[0];
                 for (int l = 0; l < System.Linq.Enumerable.Count(invocationList); l++)
                 {
                     ((System.EventHandler)invocationList[l]).BeginInvoke(progress, System.EventArgs.Empty, OnProgressInvoked, null);
@@ -457,7 +459,8 @@ public sealed partial class TableArchive {
                 rows.Add(row);
 
                 progress.Value = j;
-                System.Delegate[] invocationList = readProgress.GetInvocationList();
+                System.EventHandler readHandlers = readProgress;
+                System.Delegate[] invocationList = readHandlers != null ? readHandlers.GetInvocationList() : new System.Delegate[0];
                 for (int l = 0; l < System.Linq.Enumerable.Count(invocationList); l++)
                 {
                     ((System.EventHandler)invocationList[l]).BeginInvoke(progress, System.EventArgs.Empty, OnProgressInvoked, null);
