@@ -494,8 +494,10 @@ namespace FenleLin.ECUCom
 
 
             var sr = readerMain.ReadSubtree();
-            while (sr.Read())
+            bool positioned = false;
+            while (positioned || sr.Read())
             {
+                positioned = false;
                 switch (sr.NodeType)
                 {
                     case System.Xml.XmlNodeType.Element:
@@ -515,6 +517,8 @@ namespace FenleLin.ECUCom
                                 {
                                     yAxis.DeSerializeFromXML(sr);
                                 }
+                                // Reading the axis moved the reader past it, onto the next node.
+                                positioned = true;
                             }
                             else if (sr.Name.Equals("DynamicTableData", StringComparison.OrdinalIgnoreCase))
                             {
@@ -522,6 +526,7 @@ namespace FenleLin.ECUCom
                                 ECUSettingDynamicTable_TableData tabData = new ECUSettingDynamicTable_TableData(ParentSetting);
                                 tabData.DeSerializeFromXML(sr);
                                 tablePages.Add(tabData);
+                                positioned = true;
                             }
 
 
