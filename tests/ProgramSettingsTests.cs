@@ -169,6 +169,30 @@ public class ProgramSettingsTests
     }
 
     [Fact]
+    public void SensorFileWithNoWhitespaceBetweenItsElementsLoadsEveryElement()
+    {
+        string folder = TempName();
+        Directory.CreateDirectory(folder);
+        try
+        {
+            File.WriteAllText(Path.Combine(folder, "map.xml"),
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><ECUSensorDefinition version=\"1\"><SensorClass>Pressure</SensorClass>" +
+                "<SensorName>MAP 4 bar</SensorName><SensorIndex>12</SensorIndex><UnitName>kPa</UnitName>" +
+                "<InputList>0.5 4.5</InputList><OutputList>0 400</OutputList></ECUSensorDefinition>");
+
+            object map = SensorList(NewSensorHandler(folder), "Pressure").Single();
+            Assert.Equal("MAP 4 bar", Get(map, "SensorName"));
+            Assert.Equal("kPa", Get(map, "UnitName"));
+            Assert.Equal(4.5, ((List<double>)Get(map, "InputList"))[17]);
+            Assert.Equal(400.0, ((List<double>)Get(map, "OutputList"))[17]);
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
     public void PredefinedSensorChosenOnAnInputPageFillsItsTablesAndKeepsANameItDoesNotGive()
     {
         string folder = TempName();
