@@ -44,6 +44,33 @@ public class LogViewerTests
         }
     }
 
+    // A plain log keeps the viewer's settings in lines after its rows; the background loader (a log
+    // opened for comparison) reads them back as settings, not as rows of zeros.
+    [Fact]
+    public async System.Threading.Tasks.Task SettingsSavedAfterAPlainLogsRowsAreReadBackByTheBackgroundLoader()
+    {
+        ECURealtimeDataHandler handler = RealtimeTests.LoadHandler("");
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
+        File.WriteAllText(path, "RPM[0]\tCoolant temp[1]\n3000\t85\n3500\t90\n");
+        try
+        {
+            FilePlotLogHandler log = new FilePlotLogHandler(handler, path);
+            log.RefTimeDataItem = 0;
+            log.LoggingRate = 0.1;
+            log.AddCompareDataToLog();
+
+            FilePlotLogHandler compared = new FilePlotLogHandler(handler, path);
+            Assert.True(await compared.LoadFileAsync(false, System.Threading.CancellationToken.None));
+            Assert.Equal(2, compared.DataLength);
+            Assert.Equal(0, compared.RefTimeDataItem);
+            Assert.Equal(0.1, compared.LoggingRate);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
     // A compressed log the program writes, opened with main.Main's "open log" button while no ECU is
     // connected: the tune it carries is extracted and opened in the window, with no message.
     [Fact]
