@@ -145,6 +145,7 @@ public sealed class TableGraphControl : UserControl
             if (rectangle.Contains(e.Location))
             {
                 dragIndex = i;
+                fixedRange = true;
                 int x = rectangle.Location.X;
                 int x2 = e.Location.X;
                 int y = rectangle.Location.Y;
@@ -162,6 +163,7 @@ public sealed class TableGraphControl : UserControl
         if (dragIndex != -1)
         {
             dragIndex = -1;
+            fixedRange = false;
             Invalidate();
         }
         base.OnMouseUp(e);
@@ -255,8 +257,8 @@ public sealed class TableGraphControl : UserControl
     }
 
     /// <summary>
-    /// Recomputes yMin and yMax from the current curve unless fixedRange is set. The range follows
-    /// the data, so dragging a point towards an edge widens the axis on the next paint.
+    /// Recomputes yMin and yMax from the current curve unless fixedRange is set. It is set while a
+    /// point is dragged, so the scale holds under the cursor until the button is released.
     /// </summary>
     private void UpdateValueRange()
     {
