@@ -129,6 +129,12 @@ namespace FenleLin.Controls
             // The hit test uses xMin/xMax and yMin/yMax from the last paint, so it matches what is
             // on screen. The 10 px hit square is larger than the 7 px marker drawn. When markers
             // overlap, the lowest index wins because of the break.
+            if (linkedGrid == null)
+            {
+                base.OnMouseDown(e);
+                return;
+            }
+
             var axisSetting = linkedGrid.GetAxisTable(linkedGrid.lastAxis);
             for (int i = 0; i < axisSetting.AxisCellCount; i++)
             {
@@ -140,6 +146,7 @@ namespace FenleLin.Controls
                 if (rect.Contains(e.Location))
                 {
                     selectedIndex = i;
+                    holdMinMaxUpdate = true;
                     // selectOffset runs from the mouse to the top-left of the hit square, so the
                     // point does not jump to the cursor. For example, with a marker at (100,50), a
                     // 10 px square at (95,45) and a click at (98,47), the offset is (-3,-2);
@@ -159,6 +166,7 @@ namespace FenleLin.Controls
             if (selectedIndex != -1)
             {
                 selectedIndex = -1;
+                holdMinMaxUpdate = false;
                 Invalidate();
             }
             base.OnMouseUp(e);
