@@ -238,6 +238,10 @@ public sealed class LinkedTableController : UserControl {
       panelHost.Controls.Remove(topNoteLabel);
       panelHost.Controls.Remove(bottomNoteLabel);
       panelHost.Controls.Remove(helpLabel);
+      titleLabel?.Dispose();
+      topNoteLabel?.Dispose();
+      bottomNoteLabel?.Dispose();
+      helpLabel?.Dispose();
       if (RealtimeDataHandler[valueEditor.GetXIndex()] != null)
          XAxisText = RealtimeDataHandler[valueEditor.GetXIndex()].GetFullLabel() + " [" + RealtimeDataHandler[valueEditor.GetXIndex()].GetUnitLabel() + "]";
       if (RealtimeDataHandler[valueEditor.GetYIndex()] != null)
