@@ -128,6 +128,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         // rebuild.
         axisController.UpdateValuesFromSettingsController();
         SelectRow(SelectedIndex);
+        Visible = true;
         RaiseChanged();
     }
 
