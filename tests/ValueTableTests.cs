@@ -402,9 +402,12 @@ public class ValueTableTests
             Application.DoEvents();
 
             // The point of 50 kPa is dragged above the plot: it takes the top of the scale, the
-            // column's largest value rounded up and 100 added.
+            // column's largest value rounded up and 100 added, and keeps it while held there
+            // across a repaint.
             System.Drawing.Point handle = (System.Drawing.Point)Invoke(curve, "ToScreen", 50.0, 10.0);
             Invoke(curve, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, handle.X, handle.Y, 0));
+            Invoke(curve, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, handle.X, 0, 0));
+            curve.Refresh();
             Invoke(curve, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, handle.X, 0, 0));
             Invoke(curve, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, handle.X, 0, 0));
             Assert.Equal(new[] { 0.0, 130, 0, 0 }, Row(handler, 0, 4));
