@@ -338,9 +338,12 @@ public class TableChartTests
             graph.Refresh();
             Application.DoEvents();
 
-            // The value range is the data's, widened by 100 at scale 1: -90 .. 130.
+            // The value range is the data's, widened by 100 at scale 1: -90 .. 130. It holds while
+            // the point is held above the plot across a repaint.
             Point handle = (Point)Invoke(graph, "ToScreenPoint", 20.0, 10.0);
             Invoke(graph, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, handle.X, handle.Y, 0));
+            Invoke(graph, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, handle.X, -500, 0));
+            graph.Refresh();
             Invoke(graph, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, handle.X, -500, 0));
             Assert.Equal(130.0, ve.DynamicTable.TablePages[0][1, 0], 0);
             Invoke(graph, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, handle.X, 5000, 0));
