@@ -40,7 +40,7 @@ public class ControlsTests
     }
 
     // The starter page's mode combo box (clipped to its region) hides the Duration row for manual
-    // control, on a load and on the user's pick.
+    // control, on a load and on the user's pick; its list closed with Enter keeps the value.
     [Fact]
     public void StarterPageShowsTheDurationOnlyForAutoStart()
     {
@@ -62,6 +62,11 @@ public class ControlsTests
             typeof(Control).GetMethod("OnClick", hidden).Invoke(typeof(LinkedComboBox).GetField("listBox", hidden).GetValue(modeCombo), new object[] { EventArgs.Empty });
             Assert.Equal(1, mode.ValueIntNoScaleNativeUnit);
             Assert.True(page.FormGenerator.GetHideGrpVisability(1));
+
+            // The list opened again and closed with Enter before the mouse is on a row keeps the value.
+            typeof(LinkedComboBox).GetMethod("OnLabelClick", hidden).Invoke(modeCombo, new object[] { null, EventArgs.Empty });
+            typeof(Control).GetMethod("OnPreviewKeyDown", hidden).Invoke(typeof(LinkedComboBox).GetField("listBox", hidden).GetValue(modeCombo), new object[] { new PreviewKeyDownEventArgs(Keys.Return) });
+            Assert.Equal(1, mode.ValueIntNoScaleNativeUnit);
         }
     }
 
