@@ -192,6 +192,27 @@ public class RealtimeViewTests
     }
 
     [Fact]
+    public void TriggerLogWithFewerTimesThanBarsLabelsOnlyItsOwnBars()
+    {
+        const uint InSync = 0x02u << 24;
+        FenleLinTriggerLogCtrl chart = new FenleLinTriggerLogCtrl { Size = new Size(900, 400) };
+        chart.AddNewData(TriggerReply(InSync | 500, InSync | 500, InSync | 500, InSync | 500, InSync | 500));
+        Paint(chart).Dispose();
+        // A left click on the oldest of the five bars (the fifth from the right) makes it the reference.
+        Mouse(chart, "OnMouseDown", MouseButtons.Left, 850, 200);
+
+        using (Bitmap bmp = Paint(chart))
+        {
+            // The index labels stand below the graph (which ends at y = 370): "0" under the reference bar,
+            // nothing under the empty slots to its left.
+            Func<int, int, bool> labelled = (left, right) => Enumerable.Range(left, right - left)
+                .Any(x => Enumerable.Range(372, 26).Any(y => bmp.GetPixel(x, y).GetBrightness() > 0.5f));
+            Assert.True(labelled(842, 858));
+            Assert.False(labelled(60, 838));
+        }
+    }
+
+    [Fact]
     public void TriggerLogScrollsOnlyPastOnePageAndNewDataShowsTheNewest()
     {
         FenleLinTriggerLogCtrl chart = new FenleLinTriggerLogCtrl { Size = new Size(900, 400) };
