@@ -10,8 +10,7 @@ using FenleLin.ECUCom;
 using Xunit;
 
 // The log plot of the Logger tab's live log (and of the log viewer): its memory log, the channels of
-// each plot area, the saved graph setups, channel scaling, zoom, scroll and the cursor. The plot's
-// paint path makes a HighResTimer (kernel32), so the control is never painted here.
+// each plot area, the saved graph setups, channel scaling, zoom, scroll, the cursor and its redraws.
 public class LogPlotTests
 {
     // RPM [0], coolant [1] (tenths), two exhaust temperatures of the EGT value group [2, 3] and the
@@ -143,6 +142,37 @@ public class LogPlotTests
             logCtrl.PlotChannels[1].GraphSettings.ZeroValue = -40;
             logCtrl.PlotChannels[1].GraphSettings.FullScale = 120;
             Assert.Equal(new[] { -40.0, 120 }, range(logCtrl.PlotChannels[1]));
+        }
+    }
+
+    [Fact]
+    public void LiveLogRedrawsForNewFramesAfterClearLog()
+    {
+        ECURealtimeDataHandler realtime = LoadHandler();
+        using (FenleLinLogPlotControl logCtrl = LiveLog(realtime))
+        {
+            // Every frame asks the plot for a redraw, as main.Main's NewRealtimeData does; the redraw
+            // timer then invalidates it, and it paints.
+            realtime.UpdateEvent += (s, e) => logCtrl.NewDataAdded();
+            logCtrl.CreateControl();
+            int redraws = 0;
+            logCtrl.Invalidated += (s, e) => redraws++;
+            Action tick = () =>
+            {
+                Call(logCtrl, "RedrawTimer", null, EventArgs.Empty);
+                using (Bitmap bmp = new Bitmap(logCtrl.Width, logCtrl.Height))
+                    logCtrl.DrawToBitmap(bmp, new Rectangle(Point.Empty, logCtrl.Size));
+            };
+            Frame(realtime, 1000);
+            tick();
+            // "Clear log", and the plot paints the empty log.
+            Call(logCtrl, "ClearLog_Click", new ToolStripMenuItem("Clear log"), EventArgs.Empty);
+            tick();
+
+            redraws = 0;
+            Frame(realtime, 2000);
+            Call(logCtrl, "RedrawTimer", null, EventArgs.Empty);
+            Assert.Equal(1, redraws);
         }
     }
 
