@@ -255,6 +255,8 @@ public sealed partial class DataChartControl : UserControl
         {
             if (ForceRender || IsResized)
             {
+                foreach (Bitmap old in ChannelBitmaps)
+                    old.Dispose();
                 ChannelBitmaps.Clear();
 
                 for (int i = 0; i < plotAreaBounds.Count; i++)
