@@ -300,6 +300,19 @@ public sealed partial class DataChartControl : UserControl
 
   protected override void Dispose(bool e)
   {
+    if (e)
+    {
+      this.slowTimer.Dispose();
+      this.animationTimer.Dispose();
+      this.repaintTimer.Dispose();
+      this.dragTimer.Dispose();
+      this.DetailFont.Dispose();
+      this.LabelFont.Dispose();
+      this.strikeoutFont.Dispose();
+      this.NameFont.Dispose();
+      this.disabledFont.Dispose();
+      this.TimeFont.Dispose();
+    }
     if (e && this.components != null)
       this.components.Dispose();
     base.Dispose(e);
