@@ -623,8 +623,11 @@ public sealed partial class DataChartControl : UserControl
                 f = -f;
             if (e.Shift)
                 f *= 5;
-            this.Surface.ChangeRequestValue = f;
-            this.Surface.SendChangeRequestEvent();
+            if (this.Surface != null)
+            {
+                this.Surface.ChangeRequestValue = f;
+                this.Surface.SendChangeRequestEvent();
+            }
         }
         else if (this.Focused && e.KeyCode == Keys.C)
         {
