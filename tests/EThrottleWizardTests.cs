@@ -88,6 +88,41 @@ public class EThrottleWizardTests
     }
 
     [Fact]
+    public void PedalWizardStartsOverWhenTheSecondPressComesBeforeAnySample()
+    {
+        Run((window, ecu) =>
+        {
+            EThrottleWizard wizard = OpenWizard<EThrottleWizard>(window, "Pedal position", "Pedal setup");
+            // Both presses before the timer's first tick: nothing was sampled.
+            StepButton(wizard).PerformClick();
+            StepButton(wizard).PerformClick();
+            Assert.False(wizard.IsDisposed);
+            Assert.StartsWith("Release the accelerator pedal", wizard.Controls.Find("labelWizardText", true)[0].Text);
+        });
+    }
+
+    [Fact]
+    public void ThrottleWizardMeasuresTheSpringOfThrottle2()
+    {
+        Run((window, ecu) =>
+        {
+            main.Main.IsDevBuild = true;
+            EThrottleThrottleWizard wizard = OpenWizard<EThrottleThrottleWizard>(window, "Throttle position", "Throttle setup, Throttle 2");
+            Timer answer = new Timer { Interval = 50 };
+            answer.Tick += (sender, e) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm")?.Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick();
+            answer.Start();
+            StepButton(wizard).PerformClick();
+            Assert.True(OnlineToolsTests.WaitFor(() => StepButton(wizard).Text == "Save settings & continue", 30));
+            answer.Dispose();
+
+            // The spring test reads throttle 2's position, which moves as throttle 1's does in the stand-in.
+            StepButton(wizard).PerformClick();
+            Assert.True(OnlineToolsTests.WaitFor(() => StepButton(wizard).Text == "Save settings & Close", 40));
+            Assert.Equal(new[] { new[] { 0.0, -2 }, new[] { 5.0, -1 }, new[] { 10.0, 0 }, new[] { 40.0, 1 }, new[] { 70.0, 2 }, new[] { 100.0, 3 } }, Points(wizard, "chart2", 0));
+        });
+    }
+
+    [Fact]
     public void ThrottleWizardSweepsTheThrottleThenMeasuresTheSpringAndWritesBothSetups()
     {
         Run((window, ecu) =>
