@@ -1156,7 +1156,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.traceSlowMenuItem.Checked = false;
         ChartPreferences.TraceLength = 2;
         chart.TraceLineEnabled = true;
-        chart.TraceLineLength = 2;
+        chart.TraceLineDuration = 2;
         chart.RefreshChart();
     }
 
@@ -1168,7 +1168,7 @@ public sealed class TableChartControl : UserControl, IChartHost
         this.traceSlowMenuItem.Checked = true;
         ChartPreferences.TraceLength = 8;
         chart.TraceLineEnabled = true;
-        chart.TraceLineLength = 8;
+        chart.TraceLineDuration = 8;
         chart.RefreshChart();
     }
 
@@ -3228,7 +3228,7 @@ public sealed class TableChartControl : UserControl, IChartHost
                 traceSlowMenuItem.Checked = false;
                 ChartPreferences.TraceLength = 0;
                 chart.TraceLineEnabled = false;
-                chart.TraceLineLength = 0;
+                chart.TraceLineDuration = 0;
                 chart.RefreshChart();
             };
             traceFastMenuItem.Click += this.TraceFast_Click;
@@ -3240,7 +3240,7 @@ public sealed class TableChartControl : UserControl, IChartHost
                 traceSlowMenuItem.Checked = false;
                 ChartPreferences.TraceLength = 4;
                 chart.TraceLineEnabled = true;
-                chart.TraceLineLength = 4;
+                chart.TraceLineDuration = 4;
                 chart.RefreshChart();
             };
             traceSlowMenuItem.Click += this.TraceSlow_Click;
