@@ -1450,7 +1450,7 @@ namespace FenleLin
 			{
 				var chValues = new List<double>();
 				// The end index is exclusive, so the sample under the end edge is not passed on.
-				for (int i = selectionStartIndex; i < selectionEndIndex; i++)
+				for (int i = selectionStartIndex; i < Math.Min(selectionEndIndex, logDataHandler.GetDataLength()); i++)
 				{
 					chValues.Add(logDataHandler.GetDataValue(ch, i));
 				}
