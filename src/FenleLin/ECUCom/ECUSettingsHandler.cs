@@ -540,7 +540,6 @@ namespace FenleLin.ECUCom
                 return null;
             }
             XmlDocument doc = new XmlDocument();
-            // The readers of the tables expect the line breaks between elements.
             doc.PreserveWhitespace = true;
             doc.Load(fileName);
             return doc;
