@@ -12,13 +12,13 @@ using FenleLin.ECUCom;
 /// </summary>
 public sealed class EcuConnectionService : ConnectionBase
 {
-    private SerialDriver device;
-    private SerialDriver.DriverStatus status;
+    private FTDI device;
+    private FTDI.FT_STATUS status;
     private string portName;
 
     public EcuConnectionService()
     {
-        this.device = new SerialDriver();
+        this.device = new FTDI();
     }
 
     public override ConnectionKind GetCommType()
@@ -35,26 +35,26 @@ public sealed class EcuConnectionService : ConnectionBase
         // Returns an empty list, never null, when the driver fails, reports no ports or no name
         // matches.
         List<ItemDescriptor> devices = new List<ItemDescriptor>();
-        SerialDriver driver = new SerialDriver();
+        FTDI driver = new FTDI();
         uint numPorts = 0;
-        if (driver.NumOpenPorts(ref numPorts) == SerialDriver.DriverStatus.OK)
+        if (driver.GetNumberOfDevices(ref numPorts) == FTDI.FT_STATUS.FT_OK)
         {
             if (numPorts > 0)
             {
-                var portList = new SerialDriver.PortInfo[numPorts];
-                if (driver.OpenPortList(portList) == SerialDriver.DriverStatus.OK)
+                var portList = new FTDI.FT_DEVICE_INFO_NODE[numPorts];
+                if (driver.GetDeviceList(portList) == FTDI.FT_STATUS.FT_OK)
                 {
                     for (uint i = 0; i < numPorts; i++)
                     {
-                        // Entries can be null after OpenPortList, so each entry and its name are
+                        // Entries can be null after GetDeviceList, so each entry and its name are
                         // checked before the prefix test.
                         if (portList[i] != null)
                         {
-                            if (portList[i].PortName != null)
+                            if (portList[i].SerialNumber != null)
                             {
-                                if (portList[i].PortName.ToString().StartsWith(StringLookup.GetString(-766085398)))
+                                if (portList[i].SerialNumber.ToString().StartsWith(StringLookup.GetString(-766085398)))
                                 {
-                                    devices.Add(new ListItem(portList[i].PortName.ToString()));
+                                    devices.Add(new ListItem(portList[i].SerialNumber.ToString()));
                                 }
                             }
                         }
@@ -84,12 +84,12 @@ public sealed class EcuConnectionService : ConnectionBase
     public override ECUComResult Do(ItemDescriptor deviceInfo)
     {
         uint numPorts = 0;
-        status = SerialDriver.DriverStatus.OK;
+        status = FTDI.FT_STATUS.FT_OK;
         // Closes a previous session first; its ERROR_PORTNOTOPEN result when nothing is open is
         // ignored on purpose.
         HoExStatusClear();
-        status = device.NumOpenPorts(ref numPorts);
-        if (status != SerialDriver.DriverStatus.OK)
+        status = device.GetNumberOfDevices(ref numPorts);
+        if (status != FTDI.FT_STATUS.FT_OK)
         {
             return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
@@ -99,9 +99,9 @@ public sealed class EcuConnectionService : ConnectionBase
             return ECUComResult.ERROR_CONNECT_NOTARGET;
         }
 
-        SerialDriver.PortInfo[] portList = new SerialDriver.PortInfo[numPorts];
-        status = device.OpenPortList(portList);
-        if (status != SerialDriver.DriverStatus.OK)
+        FTDI.FT_DEVICE_INFO_NODE[] portList = new FTDI.FT_DEVICE_INFO_NODE[numPorts];
+        status = device.GetDeviceList(portList);
+        if (status != FTDI.FT_STATUS.FT_OK)
         {
             return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
@@ -111,9 +111,9 @@ public sealed class EcuConnectionService : ConnectionBase
         {
             for (int i = 0; i < numPorts; i++)
             {
-                // As in ListDevicesAsync, each entry and its PortName are checked before the
+                // As in ListDevicesAsync, each entry and its SerialNumber are checked before the
                 // prefix test.
-                if (portList[i] != null && portList[i].PortName != null && portList[i].PortName.ToString().StartsWith(StringLookup.GetString(-766085398)))
+                if (portList[i] != null && portList[i].SerialNumber != null && portList[i].SerialNumber.ToString().StartsWith(StringLookup.GetString(-766085398)))
                 {
                     fenleLinPortIndex = i;
 
@@ -127,8 +127,8 @@ public sealed class EcuConnectionService : ConnectionBase
             return ECUComResult.ERROR_CONNECT_NOTARGET;
         }
 
-        status = device.OpenSetPort(portList[fenleLinPortIndex].PortName);
-        if (status != SerialDriver.DriverStatus.OK)
+        status = device.OpenBySerialNumber(portList[fenleLinPortIndex].SerialNumber);
+        if (status != FTDI.FT_STATUS.FT_OK)
         {
             return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
@@ -136,32 +136,32 @@ public sealed class EcuConnectionService : ConnectionBase
         // Speed, 8-bit frame and 300 ms read/write timeouts must match the controller side; a read
         // that gets nothing ends after the timeout.
         status = device.SetBaudRate(921600);
-        if (status != SerialDriver.DriverStatus.OK)
+        if (status != FTDI.FT_STATUS.FT_OK)
         {
             return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
-        status = device.SetFrame(8, 0, 0);
-        if (status != SerialDriver.DriverStatus.OK)
+        status = device.SetDataCharacteristics(FTDI.FT_DATA_BITS.FT_BITS_8, FTDI.FT_STOP_BITS.FT_STOP_BITS_1, FTDI.FT_PARITY.FT_PARITY_NONE);
+        if (status != FTDI.FT_STATUS.FT_OK)
         {
             return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
         status = device.SetTimeouts(300, 300);
-        if (status != SerialDriver.DriverStatus.OK)
+        if (status != FTDI.FT_STATUS.FT_OK)
         {
             return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
-        status = device.UseBuffering(4);
-        if (status != SerialDriver.DriverStatus.OK)
+        status = device.SetLatency(4);
+        if (status != FTDI.FT_STATUS.FT_OK)
         {
             return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
 
         try
         {
-            SetPortName(portList[fenleLinPortIndex].PortName);
+            SetPortName(portList[fenleLinPortIndex].SerialNumber);
 
         }
         catch (Exception)
@@ -187,14 +187,14 @@ public sealed class EcuConnectionService : ConnectionBase
 
     public override bool IsOpened()
     {
-        bool result = device.IsOpen();
+        bool result = device.IsOpen;
         return result;
     }
 
     public override ECUComResult WaitForCommand(uint timeout)
     {
         this.status = device.SetTimeouts(timeout, timeout);
-        if (status != SerialDriver.DriverStatus.OK)
+        if (status != FTDI.FT_STATUS.FT_OK)
         {
             return ECUComResult.ERROR_CONNECT_DRIVERERROR;
         }
@@ -217,7 +217,7 @@ public sealed class EcuConnectionService : ConnectionBase
         }
 
         status = this.device.Read(inBuffer, bytesToRead, ref bytesRead);
-        if (status != SerialDriver.DriverStatus.OK)
+        if (status != FTDI.FT_STATUS.FT_OK)
         {
             return ECUComResult.ERROR_READ_ERROR;
         }
@@ -238,7 +238,7 @@ public sealed class EcuConnectionService : ConnectionBase
         }
 
         status = device.Write(outBuffer, (int)bytesToWrite, ref bytesWritten);
-        if (status != SerialDriver.DriverStatus.OK)
+        if (status != FTDI.FT_STATUS.FT_OK)
         {
             return ECUComResult.ERROR_WRITE_DATAERROR;
         }
