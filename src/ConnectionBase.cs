@@ -9,24 +9,24 @@ public abstract class ConnectionBase
     /// <summary>
     /// Opens the link to the device the item describes.
     /// </summary>
-    public abstract ECUComResult Do(ItemDescriptor item);
+    public abstract ECUComResult Open(ItemDescriptor item);
 
     /// <summary>
     /// Closes the link.
     /// </summary>
-    public abstract ECUComResult HoExStatusClear();
+    public abstract ECUComResult Close();
 
     public abstract bool IsOpened();
 
     /// <summary>
     /// Sets how long a reply is waited for, in milliseconds.
     /// </summary>
-    public abstract ECUComResult WaitForCommand(uint timeout);
+    public abstract ECUComResult SetReplyTimeout(uint timeout);
 
     /// <summary>
     /// Sends a request and reads its reply.
     /// </summary>
-    public abstract ECUComResult HoExSendAndReceivePackets(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes);
+    public abstract ECUComResult SendAndReceivePackets(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes);
 
     public abstract ECUConnection.ConnectionKind GetCommType();
 

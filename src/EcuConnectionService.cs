@@ -81,13 +81,13 @@ public sealed class EcuConnectionService : ConnectionBase
     /// open it, then apply baud, frame, timeouts and buffering. Each failing step returns at once
     /// without closing a port it already opened.
     /// </summary>
-    public override ECUComResult Do(ItemDescriptor deviceInfo)
+    public override ECUComResult Open(ItemDescriptor deviceInfo)
     {
         uint numPorts = 0;
         status = FTDI.FT_STATUS.FT_OK;
         // Closes a previous session first; its ERROR_PORTNOTOPEN result when nothing is open is
         // ignored on purpose.
-        HoExStatusClear();
+        Close();
         status = device.GetNumberOfDevices(ref numPorts);
         if (status != FTDI.FT_STATUS.FT_OK)
         {
@@ -174,7 +174,7 @@ public sealed class EcuConnectionService : ConnectionBase
         return ECUComResult.OK;
     }
 
-    public override ECUComResult HoExStatusClear()
+    public override ECUComResult Close()
     {
         if (!IsOpened())
         {
@@ -191,7 +191,7 @@ public sealed class EcuConnectionService : ConnectionBase
         return result;
     }
 
-    public override ECUComResult WaitForCommand(uint timeout)
+    public override ECUComResult SetReplyTimeout(uint timeout)
     {
         this.status = device.SetTimeouts(timeout, timeout);
         if (status != FTDI.FT_STATUS.FT_OK)
@@ -257,7 +257,7 @@ public sealed class EcuConnectionService : ConnectionBase
     /// Sends the command and then reads the reply; on a write failure nothing is read, and
     /// receivedBytes must be checked by the caller for a short reply.
     /// </summary>
-    public override ECUComResult HoExSendAndReceivePackets(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes)
+    public override ECUComResult SendAndReceivePackets(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes)
     {
         uint bytesWritten = 0;
         ECUComResult ecuComStatus = this.Transmit(transmit, transmitBytes, ref bytesWritten);

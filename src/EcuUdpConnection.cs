@@ -657,7 +657,7 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// The Wi-Fi network is joined first, outside the lock; the socket is set up only when that
     /// succeeds.
     /// </summary>
-    public override ECUComResult Do(ItemDescriptor target)
+    public override ECUComResult Open(ItemDescriptor target)
     {
         DetailedLogEntry entry;
         ECUComResult result = this.ValidateTarget(target, out entry);
@@ -702,7 +702,7 @@ public sealed class EcuUdpConnection : ConnectionBase
         }
     }
 
-    public override ECUComResult HoExStatusClear()
+    public override ECUComResult Close()
     {
         lock (this.syncLock)
         {
@@ -751,7 +751,7 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// <summary>
     /// The value is cast to int, so it also changes the overall deadline used in Exchange.
     /// </summary>
-    public override ECUComResult WaitForCommand(uint value)
+    public override ECUComResult SetReplyTimeout(uint value)
     {
         this.responseTimeoutMs = (int)value;
         return ECUComResult.OK;
@@ -761,7 +761,7 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// Requests must be 1 to 5000 bytes. A reply longer than rxMaxLength is cut to fit, and
     /// rxLength reports the copied length, not the received one.
     /// </summary>
-    public override ECUComResult HoExSendAndReceivePackets(byte[] txData, uint txLength, byte[] rxData, uint rxMaxLength, ref uint rxLength)
+    public override ECUComResult SendAndReceivePackets(byte[] txData, uint txLength, byte[] rxData, uint rxMaxLength, ref uint rxLength)
     {
         rxLength = 0u;
         if (txData == null || txLength == 0)

@@ -632,11 +632,11 @@ public sealed class UsbConnection : ConnectionBase
 
     #region connection API
 
-    public override ECUComResult Do(ItemDescriptor item)
+    public override ECUComResult Open(ItemDescriptor item)
     {
         // Any previously opened device is released first so only one handle stays open; the result
         // of that disconnect is ignored.
-        HoExStatusClear();	//close before open
+        Close();	//close before open
         ECUComResult result;
         try
         {
@@ -661,7 +661,7 @@ public sealed class UsbConnection : ConnectionBase
 
         return result;
     }
-    public override ECUComResult HoExStatusClear()
+    public override ECUComResult Close()
     {
         if (device != null)
         {
@@ -676,7 +676,7 @@ public sealed class UsbConnection : ConnectionBase
     /// <summary>
     /// The timeout argument is ignored and success is always reported.
     /// </summary>
-    public override ECUComResult WaitForCommand(uint timeout)
+    public override ECUComResult SetReplyTimeout(uint timeout)
     {
         return ECUComResult.OK;
     }
@@ -731,7 +731,7 @@ public sealed class UsbConnection : ConnectionBase
         return ECUComResult.OK;
     }
 
-    public override ECUComResult HoExSendAndReceivePackets(byte[] writeBuffer, uint writeCount, byte[] readBuffer, uint readCount, ref uint bytesRead)
+    public override ECUComResult SendAndReceivePackets(byte[] writeBuffer, uint writeCount, byte[] readBuffer, uint readCount, ref uint bytesRead)
     {
         uint bytesWritten = 0;
         ECUComResult writeResult = WriteBytes(writeBuffer, writeCount, ref bytesWritten);

@@ -163,7 +163,7 @@ public class FirmwareRulesTests
         return packet;
     }
 
-    // The link as Do leaves it once the network is joined (Do's address is a hidden string): a
+    // The link as Open leaves it once the network is joined (Open's address is a hidden string): a
     // socket connected to the device. The wait for the first answer is widened from 100 ms, so a
     // busy test machine does not make the link send the whole request again.
     private static EcuUdpConnection OpenUdpLink(UdpClient device)
@@ -175,7 +175,7 @@ public class FirmwareRulesTests
         typeof(EcuUdpConnection).GetField("udpClient", field).SetValue(link, socket);
         typeof(EcuUdpConnection).GetField("isOpen", field).SetValue(link, true);
         typeof(EcuUdpConnection).GetField("retryIntervalMs", field).SetValue(link, 1000);
-        link.WaitForCommand(3000);
+        link.SetReplyTimeout(3000);
         return link;
     }
 
@@ -203,7 +203,7 @@ public class FirmwareRulesTests
     private static uint Exchange(EcuUdpConnection link, byte[] request, byte[] reply)
     {
         uint length = 0;
-        Assert.Equal(ECUComResult.OK, link.HoExSendAndReceivePackets(request, (uint)request.Length, reply, (uint)reply.Length, ref length));
+        Assert.Equal(ECUComResult.OK, link.SendAndReceivePackets(request, (uint)request.Length, reply, (uint)reply.Length, ref length));
         return length;
     }
 
@@ -246,7 +246,7 @@ public class FirmwareRulesTests
             uint length = Exchange(link, request, reply);
 
             ecu.Join();
-            link.HoExStatusClear();
+            link.Close();
             Assert.Empty(failures);
             // Type 1 (request), flags 1 = one of several chunks, 2 = the last; session 0; index;
             // count.
@@ -298,7 +298,7 @@ public class FirmwareRulesTests
             uint length = Exchange(link, request, reply);
 
             ecu.Join();
-            link.HoExStatusClear();
+            link.Close();
             Assert.Empty(failures);
             Assert.Equal(new[] { "1,3,0,0,1,2", "4,2,0,0,0,1" }, headers);
             Assert.Equal(2u, askedMask);
@@ -318,12 +318,12 @@ public class FirmwareRulesTests
         {
             Environment.SetEnvironmentVariable("ECU_STANDIN_SERIAL", "Other-1");
             EcuConnectionService link = new EcuConnectionService();
-            Assert.Equal(ECUComResult.ERROR_CONNECT_NOTARGET, link.Do(null));
+            Assert.Equal(ECUComResult.ERROR_CONNECT_NOTARGET, link.Open(null));
             Assert.False(link.IsOpened());
 
             string name = HiddenStringsTests.HiddenString(-766085398) + "-1";
             Environment.SetEnvironmentVariable("ECU_STANDIN_SERIAL", name);
-            Assert.Equal(ECUComResult.OK, link.Do(null));
+            Assert.Equal(ECUComResult.OK, link.Open(null));
             Assert.Equal(name, link.GetCommPartnerInfo());
 
             // The device answers each 3-byte request with the bytes reversed.
@@ -345,14 +345,14 @@ public class FirmwareRulesTests
             }, failures);
             byte[] reply = new byte[3];
             uint received = 0;
-            Assert.Equal(ECUComResult.OK, link.HoExSendAndReceivePackets(new byte[] { 1, 2, 3 }, 3, reply, 3, ref received));
+            Assert.Equal(ECUComResult.OK, link.SendAndReceivePackets(new byte[] { 1, 2, 3 }, 3, reply, 3, ref received));
             device.Join();
             Assert.Empty(failures);
             Assert.Equal(new byte[] { 3, 2, 1 }, reply);
-            Assert.Equal(ECUComResult.ERROR_INVALIDCOMMAND, link.HoExSendAndReceivePackets(new byte[] { 1 }, 1, new byte[2], 3, ref received));
-            Assert.Equal(ECUComResult.ERROR_WRITE_COMMANDERROR, link.HoExSendAndReceivePackets(new byte[] { 1 }, 2, reply, 3, ref received));
+            Assert.Equal(ECUComResult.ERROR_INVALIDCOMMAND, link.SendAndReceivePackets(new byte[] { 1 }, 1, new byte[2], 3, ref received));
+            Assert.Equal(ECUComResult.ERROR_WRITE_COMMANDERROR, link.SendAndReceivePackets(new byte[] { 1 }, 2, reply, 3, ref received));
 
-            Assert.Equal(ECUComResult.OK, link.HoExStatusClear());
+            Assert.Equal(ECUComResult.OK, link.Close());
             Assert.False(link.IsOpened());
         }
         finally

@@ -208,27 +208,27 @@ namespace FenleLin.ECUCom
             ConnectionBase driver = RendererFactory.CreateRenderer(item);
             if (!(connection == null) && connection.GetType() == driver.GetType())
             {
-                return connection.Do(item);
+                return connection.Open(item);
             }
             connection = driver;
-            return connection.Do(item);
+            return connection.Open(item);
         }
 
         private void WaitShort()
         {
-            connection.WaitForCommand(300u);
+            connection.SetReplyTimeout(300u);
         }
 
         private void WaitLong()
         {
-            connection.WaitForCommand(4000u);
+            connection.SetReplyTimeout(4000u);
         }
 
         public void Disconnect()
         {
             if (connection != null)
             {
-                connection.HoExStatusClear();
+                connection.Close();
             }
         }
 
@@ -251,7 +251,7 @@ namespace FenleLin.ECUCom
             byte[] header = BuildHeader(EcuTarget.Ecu, 0, command, address, length);
             int responseLength = length + 1 + 4;
             byte[] response = new byte[responseLength];
-            ECUComResult result = connection.HoExSendAndReceivePackets(header, (uint)header.Length, response, (uint)responseLength, ref received);
+            ECUComResult result = connection.SendAndReceivePackets(header, (uint)header.Length, response, (uint)responseLength, ref received);
             if (result != ECUComResult.OK)
             {
                 return result;
@@ -362,7 +362,7 @@ namespace FenleLin.ECUCom
                 AppUtilities.WriteLittleEndian(Crc32.Compute(data, length), packet, length + header.Length);
                 responseLength = 1;
                 response = new byte[responseLength];
-                ECUComResult result = connection.HoExSendAndReceivePackets(packet, (uint)packetLength, response, (uint)responseLength, ref received);
+                ECUComResult result = connection.SendAndReceivePackets(packet, (uint)packetLength, response, (uint)responseLength, ref received);
                 if (result != ECUComResult.OK)
                 {
                     return result;
@@ -378,7 +378,7 @@ namespace FenleLin.ECUCom
             commandHeader = BuildHeader(EcuTarget.Ecu, 1, command, address, length);
             responseLength = 1;
             response = new byte[responseLength];
-            ECUComResult sendResult = connection.HoExSendAndReceivePackets(commandHeader, (uint)commandHeader.Length, response, (uint)responseLength, ref received);
+            ECUComResult sendResult = connection.SendAndReceivePackets(commandHeader, (uint)commandHeader.Length, response, (uint)responseLength, ref received);
             if (sendResult != ECUComResult.OK)
             {
                 return sendResult;
@@ -393,7 +393,7 @@ namespace FenleLin.ECUCom
             byte[] payload = new byte[packetLength];
             Array.Copy(data, payload, length);
             AppUtilities.WriteLittleEndian(Crc32.Compute(payload, length), payload, length);
-            sendResult = connection.HoExSendAndReceivePackets(payload, (uint)packetLength, response, (uint)responseLength, ref received);
+            sendResult = connection.SendAndReceivePackets(payload, (uint)packetLength, response, (uint)responseLength, ref received);
             if (sendResult != ECUComResult.OK)
             {
                 Console.WriteLine(StringLookup.GetString(-766084505));
@@ -761,7 +761,7 @@ namespace FenleLin.ECUCom
         {
             byte[] data = new byte[1];
             data[0] = 0;
-            connection.WaitForCommand(1000u);
+            connection.SetReplyTimeout(1000u);
             ECUComResult result = SendCommand(target, 23, 0, 1, data);
             WaitShort();
             return result;
