@@ -76,10 +76,10 @@ public sealed class DelayedSelectorEditor : EditorBase
     {
         base.OnLoad(e);
 
-        modeComboBox.Items.Add(new TableArchive.SeriesDescriptor(StringLookup.GetString(-765999985), StringLookup.GetString(-766168460), (TableArchive.CompressionPreset)0));
-        modeComboBox.Items.Add(new TableArchive.SeriesDescriptor(StringLookup.GetString(-766168530), StringLookup.GetString(-766168520), (TableArchive.CompressionPreset)3));
-        modeComboBox.Items.Add(new TableArchive.SeriesDescriptor(StringLookup.GetString(-765986108), StringLookup.GetString(-766168349), (TableArchive.CompressionPreset)2));
-        modeComboBox.Items.Add(new TableArchive.SeriesDescriptor(StringLookup.GetString(-766168420), StringLookup.GetString(-766168426), (TableArchive.CompressionPreset)1));
+        modeComboBox.Items.Add(new TableArchive.SeriesDescriptor(StringLookup.GetString(-765999985), StringLookup.GetString(-766168460), TableArchive.CompressionPreset.None));
+        modeComboBox.Items.Add(new TableArchive.SeriesDescriptor(StringLookup.GetString(-766168530), StringLookup.GetString(-766168520), TableArchive.CompressionPreset.Maximum));
+        modeComboBox.Items.Add(new TableArchive.SeriesDescriptor(StringLookup.GetString(-765986108), StringLookup.GetString(-766168349), TableArchive.CompressionPreset.High));
+        modeComboBox.Items.Add(new TableArchive.SeriesDescriptor(StringLookup.GetString(-766168420), StringLookup.GetString(-766168426), TableArchive.CompressionPreset.Fast));
 
         // Index 3 is the fourth item added above, preset 1, and matches the index the mode handler
         // selects.
@@ -128,11 +128,11 @@ public sealed class DelayedSelectorEditor : EditorBase
     public TableArchive.CompressionPreset GetSelectedMode()
     {
         // With options hidden, preset 0 is always reported whatever the combo box holds.
-        if (showOptions == false) { return (TableArchive.CompressionPreset)0; }
+        if (showOptions == false) { return TableArchive.CompressionPreset.None; }
 
         TableArchive.SeriesDescriptor selected = modeComboBox?.SelectedItem as TableArchive.SeriesDescriptor;
         // Preset 2 is returned when nothing is selected or the selection is not a descriptor.
-        if (selected != null) { return selected.GetCompression(); } else { return (TableArchive.CompressionPreset)2; }
+        if (selected != null) { return selected.GetCompression(); } else { return TableArchive.CompressionPreset.High; }
     }
     public bool GetStateFlag()
     {
@@ -204,7 +204,7 @@ public sealed class DelayedSelectorEditor : EditorBase
         base.MenuText = StringLookup.GetString(-766168108);
         base.AddExtension = false;
         base.StageType = (ala)(2);
-        base.DialogKind = (FileDialogKind)(1);
+        base.DialogKind = FileDialogKind.Save;
         Name = StringLookup.GetString(-766168072);
         Size = new System.Drawing.Size(926, 40);
         ResumeLayout(false);
@@ -333,7 +333,7 @@ internal sealed class BytecodeCompiler
     {
         if (IsInputName(declaration.Name)) { throw new ParseException(ErrorCode.AssignToInput, StringLookup.GetString(-766294603) + declaration.Name + StringLookup.GetString(-766025229), declaration.Line, declaration.Column); }
         if (locals.ContainsKey(declaration.Name)) { throw new ParseException(ErrorCode.DuplicateLocal, StringLookup.GetString(-766294427) + declaration.Name + StringLookup.GetString(-766294413), declaration.Line, declaration.Column); }
-        if (locals.Count >= 8) { int maxLocals = 8; throw new ParseException((ErrorCode)6, StringLookup.GetString(-766294500) + maxLocals.ToString() + StringLookup.GetString(-766025061), declaration.Line, declaration.Column); }
+        if (locals.Count >= 8) { int maxLocals = 8; throw new ParseException(ErrorCode.TooManyLocals, StringLookup.GetString(-766294500) + maxLocals.ToString() + StringLookup.GetString(-766025061), declaration.Line, declaration.Column); }
         // Locals take slots from 5 upward because inputs A to E hold slots 0 to 4; with the limit
         // of 8 the last local gets slot 12.
         byte slot = (byte)(5 + locals.Count);
@@ -502,7 +502,7 @@ internal sealed class BytecodeCompiler
         if (call.Arguments.Count != function.Category)
         {
             string[] parts = new string[] { StringLookup.GetString(-766294044), function.Name, StringLookup.GetString(-766294027), function.Category.ToString(), StringLookup.GetString(-766294138), call.Arguments.Count.ToString() };
-            throw new ParseException((ErrorCode)5, string.Concat(parts), call.Line, call.Column);
+            throw new ParseException(ErrorCode.ArgumentCountMismatch, string.Concat(parts), call.Line, call.Column);
         }
         // Arguments are pushed left to right and then the call opcode is emitted with the
         // function's one-byte id.
@@ -552,7 +552,7 @@ internal sealed class BytecodeCompiler
     {
         // Code length is kept below 65535 bytes, so every position still fits in the int casts
         // used for jump positions.
-        if (code.Length >= 65535) { int maxLength = 65535; throw new ParseException((ErrorCode)8, StringLookup.GetString(-766293945) + maxLength.ToString() + StringLookup.GetString(-766293905), 0, 0); }
+        if (code.Length >= 65535) { int maxLength = 65535; throw new ParseException(ErrorCode.CodeTooLong, StringLookup.GetString(-766293945) + maxLength.ToString() + StringLookup.GetString(-766293905), 0, 0); }
         code.WriteByte(value);
     }
 
@@ -583,7 +583,7 @@ public sealed class UsbConnection : ConnectionBase
     private string serialNumber;
     public override string GetCommPartnerInfo() { return serialNumber; }
     public void SetSerialNumber(string value) { serialNumber = value; }
-    public override FenleLin.ECUCom.ECUConnection.ConnectionKind GetCommType() { return (FenleLin.ECUCom.ECUConnection.ConnectionKind)(2); }
+    public override FenleLin.ECUCom.ECUConnection.ConnectionKind GetCommType() { return FenleLin.ECUCom.ECUConnection.ConnectionKind.Gen2; }
 
     #region constructor & destructor
 
@@ -737,11 +737,11 @@ public sealed class UsbConnection : ConnectionBase
         ECUComResult writeResult = WriteBytes(writeBuffer, writeCount, ref bytesWritten);
         // The read runs only after a successful write, and the first failing step's result is
         // returned.
-        if ((int)(writeResult) != 0)
+        if (writeResult != ECUComResult.OK)
         { return writeResult; }
 
         ECUComResult readResult = ReadBytes(readBuffer, readCount, ref bytesRead);
-        if ((int)(readResult) != 0)
+        if (readResult != ECUComResult.OK)
         { return readResult; }
 
         return ECUComResult.OK;
