@@ -868,14 +868,14 @@ namespace FenleLin.ECUCom
             ECUComResult result = ECUComResult.OK;
             if (generation == EcuDataLoader.EcuGeneration.Gen1)
             {
-                result = ReadMemory(53, (ushort)page, 526, data);
+                result = ReadMemory((byte)FenleLinData.MessageId.ONLINE_MESSAGE_ECU_REQUEST_LOG_BLOCK, (ushort)page, 526, data);
             }
             else if (generation == EcuDataLoader.EcuGeneration.Gen2)
             {
                 for (int i = 0; i < 16; i++)
                 {
                     byte[] block = new byte[256];
-                    result = ReadMemory(53, (ushort)(page * 16 + i), 256, block);
+                    result = ReadMemory((byte)FenleLinData.MessageId.ONLINE_MESSAGE_ECU_REQUEST_LOG_BLOCK, (ushort)(page * 16 + i), 256, block);
                     if (result != ECUComResult.OK)
                     {
                         break;
