@@ -787,8 +787,7 @@ namespace FenleLin.ECUCom
             }
             byte[] data = new byte[1];
             data[0] = (byte)mode;
-            ECUComResult result = SendCommand(target, 21, 0, 1, data);
-            return result;
+            return SendCommand(target, 21, 0, 1, data);
         }
 
         public ECUComResult SetFlag(EcuTarget target, uint flag)
@@ -938,8 +937,7 @@ namespace FenleLin.ECUCom
         public bool IsSettingCached(ECUSetting.ControllerId area)
         {
             bool valid;
-            bool result = SettingsCacheValid.TryGetValue(area, out valid) & valid;
-            return result;
+            return SettingsCacheValid.TryGetValue(area, out valid) & valid;
         }
         public sealed class EcuTarget
         {
@@ -1103,16 +1101,14 @@ namespace FenleLin.ECUCom
                 {
                     return string.Empty;
                 }
-                string result = string.Format(StringLookup.GetString(-766084787), BinaryPrimitives.ReverseEndianness(uniqueNumber[0]))
-                                + string.Format(StringLookup.GetString(-766084787), BinaryPrimitives.ReverseEndianness(uniqueNumber[1]))
-                                + string.Format(StringLookup.GetString(-766084787), BinaryPrimitives.ReverseEndianness(uniqueNumber[2]));
-                return result;
+                return string.Format(StringLookup.GetString(-766084787), BinaryPrimitives.ReverseEndianness(uniqueNumber[0]))
+                       + string.Format(StringLookup.GetString(-766084787), BinaryPrimitives.ReverseEndianness(uniqueNumber[1]))
+                       + string.Format(StringLookup.GetString(-766084787), BinaryPrimitives.ReverseEndianness(uniqueNumber[2]));
             }
 
             public string FormatSerialNumberChecksum()
             {
-                string result = string.Format(StringLookup.GetString(-766084787), serialChecksum);
-                return result;
+                return string.Format(StringLookup.GetString(-766084787), serialChecksum);
             }
 
             public Version GetBootloaderVersion()
