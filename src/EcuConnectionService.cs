@@ -187,8 +187,7 @@ public sealed class EcuConnectionService : ConnectionBase
 
     public override bool IsOpened()
     {
-        bool result = device.IsOpen;
-        return result;
+        return device.IsOpen;
     }
 
     public override ECUComResult SetReplyTimeout(uint timeout)
