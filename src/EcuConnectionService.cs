@@ -210,7 +210,7 @@ public sealed class EcuConnectionService : ConnectionBase
 
         // The buffer must hold at least bytesToRead bytes; bytesRead can still come back smaller
         // than requested while the status stays OK.
-        if (inBuffer == null || inBuffer.Length < (long)((ulong)bytesToRead))
+        if (inBuffer == null || inBuffer.Length < bytesToRead)
         {
             return ECUComResult.ERROR_INVALIDCOMMAND;
         }
@@ -231,7 +231,7 @@ public sealed class EcuConnectionService : ConnectionBase
             return ECUComResult.ERROR_PORTNOTOPEN;
         }
 
-        if (outBuffer == null || outBuffer.Length < (long)((ulong)bytesToWrite))
+        if (outBuffer == null || outBuffer.Length < bytesToWrite)
         {
             return ECUComResult.ERROR_WRITE_COMMANDERROR;
         }
