@@ -231,7 +231,7 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// </summary>
     private ushort ComputeCrc(byte[] data, int start, int length)
     {
-        ushort num = 65535;
+        ushort crc = 65535;
         for (int i = 0; i < length; i++)
         {
             byte b = data[start + i];
@@ -239,9 +239,9 @@ public sealed class EcuUdpConnection : ConnectionBase
             {
                 b = 0;
             }
-            num = (ushort)(num >> 8 ^ crcTable[(num ^ b) & 0xFF]);
+            crc = (ushort)(crc >> 8 ^ crcTable[(crc ^ b) & 0xFF]);
         }
-        return num;
+        return crc;
     }
 
     /// <summary>
@@ -255,10 +255,10 @@ public sealed class EcuUdpConnection : ConnectionBase
         {
             return false;
         }
-        ushort num = this.ComputeCrc(data, 0, length);
+        ushort computed = this.ComputeCrc(data, 0, length);
         // The CRC is stored little-endian in bytes 6 and 7, matching ApplyCrc.
-        ushort num2 = BitConverter.ToUInt16(data, 6);
-        return num == num2;
+        ushort stored = BitConverter.ToUInt16(data, 6);
+        return computed == stored;
     }
 
     /// <summary>
@@ -269,9 +269,9 @@ public sealed class EcuUdpConnection : ConnectionBase
     {
         packetData[6] = 0;
         packetData[7] = 0;
-        ushort num = this.ComputeCrc(packetData, 0, totalPacketSize);
-        packetData[6] = (byte)num;
-        packetData[7] = (byte)(num >> 8);
+        ushort crc = this.ComputeCrc(packetData, 0, totalPacketSize);
+        packetData[6] = (byte)crc;
+        packetData[7] = (byte)(crc >> 8);
     }
 
     /// <summary>
@@ -281,7 +281,7 @@ public sealed class EcuUdpConnection : ConnectionBase
     private byte[] BuildPacket(byte messageType, byte flags, ushort messageId, byte fragmentIndex, byte fragmentCount, byte[] payload, int payloadOffset, int payloadLength)
     {
         int totalLength = 8 + payloadLength;
-        byte[] array = new byte[totalLength];
+        byte[] packet = new byte[totalLength];
         var header = new PacketHeader
         {
             Type = messageType,
@@ -291,15 +291,15 @@ public sealed class EcuUdpConnection : ConnectionBase
             ChunkCount = fragmentCount,
             Crc = 0
         };
-        header.WriteTo(array, 0);
+        header.WriteTo(packet, 0);
         // A zero-length payload still yields a valid 8-byte packet, which is what an empty request
         // produces.
         if (payloadLength > 0)
         {
-            Array.Copy(payload, payloadOffset, array, 8, payloadLength);
+            Array.Copy(payload, payloadOffset, packet, 8, payloadLength);
         }
-        this.ApplyCrc(array, totalLength);
-        return array;
+        this.ApplyCrc(packet, totalLength);
+        return packet;
     }
 
     /// <summary>
@@ -309,7 +309,7 @@ public sealed class EcuUdpConnection : ConnectionBase
     /// </summary>
     private byte[] BuildMissingChunkRequest(ushort messageId, uint missingMask)
     {
-        byte[] array = new byte[12];
+        byte[] packet = new byte[12];
         var header = new PacketHeader
         {
             Type = 4,
@@ -319,13 +319,13 @@ public sealed class EcuUdpConnection : ConnectionBase
             ChunkCount = 1,
             Crc = 0
         };
-        header.WriteTo(array, 0);
-        array[8] = (byte)missingMask;
-        array[9] = (byte)(missingMask >> 8);
-        array[10] = (byte)(missingMask >> 16);
-        array[11] = (byte)(missingMask >> 24);
-        this.ApplyCrc(array, array.Length);
-        return array;
+        header.WriteTo(packet, 0);
+        packet[8] = (byte)missingMask;
+        packet[9] = (byte)(missingMask >> 8);
+        packet[10] = (byte)(missingMask >> 16);
+        packet[11] = (byte)(missingMask >> 24);
+        this.ApplyCrc(packet, packet.Length);
+        return packet;
     }
 
     /// <summary>
@@ -376,31 +376,31 @@ public sealed class EcuUdpConnection : ConnectionBase
     private List<byte[]> BuildPackets(byte[] data, int dataLength, ushort messageId)
     {
         List<byte[]> result = new List<byte[]>();
-        int num = (dataLength + 1392 - 1) / 1392;
-        if (num == 0)
+        int chunkCount = (dataLength + 1392 - 1) / 1392;
+        if (chunkCount == 0)
         {
-            num = 1;
+            chunkCount = 1;
         }
-        int num3 = 0;
-        for (int i = 0; i < num; i++)
+        int offset = 0;
+        for (int i = 0; i < chunkCount; i++)
         {
-            int num4 = Math.Min(1392, dataLength - num3);
+            int chunkLength = Math.Min(1392, dataLength - offset);
             // Flag bit 1 marks a request split into several chunks and bit 2 marks the last one,
             // so a single-chunk request carries only 2.
-            byte b = 0;
-            if (num > 1)
+            byte flags = 0;
+            if (chunkCount > 1)
             {
-                b |= 1;
+                flags |= 1;
             }
-            if (i == num - 1)
+            if (i == chunkCount - 1)
             {
-                b |= 2;
+                flags |= 2;
             }
             // The chunk index and count are stored as bytes, so the payload must split into at
             // most 255 chunks; Read caps it at 5000 bytes, which is 4 chunks.
-            byte[] item = this.BuildPacket(1, b, messageId, (byte)i, (byte)num, data, num3, num4);
-            result.Add(item);
-            num3 += num4;
+            byte[] packet = this.BuildPacket(1, flags, messageId, (byte)i, (byte)chunkCount, data, offset, chunkLength);
+            result.Add(packet);
+            offset += chunkLength;
         }
         return result;
     }
@@ -441,23 +441,23 @@ public sealed class EcuUdpConnection : ConnectionBase
     {
         // A null result means nothing arrived within timeoutMs; it is reported as Pending so the
         // caller keeps its window running.
-        byte[] array = this.ReceivePacket(timeoutMs);
-        if (array == null)
+        byte[] packet = this.ReceivePacket(timeoutMs);
+        if (packet == null)
         {
             return ReceiveOutcome.Pending;
         }
-        if (array.Length < 8)
+        if (packet.Length < 8)
         {
             return ReceiveOutcome.Ignored;
         }
         // Packets with a bad CRC are counted and dropped; the sender's own retry covers them.
-        if (!this.VerifyCrc(array, array.Length))
+        if (!this.VerifyCrc(packet, packet.Length))
         {
             this.SetCheckErrorCount(this.GetCheckErrorCount() + 1);
             return ReceiveOutcome.CrcError;
         }
 
-        PacketHeader header = PacketHeader.Parse(array, 0);
+        PacketHeader header = PacketHeader.Parse(packet, 0);
         // Replies for an earlier message id, such as late answers to a timed-out request, are
         // ignored.
         if (header.SessionId != messageId)
@@ -473,15 +473,15 @@ public sealed class EcuUdpConnection : ConnectionBase
                 this.SetReceivedCount(this.GetReceivedCount() + 1);
                 // A negative acknowledgement shorter than 12 bytes leaves the previous mask in
                 // place.
-                if (array.Length >= 12)
+                if (packet.Length >= 12)
                 {
                     // FragmentNak (uint32 LE nach dem 8-Byte-Header)
-                    context.missingChunkMask = BitConverter.ToUInt32(array, 8);
+                    context.missingChunkMask = BitConverter.ToUInt32(packet, 8);
                 }
 
                 return ReceiveOutcome.Nak;
             case 2:
-                return this.ProcessDataResponse(header, array, context);
+                return this.ProcessDataResponse(header, packet, context);
             default:
                 return ReceiveOutcome.Ignored;
         }
@@ -791,18 +791,18 @@ public sealed class EcuUdpConnection : ConnectionBase
             {
                 try
                 {
-                    byte[] rxData2;
-                    int rxLength2;
-                    ECUComResult returnCode2 = this.Exchange(txData, (int)txLength, out rxData2, out rxLength2);
-                    if (returnCode2 != ECUComResult.OK)
+                    byte[] reply;
+                    int replyLength;
+                    ECUComResult exchangeResult = this.Exchange(txData, (int)txLength, out reply, out replyLength);
+                    if (exchangeResult != ECUComResult.OK)
                     {
-                        result = returnCode2;
+                        result = exchangeResult;
                     }
                     else
                     {
-                        int num = Math.Min(rxLength2, (int)rxMaxLength);
-                        Array.Copy(rxData2, 0, rxData, 0, num);
-                        rxLength = (uint)num;
+                        int copyLength = Math.Min(replyLength, (int)rxMaxLength);
+                        Array.Copy(reply, 0, rxData, 0, copyLength);
+                        rxLength = (uint)copyLength;
                         result = ECUComResult.OK;
                     }
                 }
