@@ -259,16 +259,16 @@ public sealed class EcuConnectionService : ConnectionBase
     public override ECUComResult SendAndReceivePackets(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes)
     {
         uint bytesWritten = 0;
-        ECUComResult ecuComStatus = this.Transmit(transmit, transmitBytes, ref bytesWritten);
-        if (ecuComStatus != ECUComResult.OK)
+        ECUComResult writeResult = this.Transmit(transmit, transmitBytes, ref bytesWritten);
+        if (writeResult != ECUComResult.OK)
         {
-            return ecuComStatus;
+            return writeResult;
         }
 
-        ECUComResult ecuComStatus2 = this.Receive(receive, receiveBytes, ref receivedBytes);
-        if (ecuComStatus2 != ECUComResult.OK)
+        ECUComResult readResult = this.Receive(receive, receiveBytes, ref receivedBytes);
+        if (readResult != ECUComResult.OK)
         {
-            return ecuComStatus2;
+            return readResult;
         }
 
         return ECUComResult.OK;
