@@ -452,7 +452,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         LoadData();
     }
 
-    private void OnDropDownClick(object e, EventArgs p)
+    private void OnDropDownClick(object sender, EventArgs e)
     {
     }
 
@@ -476,34 +476,34 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         e.AddCompareDataToLog();
     }
 
-    private void SetReferenceToCurrentPage(object e, EventArgs p)
+    private void SetReferenceToCurrentPage(object sender, EventArgs e)
     {
         RangeStart = currentPageIndex;
         LoadData();
     }
 
-    private void SetMemoryLogDuration(object e, EventArgs p)
+    private void SetMemoryLogDuration(object sender, EventArgs e)
     {
-        if (e.GetType() == typeof(ToolStripMenuItem))
+        if (sender.GetType() == typeof(ToolStripMenuItem))
         {
             RealtimeDataPlotLogHandler rt = Log as RealtimeDataPlotLogHandler;
-            ToolStripMenuItem obj = (ToolStripMenuItem)e;
+            ToolStripMenuItem obj = (ToolStripMenuItem)sender;
             // Tag is unboxed straight to int. Any other Tag type would throw here.
             int ts2 = (int)obj.Tag;
             rt.MemoryLogDurationMinuites = ts2;
         }
     }
 
-    private void ClearRealtimeData(object e, EventArgs p)
+    private void ClearRealtimeData(object sender, EventArgs e)
     {
-        if (e.GetType() == typeof(ToolStripMenuItem))
+        if (sender.GetType() == typeof(ToolStripMenuItem))
         {
             ((RealtimeDataPlotLogHandler)Log).ClearAllData();
             LoadData();
         }
     }
 
-    private void AddNewPage(object e, EventArgs p)
+    private void AddNewPage(object sender, EventArgs e)
     {
         TextInputDialog dialog = new TextInputDialog();
         dialog.Text = StringLookup.GetString(-765987257);
@@ -525,18 +525,18 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         }
     }
 
-    private void AddChannelsFromPage(object e, EventArgs p)
+    private void AddChannelsFromPage(object sender, EventArgs e)
     {
         // Uses the group stored for the clicked item's label. An unknown label gives an empty
         // list, so only the reload happens.
-        foreach (int tagData in GetPageDataIndexes(e))
+        foreach (int tagData in GetPageDataIndexes(sender))
         {
             PlotSeries.Add(new LogPlotSeries(tagData, deletedPlotArea, Log, ColorPalette));
         }
         LoadData();
     }
 
-    private void RemoveChannelsFromPlot(object e, EventArgs p)
+    private void RemoveChannelsFromPlot(object sender, EventArgs e)
     {
         // The loop runs backwards so that removing an element does not skip the one after it.
         for (int i = PlotSeries.Count - 1; i >= 0; i--)
@@ -548,10 +548,10 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         }
         // Replacing means clearing the target area first and then adding the group's channels to
         // it.
-        AddChannelsFromPage(e, p);
+        AddChannelsFromPage(sender, e);
     }
 
-    private void AddPlotArea(object e, EventArgs p)
+    private void AddPlotArea(object sender, EventArgs e)
     {
         // The new area is appended at the end and becomes the target, so the group's channels go
         // into it.
@@ -559,7 +559,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         SetPlotAreaCount(num + 1);
         LayoutPlotAreas();
         deletedPlotArea = GetPlotAreaCount() - 1;
-        AddChannelsFromPage(e, p);
+        AddChannelsFromPage(sender, e);
     }
 
     /// <summary>
@@ -587,11 +587,11 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
     /// Removes only the first match, and removes it from both lists together so that Labels and
     /// AreaDataIndexes stay index-aligned.
     /// </summary>
-    private void RemovePage(object e, EventArgs p)
+    private void RemovePage(object sender, EventArgs e)
     {
-        if (e.GetType() == typeof(ToolStripMenuItem))
+        if (sender.GetType() == typeof(ToolStripMenuItem))
         {
-            string item = ((ToolStripMenuItem)e).Tag as string;
+            string item = ((ToolStripMenuItem)sender).Tag as string;
             for (int i = 0; i < Labels.Count; i++)
             {
                 if (Labels[i] == item)
@@ -604,7 +604,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         }
     }
 
-    private void EditChannelOrder(object e, EventArgs p)
+    private void EditChannelOrder(object sender, EventArgs e)
     {
         GraphSettingsForm val2 = new GraphSettingsForm();
         // The dialog edits copies of the series, so cancelling leaves PlotSeries unchanged.
@@ -658,7 +658,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         }
     }
 
-    private void ApplyPageSetup(object e, EventArgs p)
+    private void ApplyPageSetup(object sender, EventArgs e)
     {
         if (SelectLogChannelsDialog.ShowChannelDialog(PlotSeries, deletedPlotArea, Log, ColorPalette) == DialogResult.OK)
         {
@@ -681,7 +681,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
     /// Sets the range back to 0 and 0. Because RangeEnd is no longer positive, the range-dependent
     /// menu items are hidden until a new range end is set.
     /// </summary>
-    private void ResetPlotState(object e, EventArgs p)
+    private void ResetPlotState(object sender, EventArgs e)
     {
         cursorVisible = false;
         RangeStart = 0;

@@ -17,7 +17,7 @@ using FenleLin.Controls.LogPlotControl;
 #nullable disable
 public sealed partial class DataChartControl : UserControl
 {
-  private void ApplyCalibrationTable(object e, EventArgs p)
+  private void ApplyCalibrationTable(object sender, EventArgs e)
   {
     string channelname;
     int key;
@@ -84,7 +84,7 @@ public sealed partial class DataChartControl : UserControl
     }
   }
 
-  private void CollectChannelValues(object e, EventArgs p)
+  private void CollectChannelValues(object sender, EventArgs e)
   {
     // Cleared first so that channels from an earlier call are not kept; the ContainsKey check
     // below also skips a channel listed twice.
@@ -100,7 +100,7 @@ public sealed partial class DataChartControl : UserControl
     DataApi.RestoreState();
   }
 
-  private void AddPlotArea2(object e, EventArgs p)
+  private void AddPlotArea2(object sender, EventArgs e)
   {
     // The count is raised before the layout is rebuilt and the data reloaded, so both see the new
     // area.
@@ -110,7 +110,7 @@ public sealed partial class DataChartControl : UserControl
     LoadData();
   }
 
-  private void RemovePlotArea(object e, EventArgs p)
+  private void RemovePlotArea(object sender, EventArgs e)
   {
     // The last remaining plot area is never removed.
     if (GetPlotAreaCount() == 1)
@@ -137,7 +137,7 @@ public sealed partial class DataChartControl : UserControl
     LoadData();
   }
 
-  private void ExportRealtimeLog(object e, EventArgs p)
+  private void ExportRealtimeLog(object sender, EventArgs e)
   {
     DataLogger2 logger = new DataLogger2();
     List<int> dataIndices = Log.GetAllChannels();
@@ -153,7 +153,7 @@ public sealed partial class DataChartControl : UserControl
     logger.Close();
   }
 
-  private Task RefreshAsync(object e, EventArgs p)
+  private Task RefreshAsync(object sender, EventArgs e)
   {
     AwaitDataStateMachine stateMachine = new AwaitDataStateMachine();
     // Starts the state machine at the initial state -1; the returned Task finishes when the state
@@ -177,7 +177,7 @@ public sealed partial class DataChartControl : UserControl
     return stateMachine.Builder.Task;
   }
 
-  private Task ReloadAsync(object e, EventArgs p)
+  private Task ReloadAsync(object sender, EventArgs e)
   {
     StartLoggingStateMachine stateMachine = new StartLoggingStateMachine();
     stateMachine.Builder = AsyncTaskMethodBuilder.Create();
@@ -187,7 +187,7 @@ public sealed partial class DataChartControl : UserControl
     return stateMachine.Builder.Task;
   }
 
-  private Task SaveAsync(object e, EventArgs p)
+  private Task SaveAsync(object sender, EventArgs e)
   {
     RefreshAsyncStateMachine stateMachine = new RefreshAsyncStateMachine();
     stateMachine.Builder = AsyncTaskMethodBuilder.Create();
@@ -197,7 +197,7 @@ public sealed partial class DataChartControl : UserControl
     return stateMachine.Builder.Task;
   }
 
-  private void OpenInLogViewer(object e, EventArgs p)
+  private void OpenInLogViewer(object sender, EventArgs e)
   {
     // The file goes in the temp folder, with a timestamp in its name so repeated exports get
     // different names.
@@ -220,7 +220,7 @@ public sealed partial class DataChartControl : UserControl
     (this.ParentForm as main.Main).OpenLogFileWindow(filePath);
   }
 
-  private async void OpenLogFileAsync(object e, EventArgs p)
+  private async void OpenLogFileAsync(object sender, EventArgs e)
   {
     string filePath;
     bool state;
@@ -260,7 +260,7 @@ public sealed partial class DataChartControl : UserControl
     this.Description = filePath;
   }
 
-  private void ClearLoadedFile(object e, EventArgs p)
+  private void ClearLoadedFile(object sender, EventArgs e)
   {
     // Dropping the comparison log and then reloading removes its traces from every plot area.
     this.CompareLog = (FilePlotLogHandler) null;
@@ -332,30 +332,30 @@ public sealed partial class DataChartControl : UserControl
   /// </summary>
   private bool IsSelectedGraph(LogPlotSeries e) => e.Settings.DataIndex == this.HighlightChannel && e.IsVisible();
 
-  private void OnGraphChangedAsync(object e, EventArgs p)
+  private void OnGraphChangedAsync(object sender, EventArgs e)
   {
     HandleEventStateMachine stateMachine = new HandleEventStateMachine();
     // Uses the void builder, so the caller gets no task to await.
     stateMachine.Builder = AsyncVoidMethodBuilder.Create();
     stateMachine.Owner = this;
-    stateMachine.Sender = e;
-    stateMachine.Args = p;
+    stateMachine.Sender = sender;
+    stateMachine.Args = e;
     stateMachine.State = -1;
     stateMachine.Builder.Start<HandleEventStateMachine>(ref stateMachine);
   }
 
-  private void OnShowAllClick(object e, EventArgs p) => this.SetCompareEnabled(true);
+  private void OnShowAllClick(object sender, EventArgs e) => this.SetCompareEnabled(true);
 
-  private void OnHideAllClick(object e, EventArgs p)
+  private void OnHideAllClick(object sender, EventArgs e)
   {
     this.SetAllowPan(false);
     this.LayoutPlotAreas();
     this.LoadData();
   }
 
-  private void OnClearSelectionClick(object e, EventArgs p) => this.SetShowLabels(false);
+  private void OnClearSelectionClick(object sender, EventArgs e) => this.SetShowLabels(false);
 
-  private void OnDiscardClick(object e, EventArgs p)
+  private void OnDiscardClick(object sender, EventArgs e)
   {
     this.FollowLatest = false;
     this.LayoutPlotAreas();
@@ -364,13 +364,13 @@ public sealed partial class DataChartControl : UserControl
     this.SaveOptions();
   }
 
-  private void OnReloadClick(object e, EventArgs p)
+  private void OnReloadClick(object sender, EventArgs e)
   {
     EventStateMachine stateMachine = new EventStateMachine();
     stateMachine.Builder = AsyncVoidMethodBuilder.Create();
     stateMachine.Owner = this;
-    stateMachine.Sender = e;
-    stateMachine.Args = p;
+    stateMachine.Sender = sender;
+    stateMachine.Args = e;
     stateMachine.State = -1;
     stateMachine.Builder.Start<EventStateMachine>(ref stateMachine);
   }
@@ -452,12 +452,12 @@ public sealed partial class DataChartControl : UserControl
 
     internal void ApplyLogIndex(object e, int p) => this.Dialog.SetProgressValue(p);
 
-    internal void CloseDialog(object e, EventArgs p) => this.Dialog.Close();
+    internal void CloseDialog(object sender, EventArgs e) => this.Dialog.Close();
 
     /// <summary>
     /// async void: an exception from WriteSamplesAsync cannot be awaited by the event's caller.
     /// </summary>
-    internal async void OnCloseAsync(object e, EventArgs p)
+    internal async void OnCloseAsync(object sender, EventArgs e)
     {
       await this.Context.Logger.WriteSamplesAsync(this.Context.Owner.Log, this.Context.StartIndex, this.Context.EndIndex, this.Cancellation);
     }
@@ -489,12 +489,12 @@ public sealed partial class DataChartControl : UserControl
 
     internal void ApplyChannelIndex(object e, int p) => this.Dialog.SetProgressValue(p);
 
-    internal void CloseLogDialog(object e, EventArgs p) => this.Dialog.EnableStartButton();
+    internal void CloseLogDialog(object sender, EventArgs e) => this.Dialog.EnableStartButton();
 
     /// <summary>
     /// async void: an exception from WriteAllRowsAsync cannot be awaited by the event's caller.
     /// </summary>
-    internal async void OnApplyAsync(object e, EventArgs p)
+    internal async void OnApplyAsync(object sender, EventArgs e)
     {
       await this.Log.WriteAllRowsAsync(this.Owner.Log, this.Cancellation);
     }
