@@ -85,7 +85,7 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
         };
         // Focus is passed to the parent so the read-only text never holds the caret, matching the
         // control's own non-selectable style below.
-        this.richTextBox.GotFocus += delegate(object e, System.EventArgs p)
+        this.richTextBox.GotFocus += delegate(object sender, System.EventArgs e)
         {
             var parent = this.Parent;
             if (parent != null)
@@ -101,7 +101,7 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
         this.Controls.Add(this.richTextBox);
         this.BackColorChanged += new System.EventHandler(this.OnBackColorChangedHandler);
         this.FontChanged += new System.EventHandler(this.OnFontChangedHandler);
-        this.ForeColorChanged += delegate(object e, System.EventArgs p)
+        this.ForeColorChanged += delegate(object sender, System.EventArgs e)
         {
             this.RenderMarkup();
         };
@@ -235,14 +235,14 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
         this.components = new System.ComponentModel.Container();
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
     }
-    private void OnTextMouseMove(object e, System.Windows.Forms.MouseEventArgs p)
+    private void OnTextMouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
     {
-        int charIndexFromPosition = this.richTextBox.GetCharIndexFromPosition(p.Location);
+        int charIndexFromPosition = this.richTextBox.GetCharIndexFromPosition(e.Location);
         this.richTextBox.Cursor = ((this.FindRangeAt(charIndexFromPosition) == null) ? System.Windows.Forms.Cursors.Default : System.Windows.Forms.Cursors.Hand);
     }
-    private void OnTextMouseDown(object e, System.Windows.Forms.MouseEventArgs p)
+    private void OnTextMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
     {
-        LinkedTextControl.HighlightRange range = this.FindRangeAt(this.richTextBox.GetCharIndexFromPosition(p.Location));
+        LinkedTextControl.HighlightRange range = this.FindRangeAt(this.richTextBox.GetCharIndexFromPosition(e.Location));
         if (range != null)
         {
             range.Activate();
@@ -250,7 +250,7 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
         // Clears any selection a click would start, so clicking a link leaves no highlighted text.
         this.richTextBox.SelectionLength = 0;
     }
-    private void OnTextPreviewKeyDown(object e, System.Windows.Forms.PreviewKeyDownEventArgs p)
+    private void OnTextPreviewKeyDown(object sender, System.Windows.Forms.PreviewKeyDownEventArgs e)
     {
         LinkedTextControl.SelectionContext context = new LinkedTextControl.SelectionContext();
         context.Owner = this;
@@ -260,7 +260,7 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
         {
             return;
         }
-        if (p.KeyCode == System.Windows.Forms.Keys.Space)
+        if (e.KeyCode == System.Windows.Forms.Keys.Space)
         {
             context.Dialog = new TextInputDialog();
             if (context.Dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -273,15 +273,15 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
             }
         }
     }
-    private void OnBackColorChangedHandler(object e, System.EventArgs p)
+    private void OnBackColorChangedHandler(object sender, System.EventArgs e)
     {
         this.richTextBox.BackColor = this.BackColor;
     }
-    private void OnFontChangedHandler(object e, System.EventArgs p)
+    private void OnFontChangedHandler(object sender, System.EventArgs e)
     {
         this.richTextBox.Font = this.Font;
     }
-    private void OnResizeHandler(object e, System.EventArgs p)
+    private void OnResizeHandler(object sender, System.EventArgs e)
     {
         this.RenderMarkup();
     }
@@ -450,29 +450,29 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
     /// <summary>
     /// Swallowing wheel events keeps scrolling the form from silently changing a setting.
     /// </summary>
-    private void OnMouseWheelHandler(object e, System.Windows.Forms.MouseEventArgs p)
+    private void OnMouseWheelHandler(object sender, System.Windows.Forms.MouseEventArgs e)
     {
-        ((System.Windows.Forms.HandledMouseEventArgs)p).Handled = true;
+        ((System.Windows.Forms.HandledMouseEventArgs)e).Handled = true;
     }
-    protected void OnDrawItem(object e, System.Windows.Forms.DrawItemEventArgs p)
+    protected void OnDrawItem(object sender, System.Windows.Forms.DrawItemEventArgs e)
     {
-        System.Windows.Forms.ComboBox comboBox = (System.Windows.Forms.ComboBox)e;
-        if (p.Index >= 0)
+        System.Windows.Forms.ComboBox comboBox = (System.Windows.Forms.ComboBox)sender;
+        if (e.Index >= 0)
         {
-            p.DrawBackground();
-            System.Drawing.Brush brush = ((p.State & System.Windows.Forms.DrawItemState.Selected) > System.Windows.Forms.DrawItemState.None) ? System.Drawing.SystemBrushes.HighlightText : System.Drawing.SystemBrushes.ControlText;
-            if (this.IsItemDisabled(p.Index))
+            e.DrawBackground();
+            System.Drawing.Brush brush = ((e.State & System.Windows.Forms.DrawItemState.Selected) > System.Windows.Forms.DrawItemState.None) ? System.Drawing.SystemBrushes.HighlightText : System.Drawing.SystemBrushes.ControlText;
+            if (this.IsItemDisabled(e.Index))
             {
                 brush = System.Drawing.Brushes.White;
-                System.Drawing.Brush brush2 = ((p.State & System.Windows.Forms.DrawItemState.Selected) > System.Windows.Forms.DrawItemState.None) ? System.Drawing.Brushes.OrangeRed : System.Drawing.Brushes.Red;
-                p.Graphics.FillRectangle(brush2, p.Bounds);
+                System.Drawing.Brush brush2 = ((e.State & System.Windows.Forms.DrawItemState.Selected) > System.Windows.Forms.DrawItemState.None) ? System.Drawing.Brushes.OrangeRed : System.Drawing.Brushes.Red;
+                e.Graphics.FillRectangle(brush2, e.Bounds);
             }
-            p.Graphics.DrawString(comboBox.Items[p.Index].ToString(), comboBox.Font, brush, p.Bounds);
-            if (this.IsItemDisabled(p.Index))
+            e.Graphics.DrawString(comboBox.Items[e.Index].ToString(), comboBox.Font, brush, e.Bounds);
+            if (this.IsItemDisabled(e.Index))
             {
-                p.Graphics.DrawImage(ImageResources.GetBitmap50(), p.Bounds.Right - 16, p.Bounds.Top - 1);
+                e.Graphics.DrawImage(ImageResources.GetBitmap50(), e.Bounds.Right - 16, e.Bounds.Top - 1);
             }
-            p.DrawFocusRectangle();
+            e.DrawFocusRectangle();
         }
     }
     /// <summary>
@@ -494,7 +494,7 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
         // The requirement is compared with the firmware version without its build part.
         return this.versionRequirements.TryGetValue(item.GetValue(), out version) && version > this.GetSetting().ParentSettingsHandler.ecuVersion.fwVersionNoBuild;
     }
-    private void OnSettingLoaded(object e, System.EventArgs p)
+    private void OnSettingLoaded(object sender, System.EventArgs e)
     {
         this.SyncSettingValue();
     }
