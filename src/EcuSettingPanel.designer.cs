@@ -210,7 +210,7 @@ public sealed class LinkedTableController : UserControl {
       curveEditor.Name = Name;
       panelHost.Controls.Add((Control)curveEditor);
       Parent.SizeChanged += new EventHandler(OnParentSizeChanged);
-      valueEditor.AddChangedHandler((object e, EventArgs p) => { RefreshLayout(); });
+      valueEditor.AddChangedHandler((object sender, EventArgs e) => { RefreshLayout(); });
       RealtimeDataHandler.ItemAvailabilityUpdateEvent += new EventHandler(OnItemAvailabilityUpdated);
       DataTableSettObj.SettingChanged += new EventHandler(OnPrimarySettingChanged);
       valueEditor.RefreshTable();
@@ -309,11 +309,11 @@ public sealed class LinkedTableController : UserControl {
          Height = valueEditor.Bottom + ScaleManager.ScaleInt(25);
    }
 
-   void OnTopNoteMouseEnter(object e, EventArgs p) => HoverTooltip.ShowIfEnabled(this, topNoteLabel.Location, BuildTooltip(valueEditor.GetXIndex()), null);
+   void OnTopNoteMouseEnter(object sender, EventArgs e) => HoverTooltip.ShowIfEnabled(this, topNoteLabel.Location, BuildTooltip(valueEditor.GetXIndex()), null);
 
-   void OnNoteMouseLeave(object e, EventArgs p) => HoverTooltip.HideFor(this);
+   void OnNoteMouseLeave(object sender, EventArgs e) => HoverTooltip.HideFor(this);
 
-   void OnBottomNoteMouseEnter(object e, EventArgs p) => HoverTooltip.ShowIfEnabled(this, bottomNoteLabel.Location, BuildTooltip(valueEditor.GetYIndex()), null);
+   void OnBottomNoteMouseEnter(object sender, EventArgs e) => HoverTooltip.ShowIfEnabled(this, bottomNoteLabel.Location, BuildTooltip(valueEditor.GetYIndex()), null);
 
    MenuEntry BuildTooltip(int e) {
       EcuParameter parameter = RealtimeDataHandler?[e];
@@ -331,7 +331,7 @@ public sealed class LinkedTableController : UserControl {
       return entry;
    }
 
-   public void OnValueEditorVisibleChanged(object e, EventArgs p) {
+   public void OnValueEditorVisibleChanged(object sender, EventArgs e) {
       if (curveEditor.Visible != valueEditor.hasSelectionHighlight) {
          curveEditor.Visible = valueEditor.hasSelectionHighlight;
          RefreshLayout();
@@ -356,7 +356,7 @@ public sealed class LinkedTableController : UserControl {
       AutoScaleMode = AutoScaleMode.Font;
       Name = "ucFenleLinPreformattedLegend";
       Size = new Size(150, 159);
-      Load += (object e, EventArgs p) => {
+      Load += (object sender, EventArgs e) => {
          Size = new Size(1000, 1000);
          BackColor = Color.Transparent;
          InitializePanel();
@@ -364,10 +364,10 @@ public sealed class LinkedTableController : UserControl {
       ResumeLayout(false);
    }
 
-   void OnParentSizeChanged(object e, EventArgs p) => Width = Parent.Width - ScaleManager.ScaleInt(20);
+   void OnParentSizeChanged(object sender, EventArgs e) => Width = Parent.Width - ScaleManager.ScaleInt(20);
 
-   void OnItemAvailabilityUpdated(object e, EventArgs p) => RefreshLayout();
+   void OnItemAvailabilityUpdated(object sender, EventArgs e) => RefreshLayout();
 
-   void OnPrimarySettingChanged(object e, EventArgs p) => curveEditor.Invalidate();
+   void OnPrimarySettingChanged(object sender, EventArgs e) => curveEditor.Invalidate();
 }
 }
