@@ -96,13 +96,13 @@ public sealed class CapacityDialog : FenleLin.Dialogs.FenleLinDialogBase
         }
     }
 
-    private void CancelClick(object e, EventArgs p)
+    private void CancelClick(object sender, EventArgs e)
     {
         base.DialogResult = DialogResult.Cancel;
         Close();
     }
 
-    private void OkClick(object e, EventArgs p)
+    private void OkClick(object sender, EventArgs e)
     {
         base.DialogResult = DialogResult.OK;
         Close();
@@ -111,7 +111,7 @@ public sealed class CapacityDialog : FenleLin.Dialogs.FenleLinDialogBase
     /// <summary>
     /// An empty box fails ValidateInput, so the OK button is disabled.
     /// </summary>
-    private void DisplacementTextChanged(object e, EventArgs p)
+    private void DisplacementTextChanged(object sender, EventArgs e)
     {
         if (ValidateInput())
         {
@@ -143,10 +143,10 @@ public sealed class CapacityDialog : FenleLin.Dialogs.FenleLinDialogBase
         return true;
     }
 
-    private void DisplacementPreviewKeyDown(object e, PreviewKeyDownEventArgs p)
+    private void DisplacementPreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
     {
         // Enter accepts only when OK is already enabled, the same rule the button follows.
-        if (p.KeyCode == Keys.Return && ValidateInput() && btnOK.Enabled)
+        if (e.KeyCode == Keys.Return && ValidateInput() && btnOK.Enabled)
         {
             base.DialogResult = DialogResult.OK;
             Close();
