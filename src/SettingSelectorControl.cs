@@ -229,7 +229,7 @@ public sealed class LinkedOutputSelectControl : Control
         setting.SettingLoaded += OnSettingLoaded;
     }
 
-    private void OnSettingLoaded(object e, EventArgs p)
+    private void OnSettingLoaded(object sender, EventArgs e)
     {
         SetValue(setting.ValueIntNoScaleNativeUnit);
     }
@@ -267,17 +267,17 @@ public sealed class LinkedOutputSelectControl : Control
         set => options = value;
     }
 
-    private void OnLabelResize(object e, EventArgs p)
+    private void OnLabelResize(object sender, EventArgs e)
     {
         UpdateRegion();
     }
 
-    private void OnChevronClick(object e, EventArgs p)
+    private void OnChevronClick(object sender, EventArgs e)
     {
         NotifyChanged();
     }
 
-    private void OnSelectButtonClick(object e, EventArgs p)
+    private void OnSelectButtonClick(object sender, EventArgs e)
     {
         ShowSelectionDialog(Setting.ParentSettingsHandler);
     }
