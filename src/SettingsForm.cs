@@ -27,15 +27,15 @@ public sealed class SettingsForm : FenleLin.Dialogs.FenleLinDialogBase
         this.SetDraggable(false);
     }
 
-    private void SettingsForm_Load(object e, EventArgs p)
+    private void SettingsForm_Load(object sender, EventArgs e)
     {
-        object[] @obj = { this, e, p };
+        object[] @obj = { this, sender, e };
         EncryptedResourceLoader.GetSession().Run(EncryptedResourceLoader.GetResourceStream(),
                    "YkRe_o(2@U",
                    @obj);
     }
 
-    private void CloseButton_Click(object e, EventArgs p)
+    private void CloseButton_Click(object sender, EventArgs e)
     {
         base.Close();
     }
@@ -45,7 +45,7 @@ public sealed class SettingsForm : FenleLin.Dialogs.FenleLinDialogBase
     /// flag, and only after that are the highlights reset and recomputed. Doing this in another
     /// order could leave stale compare marks after the window closes.
     /// </summary>
-    private void SettingsForm_FormClosing(object e, FormClosingEventArgs p)
+    private void SettingsForm_FormClosing(object sender, FormClosingEventArgs e)
     {
         this.SettingsHandler.compareSettingsHandlerValid = false;
         foreach (var item in this.Pages)
@@ -67,13 +67,13 @@ public sealed class SettingsForm : FenleLin.Dialogs.FenleLinDialogBase
         this.SettingsController.UpdateTreeNodeColors();
     }
 
-    private void SettingsForm_KeyDown(object e, KeyEventArgs p)
+    private void SettingsForm_KeyDown(object sender, KeyEventArgs e)
     {
         // Escape closes the form with a Cancel result. Handled is set so the key goes no further,
         // and closing still runs the FormClosing cleanup.
-        if (p.KeyCode == Keys.Escape)
+        if (e.KeyCode == Keys.Escape)
         {
-            p.Handled = true;
+            e.Handled = true;
             base.DialogResult = DialogResult.Cancel;
             base.Close();
         }
