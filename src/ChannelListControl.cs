@@ -112,14 +112,14 @@ public sealed class ChannelListControl : UserControl {
         this.realtimeData.ConnectedEvent += new EventHandler(OnConnected);
         this.realtimeData.ItemAvailabilityUpdateEvent  += new EventHandler(OnRealtimeUpdate);
     }
-    private void OnRealtimeUpdate(object p1, EventArgs p2) {
+    private void OnRealtimeUpdate(object sender, EventArgs e) {
         this.RequestRedraw();
     }
-    private void OnDisconnected(object p1, EventArgs p2) {
+    private void OnDisconnected(object sender, EventArgs e) {
         this.isLive = false;
         this.RequestRedraw();
     }
-    private void OnConnected(object p1, EventArgs p2) {
+    private void OnConnected(object sender, EventArgs e) {
         this.isLive = true;
         this.RequestRedraw();
     }
