@@ -155,9 +155,9 @@ public class BorderlessForm : FenleLin.Dialogs.FenleLinDialogBase
 		return graphicsPath;
 	}
 
-	private void Header_MouseDown(object e, MouseEventArgs p)
+	private void Header_MouseDown(object sender, MouseEventArgs e)
 	{
-		if (p.Button == MouseButtons.Left)
+		if (e.Button == MouseButtons.Left)
 		{
 			// The mouse capture taken by the press must be released first, or Windows will not
 			// start the move loop.
