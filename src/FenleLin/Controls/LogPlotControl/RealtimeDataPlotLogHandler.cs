@@ -82,7 +82,7 @@ namespace FenleLin.Controls.LogPlotControl
         /// Runs on every update from the realtime handler and appends one sample to each parallel
         /// list. While paused, nothing is recorded and the min/max values are not updated.
         /// </summary>
-        private void UpdateEventHandler(object e, EventArgs p)
+        private void UpdateEventHandler(object sender, EventArgs e)
         {
 
             if (pause_)
