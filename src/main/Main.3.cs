@@ -26,7 +26,7 @@ namespace main
         /// the interface events. All work runs on the timer thread, and anything that touches
         /// controls is marshalled with BeginInvoke.
         /// </summary>
-        private void ECUCOMWorker(Object obj, ElapsedEventArgs e)
+        private void ECUCOMWorker(Object sender, ElapsedEventArgs e)
         {
             // The timer is stopped for the whole cycle so a slow tick never overlaps the next one.
             // It is only re-enabled on the last line, so an exception thrown anywhere in between
