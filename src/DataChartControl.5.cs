@@ -84,22 +84,22 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                     addPageMenu.Image = ImageResources.GetBitmap74();
                     addPageMenu.Click += delegate
                     {
-                        TextInputDialog val2 = new TextInputDialog();
-                        val2.Text = StringLookup.GetString(-765987257);
-                        val2.SetText(StringLookup.GetString(-765987224));
-                        if (DialogShadowHelper.ShowShadowedDialog(val2, null, 15, 0.5, 2, null, true) == DialogResult.OK)
+                        TextInputDialog nameDialog = new TextInputDialog();
+                        nameDialog.Text = StringLookup.GetString(-765987257);
+                        nameDialog.SetText(StringLookup.GetString(-765987224));
+                        if (DialogShadowHelper.ShowShadowedDialog(nameDialog, null, 15, 0.5, 2, null, true) == DialogResult.OK)
                         {
                             // The new page id is one more than the largest existing id, or 0 when
                             // there are no pages. For example, ids 0, 1 and 4 give 5, so gaps are
                             // never reused and ids stay unique.
-                            GraphSetups.Add(new LogPageGraphSetup(val2.GetText(), (GraphSetups.Count > 0) ? (GraphSetups.Select((LogPageGraphSetup ct) => ct.Id).Max() + 1) : 0));
+                            GraphSetups.Add(new LogPageGraphSetup(nameDialog.GetText(), (GraphSetups.Count > 0) ? (GraphSetups.Select((LogPageGraphSetup ct) => ct.Id).Max() + 1) : 0));
                             // This runs on the page just appended, before it is added to the page
                             // manager, saved and selected.
                             pageManager.OnPageRemoved(GraphSetups[GraphSetups.Count - 1]);
-                            LogPageGraphSetup s1 = GraphSetups[GraphSetups.Count - 1];
-                            pageManager.AddPage(s1);
+                            LogPageGraphSetup newPage = GraphSetups[GraphSetups.Count - 1];
+                            pageManager.AddPage(newPage);
                             pageManager.SaveAll();
-                            SelectPage(s1);
+                            SelectPage(newPage);
                         }
                     };
                     pagesMenu.DropDownItems.Add(addPageMenu);
@@ -108,37 +108,37 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                     // variable.
                     for (int j = 0; j < GraphSetups.Count; j++)
                     {
-                        GraphSetupHandlers val3 = new GraphSetupHandlers();
-                        val3.Owner = this;
-                        val3.Setup = GraphSetups[j];
-                        // e2 marks the page currently shown. Its edit item changes caption and is
+                        GraphSetupHandlers pageHandlers = new GraphSetupHandlers();
+                        pageHandlers.Owner = this;
+                        pageHandlers.Setup = GraphSetups[j];
+                        // isCurrentPage marks the page currently shown. Its edit item changes caption and is
                         // disabled, and so is its delete item, so the active page cannot be
                         // removed from this menu.
-                        bool e2 = val3.Setup.Id == GetPageSetup().Id;
-                        bool isStandard = val3.Setup.IsStandard;
-                        ToolStripMenuItem conMenu = new ToolStripMenuItem(val3.Setup.PageName + StringLookup.GetString(-766034436) + (e2 ? StringLookup.GetString(-765987072) : string.Empty));
+                        bool isCurrentPage = pageHandlers.Setup.Id == GetPageSetup().Id;
+                        bool isStandard = pageHandlers.Setup.IsStandard;
+                        ToolStripMenuItem conMenu = new ToolStripMenuItem(pageHandlers.Setup.PageName + StringLookup.GetString(-766034436) + (isCurrentPage ? StringLookup.GetString(-765987072) : string.Empty));
                         ToolStripMenuItem sswMenu = new ToolStripMenuItem(StringLookup.GetString(-765987041));
-                        sswMenu.Text = (e2 ? StringLookup.GetString(-765987034) : StringLookup.GetString(-765987041));
-                        sswMenu.Click += new EventHandler(val3.OnEditSetup);
-                        sswMenu.Tag = val3.Setup.PageName;
-                        sswMenu.Enabled = !e2;
+                        sswMenu.Text = (isCurrentPage ? StringLookup.GetString(-765987034) : StringLookup.GetString(-765987041));
+                        sswMenu.Click += new EventHandler(pageHandlers.OnEditSetup);
+                        sswMenu.Tag = pageHandlers.Setup.PageName;
+                        sswMenu.Enabled = !isCurrentPage;
                         sswMenu.Image = ImageResources.GetBitmap2();
                         conMenu.DropDownItems.Add(sswMenu);
                         ToolStripMenuItem renMenu = new ToolStripMenuItem(StringLookup.GetString(-765986880));
                         renMenu.Image = ImageResources.GetBitmap61();
-                        renMenu.Click += new EventHandler(val3.OnOpenSetup);
+                        renMenu.Click += new EventHandler(pageHandlers.OnOpenSetup);
                         // Standard pages cannot be renamed from here. Editing them is still
                         // allowed when they are not the active page.
                         renMenu.Enabled = !isStandard;
                         conMenu.DropDownItems.Add(renMenu);
                         ToolStripMenuItem delMenu = new ToolStripMenuItem(StringLookup.GetString(-765986858));
                         delMenu.Image = ImageResources.GetBitmap20();
-                        delMenu.Click += new EventHandler(val3.OnRemoveSetup);
-                        delMenu.Enabled = !e2;
+                        delMenu.Click += new EventHandler(pageHandlers.OnRemoveSetup);
+                        delMenu.Enabled = !isCurrentPage;
                         conMenu.DropDownItems.Add(delMenu);
                         ToolStripMenuItem expMenu = new ToolStripMenuItem(StringLookup.GetString(-765986832));
                         expMenu.Image = ImageResources.GetBitmap78();
-                        expMenu.Click += new EventHandler(val3.OnDuplicateSetup);
+                        expMenu.Click += new EventHandler(pageHandlers.OnDuplicateSetup);
                         conMenu.DropDownItems.Add(expMenu);
                         pagesMenu.DropDownItems.Add(conMenu);
                     }
@@ -293,16 +293,16 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                 contextMenu.Items.Add(primaryYAxisMenu);
                 if (Log.GetType() == typeof(RealtimeDataPlotLogHandler))
                 {
-                    RealtimeDataPlotLogHandler val4 = Log as RealtimeDataPlotLogHandler;
+                    RealtimeDataPlotLogHandler realtimeLog = Log as RealtimeDataPlotLogHandler;
                     ToolStripMenuItem memoryBufferSizeMenu = new ToolStripMenuItem(StringLookup.GetString(-765986326));
                     memoryBufferSizeMenu.Image = ImageResources.GetBitmap87();
                     // These are the fixed buffer lengths in minutes. The current length is checked
                     // only if it equals one of them, so any other value leaves no item checked.
-                    int[] array2 = new int[4] { 10, 20, 30, 60 };
-                    foreach (int needele in array2)
+                    int[] bufferMinutes = new int[4] { 10, 20, 30, 60 };
+                    foreach (int needele in bufferMinutes)
                     {
                         ToolStripMenuItem memoryBufferTimeMenu = new ToolStripMenuItem(needele.ToString() + StringLookup.GetString(-765986316));
-                        if (val4.MemoryLogDurationMinuites == needele)
+                        if (realtimeLog.MemoryLogDurationMinuites == needele)
                         {
                             memoryBufferTimeMenu.Checked = true;
                         }
@@ -323,48 +323,48 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                 }
                 if (Log.GetType() == typeof(FilePlotLogHandler))
                 {
-                    FileMenuState val6 = new FileMenuState();
-                    val6.Owner = this;
-                    val6.LogHandler = (FilePlotLogHandler)Log;
+                    FileMenuState fileMenuState = new FileMenuState();
+                    fileMenuState.Owner = this;
+                    fileMenuState.LogHandler = (FilePlotLogHandler)Log;
                     // -1 is the "no reference channel" entry and keeps its default caption. The
                     // other values are channel indices, and any channel that is invalid for this
                     // log is left out of the menu.
-                    int[] array3 = new int[7] { -1, 124, 69, 215, 216, 217, 260 };
+                    int[] referenceChannels = new int[7] { -1, 124, 69, 215, 216, 217, 260 };
                     ToolStripMenuItem coMenu = new ToolStripMenuItem(StringLookup.GetString(-765986401));
                     coMenu.Image = ImageResources.GetBitmap88();
                     ToolStripMenuItem referenceTimeMenu = new ToolStripMenuItem(StringLookup.GetString(-765986396));
                     coMenu.DropDownItems.Add(referenceTimeMenu);
-                    for (int k = 0; k < array3.Length; k++)
+                    for (int k = 0; k < referenceChannels.Length; k++)
                     {
                         // Each entry gets its own ChannelMenuState holding its RefTime, so each
                         // click applies the reference channel of that entry.
-                        ChannelMenuState val7 = new ChannelMenuState();
-                        val7.LogHandler = val6;
+                        ChannelMenuState channelMenuState = new ChannelMenuState();
+                        channelMenuState.LogHandler = fileMenuState;
                         string text3 = StringLookup.GetString(-765986383);
-                        val7.RefTime = array3[k];
-                        if (val7.RefTime != -1)
+                        channelMenuState.RefTime = referenceChannels[k];
+                        if (channelMenuState.RefTime != -1)
                         {
-                            if (!Log.IsChValid(val7.RefTime))
+                            if (!Log.IsChValid(channelMenuState.RefTime))
                             {
                                 continue;
                             }
-                            text3 = Log.GetChName(val7.RefTime);
+                            text3 = Log.GetChName(channelMenuState.RefTime);
                         }
                         ToolStripMenuItem tc = new ToolStripMenuItem(text3);
-                        tc.Click += new EventHandler(val7.OnCompareRequested);
+                        tc.Click += new EventHandler(channelMenuState.OnCompareRequested);
                         // The entry matching the file log's current reference channel is checked.
                         // If none match, no entry is checked.
-                        if (val7.RefTime == val7.LogHandler.LogHandler.RefTimeDataItem)
+                        if (channelMenuState.RefTime == channelMenuState.LogHandler.LogHandler.RefTimeDataItem)
                         {
                             tc.Checked = true;
                         }
                         referenceTimeMenu.DropDownItems.Add(tc);
                     }
                     ToolStripMenuItem ctm = new ToolStripMenuItem(StringLookup.GetString(-765986209));
-                    ctm.Click += new EventHandler(val6.OnPlotWindowShown);
+                    ctm.Click += new EventHandler(fileMenuState.OnPlotWindowShown);
                     coMenu.DropDownItems.Add(ctm);
                     ToolStripMenuItem cat = new ToolStripMenuItem(StringLookup.GetString(-765986192));
-                    cat.Click += new EventHandler(val6.OnPlotWindowHidden);
+                    cat.Click += new EventHandler(fileMenuState.OnPlotWindowHidden);
                     coMenu.DropDownItems.Add(cat);
                     contextMenu.Items.Add(coMenu);
                 }
@@ -430,14 +430,14 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                 }
                 if (Log.GetType() == typeof(FilePlotLogHandler))
                 {
-                    TopMostMenuState val9 = new TopMostMenuState();
+                    TopMostMenuState topMostState = new TopMostMenuState();
                     // This needs the control to be hosted in a form. Parent and the form it
                     // returns are dereferenced here and in the handler.
-                    val9.Host = Parent.FindForm();
+                    topMostState.Host = Parent.FindForm();
                     ToolStripMenuItem onTopMenu = new ToolStripMenuItem(StringLookup.GetString(-765985951));
                     onTopMenu.Image = ImageResources.GetBitmap71();
-                    onTopMenu.Click += new EventHandler(val9.OnToggleTopMost);
-                    onTopMenu.Checked = val9.Host.TopMost;
+                    onTopMenu.Click += new EventHandler(topMostState.OnToggleTopMost);
+                    onTopMenu.Checked = topMostState.Host.TopMost;
                     contextMenu.Items.Add(onTopMenu);
                 }
                 // e.X and e.Y are control-relative, so the menu opens at the click point.
@@ -606,7 +606,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
 
     private void EditChannelOrder(object sender, EventArgs e)
     {
-        GraphSettingsForm val2 = new GraphSettingsForm();
+        GraphSettingsForm settingsForm = new GraphSettingsForm();
         // The dialog edits copies of the series, so cancelling leaves PlotSeries unchanged.
         List<LogPlotSeries> list = new List<LogPlotSeries>();
         foreach (LogPlotSeries item in PlotSeries)
@@ -620,29 +620,29 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         if (list2.All((LogPlotSeries vc) => vc.Settings.SortIndex == -1))
         {
             IGrouping<int, LogPlotSeries>[] source = list.GroupBy((LogPlotSeries vc) => vc.Settings.PlotArea).ToArray();
-            foreach (IGrouping<int, LogPlotSeries> item2 in source)
+            foreach (IGrouping<int, LogPlotSeries> areaGroup in source)
             {
                 int num = 0;
-                foreach (LogPlotSeries item3 in item2)
+                foreach (LogPlotSeries series in areaGroup)
                 {
-                    item3.Settings.SortIndex = num;
+                    series.Settings.SortIndex = num;
                     num++;
                 }
             }
         }
-        val2.Plots = list;
-        val2.DataContext = Log;
-        val2.PendingIndex = HighlightChannel;
-        val2.PlotAreaCount = GetPlotAreaCount();
-        val2.PlotColors = ColorPalette;
-        if (DialogShadowHelper.ShowShadowedDialog(val2, null, 15, 0.5, 2, null, true) == DialogResult.OK)
+        settingsForm.Plots = list;
+        settingsForm.DataContext = Log;
+        settingsForm.PendingIndex = HighlightChannel;
+        settingsForm.PlotAreaCount = GetPlotAreaCount();
+        settingsForm.PlotColors = ColorPalette;
+        if (DialogShadowHelper.ShowShadowedDialog(settingsForm, null, 15, 0.5, 2, null, true) == DialogResult.OK)
         {
             // OrderBy is a stable sort, so series with equal positions, such as the first series
             // in each area, keep their relative order.
             PlotSeries = list.OrderBy((LogPlotSeries v) => v.Settings.SortIndex).ToList();
-            foreach (LogPlotSeries item4 in PlotSeries)
+            foreach (LogPlotSeries series in PlotSeries)
             {
-                main.Main.SavedGraphSetups.PutSetup(item4.Settings);
+                main.Main.SavedGraphSetups.PutSetup(series.Settings);
             }
             // Only realtime logs persist the pages here. File logs are marked as resized instead.
             if (Log is RealtimeDataPlotLogHandler)
