@@ -613,11 +613,10 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         {
             list.Add(new LogPlotSeries(item));
         }
-        List<LogPlotSeries> list2 = list;
         // Sort positions are assigned only when no series has one yet. They are numbered 0, 1, 2
         // and so on within each plot area, in the current order; for example, areas 0,0,1 get
         // positions 0,1,0.
-        if (list2.All((LogPlotSeries vc) => vc.Settings.SortIndex == -1))
+        if (list.All((LogPlotSeries vc) => vc.Settings.SortIndex == -1))
         {
             IGrouping<int, LogPlotSeries>[] source = list.GroupBy((LogPlotSeries vc) => vc.Settings.PlotArea).ToArray();
             foreach (IGrouping<int, LogPlotSeries> areaGroup in source)
