@@ -567,11 +567,11 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
     /// first match wins. A sender that is not a menu item, or an unmatched label, gives a new empty
     /// list.
     /// </summary>
-    private List<int> GetPageDataIndexes(object e)
+    private List<int> GetPageDataIndexes(object sender)
     {
-        if (e.GetType() == typeof(ToolStripMenuItem))
+        if (sender.GetType() == typeof(ToolStripMenuItem))
         {
-            string text3 = ((ToolStripMenuItem)e).Tag as string;
+            string text3 = ((ToolStripMenuItem)sender).Tag as string;
             for (int i = 0; i < Labels.Count; i++)
             {
                 if (Labels[i] == text3)
