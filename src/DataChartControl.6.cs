@@ -284,18 +284,18 @@ public sealed partial class DataChartControl : UserControl
   {
     // Returns -1 when the point is in no plot area; where areas overlap, the first one in the list
     // wins.
-    int num1 = -1;
-    int num2 = 0;
+    int foundArea = -1;
+    int areaIndex = 0;
     foreach (Rectangle rectangle in this.plotAreaBounds)
     {
       if (rectangle.Contains(e))
       {
-        num1 = num2;
+        foundArea = areaIndex;
         break;
       }
-      ++num2;
+      ++areaIndex;
     }
-    return num1;
+    return foundArea;
   }
 
   protected override void Dispose(bool e)
