@@ -705,8 +705,8 @@ public sealed partial class DataChartControl : UserControl
                 {
                     height = 50;
                 }
-                Rectangle item2 = new Rectangle(rectangle.Left, rectangle.Top + height * m, rectangle.Width, height - 4);
-                plotAreaBounds.Add(item2);
+                Rectangle areaRect = new Rectangle(rectangle.Left, rectangle.Top + height * m, rectangle.Width, height - 4);
+                plotAreaBounds.Add(areaRect);
             }
         }
         plotBounds = rectangle;
