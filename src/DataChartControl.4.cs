@@ -697,7 +697,7 @@ public sealed partial class DataChartControl : UserControl
         while(true)
         {
             EventHandler original = current;
-            EventHandler combined = (EventHandler)Delegate.Combine((Delegate)original, (Delegate)handler);
+            EventHandler combined = (EventHandler)Delegate.Combine(original, handler);
             current = Interlocked.CompareExchange<EventHandler>(ref this.selectionHandler, combined, original);
             if (object.ReferenceEquals(current, original))
                 return;
@@ -709,7 +709,7 @@ public sealed partial class DataChartControl : UserControl
         while(true)
         {
             EventHandler original = current;
-            EventHandler remaining = (EventHandler)Delegate.Remove((Delegate)original, (Delegate)handler);
+            EventHandler remaining = (EventHandler)Delegate.Remove(original, handler);
             current = Interlocked.CompareExchange<EventHandler>(ref this.selectionHandler, remaining, original);
             if (object.ReferenceEquals(current, original))
                 return;
