@@ -152,12 +152,12 @@ public sealed class ChannelListControl : UserControl {
                 List<int> list = this.realtimeData.GetGroupMatchItemsIndexList(num, false, ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName);
                 if (list.Count != 0) {
                     this.rows.Add(new ListRow(this.realtimeData.GetGroupName(num), string.Empty, true, num, false));
-                    foreach (int num2 in list) {
+                    foreach (int channelIndex in list) {
                         if (this.isLive) {
-                            this.rows.Add(new ListRow(this.realtimeData[num2].GetFullLabel(), this.realtimeData[num2].ToString(), false, num2, false));
+                            this.rows.Add(new ListRow(this.realtimeData[channelIndex].GetFullLabel(), this.realtimeData[channelIndex].ToString(), false, channelIndex, false));
                         }
                         else {
-                            this.rows.Add(new ListRow(this.realtimeData[num2].GetFullLabel(), StringLookup.GetString(-765987975), false, num2, false));
+                            this.rows.Add(new ListRow(this.realtimeData[channelIndex].GetFullLabel(), StringLookup.GetString(-765987975), false, channelIndex, false));
                         }
                     }
                 }
@@ -320,8 +320,8 @@ public sealed class ChannelListControl : UserControl {
         int y = this.searchBox.Bottom + 4;
         int x = 0;
         int num = 0;
-        int num2 = 0;
-        int num4 = 0;
+        int labelWidth = 0;
+        int columnIndex = 0;
         bool flag = false;
 
         List<ListRow> list = new List<ListRow>();
@@ -349,16 +349,16 @@ public sealed class ChannelListControl : UserControl {
 
 
             } else {
-                string text2 = pv.Text;
+                string label = pv.Text;
                 Brush solidBrush = Brushes.White;
                 if (pv.IsMatch) {
                     solidBrush = Brushes.Beige;
                 }
-                int num8 = x + 15;
-                SizeF sizeF2 = p1.Graphics.MeasureString(text2, base.Font, new Point(0, 0), sf);
-                p1.Graphics.DrawString(text2, base.Font, solidBrush, (float)num8, (float)y, sf);
-                if ((int)sizeF2.Width > num2) {
-                    num2 = (int)sizeF2.Width;
+                int labelX = x + 15;
+                SizeF sizeF2 = p1.Graphics.MeasureString(label, base.Font, new Point(0, 0), sf);
+                p1.Graphics.DrawString(label, base.Font, solidBrush, (float)labelX, (float)y, sf);
+                if ((int)sizeF2.Width > labelWidth) {
+                    labelWidth = (int)sizeF2.Width;
                 }
                 pv.X = x;
                 pv.Y = y;
@@ -370,14 +370,14 @@ public sealed class ChannelListControl : UserControl {
             }
 
             // Values are drawn only when a column closes, because their x position depends on the
-            // widest label in that column (num2).
+            // widest label in that column (labelWidth).
             if (flag || this.rows.Count - 1 == i) {
                 int y2 = 0;
                 foreach (ListRow pv2 in list) {
-                    Brush brush2 = Brushes.White;
+                    Brush valueBrush = Brushes.White;
                     Font font = this.Font;
                     if (pv2.IsMatch) {
-                        brush2 = Brushes.Beige;
+                        valueBrush = Brushes.Beige;
                     }
 
                     // The threshold is compared with the parent form's uptime in seconds, so a
@@ -386,19 +386,19 @@ public sealed class ChannelListControl : UserControl {
                     var cc = realtimeData[pv2.Index].GetChangeThreshold();
 
                     if (cc + 2 > ccr && plotLog == null) {
-                        brush2 = new SolidBrush(Color.FromArgb(46, 195, 75));
+                        valueBrush = new SolidBrush(Color.FromArgb(46, 195, 75));
                     }
 
                     // Values start 25 px after the widest label, counted from the column's left
                     // edge; with x = 0 and a widest label of 120, values go at 145.
-                    int num10 = pv2.X + num2 + 25;
+                    int valueX = pv2.X + labelWidth + 25;
                     SizeF sizeF3 = p1.Graphics.MeasureString(pv2.Value, font, new Point(0, 0), sf);
-                    p1.Graphics.DrawString(pv2.Value, font, brush2, (float)num10, (float)pv2.Y, sf);
-                    Rectangle item2 = new Rectangle(num10, pv2.Y, (int)Math.Ceiling(sizeF3.Width), (int)Math.Ceiling(sizeF3.Height));
+                    p1.Graphics.DrawString(pv2.Value, font, valueBrush, (float)valueX, (float)pv2.Y, sf);
+                    Rectangle valueRect = new Rectangle(valueX, pv2.Y, (int)Math.Ceiling(sizeF3.Width), (int)Math.Ceiling(sizeF3.Height));
                     // The hit area spans from the label start through the value, so hovering over
                     // either text finds the channel.
-                    Rectangle item3 = Rectangle.Union(new Rectangle(pv2.X, pv2.Y, num10 - pv2.X, item2.Height), item2);
-                    this.valueHitAreas.Add(new KeyValuePair<Rectangle, int>(item3, pv2.Index));
+                    Rectangle hitRect = Rectangle.Union(new Rectangle(pv2.X, pv2.Y, valueX - pv2.X, valueRect.Height), valueRect);
+                    this.valueHitAreas.Add(new KeyValuePair<Rectangle, int>(hitRect, pv2.Index));
                     if ((int)sizeF3.Width > pv2.ValueWidth) {
                         pv2.ValueWidth = (int)sizeF3.Width;
                     }
@@ -409,9 +409,9 @@ public sealed class ChannelListControl : UserControl {
                 list.Clear();
                 // Column value widths only grow across repaints, which stops columns from
                 // jittering as values change length; they are reset only when a group is toggled.
-                if (this.columnValueWidths.Count > num4) {
-                    if (y2 > this.columnValueWidths[num4]) {
-                        this.columnValueWidths[num4] = y2;
+                if (this.columnValueWidths.Count > columnIndex) {
+                    if (y2 > this.columnValueWidths[columnIndex]) {
+                        this.columnValueWidths[columnIndex] = y2;
                     }
                 }
                 else {
@@ -420,14 +420,14 @@ public sealed class ChannelListControl : UserControl {
                 // The column width is the label width, the value width and the gap, or the widest
                 // group header if that is larger; for example, 120 + 40 + 25 = 185, and the next
                 // column starts 15 px further at x = 200.
-                int num11 = num2 + this.columnValueWidths[num4] + 25;
-                if (num > num11) {
-                    num11 = num;
+                int columnWidth = labelWidth + this.columnValueWidths[columnIndex] + 25;
+                if (num > columnWidth) {
+                    columnWidth = num;
                 }
-                num4++;
+                columnIndex++;
                 y = 0;
-                x += num11 + 15;
-                num2 = 0;
+                x += columnWidth + 15;
+                labelWidth = 0;
                 num = 0;
                 flag = false;
                 if (this.rows.Count - 1 == i) {
