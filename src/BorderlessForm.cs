@@ -128,10 +128,10 @@ public class BorderlessForm : FenleLin.Dialogs.FenleLinDialogBase
 		graphics.SmoothingMode = SmoothingMode.AntiAlias;
 		// Width and height minus one keep the right and bottom edges of the path inside the client
 		// area.
-		Rectangle e2 = new Rectangle(0, 0, base.Width - 1, base.Height - 1);
+		Rectangle border = new Rectangle(0, 0, base.Width - 1, base.Height - 1);
 		if (DrawBorder)
 		{
-			using (GraphicsPath p = CreateRoundedRectanglePath(e2, 8))
+			using (GraphicsPath p = CreateRoundedRectanglePath(border, 8))
 			using (Pen pen = new Pen(BorderAccentColor, 2f))
 			{
 				graphics.DrawPath(pen, p);
