@@ -52,13 +52,13 @@ public sealed class SettingsForm : FenleLin.Dialogs.FenleLinDialogBase
         {
             if (item.FormGenerator != null)
             {
-                foreach (CaltaVex.SettingGUIBase item2 in item.FormGenerator.SetGUIList)
+                foreach (CaltaVex.SettingGUIBase control in item.FormGenerator.SetGUIList)
                 {
                     // The test is for the exact type, so a subclass of SettingGUIOneLineControl
                     // would keep its difference flag.
-                    if (item2.GetType() == typeof(CaltaVex.SettingGUIOneLineControl))
+                    if (control.GetType() == typeof(CaltaVex.SettingGUIOneLineControl))
                     {
-                        ((CaltaVex.SettingGUIOneLineControl)(object)item2).compare_HasDifferences = false;
+                        ((CaltaVex.SettingGUIOneLineControl)(object)control).compare_HasDifferences = false;
                     }
                 }
             }
