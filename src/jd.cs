@@ -12,29 +12,29 @@ public sealed class LinkedTextControl : System.Windows.Forms.UserControl
     {
         add
         {
-            System.EventHandler<LinkedTextControl.TextLinkEventArgs> eventHandler = this.linkClickedHandler;
-            System.EventHandler<LinkedTextControl.TextLinkEventArgs> eventHandler2;
+            System.EventHandler<LinkedTextControl.TextLinkEventArgs> current = this.linkClickedHandler;
+            System.EventHandler<LinkedTextControl.TextLinkEventArgs> expected;
             // Lock-free add: retry until no other thread swapped the delegate between the read and
             // the exchange.
             do
             {
-                eventHandler2 = eventHandler;
-                System.EventHandler<LinkedTextControl.TextLinkEventArgs> combined = (System.EventHandler<LinkedTextControl.TextLinkEventArgs>)System.Delegate.Combine(eventHandler2, value);
-                eventHandler = System.Threading.Interlocked.CompareExchange(ref this.linkClickedHandler, combined, eventHandler2);
+                expected = current;
+                System.EventHandler<LinkedTextControl.TextLinkEventArgs> combined = (System.EventHandler<LinkedTextControl.TextLinkEventArgs>)System.Delegate.Combine(expected, value);
+                current = System.Threading.Interlocked.CompareExchange(ref this.linkClickedHandler, combined, expected);
             }
-            while ((object)eventHandler != eventHandler2);
+            while ((object)current != expected);
         }
         remove
         {
-            System.EventHandler<LinkedTextControl.TextLinkEventArgs> eventHandler = this.linkClickedHandler;
-            System.EventHandler<LinkedTextControl.TextLinkEventArgs> eventHandler2;
+            System.EventHandler<LinkedTextControl.TextLinkEventArgs> current = this.linkClickedHandler;
+            System.EventHandler<LinkedTextControl.TextLinkEventArgs> expected;
             do
             {
-                eventHandler2 = eventHandler;
-                System.EventHandler<LinkedTextControl.TextLinkEventArgs> remaining = (System.EventHandler<LinkedTextControl.TextLinkEventArgs>)System.Delegate.Remove(eventHandler2, value);
-                eventHandler = System.Threading.Interlocked.CompareExchange(ref this.linkClickedHandler, remaining, eventHandler2);
+                expected = current;
+                System.EventHandler<LinkedTextControl.TextLinkEventArgs> remaining = (System.EventHandler<LinkedTextControl.TextLinkEventArgs>)System.Delegate.Remove(expected, value);
+                current = System.Threading.Interlocked.CompareExchange(ref this.linkClickedHandler, remaining, expected);
             }
-            while ((object)eventHandler != eventHandler2);
+            while ((object)current != expected);
         }
     }
     [System.ComponentModel.Browsable(false)]
@@ -425,27 +425,27 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
     }
     public void AddChangeHandler(System.EventHandler e)
     {
-        System.EventHandler eventHandler = this.selectionChangedHandler;
-        System.EventHandler eventHandler2;
+        System.EventHandler current = this.selectionChangedHandler;
+        System.EventHandler expected;
         do
         {
-            eventHandler2 = eventHandler;
-            System.EventHandler value = (System.EventHandler)System.Delegate.Combine(eventHandler2, e);
-            eventHandler = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.selectionChangedHandler, value, eventHandler2);
+            expected = current;
+            System.EventHandler updated = (System.EventHandler)System.Delegate.Combine(expected, e);
+            current = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.selectionChangedHandler, updated, expected);
         }
-        while ((object)eventHandler != eventHandler2);
+        while ((object)current != expected);
     }
     public void RemoveChangeHandler(System.EventHandler e)
     {
-        System.EventHandler eventHandler = this.selectionChangedHandler;
-        System.EventHandler eventHandler2;
+        System.EventHandler current = this.selectionChangedHandler;
+        System.EventHandler expected;
         do
         {
-            eventHandler2 = eventHandler;
-            System.EventHandler value = (System.EventHandler)System.Delegate.Remove(eventHandler2, e);
-            eventHandler = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.selectionChangedHandler, value, eventHandler2);
+            expected = current;
+            System.EventHandler updated = (System.EventHandler)System.Delegate.Remove(expected, e);
+            current = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.selectionChangedHandler, updated, expected);
         }
-        while ((object)eventHandler != eventHandler2);
+        while ((object)current != expected);
     }
     /// <summary>
     /// Swallowing wheel events keeps scrolling the form from silently changing a setting.
