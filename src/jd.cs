@@ -423,26 +423,26 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
     {
         this.pendingValue = e;
     }
-    public void AddChangeHandler(System.EventHandler e)
+    public void AddChangeHandler(System.EventHandler handler)
     {
         System.EventHandler current = this.selectionChangedHandler;
         System.EventHandler expected;
         do
         {
             expected = current;
-            System.EventHandler updated = (System.EventHandler)System.Delegate.Combine(expected, e);
+            System.EventHandler updated = (System.EventHandler)System.Delegate.Combine(expected, handler);
             current = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.selectionChangedHandler, updated, expected);
         }
         while ((object)current != expected);
     }
-    public void RemoveChangeHandler(System.EventHandler e)
+    public void RemoveChangeHandler(System.EventHandler handler)
     {
         System.EventHandler current = this.selectionChangedHandler;
         System.EventHandler expected;
         do
         {
             expected = current;
-            System.EventHandler updated = (System.EventHandler)System.Delegate.Remove(expected, e);
+            System.EventHandler updated = (System.EventHandler)System.Delegate.Remove(expected, handler);
             current = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.selectionChangedHandler, updated, expected);
         }
         while ((object)current != expected);
