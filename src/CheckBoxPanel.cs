@@ -49,8 +49,8 @@ public sealed class CheckBoxPanel : EditorBase
 		this.checkBox.Text = StringLookup.GetString(-766160428);
 		this.checkBox.UseVisualStyleBackColor = true;
 		base.Controls.Add(this.checkBox);
-		base.MenuText = StringLookup.GetString(-766160509);
-		base.StageType = (ala)2;
+		base.Title = StringLookup.GetString(-766160509);
+		base.Placement = (ala)2;
 		base.Name = StringLookup.GetString(-766160489);
 		base.Size = new System.Drawing.Size(926, 22);
 		base.ResumeLayout(false);

@@ -120,14 +120,14 @@ public sealed class DataLogger2
     public static bool ShowSaveDialog(out string file_path, out bool use_scaled_values, out TableArchive.CompressionPreset preset, bool use_excel, string standardFileName)
     {
         DelayedSelectorEditor layer = new DelayedSelectorEditor(use_excel);
-        layer.customDefaultFolder = GetDialogFilter(false);
+        layer.DialogFilter = GetDialogFilter(false);
         layer.SetStateFlag(UnitSettings.current == UnitSettings.UnitsPressure.PSI);
         // With no default name, a timestamp without a number is suggested.
-        layer.outputFile = standardFileName ?? FormatTimestamp(-1);
+        layer.FileName = standardFileName ?? FormatTimestamp(-1);
         if (layer.ShowModal() == DialogResult.OK)
         {
             use_scaled_values = layer.IsCheckBoxChecked();
-            file_path = layer.outputFile;
+            file_path = layer.FileName;
             preset = layer.GetSelectedMode();
             // The extension of the selected format is added only when the chosen name does not
             // already end with it.
@@ -153,12 +153,12 @@ public sealed class DataLogger2
     public static bool ShowOpenDialog(out string sky, out bool use_scaled_values)
     {
         CheckBoxPanel layer = new CheckBoxPanel();
-        layer.customDefaultFolder = GetDialogFilter(true);
+        layer.DialogFilter = GetDialogFilter(true);
         layer.SetChecked(UnitSettings.current == UnitSettings.UnitsPressure.PSI);
         if (layer.ShowModal() == DialogResult.OK)
         {
             use_scaled_values = layer.IsChecked();
-            sky = layer.outputFile;
+            sky = layer.FileName;
 
             return true;
         }

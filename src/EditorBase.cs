@@ -25,12 +25,12 @@ public class EditorBase : UserControl
     /// <summary>
     /// The dialog's filter ("text|*.ext|...").
     /// </summary>
-    public string customDefaultFolder = string.Empty;
+    public string DialogFilter = string.Empty;
 
     /// <summary>
     /// The file name shown first, and the one chosen once the dialog closes with OK.
     /// </summary>
-    public string outputFile = string.Empty;
+    public string FileName = string.Empty;
 
     /// <summary>
     /// The filter in use once the dialog has closed, and its 1-based index.
@@ -38,8 +38,8 @@ public class EditorBase : UserControl
     public string Filter = string.Empty;
     public int FilterIndex = 1;
 
-    public string MenuText = string.Empty;
-    public ala StageType;
+    public string Title = string.Empty;
+    public ala Placement;
     public FileDialogKind DialogKind;
     public bool CheckFileExists;
     public bool AddExtension;
@@ -53,17 +53,17 @@ public class EditorBase : UserControl
     {
         using (FileDialog dialog = DialogKind == FileDialogKind.Save ? (FileDialog)new SaveFileDialog() : new OpenFileDialog())
         {
-            dialog.Filter = customDefaultFolder;
+            dialog.Filter = DialogFilter;
             dialog.FilterIndex = FilterIndex;
-            dialog.FileName = outputFile;
-            dialog.Title = MenuText;
+            dialog.FileName = FileName;
+            dialog.Title = Title;
             dialog.CheckFileExists = CheckFileExists;
             dialog.AddExtension = AddExtension;
             FilterChanged?.Invoke(null, dialog.FilterIndex);
             DialogResult result = dialog.ShowDialog();
             if (result == DialogResult.OK)
             {
-                outputFile = dialog.FileName;
+                FileName = dialog.FileName;
                 Filter = dialog.Filter;
                 FilterIndex = dialog.FilterIndex;
                 FilterChanged?.Invoke(null, FilterIndex);

@@ -201,9 +201,9 @@ public sealed class DelayedSelectorEditor : EditorBase
         Controls.Add(modeComboBox);
         Controls.Add(stateCheckBox);
         base.CheckFileExists = false;
-        base.MenuText = StringLookup.GetString(-766168108);
+        base.Title = StringLookup.GetString(-766168108);
         base.AddExtension = false;
-        base.StageType = (ala)(2);
+        base.Placement = (ala)(2);
         base.DialogKind = FileDialogKind.Save;
         Name = StringLookup.GetString(-766168072);
         Size = new System.Drawing.Size(926, 40);
