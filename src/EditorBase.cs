@@ -7,7 +7,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Where the panel sits in the dialog.
 /// </summary>
-public enum ala
+public enum PanelPlacement
 {
     None,
     Right,
@@ -39,7 +39,7 @@ public class EditorBase : UserControl
     public int FilterIndex = 1;
 
     public string Title = string.Empty;
-    public ala Placement;
+    public PanelPlacement Placement;
     public FileDialogKind DialogKind;
     public bool CheckFileExists;
     public bool AddExtension;
