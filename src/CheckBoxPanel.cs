@@ -50,7 +50,7 @@ public sealed class CheckBoxPanel : EditorBase
 		this.checkBox.UseVisualStyleBackColor = true;
 		base.Controls.Add(this.checkBox);
 		base.Title = StringLookup.GetString(-766160509);
-		base.Placement = (PanelPlacement)2;
+		base.Placement = PanelPlacement.Bottom;
 		base.Name = StringLookup.GetString(-766160489);
 		base.Size = new System.Drawing.Size(926, 22);
 		base.ResumeLayout(false);

@@ -203,7 +203,7 @@ public sealed class DelayedSelectorEditor : EditorBase
         base.CheckFileExists = false;
         base.Title = StringLookup.GetString(-766168108);
         base.AddExtension = false;
-        base.Placement = (PanelPlacement)(2);
+        base.Placement = PanelPlacement.Bottom;
         base.DialogKind = FileDialogKind.Save;
         Name = StringLookup.GetString(-766168072);
         Size = new System.Drawing.Size(926, 40);
