@@ -73,21 +73,21 @@ public sealed class DataLogger2
     /// <summary>
     /// Formats the current time for a log file name.
     /// </summary>
-    /// <param name="stringservicenumber">Appended number, ignored when negative</param>
+    /// <param name="serviceNumber">Appended number, ignored when negative</param>
     /// <returns>Formatted time stamp</returns>
-    public static string FormatTimestamp(int stringservicenumber)
+    public static string FormatTimestamp(int serviceNumber)
     {
         DateTime t = DateTime.Now;
         string s;
 
         // A negative number selects the format without the appended number.
-        if (stringservicenumber < 0)
+        if (serviceNumber < 0)
         {
             s = string.Format(StringLookup.GetString(-766161811), t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second);
         }
         else
         {
-            s = string.Format(StringLookup.GetString(-766161902), t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second, stringservicenumber);
+            s = string.Format(StringLookup.GetString(-766161902), t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second, serviceNumber);
         }
 
         return s;
@@ -97,17 +97,17 @@ public sealed class DataLogger2
     /// Formats the given time for a log file name.
     /// </summary>
     /// <returns>Formatted time stamp</returns>
-    public static string FormatTimestamp(DateTime dt, int stringservicenumber)
+    public static string FormatTimestamp(DateTime dt, int serviceNumber)
     {
         string s;
 
-        if (stringservicenumber < 0)
+        if (serviceNumber < 0)
         {
             s = string.Format(StringLookup.GetString(-766161811), dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second);
         }
         else
         {
-            s = string.Format(StringLookup.GetString(-766161902), dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second, stringservicenumber);
+            s = string.Format(StringLookup.GetString(-766161902), dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second, serviceNumber);
         }
 
         return s;
@@ -119,19 +119,19 @@ public sealed class DataLogger2
     /// <returns>True if configured and false if aborted.</returns>
     public static bool ShowSaveDialog(out string file_path, out bool use_scaled_values, out TableArchive.CompressionPreset preset, bool use_excel, string standardFileName)
     {
-        DelayedSelectorEditor layer = new DelayedSelectorEditor(use_excel);
-        layer.DialogFilter = GetDialogFilter(false);
-        layer.SetStateFlag(UnitSettings.current == UnitSettings.UnitsPressure.PSI);
+        DelayedSelectorEditor dialog = new DelayedSelectorEditor(use_excel);
+        dialog.DialogFilter = GetDialogFilter(false);
+        dialog.SetStateFlag(UnitSettings.current == UnitSettings.UnitsPressure.PSI);
         // With no default name, a timestamp without a number is suggested.
-        layer.FileName = standardFileName ?? FormatTimestamp(-1);
-        if (layer.ShowModal() == DialogResult.OK)
+        dialog.FileName = standardFileName ?? FormatTimestamp(-1);
+        if (dialog.ShowModal() == DialogResult.OK)
         {
-            use_scaled_values = layer.IsCheckBoxChecked();
-            file_path = layer.FileName;
-            preset = layer.GetSelectedMode();
+            use_scaled_values = dialog.IsCheckBoxChecked();
+            file_path = dialog.FileName;
+            preset = dialog.GetSelectedMode();
             // The extension of the selected format is added only when the chosen name does not
             // already end with it.
-            if (!file_path.EndsWith(layer.GetCurrentValue())) file_path += layer.GetCurrentValue();
+            if (!file_path.EndsWith(dialog.GetCurrentValue())) file_path += dialog.GetCurrentValue();
 
             return true;
         }
@@ -147,25 +147,25 @@ public sealed class DataLogger2
     /// <summary>
     /// Shows a file selection modal. Returns true if configured and false if not/aborted.
     /// </summary>
-    /// <param name="sky">Output file name</param>
+    /// <param name="file_path">Output file name</param>
     /// <param name="use_scaled_values">Output of the modal's check box</param>
     /// <returns>True if configured and false if not/aborted.</returns>
-    public static bool ShowOpenDialog(out string sky, out bool use_scaled_values)
+    public static bool ShowOpenDialog(out string file_path, out bool use_scaled_values)
     {
-        CheckBoxPanel layer = new CheckBoxPanel();
-        layer.DialogFilter = GetDialogFilter(true);
-        layer.SetChecked(UnitSettings.current == UnitSettings.UnitsPressure.PSI);
-        if (layer.ShowModal() == DialogResult.OK)
+        CheckBoxPanel dialog = new CheckBoxPanel();
+        dialog.DialogFilter = GetDialogFilter(true);
+        dialog.SetChecked(UnitSettings.current == UnitSettings.UnitsPressure.PSI);
+        if (dialog.ShowModal() == DialogResult.OK)
         {
-            use_scaled_values = layer.IsChecked();
-            sky = layer.FileName;
+            use_scaled_values = dialog.IsChecked();
+            file_path = dialog.FileName;
 
             return true;
         }
         else
         {
             use_scaled_values = false;
-            sky = string.Empty;
+            file_path = string.Empty;
 
             return false;
         }
