@@ -445,8 +445,8 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         {
             num3 = 1.0;
         }
-        // When edj() is set, the marker snaps to the nearest row centre instead of interpolating.
-        if (GetSetting().DynamicTable.edj())
+        // When GetNearestModeZAxis() is set, the marker snaps to the nearest row centre instead of interpolating.
+        if (GetSetting().DynamicTable.GetNearestModeZAxis())
         {
             num3 = ((num3 <= 0.5) ? 0.0 : 1.0);
         }

@@ -1482,14 +1482,14 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void OnXAxisLinearMode(object sender, EventArgs e)
     {
-        GetCurrentSetting().DynamicTable.edc(false);
+        GetCurrentSetting().DynamicTable.SetNearestModeXAxis(false);
         GetCurrentSetting().DynamicTable.StepModeXAxis = false;
         RaiseDataChanged();
     }
 
     private void OnYAxisNearestMode(object sender, EventArgs e)
     {
-        GetCurrentSetting().DynamicTable.edg(true);
+        GetCurrentSetting().DynamicTable.SetNearestModeYAxis(true);
         RaiseDataChanged();
     }
 
@@ -1501,13 +1501,13 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
     private void OnTableNearestMode(object sender, EventArgs e)
     {
-        GetCurrentSetting().DynamicTable.edk(true);
+        GetCurrentSetting().DynamicTable.SetNearestModeZAxis(true);
         RaiseDataChanged();
     }
 
     private void OnTableLinearMode(object sender, EventArgs e)
     {
-        GetCurrentSetting().DynamicTable.edk(false);
+        GetCurrentSetting().DynamicTable.SetNearestModeZAxis(false);
         GetCurrentSetting().DynamicTable.StepModeZAxis = false;
         RaiseDataChanged();
     }
@@ -1618,7 +1618,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         // The nearest mode snaps to whichever neighbouring cell is closer. The step mode always
         // holds the lower cell. The unsnapped ratio is still returned through fraction for the
         // trace arrow.
-        if (GetCurrentSetting().DynamicTable.edb())
+        if (GetCurrentSetting().DynamicTable.GetNearestModeXAxis())
         {
             if (ratio > 0.5)
                 ratio = 1d;
@@ -1685,7 +1685,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         else if (value >= values[GetRowCount() - 1])
             ratio = 1d;
 
-        if (GetCurrentSetting().DynamicTable.edb())
+        if (GetCurrentSetting().DynamicTable.GetNearestModeXAxis())
             ratio = ratio > 0.5 ? 1d : 0d;
         else if (GetCurrentSetting().DynamicTable.StepModeXAxis)
             ratio = 0d;
@@ -1739,7 +1739,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         else if (value >= values[GetColumnCount() - 1])
             ratio = 1d;
 
-        if (GetCurrentSetting().DynamicTable.edf())
+        if (GetCurrentSetting().DynamicTable.GetNearestModeYAxis())
             ratio = ratio > 0.5 ? 1d : 0d;
         else if (GetCurrentSetting().DynamicTable.StepModeYAxis)
             ratio = 0d;
@@ -1818,7 +1818,7 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
             ratio = 1d;
 
         fraction = ratio;
-        if (GetCurrentSetting().DynamicTable.edf())
+        if (GetCurrentSetting().DynamicTable.GetNearestModeYAxis())
         {
             if (ratio > 0.5)
                 ratio = 1d;
@@ -2438,22 +2438,22 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
 
         TableSetting dynamicTable = GetCurrentSetting().DynamicTable;
         ToolStripMenuItem modesMenu = new ToolStripMenuItem(StringLookup.GetString(-766281645), ImageResources.GetBitmap83());
-        ToolStripMenuItem xModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766053561), dynamicTable.edb() || dynamicTable.StepModeXAxis ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
-        ToolStripMenuItem yModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766280529), dynamicTable.edf() || dynamicTable.StepModeYAxis ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
-        ToolStripMenuItem tableModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766280516), dynamicTable.edj() || dynamicTable.StepModeZAxis ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
+        ToolStripMenuItem xModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766053561), dynamicTable.GetNearestModeXAxis() || dynamicTable.StepModeXAxis ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
+        ToolStripMenuItem yModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766280529), dynamicTable.GetNearestModeYAxis() || dynamicTable.StepModeYAxis ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
+        ToolStripMenuItem tableModeMenu = new ToolStripMenuItem(StringLookup.GetString(-766280516), dynamicTable.GetNearestModeZAxis() || dynamicTable.StepModeZAxis ? ImageResources.GetBitmap83() : ImageResources.GetBitmap48());
 
         if (HasXAxisHeader())
         {
             ToolStripMenuItem linearItem = new ToolStripMenuItem(StringLookup.GetString(-766281614), ImageResources.GetBitmap48(), new EventHandler(this.OnXAxisLinearMode));
-            linearItem.Checked = !dynamicTable.edb() && !dynamicTable.StepModeXAxis;
+            linearItem.Checked = !dynamicTable.GetNearestModeXAxis() && !dynamicTable.StepModeXAxis;
             xModeMenu.DropDownItems.Add(linearItem);
 
             ToolStripMenuItem nearestItem = new ToolStripMenuItem(StringLookup.GetString(-766281707), ImageResources.GetBitmap83(), new EventHandler((p, q) =>
             {
-                GetCurrentSetting().DynamicTable.edc(true);
+                GetCurrentSetting().DynamicTable.SetNearestModeXAxis(true);
                 RaiseDataChanged();
             }));
-            nearestItem.Checked = dynamicTable.edb();
+            nearestItem.Checked = dynamicTable.GetNearestModeXAxis();
             xModeMenu.DropDownItems.Add(nearestItem);
 
             ToolStripMenuItem stepItem = new ToolStripMenuItem(StringLookup.GetString(-766280375), ImageResources.GetBitmap83(), new EventHandler(this.OnXAxisStepMode));
@@ -2467,15 +2467,15 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         {
             ToolStripMenuItem linearItem = new ToolStripMenuItem(StringLookup.GetString(-766281614), ImageResources.GetBitmap48(), new EventHandler((p, q) =>
             {
-                GetCurrentSetting().DynamicTable.edg(false);
+                GetCurrentSetting().DynamicTable.SetNearestModeYAxis(false);
                 GetCurrentSetting().DynamicTable.StepModeYAxis = false;
                 RaiseDataChanged();
             }));
-            linearItem.Checked = !dynamicTable.edf() && !dynamicTable.StepModeYAxis;
+            linearItem.Checked = !dynamicTable.GetNearestModeYAxis() && !dynamicTable.StepModeYAxis;
             yModeMenu.DropDownItems.Add(linearItem);
 
             ToolStripMenuItem nearestItem = new ToolStripMenuItem(StringLookup.GetString(-766281707), ImageResources.GetBitmap83(), new EventHandler(this.OnYAxisNearestMode));
-            nearestItem.Checked = dynamicTable.edf();
+            nearestItem.Checked = dynamicTable.GetNearestModeYAxis();
             yModeMenu.DropDownItems.Add(nearestItem);
 
             ToolStripMenuItem stepItem = new ToolStripMenuItem(StringLookup.GetString(-766280375), ImageResources.GetBitmap83(), new EventHandler(this.OnYAxisStepMode));
@@ -2488,11 +2488,11 @@ public sealed partial class DynamicTableGrid : SourceGrid.Grid, IChartHost
         if (HasMultipleTables())
         {
             ToolStripMenuItem linearItem = new ToolStripMenuItem(StringLookup.GetString(-766281614), ImageResources.GetBitmap48(), new EventHandler(this.OnTableLinearMode));
-            linearItem.Checked = !dynamicTable.edj() && !dynamicTable.StepModeZAxis;
+            linearItem.Checked = !dynamicTable.GetNearestModeZAxis() && !dynamicTable.StepModeZAxis;
             tableModeMenu.DropDownItems.Add(linearItem);
 
             ToolStripMenuItem nearestItem = new ToolStripMenuItem(StringLookup.GetString(-766281707), ImageResources.GetBitmap83(), new EventHandler(this.OnTableNearestMode));
-            nearestItem.Checked = dynamicTable.edj();
+            nearestItem.Checked = dynamicTable.GetNearestModeZAxis();
             tableModeMenu.DropDownItems.Add(nearestItem);
 
             ToolStripMenuItem stepItem = new ToolStripMenuItem(StringLookup.GetString(-766280375), ImageResources.GetBitmap83(), new EventHandler((p, q) =>

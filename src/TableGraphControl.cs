@@ -415,12 +415,12 @@ public sealed class TableGraphControl : UserControl
         bool stepped = false;
         if (GetActiveContext().lastAxis == Axis.Y)
         {
-            if (GetActiveContext().GetCurrentSetting().DynamicTable.StepModeYAxis || GetActiveContext().GetCurrentSetting().DynamicTable.edf())
+            if (GetActiveContext().GetCurrentSetting().DynamicTable.StepModeYAxis || GetActiveContext().GetCurrentSetting().DynamicTable.GetNearestModeYAxis())
             {
                 stepped = true;
             }
         }
-        else if (GetActiveContext().lastAxis == Axis.X && (GetActiveContext().GetCurrentSetting().DynamicTable.StepModeXAxis || GetActiveContext().GetCurrentSetting().DynamicTable.edb()))
+        else if (GetActiveContext().lastAxis == Axis.X && (GetActiveContext().GetCurrentSetting().DynamicTable.StepModeXAxis || GetActiveContext().GetCurrentSetting().DynamicTable.GetNearestModeXAxis()))
         {
             stepped = true;
         }

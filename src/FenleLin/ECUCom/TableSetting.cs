@@ -17,12 +17,12 @@ namespace FenleLin.ECUCom
         // ECUSettingDynamicTable) and nearest (0x08 X, 0x10 Y, 0x20 Z).
         private bool GetModeBit(int mask) { return (this.tableSettingsBits & mask) != 0; }
         private void SetModeBit(int mask, bool value) { if (value) { this.tableSettingsBits |= mask; } else { this.tableSettingsBits &= ~mask; } }
-        public bool edb() { return GetModeBit(0x08); }
-        public void edc(bool value) { SetModeBit(0x08, value); }
-        public bool edf() { return GetModeBit(0x10); }
-        public void edg(bool value) { SetModeBit(0x10, value); }
-        public bool edj() { return GetModeBit(0x20); }
-        public void edk(bool value) { SetModeBit(0x20, value); }
+        public bool GetNearestModeXAxis() { return GetModeBit(0x08); }
+        public void SetNearestModeXAxis(bool value) { SetModeBit(0x08, value); }
+        public bool GetNearestModeYAxis() { return GetModeBit(0x10); }
+        public void SetNearestModeYAxis(bool value) { SetModeBit(0x10, value); }
+        public bool GetNearestModeZAxis() { return GetModeBit(0x20); }
+        public void SetNearestModeZAxis(bool value) { SetModeBit(0x20, value); }
 
         public bool RefitTable() { return this.ParentSetting.ParentSettingsHandler.DynamicMemoryHandler.RefitTableAfterResize(this); }
 
