@@ -372,8 +372,8 @@ public sealed class TableChartControl : UserControl, IChartHost
             {
                 this.statusLabel.Text = StringLookup.GetString(-765997978);
                 var dynamicTable = GetEcuSetting().DynamicTable;
-                List<TableSetting.TableCellDelta> deltas = dynamicTable.eej(true, this.state.modeSetting);
-                dynamicTable.een(deltas, this.GetSelectedTable(), true, true);
+                List<TableSetting.TableCellDelta> deltas = dynamicTable.GetAutotuneDeltas(true, this.state.modeSetting);
+                dynamicTable.ApplyDeltas(deltas, this.GetSelectedTable(), true, true);
                 this.state.ticksBeforeRefresh = 0;
             }
 
@@ -1710,8 +1710,8 @@ public sealed class TableChartControl : UserControl, IChartHost
                         if (loadValue != 0d)
                         {
                             var dynamicTable = GetEcuSetting().DynamicTable;
-                            List<TableSetting.TableCellDelta> deltas = dynamicTable.eej(false, 0);
-                            dynamicTable.een(deltas, this.GetSelectedTable(), true, true);
+                            List<TableSetting.TableCellDelta> deltas = dynamicTable.GetAutotuneDeltas(false, 0);
+                            dynamicTable.ApplyDeltas(deltas, this.GetSelectedTable(), true, true);
                         }
                     }
                 }

@@ -43,8 +43,8 @@ namespace FenleLin.ECUCom
             return cells.ConvertAll(c => c.Operation == CellToChangeObject.CellChangeOperation.SET ? new TableCellDelta(c.XPos, c.YPos, c.setVal) : new TableCellDelta(c.XPos, c.YPos, c.multiplier, c.adder));
         }
 
-        public List<TableCellDelta> eej(bool liveAutotune, int maxCorrLevel) { return ToDeltas(this.AutotuneAutoTuneCurrentVE(liveAutotune, maxCorrLevel)); }
-        public void een(List<TableCellDelta> cells, int activePage, bool dontChangeLockedCells, bool markAsChanged) { this.ApplyChangeList(cells.ConvertAll<CellToChangeObject>(c => c), activePage, dontChangeLockedCells, markAsChanged); }
+        public List<TableCellDelta> GetAutotuneDeltas(bool liveAutotune, int maxCorrLevel) { return ToDeltas(this.AutotuneAutoTuneCurrentVE(liveAutotune, maxCorrLevel)); }
+        public void ApplyDeltas(List<TableCellDelta> cells, int activePage, bool dontChangeLockedCells, bool markAsChanged) { this.ApplyChangeList(cells.ConvertAll<CellToChangeObject>(c => c), activePage, dontChangeLockedCells, markAsChanged); }
 
         /// <summary>
         /// The table cell nearest the current values of the X and Y axis channels.

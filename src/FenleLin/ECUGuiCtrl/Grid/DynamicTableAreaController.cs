@@ -124,7 +124,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 // Get clipboard values
                 valueOffsets = _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.pasteFromClipboard(false, 0);
 
-                _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.een(valueOffsets, _getTableIndex(), true, true);
+                _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.ApplyDeltas(valueOffsets, _getTableIndex(), true, true);
 
                 keyEnded = false;
             }
@@ -174,7 +174,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 }
 
 
-                _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.een(oldValues, _getTableIndex(), true, false);
+                _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.ApplyDeltas(oldValues, _getTableIndex(), true, false);
             }
             // Handle going down on table headers
             else if (e.KeyCode == System.Windows.Forms.Keys.Space)
@@ -314,7 +314,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
                                 valueOffsets.Add(new TableSetting.TableCellDelta(newcellPos.Column, newcellPos.Row, newVal));
                             }
 
-                            this._readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.een(valueOffsets, _getTableIndex(), true, false);
+                            this._readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.ApplyDeltas(valueOffsets, _getTableIndex(), true, false);
 
                             // Set new selection
                             Range newRange = new Range(range.Start.Row + rowOffSet, range.Start.Column + columnOffSet, range.End.Row + rowOffSet, range.End.Column + columnOffSet);
