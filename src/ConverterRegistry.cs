@@ -11,13 +11,13 @@ public static class ConverterRegistry
     /// <summary>Temperature differences: the 1.8 factor without the 32 offset.</summary>
     public static IValueConverter ScaleConverter
     {
-        get { return UnitProviders.owv; }
+        get { return UnitProviders.TemperatureDelta; }
     }
 
     /// <summary>The speed unit the 1/8 and 1/4 mile marks are shown in.</summary>
     public static IValueConverter ThresholdConverter
     {
-        get { return UnitProviders.own; }
+        get { return UnitProviders.Speed; }
     }
 
     /// <summary>
@@ -29,21 +29,21 @@ public static class ConverterRegistry
         switch (name.ToLowerInvariant())
         {
             case "temperature":
-                return UnitProviders.owj;
+                return UnitProviders.Temperature;
             case "temperaturedelta":
-                return UnitProviders.owv;
+                return UnitProviders.TemperatureDelta;
             case "pressure":
-                return UnitProviders.owl;
+                return UnitProviders.Pressure;
             case "relativepressure":
                 return new ValueConverterKPARelative2PSIG();
             case "speed":
-                return UnitProviders.own;
+                return UnitProviders.Speed;
             case "volume":
-                return UnitProviders.owo;
+                return UnitProviders.Volume;
             case "distance":
-                return UnitProviders.owt;
+                return UnitProviders.Distance;
             case "consumption":
-                return UnitProviders.owu;
+                return UnitProviders.FuelConsumption;
             default:
                 throw new ArgumentException("Unknown value converter: " + name, "name");
         }

@@ -7,15 +7,15 @@
 /// </summary>
 internal static class UnitProviders
 {
-    internal static readonly TemperatureConverter owj = new TemperatureConverter();
-    internal static readonly PressureConverter owl = new PressureConverter();
-    internal static readonly SpeedUnitConverter own = new SpeedUnitConverter();
-    internal static readonly VolumeValueConverter owo = new VolumeValueConverter();
-    internal static readonly DistanceValueConverter owt = new DistanceValueConverter();
-    internal static readonly FuelConsumptionConverter owu = new FuelConsumptionConverter();
-    internal static readonly TemperatureDeltaConverter owv = new TemperatureDeltaConverter();
-    internal static readonly PressureValueConverter owp = new PressureValueConverter();
-    internal static readonly SpeedValueConverter owq = new SpeedValueConverter();
-    internal static readonly VolumeUnitConverter owr = new VolumeUnitConverter();
-    internal static readonly DistanceValueConverter3 ows = new DistanceValueConverter3();
+    internal static readonly TemperatureConverter Temperature = new TemperatureConverter();
+    internal static readonly PressureConverter Pressure = new PressureConverter();
+    internal static readonly SpeedUnitConverter Speed = new SpeedUnitConverter();
+    internal static readonly VolumeValueConverter Volume = new VolumeValueConverter();
+    internal static readonly DistanceValueConverter Distance = new DistanceValueConverter();
+    internal static readonly FuelConsumptionConverter FuelConsumption = new FuelConsumptionConverter();
+    internal static readonly TemperatureDeltaConverter TemperatureDelta = new TemperatureDeltaConverter();
+    internal static readonly PressureValueConverter PressureTrailer = new PressureValueConverter();
+    internal static readonly SpeedValueConverter SpeedTrailer = new SpeedValueConverter();
+    internal static readonly VolumeUnitConverter VolumeTrailer = new VolumeUnitConverter();
+    internal static readonly DistanceValueConverter3 DistanceTrailer = new DistanceValueConverter3();
 }

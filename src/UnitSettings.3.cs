@@ -29,17 +29,17 @@ public sealed class UnitSettings
     /// </summary>
     internal static string ReplaceUnitPlaceholders(string text)
     {
-        text = text.Replace(StringLookup.GetString(-133689104), UnitProviders.owj.GetUnit());
-        text = text.Replace(StringLookup.GetString(-133689144), UnitProviders.owl.GetUnit());
-        text = text.Replace(StringLookup.GetString(-133688539), UnitProviders.own.GetUnit());
-        text = text.Replace(StringLookup.GetString(-133688518), UnitProviders.owo.GetUnit());
-        text = text.Replace(StringLookup.GetString(-133688568), UnitProviders.owt.GetUnit());
-        text = text.Replace(StringLookup.GetString(-133688473), UnitProviders.owu.GetUnit());
-        text = text.Replace(StringLookup.GetString(-133688460), UnitProviders.owv.GetUnit());
-        text = text.Replace(StringLookup.GetString(-133688511), UnitProviders.owp.GetUnit());
-        text = text.Replace(StringLookup.GetString(-133688488), UnitProviders.owq.GetUnit());
-        text = text.Replace(StringLookup.GetString(-133688398), UnitProviders.owr.GetUnit());
-        text = text.Replace(StringLookup.GetString(-133688435), UnitProviders.ows.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133689104), UnitProviders.Temperature.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133689144), UnitProviders.Pressure.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688539), UnitProviders.Speed.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688518), UnitProviders.Volume.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688568), UnitProviders.Distance.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688473), UnitProviders.FuelConsumption.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688460), UnitProviders.TemperatureDelta.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688511), UnitProviders.PressureTrailer.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688488), UnitProviders.SpeedTrailer.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688398), UnitProviders.VolumeTrailer.GetUnit());
+        text = text.Replace(StringLookup.GetString(-133688435), UnitProviders.DistanceTrailer.GetUnit());
         return text;
     }
 
