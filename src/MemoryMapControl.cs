@@ -164,7 +164,7 @@ public sealed class MemoryMapControl : Control
 
         foreach (MemoryMapEntry entry in memoryBlocks)
         {
-            if (entry.ecb <= 0) continue; // skip zero-length entries
+            if (entry.Size <= 0) continue; // skip zero-length entries
 
             Row row = new Row()
             {
@@ -174,12 +174,12 @@ public sealed class MemoryMapControl : Control
             };
 
             // Calculate absolute start/end positions across all rows
-            double startPos = entry.eca * scale;
-            double endPos = (entry.eca + entry.ecb) * scale;
+            double startPos = entry.Start * scale;
+            double endPos = (entry.Start + entry.Size) * scale;
 
             int firstRow, lastRow;
-            // Row and x come from dividing the strip position by the width. For example, eca 350
-            // and ecb 100 at scale 1.0 start at row 0, x 350, and end at row 1, x 50. That gives
+            // Row and x come from dividing the strip position by the width. For example, Start 350
+            // and Size 100 at scale 1.0 start at row 0, x 350, and end at row 1, x 50. That gives
             // two segments, 350..400 and 0..50.
             int startRow = (int)(startPos / width);
             int startX = (int)(startPos % width);
@@ -340,7 +340,7 @@ public sealed class MemoryMapControl : Control
                     // even if minLabelWidth is set lower.
                     if (textBounds.Width > 10)
                     {
-                        g.DrawString(row.Block.ecc, labelFont, Brushes.Black, textBounds, labelFormat);
+                        g.DrawString(row.Block.Name, labelFont, Brushes.Black, textBounds, labelFormat);
                     }
                 }
             }
@@ -413,10 +413,10 @@ public sealed class MemoryMapControl : Control
         {
             MemoryMapEntry entry = row.Block;
             // End is exclusive: one past the last unit, matching how the segments are laid out.
-            int end = entry.eca + entry.ecb;
+            int end = entry.Start + entry.Size;
             string text = string.Format(
                 StringLookup.GetString(-766289906),
-                entry.ecc, entry.eca, end, entry.ecb, FormatSize(entry.ecb));
+                entry.Name, entry.Start, end, entry.Size, FormatSize(entry.Size));
             toolTip.Show(text, this, location.X + 15, location.Y + 15);
         }
         else

@@ -45,7 +45,7 @@ public sealed class MemoryMapForm : FenleLin.Dialogs.FenleLinDialogBase
 
         foreach (MemoryMapEntry item in memoryMap)
         {
-            totalCurveBytes += item.ecb;
+            totalCurveBytes += item.Size;
         }
         double outP = 100.0 * totalCurveBytes / mapSize;
         outP = Math.Round(outP);
