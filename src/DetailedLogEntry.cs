@@ -20,14 +20,6 @@ public sealed class DetailedLogEntry : ItemDescriptor
         return networkName;
     }
 
-    /// <summary>
-    /// The network name, which tells the kind of link (RendererFactory).
-    /// </summary>
-    public string mne()
-    {
-        return networkName;
-    }
-
     public int GetSignalQuality()
     {
         return signalQuality;

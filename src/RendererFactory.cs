@@ -21,7 +21,7 @@ public sealed class RendererFactory {
     if (entry != null) {
       // The flag passed on depends on whether the entry's text contains the looked-up marker
       // string.
-      return new EcuUdpConnection(entry.mne().Contains(StringLookup.GetString(-766085405)));
+      return new EcuUdpConnection(entry.GetNetworkName().Contains(StringLookup.GetString(-766085405)));
     }
 
     // Any other descriptor type, including null, ends here.
