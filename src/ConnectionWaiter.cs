@@ -97,7 +97,7 @@ public static class ConnectionWaiter
     /// Waits up to timeoutMs for the interface to be connected to the network ssid (any case);
     /// true once it is.
     /// </summary>
-    public static bool sds(Guid interfaceId, string ssid, int timeoutMs)
+    public static bool WaitForConnection(Guid interfaceId, string ssid, int timeoutMs)
     {
         Stopwatch watch = Stopwatch.StartNew();
         while (true)

@@ -54,7 +54,7 @@ public sealed class WifiConnector {
   }
 
   private OptionEntry ConnectWithExistingProfile(Guid interfaceId, string ssid) {
-    if (ConnectionWaiter.sds(interfaceId, ssid, 2500)) {
+    if (ConnectionWaiter.WaitForConnection(interfaceId, ssid, 2500)) {
       if (IsNetworkConnected(ssid)) {
         return VerifyConnection(ssid);
       }
@@ -90,7 +90,7 @@ public sealed class WifiConnector {
         return new OptionEntry(false, StringLookup.GetString(-766054462), ParameterKind.WifiProfileCreationFailed);
       }
 
-      if (ConnectionWaiter.sds(interfaceId, ssid, 2500)) {
+      if (ConnectionWaiter.WaitForConnection(interfaceId, ssid, 2500)) {
         if (IsNetworkConnected(ssid)) {
           return VerifyConnection(ssid);
         }
