@@ -4,5 +4,5 @@
 /// </summary>
 public interface IHelpTextProvider
 {
-    string __n021864d5ed88d1d3b0a973d5();
+    string GetHelpText();
 }

@@ -15,7 +15,7 @@ public sealed class StringSettingItem : FenleLin.ECUGuiCtrl.LinkedComboBox, IHel
         this.mAdditionalText = value;
     }
 
-    public string __n021864d5ed88d1d3b0a973d5()
+    public string GetHelpText()
     {
         return GetDisplayName();
     }

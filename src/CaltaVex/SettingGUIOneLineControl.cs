@@ -107,10 +107,10 @@ namespace CaltaVex
             }
             else
             {
-                if (ctrl is IHelpTextProvider && !string.IsNullOrEmpty(((IHelpTextProvider)ctrl).__n021864d5ed88d1d3b0a973d5()))
+                if (ctrl is IHelpTextProvider && !string.IsNullOrEmpty(((IHelpTextProvider)ctrl).GetHelpText()))
                 {
                     helpDesclabel = new HelpLabel() { Visible = false };
-                    HelpHandler.AddDynamicHelpToolTipToCtrl(helpDesclabel, ((IHelpTextProvider)ctrl).__n021864d5ed88d1d3b0a973d5());
+                    HelpHandler.AddDynamicHelpToolTipToCtrl(helpDesclabel, ((IHelpTextProvider)ctrl).GetHelpText());
                 }
             }
             // This list is the row's full set of controls; the add, replace and after-description
