@@ -156,7 +156,7 @@ public sealed class LogPageManager
     }
 
 
-    private String NRTLokey()
+    private String GraphSetupsKey()
     {
         return StringLookup.GetString(-765988781);
     }
@@ -305,7 +305,7 @@ public sealed class LogPageManager
             this._settings.SetBool(StringLookup.GetString(-765988738), true);
         }
         // The chart's GraphSetups are what get stored, not the list held by this manager.
-        this._settings.SetValue<List<LogPageGraphSetup>>(this.NRTLokey(), this.PlotGraph.GraphSetups);
+        this._settings.SetValue<List<LogPageGraphSetup>>(this.GraphSetupsKey(), this.PlotGraph.GraphSetups);
     }
 
     private void ReLoadPerTabSetups()
