@@ -482,9 +482,9 @@ public static class AppUtilities
 
 	public sealed class NaturalStringComparer : IComparer<string>
 	{
-		public int Compare(string mns, string mnt)
+		public int Compare(string x, string y)
 		{
-			return AppUtilities.CompareNatural(mns, mnt);
+			return AppUtilities.CompareNatural(x, y);
 		}
 	}
 
