@@ -336,7 +336,7 @@ public class FenleLinGroupBox : GroupBox
 						{
 							if (solidBrush != null)
 							{
-								((IDisposable)solidBrush).Dispose();
+								solidBrush.Dispose();
 							}
 						}
 					}
@@ -382,7 +382,7 @@ public class FenleLinGroupBox : GroupBox
 				{
 					if (solidBrush4 != null)
 					{
-						((IDisposable)solidBrush4).Dispose();
+						solidBrush4.Dispose();
 					}
 				}
 			}
@@ -445,7 +445,7 @@ public class FenleLinGroupBox : GroupBox
 			{
 				if (solidBrush != null)
 				{
-					((IDisposable)solidBrush).Dispose();
+					solidBrush.Dispose();
 				}
 			}
 		}
@@ -462,7 +462,7 @@ public class FenleLinGroupBox : GroupBox
 			{
 				if (pen != null)
 				{
-					((IDisposable)pen).Dispose();
+					pen.Dispose();
 				}
 			}
 		}
@@ -486,7 +486,7 @@ public class FenleLinGroupBox : GroupBox
 			{
 				if (solidBrush2 != null)
 				{
-					((IDisposable)solidBrush2).Dispose();
+					solidBrush2.Dispose();
 				}
 			}
 			SolidBrush solidBrush3 = new SolidBrush(ForeColor);
@@ -498,7 +498,7 @@ public class FenleLinGroupBox : GroupBox
 			{
 				if (solidBrush3 != null)
 				{
-					((IDisposable)solidBrush3).Dispose();
+					solidBrush3.Dispose();
 				}
 			}
 		}
