@@ -156,8 +156,7 @@ public class FenleLinGroupBox : GroupBox
 	public void SetSelectedIndex(int e)
 	{
 		selectedIndex = e;
-		bool flag = this.selectionChanged != null;
-		if (flag)
+		if (this.selectionChanged != null)
 		{
 			this.selectionChanged(this, EventArgs.Empty);
 		}
@@ -218,15 +217,13 @@ public class FenleLinGroupBox : GroupBox
 		SetHoverIndex(-1);
 		for (int i = 0; i < tabRectangles.Count; i++)
 		{
-			bool flag = tabRectangles[i].Contains(e.Location);
-			if (flag)
+			if (tabRectangles[i].Contains(e.Location))
 			{
 				SetHoverIndex(i);
 				break;
 			}
 		}
-		bool flag2 = e.Button != MouseButtons.Left || GetHoverIndex() == -1;
-		if (!flag2)
+		if (e.Button == MouseButtons.Left && GetHoverIndex() != -1)
 		{
 			SetSelectedIndex(GetHoverIndex());
 			Invalidate();
@@ -252,8 +249,7 @@ public class FenleLinGroupBox : GroupBox
 		foreach (string text in TabTexts)
 		{
 			int val = (int)Math.Ceiling((double)e.MeasureString(text, Font).Height);
-			bool flag = val > num4;
-			if (flag)
+			if (val > num4)
 			{
 				num4 = val;
 			}
@@ -265,13 +261,11 @@ public class FenleLinGroupBox : GroupBox
 		{
 			int num8 = (int)Math.Ceiling((double)e.MeasureString(TabTexts[i], Font).Width) + num2;
 			tabRectangles.Add(new Rectangle(num + num5, 0, num8, num7));
-			bool flag2 = p > i;
-			if (flag2)
+			if (p > i)
 			{
 				num5 += num8;
 			}
-			bool flag3 = i == p;
-			if (flag3)
+			if (i == p)
 			{
 				num6 = num8;
 			}
@@ -281,8 +275,7 @@ public class FenleLinGroupBox : GroupBox
 
 	internal void PaintTabs(Graphics e)
 	{
-		bool flag = !Visible;
-		if (!flag)
+		if (Visible)
 		{
 			e.SmoothingMode = SmoothingMode.AntiAlias;
 			int num = ScaleManager.ScaleInt(CornerRadius);
@@ -292,17 +285,14 @@ public class FenleLinGroupBox : GroupBox
 			// body below.
 			for (int i = 0; i < TabTexts.Count; i++)
 			{
-				bool flag2 = i != selectedIndex;
-				if (flag2)
+				if (i != selectedIndex)
 				{
 					Rectangle rectangle = GetTabRectangle(e, i);
 					GraphicsPath graphicsPath = new GraphicsPath();
 					GraphicsPath graphicsPath2 = new GraphicsPath();
-					bool flag3 = i - 1 != selectedIndex;
-					if (flag3)
+					if (i - 1 != selectedIndex)
 					{
-						bool flag4 = i == 0;
-						if (flag4)
+						if (i == 0)
 						{
 							graphicsPath.AddLine(rectangle.X, rectangle.Bottom + num, rectangle.X, rectangle.Y + num);
 						}
@@ -317,15 +307,13 @@ public class FenleLinGroupBox : GroupBox
 					graphicsPath.AddArc(rectangle.Right - num2, rectangle.Y, num2, num2, 270f, 90f);
 					graphicsPath2.AddArc(rectangle.X, rectangle.Y, num2, num2, 180f, 90f);
 					graphicsPath2.AddArc(rectangle.Right - num2, rectangle.Y, num2, num2, 270f, 90f);
-					bool flag5 = i == TabTexts.Count - 1;
-					if (flag5)
+					if (i == TabTexts.Count - 1)
 					{
 						graphicsPath.AddLine(rectangle.Right, rectangle.Y + num, rectangle.Right, rectangle.Bottom);
 					}
 					graphicsPath2.AddLine(rectangle.Right, rectangle.Y + num, rectangle.Right, rectangle.Bottom);
 					graphicsPath2.CloseFigure();
-					bool flag6 = GetFillColor() != Color.Transparent;
-					if (flag6)
+					if (GetFillColor() != Color.Transparent)
 					{
 						SolidBrush solidBrush = new SolidBrush(GetFillColor());
 						try
@@ -344,22 +332,19 @@ public class FenleLinGroupBox : GroupBox
 					graphicsPath2.Dispose();
 				}
 			}
-			SolidBrush solidBrush2 = new SolidBrush(ForeColor);
 			SolidBrush solidBrush3 = new SolidBrush(ForeColor);
 			GraphicsPath graphicsPath3 = new GraphicsPath();
 			Pen pen = new Pen(GetBorderColor(), ScaleManager.ScaleFloat(BorderWidth));
 			// Starts at the bottom-right corner. When a tab is selected, the outline runs around
 			// the body and up over the selected tab, so that tab opens into the panel.
 			graphicsPath3.AddArc(clientRectangle.X + clientRectangle.Width - num, clientRectangle.Y + clientRectangle.Height - num, num, num, 0f, 90f);
-			bool flag7 = selectedIndex != -1;
-			if (flag7)
+			if (selectedIndex != -1)
 			{
 				Rectangle rectangle2 = GetTabRectangle(e, selectedIndex);
 				graphicsPath3.AddArc(clientRectangle.X, clientRectangle.Y + clientRectangle.Height - num, num, num, 90f, 90f);
 				// For the first tab there is no step between the left edge and the tab, so those
 				// two arcs are skipped.
-				bool flag8 = selectedIndex != 0;
-				if (flag8)
+				if (selectedIndex != 0)
 				{
 					graphicsPath3.AddArc(clientRectangle.X, rectangle2.Bottom, num, num, 180f, 90f);
 					graphicsPath3.AddArc(rectangle2.X - num, rectangle2.Bottom - num, num, num, 90f, -90f);
@@ -370,8 +355,7 @@ public class FenleLinGroupBox : GroupBox
 				graphicsPath3.AddArc(clientRectangle.X + clientRectangle.Width - num, rectangle2.Bottom, num, num, 270f, 90f);
 			}
 			graphicsPath3.CloseFigure();
-			bool flag9 = GetFillColor() != Color.Transparent;
-			if (flag9)
+			if (GetFillColor() != Color.Transparent)
 			{
 				SolidBrush solidBrush4 = new SolidBrush(GetFillColor());
 				try
@@ -396,7 +380,6 @@ public class FenleLinGroupBox : GroupBox
 				RectangleF rectangleF = GetTabRectangle(e, j);
 				e.DrawString(TabTexts[j], Font, solidBrush3, rectangleF.Left + num3, rectangleF.Top + num4);
 			}
-			solidBrush2.Dispose();
 			solidBrush3.Dispose();
 		}
 	}
@@ -423,18 +406,16 @@ public class FenleLinGroupBox : GroupBox
 		clientRectangle.Width -= num2;
 		clientRectangle.Height -= num2;
 		GraphicsPath graphicsPath = new GraphicsPath();
-		int num6 = num;
 		int num7 = (int)sizeF.Width;
 		// The top edge starts after the caption width plus the radius and ends at X + radius. This
 		// leaves a gap in the line where the caption is drawn.
-		graphicsPath.AddLine(clientRectangle.X + num7 + num6, clientRectangle.Y, clientRectangle.Right - num, clientRectangle.Y);
+		graphicsPath.AddLine(clientRectangle.X + num7 + num, clientRectangle.Y, clientRectangle.Right - num, clientRectangle.Y);
 		graphicsPath.AddArc(clientRectangle.X + clientRectangle.Width - num, clientRectangle.Y, num, num, 270f, 90f);
 		graphicsPath.AddArc(clientRectangle.X + clientRectangle.Width - num, clientRectangle.Y + clientRectangle.Height - num, num, num, 0f, 90f);
 		graphicsPath.AddArc(clientRectangle.X, clientRectangle.Y + clientRectangle.Height - num, num, num, 90f, 90f);
 		graphicsPath.AddArc(clientRectangle.X, clientRectangle.Y, num, num, 180f, 90f);
-		graphicsPath.AddLine(clientRectangle.X + num, clientRectangle.Y, clientRectangle.X + num6, clientRectangle.Y);
-		bool flag = fillColor != Color.Transparent;
-		if (flag)
+		graphicsPath.AddLine(clientRectangle.X + num, clientRectangle.Y, clientRectangle.X + num, clientRectangle.Y);
+		if (fillColor != Color.Transparent)
 		{
 			SolidBrush solidBrush = new SolidBrush(fillColor);
 			try
@@ -450,8 +431,7 @@ public class FenleLinGroupBox : GroupBox
 			}
 		}
 		// No border is drawn when the colour is transparent or the scaled width is zero.
-		bool flag2 = borderColor != Color.Transparent && num2 != 0;
-		if (flag2)
+		if (borderColor != Color.Transparent && num2 != 0)
 		{
 			Pen pen = new Pen(borderColor, (float)num2);
 			try
@@ -470,8 +450,7 @@ public class FenleLinGroupBox : GroupBox
 		rectangle.Inflate(-num5, -num5);
 		rectangle.X += num + num3;
 		rectangle.Y -= (int)sizeF.Height / 2;
-		bool flag3 = !string.IsNullOrEmpty(Text);
-		if (flag3)
+		if (!string.IsNullOrEmpty(Text))
 		{
 			rectangle.Width = (int)sizeF.Width + num3;
 			rectangle.Height = (int)sizeF.Height + num3;
@@ -510,8 +489,7 @@ public class FenleLinGroupBox : GroupBox
 	/// </summary>
 	protected override void OnPaint(PaintEventArgs e)
 	{
-		bool flag = IsTabbed();
-		if (flag)
+		if (IsTabbed())
 		{
 			PaintTabs(e.Graphics);
 		}
