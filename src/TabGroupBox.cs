@@ -240,37 +240,37 @@ public class FenleLinGroupBox : GroupBox
 	/// </summary>
 	private Rectangle GetTabRectangle(Graphics e, int p)
 	{
-		int num = ScaleManager.ScaleInt(1);
-		int num2 = ScaleManager.ScaleInt(22);
-		int num3 = ScaleManager.ScaleInt(3);
+		int inset = ScaleManager.ScaleInt(1);
+		int textPadding = ScaleManager.ScaleInt(22);
+		int heightPadding = ScaleManager.ScaleInt(3);
 		tabRectangles.Clear();
-		int num4 = 0;
+		int textHeight = 0;
 		// All tabs share one height, taken from the tallest caption.
 		foreach (string text in TabTexts)
 		{
 			int val = (int)Math.Ceiling((double)e.MeasureString(text, Font).Height);
-			if (val > num4)
+			if (val > textHeight)
 			{
-				num4 = val;
+				textHeight = val;
 			}
 		}
-		int num5 = 0;
-		int num6 = 0;
-		int num7 = num4 + num3;
+		int tabLeft = 0;
+		int tabWidth = 0;
+		int tabHeight = textHeight + heightPadding;
 		for (int i = 0; i < TabTexts.Count; i++)
 		{
-			int num8 = (int)Math.Ceiling((double)e.MeasureString(TabTexts[i], Font).Width) + num2;
-			tabRectangles.Add(new Rectangle(num + num5, 0, num8, num7));
+			int width = (int)Math.Ceiling((double)e.MeasureString(TabTexts[i], Font).Width) + textPadding;
+			tabRectangles.Add(new Rectangle(inset + tabLeft, 0, width, tabHeight));
 			if (p > i)
 			{
-				num5 += num8;
+				tabLeft += width;
 			}
 			if (i == p)
 			{
-				num6 = num8;
+				tabWidth = width;
 			}
 		}
-		return new Rectangle(num + num5, 0, num6, num7);
+		return new Rectangle(inset + tabLeft, 0, tabWidth, tabHeight);
 	}
 
 	internal void PaintTabs(Graphics e)
@@ -278,7 +278,7 @@ public class FenleLinGroupBox : GroupBox
 		if (Visible)
 		{
 			e.SmoothingMode = SmoothingMode.AntiAlias;
-			int num = ScaleManager.ScaleInt(CornerRadius);
+			int radius = ScaleManager.ScaleInt(CornerRadius);
 			Rectangle clientRectangle = ClientRectangle;
 			clientRectangle.Inflate(-ScaleManager.ScaleInt(1), -ScaleManager.ScaleInt(1));
 			// Unselected tabs are only filled here. The selected tab is outlined together with the
@@ -287,38 +287,38 @@ public class FenleLinGroupBox : GroupBox
 			{
 				if (i != selectedIndex)
 				{
-					Rectangle rectangle = GetTabRectangle(e, i);
-					GraphicsPath graphicsPath = new GraphicsPath();
-					GraphicsPath graphicsPath2 = new GraphicsPath();
+					Rectangle tabRect = GetTabRectangle(e, i);
+					GraphicsPath outlinePath = new GraphicsPath();
+					GraphicsPath fillPath = new GraphicsPath();
 					if (i - 1 != selectedIndex)
 					{
 						if (i == 0)
 						{
-							graphicsPath.AddLine(rectangle.X, rectangle.Bottom + num, rectangle.X, rectangle.Y + num);
+							outlinePath.AddLine(tabRect.X, tabRect.Bottom + radius, tabRect.X, tabRect.Y + radius);
 						}
 						else
 						{
-							graphicsPath.AddLine(rectangle.X, rectangle.Bottom, rectangle.X, rectangle.Y + num);
+							outlinePath.AddLine(tabRect.X, tabRect.Bottom, tabRect.X, tabRect.Y + radius);
 						}
 					}
-					graphicsPath2.AddLine(rectangle.X, rectangle.Bottom, rectangle.X, rectangle.Y + num);
-					int num2 = num * 2;
-					graphicsPath.AddArc(rectangle.X, rectangle.Y, num2, num2, 180f, 90f);
-					graphicsPath.AddArc(rectangle.Right - num2, rectangle.Y, num2, num2, 270f, 90f);
-					graphicsPath2.AddArc(rectangle.X, rectangle.Y, num2, num2, 180f, 90f);
-					graphicsPath2.AddArc(rectangle.Right - num2, rectangle.Y, num2, num2, 270f, 90f);
+					fillPath.AddLine(tabRect.X, tabRect.Bottom, tabRect.X, tabRect.Y + radius);
+					int diameter = radius * 2;
+					outlinePath.AddArc(tabRect.X, tabRect.Y, diameter, diameter, 180f, 90f);
+					outlinePath.AddArc(tabRect.Right - diameter, tabRect.Y, diameter, diameter, 270f, 90f);
+					fillPath.AddArc(tabRect.X, tabRect.Y, diameter, diameter, 180f, 90f);
+					fillPath.AddArc(tabRect.Right - diameter, tabRect.Y, diameter, diameter, 270f, 90f);
 					if (i == TabTexts.Count - 1)
 					{
-						graphicsPath.AddLine(rectangle.Right, rectangle.Y + num, rectangle.Right, rectangle.Bottom);
+						outlinePath.AddLine(tabRect.Right, tabRect.Y + radius, tabRect.Right, tabRect.Bottom);
 					}
-					graphicsPath2.AddLine(rectangle.Right, rectangle.Y + num, rectangle.Right, rectangle.Bottom);
-					graphicsPath2.CloseFigure();
+					fillPath.AddLine(tabRect.Right, tabRect.Y + radius, tabRect.Right, tabRect.Bottom);
+					fillPath.CloseFigure();
 					if (GetFillColor() != Color.Transparent)
 					{
 						SolidBrush solidBrush = new SolidBrush(GetFillColor());
 						try
 						{
-							e.FillPath(solidBrush, graphicsPath2);
+							e.FillPath(solidBrush, fillPath);
 						}
 						finally
 						{
@@ -328,39 +328,39 @@ public class FenleLinGroupBox : GroupBox
 							}
 						}
 					}
-					graphicsPath.Dispose();
-					graphicsPath2.Dispose();
+					outlinePath.Dispose();
+					fillPath.Dispose();
 				}
 			}
-			SolidBrush solidBrush3 = new SolidBrush(ForeColor);
-			GraphicsPath graphicsPath3 = new GraphicsPath();
+			SolidBrush textBrush = new SolidBrush(ForeColor);
+			GraphicsPath bodyPath = new GraphicsPath();
 			Pen pen = new Pen(GetBorderColor(), ScaleManager.ScaleFloat(BorderWidth));
 			// Starts at the bottom-right corner. When a tab is selected, the outline runs around
 			// the body and up over the selected tab, so that tab opens into the panel.
-			graphicsPath3.AddArc(clientRectangle.X + clientRectangle.Width - num, clientRectangle.Y + clientRectangle.Height - num, num, num, 0f, 90f);
+			bodyPath.AddArc(clientRectangle.X + clientRectangle.Width - radius, clientRectangle.Y + clientRectangle.Height - radius, radius, radius, 0f, 90f);
 			if (selectedIndex != -1)
 			{
-				Rectangle rectangle2 = GetTabRectangle(e, selectedIndex);
-				graphicsPath3.AddArc(clientRectangle.X, clientRectangle.Y + clientRectangle.Height - num, num, num, 90f, 90f);
+				Rectangle selectedTabRect = GetTabRectangle(e, selectedIndex);
+				bodyPath.AddArc(clientRectangle.X, clientRectangle.Y + clientRectangle.Height - radius, radius, radius, 90f, 90f);
 				// For the first tab there is no step between the left edge and the tab, so those
 				// two arcs are skipped.
 				if (selectedIndex != 0)
 				{
-					graphicsPath3.AddArc(clientRectangle.X, rectangle2.Bottom, num, num, 180f, 90f);
-					graphicsPath3.AddArc(rectangle2.X - num, rectangle2.Bottom - num, num, num, 90f, -90f);
+					bodyPath.AddArc(clientRectangle.X, selectedTabRect.Bottom, radius, radius, 180f, 90f);
+					bodyPath.AddArc(selectedTabRect.X - radius, selectedTabRect.Bottom - radius, radius, radius, 90f, -90f);
 				}
-				graphicsPath3.AddArc(rectangle2.X, rectangle2.Y, num, num, 180f, 90f);
-				graphicsPath3.AddArc(rectangle2.Right - num, rectangle2.Y, num, num, 270f, 90f);
-				graphicsPath3.AddArc(rectangle2.Right, rectangle2.Bottom - num, num, num, 180f, -90f);
-				graphicsPath3.AddArc(clientRectangle.X + clientRectangle.Width - num, rectangle2.Bottom, num, num, 270f, 90f);
+				bodyPath.AddArc(selectedTabRect.X, selectedTabRect.Y, radius, radius, 180f, 90f);
+				bodyPath.AddArc(selectedTabRect.Right - radius, selectedTabRect.Y, radius, radius, 270f, 90f);
+				bodyPath.AddArc(selectedTabRect.Right, selectedTabRect.Bottom - radius, radius, radius, 180f, -90f);
+				bodyPath.AddArc(clientRectangle.X + clientRectangle.Width - radius, selectedTabRect.Bottom, radius, radius, 270f, 90f);
 			}
-			graphicsPath3.CloseFigure();
+			bodyPath.CloseFigure();
 			if (GetFillColor() != Color.Transparent)
 			{
 				SolidBrush solidBrush4 = new SolidBrush(GetFillColor());
 				try
 				{
-					e.FillPath(solidBrush4, graphicsPath3);
+					e.FillPath(solidBrush4, bodyPath);
 				}
 				finally
 				{
@@ -370,51 +370,51 @@ public class FenleLinGroupBox : GroupBox
 					}
 				}
 			}
-			e.DrawPath(pen, graphicsPath3);
+			e.DrawPath(pen, bodyPath);
 			pen.Dispose();
-			graphicsPath3.Dispose();
-			float num3 = ScaleManager.ScaleFloat(8f);
-			float num4 = ScaleManager.ScaleFloat(BorderWidth) + ScaleManager.ScaleFloat(1f);
+			bodyPath.Dispose();
+			float textOffsetX = ScaleManager.ScaleFloat(8f);
+			float textOffsetY = ScaleManager.ScaleFloat(BorderWidth) + ScaleManager.ScaleFloat(1f);
 			for (int j = 0; j < TabTexts.Count; j++)
 			{
 				RectangleF rectangleF = GetTabRectangle(e, j);
-				e.DrawString(TabTexts[j], Font, solidBrush3, rectangleF.Left + num3, rectangleF.Top + num4);
+				e.DrawString(TabTexts[j], Font, textBrush, rectangleF.Left + textOffsetX, rectangleF.Top + textOffsetY);
 			}
-			solidBrush3.Dispose();
+			textBrush.Dispose();
 		}
 	}
 
 	internal void PaintFrame(Graphics e)
 	{
 		e.SmoothingMode = SmoothingMode.AntiAlias;
-		int num = ScaleManager.ScaleInt(CornerRadius);
-		int num2 = ScaleManager.ScaleInt(BorderWidth);
-		int num3 = ScaleManager.ScaleInt(2);
-		int num4 = ScaleManager.ScaleInt(1);
+		int radius = ScaleManager.ScaleInt(CornerRadius);
+		int borderWidth = ScaleManager.ScaleInt(BorderWidth);
+		int captionPadding = ScaleManager.ScaleInt(2);
+		int onePixel = ScaleManager.ScaleInt(1);
 		SizeF sizeF = e.MeasureString(Text, Font);
 		// Pulls the frame in by half the caption height, minus 1 pixel, so the top border line
 		// passes through the middle of the caption.
-		int num5 = (int)(sizeF.Height / 2f) - num4;
+		int inset = (int)(sizeF.Height / 2f) - onePixel;
 		Rectangle clientRectangle = ClientRectangle;
-		clientRectangle.Inflate(-num5, -num5);
+		clientRectangle.Inflate(-inset, -inset);
 		// The pen is centred on the path, so the rectangle is shifted and shrunk by the border
 		// width to keep the whole stroke inside the client area.
-		clientRectangle.Height -= num2 / 2;
-		clientRectangle.Width -= num2 / 2;
-		clientRectangle.X += num2 / 2;
-		clientRectangle.Y += num2 / 2;
-		clientRectangle.Width -= num2;
-		clientRectangle.Height -= num2;
+		clientRectangle.Height -= borderWidth / 2;
+		clientRectangle.Width -= borderWidth / 2;
+		clientRectangle.X += borderWidth / 2;
+		clientRectangle.Y += borderWidth / 2;
+		clientRectangle.Width -= borderWidth;
+		clientRectangle.Height -= borderWidth;
 		GraphicsPath graphicsPath = new GraphicsPath();
-		int num7 = (int)sizeF.Width;
+		int captionWidth = (int)sizeF.Width;
 		// The top edge starts after the caption width plus the radius and ends at X + radius. This
 		// leaves a gap in the line where the caption is drawn.
-		graphicsPath.AddLine(clientRectangle.X + num7 + num, clientRectangle.Y, clientRectangle.Right - num, clientRectangle.Y);
-		graphicsPath.AddArc(clientRectangle.X + clientRectangle.Width - num, clientRectangle.Y, num, num, 270f, 90f);
-		graphicsPath.AddArc(clientRectangle.X + clientRectangle.Width - num, clientRectangle.Y + clientRectangle.Height - num, num, num, 0f, 90f);
-		graphicsPath.AddArc(clientRectangle.X, clientRectangle.Y + clientRectangle.Height - num, num, num, 90f, 90f);
-		graphicsPath.AddArc(clientRectangle.X, clientRectangle.Y, num, num, 180f, 90f);
-		graphicsPath.AddLine(clientRectangle.X + num, clientRectangle.Y, clientRectangle.X + num, clientRectangle.Y);
+		graphicsPath.AddLine(clientRectangle.X + captionWidth + radius, clientRectangle.Y, clientRectangle.Right - radius, clientRectangle.Y);
+		graphicsPath.AddArc(clientRectangle.X + clientRectangle.Width - radius, clientRectangle.Y, radius, radius, 270f, 90f);
+		graphicsPath.AddArc(clientRectangle.X + clientRectangle.Width - radius, clientRectangle.Y + clientRectangle.Height - radius, radius, radius, 0f, 90f);
+		graphicsPath.AddArc(clientRectangle.X, clientRectangle.Y + clientRectangle.Height - radius, radius, radius, 90f, 90f);
+		graphicsPath.AddArc(clientRectangle.X, clientRectangle.Y, radius, radius, 180f, 90f);
+		graphicsPath.AddLine(clientRectangle.X + radius, clientRectangle.Y, clientRectangle.X + radius, clientRectangle.Y);
 		if (fillColor != Color.Transparent)
 		{
 			SolidBrush solidBrush = new SolidBrush(fillColor);
@@ -431,9 +431,9 @@ public class FenleLinGroupBox : GroupBox
 			}
 		}
 		// No border is drawn when the colour is transparent or the scaled width is zero.
-		if (borderColor != Color.Transparent && num2 != 0)
+		if (borderColor != Color.Transparent && borderWidth != 0)
 		{
-			Pen pen = new Pen(borderColor, (float)num2);
+			Pen pen = new Pen(borderColor, (float)borderWidth);
 			try
 			{
 				e.DrawPath(pen, graphicsPath);
@@ -447,13 +447,13 @@ public class FenleLinGroupBox : GroupBox
 			}
 		}
 		Rectangle rectangle = ClientRectangle;
-		rectangle.Inflate(-num5, -num5);
-		rectangle.X += num + num3;
+		rectangle.Inflate(-inset, -inset);
+		rectangle.X += radius + captionPadding;
 		rectangle.Y -= (int)sizeF.Height / 2;
 		if (!string.IsNullOrEmpty(Text))
 		{
-			rectangle.Width = (int)sizeF.Width + num3;
-			rectangle.Height = (int)sizeF.Height + num3;
+			rectangle.Width = (int)sizeF.Width + captionPadding;
+			rectangle.Height = (int)sizeF.Height + captionPadding;
 			// The caption box is filled with BackColor so the border line does not show behind the
 			// text.
 			SolidBrush solidBrush2 = new SolidBrush(BackColor);
