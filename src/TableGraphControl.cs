@@ -70,8 +70,7 @@ public sealed class TableGraphControl : UserControl
 
     public FenleLin.ECUCom.ECURealtimeDataHandler GetDataHandler()
     {
-        FenleLin.ECUCom.ECURealtimeDataHandler result = dataHandler;
-        return result;
+        return dataHandler;
     }
 
     public void SetDataHandler(FenleLin.ECUCom.ECURealtimeDataHandler handler)
@@ -81,8 +80,7 @@ public sealed class TableGraphControl : UserControl
 
     public DynamicTableGrid GetActiveContext()
     {
-        DynamicTableGrid result = activeContext;
-        return result;
+        return activeContext;
     }
 
     public void SetActiveContext(DynamicTableGrid context)
@@ -92,8 +90,7 @@ public sealed class TableGraphControl : UserControl
 
     public string GetCaption()
     {
-        string result = caption;
-        return result;
+        return caption;
     }
 
     public void SetCaption(string text)
@@ -110,13 +107,7 @@ public sealed class TableGraphControl : UserControl
 
     private Rectangle GetCenteredRectangle(Point center, int width, int height)
     {
-        int x = center.X;
-        int num = width;
-        int y = center.Y;
-        int num2 = height;
-        int x2 = x - num / 2;
-        int y2 = y - num2 / 2;
-        return new Rectangle(x2, y2, width, height);
+        return new Rectangle(center.X - width / 2, center.Y - height / 2, width, height);
     }
 
     private Point GetCenter(Rectangle rectangle)
@@ -126,13 +117,9 @@ public sealed class TableGraphControl : UserControl
 
     private double ToValue(Point point)
     {
-        double y = point.Y;
-        double bottom = plotArea.Bottom;
-        double num = yMin;
         // Inverse of the vertical mapping in ToScreenPoint: screen Y at plotArea.Bottom gives
         // yMin, at plotArea.Top gives yMax, so higher on screen means a larger value.
-        double num2 = GraphicsHelpers.MapRange(y, bottom, num, plotArea.Top, yMax);
-        return num2;
+        return GraphicsHelpers.MapRange(point.Y, plotArea.Bottom, yMin, plotArea.Top, yMax);
     }
 
     protected override void OnMouseDown(MouseEventArgs e)
@@ -146,11 +133,7 @@ public sealed class TableGraphControl : UserControl
             {
                 dragIndex = i;
                 fixedRange = true;
-                int x = rectangle.Location.X;
-                int x2 = e.Location.X;
-                int y = rectangle.Location.Y;
-                int y2 = e.Location.Y;
-                dragOffset = new Point(x - x2, y - y2);
+                dragOffset = new Point(rectangle.Location.X - e.Location.X, rectangle.Location.Y - e.Location.Y);
                 Invalidate();
                 break;
             }
