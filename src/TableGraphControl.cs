@@ -100,9 +100,9 @@ public sealed class TableGraphControl : UserControl
 
     private Point ToScreenPoint(double axisValue, double value)
     {
-        int num = (int)GraphicsHelpers.MapRange(axisValue, xMin, plotArea.Left, xMax, plotArea.Right);
-        int num2 = (int)GraphicsHelpers.MapRange(value, yMin, plotArea.Bottom, yMax, plotArea.Top);
-        return new Point(num, num2);
+        int x = (int)GraphicsHelpers.MapRange(axisValue, xMin, plotArea.Left, xMax, plotArea.Right);
+        int y = (int)GraphicsHelpers.MapRange(value, yMin, plotArea.Bottom, yMax, plotArea.Top);
+        return new Point(x, y);
     }
 
     private Rectangle GetCenteredRectangle(Point center, int width, int height)
@@ -251,14 +251,14 @@ public sealed class TableGraphControl : UserControl
         }
         // These starting values mean the minimum is never above 10000 and the maximum never below
         // 0, so an all-negative curve still gets a yMax of at least 0's upper bound.
-        double num = 10000.0;
-        double num2 = 0.0;
+        double min = 10000.0;
+        double max = 0.0;
         FenleLin.ECUCom.ECUSettingDynamicTable_AxisList axisValues = GetActiveContext().GetAxisTable(GetActiveContext().lastAxis);
         for (int i = 0; i < axisValues.AxisCellCount; i++)
         {
             double a = GetValue(i);
-            num = Math.Min(num, a);
-            num2 = Math.Max(num2, a);
+            min = Math.Min(min, a);
+            max = Math.Max(max, a);
         }
         // A setting whose minimum is exactly 0 always anchors the axis at 0 instead of padding
         // below the data.
@@ -268,9 +268,9 @@ public sealed class TableGraphControl : UserControl
         }
         else
         {
-            yMin = CalculateLowerBound(num, GetActiveContext().GetCurrentSetting().Scale);
+            yMin = CalculateLowerBound(min, GetActiveContext().GetCurrentSetting().Scale);
         }
-        yMax = CalculateUpperBound(num2, GetActiveContext().GetCurrentSetting().Scale);
+        yMax = CalculateUpperBound(max, GetActiveContext().GetCurrentSetting().Scale);
         // The padded range is then cut to the setting's MinVal..MaxVal, so a dragged value can
         // never leave the allowed range.
         if (GetActiveContext().GetCurrentSetting().MinVal > yMin)
@@ -298,7 +298,7 @@ public sealed class TableGraphControl : UserControl
             return;
         }
         e.Graphics.DrawString(StringLookup.GetString(-765987912), titleFont, textBrush, plotArea.Left + 5, 0f);
-        int num = GetActiveContext().GetOppositeIndex(GetActiveContext().lastAxis);
+        int axisChannel = GetActiveContext().GetOppositeIndex(GetActiveContext().lastAxis);
         FenleLin.ECUCom.ECUSettingDynamicTable_AxisList axisValues = GetActiveContext().GetAxisTable(GetActiveContext().lastAxis);
         // The first and last axis entries give the horizontal range, which assumes the axis table
         // is in ascending order and has at least one entry.
@@ -306,93 +306,93 @@ public sealed class TableGraphControl : UserControl
         xMax = axisValues[axisValues.AxisCellCount - 1];
         // First pass only measures: if any tick label is wider than half the gap between its
         // neighbours, every label is drawn rotated and smaller so that all labels match.
-        bool flag = false;
+        bool rotateLabels = false;
         for (int i = 0; i < axisValues.AxisCellCount; i++)
         {
-            double num2 = axisValues[i];
-            int num3 = (int)GraphicsHelpers.MapRange(num2, xMin, plotArea.Left, xMax, plotArea.Right);
+            double axisValue = axisValues[i];
+            int tickX = (int)GraphicsHelpers.MapRange(axisValue, xMin, plotArea.Left, xMax, plotArea.Right);
             if (i != 0 && i != axisValues.AxisCellCount - 1)
             {
-                e.Graphics.DrawLine(gridPen, num3, plotArea.Top, num3, plotArea.Bottom);
-                e.Graphics.DrawLine(Pens.Black, num3, plotArea.Top, num3, plotArea.Top + 5);
-                e.Graphics.DrawLine(Pens.Black, num3, plotArea.Bottom, num3, plotArea.Bottom - 5);
+                e.Graphics.DrawLine(gridPen, tickX, plotArea.Top, tickX, plotArea.Bottom);
+                e.Graphics.DrawLine(Pens.Black, tickX, plotArea.Top, tickX, plotArea.Top + 5);
+                e.Graphics.DrawLine(Pens.Black, tickX, plotArea.Bottom, tickX, plotArea.Bottom - 5);
             }
-            string text = GetDataHandler()[num].FormatValue(num2);
-            int num4 = 0;
+            string text = GetDataHandler()[axisChannel].FormatValue(axisValue);
+            int previousX = 0;
             if (i != 0)
             {
-                num4 = (int)GraphicsHelpers.MapRange(axisValues[i - 1], xMin, plotArea.Left, xMax, plotArea.Right);
+                previousX = (int)GraphicsHelpers.MapRange(axisValues[i - 1], xMin, plotArea.Left, xMax, plotArea.Right);
             }
             // The last label has no right neighbour, so a point 100 pixels past the plot edge
             // stands in, giving it extra room.
-            int num5 = plotArea.Right + 100;
+            int nextX = plotArea.Right + 100;
             if (i != axisValues.AxisCellCount - 1)
             {
-                num5 = (int)GraphicsHelpers.MapRange(axisValues[i + 1], xMin, plotArea.Left, xMax, plotArea.Right);
+                nextX = (int)GraphicsHelpers.MapRange(axisValues[i + 1], xMin, plotArea.Left, xMax, plotArea.Right);
             }
-            int width = (num5 - num4) / 2;
+            int width = (nextX - previousX) / 2;
             if (e.Graphics.MeasureString(text, labelFont).Width > (float)width)
             {
-                flag = true;
+                rotateLabels = true;
             }
         }
         for (int j = 0; j < axisValues.AxisCellCount; j++)
         {
-            double num6 = axisValues[j];
-            int num7 = (int)GraphicsHelpers.MapRange(num6, xMin, plotArea.Left, xMax, plotArea.Right);
-            string text2 = GetDataHandler()[num].FormatValue(num6);
+            double axisValue = axisValues[j];
+            int labelX = (int)GraphicsHelpers.MapRange(axisValue, xMin, plotArea.Left, xMax, plotArea.Right);
+            string label = GetDataHandler()[axisChannel].FormatValue(axisValue);
             e.Graphics.ResetTransform();
             Font font = labelFont;
-            int num8 = plotArea.Bottom + 12;
-            if (flag)
+            int labelY = plotArea.Bottom + 12;
+            if (rotateLabels)
             {
                 // The rotation is applied first and the translation appended, so the label turns
                 // about its own anchor below the tick, not about the control's origin.
                 e.Graphics.RotateTransform(45f);
                 font = smallLabelFont;
             }
-            e.Graphics.TranslateTransform(num7, num8, MatrixOrder.Append);
-            e.Graphics.DrawString(text2, font, textBrush, 0f, 0f, centerFormat);
+            e.Graphics.TranslateTransform(labelX, labelY, MatrixOrder.Append);
+            e.Graphics.DrawString(label, font, textBrush, 0f, 0f, centerFormat);
             e.Graphics.ResetTransform();
         }
-        string str = GetDataHandler()[num].GetFullLabel() + StringLookup.GetString(-765987775) + GetDataHandler()[num].GetUnitLabel() + StringLookup.GetString(-766025061);
+        string axisTitle = GetDataHandler()[axisChannel].GetFullLabel() + StringLookup.GetString(-765987775) + GetDataHandler()[axisChannel].GetUnitLabel() + StringLookup.GetString(-766025061);
         double tickValue;
         FenleLin.ECUCom.ECUSettingDynamicTable_AxisList comparisonValues;
         Rectangle axisTitleRect = new Rectangle(plotArea.Left + (plotArea.Right - plotArea.Left) / 2, plotArea.Bottom + 32, 0, 0);
-        e.Graphics.DrawString(str, titleFont, textBrush, axisTitleRect, centerFormat);
-        int num9 = 6;
-        int num10 = 1;
-        double b = GetActiveContext().GetCurrentSetting().Scale;
+        e.Graphics.DrawString(axisTitle, titleFont, textBrush, axisTitleRect, centerFormat);
+        int valueTickCount = 6;
+        int widestTickLabel = 1;
+        double scale = GetActiveContext().GetCurrentSetting().Scale;
         // Must run before the value ticks and curves, since both use yMin and yMax.
         UpdateValueRange();
-        for (int k = 0; k < num9 + 1; k++)
+        for (int k = 0; k < valueTickCount + 1; k++)
         {
-            int num11 = plotArea.Top + plotArea.Height * k / num9;
-            if (k != 0 && k != num9)
+            int tickY = plotArea.Top + plotArea.Height * k / valueTickCount;
+            if (k != 0 && k != valueTickCount)
             {
-                e.Graphics.DrawLine(gridPen, plotArea.Left, num11, plotArea.Right, num11);
-                e.Graphics.DrawLine(Pens.Black, plotArea.Left, num11, plotArea.Left + 5, num11);
-                e.Graphics.DrawLine(Pens.Black, plotArea.Right, num11, plotArea.Right - 5, num11);
+                e.Graphics.DrawLine(gridPen, plotArea.Left, tickY, plotArea.Right, tickY);
+                e.Graphics.DrawLine(Pens.Black, plotArea.Left, tickY, plotArea.Left + 5, tickY);
+                e.Graphics.DrawLine(Pens.Black, plotArea.Right, tickY, plotArea.Right - 5, tickY);
             }
             // Ticks run top down: k = 0 is yMax and k = 6 is yMin, with 6 equal steps between
             // them.
-            tickValue = yMin + (yMax - yMin) * (double)(num9 - k) / (double)num9;
-            string text3 = GraphicsHelpers.FormatNumber(b, tickValue);
-            System.Drawing.SizeF labelSize = e.Graphics.MeasureString(text3, labelFont);
+            tickValue = yMin + (yMax - yMin) * (double)(valueTickCount - k) / (double)valueTickCount;
+            string tickLabel = GraphicsHelpers.FormatNumber(scale, tickValue);
+            System.Drawing.SizeF labelSize = e.Graphics.MeasureString(tickLabel, labelFont);
             // Keeps the widest tick label so the rotated caption can sit clear of it to the left.
-            if (labelSize.Width > (float)num10)
+            if (labelSize.Width > (float)widestTickLabel)
             {
-                num10 = (int)labelSize.Width;
+                widestTickLabel = (int)labelSize.Width;
             }
-            Rectangle valueRect = new Rectangle(plotArea.Left - 4, num11, 0, 0);
-            e.Graphics.DrawString(text3, labelFont, textBrush, valueRect, rightFormat);
+            Rectangle valueRect = new Rectangle(plotArea.Left - 4, tickY, 0, 0);
+            e.Graphics.DrawString(tickLabel, labelFont, textBrush, valueRect, rightFormat);
         }
-        string str2 = UnitSettings.ReplaceUnitPlaceholders(GetCaption());
-        System.Drawing.SizeF sizeF = e.Graphics.MeasureString(str2, titleFont);
+        string captionText = UnitSettings.ReplaceUnitPlaceholders(GetCaption());
+        System.Drawing.SizeF sizeF = e.Graphics.MeasureString(captionText, titleFont);
         e.Graphics.RotateTransform(-90f);
         // After the -90 degree rotation the drawing X runs upward on screen, so the negative X
         // offsets centre the caption on the plot's height.
-        e.Graphics.DrawString(str2, titleFont, textBrush, new PointF((0f - sizeF.Width) + sizeF.Width / 2f - (float)plotArea.Top - (float)(plotArea.Height / 2), plotArea.Left - 20 - num10));
+        e.Graphics.DrawString(captionText, titleFont, textBrush, new PointF((0f - sizeF.Width) + sizeF.Width / 2f - (float)plotArea.Top - (float)(plotArea.Height / 2), plotArea.Left - 20 - widestTickLabel));
         // Undoes the rotation so the curves are drawn in normal coordinates.
         e.Graphics.RotateTransform(90f);
         bool stepped = false;
@@ -434,15 +434,15 @@ public sealed class TableGraphControl : UserControl
     private void DrawCurve(PaintEventArgs e, FenleLin.ECUCom.ECUSettingDynamicTable_AxisList axisValues, bool stepped, bool isComparison = false)
     {
         Pen pen = linePen;
-        Pen pen2 = pointPen;
+        Pen markerPen = pointPen;
         if (isComparison)
         {
             pen = compareLinePen;
-            pen2 = comparePointPen;
+            markerPen = comparePointPen;
         }
         if (stepped)
         {
-            Point point = new Point(0, 0);
+            Point previousEnd = new Point(0, 0);
             for (int i = 0; i < axisValues.AxisCellCount; i++)
             {
                 double value = GetValue(i);
@@ -450,27 +450,27 @@ public sealed class TableGraphControl : UserControl
                 {
                     value = GetCompareValue(i);
                 }
-                Point point2 = ToScreenPoint(axisValues[i], value);
-                Point point3 = ((i != 0) ? new Point(point.X, point2.Y) : new Point(plotArea.Left, point2.Y));
+                Point screenPoint = ToScreenPoint(axisValues[i], value);
+                Point stepStart = ((i != 0) ? new Point(previousEnd.X, screenPoint.Y) : new Point(plotArea.Left, screenPoint.Y));
                 // The midpoint uses the next axis position at the current value, so only its X is
                 // used and the run stays level.
-                Point point4 = ((i == axisValues.AxisCellCount - 1) ? new Point(plotArea.Right, point2.Y) : new Point((point2.X + ToScreenPoint(axisValues[i + 1], value).X) / 2, point2.Y));
-                e.Graphics.DrawLine(pen, point3, point4);
+                Point stepEnd = ((i == axisValues.AxisCellCount - 1) ? new Point(plotArea.Right, screenPoint.Y) : new Point((screenPoint.X + ToScreenPoint(axisValues[i + 1], value).X) / 2, screenPoint.Y));
+                e.Graphics.DrawLine(pen, stepStart, stepEnd);
                 if (i != 0)
                 {
                     // Joins the end of the previous run to the start of this one, forming the
                     // vertical step.
-                    e.Graphics.DrawLine(pen, point, point3);
+                    e.Graphics.DrawLine(pen, previousEnd, stepStart);
                 }
-                point = point4;
+                previousEnd = stepEnd;
                 if (!isComparison)
                 {
-                    Rectangle rectangle = GetCenteredRectangle(point2, 7, 7);
+                    Rectangle marker = GetCenteredRectangle(screenPoint, 7, 7);
                     if (dragIndex == i)
                     {
-                        e.Graphics.FillEllipse(Brushes.Orange, rectangle);
+                        e.Graphics.FillEllipse(Brushes.Orange, marker);
                     }
-                    e.Graphics.DrawEllipse(pen2, rectangle);
+                    e.Graphics.DrawEllipse(markerPen, marker);
                 }
             }
             return;
@@ -478,26 +478,26 @@ public sealed class TableGraphControl : UserControl
         Point previous = default(Point);
         for (int j = 0; j < axisValues.AxisCellCount; j++)
         {
-            double value2 = GetValue(j);
+            double value = GetValue(j);
             if (isComparison)
             {
-                value2 = GetCompareValue(j);
+                value = GetCompareValue(j);
             }
-            Point point6 = ToScreenPoint(axisValues[j], value2);
-            Rectangle rectangle2 = GetCenteredRectangle(point6, 7, 7);
+            Point screenPoint = ToScreenPoint(axisValues[j], value);
+            Rectangle marker = GetCenteredRectangle(screenPoint, 7, 7);
             if (j != 0)
             {
-                e.Graphics.DrawLine(pen, previous, point6);
+                e.Graphics.DrawLine(pen, previous, screenPoint);
             }
             if (!isComparison)
             {
                 if (dragIndex == j)
                 {
-                    e.Graphics.FillEllipse(Brushes.Orange, rectangle2);
+                    e.Graphics.FillEllipse(Brushes.Orange, marker);
                 }
-                e.Graphics.DrawEllipse(pen2, rectangle2);
+                e.Graphics.DrawEllipse(markerPen, marker);
             }
-            previous = point6;
+            previous = screenPoint;
         }
     }
 
