@@ -138,13 +138,13 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     /// </summary>
     public void AddChangedHandler(EventHandler value)
     {
-        EventHandler eventHandler = changed;
+        EventHandler current = changed;
         while (true)
         {
-            EventHandler eventHandler2 = eventHandler;
-            EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-            eventHandler = Interlocked.CompareExchange<EventHandler>(ref changed, value2, eventHandler2);
-            if (object.ReferenceEquals(eventHandler, eventHandler2))
+            EventHandler expected = current;
+            EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+            current = Interlocked.CompareExchange<EventHandler>(ref changed, updated, expected);
+            if (object.ReferenceEquals(current, expected))
             {
                 break;
             }
@@ -156,13 +156,13 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     /// </summary>
     public void RemoveChangedHandler(EventHandler value)
     {
-        EventHandler eventHandler = changed;
+        EventHandler current = changed;
         while (true)
         {
-            EventHandler eventHandler2 = eventHandler;
-            EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-            eventHandler = Interlocked.CompareExchange<EventHandler>(ref changed, value2, eventHandler2);
-            if (object.ReferenceEquals(eventHandler, eventHandler2))
+            EventHandler expected = current;
+            EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+            current = Interlocked.CompareExchange<EventHandler>(ref changed, updated, expected);
+            if (object.ReferenceEquals(current, expected))
             {
                 break;
             }
@@ -682,13 +682,13 @@ public sealed class AxisTableGrid : SourceGrid.Grid
 
     public void AddIndexSelectedHandler(EventHandler value)
     {
-        EventHandler eventHandler = indexSelected;
+        EventHandler current = indexSelected;
         while (true)
         {
-            EventHandler eventHandler2 = eventHandler;
-            EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-            eventHandler = Interlocked.CompareExchange<EventHandler>(ref indexSelected, value2, eventHandler2);
-            if (object.ReferenceEquals(eventHandler, eventHandler2))
+            EventHandler expected = current;
+            EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+            current = Interlocked.CompareExchange<EventHandler>(ref indexSelected, updated, expected);
+            if (object.ReferenceEquals(current, expected))
             {
                 break;
             }
@@ -697,13 +697,13 @@ public sealed class AxisTableGrid : SourceGrid.Grid
 
     public void RemoveIndexSelectedHandler(EventHandler value)
     {
-        EventHandler eventHandler = indexSelected;
+        EventHandler current = indexSelected;
         while (true)
         {
-            EventHandler eventHandler2 = eventHandler;
-            EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-            eventHandler = Interlocked.CompareExchange<EventHandler>(ref indexSelected, value2, eventHandler2);
-            if (object.ReferenceEquals(eventHandler, eventHandler2))
+            EventHandler expected = current;
+            EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+            current = Interlocked.CompareExchange<EventHandler>(ref indexSelected, updated, expected);
+            if (object.ReferenceEquals(current, expected))
             {
                 break;
             }
