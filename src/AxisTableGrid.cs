@@ -201,16 +201,16 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         {
             return;
         }
-        int num = axisController.PositionToIndex(base.Selection.ActivePosition);
+        int index = axisController.PositionToIndex(base.Selection.ActivePosition);
         // The axis values and the per-point layers in edt() are removed at the same index, which
         // keeps the two lists the same length.
         List<double> values = GetSetting().DynamicTable.ZAxis.GetList;
-        values.RemoveAt(num);
+        values.RemoveAt(index);
         // The count is lowered before the shortened value list is written back, so SetScaledValues
         // sees a matching count.
         SetPointCount(GetPointCount() - 1);
         GetSetting().DynamicTable.ZAxis.SetFromListInDisplayUnits(values);
-        GetSetting().DynamicTable.TablePages.RemoveAt(num);
+        GetSetting().DynamicTable.TablePages.RemoveAt(index);
         RefreshView();
         // After a delete the selection always moves to index 0 and listeners are told, because the
         // old index may no longer exist.
@@ -245,7 +245,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
             MessageBoxHelper.ShowMessage(StringLookup.GetString(-766281438), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
             return false;
         }
-        List<double> list2 = ecuSetting.DynamicTable.ZAxis.GetList;
+        List<double> zValues = ecuSetting.DynamicTable.ZAxis.GetList;
         // An insert "after" a point is an insert before the next index.
         if (after)
         {
@@ -254,46 +254,46 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         // New value examples with [10,20,40]: inserting at 0 copies 10; at 2 gives (20+40)/2 = 30;
         // appending gives 40 + (40-20) = 60. With fewer than 3 points, appending just copies the
         // last value.
-        double num;
+        double newValue;
         if (index == 0)
         {
-            num = list2[index];
+            newValue = zValues[index];
         }
-        else if (index >= list2.Count)
+        else if (index >= zValues.Count)
         {
-            num = list2[list2.Count - 1];
-            if (list2.Count >= 3)
+            newValue = zValues[zValues.Count - 1];
+            if (zValues.Count >= 3)
             {
-                double num2 = list2[list2.Count - 1] - list2[list2.Count - 2];
-                num += num2;
+                double lastStep = zValues[zValues.Count - 1] - zValues[zValues.Count - 2];
+                newValue += lastStep;
             }
         }
         else
         {
-            num = (list2[index - 1] + list2[index]) / 2.0;
+            newValue = (zValues[index - 1] + zValues[index]) / 2.0;
         }
-        list2.Insert(index, num);
+        zValues.Insert(index, newValue);
         ECUSettingDynamicTable_AxisList axisTable = ecuSetting.DynamicTable.ZAxis;
         int count = axisTable.AxisCellCount;
         axisTable.AxisCellCount = count + 1;
-        ecuSetting.DynamicTable.ZAxis.SetFromListInDisplayUnits(list2);
+        ecuSetting.DynamicTable.ZAxis.SetFromListInDisplayUnits(zValues);
         // Neighbour indices are clamped to the old list. At index 0 both resolve to 0, and when
         // appending both resolve to the last index, so the new layer is a copy of that one layer.
-        int num3 = Math.Max(0, Math.Min(index - 1, list.Count - 1));
-        int num4 = Math.Max(0, Math.Min(index, list.Count - 1));
+        int lowerLayer = Math.Max(0, Math.Min(index - 1, list.Count - 1));
+        int upperLayer = Math.Max(0, Math.Min(index, list.Count - 1));
         // With a fraction of 0.5, MapRange gives the midpoint of the two neighbour cells. For
         // example, 8 and 12 give 10.
-        double num5 = 0.5;
-        int num6 = ecuSetting.DynamicTable.XAxis.AxisCellCount;
-        int num7 = ecuSetting.DynamicTable.YAxis.AxisCellCount;
-        double[,] array = ecuSetting.DynamicTable.TablePages[num3].GetTableCopy;
-        double[,] array2 = ecuSetting.DynamicTable.TablePages[num4].GetTableCopy;
-        double[,] array3 = new double[num6, num7];
-        for (int i = 0; i < num7; i++)
+        double fraction = 0.5;
+        int xCount = ecuSetting.DynamicTable.XAxis.AxisCellCount;
+        int yCount = ecuSetting.DynamicTable.YAxis.AxisCellCount;
+        double[,] lowerTable = ecuSetting.DynamicTable.TablePages[lowerLayer].GetTableCopy;
+        double[,] upperTable = ecuSetting.DynamicTable.TablePages[upperLayer].GetTableCopy;
+        double[,] newTable = new double[xCount, yCount];
+        for (int i = 0; i < yCount; i++)
         {
-            for (int j = 0; j < num6; j++)
+            for (int j = 0; j < xCount; j++)
             {
-                array3[j, i] = GraphicsHelpers.MapRange(num5, 0.0, array[j, i], 1.0, array2[j, i]);
+                newTable[j, i] = GraphicsHelpers.MapRange(fraction, 0.0, lowerTable[j, i], 1.0, upperTable[j, i]);
             }
         }
         // The new layer goes in at the same index as the new axis value, so axis and layers stay
@@ -301,7 +301,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         ecuSetting.DynamicTable.TablePages.Insert(index, ecuSetting.DynamicTable.GetNewClearTablePage);
         // The flag is cleared while the blended data is written and set again afterwards.
         ecuSetting.DynamicTable.TablePages[index].SendChangedEvents = false;
-        ecuSetting.DynamicTable.TablePages[index].SetTableDataAndSize(array3);
+        ecuSetting.DynamicTable.TablePages[index].SetTableDataAndSize(newTable);
         ecuSetting.DynamicTable.TablePages[index].SendChangedEvents = true;
         ecuSetting.SendChangedEvent();
         // A refit failure only shows a message. The row is already inserted, so true is still
@@ -317,12 +317,12 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     {
         // With a single point there is no valid active position to convert, so the insert is
         // anchored at index 0.
-        int num = 0;
+        int index = 0;
         if (GetPointCount() > 1)
         {
-            num = axisController.PositionToIndex(base.Selection.ActivePosition);
+            index = axisController.PositionToIndex(base.Selection.ActivePosition);
         }
-        AxisTableGrid.InsertTableRow(num, after, GetSetting());
+        AxisTableGrid.InsertTableRow(index, after, GetSetting());
         RefreshView();
     }
 
@@ -367,12 +367,12 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     /// </summary>
     private void SpreadValues(object sender, EventArgs e)
     {
-        int num = 0;
+        int channelIndex = 0;
         GetSetting().DynamicTable.ZAxis.GetScaledValues();
         List<double> list = GetSetting().DynamicTable.ZAxis.GetList;
-        num = GetCurrentIndex();
+        channelIndex = GetCurrentIndex();
         StepRangeDialog stepRangeDialog = new StepRangeDialog();
-        stepRangeDialog.SetRange(GetRealtimeHandler()[num]);
+        stepRangeDialog.SetRange(GetRealtimeHandler()[channelIndex]);
         stepRangeDialog.SetStepCount(list.Count);
         if (DialogShadowHelper.ShowShadowedDialog(stepRangeDialog, null, 15, 0.5, 2, null, true) == DialogResult.OK)
         {
@@ -381,8 +381,8 @@ public sealed class AxisTableGrid : SourceGrid.Grid
             for (int i = 0; i < list.Count; i++)
             {
                 // Linear step. For example, 5 points from 0 to 100 give 0, 25, 50, 75, 100.
-                double num2 = (double)i * (max - min) / (double)(list.Count - 1) + min;
-                list[i] = Math.Round(num2, GraphicsHelpers.GetDecimalPlaces(GetRealtimeHandler()[num].GetScaleFactor()));
+                double stepValue = (double)i * (max - min) / (double)(list.Count - 1) + min;
+                list[i] = Math.Round(stepValue, GraphicsHelpers.GetDecimalPlaces(GetRealtimeHandler()[channelIndex].GetScaleFactor()));
             }
             GetSetting().DynamicTable.ZAxis.SetFromListInDisplayUnits(list);
             RefreshView();
@@ -424,36 +424,36 @@ public sealed class AxisTableGrid : SourceGrid.Grid
             row = GetPointCount() - 2;
         }
         pixel -= base.Rows[row].Height / 2;
-        int num2 = base.Rows[row].Height / 2;
-        num2 += base.Rows[row + 1].Height / 2;
-        double num3;
+        int gapHeight = base.Rows[row].Height / 2;
+        gapHeight += base.Rows[row + 1].Height / 2;
+        double fraction;
         // Equal neighbours would divide by zero, so the fraction is forced to 0.
         if (GetSetting().DynamicTable.ZAxis[ReverseIndex(row + 1)] == GetSetting().DynamicTable.ZAxis[ReverseIndex(row)])
         {
-            num3 = 0.0;
+            fraction = 0.0;
         }
         else
         {
-            num3 = (GetSetting().DynamicTable.ZAxis[ReverseIndex(row + 1)] - value) / (GetSetting().DynamicTable.ZAxis[ReverseIndex(row + 1)] - GetSetting().DynamicTable.ZAxis[ReverseIndex(row)]);
+            fraction = (GetSetting().DynamicTable.ZAxis[ReverseIndex(row + 1)] - value) / (GetSetting().DynamicTable.ZAxis[ReverseIndex(row + 1)] - GetSetting().DynamicTable.ZAxis[ReverseIndex(row)]);
         }
         // Values outside the axis range are clamped to the lowest or highest breakpoint.
         if (GetSetting().DynamicTable.ZAxis[0] >= value)
         {
-            num3 = 0.0;
+            fraction = 0.0;
         }
         else if (value >= GetSetting().DynamicTable.ZAxis[GetPointCount() - 1])
         {
-            num3 = 1.0;
+            fraction = 1.0;
         }
         // When GetNearestModeZAxis() is set, the marker snaps to the nearest row centre instead of interpolating.
         if (GetSetting().DynamicTable.GetNearestModeZAxis())
         {
-            num3 = ((num3 <= 0.5) ? 0.0 : 1.0);
+            fraction = ((fraction <= 0.5) ? 0.0 : 1.0);
         }
         // Rows run in reverse index order, so the fraction is flipped before it becomes a pixel
         // offset.
-        num3 = 1.0 - num3;
-        pixel += (int)(num3 * (double)num2);
+        fraction = 1.0 - fraction;
+        pixel += (int)(fraction * (double)gapHeight);
         return pixel;
     }
 
@@ -493,21 +493,21 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                 return;
             }
             double axisValue = GetRealtimeHandler()[GetCurrentIndex()].GetDisplayValue();
-            int num = ValueToPixel(axisValue);
+            int lineY = ValueToPixel(axisValue);
             Pen pen = new Pen(Color.FromArgb(90, 0, 0, 255), 2f);
             if (GetPointCount() > 1)
             {
-                e.Graphics.DrawLine(pen, 0, num, base.Columns[0].Width, num);
+                e.Graphics.DrawLine(pen, 0, lineY, base.Columns[0].Width, lineY);
             }
             pen.Dispose();
             if (referenceTable != null && referenceTable.FreezeFrameValid)
             {
                 axisValue = referenceTable.GetValue(GetCurrentIndex());
-                num = ValueToPixel(axisValue);
+                lineY = ValueToPixel(axisValue);
                 pen = new Pen(Color.FromArgb(90, byte.MaxValue, 0, 0), 2f);
                 if (GetPointCount() > 1)
                 {
-                    e.Graphics.DrawLine(pen, 0, num, base.Columns[0].Width, num);
+                    e.Graphics.DrawLine(pen, 0, lineY, base.Columns[0].Width, lineY);
                 }
                 pen.Dispose();
             }
@@ -522,8 +522,8 @@ public sealed class AxisTableGrid : SourceGrid.Grid
     {
         base.Width = 200;
         base.Height = 200;
-        int num = GetSetting().DynamicTable.ZAxis.AxisCellCount;
-        int num2 = (base.ColumnsCount = 1);
+        int rowCount = GetSetting().DynamicTable.ZAxis.AxisCellCount;
+        int columnCount = (base.ColumnsCount = 1);
         base.BorderStyle = BorderStyle.FixedSingle;
         base.EnableSort = false;
         base.Selection.EnableMultiSelection = true;
@@ -533,7 +533,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         selectionBase.BackColor = Color.FromArgb(90, Color.Red);
         base.SpecialKeys = GridSpecialKeys.Arrows | GridSpecialKeys.Tab | GridSpecialKeys.Enter | GridSpecialKeys.Escape | GridSpecialKeys.Control | GridSpecialKeys.Shift;
         base.Rows.Clear();
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < rowCount; i++)
         {
             base.Rows.Insert(i);
             if (main.Main.ShowAllSettings)
@@ -545,7 +545,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                 base.Rows.SetHeight(i, ScaleManager.ScaleInt(20));
             }
         }
-        for (int j = 0; j < num2; j++)
+        for (int j = 0; j < columnCount; j++)
         {
             if (main.Main.ShowAllSettings)
             {
@@ -558,11 +558,11 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         }
         valueEditor = new NumericRangeEditorRTHandlerLinked(GetRealtimeHandler(), GetSetting().DynamicTable.ZAxis.LinkedRealtimeDataItem.Index);
         valueEditor.EditableMode = EditableMode.None;
-        CellEventController obj = new CellEventController();
-        obj.FocusOnRightClick = true;
-        obj.AddClickHandler(new EventHandler(OnCellClick));
+        CellEventController cellController = new CellEventController();
+        cellController.FocusOnRightClick = true;
+        cellController.AddClickHandler(new EventHandler(OnCellClick));
         base.Selection.SelectionChanged += new RangeRegionChangedEventHandler(OnSelectionChanged);
-        obj.AddRightMouseUpHandler(delegate (object sender, MouseEventArgs e)
+        cellController.AddRightMouseUpHandler(delegate (object sender, MouseEventArgs e)
         {
             ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
             contextMenuStrip.Items.Add(new ToolStripMenuItem(StringLookup.GetString(-766282026), ImageResources.GetBitmap30(), new EventHandler(EditValue)));
@@ -582,7 +582,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                 int index = this.GetCurrentIndex();
                 // The channels of all three axes are passed to the picker, presumably so it can
                 // exclude or mark channels already in use.
-                List<int> list2 = new List<int>
+                List<int> axisChannels = new List<int>
                 {
                     this.GetSetting().DynamicTable.XAxis.AxisDataSource,
                     this.GetSetting().DynamicTable.YAxis.AxisDataSource,
@@ -593,19 +593,19 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                 {
                     flag = true;
                 }
-                int num3 = FenleLin.Dialogs.SelectLogChannelsDialog.PickChannelIndex(this.GetRealtimeHandler(), index, null, ECUSetting.ControllerId.ANY, list2, flag);
+                int pickedChannel = FenleLin.Dialogs.SelectLogChannelsDialog.PickChannelIndex(this.GetRealtimeHandler(), index, null, ECUSetting.ControllerId.ANY, axisChannels, flag);
                 // -1 means the picker was cancelled. Choosing the current channel leaves values
                 // unchanged.
-                if (num3 != -1)
+                if (pickedChannel != -1)
                 {
-                    if (num3 == index)
+                    if (pickedChannel == index)
                     {
                         return;
                     }
                     double min = 0.0;
                     double max = 0.0;
                     StepRangeDialog stepRangeDialog = new StepRangeDialog();
-                    stepRangeDialog.SetRange(this.GetRealtimeHandler()[num3]);
+                    stepRangeDialog.SetRange(this.GetRealtimeHandler()[pickedChannel]);
                     stepRangeDialog.SetStepCount(list.Count);
                     if (DialogShadowHelper.ShowShadowedDialog(stepRangeDialog, null, 15, 0.5, 2, null, true) == DialogResult.OK)
                     {
@@ -618,11 +618,11 @@ public sealed class AxisTableGrid : SourceGrid.Grid
                     }
                     // The channel switches only after the range dialog is confirmed, so cancelling
                     // leaves the old channel and values in place.
-                    this.SetActiveIndex(num3);
+                    this.SetActiveIndex(pickedChannel);
                     for (int i = 0; i < list.Count; i++)
                     {
                         double temp = (double)i * (max - min) / (double)(list.Count - 1) + min;
-                        list[i] = Math.Round(temp, GraphicsHelpers.GetDecimalPlaces(this.GetRealtimeHandler()[num3].GetScaleFactor()));
+                        list[i] = Math.Round(temp, GraphicsHelpers.GetDecimalPlaces(this.GetRealtimeHandler()[pickedChannel].GetScaleFactor()));
                     }
                     this.GetSetting().DynamicTable.ZAxis.SetFromListInDisplayUnits(list);
                     this.RefreshView();
@@ -630,9 +630,9 @@ public sealed class AxisTableGrid : SourceGrid.Grid
             }));
             contextMenuStrip.Show(this, new Point(e.X, e.Y));
         });
-        obj.AddInsertKeyDownHandler(new EventHandler(OnInsertKey));
-        obj.AddDeleteKeyDownHandler(new EventHandler(OnDeleteKey));
-        obj.AddDoubleClickHandler(new EventHandler(OnCellDoubleClick));
+        cellController.AddInsertKeyDownHandler(new EventHandler(OnInsertKey));
+        cellController.AddDeleteKeyDownHandler(new EventHandler(OnDeleteKey));
+        cellController.AddDoubleClickHandler(new EventHandler(OnCellDoubleClick));
         // The previous controller is unlinked before it is replaced, so it stops reacting to table
         // changes.
         UnlinkController(axisController);
@@ -651,9 +651,9 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         axisController.Link(GetSetting().DynamicTable.ZAxis);
         for (int k = 0; k < GetPointCount(); k++)
         {
-            RowHeader obj2 = new RowHeader(0.0);
-            obj2.ResizeEnabled = false;
-            this[k, 0] = obj2;
+            RowHeader header = new RowHeader(0.0);
+            header.ResizeEnabled = false;
+            this[k, 0] = header;
             // A single point gets no axis controller or editor and shows an empty cell.
             if (GetPointCount() > 1)
             {
@@ -662,10 +662,10 @@ public sealed class AxisTableGrid : SourceGrid.Grid
             }
             else
             {
-                obj2.Value = string.Empty;
+                header.Value = string.Empty;
             }
             this[k, 0].RemoveController(Unselectable.Default);
-            this[k, 0].AddController(obj);
+            this[k, 0].AddController(cellController);
         }
         ResizeToContent();
         base.Selection.ResetSelection(false);
