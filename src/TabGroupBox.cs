@@ -178,14 +178,14 @@ public class FenleLinGroupBox : GroupBox
 	/// </summary>
 	public void AddSelectionChanged(EventHandler e)
 	{
-		EventHandler eventHandler = selectionChanged;
-		EventHandler right;
+		EventHandler current = selectionChanged;
+		EventHandler expected;
 		do
 		{
-			right = eventHandler;
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref selectionChanged, (EventHandler)Delegate.Combine(right, e), right);
+			expected = current;
+			current = Interlocked.CompareExchange<EventHandler>(ref selectionChanged, (EventHandler)Delegate.Combine(expected, e), expected);
 		}
-		while (eventHandler != right);
+		while (current != expected);
 	}
 
 	/// <summary>
@@ -193,14 +193,14 @@ public class FenleLinGroupBox : GroupBox
 	/// </summary>
 	public void RemoveSelectionChanged(EventHandler e)
 	{
-		EventHandler eventHandler = selectionChanged;
-		EventHandler right;
+		EventHandler current = selectionChanged;
+		EventHandler expected;
 		do
 		{
-			right = eventHandler;
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref selectionChanged, (EventHandler)Delegate.Remove(right, e), right);
+			expected = current;
+			current = Interlocked.CompareExchange<EventHandler>(ref selectionChanged, (EventHandler)Delegate.Remove(expected, e), expected);
 		}
-		while (eventHandler != right);
+		while (current != expected);
 	}
 
 	protected override void OnPaintBackground(PaintEventArgs e)
