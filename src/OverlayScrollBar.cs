@@ -264,9 +264,9 @@ public sealed class OverlayScrollBar : UserControl
 		{
 			return;
 		}
-		bool flag = HasScrollableContent(target);
-		base.Visible = flag;
-		ApplyTargetWidth(flag);
+		bool scrollable = HasScrollableContent(target);
+		base.Visible = scrollable;
+		ApplyTargetWidth(scrollable);
 		// Clamped at zero so a very short target never yields a negative height.
 		base.Height = Math.Max(0, target.ClientRectangle.Height - GetTopMargin() - GetBottomMargin());
 		base.Width = GetControlWidth();
@@ -311,12 +311,12 @@ public sealed class OverlayScrollBar : UserControl
 			return;
 		}
 		// One pixel smaller than the control so the anti-aliased rounded edges are not clipped.
-		Rectangle rectangle = new Rectangle(0, 0, base.Width - 1, base.Height - 1);
+		Rectangle track = new Rectangle(0, 0, base.Width - 1, base.Height - 1);
 		using (SolidBrush trackBrush = new SolidBrush(GetTrackColor()))
 		{
-			FillRoundedRectangle(e.Graphics, trackBrush, rectangle, GetHalfControlWidth());
+			FillRoundedRectangle(e.Graphics, trackBrush, track, GetHalfControlWidth());
 		}
-		Rectangle thumb = GetThumbRectangle(rectangle, info);
+		Rectangle thumb = GetThumbRectangle(track, info);
 		using (SolidBrush thumbBrush = new SolidBrush(hovered ? GetThumbHoverColor() : GetThumbColor()))
 		{
 			FillRoundedRectangle(e.Graphics, thumbBrush, thumb, GetHalfControlWidth());
@@ -330,21 +330,21 @@ public sealed class OverlayScrollBar : UserControl
 		{
 			return;
 		}
-		Rectangle rectangle = new Rectangle(0, 0, base.Width - 1, base.Height - 1);
-		Rectangle rect = GetThumbRectangle(rectangle, info);
-		if (rect.Contains(e.Location))
+		Rectangle track = new Rectangle(0, 0, base.Width - 1, base.Height - 1);
+		Rectangle thumb = GetThumbRectangle(track, info);
+		if (thumb.Contains(e.Location))
 		{
 			dragging = true;
 			// Offset of the press point inside the thumb, kept so the thumb does not jump to put
 			// its top under the cursor.
-			dragOffset = e.Y - rect.Top;
+			dragOffset = e.Y - thumb.Top;
 			base.Capture = true;
 		}
-		else if (e.Y < rect.Top)
+		else if (e.Y < thumb.Top)
 		{
 			ScrollByPage(target, -1);
 		}
-		else if (e.Y > rect.Bottom)
+		else if (e.Y > thumb.Bottom)
 		{
 			ScrollByPage(target, 1);
 		}
@@ -364,27 +364,27 @@ public sealed class OverlayScrollBar : UserControl
 		{
 			return;
 		}
-		Rectangle rectangle = new Rectangle(0, 0, base.Width - 1, base.Height - 1);
-		Rectangle rectangle2 = GetThumbRectangle(rectangle, info);
+		Rectangle track = new Rectangle(0, 0, base.Width - 1, base.Height - 1);
+		Rectangle thumb = GetThumbRectangle(track, info);
 		// Pixels the thumb top can travel; zero or less means the thumb fills the track and
 		// dragging does nothing.
-		int num = rectangle.Height - rectangle2.Height;
-		if (num <= 0)
+		int travel = track.Height - thumb.Height;
+		if (travel <= 0)
 		{
 			return;
 		}
-		int num2 = e.Y - dragOffset;
-		num2 = Math.Max(rectangle.Top, Math.Min(rectangle.Bottom - rectangle2.Height, num2));
+		int thumbTop = e.Y - dragOffset;
+		thumbTop = Math.Max(track.Top, Math.Min(track.Bottom - thumb.Height, thumbTop));
 		int min = info.Min;
-		int num3 = GetMaxScrollPosition(info);
-		if (num3 <= min)
+		int maxPos = GetMaxScrollPosition(info);
+		if (maxPos <= min)
 		{
 			return;
 		}
 		// Maps thumb travel linearly onto Min..maxPos. Example: travel 100, thumb top 50, Min 0,
 		// maxPos 40 gives position 20.
-		double num4 = (double)(num2 - rectangle.Top) / (double)num;
-		int value = min + (int)Math.Round(num4 * (double)(num3 - min));
+		double fraction = (double)(thumbTop - track.Top) / (double)travel;
+		int value = min + (int)Math.Round(fraction * (double)(maxPos - min));
 		SetScrollPosition(target, value, tracking: true);
 		Invalidate();
 	}
@@ -430,8 +430,8 @@ public sealed class OverlayScrollBar : UserControl
 	private static void ScrollByPage(Control control, int direction)
 	{
 		// WM_VSCROLL codes: 3 pages down, 2 pages up.
-		int num = ((direction >= 0) ? 3 : 2);
-		SendMessage(control.Handle, 277, (IntPtr)num, IntPtr.Zero);
+		int scrollCode = ((direction >= 0) ? 3 : 2);
+		SendMessage(control.Handle, 277, (IntPtr)scrollCode, IntPtr.Zero);
 	}
 
 	/// <summary>
