@@ -60,27 +60,27 @@ public sealed partial class RTValueDisplayForm : FenleLin.Dialogs.FenleLinDialog
 		this.cmbType.SelectByIndex((int)this.GetValueDisplay().Type);
 		// The keys are the values stored in MarkerScaling. The texts come only from the resource
 		// strings.
-		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(1, Strings.Get("@canconfigdlgform_none_1242673903"));
-		dictionary.Add(10, Strings.Get("@CANConfigDLGForm_1_10"));
-		dictionary.Add(100, Strings.Get("@CANConfigDLGForm_1_100"));
-		dictionary.Add(1000, Strings.Get("@CANConfigDLGForm_1_1000"));
+		Dictionary<int, string> scalingNames = new Dictionary<int, string>();
+		scalingNames.Add(1, Strings.Get("@canconfigdlgform_none_1242673903"));
+		scalingNames.Add(10, Strings.Get("@CANConfigDLGForm_1_10"));
+		scalingNames.Add(100, Strings.Get("@CANConfigDLGForm_1_100"));
+		scalingNames.Add(1000, Strings.Get("@CANConfigDLGForm_1_1000"));
 		this.cmbScaling.ClearItems();
-		foreach (KeyValuePair<int, string> keyValuePair in dictionary)
+		foreach (KeyValuePair<int, string> scaling in scalingNames)
 		{
-			this.cmbScaling.AddOption(keyValuePair.Value, keyValuePair.Key, (ParameterSlot)null);
+			this.cmbScaling.AddOption(scaling.Value, scaling.Key, (ParameterSlot)null);
 		}
 		this.cmbScaling.SelectByIndex(this.GetValueDisplay().MarkerScaling);
 		// The keys are the values stored in Filter.
-		Dictionary<int, string> dictionary2 = new Dictionary<int, string>();
-		dictionary2.Add(1, Strings.Get("@aswcanconfigdlg1242674560"));
-		dictionary2.Add(6, Strings.Get("@canconfigdlgform_both_2021300229"));
-		dictionary2.Add(12, Strings.Get("@CANConfigDLGForm_Up_1_6"));
-		dictionary2.Add(24, Strings.Get("@CANConfigDLGForm_Up_1_24"));
+		Dictionary<int, string> filterNames = new Dictionary<int, string>();
+		filterNames.Add(1, Strings.Get("@aswcanconfigdlg1242674560"));
+		filterNames.Add(6, Strings.Get("@canconfigdlgform_both_2021300229"));
+		filterNames.Add(12, Strings.Get("@CANConfigDLGForm_Up_1_6"));
+		filterNames.Add(24, Strings.Get("@CANConfigDLGForm_Up_1_24"));
 		this.cmbFiter.ClearItems();
-		foreach (KeyValuePair<int, string> keyValuePair2 in dictionary2)
+		foreach (KeyValuePair<int, string> filter in filterNames)
 		{
-			this.cmbFiter.AddOption(keyValuePair2.Value, keyValuePair2.Key, (ParameterSlot)null);
+			this.cmbFiter.AddOption(filter.Value, filter.Key, (ParameterSlot)null);
 		}
 		this.cmbFiter.SelectByIndex(this.GetValueDisplay().Filter);
 		// Setting Checked raises CheckedChanged when the state changes. That handler then rewrites
@@ -208,32 +208,32 @@ public sealed partial class RTValueDisplayForm : FenleLin.Dialogs.FenleLinDialog
 				object tag = control.Tag;
 				// Tags that are not DisplayType, including ControlTag and null, give null here,
 				// and the control is left as it is.
-				object obj2 = tag as RTValueDisplay.DisplayType?;
-				if (obj2 != null)
+				object boxedType = tag as RTValueDisplay.DisplayType?;
+				if (boxedType != null)
 				{
-					RTValueDisplay.DisplayType displayType = (RTValueDisplay.DisplayType)obj2;
+					RTValueDisplay.DisplayType displayType = (RTValueDisplay.DisplayType)boxedType;
 					if (control != this.cmbType)
 					{
-						bool flag;
+						bool show;
 						// For a non-single type, a control is shown when its mask shares a flag
 						// with the current type. A mask or an intersection equal to SingleValue
 						// counts as empty. For example, a mask of AnalogGauge | ArcGauge is hidden
 						// for LinearGauge.
 						if (this.GetValueDisplay().Type == RTValueDisplay.DisplayType.SingleValue)
 						{
-							flag = (displayType == RTValueDisplay.DisplayType.SingleValue);
+							show = (displayType == RTValueDisplay.DisplayType.SingleValue);
 						}
 						else
 						{
-							flag = (displayType != RTValueDisplay.DisplayType.SingleValue && (displayType & this.GetValueDisplay().Type) != RTValueDisplay.DisplayType.SingleValue);
+							show = (displayType != RTValueDisplay.DisplayType.SingleValue && (displayType & this.GetValueDisplay().Type) != RTValueDisplay.DisplayType.SingleValue);
 						}
 						// For an analog gauge, the secondary-channel rows are shown only when the
 						// channel has a linked continuous channel. This replaces the mask result.
 						if (this.GetValueDisplay().Type == RTValueDisplay.DisplayType.AnalogGauge && (control == this.chkSecondaryChannel || control == this.btnColor3 || control == this.lblColors || control == this.lblTargetColor2 || control == this.panel4))
 						{
-							flag = (this.GetContinuousRealTimeChannel(this.GetValueDisplay().Channel).Item1 != -1);
+							show = (this.GetContinuousRealTimeChannel(this.GetValueDisplay().Channel).Item1 != -1);
 						}
-						if (flag)
+						if (show)
 						{
 							control.Visible = true;
 						}
@@ -285,18 +285,18 @@ public sealed partial class RTValueDisplayForm : FenleLin.Dialogs.FenleLinDialog
 		}
 		// A row stays at its original height if any control in it is visible, and otherwise
 		// collapses to 0. Rows 10 and 11 hold no controls, so they always collapse.
-		bool[] array = new bool[this.tlpMain.RowStyles.Count];
+		bool[] rowInUse = new bool[this.tlpMain.RowStyles.Count];
 		foreach (Control control in this.tlpMain.Controls)
 		{
 			int row = this.tlpMain.GetRow(control);
 			if (control.Visible)
 			{
-				array[row] = true;
+				rowInUse[row] = true;
 			}
 		}
 		for (int j = 0; j < this.tlpMain.RowStyles.Count; j++)
 		{
-			this.tlpMain.RowStyles[j].Height = (array[j] ? this.m_originalRowHeights[j] : 0f);
+			this.tlpMain.RowStyles[j].Height = (rowInUse[j] ? this.m_originalRowHeights[j] : 0f);
 		}
 		this.tlpMain.ResumeLayout(true);
 		this.HandleSize();
@@ -308,14 +308,14 @@ public sealed partial class RTValueDisplayForm : FenleLin.Dialogs.FenleLinDialog
 		// The height is the sum of the row heights. For example, with ten 30-pixel rows visible it
 		// is 300. At unscaled size, the table then ends at 314, the buttons sit at 327, and the
 		// client height becomes 327 + 23 + 13 = 363.
-		int num = this.tlpMain.RowStyles.Cast<RowStyle>().Sum((RowStyle a) => (int)a.Height);
-		this.tlpMain.Height = num;
+		int tableHeight = this.tlpMain.RowStyles.Cast<RowStyle>().Sum((RowStyle a) => (int)a.Height);
+		this.tlpMain.Height = tableHeight;
 		// A 13-pixel gap, scaled by ScaleManager, is used both above and below the buttons.
-		int num2 = ScaleManager.ScaleInt(13);
-		int num3 = this.tlpMain.Bottom + num2;
-		this.btnCancel.Top = num3;
-		this.btnOK.Top = num3;
-		this.ClientSize = new Size(this.ClientSize.Width, num3 + this.btnCancel.Height + num2);
+		int gap = ScaleManager.ScaleInt(13);
+		int buttonTop = this.tlpMain.Bottom + gap;
+		this.btnCancel.Top = buttonTop;
+		this.btnOK.Top = buttonTop;
+		this.ClientSize = new Size(this.ClientSize.Width, buttonTop + this.btnCancel.Height + gap);
 	}
 
 	private void HandledOnShown()
