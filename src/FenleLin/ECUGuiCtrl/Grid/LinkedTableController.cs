@@ -79,35 +79,35 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 e.SuppressKeyPress = true;
                 // Base step is ten times the scale, except that a scale of exactly 1.0 steps by 1.
                 // Example: scale 0.01 gives 0.1.
-                double num = this.m_setting.Scale * 10.0;
+                double step = this.m_setting.Scale * 10.0;
                 double factor = 1.0;
                 if (this.m_setting.Scale == 1.0)
                 {
-                    num = this.m_setting.Scale;
+                    step = this.m_setting.Scale;
                 }
 
                 // Only W, PageUp, Add and Oemplus increase; every other accepted key decreases.
                 if (e.KeyCode != Keys.W && e.KeyCode != Keys.PageUp && e.KeyCode != Keys.Add && e.KeyCode != Keys.Oemplus)
                 {
-                    num = 0.0 - num;
+                    step = 0.0 - step;
                 }
 
                 if (e.Control)
                 {
                     // Ctrl gives a tenth of the step and Shift five times it; both together give
                     // half, e.g. 0.1 becomes 0.05.
-                    num *= 0.1;
+                    step *= 0.1;
                 }
 
                 if (e.Shift)
                 {
-                    num *= 5.0;
+                    step *= 5.0;
                 }
 
                 if (e.KeyCode == Keys.T)
                 {
                     // T adds nothing, so only the factor set below can change the cells.
-                    num = 0.0;
+                    step = 0.0;
                 }
 
                 if (this.m_setting.VariableType == ECUSetting.SettingType.Table)
@@ -143,11 +143,11 @@ namespace FenleLin.ECUGuiCtrl.Grid
                             }
                         }
 
-                        foreach (ValueTableGrid.CellWeight item2 in list)
+                        foreach (ValueTableGrid.CellWeight cell in list)
                         {
                             // Each chosen cell gets the full step; the interpolation weight only
                             // decides which cells are included.
-                            item2.Weight = num;
+                            cell.Weight = step;
                         }
                     }
                     else
@@ -168,20 +168,20 @@ namespace FenleLin.ECUGuiCtrl.Grid
                 {
                     foreach (Position region in (IEnumerable<Position>)sender.Grid.Selection.GetSelectionRegion().GetCellsPositions())
                     {
-                        list.Add(new ValueTableGrid.CellWeight(region, num));
+                        list.Add(new ValueTableGrid.CellWeight(region, step));
                     }
                 }
 
-                foreach (ValueTableGrid.CellWeight item3 in list)
+                foreach (ValueTableGrid.CellWeight cell in list)
                 {
                     // Only plain Cell instances are edited, so headers and other cell types are
                     // left alone.
-                    if (this.m_parentGrid[item3.Position] != null && this.m_parentGrid[item3.Position].GetType() == typeof(Cell))
+                    if (this.m_parentGrid[cell.Position] != null && this.m_parentGrid[cell.Position].GetType() == typeof(Cell))
                     {
-                        NumericRangeEditor numericRangeEditor = (NumericRangeEditor)this.m_parentGrid[item3.Position].Editor;
+                        NumericRangeEditor numericRangeEditor = (NumericRangeEditor)this.m_parentGrid[cell.Position].Editor;
                         // New value = old × factor + step, clamped to the editor's [MinValue,
                         // MaxValue].
-                        this.m_parentGrid[item3.Position].Value = Math.Max(Math.Min((double)this.m_parentGrid[item3.Position].Value * factor + item3.Weight, numericRangeEditor.MaxValue), numericRangeEditor.MinValue);
+                        this.m_parentGrid[cell.Position].Value = Math.Max(Math.Min((double)this.m_parentGrid[cell.Position].Value * factor + cell.Weight, numericRangeEditor.MaxValue), numericRangeEditor.MinValue);
                     }
                 }
             }
