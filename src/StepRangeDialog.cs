@@ -335,25 +335,25 @@ public sealed class StepRangeDialog : FenleLin.Dialogs.FenleLinDialogBase
         }
         if (txtStart.GetDoubleValue() > GetRange().GetMaxDisplayValue() || GetRange().GetMinDisplayValue() > txtStart.GetDoubleValue())
         {
-            string[] obj = new string[5];
-            obj[0] = StringLookup.GetString(-766053754);
-            obj[1] = GetRange().GetMinDisplayValue().ToString();
-            obj[2] = StringLookup.GetString(-766053725);
-            obj[3] = GetRange().GetMaxDisplayValue().ToString();
-            obj[4] = StringLookup.GetString(-766053697);
-            MessageBoxHelper.ShowMessage(string.Concat(obj), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
+            string[] parts = new string[5];
+            parts[0] = StringLookup.GetString(-766053754);
+            parts[1] = GetRange().GetMinDisplayValue().ToString();
+            parts[2] = StringLookup.GetString(-766053725);
+            parts[3] = GetRange().GetMaxDisplayValue().ToString();
+            parts[4] = StringLookup.GetString(-766053697);
+            MessageBoxHelper.ShowMessage(string.Concat(parts), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
             txtStart.SelectAll();
             return;
         }
         if (txtEnd.GetDoubleValue() > GetRange().GetMaxDisplayValue() || GetRange().GetMinDisplayValue() > txtEnd.GetDoubleValue())
         {
-            string[] obj2 = new string[5];
-            obj2[0] = StringLookup.GetString(-766053754);
-            obj2[1] = GetRange().GetMinDisplayValue().ToString();
-            obj2[2] = StringLookup.GetString(-766053725);
-            obj2[3] = GetRange().GetMaxDisplayValue().ToString();
-            obj2[4] = StringLookup.GetString(-766053697);
-            MessageBoxHelper.ShowMessage(string.Concat(obj2), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
+            string[] parts = new string[5];
+            parts[0] = StringLookup.GetString(-766053754);
+            parts[1] = GetRange().GetMinDisplayValue().ToString();
+            parts[2] = StringLookup.GetString(-766053725);
+            parts[3] = GetRange().GetMaxDisplayValue().ToString();
+            parts[4] = StringLookup.GetString(-766053697);
+            MessageBoxHelper.ShowMessage(string.Concat(parts), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, string.Empty, string.Empty, string.Empty, null, null, null);
             txtEnd.SelectAll();
             return;
         }
