@@ -801,8 +801,8 @@ public sealed class ValueTableGrid : SourceGrid.Grid
             newValue = indexAxis[indexAxis.Count - 1];
             if (indexAxis.Count >= 3)
             {
-                double result2 = (indexAxis[indexAxis.Count - 1] - indexAxis[indexAxis.Count - 2]);
-                newValue += result2;
+                double lastStep = (indexAxis[indexAxis.Count - 1] - indexAxis[indexAxis.Count - 2]);
+                newValue += lastStep;
             }
         }
         else
