@@ -8,37 +8,32 @@ public static class EntryCatalog
     {
         // Only five keys get a label: the same five keys that appear in FlagEntries, in the same
         // order. Keep this chain and that list in step when adding or removing one.
-        bool flag = key == StringLookup.GetString(-766032139);
         string result;
-        if (flag)
+        if (key == StringLookup.GetString(-766032139))
         {
             result = StringLookup.GetString(-766034100);
         }
         else
         {
-            bool flag2 = key == StringLookup.GetString(-766034049);
-            if (flag2)
+            if (key == StringLookup.GetString(-766034049))
             {
                 result = StringLookup.GetString(-766034126);
             }
             else
             {
-                bool flag3 = key == StringLookup.GetString(-766290639);
-                if (flag3)
+                if (key == StringLookup.GetString(-766290639))
                 {
                     result = StringLookup.GetString(-766050199);
                 }
                 else
                 {
-                    bool flag4 = key == StringLookup.GetString(-766032249);
-                    if (flag4)
+                    if (key == StringLookup.GetString(-766032249))
                     {
                         result = StringLookup.GetString(-766290555);
                     }
                     else
                     {
-                        bool flag5 = key == StringLookup.GetString(-766048011);
-                        if (flag5)
+                        if (key == StringLookup.GetString(-766048011))
                         {
                             result = StringLookup.GetString(-766290524);
                         }
