@@ -451,7 +451,7 @@ public sealed class FenleLinTabControl : TabControl
         // The manager handlers find pages by matching Tag against the setup Id.
         Conf.Id = maxId;
 
-        pg.Tag = (int)maxId;
+        pg.Tag = maxId;
 
         graph.SetPenColor(Color.Red);
         graph.SetCornerRadius(10);
@@ -885,7 +885,7 @@ public sealed class FenleLinTabControl : TabControl
             // LParam packs the client x in its low 16 bits and y in its high 16 bits; the cast to
             // short keeps the sign, so a point left of or above the control stays negative.
             // Example: 0x00140032 gives x = 50, y = 20.
-            Point pt = new Point((int)(short)(int)(IntPtr)m.LParam, (int)(short)((int)(IntPtr)m.LParam >> 16));
+            Point pt = new Point((int)(short)(int)m.LParam, (int)(short)((int)m.LParam >> 16));
             for (int i = 0; i < TabPages.Count; i++)
             {
                 if (GetTabRectEx(i).Contains(pt))
