@@ -825,7 +825,7 @@ public sealed class LogPlotGraph : UserControl
 
         var s1 = item.FormatCurrentValue() ?? string.Empty;
 
-        Font bFont = FitCaptionFontToWidth(StringLookup.GetString(-766021353), 18f, FontStyle.Bold, s1, (int)rect.Width - GetBorderWidth() * 2, g);
+        Font bFont = FitCaptionFontToWidth(StringLookup.GetString(-766021353), 18f, FontStyle.Bold, s1, rect.Width - GetBorderWidth() * 2, g);
 
         Rectangle r2 = rect;
         r2.Y += GetBorderWidth();
