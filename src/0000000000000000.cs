@@ -99,8 +99,7 @@ public sealed class CurveEditor : UserControl
         var x = (int) GraphicsHelpers.MapRange(xValue, xMin, plotArea.Left, xMax, plotArea.Right);
         // Screen y grows downward, so yMin maps to the bottom of the plot and yMax to the top.
         var y = (int) GraphicsHelpers.MapRange(yValue, yMin, plotArea.Bottom, yMax, plotArea.Top);
-        var result = new Point(x, y);
-        return result;
+        return new Point(x, y);
     }
 
     private Rectangle CenteredRectangle(Point center, int width, int height)
@@ -109,14 +108,12 @@ public sealed class CurveEditor : UserControl
         var left = centerX - width / 2;
         var centerY = center.Y;
         var top = centerY - height / 2;
-        var result = new Rectangle(left, top, width, height);
-        return result;
+        return new Rectangle(left, top, width, height);
     }
 
     private Point GetCenter(Rectangle e)
     {
-        var result = new Point(e.Left + (e.Width / 2), e.Top + (e.Height / 2));
-        return result;
+        return new Point(e.Left + (e.Width / 2), e.Top + (e.Height / 2));
     }
 
     /// <summary>
@@ -130,8 +127,7 @@ public sealed class CurveEditor : UserControl
         var bottomValue = yMin;
         var top = plotArea.Top;
         var topValue = yMax;
-        var result = GraphicsHelpers.MapRange(screenY, bottom, bottomValue, top, topValue);
-        return result;
+        return GraphicsHelpers.MapRange(screenY, bottom, bottomValue, top, topValue);
     }
 
     protected override void OnMouseDown( MouseEventArgs e)
