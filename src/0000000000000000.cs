@@ -614,18 +614,15 @@ public sealed class ColorRamp
         var fraction = (position * (GetColors().Count - 1)) - index;
         var r = GetColors()[index].R;
         var r2 = GetColors()[index + 1].R;
-        var r3 = GetColors()[index].R;
         // Each channel is the linear blend start + (end - start) * fraction, which stays within
         // 0..255 because fraction is in [0, 1).
-        var red = (int) Math.Abs((((r2 - r) * fraction) + r3));
+        var red = (int) Math.Abs((((r2 - r) * fraction) + r));
         var g = GetColors()[index + 1].G;
         var g2 = GetColors()[index].G;
-        var g3 = GetColors()[index].G;
-        var green = (int) Math.Abs((((g - g2) * fraction) + g3));
+        var green = (int) Math.Abs((((g - g2) * fraction) + g2));
         var b = GetColors()[index + 1].B;
         var b2 = GetColors()[index].B;
-        var b3 = GetColors()[index].B;
-        var blue = (int) Math.Abs((((b - b2) * fraction) + b3));
+        var blue = (int) Math.Abs((((b - b2) * fraction) + b2));
         return Color.FromArgb(red, green, blue);
     }
 }
