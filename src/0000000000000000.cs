@@ -612,17 +612,17 @@ public sealed class ColorRamp
         var position = (e - rangeStart) / (rangeEnd - rangeStart);
         var index = (int) Math.Floor(position * (GetColors().Count - 1));
         var fraction = (position * (GetColors().Count - 1)) - index;
-        var r = GetColors()[index].R;
-        var r2 = GetColors()[index + 1].R;
+        var startR = GetColors()[index].R;
+        var endR = GetColors()[index + 1].R;
         // Each channel is the linear blend start + (end - start) * fraction, which stays within
         // 0..255 because fraction is in [0, 1).
-        var red = (int) Math.Abs((((r2 - r) * fraction) + r));
-        var g = GetColors()[index + 1].G;
-        var g2 = GetColors()[index].G;
-        var green = (int) Math.Abs((((g - g2) * fraction) + g2));
-        var b = GetColors()[index + 1].B;
-        var b2 = GetColors()[index].B;
-        var blue = (int) Math.Abs((((b - b2) * fraction) + b2));
+        var red = (int) Math.Abs((((endR - startR) * fraction) + startR));
+        var endG = GetColors()[index + 1].G;
+        var startG = GetColors()[index].G;
+        var green = (int) Math.Abs((((endG - startG) * fraction) + startG));
+        var endB = GetColors()[index + 1].B;
+        var startB = GetColors()[index].B;
+        var blue = (int) Math.Abs((((endB - startB) * fraction) + startB));
         return Color.FromArgb(red, green, blue);
     }
 }
