@@ -23,28 +23,28 @@ public sealed class DataLogger
 	/// </summary>
 	public void AddDataChanged(EventHandler handler)
 	{
-		EventHandler eventHandler = dataChanged;
-		EventHandler eventHandler2;
+		EventHandler current = dataChanged;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange(ref dataChanged, value, eventHandler2);
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Combine(expected, handler);
+			current = Interlocked.CompareExchange(ref dataChanged, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public void RemoveDataChanged(EventHandler handler)
 	{
-		EventHandler eventHandler = dataChanged;
-		EventHandler eventHandler2;
+		EventHandler current = dataChanged;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange(ref dataChanged, value, eventHandler2);
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Remove(expected, handler);
+			current = Interlocked.CompareExchange(ref dataChanged, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public void RaiseDataChanged()
@@ -60,28 +60,28 @@ public sealed class DataLogger
 
 	public void AddCleared(EventHandler handler)
 	{
-		EventHandler eventHandler = cleared;
-		EventHandler eventHandler2;
+		EventHandler current = cleared;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange(ref cleared, value, eventHandler2);
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Combine(expected, handler);
+			current = Interlocked.CompareExchange(ref cleared, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public void RemoveCleared(EventHandler handler)
 	{
-		EventHandler eventHandler = cleared;
-		EventHandler eventHandler2;
+		EventHandler current = cleared;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange(ref cleared, value, eventHandler2);
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Remove(expected, handler);
+			current = Interlocked.CompareExchange(ref cleared, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public void RaiseCleared()
