@@ -46,28 +46,28 @@ public sealed class SettingsPanelPage : Panel
 
 	public void AddClosed(EventHandler handler)
 	{
-		EventHandler eventHandler = this.closedHandler;
-		EventHandler eventHandler2;
+		EventHandler current = this.closedHandler;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.closedHandler, value, eventHandler2);
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Combine(expected, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.closedHandler, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public void RemoveClosed(EventHandler handler)
 	{
-		EventHandler eventHandler = this.closedHandler;
-		EventHandler eventHandler2;
+		EventHandler current = this.closedHandler;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.closedHandler, value, eventHandler2);
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Remove(expected, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.closedHandler, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public bool IsFormOpen()
@@ -264,54 +264,54 @@ public sealed class SettingsPanelPage : Panel
 
 	public void AddSelectionRequested(EventHandler handler)
 	{
-		EventHandler eventHandler = this.selectionRequested;
-		EventHandler eventHandler2;
+		EventHandler current = this.selectionRequested;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.selectionRequested, value, eventHandler2);
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Combine(expected, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.selectionRequested, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public void RemoveSelectionRequested(EventHandler handler)
 	{
-		EventHandler eventHandler = this.selectionRequested;
-		EventHandler eventHandler2;
+		EventHandler current = this.selectionRequested;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.selectionRequested, value, eventHandler2);
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Remove(expected, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.selectionRequested, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public void AddDataChanged(EventHandler handler)
 	{
-		EventHandler eventHandler = this.dataChanged;
-		EventHandler eventHandler2;
+		EventHandler current = this.dataChanged;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.dataChanged, value, eventHandler2);
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Combine(expected, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.dataChanged, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public void RemoveDataChanged(EventHandler handler)
 	{
-		EventHandler eventHandler = this.dataChanged;
-		EventHandler eventHandler2;
+		EventHandler current = this.dataChanged;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.dataChanged, value, eventHandler2);
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Remove(expected, handler);
+			current = Interlocked.CompareExchange<EventHandler>(ref this.dataChanged, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public void SendCreatePageEvent()
