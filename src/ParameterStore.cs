@@ -116,15 +116,15 @@ public sealed class ParameterStore
 	{
 		// This is a lock-free add. It retries until no other thread has replaced the delegate
 		// between reading it and swapping in the combined one.
-		EventHandler<ParameterChangedEventArgs> eventHandler = changed;
-		EventHandler<ParameterChangedEventArgs> eventHandler2;
+		EventHandler<ParameterChangedEventArgs> current = changed;
+		EventHandler<ParameterChangedEventArgs> expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler<ParameterChangedEventArgs> value2 = (EventHandler<ParameterChangedEventArgs>)Delegate.Combine(eventHandler2, value);
-			eventHandler = Interlocked.CompareExchange(ref changed, value2, eventHandler2);
+			expected = current;
+			EventHandler<ParameterChangedEventArgs> updated = (EventHandler<ParameterChangedEventArgs>)Delegate.Combine(expected, value);
+			current = Interlocked.CompareExchange(ref changed, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	/// <summary>
@@ -132,15 +132,15 @@ public sealed class ParameterStore
 	/// </summary>
 	public void RemoveChangedHandler(EventHandler<ParameterChangedEventArgs> value)
 	{
-		EventHandler<ParameterChangedEventArgs> eventHandler = changed;
-		EventHandler<ParameterChangedEventArgs> eventHandler2;
+		EventHandler<ParameterChangedEventArgs> current = changed;
+		EventHandler<ParameterChangedEventArgs> expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler<ParameterChangedEventArgs> value2 = (EventHandler<ParameterChangedEventArgs>)Delegate.Remove(eventHandler2, value);
-			eventHandler = Interlocked.CompareExchange(ref changed, value2, eventHandler2);
+			expected = current;
+			EventHandler<ParameterChangedEventArgs> updated = (EventHandler<ParameterChangedEventArgs>)Delegate.Remove(expected, value);
+			current = Interlocked.CompareExchange(ref changed, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	public void LoadAllCategories()
