@@ -48,14 +48,14 @@ public static class ScaleManager
 
     public static void AddScaleChanged(EventHandler<float> handler)
     {
-        EventHandler<float> eventHandler = scaleChanged;
+        EventHandler<float> current = scaleChanged;
         while (true)
         {
-            EventHandler<float> eventHandler2 = eventHandler;
+            EventHandler<float> expected = current;
             // Retries until no other thread changed the handler list between the read and the
             // swap, so concurrent adds are not lost.
-            eventHandler = System.Threading.Interlocked.CompareExchange(ref scaleChanged, (EventHandler<float>)Delegate.Combine(eventHandler2, handler), eventHandler2);
-            if (eventHandler != eventHandler2)
+            current = System.Threading.Interlocked.CompareExchange(ref scaleChanged, (EventHandler<float>)Delegate.Combine(expected, handler), expected);
+            if (current != expected)
             {
                 continue;
             }
@@ -66,12 +66,12 @@ public static class ScaleManager
 
     public static void RemoveScaleChanged(EventHandler<float> handler)
     {
-        EventHandler<float> eventHandler = scaleChanged;
+        EventHandler<float> current = scaleChanged;
         while (true)
         {
-            EventHandler<float> eventHandler2 = eventHandler;
-            eventHandler = System.Threading.Interlocked.CompareExchange(ref scaleChanged, (EventHandler<float>)Delegate.Remove(eventHandler2, handler), eventHandler2);
-            if (eventHandler != eventHandler2)
+            EventHandler<float> expected = current;
+            current = System.Threading.Interlocked.CompareExchange(ref scaleChanged, (EventHandler<float>)Delegate.Remove(expected, handler), expected);
+            if (current != expected)
             {
                 continue;
             }
