@@ -414,17 +414,17 @@ public sealed partial class SettingsCatalog
 	/// </summary>
 	public void AddChangedHandler(EventHandler handler)
 	{
-		EventHandler eventHandler = this.changedHandlers;
-		EventHandler eventHandler2;
+		EventHandler current = this.changedHandlers;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
-			EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
-			// Returns the value the field held before the exchange. Equality with eventHandler2
+			expected = current;
+			EventHandler updated = (EventHandler)Delegate.Combine(expected, handler);
+			// Returns the value the field held before the exchange. Equality with expected
 			// therefore means the swap happened and the loop can stop.
-			eventHandler = Interlocked.CompareExchange(ref this.changedHandlers, value, eventHandler2);
+			current = Interlocked.CompareExchange(ref this.changedHandlers, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	/// <summary>
@@ -434,17 +434,17 @@ public sealed partial class SettingsCatalog
 	/// </summary>
 	public void RemoveChangedHandler(EventHandler handler)
 	{
-		EventHandler eventHandler = this.changedHandlers;
-		EventHandler eventHandler2;
+		EventHandler current = this.changedHandlers;
+		EventHandler expected;
 		do
 		{
-			eventHandler2 = eventHandler;
+			expected = current;
 			// Delegate.Remove drops only the last occurrence of the handler. A handler added twice
 			// needs two removals.
-			EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
-			eventHandler = Interlocked.CompareExchange(ref this.changedHandlers, value, eventHandler2);
+			EventHandler updated = (EventHandler)Delegate.Remove(expected, handler);
+			current = Interlocked.CompareExchange(ref this.changedHandlers, updated, expected);
 		}
-		while (eventHandler != eventHandler2);
+		while (current != expected);
 	}
 
 	/// <summary>
