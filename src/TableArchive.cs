@@ -52,12 +52,12 @@ public sealed partial class TableArchive {
     /// meanwhile, otherwise the loop retries with the newer value.
     /// </summary>
     public void AddReadProgress(System.EventHandler value) {
-        System.EventHandler eventHandler = readProgress;
+        System.EventHandler current = readProgress;
         while (true) {
-            System.EventHandler eventHandler2 = eventHandler;
-            System.EventHandler value2 = (System.EventHandler)System.Delegate.Combine(eventHandler2, value);
-            eventHandler = System.Threading.Interlocked.CompareExchange(ref readProgress, value2, eventHandler2);
-            if (eventHandler != eventHandler2) {
+            System.EventHandler expected = current;
+            System.EventHandler updated = (System.EventHandler)System.Delegate.Combine(expected, value);
+            current = System.Threading.Interlocked.CompareExchange(ref readProgress, updated, expected);
+            if (current != expected) {
                 continue;
             }
             break;
@@ -65,24 +65,24 @@ public sealed partial class TableArchive {
     }
 
     public void RemoveReadProgress(System.EventHandler value) {
-        System.EventHandler eventHandler = readProgress;
+        System.EventHandler current = readProgress;
         while (true) {
-            System.EventHandler eventHandler2 = eventHandler;
-            System.EventHandler value2 = (System.EventHandler)System.Delegate.Remove(eventHandler2, value);
-            eventHandler = System.Threading.Interlocked.CompareExchange(ref readProgress, value2, eventHandler2);
-            if (eventHandler == eventHandler2) {
+            System.EventHandler expected = current;
+            System.EventHandler updated = (System.EventHandler)System.Delegate.Remove(expected, value);
+            current = System.Threading.Interlocked.CompareExchange(ref readProgress, updated, expected);
+            if (current == expected) {
                 break;
             }
         }
     }
 
     public void AddWriteProgress(System.EventHandler value) {
-        System.EventHandler eventHandler = writeProgress;
+        System.EventHandler current = writeProgress;
         while (true) {
-            System.EventHandler eventHandler2 = eventHandler;
-            System.EventHandler value2 = (System.EventHandler)System.Delegate.Combine(eventHandler2, value);
-            eventHandler = System.Threading.Interlocked.CompareExchange(ref writeProgress, value2, eventHandler2);
-            if (eventHandler != eventHandler2) {
+            System.EventHandler expected = current;
+            System.EventHandler updated = (System.EventHandler)System.Delegate.Combine(expected, value);
+            current = System.Threading.Interlocked.CompareExchange(ref writeProgress, updated, expected);
+            if (current != expected) {
                 continue;
             }
             break;
@@ -90,12 +90,12 @@ public sealed partial class TableArchive {
     }
 
     public void RemoveWriteProgress(System.EventHandler value) {
-        System.EventHandler eventHandler = writeProgress;
+        System.EventHandler current = writeProgress;
         while (true) {
-            System.EventHandler eventHandler2 = eventHandler;
-            System.EventHandler value2 = (System.EventHandler)System.Delegate.Remove(eventHandler2, value);
-            eventHandler = System.Threading.Interlocked.CompareExchange(ref writeProgress, value2, eventHandler2);
-            if (eventHandler == eventHandler2) {
+            System.EventHandler expected = current;
+            System.EventHandler updated = (System.EventHandler)System.Delegate.Remove(expected, value);
+            current = System.Threading.Interlocked.CompareExchange(ref writeProgress, updated, expected);
+            if (current == expected) {
                 break;
             }
         }
