@@ -33,15 +33,15 @@ public sealed class ECUAutoTune
     /// </summary>
     public void AddTableChangedHandler(EventHandler handler)
     {
-        EventHandler eventHandler = tableChanged;
-        EventHandler eventHandler2;
+        EventHandler current = tableChanged;
+        EventHandler expected;
         do
         {
-            eventHandler2 = eventHandler;
-            EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
-            eventHandler = System.Threading.Interlocked.CompareExchange(ref tableChanged, value, eventHandler2);
+            expected = current;
+            EventHandler updated = (EventHandler)Delegate.Combine(expected, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref tableChanged, updated, expected);
         }
-        while ((object)eventHandler != eventHandler2);
+        while ((object)current != expected);
     }
 
     /// <summary>
@@ -49,15 +49,15 @@ public sealed class ECUAutoTune
     /// </summary>
     public void RemoveTableChangedHandler(EventHandler handler)
     {
-        EventHandler eventHandler = tableChanged;
-        EventHandler eventHandler2;
+        EventHandler current = tableChanged;
+        EventHandler expected;
         do
         {
-            eventHandler2 = eventHandler;
-            EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
-            eventHandler = System.Threading.Interlocked.CompareExchange(ref tableChanged, value, eventHandler2);
+            expected = current;
+            EventHandler updated = (EventHandler)Delegate.Remove(expected, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref tableChanged, updated, expected);
         }
-        while ((object)eventHandler != eventHandler2);
+        while ((object)current != expected);
     }
 
     public ECUSettingsHandler GetSettingsHandler()
