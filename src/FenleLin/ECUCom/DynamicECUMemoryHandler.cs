@@ -99,38 +99,38 @@ public class DynamicECUMemoryHandler
 				}
 				if (setting.UserScript.DataLength() != 0)
 				{
-					MemoryMapEntry @object = new MemoryMapEntry();
-					@object.Start = setting.UserScript.DataAddress();
-					@object.Size = setting.UserScript.DataLength();
-					@object.Name = setting.Name + StringLookup.GetString(-766085782);
-					result.Add(@object);
+					MemoryMapEntry dataEntry = new MemoryMapEntry();
+					dataEntry.Start = setting.UserScript.DataAddress();
+					dataEntry.Size = setting.UserScript.DataLength();
+					dataEntry.Name = setting.Name + StringLookup.GetString(-766085782);
+					result.Add(dataEntry);
 				}
 				if (setting.UserScript.ScriptLength() != 0)
 				{
-					MemoryMapEntry object2 = new MemoryMapEntry();
-					object2.Start = setting.UserScript.ScriptAddress();
-					object2.Size = setting.UserScript.ScriptLength();
-					object2.Name = setting.Name + StringLookup.GetString(-766085775);
-					result.Add(object2);
+					MemoryMapEntry scriptEntry = new MemoryMapEntry();
+					scriptEntry.Start = setting.UserScript.ScriptAddress();
+					scriptEntry.Size = setting.UserScript.ScriptLength();
+					scriptEntry.Name = setting.Name + StringLookup.GetString(-766085775);
+					result.Add(scriptEntry);
 				}
 			}
 			else if (setting.VariableType == ECUSetting.SettingType.MiniScript)
 			{
 				if (setting.MiniScript.GetPrimaryLength() != 0)
 				{
-					MemoryMapEntry @object = new MemoryMapEntry();
-					@object.Start = setting.MiniScript.GetPrimaryOffset();
-					@object.Size = setting.MiniScript.GetPrimaryLength();
-					@object.Name = setting.Name + StringLookup.GetString(-766085782);
-					result.Add(@object);
+					MemoryMapEntry primaryEntry = new MemoryMapEntry();
+					primaryEntry.Start = setting.MiniScript.GetPrimaryOffset();
+					primaryEntry.Size = setting.MiniScript.GetPrimaryLength();
+					primaryEntry.Name = setting.Name + StringLookup.GetString(-766085782);
+					result.Add(primaryEntry);
 				}
 				if (setting.MiniScript.GetSecondaryLength() != 0)
 				{
-					MemoryMapEntry object2 = new MemoryMapEntry();
-					object2.Start = setting.MiniScript.GetSecondaryOffset();
-					object2.Size = setting.MiniScript.GetSecondaryLength();
-					object2.Name = setting.Name + StringLookup.GetString(-766085775);
-					result.Add(object2);
+					MemoryMapEntry secondaryEntry = new MemoryMapEntry();
+					secondaryEntry.Start = setting.MiniScript.GetSecondaryOffset();
+					secondaryEntry.Size = setting.MiniScript.GetSecondaryLength();
+					secondaryEntry.Name = setting.Name + StringLookup.GetString(-766085775);
+					result.Add(secondaryEntry);
 				}
 			}
 		}
@@ -161,16 +161,16 @@ public class DynamicECUMemoryHandler
 	{
 		// Clamps the range to [0, TotalDynamicMemorySize). A range that is empty or fully outside
 		// marks nothing and returns 0.
-		int num = System.Math.Min(addr + length, TotalDynamicMemorySize);
-		int num2 = System.Math.Max(addr, 0);
-		if (num2 >= num)
+		int end = System.Math.Min(addr + length, TotalDynamicMemorySize);
+		int start = System.Math.Max(addr, 0);
+		if (start >= end)
 		{
 			return 0;
 		}
 
 		// Returns the number of cells in the range, whether or not they were already set.
-		for (int i = num2; i < num; i++) dynamicMemoryMap[i] = true;
-		return num - num2;
+		for (int i = start; i < end; i++) dynamicMemoryMap[i] = true;
+		return end - start;
 	}
 
 	/// <summary>
@@ -181,7 +181,7 @@ public class DynamicECUMemoryHandler
 	public double BuildMemoryMap(string settingToReplace = null)
 	{
 		CreateEmptyMemoryArea();
-		double num = 0.0;
+		double usedBytes = 0.0;
 		foreach (ECUSetting setting in SettingsHandler.SettingsList)
 		{
 			if (settingToReplace != null && setting.Name.Equals(settingToReplace))
@@ -195,10 +195,10 @@ public class DynamicECUMemoryHandler
 				{
 					if (!setting.DynamicTable.IsNotLoaded())
 					{
-						num += FillMemArea(setting.DynamicTable.AxisPageMemAddr, setting.DynamicTable.AxisDefSizeInECUMemory);
+						usedBytes += FillMemArea(setting.DynamicTable.AxisPageMemAddr, setting.DynamicTable.AxisDefSizeInECUMemory);
 						for (int i = 0; i < setting.DynamicTable.TablePages.Count; i++)
 						{
-							num += FillMemArea(setting.DynamicTable.TablePages[i].DynamicMemoryAddress, setting.DynamicTable.TablePages[i].SizeInECUMemory);
+							usedBytes += FillMemArea(setting.DynamicTable.TablePages[i].DynamicMemoryAddress, setting.DynamicTable.TablePages[i].SizeInECUMemory);
 						}
 					}
 				}
@@ -206,19 +206,19 @@ public class DynamicECUMemoryHandler
 				{
 					if (SettingsHandler.isGEN2)
 					{
-						num += FillMemArea(setting.UserScript.DataAddress(), setting.UserScript.DataLength());
-						num += FillMemArea(setting.UserScript.ScriptAddress(), setting.UserScript.ScriptLength());
+						usedBytes += FillMemArea(setting.UserScript.DataAddress(), setting.UserScript.DataLength());
+						usedBytes += FillMemArea(setting.UserScript.ScriptAddress(), setting.UserScript.ScriptLength());
 					}
 				}
 				else if (setting.VariableType == ECUSetting.SettingType.MiniScript)
 				{
-					num += FillMemArea(setting.MiniScript.GetPrimaryOffset(), setting.MiniScript.GetPrimaryLength());
-					num += FillMemArea(setting.MiniScript.GetSecondaryOffset(), setting.MiniScript.GetSecondaryLength());
+					usedBytes += FillMemArea(setting.MiniScript.GetPrimaryOffset(), setting.MiniScript.GetPrimaryLength());
+					usedBytes += FillMemArea(setting.MiniScript.GetSecondaryOffset(), setting.MiniScript.GetSecondaryLength());
 				}
 			}
 		}
 
-		return num / (double)TotalDynamicMemorySize;
+		return usedBytes / (double)TotalDynamicMemorySize;
 	}
 
 	/// <summary>
@@ -227,26 +227,26 @@ public class DynamicECUMemoryHandler
 	/// </summary>
 	public int TryFindFreeSpot(int lenghtNeeded)
 	{
-		int num = 0;
+		int runLength = 0;
 		int result = 0;
 		for (int i = 0; i < TotalDynamicMemorySize; i++)
 		{
 			if (!dynamicMemoryMap[i])
 			{
-				if (num == 0)
+				if (runLength == 0)
 				{
 					result = i;
 				}
 
-				num++;
-				if (num >= lenghtNeeded)
+				runLength++;
+				if (runLength >= lenghtNeeded)
 				{
 					return result;
 				}
 			}
 			else
 			{
-				num = 0;
+				runLength = 0;
 			}
 		}
 
@@ -268,22 +268,22 @@ public class DynamicECUMemoryHandler
 		BuildMemoryMap(nameOfSettingToReplace);
 		int lenght = ECUSettingDynamicTable_TableData.GetSizeInECUMemoryForTableSize(newX, newY);
 		int axisDefMemSize = GetAxisDefMemSize(newX, newY, newZ);
-		int num = TryFindFreeSpot(axisDefMemSize);
-		if (num == -1)
+		int axisAddress = TryFindFreeSpot(axisDefMemSize);
+		if (axisAddress == -1)
 		{
 			return false;
 		}
 
-		MarkMemoryAsUsedInTempBuffer(num, axisDefMemSize);
+		MarkMemoryAsUsedInTempBuffer(axisAddress, axisDefMemSize);
 		for (int i = 0; i < newZ; i++)
 		{
-			int num2 = TryFindFreeSpot(lenght);
-			if (num2 == -1)
+			int pageAddress = TryFindFreeSpot(lenght);
+			if (pageAddress == -1)
 			{
 				return false;
 			}
 
-			MarkMemoryAsUsedInTempBuffer(num2, lenght);
+			MarkMemoryAsUsedInTempBuffer(pageAddress, lenght);
 		}
 
 		return true;
@@ -326,36 +326,36 @@ public class DynamicECUMemoryHandler
 				}
 
 				int defMemSize = eCUSetting.DynamicTable.AxisDefSizeInECUMemory;
-				int num2 = eCUSetting.DynamicTable.AxisPageMemAddr;
-				if (!CheckIfMemAreaIsFree(num2, defMemSize) || forceCompleteOrganisation)
+				int axisAddress = eCUSetting.DynamicTable.AxisPageMemAddr;
+				if (!CheckIfMemAreaIsFree(axisAddress, defMemSize) || forceCompleteOrganisation)
 				{
-					num2 = TryFindFreeSpot(defMemSize);
-					if (num2 == -1)
+					axisAddress = TryFindFreeSpot(defMemSize);
+					if (axisAddress == -1)
 					{
 						return false;
 					}
 
 					// Updates the setting itself, not just the map.
-					eCUSetting.DynamicTable.AxisPageMemAddr = num2;
+					eCUSetting.DynamicTable.AxisPageMemAddr = axisAddress;
 				}
 
-				MarkMemoryAsUsedInTempBuffer(num2, defMemSize);
+				MarkMemoryAsUsedInTempBuffer(axisAddress, defMemSize);
 				for (int pos = 0; pos < eCUSetting.DynamicTable.TablePages.Count; pos++)
 				{
-					int num = eCUSetting.DynamicTable.TablePages[pos].DynamicMemoryAddress;
+					int pageAddress = eCUSetting.DynamicTable.TablePages[pos].DynamicMemoryAddress;
 					int size = eCUSetting.DynamicTable.TablePages[pos].SizeInECUMemory;
-					if (!CheckIfMemAreaIsFree(num, size) || forceCompleteOrganisation)
+					if (!CheckIfMemAreaIsFree(pageAddress, size) || forceCompleteOrganisation)
 					{
-						num = TryFindFreeSpot(size);
-						if (num == -1)
+						pageAddress = TryFindFreeSpot(size);
+						if (pageAddress == -1)
 						{
 							return false;
 						}
 
-						eCUSetting.DynamicTable.TablePages[pos].DynamicMemoryAddress = num;
+						eCUSetting.DynamicTable.TablePages[pos].DynamicMemoryAddress = pageAddress;
 					}
 
-					MarkMemoryAsUsedInTempBuffer(num, size);
+					MarkMemoryAsUsedInTempBuffer(pageAddress, size);
 				}
 			}
 			else if (eCUSetting.VariableType == ECUSetting.SettingType.UserScript)
@@ -364,25 +364,25 @@ public class DynamicECUMemoryHandler
 				{
 					if (!CheckIfMemAreaIsFree(eCUSetting.UserScript.DataAddress(), eCUSetting.UserScript.DataLength()) || forceCompleteOrganisation)
 					{
-						int num3 = TryFindFreeSpot(eCUSetting.UserScript.DataLength());
-						if (num3 == -1)
+						int dataAddress = TryFindFreeSpot(eCUSetting.UserScript.DataLength());
+						if (dataAddress == -1)
 						{
 							return false;
 						}
 
-						eCUSetting.UserScript.SetDataAddress(num3);
+						eCUSetting.UserScript.SetDataAddress(dataAddress);
 					}
 
 					MarkMemoryAsUsedInTempBuffer(eCUSetting.UserScript.DataAddress(), eCUSetting.UserScript.DataLength());
 					if (!CheckIfMemAreaIsFree(eCUSetting.UserScript.ScriptAddress(), eCUSetting.UserScript.ScriptLength()) || forceCompleteOrganisation)
 					{
-						int num4 = TryFindFreeSpot(eCUSetting.UserScript.ScriptLength());
-						if (num4 == -1)
+						int scriptAddress = TryFindFreeSpot(eCUSetting.UserScript.ScriptLength());
+						if (scriptAddress == -1)
 						{
 							return false;
 						}
 
-						eCUSetting.UserScript.SetScriptAddress(num4);
+						eCUSetting.UserScript.SetScriptAddress(scriptAddress);
 					}
 
 					MarkMemoryAsUsedInTempBuffer(eCUSetting.UserScript.ScriptAddress(), eCUSetting.UserScript.ScriptLength());
@@ -392,25 +392,25 @@ public class DynamicECUMemoryHandler
 			{
 				if (!CheckIfMemAreaIsFree(eCUSetting.MiniScript.GetPrimaryOffset(), eCUSetting.MiniScript.GetPrimaryLength()) || forceCompleteOrganisation)
 				{
-					int num5 = TryFindFreeSpot(eCUSetting.MiniScript.GetPrimaryLength());
-					if (num5 == -1)
+					int primaryOffset = TryFindFreeSpot(eCUSetting.MiniScript.GetPrimaryLength());
+					if (primaryOffset == -1)
 					{
 						return false;
 					}
 
-					eCUSetting.MiniScript.SetPrimaryOffset(num5);
+					eCUSetting.MiniScript.SetPrimaryOffset(primaryOffset);
 				}
 
 				MarkMemoryAsUsedInTempBuffer(eCUSetting.MiniScript.GetPrimaryOffset(), eCUSetting.MiniScript.GetPrimaryLength());
 				if (!CheckIfMemAreaIsFree(eCUSetting.MiniScript.GetSecondaryOffset(), eCUSetting.MiniScript.GetSecondaryLength()) || forceCompleteOrganisation)
 				{
-					int num6 = TryFindFreeSpot(eCUSetting.MiniScript.GetSecondaryLength());
-					if (num6 == -1)
+					int secondaryOffset = TryFindFreeSpot(eCUSetting.MiniScript.GetSecondaryLength());
+					if (secondaryOffset == -1)
 					{
 						return false;
 					}
 
-					eCUSetting.MiniScript.SetSecondaryOffset(num6);
+					eCUSetting.MiniScript.SetSecondaryOffset(secondaryOffset);
 				}
 
 				MarkMemoryAsUsedInTempBuffer(eCUSetting.MiniScript.GetSecondaryOffset(), eCUSetting.MiniScript.GetSecondaryLength());
