@@ -166,8 +166,8 @@ public sealed partial class TableArchive {
                 // wrapped length and the name block no longer lines up with what the loader reads.
                 binaryWriter.Write(new byte[1] { (byte)bytes.Length }, 0, 1);
                 binaryWriter.Write(bytes, 0, bytes.Length);
-                byte[] bytes2 = System.BitConverter.GetBytes(value);
-                binaryWriter.Write(bytes2, 0, 4);
+                byte[] valueBytes = System.BitConverter.GetBytes(value);
+                binaryWriter.Write(valueBytes, 0, 4);
                 // Cancelling here leaves fewer name records than the row count in the header, so
                 // the file cannot be read back as a whole table.
                 if (ProgressSplash.cancelled)
@@ -179,18 +179,18 @@ public sealed partial class TableArchive {
             GetRowCount();
             // One reusable row buffer of two bytes per column; for 100 columns that is 200 bytes
             // written per row.
-            byte[] array = new byte[GetColumnCount() * 2];
-            short[] array2 = new short[GetColumnCount()];
+            byte[] rowBytes = new byte[GetColumnCount() * 2];
+            short[] rowValues = new short[GetColumnCount()];
             for (int j = 0; j < GetRowCount(); j++)
             {
                 for (int k = 0; k < GetColumnCount(); k++)
                 {
-                    array2[k] = values[j][k];
+                    rowValues[k] = values[j][k];
                 }
                 // BlockCopy copies the shorts in memory order, so the bytes written follow the
                 // machine's byte order.
-                System.Buffer.BlockCopy(array2, 0, array, 0, array.Length);
-                binaryWriter.Write(array, 0, array.Length);
+                System.Buffer.BlockCopy(rowValues, 0, rowBytes, 0, rowBytes.Length);
+                binaryWriter.Write(rowBytes, 0, rowBytes.Length);
                 progress.Value = j;
                 // With no write listener added, the invocation list is empty.
                 System.EventHandler writeHandlers = writeProgress;
@@ -301,8 +301,8 @@ public sealed partial class TableArchive {
                 byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text);
                 ((System.IO.Stream)lZ4EncoderStream).WriteByte((byte)bytes.Length);
                 ((System.IO.Stream)lZ4EncoderStream).Write(bytes, 0, bytes.Length);
-                byte[] bytes2 = System.BitConverter.GetBytes(value);
-                ((System.IO.Stream)lZ4EncoderStream).Write(bytes2, 0, 4);
+                byte[] valueBytes = System.BitConverter.GetBytes(value);
+                ((System.IO.Stream)lZ4EncoderStream).Write(valueBytes, 0, 4);
                 if (ProgressSplash.cancelled)
                 {
                     break;
@@ -310,16 +310,16 @@ public sealed partial class TableArchive {
             }
             GetRowCount();
             GetRowCount();
-            byte[] array = new byte[GetColumnCount() * 2];
-            short[] array2 = new short[GetColumnCount()];
+            byte[] rowBytes = new byte[GetColumnCount() * 2];
+            short[] rowValues = new short[GetColumnCount()];
             for (int j = 0; j < GetRowCount(); j++)
             {
                 for (int k = 0; k < GetColumnCount(); k++)
                 {
-                    array2[k] = values[j][k];
+                    rowValues[k] = values[j][k];
                 }
-                System.Buffer.BlockCopy(array2, 0, array, 0, array.Length);
-                ((System.IO.Stream)lZ4EncoderStream).Write(array, 0, array.Length);
+                System.Buffer.BlockCopy(rowValues, 0, rowBytes, 0, rowBytes.Length);
+                ((System.IO.Stream)lZ4EncoderStream).Write(rowBytes, 0, rowBytes.Length);
                 progress.Value = j;
                 System.EventHandler writeHandlers = writeProgress;
                 System.Delegate[] invocationList = writeHandlers != null ? writeHandlers.GetInvocationList() : new System.Delegate[0];
@@ -368,8 +368,8 @@ public sealed partial class TableArchive {
                 byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text);
                 ((System.IO.Stream)encoderStream).WriteByte((byte)bytes.Length);
                 await ((System.IO.Stream)encoderStream).WriteAsync(bytes, 0, bytes.Length);
-                byte[] bytes2 = System.BitConverter.GetBytes(value);
-                ((System.IO.Stream)encoderStream).Write(bytes2, 0, 4);
+                byte[] valueBytes = System.BitConverter.GetBytes(value);
+                ((System.IO.Stream)encoderStream).Write(valueBytes, 0, 4);
                 if (ProgressSplash.cancelled)
                 {
                     break;
@@ -378,17 +378,17 @@ public sealed partial class TableArchive {
 
             GetRowCount();
             GetRowCount();
-            byte[] array = new byte[GetColumnCount() * 2];
-            short[] array2 = new short[GetColumnCount()];
+            byte[] rowBytes = new byte[GetColumnCount() * 2];
+            short[] rowValues = new short[GetColumnCount()];
             for (int j = 0; j < GetRowCount(); j++)
             {
                 for (int k = 0; k < GetColumnCount(); k++)
                 {
-                    array2[k] = values[j][k];
+                    rowValues[k] = values[j][k];
                 }
 
-                System.Buffer.BlockCopy(array2, 0, array, 0, array.Length);
-                await ((System.IO.Stream)encoderStream).WriteAsync(array, 0, array.Length);
+                System.Buffer.BlockCopy(rowValues, 0, rowBytes, 0, rowBytes.Length);
+                await ((System.IO.Stream)encoderStream).WriteAsync(rowBytes, 0, rowBytes.Length);
                 progress.Value = j;
                 System.EventHandler writeHandlers = writeProgress;
                 System.Delegate[] invocationList = writeHandlers != null ? writeHandlers.GetInvocationList() : new System.Delegate[0];
