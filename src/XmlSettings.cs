@@ -202,21 +202,21 @@ public sealed class XmlSettings
 
     private List<string> FromIntToString(List<int> value)
     {
-        List<string> value1 = new List<string>();
+        List<string> result = new List<string>();
 
         foreach (int valueITem in value)
         {
-            value1.Add(Convert.ToString(valueITem));
+            result.Add(Convert.ToString(valueITem));
         }
 
-        return value1;
+        return result;
     }
 
     private List<int> FromStringToInt(List<string> entry)
     {
         string value = string.Empty;
 
-        List<int> value1 = new List<int>();
+        List<int> result = new List<int>();
 
         foreach (string entryItem in entry)
         {
@@ -226,11 +226,11 @@ public sealed class XmlSettings
             // empty list.
             if (value != string.Empty)
             {
-                value1.Add(Convert.ToInt32(value));
+                result.Add(Convert.ToInt32(value));
             }
         }
 
-        return value1;
+        return result;
     }
 
     public List<int> GetIntList(string name, List<int> defaultValue)
@@ -326,12 +326,12 @@ public sealed class XmlSettings
         for (int i = 0; i < names.Length - 1; i++)
         {
             //Locate/image the xml path including unknowns
-            string name1 = names[i];
-            XmlNode temp = node.SelectSingleNode(name1);
+            string segment = names[i];
+            XmlNode temp = node.SelectSingleNode(segment);
             if (temp == null)
             {
                 //No exists, create
-                temp = Document.CreateElement(name1);
+                temp = Document.CreateElement(segment);
                 node.AppendChild(temp);
             }
 
@@ -362,8 +362,8 @@ public sealed class XmlSettings
         }
 
         //Insert target into xml
-        XmlNode node2 = Document.ImportNode(doc.DocumentElement, true);
-        node.AppendChild(node2);
+        XmlNode imported = Document.ImportNode(doc.DocumentElement, true);
+        node.AppendChild(imported);
 
         // Not wrapped in a try, so serialization or save errors reach the caller, unlike
         // SetString.
