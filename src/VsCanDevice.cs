@@ -68,10 +68,10 @@ internal sealed class VsCanDevice
 		// below, and that value is what gets passed to the error-string lookup.
 		if (_handle <= 0)
 		{
-			StringBuilder stringBuilder2 = new StringBuilder(64);
+			StringBuilder stringBuilder = new StringBuilder(64);
 			// 63 leaves room in the 64-character builder for the terminating zero.
-			VSCAN_GetErrorString(_handle, stringBuilder2, 63u);
-			throw new ReportedException(stringBuilder2.ToString());
+			VSCAN_GetErrorString(_handle, stringBuilder, 63u);
+			throw new ReportedException(stringBuilder.ToString());
 		}
 	}
 
