@@ -81,12 +81,12 @@ public sealed class TokenCounter
         Regex regex = new Regex(StringLookup.GetString(-766034323));
         foreach (string text in array)
         {
-            string text2 = text.Trim();
-            if (string.IsNullOrEmpty(text2) || text2.StartsWith(StringLookup.GetString(-766034389)) || text2.StartsWith(StringLookup.GetString(-766021939)))
+            string trimmed = text.Trim();
+            if (string.IsNullOrEmpty(trimmed) || trimmed.StartsWith(StringLookup.GetString(-766034389)) || trimmed.StartsWith(StringLookup.GetString(-766021939)))
             {
                 continue;
             }
-            Match match = regex.Match(text2);
+            Match match = regex.Match(trimmed);
             if (match.Success)
             {
                 string name = match.Groups[1].Value;
