@@ -8,13 +8,13 @@ public sealed partial class Record
     /// </summary>
     private Record.Token handle;
 
-    public string GetLabel() { Record record = this; string result = record.label; return result; }
+    public string GetLabel() { return label; }
     /// <summary>
     /// No check is made, so null or empty labels are stored as given.
     /// </summary>
     public void SetLabel(string value) { label = value; }
-    public int GetPriority() { Record record = this; int result = record.priority; return result; }
+    public int GetPriority() { return priority; }
     public void SetPriority(int value) { priority = value; }
-    public Record.Token GetHandle() { Record record = this; Record.Token result = record.handle; return result; }
+    public Record.Token GetHandle() { return handle; }
     public void SetHandle(Record.Token value) { handle = value; }
 }
