@@ -21,9 +21,7 @@ public static class ScaleManager
     {
         // A non-null override always wins over the measured scale, so scaling ignores later
         // SetScale calls while one is set.
-        float num = GetScaleOverride() ?? scale;
-        float result = num;
-        return result;
+        return GetScaleOverride() ?? scale;
     }
 
     public static void SetScale(float value)
@@ -82,11 +80,9 @@ public static class ScaleManager
 
     public static int ScaleInt(int value)
     {
-        int num = value;
         // Rounds to the nearest pixel, and Math.Round sends midpoints to even: 5 at 1.5 gives 7.5,
         // which becomes 8.
-        int result = (int)Math.Round((double)((float)num * GetScale()));
-        return result;
+        return (int)Math.Round((double)((float)value * GetScale()));
     }
 
     public static Size ScaleSize(Size size)
@@ -96,9 +92,7 @@ public static class ScaleManager
 
     public static float ScaleFloat(float value)
     {
-        float num = value;
-        float result = num * GetScale();
-        return result;
+        return value * GetScale();
     }
 
     public static float? GetScaleOverride()
