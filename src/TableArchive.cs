@@ -584,8 +584,7 @@ public sealed partial class TableArchive {
         public override string ToString()
         {
             // Prefix and name are joined with nothing between them.
-            string result = GetPrefix() + GetName();
-            return result;
+            return GetPrefix() + GetName();
         }
     }
 }
