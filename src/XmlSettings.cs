@@ -290,8 +290,7 @@ public sealed class XmlSettings
             // any setting name.
             XmlSerializer serializer = new XmlSerializer(typeof(T), new XmlRootAttribute(node.Name));
             using XmlNodeReader snippet = new XmlNodeReader(node);
-            T value1 = (T)serializer.Deserialize(snippet);
-            return value1;
+            return (T)serializer.Deserialize(snippet);
         }
         catch (Exception)
         {
