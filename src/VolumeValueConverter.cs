@@ -16,12 +16,10 @@ public sealed class VolumeValueConverter : IValueConverter
             // 0.264172052 gallons per litre, so 1 gallon gives about 3.785 litres.
             double num = displayValue / 0.264172052;
             // Rounded to as many decimals as the resolution has, so a resolution of 0.1 keeps one.
-            double result = Math.Round(num, GraphicsHelpers.GetDecimalPlaces(resolution));
-            return result;
+            return Math.Round(num, GraphicsHelpers.GetDecimalPlaces(resolution));
         }
 
-        double result2 = Math.Round(displayValue, GraphicsHelpers.GetDecimalPlaces(resolution));
-        return result2;
+        return Math.Round(displayValue, GraphicsHelpers.GetDecimalPlaces(resolution));
     }
 
     public double ECUValueToDisplayValue(double ecuValue, double resolution)
@@ -30,12 +28,10 @@ public sealed class VolumeValueConverter : IValueConverter
         {
             double num = ecuValue * 0.264172052;
             // The adjustment is 1.0, so display precision matches the resolution.
-            double result = Math.Round(num, GraphicsHelpers.GetDecimalPlaces(resolution * GetDisplayDecimalAdjustment()));
-            return result;
+            return Math.Round(num, GraphicsHelpers.GetDecimalPlaces(resolution * GetDisplayDecimalAdjustment()));
         }
 
-        double result2 = Math.Round(ecuValue, GraphicsHelpers.GetDecimalPlaces(resolution * GetDisplayDecimalAdjustment()));
-        return result2;
+        return Math.Round(ecuValue, GraphicsHelpers.GetDecimalPlaces(resolution * GetDisplayDecimalAdjustment()));
     }
 
     public bool UnitValid()
