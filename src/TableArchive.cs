@@ -207,7 +207,7 @@ public sealed partial class TableArchive {
         }
         finally
         {
-            ((System.IDisposable)binaryWriter).Dispose();
+            binaryWriter.Dispose();
         }
         // The caller's stream is closed after writing, so DataStream cannot be reused for another
         // save or load.
@@ -339,7 +339,7 @@ public sealed partial class TableArchive {
             // this runs.
             if (lZ4EncoderStream != null)
             {
-                ((System.IDisposable)lZ4EncoderStream).Dispose();
+                lZ4EncoderStream.Dispose();
             }
         }
         // DataStream has already been disposed with the encoder here; Close on a disposed stream
