@@ -52,45 +52,45 @@ public sealed class LogPageManager
 
     public void AddPageIndexChanged(EventHandler<int> handler)
     {
-        this.PageIndexChanged = (EventHandler<int>)Delegate.Combine((Delegate)this.PageIndexChanged, (Delegate)handler);
+        this.PageIndexChanged = (EventHandler<int>)Delegate.Combine(this.PageIndexChanged, handler);
     }
 
     public void RemovePageIndexChanged(EventHandler<int> handler)
     {
-        this.PageIndexChanged = (EventHandler<int>)Delegate.Remove((Delegate)this.PageIndexChanged, (Delegate)handler);
+        this.PageIndexChanged = (EventHandler<int>)Delegate.Remove(this.PageIndexChanged, handler);
     }
 
 
     public void AddTabPageSelected(EventHandler<TabPage> handler)
     {
-        this.TabPageSelected = (EventHandler<TabPage>)Delegate.Combine((Delegate)this.TabPageSelected, (Delegate)handler);
+        this.TabPageSelected = (EventHandler<TabPage>)Delegate.Combine(this.TabPageSelected, handler);
     }
 
     public void RemoveTabPageSelected(EventHandler<TabPage> handler)
     {
-        this.TabPageSelected = (EventHandler<TabPage>)Delegate.Remove((Delegate)this.TabPageSelected, (Delegate)handler);
+        this.TabPageSelected = (EventHandler<TabPage>)Delegate.Remove(this.TabPageSelected, handler);
     }
 
 
     public void AddTabPageRemoved(EventHandler<TabPage> handler)
     {
-        this.TabPageRemoved = (EventHandler<TabPage>)Delegate.Combine((Delegate)this.TabPageRemoved, (Delegate)handler);
+        this.TabPageRemoved = (EventHandler<TabPage>)Delegate.Combine(this.TabPageRemoved, handler);
     }
 
     public void RemoveTabPageRemoved(EventHandler<TabPage> handler)
     {
-        this.TabPageRemoved = (EventHandler<TabPage>)Delegate.Remove((Delegate)this.TabPageRemoved, (Delegate)handler);
+        this.TabPageRemoved = (EventHandler<TabPage>)Delegate.Remove(this.TabPageRemoved, handler);
     }
 
 
     public void AddPageDeleted(EventHandler<int> handler)
     {
-        this.PageDeleted = (EventHandler<int>)Delegate.Combine((Delegate)this.PageDeleted, (Delegate)handler);
+        this.PageDeleted = (EventHandler<int>)Delegate.Combine(this.PageDeleted, handler);
     }
 
     public void RemovePageDeleted(EventHandler<int> handler)
     {
-        this.PageDeleted = (EventHandler<int>)Delegate.Remove((Delegate)this.PageDeleted, (Delegate)handler);
+        this.PageDeleted = (EventHandler<int>)Delegate.Remove(this.PageDeleted, handler);
     }
 
 
@@ -114,45 +114,45 @@ public sealed class LogPageManager
 
     public void AddPageAdded(EventHandler<LogPageGraphSetup> handler)
     {
-        this.PageAdded = (EventHandler<LogPageGraphSetup>)Delegate.Combine((Delegate)this.PageAdded, (Delegate)handler);
+        this.PageAdded = (EventHandler<LogPageGraphSetup>)Delegate.Combine(this.PageAdded, handler);
     }
 
     public void RemovePageAdded(EventHandler<LogPageGraphSetup> handler)
     {
-        this.PageAdded = (EventHandler<LogPageGraphSetup>)Delegate.Remove((Delegate)this.PageAdded, (Delegate)handler);
+        this.PageAdded = (EventHandler<LogPageGraphSetup>)Delegate.Remove(this.PageAdded, handler);
     }
 
 
     public void AddPageModified(EventHandler<LogPageGraphSetup> handler)
     {
-        this.PageModified = (EventHandler<LogPageGraphSetup>)Delegate.Combine((Delegate)this.PageModified, (Delegate)handler);
+        this.PageModified = (EventHandler<LogPageGraphSetup>)Delegate.Combine(this.PageModified, handler);
     }
 
     public void RemovePageModified(EventHandler<LogPageGraphSetup> handler)
     {
-        this.PageModified = (EventHandler<LogPageGraphSetup>)Delegate.Remove((Delegate)this.PageModified, (Delegate)handler);
+        this.PageModified = (EventHandler<LogPageGraphSetup>)Delegate.Remove(this.PageModified, handler);
     }
 
 
     public void AddPageRemoved(EventHandler<LogPageGraphSetup> handler)
     {
-        this.PageRemoved = (EventHandler<LogPageGraphSetup>)Delegate.Combine((Delegate)this.PageRemoved, (Delegate)handler);
+        this.PageRemoved = (EventHandler<LogPageGraphSetup>)Delegate.Combine(this.PageRemoved, handler);
     }
 
     public void RemovePageRemoved(EventHandler<LogPageGraphSetup> handler)
     {
-        this.PageRemoved = (EventHandler<LogPageGraphSetup>)Delegate.Remove((Delegate)this.PageRemoved, (Delegate)handler);
+        this.PageRemoved = (EventHandler<LogPageGraphSetup>)Delegate.Remove(this.PageRemoved, handler);
     }
 
 
     public void AddPageListChanged(EventHandler<int> handler)
     {
-        this.PageListChanged = (EventHandler<int>)Delegate.Combine((Delegate)this.PageListChanged, (Delegate)handler);
+        this.PageListChanged = (EventHandler<int>)Delegate.Combine(this.PageListChanged, handler);
     }
 
     public void RemovePageListChanged(EventHandler<int> handler)
     {
-        this.PageListChanged = (EventHandler<int>)Delegate.Remove((Delegate)this.PageListChanged, (Delegate)handler);
+        this.PageListChanged = (EventHandler<int>)Delegate.Remove(this.PageListChanged, handler);
     }
 
 
