@@ -59,7 +59,7 @@ namespace FenleLin.ECUCom
                     break;
 
                 case SettingType.Int32:
-                    this._ValueObject = (int)0;
+                    this._ValueObject = 0;
                     this.SetECUMemSize(4);
                     break;
 
@@ -1074,7 +1074,7 @@ namespace FenleLin.ECUCom
                     // the file are ignored. When the file has fewer entries, the later list items
                     // keep their current values.
                     string[] valArray = settingValueString.Split(new string[] { StringLookup.GetString(-766034436), StringLookup.GetString(-765997539), StringLookup.GetString(-766004847), ",", "\r\n", "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
-                    ushort num = (ushort)Math.Min((ushort)valArray.Length, (ushort)this.GetList().Size);
+                    ushort num = Math.Min((ushort)valArray.Length, (ushort)this.GetList().Size);
                     EcuTable vList = null;
                     this.GetListReference(ref vList);
                     for (ushort i = 0; i < num; i += 1)
