@@ -65,7 +65,7 @@ namespace FenleLin.ECUCom
                 return 0;
 
             // Native value is raw times scale, e.g. raw 150 with scale 0.1 gives 15.0.
-            return (Double)(data[X]) * (Double)ParentSetting.Scale;
+            return (Double)(data[X]) * ParentSetting.Scale;
         }
 
         public void SetValueNativeUnit(int X, Double newValue)
