@@ -90,7 +90,7 @@ namespace FenleLin.ECUCom
             if (X >= _SizeX || Y >= _SizeY)
                 return 0;
 
-            return (Double)(data[X, Y]) * (Double)ParentSetting.Scale;
+            return (Double)(data[X, Y]) * ParentSetting.Scale;
         }
 
 
