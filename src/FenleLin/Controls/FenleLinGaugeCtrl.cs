@@ -121,7 +121,7 @@ namespace FenleLin.Controls
             // sweeping past it.
             if (val > MaxValue) val = MaxValue;
             if (MinValue > val) val = MinValue;
-            double t = (val - MinValue) / (double)(MaxValue - MinValue);
+            double t = (val - MinValue) / (MaxValue - MinValue);
             t *= 0.75;
             t += 0.125;
             return -2 * Math.PI * t;
