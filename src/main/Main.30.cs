@@ -476,23 +476,23 @@ public partial class Main : Form {
                     // A channel is treated as unused when its mode is 0, or when it is channel 9
                     // to 12 on a unit that is not PRO.
                     if (settingsHandler["EGT CH" + i + " Enable"].ValueIntNoScaleNativeUnit == 0 || (i >= 9 && !settingsHandler.isPRO)) {
-                        formGen.HideItemGroup((int)(i));
-                        formGen.HideItemGroup((int)(i + 100));
+                        formGen.HideItemGroup(i);
+                        formGen.HideItemGroup(i + 100);
                     } else if (settingsHandler["EGT CH" + i + " Enable"].ValueIntNoScaleNativeUnit == 1) {
-                        formGen.HideItemGroup((int)(i));
-                        formGen.ShowItemGroup((int)(i + 100));
+                        formGen.HideItemGroup(i);
+                        formGen.ShowItemGroup(i + 100);
                         activeEgt++;
                         ShowCH = true;
                     } else {
-                        formGen.ShowItemGroup((int)(i));
-                        formGen.ShowItemGroup((int)(i + 100));
+                        formGen.ShowItemGroup(i);
+                        formGen.ShowItemGroup(i + 100);
                         ShowCH = true;
                     }
 
                     if (ShowCH && CalEnableCombo.Setting.ValueIntNoScaleNativeUnit == 2) {
-                        formGen.ShowItemGroup((int)(2000 + i));
+                        formGen.ShowItemGroup(2000 + i);
                     } else {
-                        formGen.HideItemGroup((int)(2000 + i));
+                        formGen.HideItemGroup(2000 + i);
                     }
                 }
 

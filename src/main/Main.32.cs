@@ -389,7 +389,7 @@ namespace main
                             // This re-reads the live value after command 32 instead of using
                             // resnr. A zero here is reported as no signal, and nothing is written
                             // to the setting.
-                            if ((double)realtimeDataHandler["Nissan trg sync size"].Value == 0)
+                            if (realtimeDataHandler["Nissan trg sync size"].Value == 0)
                             {
                                 System.Windows.Forms.MessageBox.Show("No signal found!\nCheck trigger input wirings and settings!\nAlso make sure ECU was not resetted during measuring!", "Error!",
                                                                                        MessageBoxButtons.OK,

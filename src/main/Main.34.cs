@@ -379,7 +379,7 @@ namespace main
             // 4 reaching the indexing below.
             if (i >= 4) break;
 
-            int funcNum = (int)FuncComboList[i].Setting.ValueIntNoScaleNativeUnit;
+            int funcNum = FuncComboList[i].Setting.ValueIntNoScaleNativeUnit;
             // The latch row (group 201+i) is shown only when a real function is chosen (neither 0
             // nor 255) and that function may be assigned more than once.
             if (funcNum != 0 && funcNum != 255 && DINFunctionsHandler.DINFunction_CanHaveDuplicates(funcNum))

@@ -556,11 +556,11 @@ namespace main
                 AutoFormGenerator formGen = new AutoFormGenerator(SettingsPage);
                 // Each CAN analog input uses its own input-voltage realtime channel as the raw
                 // value for the calibration table and dialogs. The output index is 0.
-                AddAINSensorPage(formGen, null, 1, AINFunctions.AINSensorClassInputTypes.WIRED_05V, "CANAIN", "CAN module analog input", null, (int)realtimeDataHandler["CAN ain1 input voltage"].Index, 0);
-                AddAINSensorPage(formGen, null, 2, AINFunctions.AINSensorClassInputTypes.WIRED_05V, "CANAIN", "CAN module analog input", null, (int)realtimeDataHandler["CAN ain2 input voltage"].Index, 0);
-                AddAINSensorPage(formGen, null, 3, AINFunctions.AINSensorClassInputTypes.WIRED_05V, "CANAIN", "CAN module analog input", null, (int)realtimeDataHandler["CAN ain3 input voltage"].Index, 0);
-                AddAINSensorPage(formGen, null, 4, AINFunctions.AINSensorClassInputTypes.WIRED_05V, "CANAIN", "CAN module analog input", null, (int)realtimeDataHandler["CAN ain4 input voltage"].Index, 0);
-                AddAINSensorPage(formGen, null, 5, AINFunctions.AINSensorClassInputTypes.WIRED_05V, "CANAIN", "CAN module analog input", null, (int)realtimeDataHandler["CAN ain5 input voltage"].Index, 0);
+                AddAINSensorPage(formGen, null, 1, AINFunctions.AINSensorClassInputTypes.WIRED_05V, "CANAIN", "CAN module analog input", null, realtimeDataHandler["CAN ain1 input voltage"].Index, 0);
+                AddAINSensorPage(formGen, null, 2, AINFunctions.AINSensorClassInputTypes.WIRED_05V, "CANAIN", "CAN module analog input", null, realtimeDataHandler["CAN ain2 input voltage"].Index, 0);
+                AddAINSensorPage(formGen, null, 3, AINFunctions.AINSensorClassInputTypes.WIRED_05V, "CANAIN", "CAN module analog input", null, realtimeDataHandler["CAN ain3 input voltage"].Index, 0);
+                AddAINSensorPage(formGen, null, 4, AINFunctions.AINSensorClassInputTypes.WIRED_05V, "CANAIN", "CAN module analog input", null, realtimeDataHandler["CAN ain4 input voltage"].Index, 0);
+                AddAINSensorPage(formGen, null, 5, AINFunctions.AINSensorClassInputTypes.WIRED_05V, "CANAIN", "CAN module analog input", null, realtimeDataHandler["CAN ain5 input voltage"].Index, 0);
                 formGen.ArangeControls();
             };
         }

@@ -30,14 +30,14 @@ namespace main
 			// The realtimeDataHandler lookups run inside the handler, so a key named here is
 			// resolved only when the page is first created. Each key's number must match the input
 			// number passed.
-			AddAINSensorPage(AutoForm,1, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, (int)realtimeDataHandler["TracMod Ain 1 voltage"].Index);		
-			AddAINSensorPage(AutoForm,2, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, (int)realtimeDataHandler["TracMod Ain 2 voltage"].Index);	
-			AddAINSensorPage(AutoForm,3, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, (int)realtimeDataHandler["TracMod Ain 3 voltage"].Index);		
-			AddAINSensorPage(AutoForm,4, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, (int)realtimeDataHandler["TracMod Ain 4 voltage"].Index);		
-			AddAINSensorPage(AutoForm,5, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, (int)realtimeDataHandler["TracMod Ain 5 voltage"].Index);		
-			AddAINSensorPage(AutoForm,6, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, (int)realtimeDataHandler["TracMod Ain 6 voltage"].Index);		
-			AddAINSensorPage(AutoForm,7, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, (int)realtimeDataHandler["TracMod Ain 7 voltage"].Index);	
-			AddAINSensorPage(AutoForm,8, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, (int)realtimeDataHandler["TracMod Ain 8 voltage"].Index);		
+			AddAINSensorPage(AutoForm,1, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, realtimeDataHandler["TracMod Ain 1 voltage"].Index);		
+			AddAINSensorPage(AutoForm,2, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, realtimeDataHandler["TracMod Ain 2 voltage"].Index);	
+			AddAINSensorPage(AutoForm,3, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, realtimeDataHandler["TracMod Ain 3 voltage"].Index);		
+			AddAINSensorPage(AutoForm,4, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, realtimeDataHandler["TracMod Ain 4 voltage"].Index);		
+			AddAINSensorPage(AutoForm,5, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, realtimeDataHandler["TracMod Ain 5 voltage"].Index);		
+			AddAINSensorPage(AutoForm,6, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, realtimeDataHandler["TracMod Ain 6 voltage"].Index);		
+			AddAINSensorPage(AutoForm,7, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, realtimeDataHandler["TracMod Ain 7 voltage"].Index);	
+			AddAINSensorPage(AutoForm,8, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TracMod AIN", "TracMod AIN",null, realtimeDataHandler["TracMod Ain 8 voltage"].Index);		
 			
 			AutoForm.ArangeControls();
 		});
@@ -59,10 +59,10 @@ namespace main
 		{
 			CaltaVex.AutoFormGenerator AutoForm = new CaltaVex.AutoFormGenerator(SettingsPage);
 
-			AddAINSensorPage(AutoForm,5, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN5 input voltage"].Index);
-			AddAINSensorPage(AutoForm,6, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN6 input voltage"].Index);
-			AddAINSensorPage(AutoForm,7, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN7 input voltage"].Index);
-			AddAINSensorPage(AutoForm,8, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN8 input voltage"].Index);	
+			AddAINSensorPage(AutoForm,5, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN5 input voltage"].Index);
+			AddAINSensorPage(AutoForm,6, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN6 input voltage"].Index);
+			AddAINSensorPage(AutoForm,7, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN7 input voltage"].Index);
+			AddAINSensorPage(AutoForm,8, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN8 input voltage"].Index);	
 			AutoForm.ArangeControls();
 		});
 	}
@@ -79,7 +79,7 @@ namespace main
 		{
 			CaltaVex.AutoFormGenerator AutoForm = new CaltaVex.AutoFormGenerator(SettingsPage);
 
-			AddAINSensorPage(AutoForm,1, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TPS AIN", "AIN on TPS input",null, (int)realtimeDataHandler["TPS input voltage"].Index);		
+			AddAINSensorPage(AutoForm,1, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "TPS AIN", "AIN on TPS input",null, realtimeDataHandler["TPS input voltage"].Index);		
 	
 			AutoForm.ArangeControls();
 		});
@@ -96,10 +96,10 @@ namespace main
 		{
 			CaltaVex.AutoFormGenerator AutoForm = new CaltaVex.AutoFormGenerator(SettingsPage);
 
-			AddAINSensorPage(AutoForm,9, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN9 input voltage"].Index);
-			AddAINSensorPage(AutoForm,10, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN10 input voltage"].Index);
-			AddAINSensorPage(AutoForm,11, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN11 input voltage"].Index);
-			AddAINSensorPage(AutoForm,12, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN12 input voltage"].Index);		
+			AddAINSensorPage(AutoForm,9, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN9 input voltage"].Index);
+			AddAINSensorPage(AutoForm,10, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN10 input voltage"].Index);
+			AddAINSensorPage(AutoForm,11, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN11 input voltage"].Index);
+			AddAINSensorPage(AutoForm,12, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN12 input voltage"].Index);		
 	
 			AutoForm.ArangeControls();
 		});
@@ -116,12 +116,12 @@ namespace main
 		{
 			CaltaVex.AutoFormGenerator AutoForm = new CaltaVex.AutoFormGenerator(SettingsPage);
 
-			AddAINSensorPage(AutoForm,13, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN13 input voltage"].Index);
-			AddAINSensorPage(AutoForm,14, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN14 input voltage"].Index);
-			AddAINSensorPage(AutoForm,15, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN15 input voltage"].Index);
-			AddAINSensorPage(AutoForm,16, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN16 input voltage"].Index);	
-			AddAINSensorPage(AutoForm,17, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN17 input voltage"].Index);
-			AddAINSensorPage(AutoForm,18, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN18 input voltage"].Index);
+			AddAINSensorPage(AutoForm,13, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN13 input voltage"].Index);
+			AddAINSensorPage(AutoForm,14, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN14 input voltage"].Index);
+			AddAINSensorPage(AutoForm,15, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN15 input voltage"].Index);
+			AddAINSensorPage(AutoForm,16, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN16 input voltage"].Index);	
+			AddAINSensorPage(AutoForm,17, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN17 input voltage"].Index);
+			AddAINSensorPage(AutoForm,18, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN18 input voltage"].Index);
 		
 	
 			AutoForm.ArangeControls();
@@ -141,10 +141,10 @@ namespace main
 			
 			// Inputs 19 to 22 use WIRED_TEMP while still reading an "input voltage" realtime
 			// channel.
-			AddAINSensorPage(AutoForm,19, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_TEMP, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN19 input voltage"].Index);
-			AddAINSensorPage(AutoForm,20, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_TEMP, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN20 input voltage"].Index);
-			AddAINSensorPage(AutoForm,21, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_TEMP, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN21 input voltage"].Index);
-			AddAINSensorPage(AutoForm,22, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_TEMP, "USERAIN", "User AIN",null, (int)realtimeDataHandler["USER AIN22 input voltage"].Index);
+			AddAINSensorPage(AutoForm,19, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_TEMP, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN19 input voltage"].Index);
+			AddAINSensorPage(AutoForm,20, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_TEMP, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN20 input voltage"].Index);
+			AddAINSensorPage(AutoForm,21, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_TEMP, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN21 input voltage"].Index);
+			AddAINSensorPage(AutoForm,22, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_TEMP, "USERAIN", "User AIN",null, realtimeDataHandler["USER AIN22 input voltage"].Index);
 						
 			AutoForm.ArangeControls();		
 		});
@@ -187,10 +187,10 @@ namespace main
 			// The group box is added before the inputs so it comes first in the generated form.
 			AutoForm.AddGroupBox("CAN DWM Module Analog inputs");
 
-			AddAINSensorPage(AutoForm,1, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "EThrottleModAIN", "E-Throttle Module AIN",null,(int) realtimeDataHandler["E-throttle Mod AIN1 voltage"].Index);		
-			AddAINSensorPage(AutoForm,2, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "EThrottleModAIN", "E-Throttle Module AIN",null,(int) realtimeDataHandler["E-throttle Mod AIN2 voltage"].Index);		
-			AddAINSensorPage(AutoForm,3, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "EThrottleModAIN", "E-Throttle Module AIN",null,(int) realtimeDataHandler["E-throttle Mod AIN3 voltage"].Index);		
-			AddAINSensorPage(AutoForm,4, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "EThrottleModAIN", "E-Throttle Module AIN",null,(int) realtimeDataHandler["E-throttle Mod AIN4 voltage"].Index);		
+			AddAINSensorPage(AutoForm,1, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "EThrottleModAIN", "E-Throttle Module AIN",null,realtimeDataHandler["E-throttle Mod AIN1 voltage"].Index);		
+			AddAINSensorPage(AutoForm,2, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "EThrottleModAIN", "E-Throttle Module AIN",null,realtimeDataHandler["E-throttle Mod AIN2 voltage"].Index);		
+			AddAINSensorPage(AutoForm,3, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "EThrottleModAIN", "E-Throttle Module AIN",null,realtimeDataHandler["E-throttle Mod AIN3 voltage"].Index);		
+			AddAINSensorPage(AutoForm,4, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "EThrottleModAIN", "E-Throttle Module AIN",null,realtimeDataHandler["E-throttle Mod AIN4 voltage"].Index);		
 				
 			AutoForm.ArangeControls();
 		});
@@ -392,8 +392,8 @@ namespace main
 
 			// Unlike the other 0-5V pages, these two pass a DIN PinFunc setting instead of null,
 			// tying each input to its own pin function setting.
-			AddAINSensorPage(AutoForm,3, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",settingsHandler["DIN PinFunc 5"], (int)realtimeDataHandler["USER AIN3 input voltage"].Index);
-			AddAINSensorPage(AutoForm,4, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",settingsHandler["DIN PinFunc 6"], (int)realtimeDataHandler["USER AIN4 input voltage"].Index);
+			AddAINSensorPage(AutoForm,3, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",settingsHandler["DIN PinFunc 5"], realtimeDataHandler["USER AIN3 input voltage"].Index);
+			AddAINSensorPage(AutoForm,4, FenleLin.Helpers.AINFunctions.AINSensorClassInputTypes.WIRED_05V, "USERAIN", "User AIN",settingsHandler["DIN PinFunc 6"], realtimeDataHandler["USER AIN4 input voltage"].Index);
 
 			AutoForm.ArangeControls();
 		});

@@ -681,7 +681,7 @@ namespace main
                             if (i < activeEndIndex)
                                 currentErrCodeList.Add((int)CELResultData[i + 2]);
                             else
-                                currentErrCodeList.Add((int)(0x100 | CELResultData[i + 2]));
+                                currentErrCodeList.Add(0x100 | CELResultData[i + 2]);
                         }
                     }
                 }

@@ -527,7 +527,7 @@ namespace main
                 {
                     // The index list and the length list are filled together, so position i in
                     // each refers to the same data item.
-                    dataFilterIndexList.Add((int)item.Index);
+                    dataFilterIndexList.Add(item.Index);
                     dataFilterList.Add(item.FilterLength);
 
                 }

@@ -24,7 +24,7 @@ namespace main
             helpButton.Text = "Help";
             helpButton.Width = 80;
             helpButton.Height = 22;
-            helpButton.Tag = (int) 0;
+            helpButton.Tag = 0;
 
             helpButton.Click += new EventHandler((sender, e) =>
             {
@@ -42,7 +42,7 @@ namespace main
 
             // Tag holds the selected function index for the layout handler below, which casts it
             // straight to int. It has to be set to an int before that handler first runs.
-            masterControl.Tag = (int)0;
+            masterControl.Tag = 0;
             if (masterControl.GetType() == typeof(LinkedComboBox))
             {
                 LinkedComboBox combo = masterControl as LinkedComboBox;

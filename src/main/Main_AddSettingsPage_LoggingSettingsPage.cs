@@ -200,7 +200,7 @@ namespace main
                             minutesSpeed = (double)logRate * ((double)channels * 2 + 25);
 
                             double LogTimeSpeedFactor = 0.0;
-                            for (int ch = 1; ch <= (int)channels; ch++)
+                            for (int ch = 1; ch <= channels; ch++)
                             {
                                 // A stored rate limit is a period in milliseconds, and 0 means no
                                 // limit; Math.Max keeps the 0 from dividing by zero. A limit of 50
@@ -357,12 +357,12 @@ namespace main
                 {
                     // The grid holds one header row plus one row per channel. Extra rows are
                     // trimmed from the end, and missing ones are added in the loop below.
-                    while (logChannelsGrid.RowsCount > (int)settingsHandler["Logging CH Count"].ValueIntNoScaleNativeUnit + 1)
+                    while (logChannelsGrid.RowsCount > settingsHandler["Logging CH Count"].ValueIntNoScaleNativeUnit + 1)
                     {
                         logChannelsGrid.Rows.Remove(logChannelsGrid.RowsCount - 1);
                     }
 
-                    for (int a = 0; a < (int)settingsHandler["Logging CH Count"].ValueIntNoScaleNativeUnit; a++)
+                    for (int a = 0; a < settingsHandler["Logging CH Count"].ValueIntNoScaleNativeUnit; a++)
                     {
                         int row = a + 1;
                         int ecuValID = settingsHandler["LoggingV2 CH" + row].ValueIntNoScaleNativeUnit;

@@ -250,7 +250,7 @@ namespace main
                 CaltaVex.LinkedNumericTextBox InjTestFreq = new CaltaVex.LinkedNumericTextBox();
                 InjTestFreq.Link(settingsHandler["OutputTest Freq"]);
                 formGen.AddOneLineItem(InjTestFreq,
-                "Output frequency", "Hz", (int)2);
+                "Output frequency", "Hz", 2);
 
                 //inj test width
                 CaltaVex.LinkedNumericTextBox InjTestWidth = new CaltaVex.LinkedNumericTextBox();
@@ -270,32 +270,32 @@ namespace main
                 CaltaVex.LinkedCheckBox testInjPrimary = new CaltaVex.LinkedCheckBox();
                 testInjPrimary.Link(settingsHandler["OutputTest Inj Primary Enable"]);
                 formGen.AddOneLineItem(testInjPrimary,
-                        "Primary Injector Outputs", "", (int)6001);
+                        "Primary Injector Outputs", "", 6001);
 
                 //test inj secondary
                 CaltaVex.LinkedCheckBox testInjSecondary = new CaltaVex.LinkedCheckBox();
                 testInjSecondary.Link(settingsHandler["OutputTest Inj Secondary Enable"]);
                 formGen.AddOneLineItem(testInjSecondary,
-                        "Secondary Injector Outputs", "", (int)6002);
+                        "Secondary Injector Outputs", "", 6002);
 
                 //test inj Aux
                 CaltaVex.LinkedCheckBox testInjAux = new CaltaVex.LinkedCheckBox();
                 testInjAux.Link(settingsHandler["OutputTest Inj Aux Enable"]);
                 formGen.AddOneLineItem(testInjAux,
-                        "Aux Injector Outputs", "", (int)6003);
+                        "Aux Injector Outputs", "", 6003);
 
                 formGen.AddGroupBox("Ignition outputs");
                 //test ign primary
                 CaltaVex.LinkedCheckBox testIgnPrimary = new CaltaVex.LinkedCheckBox();
                 testIgnPrimary.Link(settingsHandler["OutputTest Ign Primary Enable"]);
                 formGen.AddOneLineItem(testIgnPrimary,
-                        "Primary Ignition Outputs", "", (int)5001);
+                        "Primary Ignition Outputs", "", 5001);
 
                 //test ign secondary
                 CaltaVex.LinkedCheckBox testIgnSecondary = new CaltaVex.LinkedCheckBox();
                 testIgnSecondary.Link(settingsHandler["OutputTest Ign Secondary Enable"]);
                 formGen.AddOneLineItem(testIgnSecondary,
-                        "Trailing Ignition Outputs", "", (int)5002);
+                        "Trailing Ignition Outputs", "", 5002);
 
                 formGen.AddGroupBox("Start/Stop Test");
                 //button to start test
@@ -306,7 +306,7 @@ namespace main
                 startTestButton.Text = "Start test";
                 startTestButton.Width = 140;
                 formGen.AddOneLineItem(startTestButton,
-                        "", "", (int)(2));
+                        "", "", 2);
 
                 startTestButton.Click += (object sender, EventArgs e) => {
                     if (testActive == false && ecuComOnline == true)
@@ -341,7 +341,7 @@ namespace main
                     CaltaVex.LinkedCheckBox injTestEnable = new CaltaVex.LinkedCheckBox();
                     injTestEnable.Link(settingsHandler[injTestName]);
                     formGen.AddOneLineItem(injTestEnable,
-                        labelStr, "", (int)formgenid);
+                        labelStr, "", formgenid);
 
                     string extraInfoStr = "";
                     if (i < 10) extraInfoStr = "(ctrl+" + ((i + 1) % 10).ToString() + ")";
@@ -351,7 +351,7 @@ namespace main
                     injTestButton.Text = "Pulse output";
                     injTestButton.Width = 140;
                     formGen.AddOneLineItem(injTestButton,
-                        labelStr, extraInfoStr, (int)formgenid + 100);
+                        labelStr, extraInfoStr, formgenid + 100);
                     injTestButtons.Add(injTestButton);
                     injTestButton.Click += (object sender, EventArgs e) =>
                     {
@@ -372,7 +372,7 @@ namespace main
                     CaltaVex.LinkedCheckBox ignTestEnable = new CaltaVex.LinkedCheckBox();
                     ignTestEnable.Link(settingsHandler[ignTestName]);
                     formGen.AddOneLineItem(ignTestEnable,
-                        labelStr, "", (int)formgenid);
+                        labelStr, "", formgenid);
 
                     string extraInfoStr = "";
                     if (i < 10) extraInfoStr = "(alt+" + ((i + 1) % 10).ToString() + ")";
@@ -382,7 +382,7 @@ namespace main
                     ignTestButton.Text = "Pulse output";
                     ignTestButton.Width = 140;
                     formGen.AddOneLineItem(ignTestButton,
-                        labelStr, extraInfoStr, (int)formgenid + 100);
+                        labelStr, extraInfoStr, formgenid + 100);
                     ignTestButtons.Add(ignTestButton);
                     ignTestButton.Click += (object sender, EventArgs e) =>
                     {
@@ -527,7 +527,7 @@ namespace main
                     injTestButton.Text = "Hold to shut off";
                     injTestButton.Width = 140;
                     formGen.AddOneLineItem(injTestButton,
-                        labelStr, "", (int)(testnr + 100));
+                        labelStr, "", testnr + 100);
                     injTestButton.MouseDown += (object sender, MouseEventArgs e) =>
                     {
                         AddGeneralECUCommand((ushort)ECUCommandBasic.CMD_OUTPUT_TEST_OUT_SHUTOFF, (ushort)testnr);

@@ -352,7 +352,7 @@ namespace main
                                     // A linked scale is written as a byte offset into ecuConfig,
                                     // taken from the linked setting's ECUMemAddress. Items with no link
                                     // fall back to the constant scale pointers below.
-                                    scalesList[(int)item.Index] = "(uint8_t*)((uint8_t*)&ecuConfig + " + settingsHandler[item.ScaleLinkSettingName].ECUMemAddress.ToString() + "),";
+                                    scalesList[item.Index] = "(uint8_t*)((uint8_t*)&ecuConfig + " + settingsHandler[item.ScaleLinkSettingName].ECUMemAddress.ToString() + "),";
                                 }
                                 else
                                 { 
@@ -360,17 +360,17 @@ namespace main
                                     // differs from these literals by even a rounding error is
                                     // written as "err,".
                                     if (item.Scale == 10)
-                                        scalesList[(int)item.Index] = "&constScaleSetting_10,";
+                                        scalesList[item.Index] = "&constScaleSetting_10,";
                                     else if (item.Scale == 1)
-                                        scalesList[(int)item.Index] = "&constScaleSetting_1,";
+                                        scalesList[item.Index] = "&constScaleSetting_1,";
                                     else if (item.Scale == 0.1)
-                                        scalesList[(int)item.Index] = "&constScaleSetting_01,";
+                                        scalesList[item.Index] = "&constScaleSetting_01,";
                                     else if (item.Scale == 0.01)
-                                        scalesList[(int)item.Index] = "&constScaleSetting_001,";
+                                        scalesList[item.Index] = "&constScaleSetting_001,";
                                     else if (item.Scale == 0.001)
-                                        scalesList[(int)item.Index] = "&constScaleSetting_0001,";
+                                        scalesList[item.Index] = "&constScaleSetting_0001,";
                                     else
-                                        scalesList[(int)item.Index] = "err,";
+                                        scalesList[item.Index] = "err,";
                                 }
                                 // The item's XML name is appended as a C comment. This happens in
                                 // both branches, so every filled slot ends up with a comment.
