@@ -9,7 +9,7 @@ using FenleLin.Dialogs;
 using FenleLin.ECUCom;
 using Xunit;
 
-// The pedal and throttle setup wizards of the E-Throttle pages (src/main/Main.39.cs), made as the
+// The pedal and throttle setup wizards of the E-Throttle pages (src/main/Main.ThrottlePositionPedal.cs), made as the
 // pages' buttons make them in the window connected to the ECU stand-in, and stepped through with
 // the live voltages the stand-in sends: its throttle follows the test duty the wizard commands,
 // its pedal is pressed by the test.
