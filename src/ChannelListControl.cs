@@ -34,11 +34,11 @@ public sealed class ChannelListControl : UserControl {
 
     private sealed class ChannelKey
     {
-        public ChannelKey(string p1, int p2, int p3)
+        public ChannelKey(string label, int group, int slot)
         {
-            this.Label = p1;
-            this.Group = p2;
-            this.Slot = p3;
+            this.Label = label;
+            this.Group = group;
+            this.Slot = slot;
         }
 
         public string Label;
@@ -48,13 +48,13 @@ public sealed class ChannelListControl : UserControl {
     }
     private sealed class ListRow
     {
-        public ListRow(string p1, string p2, bool p3, int p4, bool p5)
+        public ListRow(string text, string value, bool isGroup, int index, bool isMatch)
         {
-            this.Text = p1;
-            this.Value = p2;
-            this.IsGroup = p3;
-            this.Index = p4;
-            this.IsMatch = p5;
+            this.Text = text;
+            this.Value = value;
+            this.IsGroup = isGroup;
+            this.Index = index;
+            this.IsMatch = isMatch;
         }
 
         public string Text;
@@ -87,7 +87,7 @@ public sealed class ChannelListControl : UserControl {
 
     public Color GetTextColor() => this.textColor;
 
-    public void SetTextColor(Color p1) => this.textColor = p1;
+    public void SetTextColor(Color color) => this.textColor = color;
     private void OnSearchTextChanged(object sender, EventArgs e) {
         this.RequestRedraw();
     }
@@ -101,7 +101,7 @@ public sealed class ChannelListControl : UserControl {
         SendMessage(searchBox.Handle, 0x1501, 0, StringLookup.GetString(-765988010));
     }
 
-    public void SetRealtimeData(ECURealtimeDataHandler p1) => this.realtimeData = p1;
+    public void SetRealtimeData(ECURealtimeDataHandler handler) => this.realtimeData = handler;
 
     public ECURealtimeDataHandler GetRealtimeData() => this.realtimeData;
 
@@ -130,14 +130,14 @@ public sealed class ChannelListControl : UserControl {
     /// Setting a log marks the panel live, so if the log is cleared later, live values show until a
     /// disconnect.
     /// </summary>
-    public void SetPlotLog(FilePlotLogHandler p1) {
-        this.plotLog = p1;
+    public void SetPlotLog(FilePlotLogHandler log) {
+        this.plotLog = log;
         if (this.plotLog != null)
             this.isLive = true;
 
     }
-    public void SetSampleIndex(int p1) {
-        this.sampleIndex = p1;
+    public void SetSampleIndex(int index) {
+        this.sampleIndex = index;
         this.RequestRedraw();
     }
 
@@ -198,9 +198,9 @@ public sealed class ChannelListControl : UserControl {
     /// the translated paint space; channel areas are checked before group headers, and -1 means
     /// nothing was hit.
     /// </summary>
-    private int HitTestChannel(Point p1) {          
+    private int HitTestChannel(Point point) {          
         Point autoScrollPosition = this.AutoScrollPosition;
-        Point location = new Point(p1.X - autoScrollPosition.X, p1.Y - autoScrollPosition.Y);
+        Point location = new Point(point.X - autoScrollPosition.X, point.Y - autoScrollPosition.Y);
         foreach (KeyValuePair<Rectangle, int> keyValuePair in this.valueHitAreas) {
             Rectangle key = keyValuePair.Key;
             if (key.Contains(location)) {
@@ -216,14 +216,14 @@ public sealed class ChannelListControl : UserControl {
         }
         return -1;
     }
-    private MenuEntry BuildTooltip(int p1) {
+    private MenuEntry BuildTooltip(int channelIndex) {
         // A group id from a header hit is also used as a channel index here, so a header may show
         // the tooltip of the channel with the same number.
-        EcuParameter itemInfo = this.realtimeData?[p1];
+        EcuParameter itemInfo = this.realtimeData?[channelIndex];
         if (itemInfo == null)
             return null;
         string text;
-        ParameterStore.GetInstance().TryGetTextByKey(p1, ParameterStore.ParameterCategory.RTValue, out text);
+        ParameterStore.GetInstance().TryGetTextByKey(channelIndex, ParameterStore.ParameterCategory.RTValue, out text);
         string[] array = itemInfo.GetValueLabels();
         // The range and value labels are appended only for channels with more than one value
         // label.
@@ -241,13 +241,13 @@ public sealed class ChannelListControl : UserControl {
         uo.SetSecondaryText(text);
         return uo;
     }
-    protected override void OnPaint(PaintEventArgs p1) {
-        base.OnPaint(p1);
+    protected override void OnPaint(PaintEventArgs e) {
+        base.OnPaint(e);
         if (this.realtimeData == null)
             return;
 
-        p1.Graphics.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
-        p1.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+        e.Graphics.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
+        e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 
 
         StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
@@ -275,7 +275,7 @@ public sealed class ChannelListControl : UserControl {
             for (int i = rows.Count - 1; i >= 0; i--) {
                 if (rows[i].IsGroup == false) {
                     var s = rows[i].Text.ToLowerInvariant();
-                    if (texts.Any(e => s.Contains(e))) {
+                    if (texts.Any(term => s.Contains(term))) {
                         var match = new ListRow(rows[i].Text, rows[i].Value, rows[i].IsGroup, rows[i].Index, true);
                         toAdd.Add(match);
                     }
@@ -332,11 +332,11 @@ public sealed class ChannelListControl : UserControl {
             ListRow pv = this.rows[i];
             if (pv.IsGroup == true) {
                 string text = pv.Text;
-                SizeF sizeF = p1.Graphics.MeasureString(text, boldFont, new Point(0, 0), sf);
+                SizeF sizeF = e.Graphics.MeasureString(text, boldFont, new Point(0, 0), sf);
                 if ((int)sizeF.Width > num) {
                     num = (int)sizeF.Width;
                 }
-                p1.Graphics.DrawString(text, boldFont, brush, (float)x, (float)y, sf);
+                e.Graphics.DrawString(text, boldFont, brush, (float)x, (float)y, sf);
                 Rectangle item = new Rectangle(x, y, (int)sizeF.Width, (int)sizeF.Height);
                 this.groupHeaderRects.Add(item);
                 this.groupHeaderIds.Add(pv.Index);
@@ -355,8 +355,8 @@ public sealed class ChannelListControl : UserControl {
                     solidBrush = Brushes.Beige;
                 }
                 int labelX = x + 15;
-                SizeF sizeF2 = p1.Graphics.MeasureString(label, base.Font, new Point(0, 0), sf);
-                p1.Graphics.DrawString(label, base.Font, solidBrush, (float)labelX, (float)y, sf);
+                SizeF sizeF2 = e.Graphics.MeasureString(label, base.Font, new Point(0, 0), sf);
+                e.Graphics.DrawString(label, base.Font, solidBrush, (float)labelX, (float)y, sf);
                 if ((int)sizeF2.Width > labelWidth) {
                     labelWidth = (int)sizeF2.Width;
                 }
@@ -392,8 +392,8 @@ public sealed class ChannelListControl : UserControl {
                     // Values start 25 px after the widest label, counted from the column's left
                     // edge; with x = 0 and a widest label of 120, values go at 145.
                     int valueX = pv2.X + labelWidth + 25;
-                    SizeF sizeF3 = p1.Graphics.MeasureString(pv2.Value, font, new Point(0, 0), sf);
-                    p1.Graphics.DrawString(pv2.Value, font, valueBrush, (float)valueX, (float)pv2.Y, sf);
+                    SizeF sizeF3 = e.Graphics.MeasureString(pv2.Value, font, new Point(0, 0), sf);
+                    e.Graphics.DrawString(pv2.Value, font, valueBrush, (float)valueX, (float)pv2.Y, sf);
                     Rectangle valueRect = new Rectangle(valueX, pv2.Y, (int)Math.Ceiling(sizeF3.Width), (int)Math.Ceiling(sizeF3.Height));
                     // The hit area spans from the label start through the value, so hovering over
                     // either text finds the channel.
@@ -449,12 +449,12 @@ public sealed class ChannelListControl : UserControl {
     /// Returning the current position stops the panel from scrolling to the search box when it
     /// takes focus.
     /// </summary>
-    protected override Point ScrollToControl(Control p1) {
+    protected override Point ScrollToControl(Control activeControl) {
         return AutoScrollPosition;
     }
-    protected override void OnMouseClick(MouseEventArgs p1) {
-        base.OnMouseClick(p1);
-        Point location = p1.Location;
+    protected override void OnMouseClick(MouseEventArgs e) {
+        base.OnMouseClick(e);
+        Point location = e.Location;
         Point autoScrollPosition = this.AutoScrollPosition;
         Point location2 = new Point(location.X - autoScrollPosition.X, location.Y - autoScrollPosition.Y);
         for (int i = 0; i < this.groupHeaderRects.Count; i++) {
@@ -475,11 +475,11 @@ public sealed class ChannelListControl : UserControl {
             }
         }
     }
-    protected override void Dispose(bool p1) {
-        if (p1 && this.components != null)
+    protected override void Dispose(bool disposing) {
+        if (disposing && this.components != null)
             this.components.Dispose();
 
-        base.Dispose(p1);
+        base.Dispose(disposing);
     }
     private IContainer components = null;
     private void InitializeComponent() {
