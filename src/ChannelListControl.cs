@@ -147,11 +147,11 @@ public sealed class ChannelListControl : UserControl {
 
     void BuildLiveRows() {
         this.rows = new List<ListRow>();
-        foreach (int num in this.realtimeData.GetGroupList(ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName)) {
-            if (!this.realtimeData.GetGroupIsDevData(num)) {
-                List<int> list = this.realtimeData.GetGroupMatchItemsIndexList(num, false, ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName);
+        foreach (int groupId in this.realtimeData.GetGroupList(ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName)) {
+            if (!this.realtimeData.GetGroupIsDevData(groupId)) {
+                List<int> list = this.realtimeData.GetGroupMatchItemsIndexList(groupId, false, ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName);
                 if (list.Count != 0) {
-                    this.rows.Add(new ListRow(this.realtimeData.GetGroupName(num), string.Empty, true, num, false));
+                    this.rows.Add(new ListRow(this.realtimeData.GetGroupName(groupId), string.Empty, true, groupId, false));
                     foreach (int channelIndex in list) {
                         if (this.isLive) {
                             this.rows.Add(new ListRow(this.realtimeData[channelIndex].GetFullLabel(), this.realtimeData[channelIndex].ToString(), false, channelIndex, false));
@@ -167,21 +167,21 @@ public sealed class ChannelListControl : UserControl {
 
     void BuildLogRows() {
         this.rows = new List<ListRow>();
-        foreach (int p1 in this.realtimeData.GetGroupList(ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName)) {
-            if (!this.realtimeData.GetGroupIsDevData(p1)) {
-                var list = this.realtimeData.GetGroupMatchItemsIndexList(p1, true, ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName);
-                int num = 0;
-                foreach (int p2 in list) {  
-                    if (plotLog.IsChValid(p2))
-                        num++;
+        foreach (int groupId in this.realtimeData.GetGroupList(ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName)) {
+            if (!this.realtimeData.GetGroupIsDevData(groupId)) {
+                var list = this.realtimeData.GetGroupMatchItemsIndexList(groupId, true, ECURealtimeDataHandler.ChannelGroupKind.GroupSortByChannelName);
+                int validCount = 0;
+                foreach (int channelIndex in list) {  
+                    if (plotLog.IsChValid(channelIndex))
+                        validCount++;
                 }
-                if (list.Count != 0 & num != 0) {
-                    this.rows.Add(new ListRow(this.realtimeData.GetGroupName(p1), string.Empty, true, p1, false));
-                    foreach (int p2 in list) {                            
+                if (list.Count != 0 & validCount != 0) {
+                    this.rows.Add(new ListRow(this.realtimeData.GetGroupName(groupId), string.Empty, true, groupId, false));
+                    foreach (int channelIndex in list) {                            
                         // Channels are skipped if the sample index is past the log's data length,
                         // and a group can then show a header with no rows.
-                        if (plotLog.IsChValid(p2) == true && this.plotLog.DataLength > sampleIndex)
-                            this.rows.Add(new ListRow(this.plotLog.GetChName(p2), this.plotLog.GetDataValueString(p2, sampleIndex), false, p2, false));
+                        if (plotLog.IsChValid(channelIndex) == true && this.plotLog.DataLength > sampleIndex)
+                            this.rows.Add(new ListRow(this.plotLog.GetChName(channelIndex), this.plotLog.GetDataValueString(channelIndex, sampleIndex), false, channelIndex, false));
                     }
                 }
             }
