@@ -266,8 +266,8 @@ public sealed class ChannelListControl : UserControl {
         // term; empty pieces are dropped, and a text of only bars gives no terms and therefore
         // only the heading row.
         if (searchBox.Text != string.Empty) {
-            var ifd = new ListRow(StringLookup.GetString(-765988062), string.Empty, true, 0, true);
-            toAdd.Add(ifd);
+            var searchHeading = new ListRow(StringLookup.GetString(-765988062), string.Empty, true, 0, true);
+            toAdd.Add(searchHeading);
             string[] texts = searchBox.Text.ToLowerInvariant().Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             // Scanning backwards puts the matches in reverse row order under the search heading,
             // and the copies are flagged IsMatch so they draw in beige and are never hidden by a
@@ -285,7 +285,7 @@ public sealed class ChannelListControl : UserControl {
         // Matches go before all groups so the search result list is always the first column.
         rows.InsertRange(0, toAdd);
 
-        var newGnd = new List<ListRow>();
+        var shownRows = new List<ListRow>();
         bool lastGroupToFix = false;
         for (int i = 0; i < rows.Count; i++) {
             // An expanded group or the search heading hides nothing after it; a collapsed group
@@ -304,132 +304,132 @@ public sealed class ChannelListControl : UserControl {
             // Group rows always survive; channel rows survive only under a non-hiding group or
             // before any group, which keeps the prefixed search matches.
             if (rows[i].IsGroup == true || !lastGroupToFix) {
-                newGnd.Add(rows[i]);
+                shownRows.Add(rows[i]);
             }
         }
 
-        rows = newGnd;
+        rows = shownRows;
 
        
         // The uptime clock was the other version's main window's; main.Main has none, so this
         // stays 0.
-        double ccr = 0;
+        double uptime = 0;
 
         // Only the first column starts below the search box; later columns restart at y = 0 when
         // the column closes.
         int y = this.searchBox.Bottom + 4;
         int x = 0;
-        int num = 0;
+        int headerWidth = 0;
         int labelWidth = 0;
         int columnIndex = 0;
-        bool flag = false;
+        bool columnFull = false;
 
-        List<ListRow> list = new List<ListRow>();
+        List<ListRow> columnRows = new List<ListRow>();
         this.groupHeaderRects.Clear();
         this.valueHitAreas.Clear();
         this.groupHeaderIds.Clear();
         for (int i = 0; i < this.rows.Count; i++) {
-            ListRow pv = this.rows[i];
-            if (pv.IsGroup == true) {
-                string text = pv.Text;
-                SizeF sizeF = e.Graphics.MeasureString(text, boldFont, new Point(0, 0), sf);
-                if ((int)sizeF.Width > num) {
-                    num = (int)sizeF.Width;
+            ListRow row = this.rows[i];
+            if (row.IsGroup == true) {
+                string text = row.Text;
+                SizeF headerSize = e.Graphics.MeasureString(text, boldFont, new Point(0, 0), sf);
+                if ((int)headerSize.Width > headerWidth) {
+                    headerWidth = (int)headerSize.Width;
                 }
                 e.Graphics.DrawString(text, boldFont, brush, (float)x, (float)y, sf);
-                Rectangle item = new Rectangle(x, y, (int)sizeF.Width, (int)sizeF.Height);
-                this.groupHeaderRects.Add(item);
-                this.groupHeaderIds.Add(pv.Index);
-                y += (int)sizeF.Height;
+                Rectangle headerRect = new Rectangle(x, y, (int)headerSize.Width, (int)headerSize.Height);
+                this.groupHeaderRects.Add(headerRect);
+                this.groupHeaderIds.Add(row.Index);
+                y += (int)headerSize.Height;
 
                 // A column closes once the next row of the same height would no longer fit in the
                 // client height, so every column ends with a row that still fits.
-                if (y >= base.ClientRectangle.Height - (int)sizeF.Height)
-                    flag = true;
+                if (y >= base.ClientRectangle.Height - (int)headerSize.Height)
+                    columnFull = true;
 
 
             } else {
-                string label = pv.Text;
-                Brush solidBrush = Brushes.White;
-                if (pv.IsMatch) {
-                    solidBrush = Brushes.Beige;
+                string label = row.Text;
+                Brush labelBrush = Brushes.White;
+                if (row.IsMatch) {
+                    labelBrush = Brushes.Beige;
                 }
                 int labelX = x + 15;
-                SizeF sizeF2 = e.Graphics.MeasureString(label, base.Font, new Point(0, 0), sf);
-                e.Graphics.DrawString(label, base.Font, solidBrush, (float)labelX, (float)y, sf);
-                if ((int)sizeF2.Width > labelWidth) {
-                    labelWidth = (int)sizeF2.Width;
+                SizeF labelSize = e.Graphics.MeasureString(label, base.Font, new Point(0, 0), sf);
+                e.Graphics.DrawString(label, base.Font, labelBrush, (float)labelX, (float)y, sf);
+                if ((int)labelSize.Width > labelWidth) {
+                    labelWidth = (int)labelSize.Width;
                 }
-                pv.X = x;
-                pv.Y = y;
-                list.Add(pv);
-                y += (int)sizeF2.Height;
+                row.X = x;
+                row.Y = y;
+                columnRows.Add(row);
+                y += (int)labelSize.Height;
 
-                if (y >= base.ClientRectangle.Height - (int)sizeF2.Height)
-                    flag = true;
+                if (y >= base.ClientRectangle.Height - (int)labelSize.Height)
+                    columnFull = true;
             }
 
             // Values are drawn only when a column closes, because their x position depends on the
             // widest label in that column (labelWidth).
-            if (flag || this.rows.Count - 1 == i) {
-                int y2 = 0;
-                foreach (ListRow pv2 in list) {
+            if (columnFull || this.rows.Count - 1 == i) {
+                int valueWidth = 0;
+                foreach (ListRow columnRow in columnRows) {
                     Brush valueBrush = Brushes.White;
                     Font font = this.Font;
-                    if (pv2.IsMatch) {
+                    if (columnRow.IsMatch) {
                         valueBrush = Brushes.Beige;
                     }
 
                     // The threshold is compared with the parent form's uptime in seconds, so a
                     // value stays green for about 2 s after it changes; with uptime 0 (main.Main
                     // keeps no uptime clock), log mode never highlights.
-                    var cc = realtimeData[pv2.Index].GetChangeThreshold();
+                    var changeThreshold = realtimeData[columnRow.Index].GetChangeThreshold();
 
-                    if (cc + 2 > ccr && plotLog == null) {
+                    if (changeThreshold + 2 > uptime && plotLog == null) {
                         valueBrush = new SolidBrush(Color.FromArgb(46, 195, 75));
                     }
 
                     // Values start 25 px after the widest label, counted from the column's left
                     // edge; with x = 0 and a widest label of 120, values go at 145.
-                    int valueX = pv2.X + labelWidth + 25;
-                    SizeF sizeF3 = e.Graphics.MeasureString(pv2.Value, font, new Point(0, 0), sf);
-                    e.Graphics.DrawString(pv2.Value, font, valueBrush, (float)valueX, (float)pv2.Y, sf);
-                    Rectangle valueRect = new Rectangle(valueX, pv2.Y, (int)Math.Ceiling(sizeF3.Width), (int)Math.Ceiling(sizeF3.Height));
+                    int valueX = columnRow.X + labelWidth + 25;
+                    SizeF valueSize = e.Graphics.MeasureString(columnRow.Value, font, new Point(0, 0), sf);
+                    e.Graphics.DrawString(columnRow.Value, font, valueBrush, (float)valueX, (float)columnRow.Y, sf);
+                    Rectangle valueRect = new Rectangle(valueX, columnRow.Y, (int)Math.Ceiling(valueSize.Width), (int)Math.Ceiling(valueSize.Height));
                     // The hit area spans from the label start through the value, so hovering over
                     // either text finds the channel.
-                    Rectangle hitRect = Rectangle.Union(new Rectangle(pv2.X, pv2.Y, valueX - pv2.X, valueRect.Height), valueRect);
-                    this.valueHitAreas.Add(new KeyValuePair<Rectangle, int>(hitRect, pv2.Index));
-                    if ((int)sizeF3.Width > pv2.ValueWidth) {
-                        pv2.ValueWidth = (int)sizeF3.Width;
+                    Rectangle hitRect = Rectangle.Union(new Rectangle(columnRow.X, columnRow.Y, valueX - columnRow.X, valueRect.Height), valueRect);
+                    this.valueHitAreas.Add(new KeyValuePair<Rectangle, int>(hitRect, columnRow.Index));
+                    if ((int)valueSize.Width > columnRow.ValueWidth) {
+                        columnRow.ValueWidth = (int)valueSize.Width;
                     }
-                    if (pv2.ValueWidth > y2) {
-                        y2 = pv2.ValueWidth;
+                    if (columnRow.ValueWidth > valueWidth) {
+                        valueWidth = columnRow.ValueWidth;
                     }
                 }
-                list.Clear();
+                columnRows.Clear();
                 // Column value widths only grow across repaints, which stops columns from
                 // jittering as values change length; they are reset only when a group is toggled.
                 if (this.columnValueWidths.Count > columnIndex) {
-                    if (y2 > this.columnValueWidths[columnIndex]) {
-                        this.columnValueWidths[columnIndex] = y2;
+                    if (valueWidth > this.columnValueWidths[columnIndex]) {
+                        this.columnValueWidths[columnIndex] = valueWidth;
                     }
                 }
                 else {
-                    this.columnValueWidths.Add(y2);
+                    this.columnValueWidths.Add(valueWidth);
                 }
                 // The column width is the label width, the value width and the gap, or the widest
                 // group header if that is larger; for example, 120 + 40 + 25 = 185, and the next
                 // column starts 15 px further at x = 200.
                 int columnWidth = labelWidth + this.columnValueWidths[columnIndex] + 25;
-                if (num > columnWidth) {
-                    columnWidth = num;
+                if (headerWidth > columnWidth) {
+                    columnWidth = headerWidth;
                 }
                 columnIndex++;
                 y = 0;
                 x += columnWidth + 15;
                 labelWidth = 0;
-                num = 0;
-                flag = false;
+                headerWidth = 0;
+                columnFull = false;
                 if (this.rows.Count - 1 == i) {
                     // Only the width drives auto scrolling, so the panel scrolls horizontally
                     // through the columns and never vertically.
