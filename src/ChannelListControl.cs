@@ -224,22 +224,22 @@ public sealed class ChannelListControl : UserControl {
             return null;
         string text;
         ParameterStore.GetInstance().TryGetTextByKey(channelIndex, ParameterStore.ParameterCategory.RTValue, out text);
-        string[] array = itemInfo.GetValueLabels();
+        string[] valueLabels = itemInfo.GetValueLabels();
         // The range and value labels are appended only for channels with more than one value
         // label.
-        if (array.Length > 1) {
+        if (valueLabels.Length > 1) {
             if (!string.IsNullOrEmpty(text)) {
                 text += StringLookup.GetString(-765987981);
             }
             text += string.Format(StringLookup.GetString(-765988084), itemInfo.GetMinDisplayValue(), itemInfo.GetMaxDisplayValue());
-            text = text + StringLookup.GetString(-766035404) + string.Join(StringLookup.GetString(-766035404), array);
+            text = text + StringLookup.GetString(-766035404) + string.Join(StringLookup.GetString(-766035404), valueLabels);
         }
         if (string.IsNullOrEmpty(text))
             return null;
-        MenuEntry uo = new MenuEntry();
-        uo.SetPrimaryText(itemInfo.GetFullLabel());
-        uo.SetSecondaryText(text);
-        return uo;
+        MenuEntry tooltip = new MenuEntry();
+        tooltip.SetPrimaryText(itemInfo.GetFullLabel());
+        tooltip.SetSecondaryText(text);
+        return tooltip;
     }
     protected override void OnPaint(PaintEventArgs e) {
         base.OnPaint(e);
@@ -456,16 +456,16 @@ public sealed class ChannelListControl : UserControl {
         base.OnMouseClick(e);
         Point location = e.Location;
         Point autoScrollPosition = this.AutoScrollPosition;
-        Point location2 = new Point(location.X - autoScrollPosition.X, location.Y - autoScrollPosition.Y);
+        Point paintLocation = new Point(location.X - autoScrollPosition.X, location.Y - autoScrollPosition.Y);
         for (int i = 0; i < this.groupHeaderRects.Count; i++) {
             Rectangle rectangle = this.groupHeaderRects[i];
-            if (rectangle.Contains(location2)) {
-                int p2 = this.groupHeaderIds[i];
-                if (collapsedGroups.Contains(p2)) {
-                    this.collapsedGroups.Remove(p2);
+            if (rectangle.Contains(paintLocation)) {
+                int groupId = this.groupHeaderIds[i];
+                if (collapsedGroups.Contains(groupId)) {
+                    this.collapsedGroups.Remove(groupId);
                 }
                 else {
-                    this.collapsedGroups.Add(p2);
+                    this.collapsedGroups.Add(groupId);
                 }
                 // Collapsing changes which rows go in each column, so the stored widths from the
                 // old layout would no longer apply.
