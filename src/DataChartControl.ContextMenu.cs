@@ -446,9 +446,9 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         }
     }
 
-    private void SetCompareEnabled(bool e)
+    private void SetCompareEnabled(bool enabled)
     {
-        SetAllowZoom(e);
+        SetAllowZoom(enabled);
         LoadData();
     }
 
@@ -460,20 +460,20 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
     /// The order is: reset the reference frame, reload the plot, then rebuild the compare data from
     /// the new reference.
     /// </summary>
-    private void ClearReferenceTime(FilePlotLogHandler e)
+    private void ClearReferenceTime(FilePlotLogHandler fileLog)
     {
-        e.RefTimeFrameNr = 0;
+        fileLog.RefTimeFrameNr = 0;
         LoadData();
-        e.AddCompareDataToLog();
+        fileLog.AddCompareDataToLog();
     }
 
-    private void SetReferenceTime(FilePlotLogHandler e)
+    private void SetReferenceTime(FilePlotLogHandler fileLog)
     {
         // Uses the current cursor index as the reference frame, then follows the same
         // reload-then-compare order as ClearReferenceTime.
-        e.RefTimeFrameNr = GetCurrentIndex();
+        fileLog.RefTimeFrameNr = GetCurrentIndex();
         LoadData();
-        e.AddCompareDataToLog();
+        fileLog.AddCompareDataToLog();
     }
 
     private void SetReferenceToCurrentPage(object sender, EventArgs e)

@@ -269,18 +269,18 @@ public sealed partial class DataChartControl : UserControl
     this.LoadData();
   }
 
-  private void ZoomPlot(double e)
+  private void ZoomPlot(double seconds)
   {
     // The current index is read before the scale changes, and scrolling back to it afterwards
     // keeps the view on the same sample.
     int num = this.GetCurrentIndex();
-    // e is the number of seconds to show across the plot width. For example, 800 px over 4 s gives
+    // seconds is the time span shown across the plot width. For example, 800 px over 4 s gives
     // 200 px per second.
-    this.SetPixelsPerSecond((double) this.plotBounds.Width / e);
+    this.SetPixelsPerSecond((double) this.plotBounds.Width / seconds);
     this.ScrollToIndex(num);
   }
 
-  private int FindPlotAreaAt(Point e)
+  private int FindPlotAreaAt(Point point)
   {
     // Returns -1 when the point is in no plot area; where areas overlap, the first one in the list
     // wins.
@@ -288,7 +288,7 @@ public sealed partial class DataChartControl : UserControl
     int areaIndex = 0;
     foreach (Rectangle rectangle in this.plotAreaBounds)
     {
-      if (rectangle.Contains(e))
+      if (rectangle.Contains(point))
       {
         foundArea = areaIndex;
         break;
@@ -298,9 +298,9 @@ public sealed partial class DataChartControl : UserControl
     return foundArea;
   }
 
-  protected override void Dispose(bool e)
+  protected override void Dispose(bool disposing)
   {
-    if (e)
+    if (disposing)
     {
       this.slowTimer.Dispose();
       this.animationTimer.Dispose();
@@ -313,9 +313,9 @@ public sealed partial class DataChartControl : UserControl
       this.disabledFont.Dispose();
       this.TimeFont.Dispose();
     }
-    if (e && this.components != null)
+    if (disposing && this.components != null)
       this.components.Dispose();
-    base.Dispose(e);
+    base.Dispose(disposing);
   }
 
   private void InitializeComponent()
