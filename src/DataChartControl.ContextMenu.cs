@@ -199,11 +199,11 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                 foreach (double element in array)
                 {
                     ToolStripMenuItem zoomMenu = new ToolStripMenuItem(element.ToString(StringLookup.GetString(-765986688)) + StringLookup.GetString(-765986662));
-                    zoomMenu.Click += delegate (object o2, EventArgs q)
+                    zoomMenu.Click += delegate (object sender, EventArgs args)
                     {
                         // The sender check and TryParse together mean a caption that does not
                         // parse is ignored, and no zoom or reload happens.
-                        if (o2.GetType() == typeof(ToolStripMenuItem) && double.TryParse(((ToolStripMenuItem)o2).Text.Replace(StringLookup.GetString(-765986662), string.Empty), out var argValue))
+                        if (sender.GetType() == typeof(ToolStripMenuItem) && double.TryParse(((ToolStripMenuItem)sender).Text.Replace(StringLookup.GetString(-765986662), string.Empty), out var argValue))
                         {
                             ZoomPlot(argValue);
                             LoadData();
@@ -213,10 +213,10 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                 }
                 if (!matched)
                 {
-                    ToolStripMenuItem item2 = new ToolStripMenuItem(StringLookup.GetString(-765986667) + GetVisibleTimeSpan().ToString() + StringLookup.GetString(-765986651));
-                    item2.Checked = !matched;
-                    item2.Enabled = false;
-                    verticalScalingMenu.DropDownItems.Add(item2);
+                    ToolStripMenuItem currentZoomItem = new ToolStripMenuItem(StringLookup.GetString(-765986667) + GetVisibleTimeSpan().ToString() + StringLookup.GetString(-765986651));
+                    currentZoomItem.Checked = !matched;
+                    currentZoomItem.Enabled = false;
+                    verticalScalingMenu.DropDownItems.Add(currentZoomItem);
                 }
                 contextMenu.Items.Add(verticalScalingMenu);
                 ToolStripMenuItem tickMarks = new ToolStripMenuItem(StringLookup.GetString(-765988340));
@@ -340,7 +340,7 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                         // click applies the reference channel of that entry.
                         ChannelMenuState channelMenuState = new ChannelMenuState();
                         channelMenuState.LogHandler = fileMenuState;
-                        string text3 = StringLookup.GetString(-765986383);
+                        string caption = StringLookup.GetString(-765986383);
                         channelMenuState.RefTime = referenceChannels[k];
                         if (channelMenuState.RefTime != -1)
                         {
@@ -348,9 +348,9 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                             {
                                 continue;
                             }
-                            text3 = Log.GetChName(channelMenuState.RefTime);
+                            caption = Log.GetChName(channelMenuState.RefTime);
                         }
-                        ToolStripMenuItem tc = new ToolStripMenuItem(text3);
+                        ToolStripMenuItem tc = new ToolStripMenuItem(caption);
                         tc.Click += new EventHandler(channelMenuState.OnCompareRequested);
                         // The entry matching the file log's current reference channel is checked.
                         // If none match, no entry is checked.
@@ -487,10 +487,10 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
         if (sender.GetType() == typeof(ToolStripMenuItem))
         {
             RealtimeDataPlotLogHandler rt = Log as RealtimeDataPlotLogHandler;
-            ToolStripMenuItem obj = (ToolStripMenuItem)sender;
+            ToolStripMenuItem menuItem = (ToolStripMenuItem)sender;
             // Tag is unboxed straight to int. Any other Tag type would throw here.
-            int ts2 = (int)obj.Tag;
-            rt.MemoryLogDurationMinuites = ts2;
+            int minutes = (int)menuItem.Tag;
+            rt.MemoryLogDurationMinuites = minutes;
         }
     }
 
@@ -555,8 +555,8 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
     {
         // The new area is appended at the end and becomes the target, so the group's channels go
         // into it.
-        int num = GetPlotAreaCount();
-        SetPlotAreaCount(num + 1);
+        int areaCount = GetPlotAreaCount();
+        SetPlotAreaCount(areaCount + 1);
         LayoutPlotAreas();
         deletedPlotArea = GetPlotAreaCount() - 1;
         AddChannelsFromPage(sender, e);
@@ -571,10 +571,10 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
     {
         if (sender.GetType() == typeof(ToolStripMenuItem))
         {
-            string text3 = ((ToolStripMenuItem)sender).Tag as string;
+            string label = ((ToolStripMenuItem)sender).Tag as string;
             for (int i = 0; i < Labels.Count; i++)
             {
-                if (Labels[i] == text3)
+                if (Labels[i] == label)
                 {
                     return AreaDataIndexes[i];
                 }
@@ -621,11 +621,11 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
             IGrouping<int, LogPlotSeries>[] source = list.GroupBy((LogPlotSeries vc) => vc.Settings.PlotArea).ToArray();
             foreach (IGrouping<int, LogPlotSeries> areaGroup in source)
             {
-                int num = 0;
+                int sortIndex = 0;
                 foreach (LogPlotSeries series in areaGroup)
                 {
-                    series.Settings.SortIndex = num;
-                    num++;
+                    series.Settings.SortIndex = sortIndex;
+                    sortIndex++;
                 }
             }
         }
