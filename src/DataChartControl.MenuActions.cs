@@ -273,11 +273,11 @@ public sealed partial class DataChartControl : UserControl
   {
     // The current index is read before the scale changes, and scrolling back to it afterwards
     // keeps the view on the same sample.
-    int num = this.GetCurrentIndex();
+    int currentIndex = this.GetCurrentIndex();
     // seconds is the time span shown across the plot width. For example, 800 px over 4 s gives
     // 200 px per second.
     this.SetPixelsPerSecond((double) this.plotBounds.Width / seconds);
-    this.ScrollToIndex(num);
+    this.ScrollToIndex(currentIndex);
   }
 
   private int FindPlotAreaAt(Point point)
