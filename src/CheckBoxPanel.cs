@@ -21,19 +21,19 @@ public sealed class CheckBoxPanel : EditorBase
 		return this.checkBox.Checked;
 	}
 
-	public void SetChecked(bool e)
+	public void SetChecked(bool isChecked)
 	{
-		this.checkBox.Checked = e;
+		this.checkBox.Checked = isChecked;
 	}
 
-	protected override void Dispose(bool e)
+	protected override void Dispose(bool disposing)
 	{
 		// Only the managed path disposes the container; the base always disposes afterwards.
-		if (e && this.components != null)
+		if (disposing && this.components != null)
 		{
 			this.components.Dispose();
 		}
-		base.Dispose(e);
+		base.Dispose(disposing);
 	}
 
 	private void InitializeComponent()
