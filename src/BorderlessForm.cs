@@ -131,10 +131,10 @@ public class BorderlessForm : FenleLin.Dialogs.FenleLinDialogBase
 		Rectangle border = new Rectangle(0, 0, base.Width - 1, base.Height - 1);
 		if (DrawBorder)
 		{
-			using (GraphicsPath p = CreateRoundedRectanglePath(border, 8))
+			using (GraphicsPath borderPath = CreateRoundedRectanglePath(border, 8))
 			using (Pen pen = new Pen(BorderAccentColor, 2f))
 			{
-				graphics.DrawPath(pen, p);
+				graphics.DrawPath(pen, borderPath);
 			}
 		}
 	}
