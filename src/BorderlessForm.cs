@@ -140,17 +140,17 @@ public class BorderlessForm : FenleLin.Dialogs.FenleLinDialogBase
 	}
 
 	/// <summary>
-	/// Radius p gives arcs of diameter 2p; with p = 8 each corner arc sits in a 16 by 16 box,
+	/// Each arc's diameter is twice the radius; with radius 8 each corner arc sits in a 16 by 16 box,
 	/// starting clockwise from the top-left.
 	/// </summary>
-	private GraphicsPath CreateRoundedRectanglePath(Rectangle e, int p)
+	private GraphicsPath CreateRoundedRectanglePath(Rectangle bounds, int radius)
 	{
 		GraphicsPath graphicsPath = new GraphicsPath();
-		int num = p * 2;
-		graphicsPath.AddArc(e.X, e.Y, num, num, 180f, 90f);
-		graphicsPath.AddArc(e.Right - num, e.Y, num, num, 270f, 90f);
-		graphicsPath.AddArc(e.Right - num, e.Bottom - num, num, num, 0f, 90f);
-		graphicsPath.AddArc(e.X, e.Bottom - num, num, num, 90f, 90f);
+		int diameter = radius * 2;
+		graphicsPath.AddArc(bounds.X, bounds.Y, diameter, diameter, 180f, 90f);
+		graphicsPath.AddArc(bounds.Right - diameter, bounds.Y, diameter, diameter, 270f, 90f);
+		graphicsPath.AddArc(bounds.Right - diameter, bounds.Bottom - diameter, diameter, diameter, 0f, 90f);
+		graphicsPath.AddArc(bounds.X, bounds.Bottom - diameter, diameter, diameter, 90f, 90f);
 		graphicsPath.CloseFigure();
 		return graphicsPath;
 	}
@@ -171,9 +171,9 @@ public class BorderlessForm : FenleLin.Dialogs.FenleLinDialogBase
 	/// <summary>
 	/// Sets both the header label and the form Text, because the header draws its own title.
 	/// </summary>
-	protected void SetTitle(string e)
+	protected void SetTitle(string title)
 	{
-		titleLabel.Text = e;
-		Text = e;
+		titleLabel.Text = title;
+		Text = title;
 	}
 }
