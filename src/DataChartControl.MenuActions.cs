@@ -21,14 +21,14 @@ public sealed partial class DataChartControl : UserControl
   {
     string channelname;
     int key;
-    bool flag = false;
+    bool useChannel253 = false;
     List<double> inputData = new List<double>();
     List<double> inputData2 = new List<double>();
-    double num = 0.0;
+    double syntheticX = 0.0;
     // A setting value of 1 selects channel 253 and its table; any other value selects channel 255.
     if (EcuSettings[StringLookup.GetString(-765986037)].ValueIntNoScaleNativeUnit == 1)
-      flag = true;
-    if (flag)
+      useChannel253 = true;
+    if (useChannel253)
     {
       if (!Log.IsChValid(253))
       {
@@ -51,18 +51,18 @@ public sealed partial class DataChartControl : UserControl
         inputData.Add(Log.GetDataValue(260, index));
       else
       {
-        inputData.Add(num);
-        num += 0.01;
+        inputData.Add(syntheticX);
+        syntheticX += 0.01;
       }
       // inputData2 is filled in step with inputData, so both lists always have one entry per
       // sample index.
-      if (flag)
+      if (useChannel253)
         inputData2.Add(Log.GetDataValue(253, index));
       else
         inputData2.Add(Log.GetDataValue(255, index));
     }
     channelname = StringLookup.GetString(-765985862);
-    if (flag)
+    if (useChannel253)
       channelname = StringLookup.GetString(-765985703);
     // The table is filled only when its axis is bound to channel 260, the same channel used for
     // the x values above.
@@ -76,8 +76,8 @@ public sealed partial class DataChartControl : UserControl
       // column 0 of the first table in edt().
       for (key = 0; key < EcuSettings[channelname].DynamicTable.XAxis.AxisCellCount; ++key)
       {
-        double num1 = GraphicsHelpers.InterpolateTable(EcuSettings[channelname].DynamicTable.XAxis[key], inputData.ToArray(), inputData2.ToArray());
-        EcuSettings[channelname].DynamicTable.TablePages[0][key, 0] = num1;
+        double cellValue = GraphicsHelpers.InterpolateTable(EcuSettings[channelname].DynamicTable.XAxis[key], inputData.ToArray(), inputData2.ToArray());
+        EcuSettings[channelname].DynamicTable.TablePages[0][key, 0] = cellValue;
       }
       // Raised once, after every cell has been written, not after each cell.
       EcuSettings[channelname].SendLoadedEvent();
@@ -89,13 +89,13 @@ public sealed partial class DataChartControl : UserControl
     // Cleared first so that channels from an earlier call are not kept; the ContainsKey check
     // below also skips a channel listed twice.
     DataApi.SampleSeries.Clear();
-    foreach (int allChannel in Log.GetAllChannels())
+    foreach (int channel in Log.GetAllChannels())
     {
       List<double> doubleList = new List<double>();
-      for (int type = RangeStart; type < RangeEnd; ++type)
-        doubleList.Add(Log.GetDataValue(allChannel, type));
-      if (!DataApi.SampleSeries.ContainsKey(allChannel))
-        DataApi.SampleSeries.Add(allChannel, doubleList);
+      for (int sampleIndex = RangeStart; sampleIndex < RangeEnd; ++sampleIndex)
+        doubleList.Add(Log.GetDataValue(channel, sampleIndex));
+      if (!DataApi.SampleSeries.ContainsKey(channel))
+        DataApi.SampleSeries.Add(channel, doubleList);
     }
     DataApi.RestoreState();
   }
