@@ -666,9 +666,9 @@ public sealed partial class DataChartControl : System.Windows.Forms.UserControl
                 // For realtime logs, the active page's channel list is rebuilt from the current
                 // series, so the page keeps what was just chosen.
                 GetPageSetup().RawChannels.Clear();
-                foreach (LogPlotSeries obj in PlotSeries)
+                foreach (LogPlotSeries series in PlotSeries)
                 {
-                    GetPageSetup().RawChannels.Add(new LogPlotSeriesDTO(obj.Settings.DataIndex, obj.Settings.PlotArea));
+                    GetPageSetup().RawChannels.Add(new LogPlotSeriesDTO(series.Settings.DataIndex, series.Settings.PlotArea));
                 }
             }
             LoadData();
