@@ -285,42 +285,42 @@ public sealed class LinkedOutputSelectControl : Control
     [DllImport("gdi32.dll")]
     private static extern IntPtr CreateRoundRectRgn
     (
-        int p0,
-        int p1,
-        int p2,
-        int p3,
-        int p4,
-        int p5
+        int left,
+        int top,
+        int right,
+        int bottom,
+        int widthEllipse,
+        int heightEllipse
     );
 
     [DllImport("gdi32.dll")]
-    private static extern bool DeleteObject(IntPtr p0);
+    private static extern bool DeleteObject(IntPtr handle);
 
     [DllImport("gdi32.dll")]
     private static extern int CombineRgn
     (
-        IntPtr p0,
-        IntPtr p1,
-        IntPtr p2,
-        int p3
+        IntPtr destination,
+        IntPtr source1,
+        IntPtr source2,
+        int mode
     );
 
     [DllImport("gdi32.dll")]
     private static extern IntPtr CreateRectRgn
     (
-        int p0,
-        int p1,
-        int p2,
-        int p3
+        int left,
+        int top,
+        int right,
+        int bottom
     );
 
     [DllImport("user32.dll")]
     private static extern IntPtr SendMessage
     (
-        IntPtr p0,
-        int p1,
-        IntPtr p2,
-        IntPtr p3
+        IntPtr hWnd,
+        int msg,
+        IntPtr wParam,
+        IntPtr lParam
     );
 }
 }
