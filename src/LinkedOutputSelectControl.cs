@@ -60,7 +60,7 @@ public sealed class LinkedOutputSelectControl : Control
         selectButton.Text = "Select";
         selectButton.Click += OnSelectButtonClick;
 
-        valueLabel.DoubleClick += (e, p) => ShowSelectionDialog(Setting.ParentSettingsHandler);
+        valueLabel.DoubleClick += (sender, e) => ShowSelectionDialog(Setting.ParentSettingsHandler);
 
 
         Controls.Add(selectButton);
@@ -69,14 +69,14 @@ public sealed class LinkedOutputSelectControl : Control
         UpdateRegion();
     }
 
-    public void AddChangedHandler(EventHandler e)
+    public void AddChangedHandler(EventHandler handler)
     {
-        changed = (EventHandler) Delegate.Combine(changed, e);
+        changed = (EventHandler) Delegate.Combine(changed, handler);
     }
 
-    public void RemoveChangedHandler(EventHandler e)
+    public void RemoveChangedHandler(EventHandler handler)
     {
-        changed = (EventHandler) Delegate.Remove(changed, e);
+        changed = (EventHandler) Delegate.Remove(changed, handler);
     }
 
     public ECUSetting Setting => setting;
@@ -148,14 +148,14 @@ public sealed class LinkedOutputSelectControl : Control
     }
 
 
-    public void AddHandleCreatedHandler(EventHandler e)
+    public void AddHandleCreatedHandler(EventHandler handler)
     {
-        handleCreated = (EventHandler) Delegate.Combine(handleCreated, e);
+        handleCreated = (EventHandler) Delegate.Combine(handleCreated, handler);
     }
 
-    public void RemoveHandleCreatedHandler(EventHandler e)
+    public void RemoveHandleCreatedHandler(EventHandler handler)
     {
-        handleCreated = (EventHandler) Delegate.Remove(handleCreated, e);
+        handleCreated = (EventHandler) Delegate.Remove(handleCreated, handler);
     }
 
     /// <inheritdoc />
@@ -167,11 +167,11 @@ public sealed class LinkedOutputSelectControl : Control
     }
 
 
-    private void ShowSelectionDialog(ECUSettingsHandler e)
+    private void ShowSelectionDialog(ECUSettingsHandler settingsHandler)
     {
         var value =
             EcuSelectionDialog.SelectSetting(options, SelectedOutputFunction,
-                e);
+                settingsHandler);
         // A result of -1 means the dialog was dismissed. Neither the value nor the listeners are
         // touched.
         if (value == -1) return;
@@ -184,14 +184,14 @@ public sealed class LinkedOutputSelectControl : Control
     /// <summary>
     ///     Updates the current value
     /// </summary>
-    private void SetValue(int e)
+    private void SetValue(int value)
     {
         // Any value with no matching option falls back to 10. So the options must be set before
         // BindSetting, or every bound value collapses to 10.
-        if ((!ContainsOption(e)))
+        if ((!ContainsOption(value)))
             SelectedOutputFunction = 10;
         else
-            SelectedOutputFunction = e;
+            SelectedOutputFunction = value;
 
         // Writes back only on a real difference, so binding or reloading a setting that already
         // holds a valid value leaves it untouched. An out-of-range value coerced to 10 is written
@@ -218,10 +218,10 @@ public sealed class LinkedOutputSelectControl : Control
     /// <summary>
     ///     Assigns the setting for this control
     /// </summary>
-    public void Link(ECUSetting e)
+    public void Link(ECUSetting ecuSetting)
     {
-        setting = e;
-        e.SettingUsed = true;
+        setting = ecuSetting;
+        ecuSetting.SettingUsed = true;
         // The setting is assigned before SetValue runs because SetValue reads and writes it.
         // SetValue, NotifyChanged and both dialog paths throw if no setting is bound.
         SetValue(setting.ValueIntNoScaleNativeUnit);
@@ -235,13 +235,13 @@ public sealed class LinkedOutputSelectControl : Control
     }
 
     /// <summary>
-    ///     Verifies if <paramref name="e" /> exists
+    ///     Verifies if <paramref name="index" /> exists
     /// </summary>
-    private bool ContainsOption(int e)
+    private bool ContainsOption(int index)
     {
         // Matches on GetIndex, not list position. With duplicate indices, the first entry wins.
         foreach (var a in options)
-            if (a.Index == e)
+            if (a.Index == index)
                 return true;
 
         return false;
@@ -250,10 +250,10 @@ public sealed class LinkedOutputSelectControl : Control
     /// <summary>
     ///     Returns the text value of a specified value
     /// </summary>
-    public string GetOptionText(int e)
+    public string GetOptionText(int index)
     {
         foreach (var a in options)
-            if (a.Index == e)
+            if (a.Index == index)
                 return a.NameWithUserText;
 
         // Shown when the selected value matches no option, including the cleared value 10 unless
