@@ -240,8 +240,8 @@ public sealed class LinkedOutputSelectControl : Control
     private bool ContainsOption(int index)
     {
         // Matches on GetIndex, not list position. With duplicate indices, the first entry wins.
-        foreach (var a in options)
-            if (a.Index == index)
+        foreach (var option in options)
+            if (option.Index == index)
                 return true;
 
         return false;
@@ -252,9 +252,9 @@ public sealed class LinkedOutputSelectControl : Control
     /// </summary>
     public string GetOptionText(int index)
     {
-        foreach (var a in options)
-            if (a.Index == index)
-                return a.NameWithUserText;
+        foreach (var option in options)
+            if (option.Index == index)
+                return option.NameWithUserText;
 
         // Shown when the selected value matches no option, including the cleared value 10 unless
         // an option uses that index.
