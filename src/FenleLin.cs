@@ -340,14 +340,14 @@ public sealed class GradientColorBarChart : UserControl
 		fraction = GraphicsHelpers.ClampDouble(fraction, 0.0, 1.0);
 		int labelY = ValueToY(colorBarRect, fraction);
 		string text = DataHandler[zChannel].FormatValue(x);
-		SizeF sizeF = e.Graphics.MeasureString(text, smallFont);
+		SizeF labelSize = e.Graphics.MeasureString(text, smallFont);
 		e.Graphics.DrawLine(Pens.Gray, colorBarRect.Right, labelY, colorBarRect.Right + 5, labelY);
-		float y = (float)labelY - sizeF.Height * 0.5f;
-		RectangleF rectangleF = new RectangleF(colorBarRect.Right + 8, y, sizeF.Width, sizeF.Height);
+		float y = (float)labelY - labelSize.Height * 0.5f;
+		RectangleF labelRect = new RectangleF(colorBarRect.Right + 8, y, labelSize.Width, labelSize.Height);
 		bool canDraw = true;
 		foreach (RectangleF item in labelRects)
 		{
-			if (item.IntersectsWith(rectangleF))
+			if (item.IntersectsWith(labelRect))
 			{
 				canDraw = false;
 				break;
@@ -355,35 +355,35 @@ public sealed class GradientColorBarChart : UserControl
 		}
 		if (canDraw)
 		{
-			e.Graphics.DrawString(text, smallFont, brush, rectangleF);
+			e.Graphics.DrawString(text, smallFont, brush, labelRect);
 			// The stored rectangle is shrunk 6 pixels per side, so neighbouring labels may overlap
 			// slightly before one is dropped.
-			rectangleF.Inflate(-6f, -6f);
-			labelRects.Add(rectangleF);
+			labelRect.Inflate(-6f, -6f);
+			labelRects.Add(labelRect);
 		}
-		return sizeF;
+		return labelSize;
 	}
 
 	private int GetPointY(double min, double max, int index)
 	{
-		double point = 0.0;
+		double fraction = 0.0;
 		double dataValue = data.GetDataValue(yChannel, index);
 		if (min != max)
 		{
-			point = (dataValue - min) / (max - min);
+			fraction = (dataValue - min) / (max - min);
 		}
-		return ValueToY(plotRect, point);
+		return ValueToY(plotRect, fraction);
 	}
 
 	private int GetPointX(double min, double max, int index)
 	{
-		double point = 0.0;
+		double fraction = 0.0;
 		double dataValue = data.GetDataValue(xChannel, index);
 		if (min != max)
 		{
-			point = (dataValue - min) / (max - min);
+			fraction = (dataValue - min) / (max - min);
 		}
-		return ValueToX(plotRect, point);
+		return ValueToX(plotRect, fraction);
 	}
 
 	protected override void OnMouseDown(MouseEventArgs e)
@@ -683,10 +683,10 @@ public sealed class GradientColorBarChart : UserControl
 	{
 		if (sender.GetType() == typeof(ToolStripMenuItem))
 		{
-			ToolStripMenuItem toolStripMenuItem = (ToolStripMenuItem)sender;
+			ToolStripMenuItem menuItem = (ToolStripMenuItem)sender;
 			// Tag holds a boxed int, and unboxing it to the enum works because the enum's
 			// underlying type is int.
-			rangeMode = (OutOfRangeMode)toolStripMenuItem.Tag;
+			rangeMode = (OutOfRangeMode)menuItem.Tag;
 			Invalidate();
 		}
 	}
@@ -695,8 +695,8 @@ public sealed class GradientColorBarChart : UserControl
 	{
 		if (sender.GetType() == typeof(ToolStripMenuItem))
 		{
-			ToolStripMenuItem toolStripMenuItem = (ToolStripMenuItem)sender;
-			scheme = (ColorScheme)toolStripMenuItem.Tag;
+			ToolStripMenuItem menuItem = (ToolStripMenuItem)sender;
+			scheme = (ColorScheme)menuItem.Tag;
 			Invalidate();
 		}
 	}
