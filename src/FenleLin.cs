@@ -722,22 +722,22 @@ public sealed class ImageListNative
 	public static extern bool InitCommonControls();
 
 	[DllImport("comctl32.dll", CharSet = CharSet.Auto, ExactSpelling = false)]
-	public static extern bool ImageList_BeginDrag(IntPtr p0, int p1, int p2, int p3);
+	public static extern bool ImageList_BeginDrag(IntPtr imageList, int index, int hotspotX, int hotspotY);
 
 	[DllImport("comctl32.dll", CharSet = CharSet.Auto, ExactSpelling = false)]
-	public static extern bool ImageList_DragMove(int p0, int p1);
+	public static extern bool ImageList_DragMove(int x, int y);
 
 	[DllImport("comctl32.dll", CharSet = CharSet.Auto, ExactSpelling = false)]
 	public static extern void ImageList_EndDrag();
 
 	[DllImport("comctl32.dll", CharSet = CharSet.Auto, ExactSpelling = false)]
-	public static extern bool ImageList_DragEnter(IntPtr p0, int p1, int p2);
+	public static extern bool ImageList_DragEnter(IntPtr hwndLock, int x, int y);
 
 	[DllImport("comctl32.dll", CharSet = CharSet.Auto, ExactSpelling = false)]
-	public static extern bool ImageList_DragLeave(IntPtr p0);
+	public static extern bool ImageList_DragLeave(IntPtr hwndLock);
 
 	[DllImport("comctl32.dll", CharSet = CharSet.Auto, ExactSpelling = false)]
-	public static extern bool ImageList_DragShowNolock(bool p0);
+	public static extern bool ImageList_DragShowNolock(bool show);
 
 	/// <summary>
 	/// Common controls are initialised once, before any of the drag-image calls can run.
