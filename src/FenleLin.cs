@@ -825,9 +825,9 @@ public sealed class Crc32
 	/// </summary>
 	public static uint Compute(byte[] buffer, int offset, int length)
 	{
-		byte[] array = new byte[length];
-		Array.Copy(buffer, offset, array, 0, length);
-		return Compute(array, length);
+		byte[] copy = new byte[length];
+		Array.Copy(buffer, offset, copy, 0, length);
+		return Compute(copy, length);
 	}
 
 	/// <summary>
@@ -846,20 +846,20 @@ public sealed class Crc32
 		int remainder = size % 4;
 		if (remainder != 0)
 		{
-			byte[] array = new byte[4];
+			byte[] tail = new byte[4];
 			int start = size / 4 * 4;
 			for (int j = 0; j < 4; j++)
 			{
 				if (remainder > j)
 				{
-					array[j] = value[start + j];
+					tail[j] = value[start + j];
 				}
 				else
 				{
-					array[j] = 0;
+					tail[j] = 0;
 				}
 			}
-			crc = UpdateWord(BitConverter.ToUInt32(array, 0), crc);
+			crc = UpdateWord(BitConverter.ToUInt32(tail, 0), crc);
 		}
 		return crc;
 	}
