@@ -97,37 +97,37 @@ namespace FenleLin.Controls
 			this.textFormatVert.Alignment = StringAlignment.Center;
 			this.textFormatVert.FormatFlags = StringFormatFlags.DirectionVertical;
 			this.dashLinePen.DashStyle = DashStyle.Dash;
-			System.Collections.Generic.List<Color> list = new System.Collections.Generic.List<Color>();
-			list.Add(Color.Blue);
-			list.Add(Color.Green);
-			list.Add(Color.Red);
-			list.Add(Color.MediumTurquoise);
-			list.Add(Color.Orange);
-			list.Add(Color.DarkSalmon);
-			list.Add(Color.Purple);
-			list.Add(Color.GreenYellow);
+			System.Collections.Generic.List<Color> colors = new System.Collections.Generic.List<Color>();
+			colors.Add(Color.Blue);
+			colors.Add(Color.Green);
+			colors.Add(Color.Red);
+			colors.Add(Color.MediumTurquoise);
+			colors.Add(Color.Orange);
+			colors.Add(Color.DarkSalmon);
+			colors.Add(Color.Purple);
+			colors.Add(Color.GreenYellow);
 
 			// Each colour is added twice, so curves 2k and 2k+1 share a colour: the even one has a
 			// dashed line and the odd one a solid line.
 			for (int i = 0; i < 8; i++)
 			{
-				Pen p1 = new Pen(list[i]);
-				Pen p2 = new Pen(list[i]);
-				p1.Width = 2f;
-				p2.Width = 2f;
+				Pen evenPen = new Pen(colors[i]);
+				Pen oddPen = new Pen(colors[i]);
+				evenPen.Width = 2f;
+				oddPen.Width = 2f;
 
-				p1.DashStyle = DashStyle.Dash;
+				evenPen.DashStyle = DashStyle.Dash;
 
-				GraphPensLine.Add(p1);
-				GraphPensLine.Add(p2);
+				GraphPensLine.Add(evenPen);
+				GraphPensLine.Add(oddPen);
 
-				p1 = new Pen(list[i]);
-				p2 = new Pen(list[i]);
-				p1.Width = 2f;
-				p2.Width = 2f;
+				evenPen = new Pen(colors[i]);
+				oddPen = new Pen(colors[i]);
+				evenPen.Width = 2f;
+				oddPen.Width = 2f;
 
-				GraphPensMarker.Add(p1);
-				GraphPensMarker.Add(p2);
+				GraphPensMarker.Add(evenPen);
+				GraphPensMarker.Add(oddPen);
 			}
 		}
 
