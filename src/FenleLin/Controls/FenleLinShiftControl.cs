@@ -380,8 +380,8 @@ namespace FenleLin.Controls
 
 				string graphName = GraphNames[j];
 				// The curve name sits 13 px above that curve's last point.
-				Rectangle graphNameArea2 = new Rectangle(lastGraphPt.X, lastGraphPt.Y - 13, 0, 0);
-				e.Graphics.DrawString(graphName, plotValueFont, Brushes.Black, graphNameArea2, textFormatCC);
+				Rectangle graphNameArea = new Rectangle(lastGraphPt.X, lastGraphPt.Y - 13, 0, 0);
+				e.Graphics.DrawString(graphName, plotValueFont, Brushes.Black, graphNameArea, textFormatCC);
 			}
 
 			int markerSizeX = 4;
