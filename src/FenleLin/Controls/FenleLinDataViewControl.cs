@@ -398,34 +398,34 @@ namespace FenleLin.Controls
                 {
                     int paintedMaxContentWidth = 0;
 
-                    foreach (ItemToDraw item2 in itemsToDrawInCol)
+                    foreach (ItemToDraw itemInCol in itemsToDrawInCol)
                     {
-                        string drawText = item2.Value;
+                        string drawText = itemInCol.Value;
                         Brush textBrush = System.Drawing.Brushes.White;
                         Font font = this.Font;
-                        if (item2.IsSearchResult)
+                        if (itemInCol.IsSearchResult)
                             textBrush = System.Drawing.Brushes.Beige;
 
                         // Values updated within the last 2 seconds of the main form's run timer
                         // are drawn green; this never applies while a log is shown.
-                        if (rtDataHandler[item2.Index].LastUpdatedTimestamp + 2 > runTimerSeconds && fileDataLogHandler == null)
+                        if (rtDataHandler[itemInCol.Index].LastUpdatedTimestamp + 2 > runTimerSeconds && fileDataLogHandler == null)
                         {
                             Color valueBrushColor = Color.FromArgb(46, 195, 75);
                             SolidBrush valueBrush = new SolidBrush(valueBrushColor);
                             textBrush = valueBrush;
                         }
 
-                        SizeF size = e.Graphics.MeasureString(item2.Value, this.Font, new Point(0, 0), SF);
-                        e.Graphics.DrawString(drawText, font, textBrush, item2.xPos + maxHeaderWidth + 25, item2.yPos, SF);
+                        SizeF size = e.Graphics.MeasureString(itemInCol.Value, this.Font, new Point(0, 0), SF);
+                        e.Graphics.DrawString(drawText, font, textBrush, itemInCol.xPos + maxHeaderWidth + 25, itemInCol.yPos, SF);
 
-                        if ((int)size.Width > item2.maxTextWidth)
+                        if ((int)size.Width > itemInCol.maxTextWidth)
                         {
-                            item2.maxTextWidth = (int)size.Width;
+                            itemInCol.maxTextWidth = (int)size.Width;
                         }
 
-                        if (item2.maxTextWidth > paintedMaxContentWidth)
+                        if (itemInCol.maxTextWidth > paintedMaxContentWidth)
                         {
-                            paintedMaxContentWidth = item2.maxTextWidth;
+                            paintedMaxContentWidth = itemInCol.maxTextWidth;
                         }
                     }
                     itemsToDrawInCol.Clear();
