@@ -272,7 +272,7 @@ namespace FenleLin.Controls
                     pEnd = ValueToAngle(RedLineStart);
                 }
 
-                double p = pEnd - pStart;
+                double sweep = pEnd - pStart;
 
                 Point startOuter = new Point((int)(markerOuterRect.Width * 0.5 * Math.Sin(pStart)) + markerOuterRect.CenterX(), (int)(markerOuterRect.Height * 0.5 * Math.Cos(pStart)) + markerOuterRect.CenterY());
                 Point startInner = new Point((int)(redlineInnerRect.Width * 0.5 * Math.Sin(pStart)) + redlineInnerRect.CenterX(), (int)(redlineInnerRect.Height * 0.5 * Math.Cos(pStart)) + redlineInnerRect.CenterY());
@@ -282,28 +282,28 @@ namespace FenleLin.Controls
                 // The band is a ring segment: a line inward, an arc along the redline ring, a line
                 // outward, and an arc back along the outer ring. Radian angles are converted to
                 // degrees for GDI+ arcs.
-                GraphicsPath p2 = new GraphicsPath();
+                GraphicsPath redlinePath = new GraphicsPath();
 
                 if (RedLineType == RedlineEnum.High)
                 {
-                    p2.AddLine(startOuter, startInner);
-                    p2.AddArc(redlineInnerRect, (float)((pEnd + p) * 180 / Math.PI), (float)(-p * 180 / Math.PI));
-                    p2.AddLine(endInner, endOuter);
-                    p2.AddArc(markerOuterRect, (float)(pEnd * 180 / Math.PI), (float)(p * 180 / Math.PI));
-                    p2.CloseFigure();
+                    redlinePath.AddLine(startOuter, startInner);
+                    redlinePath.AddArc(redlineInnerRect, (float)((pEnd + sweep) * 180 / Math.PI), (float)(-sweep * 180 / Math.PI));
+                    redlinePath.AddLine(endInner, endOuter);
+                    redlinePath.AddArc(markerOuterRect, (float)(pEnd * 180 / Math.PI), (float)(sweep * 180 / Math.PI));
+                    redlinePath.CloseFigure();
                 }
                 else
                 {
-                    p2.AddLine(startOuter, startInner);
-                    p2.AddArc(redlineInnerRect, (float)((pStart - Math.PI) * 180 / Math.PI), (float)(-p * 180 / Math.PI));
-                    p2.AddLine(endInner, endOuter);
-                    p2.AddArc(markerOuterRect, (float)((pEnd - (pStart + pEnd) + (ValueToAngle(MaxValue) - pEnd)) * 180 / Math.PI), (float)(p * 180 / Math.PI));
-                    p2.CloseFigure();
+                    redlinePath.AddLine(startOuter, startInner);
+                    redlinePath.AddArc(redlineInnerRect, (float)((pStart - Math.PI) * 180 / Math.PI), (float)(-sweep * 180 / Math.PI));
+                    redlinePath.AddLine(endInner, endOuter);
+                    redlinePath.AddArc(markerOuterRect, (float)((pEnd - (pStart + pEnd) + (ValueToAngle(MaxValue) - pEnd)) * 180 / Math.PI), (float)(sweep * 180 / Math.PI));
+                    redlinePath.CloseFigure();
                 }
 
-                e.Graphics.FillPath(RedlinePaint, p2);
+                e.Graphics.FillPath(RedlinePaint, redlinePath);
 
-                p2.Dispose();
+                redlinePath.Dispose();
             }
             #endregion
 
@@ -320,13 +320,13 @@ namespace FenleLin.Controls
                 PointF pointMarkerMiddle2 = new PointF((float)(markerMiddleRect.Width * 0.5 * Math.Sin(rad + 0.005)) + markerMiddleRect.CenterX(), (float)(markerMiddleRect.Height * 0.5 * Math.Cos(rad + 0.005)) + markerMiddleRect.CenterY());
                 PointF pointMarkerMiddle3 = new PointF((float)(markerMiddleRect.Width * 0.5 * Math.Sin(rad - 0.005)) + markerMiddleRect.CenterX(), (float)(markerMiddleRect.Height * 0.5 * Math.Cos(rad - 0.005)) + markerMiddleRect.CenterY());
 
-                GraphicsPath p = new GraphicsPath();
-                p.AddLine(pointMarkerStart, pointMarkerMiddle);
-                p.AddLine(pointMarkerMiddle, pointMarkerMiddle2);
-                p.AddLine(pointMarkerMiddle2, pointMarkerMiddle3);
-                p.CloseFigure();
-                e.Graphics.FillPath(Brushes.White, p);
-                p.Dispose();
+                GraphicsPath tickPath = new GraphicsPath();
+                tickPath.AddLine(pointMarkerStart, pointMarkerMiddle);
+                tickPath.AddLine(pointMarkerMiddle, pointMarkerMiddle2);
+                tickPath.AddLine(pointMarkerMiddle2, pointMarkerMiddle3);
+                tickPath.CloseFigure();
+                e.Graphics.FillPath(Brushes.White, tickPath);
+                tickPath.Dispose();
             }
             #endregion
 
@@ -345,13 +345,13 @@ namespace FenleLin.Controls
                 PointF pointMarkerMiddle2 = new PointF((float)(markerInnerRect.Width * 0.5 * Math.Sin(rad + 0.02)) + markerMiddleRect.CenterX(), (float)(markerInnerRect.Height * 0.5 * Math.Cos(rad + 0.02)) + markerMiddleRect.CenterY());
                 PointF pointMarkerMiddle3 = new PointF((float)(markerInnerRect.Width * 0.5 * Math.Sin(rad - 0.02)) + markerMiddleRect.CenterX(), (float)(markerInnerRect.Height * 0.5 * Math.Cos(rad - 0.02)) + markerMiddleRect.CenterY());
 
-                GraphicsPath p = new GraphicsPath();
-                p.AddLine(pointMarkerStart, pointMarkerMiddle);
-                p.AddLine(pointMarkerMiddle, pointMarkerMiddle2);
-                p.AddLine(pointMarkerMiddle2, pointMarkerMiddle3);
-                p.CloseFigure();
-                e.Graphics.FillPath(Brushes.White, p);
-                p.Dispose();
+                GraphicsPath tickPath = new GraphicsPath();
+                tickPath.AddLine(pointMarkerStart, pointMarkerMiddle);
+                tickPath.AddLine(pointMarkerMiddle, pointMarkerMiddle2);
+                tickPath.AddLine(pointMarkerMiddle2, pointMarkerMiddle3);
+                tickPath.CloseFigure();
+                e.Graphics.FillPath(Brushes.White, tickPath);
+                tickPath.Dispose();
 
 
                 // Labels are divided by MarkerScale. The unit gets an " x" suffix above so the
@@ -386,10 +386,10 @@ namespace FenleLin.Controls
             // Example: diameter 200 gives a box 76 by 24 px centred 72 px below the middle.
             Rectangle bgrect = new Rectangle(rect.CenterX(), rect.CenterY() + (int)(diameter * 0.36f), 0, 0);
             bgrect.Inflate((int)(diameter * 0.19f), (int)(diameter * 0.06f));
-            GraphicsPath p3 = RoundedRect(bgrect, (int)(diameter * 0.018f));
-            e.Graphics.FillPath(ValueFillPaint, p3);
-            e.Graphics.DrawPath(BorderPaint, p3);
-            p3.Dispose();
+            GraphicsPath valueBackgroundPath = RoundedRect(bgrect, (int)(diameter * 0.018f));
+            e.Graphics.FillPath(ValueFillPaint, valueBackgroundPath);
+            e.Graphics.DrawPath(BorderPaint, valueBackgroundPath);
+            valueBackgroundPath.Dispose();
             #endregion
 
             #region Value
