@@ -404,13 +404,13 @@ namespace FenleLin.Controls
 
 
             #region ECU value position
-            double rad5 = ValueToAngle(RealtimeDataHandler[ItemIndex].Value);
+            double needleAngle = ValueToAngle(RealtimeDataHandler[ItemIndex].Value);
             // The needle tip is two points plus and minus 0.014 rad at 0.52 of the middle ring.
             // Its base spreads plus and minus 0.4 rad at a small radius, which tapers it.
-            PointF ecuValuePos1 = new PointF((float)(markerMiddleRect.Width * 0.52 * Math.Sin(rad5 - 0.014)) + rect.CenterX(), (float)(markerMiddleRect.Height * 0.52 * Math.Cos(rad5 - 0.014)) + rect.CenterY());
-            PointF ecuValuePos2 = new PointF((float)(markerMiddleRect.Width * 0.52 * Math.Sin(rad5 + 0.014)) + rect.CenterX(), (float)(markerMiddleRect.Height * 0.52 * Math.Cos(rad5 + 0.014)) + rect.CenterY());
-            PointF ecuValuePos3 = new PointF((float)(markerMiddleRect.Width * 0.05 * Math.Sin(rad5 + 0.4)) + rect.CenterX(), (float)(markerMiddleRect.Height * 0.05 * Math.Cos(rad5 + 0.4)) + rect.CenterY());
-            PointF ecuValuePos4 = new PointF((float)(markerMiddleRect.Width * 0.05 * Math.Sin(rad5 - 0.4)) + rect.CenterX(), (float)(markerMiddleRect.Height * 0.05 * Math.Cos(rad5 - 0.4)) + rect.CenterY());
+            PointF ecuValuePos1 = new PointF((float)(markerMiddleRect.Width * 0.52 * Math.Sin(needleAngle - 0.014)) + rect.CenterX(), (float)(markerMiddleRect.Height * 0.52 * Math.Cos(needleAngle - 0.014)) + rect.CenterY());
+            PointF ecuValuePos2 = new PointF((float)(markerMiddleRect.Width * 0.52 * Math.Sin(needleAngle + 0.014)) + rect.CenterX(), (float)(markerMiddleRect.Height * 0.52 * Math.Cos(needleAngle + 0.014)) + rect.CenterY());
+            PointF ecuValuePos3 = new PointF((float)(markerMiddleRect.Width * 0.05 * Math.Sin(needleAngle + 0.4)) + rect.CenterX(), (float)(markerMiddleRect.Height * 0.05 * Math.Cos(needleAngle + 0.4)) + rect.CenterY());
+            PointF ecuValuePos4 = new PointF((float)(markerMiddleRect.Width * 0.05 * Math.Sin(needleAngle - 0.4)) + rect.CenterX(), (float)(markerMiddleRect.Height * 0.05 * Math.Cos(needleAngle - 0.4)) + rect.CenterY());
 
             GraphicsPath ecuPointPath = new GraphicsPath();
             ecuPointPath.AddLine(ecuValuePos1, ecuValuePos2);
