@@ -486,17 +486,17 @@ namespace FenleLin.Controls
             // win.
             for (int i = 0; i < stepValues.Count; i++)
             {
-                bool min = false;
+                bool beaten = false;
                 for (int j = 0; j < stepValues.Count; j++)
                 {
                     if (stepValues[i] > stepValues[j] && i != j)
                     {
-                        min = true;
+                        beaten = true;
                         break;
                     }
                 }
 
-                if (!min)
+                if (!beaten)
                 {
                     stepCount = i;
                     break;
