@@ -77,55 +77,55 @@ public sealed class FenleLinTabControl : TabControl
         SetBorderThickness(2);
     }
 
-    public void AddRectangleChanged(EventHandler<Rectangle> e)
+    public void AddRectangleChanged(EventHandler<Rectangle> handler)
     {
         // Retries until no other thread replaced the delegate between the read and the swap, so
         // concurrent subscriptions are not lost. The three matching methods below follow the same
         // pattern.
-        EventHandler<Rectangle> handler = tabControl1_SizeChanged;
-        EventHandler<Rectangle> handler2;
+        EventHandler<Rectangle> current = tabControl1_SizeChanged;
+        EventHandler<Rectangle> expected;
         do
         {
-            handler2 = handler;
-            EventHandler<Rectangle> value = (EventHandler<Rectangle>)Delegate.Combine(handler2, e);
-            handler = Interlocked.CompareExchange(ref tabControl1_SizeChanged, value, handler2);
-        } while (handler != handler2);
+            expected = current;
+            EventHandler<Rectangle> updated = (EventHandler<Rectangle>)Delegate.Combine(expected, handler);
+            current = Interlocked.CompareExchange(ref tabControl1_SizeChanged, updated, expected);
+        } while (current != expected);
     }
 
-    public void RemoveRectangleChanged(EventHandler<Rectangle> e2)
+    public void RemoveRectangleChanged(EventHandler<Rectangle> handler)
     {
-        EventHandler<Rectangle> handler = tabControl1_SizeChanged;
-        EventHandler<Rectangle> handler2;
+        EventHandler<Rectangle> current = tabControl1_SizeChanged;
+        EventHandler<Rectangle> expected;
         do
         {
-            handler2 = handler;
-            EventHandler<Rectangle> value = (EventHandler<Rectangle>)Delegate.Remove(handler2, e2);
-            handler = Interlocked.CompareExchange(ref tabControl1_SizeChanged, value, handler2);
-        } while (handler != handler2);
+            expected = current;
+            EventHandler<Rectangle> updated = (EventHandler<Rectangle>)Delegate.Remove(expected, handler);
+            current = Interlocked.CompareExchange(ref tabControl1_SizeChanged, updated, expected);
+        } while (current != expected);
     }
 
-    public void AddTabRectanglesChanged(EventHandler<List<Rectangle>> e)
+    public void AddTabRectanglesChanged(EventHandler<List<Rectangle>> handler)
     {
-        EventHandler<List<Rectangle>> handler = TabRectsChanged;
-        EventHandler<List<Rectangle>> handler2;
+        EventHandler<List<Rectangle>> current = TabRectsChanged;
+        EventHandler<List<Rectangle>> expected;
         do
         {
-            handler2 = handler;
-            EventHandler<List<Rectangle>> value = (EventHandler<List<Rectangle>>)Delegate.Combine(handler2, e);
-            handler = Interlocked.CompareExchange(ref TabRectsChanged, value, handler2);
-        } while (handler != handler2);
+            expected = current;
+            EventHandler<List<Rectangle>> updated = (EventHandler<List<Rectangle>>)Delegate.Combine(expected, handler);
+            current = Interlocked.CompareExchange(ref TabRectsChanged, updated, expected);
+        } while (current != expected);
     }
 
-    public void RemoveTabRectanglesChanged(EventHandler<List<Rectangle>> e2)
+    public void RemoveTabRectanglesChanged(EventHandler<List<Rectangle>> handler)
     {
-        EventHandler<List<Rectangle>> handler = TabRectsChanged;
-        EventHandler<List<Rectangle>> handler2;
+        EventHandler<List<Rectangle>> current = TabRectsChanged;
+        EventHandler<List<Rectangle>> expected;
         do
         {
-            handler2 = handler;
-            EventHandler<List<Rectangle>> value = (EventHandler<List<Rectangle>>)Delegate.Remove(handler2, e2);
-            handler = Interlocked.CompareExchange(ref TabRectsChanged, value, handler2);
-        } while (handler != handler2);
+            expected = current;
+            EventHandler<List<Rectangle>> updated = (EventHandler<List<Rectangle>>)Delegate.Remove(expected, handler);
+            current = Interlocked.CompareExchange(ref TabRectsChanged, updated, expected);
+        } while (current != expected);
     }
 
     public Color BorderSelectedColor
@@ -572,28 +572,28 @@ public sealed class FenleLinTabControl : TabControl
         return ShowPlusButtonOption;
     }
 
-    public void AddHeaderClicked(EventHandler e)
+    public void AddHeaderClicked(EventHandler handler)
     {
-        EventHandler handler = addTabButtonClicked;
-        EventHandler handler2;
+        EventHandler current = addTabButtonClicked;
+        EventHandler expected;
         do
         {
-            handler2 = handler;
-            EventHandler value = (EventHandler)Delegate.Combine(handler2, e);
-            handler = Interlocked.CompareExchange(ref addTabButtonClicked, value, handler2);
-        } while (handler != handler2);
+            expected = current;
+            EventHandler updated = (EventHandler)Delegate.Combine(expected, handler);
+            current = Interlocked.CompareExchange(ref addTabButtonClicked, updated, expected);
+        } while (current != expected);
     }
 
-    public void RemoveHeaderClicked(EventHandler e2)
+    public void RemoveHeaderClicked(EventHandler handler)
     {
-        EventHandler handler = addTabButtonClicked;
-        EventHandler handler2;
+        EventHandler current = addTabButtonClicked;
+        EventHandler expected;
         do
         {
-            handler2 = handler;
-            EventHandler value = (EventHandler)Delegate.Remove(handler2, e2);
-            handler = Interlocked.CompareExchange(ref addTabButtonClicked, value, handler2);
-        } while (handler != handler2);
+            expected = current;
+            EventHandler updated = (EventHandler)Delegate.Remove(expected, handler);
+            current = Interlocked.CompareExchange(ref addTabButtonClicked, updated, expected);
+        } while (current != expected);
     }
 
     private void restoreControlSetup()
