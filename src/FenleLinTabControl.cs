@@ -743,9 +743,9 @@ public sealed class FenleLinTabControl : TabControl
 
             if (GetTabColor() != Color.Transparent)
             {
-                Brush backgroundBrush2 = new SolidBrush(GetTabColor());
-                g.FillPath(backgroundBrush2, detailsBot);
-                backgroundBrush2.Dispose();
+                Brush unselectedTabBrush = new SolidBrush(GetTabColor());
+                g.FillPath(unselectedTabBrush, detailsBot);
+                unselectedTabBrush.Dispose();
             }
             g.DrawPath(outerBorder, detailsTop);
 
@@ -755,7 +755,7 @@ public sealed class FenleLinTabControl : TabControl
         outerBorder.Dispose();
 
         Brush textBrush = new SolidBrush(GetSelectedTextColor());
-        Brush textBrush2 = new SolidBrush(GetTextColor());
+        Brush unselectedTextBrush = new SolidBrush(GetTextColor());
 
 
         gp = new System.Drawing.Drawing2D.GraphicsPath();
@@ -874,7 +874,7 @@ public sealed class FenleLinTabControl : TabControl
         }
 
         textBrush.Dispose();
-        textBrush2.Dispose();
+        unselectedTextBrush.Dispose();
     }
 
     protected override void WndProc(ref Message m)
