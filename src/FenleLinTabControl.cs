@@ -409,9 +409,9 @@ public sealed class FenleLinTabControl : TabControl
             {
                 // If the page being removed is selected, selection first moves to the first other
                 // page with an int Tag, or to none if there is no such page.
-                TabPage longestPath = TabPages.Cast<TabPage>()
+                TabPage otherPage = TabPages.Cast<TabPage>()
                 .FirstOrDefault(o => o.Tag is int id && id != e);
-                SelectedTab = longestPath;
+                SelectedTab = otherPage;
             }
             TabPages.Remove(tabToRemove);
         }
@@ -480,13 +480,13 @@ public sealed class FenleLinTabControl : TabControl
         return pg;
     }
 
-    public List<FenleLin.Controls.LogPlotControl.RTValueDisplay> GetPageDisplays(TabPage sender)
+    public List<FenleLin.Controls.LogPlotControl.RTValueDisplay> GetPageDisplays(TabPage page)
     {
         LogPlotGraph plot = null;
 
-        foreach (var a in sender.Controls)
+        foreach (var control in page.Controls)
         {
-            plot = a as LogPlotGraph;
+            plot = control as LogPlotGraph;
             if (plot == null)
             {
                 continue;
@@ -943,13 +943,13 @@ public sealed class FenleLinTabControl : TabControl
 
     public void SetTabAlignment(TabAlignment value)
     {
-        TabAlignment a = value;
+        TabAlignment alignment = value;
         // Only Bottom is kept; Left, Right and Top all become Top.
-        if (a != System.Windows.Forms.TabAlignment.Bottom)
+        if (alignment != System.Windows.Forms.TabAlignment.Bottom)
         {
-            a = System.Windows.Forms.TabAlignment.Top;
+            alignment = System.Windows.Forms.TabAlignment.Top;
         }
-        Alignment = a;
+        Alignment = alignment;
     }
 
     public bool GetMultiline()
