@@ -210,20 +210,20 @@ namespace FenleLin.Controls
         /// <summary>
         /// Unknown operator values compare as false, so nothing gets highlighted.
         /// </summary>
-        bool ValueCompare(double val1, HightlightOperators op, double val2)
+        bool ValueCompare(double value, HightlightOperators op, double compareValue)
         {
             if (op == HightlightOperators.EQUAL)
-                return val1 == val2;
+                return value == compareValue;
             else if (op == HightlightOperators.NOTEQUAL)
-                return val1 != val2;
+                return value != compareValue;
             else if (op == HightlightOperators.GREATERTHAN)
-                return val1 > val2;
+                return value > compareValue;
             else if (op == HightlightOperators.LESSTHAN)
-                return val1 < val2;
+                return value < compareValue;
             else if (op == HightlightOperators.GRATHEROREQUAL)
-                return val1 >= val2;
+                return value >= compareValue;
             else if (op == HightlightOperators.LESSORQEUAL)
-                return val1 <= val2;
+                return value <= compareValue;
             return false;
         }
 
