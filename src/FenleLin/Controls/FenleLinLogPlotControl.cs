@@ -426,11 +426,11 @@ namespace FenleLin.Controls
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-            HighResTimer tA = new HighResTimer();
-            tA.Start();
-            Brush frameColor2 = new SolidBrush(FrameColor);
-            e.Graphics.FillRectangle(frameColor2, ClientRectangle);
-            frameColor2.Dispose();
+            HighResTimer paintTimer = new HighResTimer();
+            paintTimer.Start();
+            Brush frameBrush = new SolidBrush(FrameColor);
+            e.Graphics.FillRectangle(frameBrush, ClientRectangle);
+            frameBrush.Dispose();
 
             base.OnPaint(e);
 
@@ -949,9 +949,9 @@ namespace FenleLin.Controls
 
 
 
-                                    SizeF dateMeasure2 = e.Graphics.MeasureString(timeSlipText, timeSlipFont);
-                                    Point dateRectPoint = new Point(linePos - ((int)dateMeasure2.Width / 2), plotAreas[PlotAreaCount - 1].Bottom + 4 + 16 * localLoop);
-                                    Rectangle dateRect = new Rectangle(dateRectPoint, dateMeasure2.ToSize());
+                                    SizeF timeSlipSize = e.Graphics.MeasureString(timeSlipText, timeSlipFont);
+                                    Point dateRectPoint = new Point(linePos - ((int)timeSlipSize.Width / 2), plotAreas[PlotAreaCount - 1].Bottom + 4 + 16 * localLoop);
+                                    Rectangle dateRect = new Rectangle(dateRectPoint, timeSlipSize.ToSize());
                                     dateRect.Inflate(1, 1);
                                     e.Graphics.FillRectangle(Brushes.WhiteSmoke, dateRect);
                                     e.Graphics.DrawRectangle(Pens.Black, dateRect);
@@ -1094,8 +1094,8 @@ namespace FenleLin.Controls
                         // channel, with its value at the cursor.
                         if (GraphLineToHighlight == item.DataIndex && !FollowLatestData)
                         {
-                            Rectangle borderRect1 = new Rectangle(nameOfssetx, nameOfssety, item.nameWidth + item.valWidth + 13, 14);
-                            e.Graphics.DrawRectangle(backContrastPen, borderRect1);
+                            Rectangle highlightRowRect = new Rectangle(nameOfssetx, nameOfssety, item.nameWidth + item.valWidth + 13, 14);
+                            e.Graphics.DrawRectangle(backContrastPen, highlightRowRect);
 
                             if (logDataHandler.IsChValid(GraphLineToHighlight) && logDataHandler.DataLength > GraphLineHighlightValuePtr)
                             {
@@ -1177,13 +1177,13 @@ namespace FenleLin.Controls
                     areaNrDraw++;
                 }
 
-                HighResTimer t2 = new HighResTimer();
-                t2.Start();
+                HighResTimer overviewTimer = new HighResTimer();
+                overviewTimer.Start();
                 // Draw compressed view picture
                 if (DisplayOverview && logDataHandler.DataLength > 10)
                 {
                     // One overview point per pixel; only the channels of area 0 are drawn there.
-                    Point[] points2 = new Point[overviewGraphArea.Width];
+                    Point[] overviewPoints = new Point[overviewGraphArea.Width];
 
                     bool first = true;
                     foreach (LogPlotSeries plotCH in PlotChannels)
@@ -1193,14 +1193,14 @@ namespace FenleLin.Controls
                         if (plotCH.GraphSettings.PlotArea != 0)
                             continue;
 
-                        Pen graphLine2 = new Pen(AdjustLineColor(plotCH.LineColor), 1.5f);
+                        Pen overviewGraphLine = new Pen(AdjustLineColor(plotCH.LineColor), 1.5f);
 
                         double minValue, maxValue;
                         GetPlotChannelMinMax(plotCH, out minValue, out maxValue);
 
                         for (int i = 0; i < overviewGraphArea.Width; i++)
                         {
-                            points2[i].X = i + overviewGraphArea.X;
+                            overviewPoints[i].X = i + overviewGraphArea.X;
                             // Sample nearest to each pixel; with 5000 samples on 500 px, pixel i
                             // reads sample 10·i.
                             int ptr = i * logDataHandler.DataLength / overviewGraphArea.Width;
@@ -1219,7 +1219,7 @@ namespace FenleLin.Controls
                                 value = (logDataHandler.GetDataValue(logDataIndex, ptr) - minValue) / (maxValue - minValue);
                             }
 
-                            points2[i].Y = YPosFromValue(plotCH, overviewGraphArea, value);
+                            overviewPoints[i].Y = YPosFromValue(plotCH, overviewGraphArea, value);
 
                             // Draw Timeslip lines on overveiw
                             if (first)
@@ -1228,7 +1228,7 @@ namespace FenleLin.Controls
                                 {
                                     if (ptr >= highlightPtrs[timeMarkerNr] && highlightPtrs[timeMarkerNr] != 0)
                                     {
-                                        e.Graphics.DrawLine(Pens.DarkGray, points2[i].X, overviewGraphArea.Top + 1, points2[i].X, overviewGraphArea.Bottom - 2);
+                                        e.Graphics.DrawLine(Pens.DarkGray, overviewPoints[i].X, overviewGraphArea.Top + 1, overviewPoints[i].X, overviewGraphArea.Bottom - 2);
                                         highlightPtrs[timeMarkerNr] = 0; // Zero to mark as used
                                     }
                                 }
@@ -1236,12 +1236,12 @@ namespace FenleLin.Controls
 
                         }
 
-                        e.Graphics.DrawLines(graphLine2, points2);
-                        graphLine2.Dispose();
+                        e.Graphics.DrawLines(overviewGraphLine, overviewPoints);
+                        overviewGraphLine.Dispose();
                         first = false;
                     }
                 }
-                t2.Sample();
+                overviewTimer.Sample();
 
                 // The live button rectangle is worked out on every paint and is the one the click
                 // handler tests.
@@ -1274,7 +1274,7 @@ namespace FenleLin.Controls
                 plotAreaColor.Dispose();
                 backContrastPen.Dispose();
                 redrawTimerBackground.Dispose();
-                tA.Sample();
+                paintTimer.Sample();
                 // Set when a paint reaches its end; the early returns above leave it false.
                 drawComplete = true;
             }
