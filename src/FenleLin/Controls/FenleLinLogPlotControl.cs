@@ -1283,18 +1283,18 @@ namespace FenleLin.Controls
         /// <summary>
         /// Colours are brightened by 30% on a black background, each component capped at 255.
         /// </summary>
-        Color AdjustLineColor(Color adjustedLineColor) // makes line color a little stronger when using dark backgrpund
+        Color AdjustLineColor(Color lineColor) // makes line color a little stronger when using dark backgrpund
         {
             if (PlotAreaColor.R == 0)
             {
-                return Color.FromArgb(adjustedLineColor.A,
-                    Math.Min((int)(adjustedLineColor.R * 1.3), 255),
-                    Math.Min((int)(adjustedLineColor.G * 1.3), 255),
-                    Math.Min((int)(adjustedLineColor.B * 1.3), 255));
+                return Color.FromArgb(lineColor.A,
+                    Math.Min((int)(lineColor.R * 1.3), 255),
+                    Math.Min((int)(lineColor.G * 1.3), 255),
+                    Math.Min((int)(lineColor.B * 1.3), 255));
             }
             else
             {
-                return adjustedLineColor;
+                return lineColor;
             }
         }
 
