@@ -49,7 +49,7 @@ namespace FenleLin.ECUCom
         /// <summary>
         /// The table cell nearest the current values of the X and Y axis channels.
         /// </summary>
-        public List<TableCellDelta> getSelectedColumnHeaders() { return ToDeltas(this.GetCellClosestToCurrentValues()); }
+        public List<TableCellDelta> GetClosestCellDeltas() { return ToDeltas(this.GetCellClosestToCurrentValues()); }
 
         /// <summary>
         /// Cell changes from the clipboard text as a spreadsheet copies it: one table row (y) per

@@ -181,7 +181,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
             {
                 // Space moves focus to the first selected column header, converted from a table
                 // position to a grid position.
-                selectedCols = _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.getSelectedColumnHeaders();
+                selectedCols = _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.GetClosestCellDeltas();
                 if(selectedCols.Count > 0)
                 {
                     SourceGrid.Position newPos;
