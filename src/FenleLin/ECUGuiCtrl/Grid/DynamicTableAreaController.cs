@@ -110,7 +110,7 @@ namespace FenleLin.ECUGuiCtrl.Grid
             double delta;
             double newVal;
             RangeRegion currentSelection;
-            System.Collections.Generic.List<TableSetting.TableCellDelta> selectedCols;
+            System.Collections.Generic.List<TableSetting.TableCellDelta> closestCells;
             bool validMove;
             System.Collections.Generic.List<TableSetting.TableCellDelta> oldValues;
             System.Collections.Generic.List<TableSetting.TableCellDelta> valueOffsets;
@@ -179,13 +179,13 @@ namespace FenleLin.ECUGuiCtrl.Grid
             // Handle going down on table headers
             else if (e.KeyCode == System.Windows.Forms.Keys.Space)
             {
-                // Space moves focus to the first selected column header, converted from a table
-                // position to a grid position.
-                selectedCols = _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.GetClosestCellDeltas();
-                if(selectedCols.Count > 0)
+                // Space moves focus to the cell nearest the current axis values, converted from a
+                // table position to a grid position.
+                closestCells = _readOnlyDataGridHandler.GetCurrentSetting().DynamicTable.GetClosestCellDeltas();
+                if(closestCells.Count > 0)
                 {
                     SourceGrid.Position newPos;
-                    newPos = new SourceGrid.Position(selectedCols[0].Row, selectedCols[0].Column);
+                    newPos = new SourceGrid.Position(closestCells[0].Row, closestCells[0].Column);
                     this._readOnlyDataGridHandler.Selection.Focus(this._readOnlyDataGridHandler.GetDisplayPosition(newPos), true);
                 }
             }
