@@ -419,9 +419,9 @@ public sealed class SettingComboBox : System.Windows.Forms.ComboBox
     {
         return this.pendingValue;
     }
-    public void SetPendingValue(int e)
+    public void SetPendingValue(int value)
     {
-        this.pendingValue = e;
+        this.pendingValue = value;
     }
     public void AddChangeHandler(System.EventHandler handler)
     {
