@@ -1370,12 +1370,7 @@ public sealed class ValueTableGrid : SourceGrid.Grid
         int index;
         int position = 0;
         // Every kind, including a Y-only curve, has one extra bottom row for the X headers.
-        if (m_eTableKind == TableKind.YOnly)
-        {
-            if (Rows.Count != GetRowCount() + 1)
-                return 0;
-        }
-        else if (Rows.Count != GetRowCount() + 1)
+        if (Rows.Count != GetRowCount() + 1)
         {
             return 0;
         }
