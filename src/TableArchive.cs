@@ -193,8 +193,7 @@ public sealed partial class TableArchive {
                 binaryWriter.Write(rowBytes, 0, rowBytes.Length);
                 progress.Value = j;
                 // With no write listener added, the invocation list is empty.
-                System.EventHandler writeHandlers = writeProgress;
-                System.Delegate[] invocationList = writeHandlers != null ? writeHandlers.GetInvocationList() : new System.Delegate[0];
+                System.Delegate[] invocationList = GetListeners(writeProgress);
                 for (int l = 0; l < System.Linq.Enumerable.Count(invocationList); l++)
                 {
                     ((System.EventHandler)invocationList[l]).BeginInvoke(progress, System.EventArgs.Empty, OnProgressInvoked, null);
@@ -263,8 +262,7 @@ public sealed partial class TableArchive {
 
                 progress.Value = j;
                 // As in saving, the invocation list is empty if no read listener was added.
-                System.EventHandler readHandlers = readProgress;
-                System.Delegate[] invocationList = readHandlers != null ? readHandlers.GetInvocationList() : new System.Delegate[0];
+                System.Delegate[] invocationList = GetListeners(readProgress);
                 for (int l = 0; l < System.Linq.Enumerable.Count(invocationList); l++)
                 {
                     ((System.EventHandler)invocationList[l]).BeginInvoke(progress, System.EventArgs.Empty, OnProgressInvoked, null);
@@ -321,8 +319,7 @@ public sealed partial class TableArchive {
                 System.Buffer.BlockCopy(rowValues, 0, rowBytes, 0, rowBytes.Length);
                 ((System.IO.Stream)lZ4EncoderStream).Write(rowBytes, 0, rowBytes.Length);
                 progress.Value = j;
-                System.EventHandler writeHandlers = writeProgress;
-                System.Delegate[] invocationList = writeHandlers != null ? writeHandlers.GetInvocationList() : new System.Delegate[0];
+                System.Delegate[] invocationList = GetListeners(writeProgress);
                 for (int l = 0; l < System.Linq.Enumerable.Count(invocationList); l++)
                 {
                     ((System.EventHandler)invocationList[l]).BeginInvoke(progress, System.EventArgs.Empty, OnProgressInvoked, null);
@@ -390,8 +387,7 @@ public sealed partial class TableArchive {
                 System.Buffer.BlockCopy(rowValues, 0, rowBytes, 0, rowBytes.Length);
                 await ((System.IO.Stream)encoderStream).WriteAsync(rowBytes, 0, rowBytes.Length);
                 progress.Value = j;
-                System.EventHandler writeHandlers = writeProgress;
-                System.Delegate[] invocationList = writeHandlers != null ? writeHandlers.GetInvocationList() : new System.Delegate[0];
+                System.Delegate[] invocationList = GetListeners(writeProgress);
                 for (int l = 0; l < System.Linq.Enumerable.Count(invocationList); l++)
                 {
                     ((System.EventHandler)invocationList[l]).BeginInvoke(progress, System.EventArgs.Empty, OnProgressInvoked, null);
@@ -459,8 +455,7 @@ public sealed partial class TableArchive {
                 rows.Add(row);
 
                 progress.Value = j;
-                System.EventHandler readHandlers = readProgress;
-                System.Delegate[] invocationList = readHandlers != null ? readHandlers.GetInvocationList() : new System.Delegate[0];
+                System.Delegate[] invocationList = GetListeners(readProgress);
                 for (int l = 0; l < System.Linq.Enumerable.Count(invocationList); l++)
                 {
                     ((System.EventHandler)invocationList[l]).BeginInvoke(progress, System.EventArgs.Empty, OnProgressInvoked, null);
@@ -469,6 +464,14 @@ public sealed partial class TableArchive {
 
             return rows.ToArray();
         }
+    }
+
+    /// <summary>
+    /// The listeners of a progress event, or none when no listener was added.
+    /// </summary>
+    private static System.Delegate[] GetListeners(System.EventHandler handlers)
+    {
+        return handlers != null ? handlers.GetInvocationList() : new System.Delegate[0];
     }
 
     /// <summary>
