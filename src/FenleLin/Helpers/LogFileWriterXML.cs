@@ -36,12 +36,7 @@ namespace FenleLin.Helpers
         {
             // The caller's list is kept by reference, so later changes to it change which channels
             // each frame expects.
-            List<int> previousList = chListToLog;
-            chListToLog = _chListToLog;
-            if (StartLog(dataHandler))
-                return true;
-            chListToLog = previousList;
-            return false;
+            return StartLog(dataHandler, _chListToLog);
         }
 
         /// <summary>
@@ -50,8 +45,17 @@ namespace FenleLin.Helpers
         /// <returns>true if succeeded and false when canceled</returns>
         public bool StartLogAllRTData(ECURealtimeDataHandler dataHandler)
         {
+            return StartLog(dataHandler, dataHandler.GetAllItemsIndexList());
+        }
+
+        /// <summary>
+        /// Opens a new logfile for the given channels; when it is cancelled, the channels of the
+        /// log already running stay as they were.
+        /// </summary>
+        private bool StartLog(ECURealtimeDataHandler dataHandler, List<int> channels)
+        {
             List<int> previousList = chListToLog;
-            chListToLog = dataHandler.GetAllItemsIndexList();
+            chListToLog = channels;
             if (StartLog(dataHandler))
                 return true;
             chListToLog = previousList;
