@@ -76,11 +76,7 @@ namespace main
                 if (mainwin != null && mainwin.InvokeRequired)
                     mainwin.BeginInvoke(new AddConnectionStatusMessageDelegate(ThreadSafeStatusMessage), new object[] { strMessage });
                 else
-                {
-                    AddConnectionStatusMessageDelegate handler = OnNewStatusMessage;
-                    if (handler != null)
-                        handler(strMessage);
-                }
+                    OnNewStatusMessage?.Invoke(strMessage);
             }
         }
         
