@@ -61,7 +61,7 @@ public sealed partial class SettingsForm2 : Form
             combo5.AddItem(StringLookup.GetString(-766160180), 0);
             combo5.AddItem(StringLookup.GetString(-766436858), 17);
             combo5.AddItem(StringLookup.GetString(-766436804), 69);
-            combo5.AddItem(StringLookup.GetString(-766436629), 90);
+            combo5.AddItem(StringLookup.GetString(-766436629), 70);
             combo5.AddItem(StringLookup.GetString(-766436717), 71);
             combo5.AddItem(StringLookup.GetString(-766436540), 72);
             combo5.AddItem(StringLookup.GetString(-766436491), 73);
