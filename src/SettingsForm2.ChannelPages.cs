@@ -281,7 +281,7 @@ public sealed partial class SettingsForm2 : Form
 			{
 				return;
 			}
-			Layout.ShowGroup(100);
+			Layout.HideGroup(100);
 			if (Editor.GetSetting().ValueIntNoScaleNativeUnit > 1)
 			{
 				Layout.ShowGroup(100);
