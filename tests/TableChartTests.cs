@@ -352,4 +352,27 @@ public class TableChartTests
             Assert.Equal(new[] { 0.0, 20, 30 }, new[] { ve.DynamicTable.TablePages[0][0, 0], ve.DynamicTable.TablePages[0][1, 1], ve.DynamicTable.TablePages[0][1, 2] });
         }
     }
+
+    [Fact]
+    public void SectionGraphIgnoresAClickOnceThePickedColumnIsGone()
+    {
+        ECUSettingsHandler handler = SettingsTests.NewHandler();
+        ECUSetting ve = Table(handler, new double[] { 1000, 2000, 3000 }, new double[] { 20, 40, 60 }, (x, y) => 0);
+        using (Form form = new Form { Width = 1200, Height = 900 })
+        {
+            DynamicTableGrid grid = TableRulesTests.OpenEditor(form, handler, ve).gridTableCtrl;
+            FenleLinGraphEditControlNewDynamic graph = new FenleLinGraphEditControlNewDynamic { linkedGrid = grid, RealtimeDataHandler = handler.RTDataHandler };
+            // The 3000 RPM column is picked, then the table is reloaded with two columns, which
+            // drops the pick.
+            int column = grid.GetDisplayPosition(new Position(0, 2)).Column;
+            grid.Selection.Focus(new Position(grid.Rows.Count - 1, column), true);
+            Invoke(grid, "OnAxisHeaderClick", grid, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+            TableRulesTests.Fill(ve, new double[] { 1000, 2000 }, new double[] { 20, 40, 60 }, (x, y) => 0);
+            grid.CommitSettings();
+            Assert.False(grid.pendingDrag);
+
+            Invoke(graph, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
+            Assert.Equal(-1, Field<int>(graph, "selectedIndex"));
+        }
+    }
 }

@@ -129,7 +129,7 @@ namespace FenleLin.Controls
             // The hit test uses xMin/xMax and yMin/yMax from the last paint, so it matches what is
             // on screen. The 10 px hit square is larger than the 7 px marker drawn. When markers
             // overlap, the lowest index wins because of the break.
-            if (linkedGrid == null)
+            if (linkedGrid == null || linkedGrid.pendingDrag == false)
             {
                 base.OnMouseDown(e);
                 return;
