@@ -70,8 +70,7 @@ internal sealed class UIntValue : SerializableValue
 
 		switch (other.GetKind())
 		{
-			// Convert.ToByte throws for values above 255, so this path accepts only 0 through 255.
-			case ValueKind.Int64: WriteValue(Convert.ToByte(((LongNode)other).GetValue())); break;
+			case ValueKind.Int64: WriteValue((uint)((LongNode)other).GetValue()); break;
 			case ValueKind.UInt64: WriteValue((uint)((UInt64Node)other).GetValue()); break;
 			case ValueKind.SByte: WriteValue((uint)((SByteNode)other).GetValue()); break;
 			case ValueKind.Boolean: WriteValue((uint)((BooleanNode)other).GetValue()); break;
