@@ -24,8 +24,8 @@ public sealed class AutoTuneForm : FenleLin.Dialogs.FenleLinDialogBase
         this.InitializeComponent();
         this.thresholdCombo.SelectedIndex = 0;
         // Mode 1 and any other mode pick different channel and setting names and a different
-        // setpoint command id. The table setting names and the mode setting are the same in both
-        // modes.
+        // setpoint command id. The table setting names, the sweep channel and the mode setting
+        // are the same in both modes.
         if (mode == 1)
         {
             this.xChannel = "RPM";
@@ -46,6 +46,7 @@ public sealed class AutoTuneForm : FenleLin.Dialogs.FenleLinDialogBase
             this.xChannel = "RPM";
             this.yChannel = "Hyst[1]";
             this.knockChannel = "Hyst[2]";
+            this.sweepChannel = "Knock[k1]";
             this.xMinSetting = "LA[la1]";
             this.xMaxSetting = "LA[la2]";
             this.yMinSetting = "LA[rpmla1]";
