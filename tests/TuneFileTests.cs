@@ -303,4 +303,26 @@ public class TuneFileTests
             written.ForEach(File.Delete);
         }
     }
+
+    [Fact]
+    public void OldTuneImportKeepsATablesSteppedMode()
+    {
+        ECUSettingsOldTuneUpgrade upgrade = new ECUSettingsOldTuneUpgrade { NewSettingsHandler = SettingsTests.NewHandler() };
+        // The old tune's handler as ImportSettings makes it: the legacy settings loaded too.
+        ECUSettingsHandler old = new ECUSettingsHandler { RTDataHandler = upgrade.RTDataHandler };
+        old.LoadItemsFromXMLFile(true);
+        old["VE Table 1 X size"].ValueIntNoScaleNativeUnit = 4;
+        old["VE Table 1 Y size"].ValueIntNoScaleNativeUnit = 3;
+        old["VE Table 1 X dataitem"].ValueIntNoScaleNativeUnit = (int)ECURealtimeDataHandler.RTDataItems.RPM;
+        old["VE Table 1 Y dataitem"].ValueIntNoScaleNativeUnit = (int)ECURealtimeDataHandler.RTDataItems.MAP;
+        old["VE Table 1 InterpolateMode"].ValueIntNoScaleNativeUnit = 161;
+        // The conversion of one old variable-axis table, as ImportSettings runs it for each.
+        Type[] parameters = new[] { typeof(ECUSettingsHandler) }.Concat(Enumerable.Repeat(typeof(string), 9)).ToArray();
+        typeof(ECUSettingsOldTuneUpgrade).GetMethod("ImportOldVariableAxisTableToDynamicTable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, parameters, null)
+            .Invoke(upgrade, new object[] { old, "VE Table 1", "VE Table 1 RPM axis", "VE Table 1 Load axis", "VE Table 1", "VE Table 1 X size", "VE Table 1 Y size", "VE Table 1 X dataitem", "VE Table 1 Y dataitem", "VE Table 1 InterpolateMode" });
+
+        ECUSettingDynamicTable table = upgrade.NewSettingsHandler["VE Table 1 data"].DynamicTable;
+        Assert.Equal(new[] { 4, 3 }, new[] { table.XAxis.AxisCellCount, table.YAxis.AxisCellCount });
+        Assert.True(table.StepModeXAxis && table.StepModeYAxis);
+    }
 }

@@ -267,8 +267,8 @@ namespace FenleLin.ECUCom
 
         /// <summary>
         /// Core copy. oldXSize and oldYSize decide how many axis points and table cells are taken.
-        /// The data items become the destination axis sources. oldInterpolationMode is taken as a
-        /// parameter but is not written to the destination in this method.
+        /// The data items become the destination axis sources, and oldInterpolationMode sets the
+        /// step mode of both destination axes.
         /// </summary>
         private void ImportOldVariableAxisTableToDynamicTable(ECUSettingsHandler oldHandler, string newDynTableName, string xAxisName, string yAxisName, string dataName, int oldXSize, int oldYSize, int oldXDataItem, int oldYDataItem, int oldInterpolationMode)
         {
@@ -290,6 +290,9 @@ namespace FenleLin.ECUCom
             cDestination.YAxis.AxisCellCount = oldYSize;
             cDestination.XAxis.AxisDataSource = oldXDataItem;
             cDestination.YAxis.AxisDataSource = oldYDataItem;
+            // The old mode is stepped at 161 and interpolated otherwise, as ValueTableGrid reads it.
+            cDestination.StepModeXAxis = oldInterpolationMode == 161;
+            cDestination.StepModeYAxis = oldInterpolationMode == 161;
 
             // Only the first oldXSize and oldYSize points of each axis are copied.
             cDestination.XAxis.SetFromOldECUSettingsList(cOldXAxis, oldXSize);
