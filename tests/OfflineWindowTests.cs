@@ -367,4 +367,25 @@ public class OfflineWindowTests
             File.Delete(file);
         }
     }
+
+    [Fact]
+    public void BoostCutEnabledInSettingsReadFromTheEcuShowsItsFields()
+    {
+        using (main.Main window = StartTests.OpenMainWindow())
+        {
+            ECUSettingsHandler tune = window.settingsHandler;
+            Control page = OnlineToolsTests.OpenPage(window, "Boost cut");
+            ECUSettingsHandler ecu = SettingsTests.NewHandler();
+            ecu["BoostCut Enable"].ValueIntNoScaleNativeUnit = 1;
+            byte[] image = new byte[ecu.ECUMemAreaSize];
+            ecu.SaveSettingsToDataBuffer(ECUSetting.ControllerId.MAINECU, image);
+
+            // As a read from the ECU loads the image and then sends the loaded events (Main.SendLoadedEvents).
+            tune.LoadSettingsFromDataBuffer(ECUSetting.ControllerId.MAINECU, image);
+            tune.SendLoadedEventForAllUpdatedSettings();
+            tune.SendLoadingCompletedEvent();
+
+            Assert.True(All(page).OfType<LinkedNumericTextBox>().Single(b => b.Setting == tune["BoostCut Delay"]).Visible);
+        }
+    }
 }

@@ -95,8 +95,8 @@ namespace main
                 // and table settings call for.
                 EventHandler updateVisibility_event = delegate
                 {
-                    // Skipped while settings are loading. The handler then relies on the
-                    // individual SettingLoaded events or user edits to run again.
+                    // Skipped while settings are loading; LoadingCompleted runs it again once
+                    // loading is done.
                     if (settingsHandler.IsLoading) return;
 
                     formGen.HideItemGroup(1);
@@ -136,6 +136,7 @@ namespace main
 
                 LimitEnableCombo.Setting.SettingLoaded += updateVisibility_event;
                 LimitEnableCombo.SelectedIndexChanged += updateVisibility_event;
+                settingsHandler.LoadingCompleted += updateVisibility_event;
                 
                 formGen.ArangeControls();
                 // Initial pass so the page opens with visibility matching the values currently
