@@ -388,4 +388,19 @@ public class OfflineWindowTests
             Assert.True(All(page).OfType<LinkedNumericTextBox>().Single(b => b.Setting == tune["BoostCut Delay"]).Visible);
         }
     }
+
+    [Fact]
+    public void LockupEnabledByDigitalInputIsStoredApartFromPlainEnable()
+    {
+        using (main.Main window = StartTests.OpenMainWindow())
+        {
+            ECUSettingsHandler tune = window.settingsHandler;
+            LinkedComboBox lockup = All(OnlineToolsTests.OpenPage(window, "Lockup Converter")).OfType<LinkedComboBox>().Single(c => c.Setting == tune["TransCtrl TCC Enable"]);
+            ListBox rows = (ListBox)typeof(LinkedComboBox).GetField("listBox", Members).GetValue(lockup);
+            rows.SelectedIndex = 2;
+            Invoke(rows, "OnClick", EventArgs.Empty);
+
+            Assert.Equal(2, tune["TransCtrl TCC Enable"].ValueIntNoScaleNativeUnit);
+        }
+    }
 }

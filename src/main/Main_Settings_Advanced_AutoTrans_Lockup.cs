@@ -34,9 +34,7 @@ namespace main
                 LinkedComboBox LockupCombo = new LinkedComboBox();
                 LockupCombo.AddOption("Disable", 0);
                 LockupCombo.AddOption("Enable", 1);
-                // "Enable" and "Enable by digital input" both store the value 1, so once saved the
-                // two can't be told apart.
-                LockupCombo.AddOption("Enable by digital input (Auto transmission lockup enable)", 1);
+                LockupCombo.AddOption("Enable by digital input (Auto transmission lockup enable)", 2);
                 LockupCombo.Link(settingsHandler["TransCtrl TCC Enable"]);
                 formGen.AddOneLineItem(LockupCombo, "Enable lockup");
 
