@@ -403,4 +403,17 @@ public class OfflineWindowTests
             Assert.Equal(2, tune["TransCtrl TCC Enable"].ValueIntNoScaleNativeUnit);
         }
     }
+
+    [Fact]
+    public void OutputPinOnlyOn32AccSolenoidShowsTransmissionControl()
+    {
+        using (main.Main window = StartTests.OpenMainWindow())
+        {
+            TreeView tree = (TreeView)typeof(main.Main).GetField("treeView_ECUTuning", Members).GetValue(window);
+            ECUSetting pin = ((List<ECUSetting>)typeof(main.Main).GetField("allOutputPinsSettingsList", Members).GetValue(window))[0];
+            // The 4L60E 3-2 acc solenoid (OutputFunctions).
+            pin.ValueIntNoScaleNativeUnit = 174;
+            Assert.Contains(tree.Nodes.Cast<TreeNode>(), n => n.Text == "Transmission control");
+        }
+    }
 }

@@ -251,7 +251,7 @@ namespace main
 
             TabPageHideHandler tabPageHidehandlerATCTRL = new TabPageHideHandler(treeView_ECUTuning.Nodes, transmissionControlSettingsTreeNode);
             // The transmission control group is tied only to output function codes.
-            tabPageHidehandlerATCTRL.AddSettingDependency(allOutputPinsSettingsList, 170, 171, 172, 170, 203, 173); //Shift solenoid outputs
+            tabPageHidehandlerATCTRL.AddSettingDependency(allOutputPinsSettingsList, 170, 171, 172, 174, 203, 173); //Shift solenoid outputs
 
             TreeNodeExt speedGearSettingsTreeNode = new TreeNodeExt("Speed/Gear");
             AddMainSettingsNode(speedGearSettingsTreeNode);
