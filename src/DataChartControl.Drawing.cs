@@ -705,12 +705,12 @@ public sealed partial class DataChartControl : UserControl
                             }
                         }
                     }
-
-                    // Recorded logs end here. The comparison was drawn into the bitmaps, or is
-                    // already there from an earlier render, so it must not be drawn again
-                    // directly.
-                    return;
                 }
+
+                // Recorded logs end here. The comparison was drawn into the bitmaps, or is
+                // already there from an earlier render, so it must not be drawn again
+                // directly.
+                return;
             }
 
             foreach (LogPlotSeries series in PlotSeries)

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Xml;
 using FenleLin.Dialogs;
 using FenleLin.ECUCom;
@@ -128,6 +131,48 @@ public class LogViewerTests
             {
                 File.Delete(tune);
             }
+        }
+    }
+
+    // A recorded log compared with another, a second earlier: the comparison curves go into the
+    // plot's layer bitmaps, and a later repaint (no new render, no resize) draws the same picture,
+    // not the curves again over the plot.
+    [Fact]
+    public void ComparisonCurvesAreNotDrawnAgainOnARepaintOfARecordedLog()
+    {
+        ECURealtimeDataHandler handler = RealtimeTests.LoadHandler("");
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
+        File.WriteAllText(path, "RPM[0]\tCoolant temp[1]\n" + string.Concat(Enumerable.Range(0, 400).Select(i => (i * 37 % 6000) + "\t85\n")));
+        try
+        {
+            FilePlotLogHandler log = new FilePlotLogHandler(handler, path);
+            Assert.True(log.LoadFile(false));
+            using (DataChartControl chart = new DataChartControl { Size = new Size(400, 300) })
+            {
+                chart.ActiveLog = log;
+                chart.SetFitToWindow(false);
+                chart.SetPixelsPerSecond(20);
+                DataChartControl.ReassignSeries(chart.PageSetup, log, new List<int> { 0 }, 0);
+                typeof(DataChartControl).GetField("CompareLog", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chart, log);
+                typeof(DataChartControl).GetField("CompareOffset", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chart, -1m);
+                typeof(DataChartControl).GetMethod("LayoutPlotAreas", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(chart, null);
+                Func<Bitmap> paint = () =>
+                {
+                    Bitmap bmp = new Bitmap(chart.Width, chart.Height);
+                    chart.DrawToBitmap(bmp, new Rectangle(Point.Empty, chart.Size));
+                    return bmp;
+                };
+                using (Bitmap first = paint())
+                using (Bitmap second = paint())
+                {
+                    Func<Bitmap, int, Color> pixel = (bmp, n) => bmp.GetPixel(n % bmp.Width, n / bmp.Width);
+                    Assert.Empty(Enumerable.Range(0, first.Width * first.Height).Where(n => pixel(first, n) != pixel(second, n)));
+                }
+            }
+        }
+        finally
+        {
+            File.Delete(path);
         }
     }
 }
