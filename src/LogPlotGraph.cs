@@ -368,6 +368,7 @@ public sealed class LogPlotGraph : UserControl
     {
         base.OnPaint(e);
 
+        backgroundBrush?.Dispose();
         backgroundBrush = new SolidBrush(GetBackgroundColor());
         e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
@@ -404,8 +405,8 @@ public sealed class LogPlotGraph : UserControl
                 realtimeData[itemChannel].GetTextValue();
             }
 
-            Brush buttonFillColor = new SolidBrush(i.GetTextColor());
             SolidBrush buttonTextColor = new SolidBrush(i.GetTextColor());
+            Brush buttonFillColor = buttonTextColor;
 
             if (connected)
             {
@@ -447,6 +448,8 @@ public sealed class LogPlotGraph : UserControl
                 e.Graphics.DrawLine(separatorPen, point1, point2);
             }
 
+            buttonTextColor.Dispose();
+            path.Dispose();
             j++;
         }
     }

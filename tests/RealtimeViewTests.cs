@@ -339,4 +339,25 @@ public class RealtimeViewTests
         Assert.Equal(new[] { "INJ 1 10.5 ohm", "INJ 2 < 2 ohm", "INJ 3 " }, results().Take(3));
         Assert.Equal("INJ 16 ", results().Last());
     }
+
+    // The realtime tile strip of a log page repaints on every realtime update; each repaint lets go
+    // of the brush the one before it made.
+    [Fact]
+    public void TileStripReleasesTheBrushOfTheRepaintBefore()
+    {
+        ECURealtimeDataHandler realtime = LoadHandler();
+        FenleLin.Dialogs.LogPageGraphSetup setup = new FenleLin.Dialogs.LogPageGraphSetup();
+        setup.RTValues.Add(new FenleLin.Controls.LogPlotControl.RTValueDisplay(0));
+        using (LogPlotGraph strip = new LogPlotGraph(setup) { Size = new Size(400, 80) })
+        using (Bitmap target = new Bitmap(1, 1))
+        using (Graphics g = Graphics.FromImage(target))
+        {
+            strip.SetRealtimeData(realtime);
+            Paint(strip).Dispose();
+            Brush before = (Brush)typeof(LogPlotGraph).GetField("backgroundBrush", Hidden).GetValue(strip);
+            Frame(realtime);
+            Paint(strip).Dispose();
+            Assert.Throws<ArgumentException>(() => g.FillRectangle(before, 0, 0, 1, 1));
+        }
+    }
 }
