@@ -478,6 +478,8 @@ public sealed class LogPlotGraph : UserControl
             g.FillRectangle(fillBrush, fillRect);
         }
         g.Clip = previousClip;
+        previousClip.Dispose();
+        fillPen.Dispose();
 
         // Bottom value
         Rectangle rC = new Rectangle(cR.Location, cR.Size);
@@ -496,8 +498,12 @@ public sealed class LogPlotGraph : UserControl
         r3bottom.Height = rect.Height - r3bottom.Y;
         // FitFont searches for the largest size from 4 to 200 points at which the value fits the
         // area under the caption. The starting font only supplies family and style.
-        nmObFont = FitFont(g, s1, nmObFont, r3bottom, TextFormatFlags.Bottom, 4f, 200f);
+        Font fittedFont = FitFont(g, s1, nmObFont, r3bottom, TextFormatFlags.Bottom, 4f, 200f);
+        if (fittedFont != nmObFont)
+            nmObFont.Dispose();
+        nmObFont = fittedFont;
         g.DrawString(s1, nmObFont, buttonFillColor, r3bottom, centerFormat);
+        nmObFont.Dispose();
 
         // Top caption
         string value = item.GetFullLabel();
@@ -506,6 +512,7 @@ public sealed class LogPlotGraph : UserControl
 
         Font valueFont = FitCaptionFontToWidth(StringLookup.GetString(-766021353), 8f, FontStyle.Regular, value, rect.Width - 8, g);
         DrawCaption(g, item, rect, buttonTextColor, valueFont, value);
+        valueFont.Dispose();
     }
 
     // Draw top caption
@@ -577,6 +584,8 @@ public sealed class LogPlotGraph : UserControl
         r3bottom.X = rect.X + (rect.Width - r1.Width) / 2;
 
         g.DrawString(s1, bFont, buttonFillColor, r3bottom, centerFormat);
+        bFont.Dispose();
+        valueFont.Dispose();
     }
 
     private void DrawAnalogGauge(Graphics g, Brush buttonTextColor, Rectangle rect, EcuParameter item,
@@ -598,7 +607,10 @@ public sealed class LogPlotGraph : UserControl
         // Scale and make square
         int inc = Math.Min(outer.Width, outer.Height);
         if (inc < 1)
+        {
+            valueFont.Dispose();
             return;
+        }
 
         // The 5% inset is overwritten by the squaring just below, which sets width and height back
         // to the full inc.
@@ -670,8 +682,13 @@ public sealed class LogPlotGraph : UserControl
         string bottomText = item.FormatCurrentValue() ?? string.Empty;
         Font bottomFont = new Font(StringLookup.GetString(-766021353), inc * 0.1f);
 
-        bottomFont = FitFont(g, bottomText, bottomFont, cRbot, TextFormatFlags.Bottom, 4f, 200f);
+        Font fittedFont = FitFont(g, bottomText, bottomFont, cRbot, TextFormatFlags.Bottom, 4f, 200f);
+        if (fittedFont != bottomFont)
+            bottomFont.Dispose();
+        bottomFont = fittedFont;
         g.DrawString(bottomText, bottomFont, buttonFillColor, cRbot, centerFormat);
+        bottomFont.Dispose();
+        valueFont.Dispose();
     }
 
     private static void DrawNeedle(Graphics g, EcuParameter item, RTValueDisplay dt, int size, Rectangle copyRect, Color needleColor)
@@ -843,6 +860,8 @@ public sealed class LogPlotGraph : UserControl
         r3.Height = rect.Height - r3.Y;
 
         g.DrawString(s1, bFont, buttonFillColor, r3, centerFormat);
+        nmObFont.Dispose();
+        bFont.Dispose();
     }
 
     private int GetActiveRectIndex(Point clientMouse)
