@@ -110,11 +110,12 @@ public sealed class DataLogger
 	}
 
 	/// <summary>
-	/// Raises DataChanged, not Cleared, after emptying the list.
+	/// Raises Cleared, then DataChanged, after emptying the list.
 	/// </summary>
 	public void Reset()
 	{
 		samples.Clear();
+		RaiseCleared();
 		RaiseDataChanged();
 	}
 

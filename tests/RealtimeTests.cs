@@ -111,4 +111,19 @@ public class RealtimeTests
         // The STM32 CRC unit gives 0xDF8A8A2B for the word 0x12345678 from its reset value.
         Assert.Equal(0xDF8A8A2Bu, Crc32.Compute(BitConverter.GetBytes(0x12345678u), 4));
     }
+
+    [Fact]
+    public void SnapshotLogResetTellsItsClearedListeners()
+    {
+        ECURealtimeDataHandler handler = LoadHandler("");
+        DataLogger log = new DataLogger();
+        typeof(DataLogger).GetMethod("AddSnapshot", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(log, new object[] { handler });
+        int cleared = 0;
+        log.AddCleared((s, e) => cleared++);
+
+        log.Reset();
+
+        Assert.Equal(0, log.GetSampleCount());
+        Assert.Equal(1, cleared);
+    }
 }
