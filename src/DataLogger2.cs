@@ -220,10 +220,9 @@ public sealed class DataLogger2
             // replaced while it still holds an open file.
             Close();
 
-            // useArchive is only ever set to true and is never reset, so once an archive path has
-            // been used, every later Close disposes Archive.
-            if (path.Contains(StringLookup.GetString(-765985556)))
-                useArchive = true;
+            // useArchive is set from each new path, so a later log to a plain path is not written
+            // as an archive.
+            useArchive = path.Contains(StringLookup.GetString(-765985556));
 
             if (useArchive)
             {
@@ -293,8 +292,7 @@ public sealed class DataLogger2
         {
             Close();
 
-            if (path.Contains(StringLookup.GetString(-765985556)))
-                useArchive = true;
+            useArchive = path.Contains(StringLookup.GetString(-765985556));
 
             if (useArchive)
             {

@@ -330,4 +330,27 @@ public class LogFileTests
         Assert.Equal("OK", realtime["Faults"].ToString());
         Assert.Equal("3000 rpm", realtime["RPM"].ToString());
     }
+
+    // An export with compression goes to an archive; the same logger's next log, to a plain path, is text.
+    [Fact]
+    public void TextLogAfterAnArchiveLogIsPlainText()
+    {
+        ECURealtimeDataHandler realtime = LoadHandler();
+        string archive = TempName() + HiddenStringsTests.HiddenString(-765985556), text = TempName() + ".log";
+        try
+        {
+            DataLogger2 logger = new DataLogger2();
+            Assert.True(logger.StartArchiveLogging(archive, new List<int> { 0, 1 }, realtime, SettingsTests.NewHandler(), 0.05, 0));
+            logger.Close();
+            Assert.True(logger.StartTextLogging(text, new List<int> { 0, 1 }, realtime, SettingsTests.NewHandler(), 0.05, 0));
+            logger.Close();
+
+            Assert.StartsWith("RPM", File.ReadAllLines(text)[0]);
+        }
+        finally
+        {
+            File.Delete(archive);
+            File.Delete(text);
+        }
+    }
 }
