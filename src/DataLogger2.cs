@@ -315,12 +315,10 @@ public sealed class DataLogger2
             }
 
             // For this file type the separator changes, and commas in the header names are
-            // replaced so they do not split into extra columns.
-            if (path.Contains(StringLookup.GetString(-765993546)))
-            {
-                SetReplacesCommas(true);
-                SetSeparator(StringLookup.GetString(-765997539));
-            }
+            // replaced so they do not split into extra columns. Any other type goes back to the
+            // default separator.
+            SetReplacesCommas(path.Contains(StringLookup.GetString(-765993546)));
+            SetSeparator(ReplacesCommas() ? StringLookup.GetString(-765997539) : StringLookup.GetString(-766004847));
 
             SetRunning(true);
 

@@ -353,4 +353,35 @@ public class LogFileTests
             File.Delete(text);
         }
     }
+
+    // A log to the comma-separated type, then one to a plain path: the plain log is written as a
+    // new logger writes it.
+    [Fact]
+    public void PlainLogAfterACommaSeparatedLogKeepsTheDefaultSeparator()
+    {
+        ECURealtimeDataHandler realtime = LoadHandler();
+        string special = TempName() + HiddenStringsTests.HiddenString(-765993546), reused = TempName() + ".log", fresh = TempName() + ".log";
+        Action<DataLogger2, string> log = (logger, path) =>
+        {
+            Assert.True(logger.StartTextLogging(path, new List<int> { 0, 1, 2 }, realtime, null, 0.05, 0));
+            logger.WriteCurrentValues(realtime);
+            logger.Close();
+        };
+        try
+        {
+            Frame(realtime, 3000, -125);
+            DataLogger2 first = new DataLogger2();
+            log(first, special);
+            log(first, reused);
+            log(new DataLogger2(), fresh);
+
+            Assert.Equal(File.ReadAllLines(fresh), File.ReadAllLines(reused));
+        }
+        finally
+        {
+            File.Delete(special);
+            File.Delete(reused);
+            File.Delete(fresh);
+        }
+    }
 }
