@@ -674,14 +674,14 @@ public sealed class DataLogger2
             short[][] data = new short[LogEntries.Count][];
             for (int i = 0; i < LogEntries.Count; i++)
             {
-                // Unlike WriteRows, the end index is exclusive here: start 0 and end 100 give
-                // arrays of 100 samples. If end is below start, the array length is negative and
-                // throws.
-                data[i] = new short[end - start];
+                // As in WriteRows, the end index is inclusive: start 0 and end 100 give arrays of
+                // 101 samples. If end is more than one below start, the array length is negative
+                // and throws.
+                data[i] = new short[end - start + 1];
             }
 
             int column = 0;
-            for (int s = start; s < end; s++)
+            for (int s = start; s <= end; s++)
             {
                 for (int e = 0; e < LogEntries.Count; e++)
                 {

@@ -384,4 +384,34 @@ public class LogFileTests
             File.Delete(fresh);
         }
     }
+
+    // "Save log" with compression hands the logger the log's first and last sample indexes; every
+    // sample of each channel is packed. (The archive's data entry is a memory stream here: this
+    // project does not reference the zip classes.)
+    [Fact]
+    public async System.Threading.Tasks.Task CompressedExportKeepsTheLastSample()
+    {
+        ECURealtimeDataHandler realtime = LoadHandler();
+        string text = TempName() + ".log";
+        File.WriteAllText(text, "RPM[0]\tCoolant temp[1]\n3000\t85\n3500\t90\n4000\t95\n");
+        try
+        {
+            FenleLin.Dialogs.FilePlotLogHandler log = new FenleLin.Dialogs.FilePlotLogHandler(realtime, text);
+            Assert.True(log.LoadFile(false));
+            DataLogger2 logger = new DataLogger2();
+            Assert.True(logger.StartArchiveLogging(TempName(), log.GetAllChannels(), realtime, null, 0.05, 0));
+            MemoryStream packed = new MemoryStream();
+            ((TableArchive)typeof(DataLogger2).GetField("handler", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(logger)).DataStream = packed;
+            await logger.WriteSamplesAsync(log, 0, log.DataLength - 1, CancellationToken.None);
+
+            TableArchive samples = new TableArchive();
+            samples.DataStream = new MemoryStream(packed.ToArray());
+            short[][] channels = await samples.LoadCompressedAsync(CancellationToken.None);
+            Assert.Equal(new short[] { 3000, 3500, 4000 }, channels[0]);
+        }
+        finally
+        {
+            File.Delete(text);
+        }
+    }
 }
