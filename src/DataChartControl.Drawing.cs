@@ -269,6 +269,7 @@ public sealed partial class DataChartControl : UserControl
                     g.InterpolationMode = InterpolationMode.NearestNeighbor;
                     g.PixelOffsetMode = PixelOffsetMode.None;
                     g.Clear(GetBackgroundColor());
+                    g.Dispose();
 
                     ChannelBitmaps.Add(bitmap);
                 }
@@ -366,7 +367,7 @@ public sealed partial class DataChartControl : UserControl
                             // their positions still go into seriesList.
                             if (!series.IsVisible())
                             {
-                                p = new Pen(Color.FromArgb(0, dataCamColor), 1.5f);
+                                p.Color = Color.FromArgb(0, dataCamColor);
                             }
 
                             GetChannelRange(series, out double min, out double max);
@@ -478,6 +479,8 @@ public sealed partial class DataChartControl : UserControl
                             p.Dispose();
                         }
                     }
+
+                    g.Dispose();
                 }
             }
         }
@@ -501,14 +504,14 @@ public sealed partial class DataChartControl : UserControl
 
                     if (!series.IsVisible())
                     {
-                        p = new Pen(Color.FromArgb(0, dataCamColor), 1.5f);
+                        p.Color = Color.FromArgb(0, dataCamColor);
                     }
 
                     Pen selectedCamPen = new Pen(GetForeColor(), 4);
 
                     if (!series.IsVisible())
                     {
-                        selectedCamPen = new Pen(Color.FromArgb(0, dataCamColor), 4);
+                        selectedCamPen.Color = Color.FromArgb(0, dataCamColor);
                     }
 
                     selectedCamPen.LineJoin = LineJoin.Bevel;
@@ -603,7 +606,7 @@ public sealed partial class DataChartControl : UserControl
 
                                 if (!series.IsVisible())
                                 {
-                                    p = new Pen(Color.FromArgb(0, dataCamColor), 1.5f);
+                                    p.Color = Color.FromArgb(0, dataCamColor);
                                 }
 
                                 // A 1-on, 1-off dash tells the comparison trace apart from the
@@ -704,6 +707,8 @@ public sealed partial class DataChartControl : UserControl
                                 p.Dispose();
                             }
                         }
+
+                        g.Dispose();
                     }
                 }
 
