@@ -261,11 +261,12 @@ public class LogFileTests
     }
 
     [Fact]
-    public void MemoryCardLogFrameGivesItsItemPairsAndABadCrcEndsTheLog()
+    public void MemoryCardLogFrameGivesItsItemPairsAndABadCrcOrAnotherLogsFrameEndsTheLog()
     {
         ECURealtimeDataHandler realtime = LoadHandler();
         ECULogHandler ecuLog = new ECULogHandler();
         ECULogHandler.ECUFlashLogFile logFile = new ECULogHandler.ECUFlashLogFile { ecuLogStruct = new ECULogHandler.ECULogFileInfoStruct() };
+        logFile.ecuLogStruct.logStartNr = 7;
         logFile.ecuLogStruct.usedLogItems = 2;
         logFile.ecuLogStruct.logItems[0] = 0;
         logFile.ecuLogStruct.logItems[1] = 2;
@@ -291,6 +292,10 @@ public class LogFileTests
         // A changed value byte in the first frame.
         buffer[8 + 22] ^= 1;
         Assert.False((bool)Call(ecuLog, "TryGetLogFrameFromBufferGEN2", new object[] { buffer, 8, 0, null, logFile.ecuLogStruct }));
+
+        // The second frame, left in the ring memory by log 7, read while downloading log 8.
+        logFile.ecuLogStruct.logStartNr = 8;
+        Assert.False((bool)Call(ecuLog, "TryGetLogFrameFromBufferGEN2", new object[] { buffer, 8 + first.Length, 0, null, logFile.ecuLogStruct }));
     }
 
     [Fact]

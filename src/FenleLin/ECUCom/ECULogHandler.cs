@@ -682,8 +682,9 @@ namespace FenleLin.ECUCom
             // bytes in total. Then come (item index, value) pairs of 4 bytes each, then the CRC.
             UInt64 time = BitConverter.ToUInt64(buffer, offset + 12);
 
-            // The size limit keeps a corrupt size field from reading far past the buffer.
-            if (startHeader == ECULogHandler.LOG_DATA_START_HEADERV2 && frameSize < 10000)
+            // The size limit keeps a corrupt size field from reading far past the buffer. A frame
+            // of another log (an older one left in the ring memory) ends this log.
+            if (startHeader == ECULogHandler.LOG_DATA_START_HEADERV2 && frameSize < 10000 && logNr == headerStruct.logStartNr)
             {
                 frame.rtValues = new Dictionary<int, short>();
                 frame.startHeader = startHeader;
