@@ -368,15 +368,18 @@ public class OfflineWindowTests
         }
     }
 
-    [Fact]
-    public void BoostCutEnabledInSettingsReadFromTheEcuShowsItsFields()
+    [Theory]
+    [InlineData("Boost cut", "BoostCut Enable", "BoostCut Delay")]
+    [InlineData("Lean power cut", "LeanPowerCut Enable", "LeanPowerCut Min RPM")]
+    [InlineData("EGT power cut", "EGT Cut Enable", "EGT Cut Delay")]
+    public void PowerCutEnabledInSettingsReadFromTheEcuShowsItsFields(string pageName, string enable, string field)
     {
         using (main.Main window = StartTests.OpenMainWindow())
         {
             ECUSettingsHandler tune = window.settingsHandler;
-            Control page = OnlineToolsTests.OpenPage(window, "Boost cut");
+            Control page = OnlineToolsTests.OpenPage(window, pageName);
             ECUSettingsHandler ecu = SettingsTests.NewHandler();
-            ecu["BoostCut Enable"].ValueIntNoScaleNativeUnit = 1;
+            ecu[enable].ValueIntNoScaleNativeUnit = 1;
             byte[] image = new byte[ecu.ECUMemAreaSize];
             ecu.SaveSettingsToDataBuffer(ECUSetting.ControllerId.MAINECU, image);
 
@@ -385,7 +388,7 @@ public class OfflineWindowTests
             tune.SendLoadedEventForAllUpdatedSettings();
             tune.SendLoadingCompletedEvent();
 
-            Assert.True(All(page).OfType<LinkedNumericTextBox>().Single(b => b.Setting == tune["BoostCut Delay"]).Visible);
+            Assert.True(All(page).OfType<LinkedNumericTextBox>().Single(b => b.Setting == tune[field]).Visible);
         }
     }
 

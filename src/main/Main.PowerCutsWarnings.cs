@@ -101,8 +101,8 @@ namespace main
 			// two fields given the same number always appear together.
 			EventHandler eb = (sender, e) =>
 			{
-				// Skipped while the settings handler is loading; each linked combo's SettingLoaded
-				// event calls this again once its value is in.
+				// Skipped while the settings handler is loading; LoadingCompleted runs it again once
+				// loading is done.
 				if (settingsHandler.IsLoading) return;
 				formGen.HideItemGroup(1);
 				formGen.HideItemGroup(12);
@@ -151,6 +151,7 @@ namespace main
 			LimitEnableCombo.SelectedIndexChanged += eb;
 			UseTableCombo.Setting.SettingLoaded += eb;
 			UseTableCombo.SelectedIndexChanged += eb;
+			settingsHandler.LoadingCompleted += eb;
 
 			// Lay out once before the first visibility pass, so the controls exist in place before
 			// any are hidden.
@@ -260,7 +261,7 @@ namespace main
 
 			EventHandler eb = (sender, e) =>
 			{
-				// Same loading guard as on the lean cut page; SettingLoaded brings the layout up
+				// Same loading guard as on the lean cut page; LoadingCompleted brings the layout up
 				// to date afterwards.
 				if (settingsHandler.IsLoading) return;
 				formGen.HideItemGroup(1);
@@ -282,6 +283,7 @@ namespace main
 			ReactModeCombo.SelectedIndexChanged += eb;
 			LimitEnableCombo.Setting.SettingLoaded += eb;
 			LimitEnableCombo.SelectedIndexChanged += eb;
+			settingsHandler.LoadingCompleted += eb;
 
 			formGen.ArangeControls();
 			// First pass so the page's initial layout matches the values that are already loaded.
