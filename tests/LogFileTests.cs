@@ -397,14 +397,14 @@ public class LogFileTests
     public async System.Threading.Tasks.Task CompressedExportKeepsTheLastSample()
     {
         ECURealtimeDataHandler realtime = LoadHandler();
-        string text = TempName() + ".log";
+        string text = TempName() + ".log", archive = TempName();
         File.WriteAllText(text, "RPM[0]\tCoolant temp[1]\n3000\t85\n3500\t90\n4000\t95\n");
+        DataLogger2 logger = new DataLogger2();
         try
         {
             FenleLin.Dialogs.FilePlotLogHandler log = new FenleLin.Dialogs.FilePlotLogHandler(realtime, text);
             Assert.True(log.LoadFile(false));
-            DataLogger2 logger = new DataLogger2();
-            Assert.True(logger.StartArchiveLogging(TempName(), log.GetAllChannels(), realtime, null, 0.05, 0));
+            Assert.True(logger.StartArchiveLogging(archive, log.GetAllChannels(), realtime, null, 0.05, 0));
             MemoryStream packed = new MemoryStream();
             ((TableArchive)typeof(DataLogger2).GetField("handler", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(logger)).DataStream = packed;
             await logger.WriteSamplesAsync(log, 0, log.DataLength - 1, CancellationToken.None);
@@ -416,7 +416,9 @@ public class LogFileTests
         }
         finally
         {
+            logger.Close();
             File.Delete(text);
+            File.Delete(archive);
         }
     }
 }
