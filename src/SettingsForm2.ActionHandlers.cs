@@ -268,7 +268,6 @@ public sealed partial class SettingsForm2 : Form
 			{
 				Builder.ShowGroup(200);
 			}
-			Builder.HideGroup(300);
 			if (Owner.SettingsHandler[StringLookup.GetString(-766384971)].ValueDouble > 100.0 && 18000.0 > Owner.SettingsHandler[StringLookup.GetString(-766384971)].ValueDouble)
 			{
 				Builder.ShowGroup(300);
