@@ -1098,6 +1098,8 @@ public sealed class LogPlotGraph : UserControl
         if (Displays().Count >= minimumDisplayedItems)
         {
             Displays().RemoveAt(selectedIndex);
+            // The selected tile is gone: the first tile is the target again, as after a click outside every tile.
+            selectedIndex = 0;
             Invalidate();
         }
     }

@@ -360,4 +360,31 @@ public class RealtimeViewTests
             Assert.Throws<ArgumentException>(() => g.FillRectangle(before, 0, 0, 1, 1));
         }
     }
+
+    // "Delete" on the right-clicked last tile; the filter menu then acts on the first tile.
+    [Fact]
+    public void TileStripFilterMenuAfterTheLastTileIsDeletedActsOnTheFirstTile()
+    {
+        ECURealtimeDataHandler realtime = LoadHandler();
+        FenleLin.Dialogs.LogPageGraphSetup setup = new FenleLin.Dialogs.LogPageGraphSetup();
+        foreach (int channel in new[] { 0, 1, 2 })
+            setup.RTValues.Add(new FenleLin.Controls.LogPlotControl.RTValueDisplay(channel));
+        using (Form window = new Form())
+        {
+            LogPlotGraph strip = new LogPlotGraph(setup) { Size = new Size(300, 80) };
+            strip.SetRealtimeData(realtime);
+            window.Controls.Add(strip);
+            window.Show();
+            Mouse(strip, "OnMouseClick", MouseButtons.Right, 250, 40);
+            Call(strip, "DeleteItemOnClick", null, EventArgs.Empty);
+            Assert.Equal(new[] { 0, 1 }, strip.Displays().Select(d => d.Channel));
+
+            ToolStripMenuItem filter = new ToolStripMenuItem();
+            strip.BuildFilterMenu(ref filter);
+            Assert.Equal(new[] { true, false, false, false }, filter.DropDownItems.Cast<ToolStripMenuItem>().Select(i => i.Checked));
+            filter.DropDownItems[2].PerformClick();
+            Assert.Equal(12, strip.Displays()[0].Filter);
+            Assert.Equal(12, realtime[0].GetSampleCount());
+        }
+    }
 }
