@@ -375,4 +375,28 @@ public class TableChartTests
             Assert.Equal(-1, Field<int>(graph, "selectedIndex"));
         }
     }
+
+    [Fact]
+    public void SectionGraphAtAThousandthScaleRangesOverThePickedColumnInStepsOfTen()
+    {
+        ECUSettingsHandler handler = SettingsTests.NewHandler();
+        ECUSetting ve = handler["VE Table 1 data"];
+        ve.Scale = 0.001;
+        ve.MinVal = 0.5;
+        ve.MaxVal = 1000;
+        Table(handler, new double[] { 1000, 2000, 3000 }, new double[] { 20, 40, 60 }, (x, y) => new[] { 12.3, 47.2, 25.6 }[y]);
+        using (Form form = new Form { Width = 1200, Height = 900 })
+        {
+            DynamicTableGrid grid = TableRulesTests.OpenEditor(form, handler, ve).gridTableCtrl;
+            FenleLinGraphEditControlNewDynamic graph = new FenleLinGraphEditControlNewDynamic { linkedGrid = grid, RealtimeDataHandler = handler.RTDataHandler };
+            int column = grid.GetDisplayPosition(new Position(0, 1)).Column;
+            grid.Selection.Focus(new Position(grid.Rows.Count - 1, column), true);
+            Invoke(grid, "OnAxisHeaderClick", grid, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+
+            // 12.3 .. 47.2 rounded out to tens, less or more 0.1: 9.9 .. 50.1.
+            Invoke(graph, "SetMinMaxValues");
+            Assert.Equal(9.9, Field<double>(graph, "yMinValue"), 6);
+            Assert.Equal(50.1, Field<double>(graph, "yMaxValue"), 6);
+        }
+    }
 }

@@ -234,7 +234,7 @@ namespace FenleLin.Controls
             else if (scale == 0.001)
             {
                 var fValue = 10;
-                return Math.Ceiling(value / fValue) + 0.1;
+                return Math.Ceiling(value / fValue) * fValue + 0.1;
             }
             else
             {
@@ -265,7 +265,7 @@ namespace FenleLin.Controls
             else if (scale == 0.001)
             {
                 var fValue = 10;
-                return Math.Floor(value / fValue) - 0.1;
+                return Math.Floor(value / fValue) * fValue - 0.1;
             }
             else
             {
