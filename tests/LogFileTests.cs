@@ -298,6 +298,67 @@ public class LogFileTests
         Assert.False((bool)Call(ecuLog, "TryGetLogFrameFromBufferGEN2", new object[] { buffer, 8 + first.Length, 0, null, logFile.ecuLogStruct }));
     }
 
+    // The ECU's log memory over a first-generation link, as ECUConnection.ReadMemory asks for it:
+    // answer(message, address, length) gives the bytes, sent back after the 0x80 status with their CRC.
+    private class LogMemoryLink : ConnectionBase
+    {
+        private readonly Func<byte, int, int, byte[]> answer;
+        public LogMemoryLink(Func<byte, int, int, byte[]> answer) { this.answer = answer; }
+        public override ECUComResult Open(ItemDescriptor item) { return ECUComResult.OK; }
+        public override ECUComResult Close() { return ECUComResult.OK; }
+        public override bool IsOpened() { return true; }
+        public override ECUComResult SetReplyTimeout(uint timeout) { return ECUComResult.OK; }
+        public override ECUConnection.ConnectionKind GetCommType() { return ECUConnection.ConnectionKind.Gen1; }
+        public override string GetCommPartnerInfo() { return "log memory"; }
+        public override ECUComResult SendAndReceivePackets(byte[] transmit, uint transmitBytes, byte[] receive, uint receiveBytes, ref uint receivedBytes)
+        {
+            int length = BitConverter.ToUInt16(transmit, 4);
+            receive[0] = 0x80;
+            answer(transmit[1], BitConverter.ToUInt16(transmit, 2), length).CopyTo(receive, 1);
+            BitConverter.GetBytes(Crc32.Compute(receive, length + 1)).CopyTo(receive, length + 1);
+            receivedBytes = receiveBytes;
+            return ECUComResult.OK;
+        }
+    }
+
+    // The list of logs in the ECU's memory, read as main.Main's worker reads it for a unit of this
+    // hardware revision; the NV info (message 54) gives the lengths in nv.
+    private static List<ECULogHandler.ECUFlashLogFile> EcuLogList(int hwRevision, byte[] memory, int blockSize, params ushort[] nv)
+    {
+        ECUConnection link = new ECUConnection();
+        typeof(ECUConnection).GetField("connection", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(link, new LogMemoryLink((message, address, length) =>
+            message == 54 ? nv.SelectMany(BitConverter.GetBytes).Concat(new byte[length]).Take(length).ToArray() : memory.Skip(address * blockSize).Take(length).ToArray()));
+        ECUSettingsHandler settings = SettingsTests.NewHandler();
+        settings.ecuVersion.hwRevision = hwRevision;
+        ECULogHandler ecuLog = new ECULogHandler { EcuConnection = link, SettingsHandler = settings };
+        ecuLog.GetLogListFromECU();
+        Assert.Equal(ECUComResult.OK, ecuLog.result);
+        return ecuLog.ecuFlashLogFileList;
+    }
+
+    [Fact]
+    public void EcuLogListTakesASparseLogWhoseFirstFrameHoldsAllOf118Items()
+    {
+        // Header slot 0 of page 0: log 7 from page 5 at 50 Hz with 118 items.
+        byte[] memory = new byte[6 * 4096];
+        BitConverter.GetBytes((ushort)7).CopyTo(memory, 4);
+        BitConverter.GetBytes((ushort)5).CopyTo(memory, 6);
+        memory[14] = 50;
+        memory[15] = 118;
+        for (int i = 0; i < 118; i++)
+            BitConverter.GetBytes((ushort)i).CopyTo(memory, 16 + 2 * i);
+        BitConverter.GetBytes(Crc32.Compute(memory, 252)).CopyTo(memory, 252);
+        // Its first frame carries every item: 25 + 236 + 4 = 265 bytes, past the page's first block.
+        byte[] frame = SparseFrame(1, Enumerable.Range(0, 118).Select(i => (short?)(i * 3)).ToArray());
+        Assert.Equal(265, frame.Length);
+        frame.CopyTo(memory, 5 * 4096);
+
+        ECULogHandler.ECUFlashLogFile log = Assert.Single(EcuLogList(7, memory, 256, 500));
+        Assert.Equal(0, log.logSortIndex);
+        Assert.Equal(50, log.ecuLogStruct.logRateHz);
+        Assert.Equal(100, log.logLengthSec);
+    }
+
     [Fact]
     public void ValueBoxFilterAveragesTheLastFrames()
     {

@@ -220,15 +220,20 @@ namespace FenleLin.ECUCom
 
         bool TestFirstLogFramePageV2(ECULogFileInfoStruct headerStruct, int pagePtr)
         {
-            byte[] readBuffer = new byte[256];
+            byte[] readBuffer = new byte[512];
             if (pagePtr >= 2048)
                 return false;
 
-            // This reads only the first 256 bytes of the page, which must be enough to hold the
-            // first frame. The address passed is pagePtr * 16.
+            // This reads the first two 256-byte blocks of the page, enough to hold the largest
+            // first frame (32 + 170 * 2 + 4 = 376 bytes). The address passed is pagePtr * 16.
             result = EcuConnection.ReadMemory((byte)FenleLinData.MessageId.ONLINE_MESSAGE_ECU_REQUEST_LOG_BLOCK, (ushort)(pagePtr * 16), 256, readBuffer);
             if (result != ECUComResult.OK)
                 return false;
+            byte[] nextBlock = new byte[256];
+            result = EcuConnection.ReadMemory((byte)FenleLinData.MessageId.ONLINE_MESSAGE_ECU_REQUEST_LOG_BLOCK, (ushort)(pagePtr * 16 + 1), 256, nextBlock);
+            if (result != ECUComResult.OK)
+                return false;
+            Array.Copy(nextBlock, 0, readBuffer, 256, 256);
 
             int frameLength = headerStruct.usedLogItems * 2 + 6 + 8;
 
