@@ -360,6 +360,36 @@ public class LogFileTests
     }
 
     [Fact]
+    public void EcuLogListTakesALogWithoutARateAsTwentyHertz()
+    {
+        // First generation, 526-byte pages: header slot 1 of page 0 holds log 7 from page 2 with
+        // two items and no rate.
+        byte[] memory = new byte[3 * 526];
+        byte[] header = new byte[64];
+        BitConverter.GetBytes((ushort)7).CopyTo(header, 4);
+        BitConverter.GetBytes((ushort)2).CopyTo(header, 6);
+        header[15] = 2;
+        header[16] = 40;
+        header[17] = 41;
+        BitConverter.GetBytes(Crc32.Compute(header, 60)).CopyTo(header, 60);
+        header.CopyTo(memory, 64);
+        // Page 2 full of its 18-byte frames.
+        for (int i = 0; i < 525 / 18; i++)
+        {
+            byte[] frame = BitConverter.GetBytes(0xAACCAACCu).Concat(BitConverter.GetBytes((uint)i)).Concat(BitConverter.GetBytes((ushort)7))
+                .Concat(BitConverter.GetBytes((short)3000)).Concat(BitConverter.GetBytes((short)1470)).ToArray();
+            frame.Concat(BitConverter.GetBytes(Crc32.Compute(frame, 14))).ToArray().CopyTo(memory, 2 * 526 + 18 * i);
+        }
+
+        // 1200 samples at the 20 Hz the download takes: 60 s of two 2-byte items.
+        ECULogHandler.ECUFlashLogFile log = Assert.Single(EcuLogList(3, memory, 526, 0, 1200));
+        Assert.Equal(1, log.logSortIndex);
+        Assert.Equal(0, log.ecuLogStruct.logRateHz);
+        Assert.Equal(60, log.logLengthSec);
+        Assert.Equal(4800, log.logLengthBytes);
+    }
+
+    [Fact]
     public void ValueBoxFilterAveragesTheLastFrames()
     {
         ECURealtimeDataHandler realtime = LoadHandler();

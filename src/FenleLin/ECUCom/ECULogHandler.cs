@@ -902,9 +902,11 @@ namespace FenleLin.ECUCom
                                 LogFile.ecuLogStruct = structInfo;
                                 LogFile.logSortIndex = i;
                                 // The NV value counts samples, so dividing by the rate gives
-                                // seconds. A rate of 0 would throw.
-                                LogFile.logLengthSec = nvInfoArray[i] / structInfo.logRateHz;
-                                LogFile.logLengthBytes = (LogFile.ecuLogStruct.usedLogItems * 2) * LogFile.logLengthSec * structInfo.logRateHz;
+                                // seconds. A rate of 0 (none reported) counts as 20 Hz, as
+                                // DownloadLogs takes it.
+                                int rateHz = structInfo.logRateHz != 0 ? structInfo.logRateHz : 20;
+                                LogFile.logLengthSec = nvInfoArray[i] / rateHz;
+                                LogFile.logLengthBytes = (LogFile.ecuLogStruct.usedLogItems * 2) * LogFile.logLengthSec * rateHz;
                                 ecuFlashLogFileList.Add(LogFile);
                             }
                         }
@@ -920,9 +922,11 @@ namespace FenleLin.ECUCom
                                 LogFile.ecuLogStruct = structInfo;
                                 LogFile.logSortIndex = i;
                                 // The NV value counts 10 ms units, so for example 500 gives 50 s.
-                                // Note that this expression divides by the rate.
-                                LogFile.logLengthSec = (nvInfoArray[i]) * 10 / LogFile.ecuLogStruct.logRateHz; // V2 API log length * 10msec
-                                LogFile.logLengthBytes = (LogFile.ecuLogStruct.usedLogItems * 2) * LogFile.logLengthSec * structInfo.logRateHz;
+                                // Note that this expression divides by the rate; a rate of 0
+                                // (none reported) counts as 20 Hz, as DownloadLogs takes it.
+                                int rateHz = structInfo.logRateHz != 0 ? structInfo.logRateHz : 20;
+                                LogFile.logLengthSec = (nvInfoArray[i]) * 10 / rateHz; // V2 API log length * 10msec
+                                LogFile.logLengthBytes = (LogFile.ecuLogStruct.usedLogItems * 2) * LogFile.logLengthSec * rateHz;
                                 ecuFlashLogFileList.Add(LogFile);
                             }
                             else
