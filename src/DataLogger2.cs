@@ -415,7 +415,10 @@ public sealed class DataLogger2
             {
                 // Values are formatted with the invariant culture and commas become dots, so
                 // decimals never clash with the comma-based format.
-                if (ReplacesCommas() && UsesScaledValues())
+                // An element with no realtime entry (the header's placeholder column) is written as 0.
+                if (rhh[r] == null)
+                    data_string += "0" + Separator();
+                else if (ReplacesCommas() && UsesScaledValues())
                     data_string += rhh[r].GetDisplayValue().ToString(CultureInfo.InvariantCulture).Replace(',', '.') + Separator();
                 else
                     data_string += rhh[r].GetScaledRawValue().ToString(CultureInfo.InvariantCulture).Replace(',', '.') + Separator();

@@ -512,4 +512,39 @@ public class LogFileTests
             File.Delete(archive);
         }
     }
+
+    // A log list with a channel the realtime handler does not know: its header column is a
+    // placeholder, and every row writes 0 there, so the columns after it stay in place.
+    [Fact]
+    public void UnknownChannelInTheLogListIsWrittenAsZero()
+    {
+        ECURealtimeDataHandler realtime = LoadHandler();
+        string test = TempName() + ".FenleLin-log", plain = TempName() + ".log", unknown = TempName() + ".log";
+        try
+        {
+            Frame(realtime, 3000, -125);
+            LogFileWriter writer = new LogFileWriter();
+            Assert.True(writer.CreateAndOpenLog(test, new List<int> { 0, 7, 1 }, realtime, null, 0.05));
+            writer.LogCurrent(realtime);
+            writer.StopLog();
+            Assert.Equal(new[] { "RPM [0]\t???\tCoolant temp [1]\t", "3000\t0\t-12.5\t" }, File.ReadAllLines(test));
+
+            foreach (var log in new[] { Tuple.Create(plain, new List<int> { 0, 1 }), Tuple.Create(unknown, new List<int> { 0, 7, 1 }) })
+            {
+                DataLogger2 logger = new DataLogger2();
+                Assert.True(logger.StartTextLogging(log.Item1, log.Item2, realtime, null, 0.05, 0));
+                logger.WriteCurrentValues(realtime);
+                logger.Close();
+            }
+            string separator = new DataLogger2().Separator();
+            string[] known = File.ReadAllLines(plain)[1].Split(new[] { separator }, StringSplitOptions.None);
+            Assert.Equal(new[] { known[0], "0", known[1], "" }, File.ReadAllLines(unknown)[1].Split(new[] { separator }, StringSplitOptions.None));
+        }
+        finally
+        {
+            File.Delete(test);
+            File.Delete(plain);
+            File.Delete(unknown);
+        }
+    }
 }

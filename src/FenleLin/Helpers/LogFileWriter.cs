@@ -194,8 +194,9 @@ namespace FenleLin.Helpers
                 foreach (int logIndex in chListToLog)
                 {
                     // Decimal commas from cultures such as Swedish are turned into points, so 12,5
-                    // is written as 12.5 and CSV columns stay aligned.
-                    lineToWrite += dataHandler[logIndex].Value.ToString().Replace(',', '.') + SeperatorChar;
+                    // is written as 12.5 and CSV columns stay aligned. A channel the data handler
+                    // does not know (logged under "???") is written as 0.
+                    lineToWrite += (dataHandler[logIndex] != null ? dataHandler[logIndex].Value : 0).ToString().Replace(',', '.') + SeperatorChar;
                 }
                 logFileStream.WriteLine(lineToWrite);
             }
