@@ -254,12 +254,12 @@ internal sealed class BytecodeCompiler
 
     public void CompileScript(Block block)
     {
-        // An empty statement list makes this index -1 and throws before any check runs.
-        Statement last = block.Statements[block.Statements.Count - 1];
+        // An empty statement list has no last statement; its error has position 0 (unknown).
+        Statement last = block.Statements.Count > 0 ? block.Statements[block.Statements.Count - 1] : null;
         // Every script must reach a statement that always returns, either an expression statement
         // or an if chain whose arms all return; otherwise it is rejected at the position of the
         // last statement.
-        if (!AlwaysReturns(block.Statements)) { throw new ParseException(ErrorCode.ParseError, StringLookup.GetString(-766294529), last.Line, last.Column); }
+        if (!AlwaysReturns(block.Statements)) { throw new ParseException(ErrorCode.ParseError, StringLookup.GetString(-766294529), last?.Line ?? 0, last?.Column ?? 0); }
 
         foreach (Statement statement in block.Statements)
         {

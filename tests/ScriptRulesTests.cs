@@ -108,6 +108,8 @@ public class ScriptRulesTests
         Assert.Equal(3, ErrorLine(Local + " x = 1\n\n" + Return + " x +"));
         // Nothing but empty statements: no statement to end the script, line unknown.
         Assert.Equal(0, ErrorLine(";;"));
+        // The error is the compiler's own for a script that never returns.
+        Assert.Equal(Assert.Single(Compile(Local + " x = 1").GetErrors()).GetName(), Assert.Single(Compile(";;").GetErrors()).GetName());
     }
 
     [Fact]
