@@ -116,7 +116,7 @@ public sealed class LintRunner : IDisposable
         }
         catch (ArgumentOutOfRangeException ex)
         {
-            // The compiler indexes the last statement of an empty statement list.
+            // An index fault inside the lexer, parser or compiler is reported at line 0.
             return Failure(0, ex.Message);
         }
     }
