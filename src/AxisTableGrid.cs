@@ -561,6 +561,7 @@ public sealed class AxisTableGrid : SourceGrid.Grid
         CellEventController cellController = new CellEventController();
         cellController.FocusOnRightClick = true;
         cellController.AddClickHandler(new EventHandler(OnCellClick));
+        base.Selection.SelectionChanged -= new RangeRegionChangedEventHandler(OnSelectionChanged);
         base.Selection.SelectionChanged += new RangeRegionChangedEventHandler(OnSelectionChanged);
         cellController.AddRightMouseUpHandler(delegate (object sender, MouseEventArgs e)
         {

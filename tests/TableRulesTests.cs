@@ -411,4 +411,36 @@ public class TableRulesTests
             Assert.Equal(4, pages.RowsCount);
         }
     }
+
+    [Fact]
+    public void PageAxisListTellsItsListenersOnceWhateverTheNumberOfRebuilds()
+    {
+        ECUSettingsHandler handler = SettingsTests.NewHandler();
+        ECUSetting ve = handler["VE Table 1 data"];
+        Fill(ve, new double[] { 1000, 2000 }, new double[] { 20, 40 }, (x, y) => 10);
+        TableSetting table = ve.DynamicTable;
+        table.ZAxis.AxisCellCount = 2;
+        table.ZAxis.SetFromListInDisplayUnits(new List<double> { 0, 100 });
+        table.TablePages.Add(table.GetNewClearTablePage);
+        using (Form form = new Form { Width = 1200, Height = 900 })
+        {
+            // The page-axis list as SettingsDisplayControl makes it, rebuilt on every table change.
+            AxisTableGrid pages = new AxisTableGrid();
+            pages.BindSetting(ve);
+            pages.BindRealtimeHandler(handler.RTDataHandler);
+            form.Controls.Add(pages);
+            form.Show();
+            pages.RefreshView();
+            table.SendRecreateTablesEvent();
+            table.SendRecreateTablesEvent();
+            Application.DoEvents();
+
+            // Moving to the top page (index 1) tells each listener once.
+            int told = 0;
+            pages.AddIndexSelectedHandler((sender, e) => told++);
+            pages.Selection.Focus(new Position(0, 0), true);
+            Assert.Equal(1, told);
+            Assert.Equal(1, pages.SelectedIndex);
+        }
+    }
 }
