@@ -244,7 +244,7 @@ public sealed partial class SettingsForm2 : Form
 			}
 			Builder.HideGroup(300);
 			// Group 100 needs a stored password and firmware minor version 157 or higher; group
-			// 300 additionally needs a nonzero checksum.
+			// 300 additionally needs a nonzero checksum, or else the second value in range below.
 			if (Owner.SettingsHandler[StringLookup.GetString(-766385160)].ValueString == string.Empty)
 			{
 				Builder.HideGroup(100);
