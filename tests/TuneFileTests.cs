@@ -147,12 +147,16 @@ public class TuneFileTests
         List<string> messages = new List<string>();
         main.Main.AddConnectionStatusMessageDelegate showMessage = messages.Add;
         main.Main.UpdateConnectionStatusMessage.OnNewStatusMessage += showMessage;
+        // A main window closed by an earlier test, on another thread, would take the message to that thread.
+        System.Windows.Forms.Form window = main.Main.UpdateConnectionStatusMessage.mainwin;
+        main.Main.UpdateConnectionStatusMessage.mainwin = null;
         try
         {
             Assert.False(read.LoadSettingsFromDataBuffer(ECUSetting.ControllerId.MAINECU, image));
         }
         finally
         {
+            main.Main.UpdateConnectionStatusMessage.mainwin = window;
             main.Main.UpdateConnectionStatusMessage.OnNewStatusMessage -= showMessage;
         }
 
