@@ -196,7 +196,7 @@ namespace FenleLin.Helpers
                     // Decimal commas from cultures such as Swedish are turned into points, so 12,5
                     // is written as 12.5 and CSV columns stay aligned. A channel the data handler
                     // does not know (logged under "???") is written as 0.
-                    lineToWrite += (dataHandler[logIndex] != null ? dataHandler[logIndex].Value : 0).ToString().Replace(',', '.') + SeperatorChar;
+                    lineToWrite += (dataHandler[logIndex]?.Value ?? 0).ToString().Replace(',', '.') + SeperatorChar;
                 }
                 logFileStream.WriteLine(lineToWrite);
             }
